@@ -1,0 +1,13 @@
+namespace VRMeeting.PDS.UI.Panel
+{
+    public class PDSPanelFileBrowserSourceSlot : UnityEngine.MonoBehaviour
+    {
+        void Start()
+        {
+        }
+
+        void Update()
+        {
+        }
+    }
+}

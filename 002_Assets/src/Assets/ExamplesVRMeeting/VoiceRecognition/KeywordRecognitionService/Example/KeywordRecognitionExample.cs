@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VRPrototype.VoiceRecognition.KeywordRecognitionService.Example
+{
+	public class KeywordRecognitionExample : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using CommonComponent;
+using UnityEngine;
+
+namespace VRMeeting.Events
+{
+    public class ForceClosedExtraScreenEvent
+    {
+        public ForceClosedExtraScreenEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using CommonComponent;
+using UnityEngine;
+
+namespace VRMeeting.Events
+{
+    public class ForceClosedScreenEvent
+    {
+        public ForceClosedScreenEvent()
+        {
+
+        }
+    }
+}

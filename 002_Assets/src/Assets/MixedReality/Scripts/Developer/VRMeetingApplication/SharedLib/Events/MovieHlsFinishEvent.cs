@@ -1,0 +1,12 @@
+using CommonComponent;
+
+namespace VRMeeting.Events
+{
+    public class MovieHlsFinishEvent
+    {
+        public MovieHlsFinishEvent()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using CommonComponent;
+using UnityEngine;
+
+namespace VRMeeting.Events
+{
+    public class PresenterClearByOtherEvent
+    {
+        public PresenterClearByOtherEvent()
+        {
+
+        }
+    }
+}

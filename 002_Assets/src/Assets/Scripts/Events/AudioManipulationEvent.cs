@@ -1,0 +1,9 @@
+namespace VRMeeting.Events
+{
+    public class AudioManipulationEvent
+    {
+        public AudioManipulationEvent()
+        {
+        }
+    }
+}

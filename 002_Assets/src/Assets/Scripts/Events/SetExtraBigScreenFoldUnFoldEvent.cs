@@ -1,0 +1,12 @@
+namespace VRMeeting.Events
+{
+    public class SetExtraBigScreenFoldUnFoldEvent
+    {
+        public readonly bool unfold;
+        
+        public SetExtraBigScreenFoldUnFoldEvent(bool unfold)
+        {
+            this.unfold = unfold;
+        }
+    }
+}

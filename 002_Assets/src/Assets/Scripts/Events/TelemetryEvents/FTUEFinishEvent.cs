@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.TelemetryEvents
+{
+    public class FTUEFinishEvent
+    {
+        public FTUEFinishEvent()
+        {
+        }
+    }
+}

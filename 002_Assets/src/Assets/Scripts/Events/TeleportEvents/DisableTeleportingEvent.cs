@@ -1,0 +1,10 @@
+namespace VRMeeting.Events.TeleportEvents
+{
+    public class DisableTeleportingEvent
+	{
+		public DisableTeleportingEvent()
+		{
+
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.TeleportEvents
+{
+    public class StartSearchingTeleportingPointEvent 
+    {
+        public StartSearchingTeleportingPointEvent()
+        {
+        }
+    }
+}

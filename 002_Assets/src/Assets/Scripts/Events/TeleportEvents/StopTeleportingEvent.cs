@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.TeleportEvents
+{
+    public class StopTeleportingEvent
+    {
+        public StopTeleportingEvent()
+        {
+        }
+    }
+}

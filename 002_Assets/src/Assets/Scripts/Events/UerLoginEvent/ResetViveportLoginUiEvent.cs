@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.UerLoginEvent
+{
+    public class ResetViveportLoginUiEvent
+    {
+        public ResetViveportLoginUiEvent()
+        {
+        }
+    }
+}

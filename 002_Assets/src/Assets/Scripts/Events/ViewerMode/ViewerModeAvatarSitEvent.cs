@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.ViewerMode 
+{
+    public class ViewerModeAvatarSitEvent
+    {
+        public readonly int seatIndex;
+
+        public ViewerModeAvatarSitEvent(int inSeatIndex = -1)
+        {
+            seatIndex = inSeatIndex;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.ViewerMode
+{
+    public class ViewerModeAvatarStandEvent
+    {
+        public ViewerModeAvatarStandEvent()
+        {
+        }
+    }
+}

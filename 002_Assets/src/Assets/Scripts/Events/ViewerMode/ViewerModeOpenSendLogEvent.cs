@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.ViewerMode
+{
+    public class ViewerModeOpenSendLogEvent
+    {
+        public ViewerModeOpenSendLogEvent()
+        {
+        }
+    }
+}

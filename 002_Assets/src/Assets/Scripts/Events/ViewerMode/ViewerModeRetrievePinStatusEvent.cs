@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.ViewerMode
+{
+    public class ViewerModeRetrievePinStatusEvent
+    {
+        public readonly string userId = "";
+
+        public ViewerModeRetrievePinStatusEvent(string userId)
+        {
+            this.userId = userId;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.ViewerMode
+{
+    public class ViewerModeRotationIconVisibleEvent
+    {
+        public readonly bool isVisible;
+
+        public ViewerModeRotationIconVisibleEvent(bool isVisible)
+        {
+            this.isVisible = isVisible;
+        }
+    }
+}

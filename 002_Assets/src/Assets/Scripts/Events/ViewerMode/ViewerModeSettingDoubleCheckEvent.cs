@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.ViewerMode
+{
+    public class ViewerModeSettingDoubleCheckEvent
+    {
+        public ViewerModeSettingDoubleCheckEvent()
+        {
+        }
+    }
+}

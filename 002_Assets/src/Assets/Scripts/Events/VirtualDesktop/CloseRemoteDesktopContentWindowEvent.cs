@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.VirtualDesktop
+{
+    public class CloseRemoteDesktopContentWindowEvent
+    {
+        public CloseRemoteDesktopContentWindowEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.VoiceChat
+{
+    public class VoiceChatLocalPlayerJoinedSessionEvent
+    {
+        public VoiceChatLocalPlayerJoinedSessionEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.VoiceChat
+{
+    public class VoiceChatLocalPlayerRejoinedSessionEvent
+    {
+        public VoiceChatLocalPlayerRejoinedSessionEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.VoiceChat
+{
+    public class VoiceChatLocalPlayerStartedSpeakingEvent
+    {
+        public VoiceChatLocalPlayerStartedSpeakingEvent()
+        {
+        }
+    }
+}

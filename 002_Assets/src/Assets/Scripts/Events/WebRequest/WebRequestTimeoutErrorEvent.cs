@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.WebRequest
+{
+    public class WebRequestTimeoutErrorEvent
+    {
+        public WebRequestTimeoutErrorEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.WebView
+{
+    public class AgoraChannelLeaveEvent
+    {
+        public readonly string channelId = "";
+
+        public AgoraChannelLeaveEvent(string channelId)
+        {
+            this.channelId = channelId;
+        }
+    }
+}

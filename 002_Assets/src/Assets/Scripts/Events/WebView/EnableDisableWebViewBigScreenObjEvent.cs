@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.WebView
+{
+    public class EnableDisableWebViewBigScreenObjEvent
+    {
+        public readonly bool isEnabled = true;
+
+        public EnableDisableWebViewBigScreenObjEvent(bool isEnabled)
+        {
+            this.isEnabled = isEnabled;
+        }
+    }
+}

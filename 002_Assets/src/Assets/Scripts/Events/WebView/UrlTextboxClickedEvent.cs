@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.WebView
+{
+    public class UrlTextboxClickedEvent
+    {
+        public readonly string url;
+
+        public UrlTextboxClickedEvent(string url)
+        {
+            this.url = url;
+        }
+    }
+}

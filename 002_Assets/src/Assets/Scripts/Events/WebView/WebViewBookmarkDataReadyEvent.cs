@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.WebView
+{
+    public class WebViewBookmarkDataReadyEvent
+    {
+        public WebViewBookmarkDataReadyEvent()
+        {
+        }
+    }
+}

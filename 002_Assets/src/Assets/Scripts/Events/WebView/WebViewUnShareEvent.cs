@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.WebView
+{
+    public class WebViewUnShareEvent
+    {
+        public readonly string webviewId = "";
+
+        public WebViewUnShareEvent(string webviewId)
+        {
+            this.webviewId = webviewId;
+        }
+    }
+}

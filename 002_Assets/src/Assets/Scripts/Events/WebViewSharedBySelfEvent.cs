@@ -1,0 +1,9 @@
+namespace VRMeeting.Events
+{
+    public class WebViewSharedBySelfEvent
+    {
+        public WebViewSharedBySelfEvent()
+        {
+        }
+    }
+}

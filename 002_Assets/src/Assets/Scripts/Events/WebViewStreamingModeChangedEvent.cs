@@ -1,0 +1,12 @@
+namespace VRMeeting.Events 
+{
+    public class WebViewStreamingModeChangedEvent
+    {
+        public readonly bool isStreamingMode;
+
+        public WebViewStreamingModeChangedEvent(bool isStreamingMode)
+        {
+            this.isStreamingMode = isStreamingMode;
+        }
+    }
+}

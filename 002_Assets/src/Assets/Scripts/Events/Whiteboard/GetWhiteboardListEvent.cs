@@ -1,0 +1,6 @@
+namespace VRMeeting.Events.Whiteboard
+{
+    public class GetWhiteboardListEvent
+    {
+    }
+}

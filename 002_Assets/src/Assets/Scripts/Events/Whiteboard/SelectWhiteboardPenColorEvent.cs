@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.Whiteboard
+{
+    public class SelectWhiteboardPenColorEvent
+    {
+        public readonly Color color;
+
+        public SelectWhiteboardPenColorEvent(Color color)
+        {
+            this.color = color;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VRMeeting.Events.PersonalOffice
+{
+	public class PersonalOfficePrepareSendRequestEvent
+	{
+		public PersonalOfficePrepareSendRequestEvent() { }
+	}
+}

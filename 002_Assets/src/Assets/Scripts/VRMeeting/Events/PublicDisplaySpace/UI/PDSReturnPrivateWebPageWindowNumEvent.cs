@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.PDS.UI
+{
+	public class PDSReturnPrivateWebPageWindowNumEvent
+	{
+		public readonly int number;
+
+		public PDSReturnPrivateWebPageWindowNumEvent(int inNumber)
+		{
+			number = inNumber;
+		}
+	}
+}

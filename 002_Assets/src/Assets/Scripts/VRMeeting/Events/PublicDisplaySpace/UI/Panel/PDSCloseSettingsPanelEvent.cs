@@ -1,0 +1,7 @@
+namespace VRMeeting.Events.PDS.UI.Panel
+{
+	public class PDSCloseSettingsPanelEvent
+	{
+		public PDSCloseSettingsPanelEvent() { }
+	}
+}

@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.RoomSubregion
+{
+	public class EnterSubregionEvent
+	{
+		public readonly string regionId;
+
+		public EnterSubregionEvent(string regionId)
+		{
+			this.regionId = regionId;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VRPrototype.VoiceRecognition.KeywordRecognitionService
+{
+	public abstract class KeywordRecognitionProxyComponent : MonoBehaviour
+	{
+
+	}
+}

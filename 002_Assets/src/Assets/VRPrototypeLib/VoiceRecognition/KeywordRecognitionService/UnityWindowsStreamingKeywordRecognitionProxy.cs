@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VRPrototype.VoiceRecognition.KeywordRecognitionService
+{
+	public class UnityWindowsStreamingKeywordRecognitionProxy : KeywordRecognitionProxyComponent
+	{
+	}
+}

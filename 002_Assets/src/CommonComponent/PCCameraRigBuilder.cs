@@ -1,0 +1,44 @@
+using UnityEngine;
+
+namespace CommonComponent
+{
+    public class PCCameraRigBuilder : ICameraRigBuilder
+    {
+        private readonly string PCCameraRigPrefabPath = "VRSystem/CameraRigs/[PCCameraRig]";
+        private readonly string CameraHeadObjectName = "Camera (head)";
+        private readonly string LeftControllerObjectName = "Controller (left)";
+        private readonly string RightControllerObjectName = "Controller (right)";
+
+        protected override string CameraRigPrefabPath
+        {
+            get
+            {
+                return PCCameraRigPrefabPath;
+            }
+        }
+
+        public override void FindVRObjects(out GameObject mainCameraHead, out GameObject[] mainCameraEyes, out GameObject leftController, out GameObject rightController)
+        {
+            if (cameraRigSpawnerObj == null)
+            {
+                SetCameraRigSpawnerObj();
+            }
+
+            if (cameraRigSpawnerObj == null)
+            {
+                Debug.LogError("[PCCameraRigBuilder] Camera rig is null, can't get VR objects.");
+                mainCameraHead = null;
+                mainCameraEyes = null;
+                leftController = null;
+                rightController = null;
+            }
+            else
+            {
+                mainCameraHead = heightAdjusterObj.transform.Find(CameraHeadObjectName).gameObject;
+                mainCameraEyes = new GameObject[1] { GameObject.Find(CameraHeadObjectName) };
+                leftController = heightAdjusterObj.transform.Find(LeftControllerObjectName).gameObject;
+                rightController = heightAdjusterObj.transform.Find(RightControllerObjectName).gameObject;
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VRMeeting.PDS.UI
+{
+    public class PDSUiObjFactory : MonoBehaviour
+    {
+    }
+}

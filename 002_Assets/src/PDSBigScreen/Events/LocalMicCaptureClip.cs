@@ -1,0 +1,4 @@
+namespace VRMeeting.Events.LocalMic
+{
+    public class InformToRetrieveMicClipEvent { }
+}

@@ -1,0 +1,5 @@
+namespace VRMeeting.Events.MultiLangKeyboard
+{
+    public class KeyboardStartRecordingEvent { }
+    public class KeyboardStopRecordingEvent { }
+}

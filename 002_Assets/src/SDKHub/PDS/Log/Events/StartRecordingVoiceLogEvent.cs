@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.Log
+{
+    public class StartRecordingVoiceLogEvent
+    {
+        public StartRecordingVoiceLogEvent()
+        {
+        }
+    }
+}

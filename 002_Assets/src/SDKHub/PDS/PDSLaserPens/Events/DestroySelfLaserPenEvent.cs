@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.LaserPen
+{
+    public class DestroySelfLaserPenEvent
+    {
+        public DestroySelfLaserPenEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using VRMeeting.HostControl;
+
+namespace VRMeeting.Menu.HostControl
+{
+    public class HostControlMenuModel : MonoBehaviour
+    {       
+    }
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.Multiplayer
+{
+    public class VRMeetingMultiplayerDesktopViewerShareEvent : VRMeetingMultiplayerBaseEvent
+    {
+        public VRMeetingMultiplayerDesktopViewerShareEvent(string senderPlayerId) : base(senderPlayerId)
+        {
+        }
+    }
+}

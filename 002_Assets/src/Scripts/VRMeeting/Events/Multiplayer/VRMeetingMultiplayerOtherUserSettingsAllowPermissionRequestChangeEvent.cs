@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.Multiplayer
+{
+    public class VRMeetingMultiplayerOtherUserSettingsAllowPermissionRequestChangeEvent : VRMeetingMultiplayerBaseEvent
+    {
+        public readonly bool allowPermissionRequest;
+
+        public VRMeetingMultiplayerOtherUserSettingsAllowPermissionRequestChangeEvent(string senderPlayerId, bool inAllow)
+            : base(senderPlayerId)
+        {
+            allowPermissionRequest = inAllow;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.SafeZone
+{
+    public class EnableSafeZoneVisualizationEvent
+    {
+        public EnableSafeZoneVisualizationEvent() { }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.ScreenCapture
+{
+    public class ScreenCaptureObjectDestroyEvent
+    {
+        public ScreenCaptureObjectDestroyEvent() { }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.SurvivalGuide
+{
+    public class SurvivalGuidePanelAppearEvent : MonoBehaviour
+    {
+        public SurvivalGuidePanelAppearEvent() { }
+    }
+}

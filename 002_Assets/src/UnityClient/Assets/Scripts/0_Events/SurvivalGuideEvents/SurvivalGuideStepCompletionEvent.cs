@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.SurvivalGuide
+{
+    public class SurvivalGuideStepCompletionEvent
+    {
+        public SurvivalGuideStepCompletionEvent() { }
+    }
+}

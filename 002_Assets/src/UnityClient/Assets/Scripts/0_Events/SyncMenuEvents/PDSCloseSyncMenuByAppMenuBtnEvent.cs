@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.SyncMenu
+{
+    public class PDSCloseSyncMenuByAppMenuBtnEvent 
+    {
+        public PDSCloseSyncMenuByAppMenuBtnEvent()
+        {
+            
+        }
+    }
+}

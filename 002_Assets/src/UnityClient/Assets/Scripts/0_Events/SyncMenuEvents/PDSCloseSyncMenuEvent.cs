@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.SyncMenu
+{
+    public class PDSCloseSyncMenuEvent
+    {
+        public PDSCloseSyncMenuEvent() { }
+    }
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.SyncMenu
+{
+    public class PDSSyncMenuIsClosedEvent
+    {
+        public PDSSyncMenuIsClosedEvent() { }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using VRMeeting.Table;
+
+namespace VRMeeting.Events.TableEvents
+{
+    public class RequestShareTableSucceedEvent
+    {
+        public RequestShareTableSucceedEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using VRMeeting.Table;
+
+namespace VRMeeting.Events.TableEvents
+{
+    public class ShareTableEvent
+    {
+        public readonly TableShape tableShape;
+        public readonly TableSize tableSize;
+        public readonly string ownerId;
+
+        public ShareTableEvent(TableShape tableShape, TableSize tableSize, string ownerId)
+        {
+            this.tableShape = tableShape;
+            this.tableSize = tableSize;
+            this.ownerId = ownerId;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.TelemetryEvents
+{
+    public class TelemetryStopSharingTableEvent
+    {
+        public TelemetryStopSharingTableEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VRMeeting.Menu.GuestControl
+{
+    public class GuestControlMenuModel : MonoBehaviour
+    {
+    }
+}

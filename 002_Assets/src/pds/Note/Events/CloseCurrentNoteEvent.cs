@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.Note
+{
+    public class CloseCurrentNoteEvent
+    {
+        public CloseCurrentNoteEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.Note
+{
+    public class ScreenCaptureNoteCloseEvent
+    {
+        public ScreenCaptureNoteCloseEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace VRMeeting.Menu
+{
+    public class PDSGlobalSettingsMenuModel
+    {
+
+        public PDSGlobalSettingsMenuModel()
+        {
+        }
+
+        ~PDSGlobalSettingsMenuModel()
+        {
+        }
+    }
+}

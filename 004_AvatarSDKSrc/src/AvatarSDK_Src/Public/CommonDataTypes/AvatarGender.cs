@@ -1,0 +1,9 @@
+namespace LanneVo.AvatarCreator
+{
+    public enum AvatarGender
+    {
+        Female,
+
+        Male
+    }
+}

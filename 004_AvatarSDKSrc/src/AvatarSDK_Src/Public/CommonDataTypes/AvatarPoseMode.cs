@@ -1,0 +1,11 @@
+namespace LanneVo
+{
+    public enum AvatarPoseMode
+    {
+        AutoDetect = 0,
+
+        Stand = 1,
+
+        Sit = 2
+    }
+}

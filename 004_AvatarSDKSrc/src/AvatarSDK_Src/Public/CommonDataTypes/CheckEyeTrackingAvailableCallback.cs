@@ -1,0 +1,4 @@
+namespace LanneVo
+{
+    public delegate bool CheckEyeTrackingAvailableCallback();
+}

@@ -1,0 +1,13 @@
+namespace LanneVo
+{
+    public enum GestureType
+    {
+        Default = 0,
+        Open = 1,
+        Point = 2,
+        Okay = 3,
+        ThumbsUp = 4,
+        Handshake = 5,
+        HoldPhone = 6,
+    }
+}

@@ -1,0 +1,4 @@
+namespace LanneVo
+{
+    public delegate void GetLipTrackingDataCallback<T>(ref T arg);
+}

@@ -1,0 +1,12 @@
+namespace LanneVo
+{
+    public enum LipSyncType
+    {
+        SalsaLipSync = 0,
+        SalsaLipSyncV2 = 1,
+        SRanipal = 2,
+        SalsaLipSyncForVRM = 3,
+        SRanipalForVRM = 4,
+        None = 5,
+    }
+}

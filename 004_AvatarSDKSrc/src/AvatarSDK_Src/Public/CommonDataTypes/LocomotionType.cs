@@ -1,0 +1,9 @@
+namespace LanneVo
+{
+    public enum LocomotionType
+    {
+        LanneVoIK = 0,
+        AnimationBlend = 1,
+        None = 2
+    }
+}

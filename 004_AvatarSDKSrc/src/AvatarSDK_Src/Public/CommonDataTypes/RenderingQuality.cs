@@ -1,0 +1,11 @@
+namespace LanneVo.AvatarCreator
+{
+    /// <summary>
+    /// The rendering quality of the avatar
+    /// </summary>
+    public enum RenderingQuality
+    {
+        Standard,
+        LowQuality
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanneVo
+{
+    public enum SkeletonType
+    {
+        Male = 0,
+        Female = 1,
+        Vrm = 2,
+    }
+}
