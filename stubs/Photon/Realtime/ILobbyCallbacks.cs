@@ -1,0 +1,12 @@
+// Stand-in for Photon.Realtime.ILobbyCallbacks (lobby callbacks of a client).
+using System.Collections.Generic;
+
+namespace Photon.Realtime
+{
+    public interface ILobbyCallbacks
+    {
+        void OnJoinedLobby();
+        void OnLeftLobby();
+        void OnRoomListUpdate(List<RoomInfo> roomList);
+    }
+}

@@ -1,0 +1,35 @@
+// Part of the Photon server stand-in: a room on the in-process server.
+using System.Collections.Generic;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+namespace Photon.Realtime
+{
+    internal class ServerRoom
+    {
+        public string Name;
+        public int MaxPlayers;
+        public bool IsOpen = true;
+        public bool IsVisible = true;
+        public int PlayerTtl;
+        public int MasterActor;
+        public int NextActor = 1;
+        public Hashtable Properties = new Hashtable();
+        public SortedDictionary<int, ServerActor> Actors = new SortedDictionary<int, ServerActor>();
+
+        public int ActiveCount
+        {
+            get
+            {
+                int count = 0;
+                foreach (ServerActor actor in Actors.Values)
+                {
+                    if (!actor.Inactive)
+                    {
+                        count++;
+                    }
+                }
+                return count;
+            }
+        }
+    }
+}
