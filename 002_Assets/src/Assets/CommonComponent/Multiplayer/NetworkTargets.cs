@@ -1,0 +1,12 @@
+namespace CommonComponent
+{
+    /// <summary>
+    /// Who receives a multiplayer message.
+    /// </summary>
+    public enum NetworkTargets
+    {
+        ALL,
+        OTHERS,
+        SPECIFIC_PLAYER
+    }
+}
