@@ -1,0 +1,59 @@
+// Stand-in for UnityEngine.Random (Unity engine): pseudo-random numbers.
+using System;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        private static System.Random s_Random = new System.Random();
+
+        public static void InitState(int seed) { s_Random = new System.Random(seed); }
+
+        public static float value { get { return (float)s_Random.NextDouble(); } }
+
+        // Float range is inclusive of both ends.
+        public static float Range(float minInclusive, float maxInclusive)
+        {
+            return minInclusive + (float)s_Random.NextDouble() * (maxInclusive - minInclusive);
+        }
+
+        // Int range excludes the max (returns min when max <= min).
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            if (maxExclusive <= minInclusive) return minInclusive;
+            return s_Random.Next(minInclusive, maxExclusive);
+        }
+
+        public static Vector3 insideUnitSphere
+        {
+            get
+            {
+                Vector3 v;
+                do { v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f);
+                return v;
+            }
+        }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                Vector2 v;
+                do { v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f);
+                return v;
+            }
+        }
+
+        public static Vector3 onUnitSphere
+        {
+            get
+            {
+                Vector3 v;
+                do { v = insideUnitSphere; } while (v.sqrMagnitude < 0.0001f);
+                return v.normalized;
+            }
+        }
+
+        public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
+    }
+}
