@@ -1,0 +1,169 @@
+// Stand-in for UnityEngine.Application (Unity engine): paths to folders the start sets (UnityHost.SetPaths, or the
+// variables UNITY_DATA_PATH, UNITY_PERSISTENT_DATA_PATH, UNITY_STREAMING_ASSETS_PATH, UNITY_TEMPORARY_CACHE_PATH),
+// the platform (WindowsPlayer unless UnityHost.Platform says otherwise), version and product, the log event, and
+// Quit (asks wantsToQuit, raises quitting, calls OnApplicationQuit, and the player loop stops). OpenURL records the URL.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public delegate void LowMemoryCallback();
+
+        private static string data, persistent, streaming, temporary;
+        private static RuntimePlatform runtimePlatform = RuntimePlatform.WindowsPlayer;
+        private static readonly Dictionary<LogType, StackTraceLogType> stackTraceTypes = new Dictionary<LogType, StackTraceLogType>();
+        private static readonly List<string> openedUrls = new List<string>();
+
+        public static event LogCallback logMessageReceived;
+
+        public static event LogCallback logMessageReceivedThreaded;
+
+        public static event LowMemoryCallback lowMemory;
+
+        public static event Func<bool> wantsToQuit;
+
+        public static event Action quitting;
+
+        // ---- paths ----
+
+        public static string dataPath => Folder(ref data, "UNITY_DATA_PATH", () => Path.Combine(AppContext.BaseDirectory, "Data"));
+
+        public static string streamingAssetsPath => Folder(ref streaming, "UNITY_STREAMING_ASSETS_PATH", () => Path.Combine(dataPath, "StreamingAssets"));
+
+        public static string persistentDataPath => Folder(ref persistent, "UNITY_PERSISTENT_DATA_PATH",
+            () => Path.Combine(Path.GetTempPath(), "unity3d", companyName, productName));
+
+        public static string temporaryCachePath => Folder(ref temporary, "UNITY_TEMPORARY_CACHE_PATH",
+            () => Path.Combine(Path.GetTempPath(), "unity3d-cache", companyName, productName));
+
+        public static string absoluteURL => "";
+
+        private static string Folder(ref string field, string variable, Func<string> fallback)
+        {
+            if (field == null)
+            {
+                string v = Environment.GetEnvironmentVariable(variable);
+                field = Path.GetFullPath(string.IsNullOrEmpty(v) ? fallback() : v).Replace('\\', '/');
+            }
+            Directory.CreateDirectory(field);
+            return field;
+        }
+
+        internal static void SetPaths(string dataPath, string persistentDataPath, string streamingAssetsPath, string temporaryCachePath)
+        {
+            if (dataPath != null) data = Path.GetFullPath(dataPath).Replace('\\', '/');
+            if (persistentDataPath != null) persistent = Path.GetFullPath(persistentDataPath).Replace('\\', '/');
+            if (streamingAssetsPath != null) streaming = Path.GetFullPath(streamingAssetsPath).Replace('\\', '/');
+            else if (dataPath != null) streaming = null;
+            if (temporaryCachePath != null) temporary = Path.GetFullPath(temporaryCachePath).Replace('\\', '/');
+            PlayerPrefs.Forget();
+        }
+
+        // ---- the program ----
+
+        public static RuntimePlatform platform => runtimePlatform;
+
+        internal static void SetPlatform(RuntimePlatform value) => runtimePlatform = value;
+
+        public static bool isEditor => runtimePlatform == RuntimePlatform.WindowsEditor || runtimePlatform == RuntimePlatform.OSXEditor;
+
+        public static bool isMobilePlatform => runtimePlatform == RuntimePlatform.Android || runtimePlatform == RuntimePlatform.IPhonePlayer;
+
+        public static bool isPlaying => true;
+
+        public static bool isFocused => true;
+
+        public static bool isBatchMode => false;
+
+        public static bool runInBackground { get; set; }
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static string productName { get; internal set; } = Environment.GetEnvironmentVariable("UNITY_PRODUCT_NAME") ?? "VRMeeting";
+
+        public static string companyName { get; internal set; } = Environment.GetEnvironmentVariable("UNITY_COMPANY_NAME") ?? "DefaultCompany";
+
+        public static string version { get; internal set; } = Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0.0";
+
+        public static string identifier => "com." + companyName + "." + productName;
+
+        public static string unityVersion => "2019.4.40f1";
+
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                CultureInfo c = CultureInfo.CurrentUICulture;
+                switch (c.TwoLetterISOLanguageName)
+                {
+                    case "zh": return c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+                    case "ja": return SystemLanguage.Japanese;
+                    case "ko": return SystemLanguage.Korean;
+                    case "fr": return SystemLanguage.French;
+                    case "de": return SystemLanguage.German;
+                    case "it": return SystemLanguage.Italian;
+                    case "es": return SystemLanguage.Spanish;
+                    case "ru": return SystemLanguage.Russian;
+                    case "pl": return SystemLanguage.Polish;
+                    default: return SystemLanguage.English;
+                }
+            }
+        }
+
+        // ---- URLs ----
+
+        /// <summary>URLs given to OpenURL (nothing is opened here).</summary>
+        public static IReadOnlyList<string> OpenedURLs => openedUrls;
+
+        public static void OpenURL(string url)
+        {
+            openedUrls.Add(url);
+            Debug.Log("OpenURL: " + url);
+        }
+
+        // ---- logs ----
+
+        public static void SetStackTraceLogType(LogType logType, StackTraceLogType stackTraceType) => stackTraceTypes[logType] = stackTraceType;
+
+        public static StackTraceLogType GetStackTraceLogType(LogType logType)
+            => stackTraceTypes.TryGetValue(logType, out StackTraceLogType t) ? t : StackTraceLogType.ScriptOnly;
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+        }
+
+        // ---- quit ----
+
+        public static void Quit() => Quit(0);
+
+        public static void Quit(int exitCode)
+        {
+            if (UnityHost.QuitRequested) return;
+            if (wantsToQuit != null)
+                foreach (Func<bool> ask in wantsToQuit.GetInvocationList())
+                    if (!ask()) return;
+            UnityHost.QuitRequested = true;
+            ExitCode = exitCode;
+            UnityHost.Broadcast("OnApplicationQuit");
+            quitting?.Invoke();
+            PlayerPrefs.Save();
+        }
+
+        /// <summary>The code given to Quit.</summary>
+        public static int ExitCode { get; private set; }
+
+        internal static void ResetState()
+        {
+            openedUrls.Clear();
+            ExitCode = 0;
+        }
+    }
+}

@@ -1,0 +1,246 @@
+// Stand-in for UnityEngine.GameObject (Unity engine): a named object holding a Transform and components, active or
+// not; SetActive and AddComponent drive Awake/OnEnable/OnDisable through the player loop (UnityHost).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool active = true;
+
+        /// <summary>A prefab kept as an asset (Resources registry): never active in the hierarchy, never updated.</summary>
+        internal bool isAsset;
+
+        /// <summary>The scene of a root object (children take their root's).</summary>
+        internal string sceneName;
+
+        private Transform cachedTransform;
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, Array.Empty<Type>()) { }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            bool rect = components != null && components.Any(t => typeof(RectTransform).IsAssignableFrom(t));
+            cachedTransform = rect ? new RectTransform() : new Transform();
+            cachedTransform.owner = this;
+            this.components.Add(cachedTransform);
+            sceneName = SceneManagement.SceneManager.ActiveSceneName;
+            UnityHost.Register(this);
+            if (components != null)
+                foreach (Type t in components)
+                    if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
+        }
+
+        public Transform transform => cachedTransform;
+
+        public GameObject gameObject => this;
+
+        public string tag { get; set; } = "Untagged";
+
+        public int layer { get; set; }
+
+        public bool activeSelf => active;
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = cachedTransform; t != null; t = t.parent)
+                {
+                    GameObject go = t.gameObject;
+                    if (!go.active || go.isAsset || go.destroyed) return false;
+                }
+                return !destroyed;
+            }
+        }
+
+        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetSceneByName(cachedTransform.root.gameObject.sceneName);
+
+        public bool CompareTag(string tag) => this.tag == tag;
+
+        public void SetActive(bool value)
+        {
+            if (active == value || destroyed) return;
+            bool before = activeInHierarchy;
+            active = value;
+            if (activeInHierarchy != before) UnityHost.OnActiveInHierarchyChanged(this, !before);
+        }
+
+        /// <summary>Replaces the Transform by a RectTransform with the same place and children (as Unity does).</summary>
+        internal void UseRectTransform()
+        {
+            if (cachedTransform is RectTransform) return;
+            var rt = new RectTransform();
+            rt.owner = this;
+            rt.CopyFrom(cachedTransform);
+            components[0] = rt;
+            cachedTransform.destroyed = true;
+            cachedTransform = rt;
+        }
+
+        // ---- components ----
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type componentType) => UnityHost.AddComponent(this, componentType);
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components)
+                if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+
+        public Component GetComponent(string type)
+            => components.FirstOrDefault(c => !c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type));
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = GetComponent<T>();
+            return component != null;
+        }
+
+        public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
+
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            results.AddRange(GetComponents<T>());
+        }
+
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+            => InChildren(type, includeInactive).FirstOrDefault();
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+
+        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive).ToArray();
+
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+
+        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        {
+            results.Clear();
+            results.AddRange(GetComponentsInChildren<T>(includeInactive));
+        }
+
+        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
+
+        public Component GetComponentInParent(Type type, bool includeInactive) => InParents(type, includeInactive).FirstOrDefault();
+
+        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
+
+        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
+
+        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
+
+        public T[] GetComponentsInParent<T>(bool includeInactive) => InParents(typeof(T), includeInactive).Cast<T>().ToArray();
+
+        private IEnumerable<Component> InChildren(Type type, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) yield break;
+            foreach (Component c in GetComponents(type)) yield return c;
+            foreach (Transform child in cachedTransform.children.ToArray())
+                foreach (Component c in child.gameObject.InChildren(type, includeInactive))
+                    yield return c;
+        }
+
+        private IEnumerable<Component> InParents(Type type, bool includeInactive)
+        {
+            for (Transform t = cachedTransform; t != null; t = t.parent)
+            {
+                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+                foreach (Component c in t.gameObject.GetComponents(type)) yield return c;
+            }
+        }
+
+        // ---- messages ----
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
+            {
+                if (mb.destroyed) continue;
+                MethodInfo m = UnityHost.FindMethod(mb.GetType(), methodName, 1) ?? UnityHost.FindMethod(mb.GetType(), methodName, 0);
+                if (m == null) continue;
+                received = true;
+                UnityHost.Call(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
+
+        public void BroadcastMessage(string methodName, object parameter)
+            => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
+
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        {
+            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+            foreach (Transform child in cachedTransform.children.ToArray())
+                if (child.gameObject.activeInHierarchy)
+                    child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+        }
+
+        // ---- finding ----
+
+        /// <summary>Finds an active object by name, or by a path "a/b/c" from a root ("/a/b" for a root only).</summary>
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            if (name.Contains("/"))
+            {
+                string[] parts = name.TrimStart('/').Split('/');
+                foreach (GameObject root in UnityHost.LiveGameObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
+                {
+                    Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                if (name.StartsWith("/")) return null;
+                foreach (GameObject go in UnityHost.LiveGameObjects().Where(g => g.name == parts[0] && g.activeInHierarchy))
+                {
+                    Transform t = go.transform.Find(string.Join("/", parts.Skip(1)));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                return null;
+            }
+            return UnityHost.LiveGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+
+        public static GameObject FindGameObjectWithTag(string tag)
+            => UnityHost.LiveGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+            => UnityHost.LiveGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+    }
+}

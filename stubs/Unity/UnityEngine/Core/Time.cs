@@ -1,0 +1,53 @@
+// Stand-in for UnityEngine.Time (Unity engine): frame time kept by the player loop (UnityHost.Step advances it).
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static float scale = 1f;
+
+        public static float time { get; private set; }
+
+        public static float deltaTime { get; private set; }
+
+        public static float unscaledTime { get; private set; }
+
+        public static float unscaledDeltaTime { get; private set; }
+
+        public static float smoothDeltaTime => deltaTime;
+
+        public static float fixedTime => time;
+
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+
+        public static float timeSinceLevelLoad => time - SceneManagement.SceneManager.LevelLoadTime;
+
+        public static int frameCount { get; private set; }
+
+        /// <summary>Wall-clock seconds when UnityHost.RealTime is set, else the unscaled frame time.</summary>
+        public static float realtimeSinceStartup => UnityHost.RealTime ? UnityHost.WallSeconds : unscaledTime;
+
+        public static float timeScale
+        {
+            get => scale;
+            set => scale = value < 0f ? 0f : value;
+        }
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            deltaTime = dt * scale;
+            time += deltaTime;
+        }
+
+        internal static void ResetClock()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            frameCount = 0;
+            scale = 1f;
+        }
+    }
+}

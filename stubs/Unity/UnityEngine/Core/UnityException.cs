@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.UnityException (Unity engine): the exception the engine throws on misuse.
+using System;
+
+namespace UnityEngine
+{
+    public class UnityException : Exception
+    {
+        public UnityException() { }
+
+        public UnityException(string message) : base(message) { }
+
+        public UnityException(string message, Exception innerException) : base(message, innerException) { }
+    }
+}
