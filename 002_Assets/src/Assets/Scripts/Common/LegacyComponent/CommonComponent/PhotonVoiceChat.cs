@@ -1206,7 +1206,7 @@ namespace CommonComponent
                 case ClientState.Disconnected:
                     if (localPlayerDisconnectedAction != null)
                     {
-                        localPlayerDisconnectedAction(PhotonVoicePUN.PhotonVoiceNetwork.Instance.Client.DisconnectedCause);
+                        localPlayerDisconnectedAction((VoiceChatDisconnectedCause)PhotonVoicePUN.PhotonVoiceNetwork.Instance.Client.DisconnectedCause);
                     }
                     break;
             }
