@@ -210,6 +210,17 @@ namespace UnityEngine
                     child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
         }
 
+        /// <summary>An object with a mesh filter, a renderer and a collider of the shape (a cube gets a BoxCollider).</summary>
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            var go = new GameObject(type.ToString());
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            go.AddComponent<MeshRenderer>();
+            if (type == PrimitiveType.Cube) go.AddComponent<BoxCollider>();
+            else if (type != PrimitiveType.Quad) go.AddComponent<MeshCollider>();
+            return go;
+        }
+
         // ---- finding ----
 
         /// <summary>Finds an active object by name, or by a path "a/b/c" from a root ("/a/b" for a root only).</summary>
