@@ -1,10 +1,10 @@
-using AvatarSystem.Common;
-using ViewerAvatarDefine;
+//using AvatarSystem.Common;
+//using ViewerAvatarDefine;
 using UnityEngine;
-using Valve.VR;
-using AvatarSystem;
+//using Valve.VR;
+//using AvatarSystem;
 using CommonComponent;
-using HTC.UnityPlugin.Vive;
+//using HTC.UnityPlugin.Vive;
 
 namespace VRMeeting
 {

@@ -1,0 +1,10 @@
+namespace CommonComponent
+{
+    public enum ButtonId
+    {
+        TRIGGER,
+        GRIP,
+        TOUCH_PAD,
+        APPLICATION_MENU,
+    }
+}

@@ -1,0 +1,9 @@
+namespace CommonComponent
+{
+    public enum ControllerTrackingType
+    {
+        NotDefined,
+        Tracking3Dof,
+        Tracking6Dof,
+    }
+}

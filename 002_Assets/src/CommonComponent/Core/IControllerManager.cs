@@ -1,0 +1,87 @@
+using UnityEngine;
+
+namespace CommonComponent
+{
+    /// <summary>
+    /// One hand's controller on the current platform: the tracked controller object and what the platform
+    /// reports about it. VRSystem creates one per hand.
+    /// </summary>
+    public abstract class IControllerManager : MonoBehaviour
+    {
+        [SerializeField]
+        protected GameObject controllerObj;
+
+        /// <summary>The hand the user prefers; set by VRSystem.</summary>
+        public bool isDominantHand;
+
+        private bool inputEnabled = true;
+        private string controllerModelLayerMask;
+
+        public GameObject ControllerObj
+        {
+            get { return controllerObj; }
+        }
+
+        /// <summary>False while the application has no input focus: the input managers then ignore this hand.</summary>
+        public bool InputEnabled
+        {
+            get { return inputEnabled; }
+            set { inputEnabled = value; }
+        }
+
+        public abstract bool IsReady();
+
+        public abstract bool IsControllerMoving();
+
+        public abstract ControllerTrackingType TrackingType();
+
+        public abstract void HapticPulse(float secs);
+
+        public abstract void HapticPulse(float secs, float amplitude);
+
+        protected abstract void UpdateControllerData(GameObject controllerObj);
+
+        protected abstract void UpdateControllerIndex();
+
+        protected abstract bool SetControllerModelVisible(bool visible);
+
+        public virtual VRControllerRenderModelType GetRenderModelType()
+        {
+            return VRControllerRenderModelType.None;
+        }
+
+        /// <summary>Puts the controller model (the controller object and its children) on the named layer.</summary>
+        public void SetControllerModelLayerMask(string layerName)
+        {
+            controllerModelLayerMask = layerName;
+            if (controllerObj == null)
+            {
+                return;
+            }
+            int layer = LayerMask.NameToLayer(layerName);
+            if (layer < 0)
+            {
+                return;
+            }
+            foreach (Transform t in controllerObj.GetComponentsInChildren<Transform>(true))
+            {
+                t.gameObject.layer = layer;
+            }
+        }
+
+        internal void SetControllerObj(GameObject obj)
+        {
+            controllerObj = obj;
+            UpdateControllerData(obj);
+            if (!string.IsNullOrEmpty(controllerModelLayerMask))
+            {
+                SetControllerModelLayerMask(controllerModelLayerMask);
+            }
+        }
+
+        protected virtual void Update()
+        {
+            UpdateControllerIndex();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace CommonComponent
+{
+    public enum TouchPadDirection
+    {
+        NONE,
+        UP,
+        DOWN,
+        LEFT,
+        RIGHT,
+    }
+}

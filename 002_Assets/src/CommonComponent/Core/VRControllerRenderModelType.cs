@@ -1,0 +1,15 @@
+namespace CommonComponent
+{
+    public enum VRControllerRenderModelType
+    {
+        None,
+        Vive,
+        Index,
+        Focus,
+        FocusFinch,
+        Horus,
+        Oculus,
+        OculusQuest,
+        Phone,
+    }
+}

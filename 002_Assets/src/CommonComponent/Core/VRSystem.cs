@@ -1,0 +1,201 @@
+using UnityEngine;
+using VRMeeting;
+
+namespace CommonComponent
+{
+    /// <summary>
+    /// The VR device layer: picks the platform's camera rig builder, HMD, controller and input managers, builds
+    /// the camera rig and raises CameraRigBuiltEvent. Without a headset (desktop, phone) the platform's
+    /// non-VR managers are used and the app runs in non-VR mode.
+    /// </summary>
+    public class VRSystem : MonoBehaviour
+    {
+        public enum VRPlatform
+        {
+            PC,
+            MacOS,
+            IOS,
+            Android,
+            SteamVR,
+            WaveVR,
+            OculusVRMobile,
+        }
+
+        public static readonly string LeftControllerManagerObjectName = "LeftControllerManager";
+        public static readonly string RightControllerManagerObjectName = "RightControllerManager";
+
+        private static VRSystem _instance;
+
+        public static VRSystem instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = FindObjectOfType<VRSystem>();
+                }
+                return _instance;
+            }
+        }
+
+        private VRPlatform currentPlatform;
+        private ICameraRigBuilder cameraRigBuilder;
+        private IHMDManager hmdManager;
+        private IControllerManager leftControllerManager;
+        private IControllerManager rightControllerManager;
+        private IInputManager inputManager;
+        private bool isNonVRMode;
+        private bool isCameraRigBuilt;
+
+        public VRPlatform CurrentPlatform
+        {
+            get { return currentPlatform; }
+        }
+
+        public IHMDManager HmdManager
+        {
+            get { return hmdManager; }
+        }
+
+        public IControllerManager LeftControllerManager
+        {
+            get { return leftControllerManager; }
+        }
+
+        public IControllerManager RightControllerManager
+        {
+            get { return rightControllerManager; }
+        }
+
+        public IInputManager Input
+        {
+            get { return inputManager; }
+        }
+
+        public GameObject CameraRigRoot
+        {
+            get { return cameraRigBuilder != null ? cameraRigBuilder.CameraRigObj : null; }
+        }
+
+        public VRHeadSetDevice CurrentHeadSetDevice
+        {
+            get { return hmdManager != null ? hmdManager.HeadsetDeviceType() : VRHeadSetDevice.NotDefined; }
+        }
+
+        /// <summary>True when a headset drives the app (not a desktop or phone screen).</summary>
+        public bool HasVRDevice
+        {
+            get { return !NoneVRPlayerUtils.IsNoneVRDevice(CurrentHeadSetDevice) && CurrentHeadSetDevice != VRHeadSetDevice.NotDefined; }
+        }
+
+        public bool IsNonVRMode
+        {
+            get { return isNonVRMode; }
+        }
+
+        public void SetNonVRMode(bool nonVRMode)
+        {
+            Debug.Log("[VRSystem] Non-VR mode: " + nonVRMode);
+            isNonVRMode = nonVRMode;
+        }
+
+        public bool IsDeviceReady()
+        {
+            return isCameraRigBuilt && hmdManager != null && inputManager != null && inputManager.AreControllersReady()
+                && leftControllerManager.IsReady() && rightControllerManager.IsReady();
+        }
+
+        private void Awake()
+        {
+            _instance = this;
+            currentPlatform = PlatformOf(Application.platform);
+            CreatePlatformManagers();
+        }
+
+        private void Start()
+        {
+            BuildCameraRig();
+        }
+
+        private void OnDestroy()
+        {
+            if (_instance == this)
+            {
+                _instance = null;
+            }
+        }
+
+        private static VRPlatform PlatformOf(RuntimePlatform platform)
+        {
+            switch (platform)
+            {
+                case RuntimePlatform.IPhonePlayer:
+                    return VRPlatform.IOS;
+                case RuntimePlatform.Android:
+                    return VRPlatform.Android;
+                case RuntimePlatform.OSXPlayer:
+                case RuntimePlatform.OSXEditor:
+                    return VRPlatform.MacOS;
+                default:
+                    return VRPlatform.PC;
+            }
+        }
+
+        private void CreatePlatformManagers()
+        {
+            GameObject leftObj = new GameObject(LeftControllerManagerObjectName);
+            GameObject rightObj = new GameObject(RightControllerManagerObjectName);
+            leftObj.transform.SetParent(transform, false);
+            rightObj.transform.SetParent(transform, false);
+
+            switch (currentPlatform)
+            {
+                case VRPlatform.IOS:
+                    cameraRigBuilder = gameObject.AddComponent<IOSCameraRigBuilder>();
+                    hmdManager = gameObject.AddComponent<IOSHmdManager>();
+                    leftControllerManager = leftObj.AddComponent<IOSControllerManager>();
+                    rightControllerManager = rightObj.AddComponent<IOSControllerManager>();
+                    inputManager = gameObject.AddComponent<IOSInputManager>();
+                    break;
+                case VRPlatform.MacOS:
+                    cameraRigBuilder = gameObject.AddComponent<MacOSCameraRigBuilder>();
+                    hmdManager = gameObject.AddComponent<MacOSHmdManager>();
+                    leftControllerManager = leftObj.AddComponent<MacOSControllerManager>();
+                    rightControllerManager = rightObj.AddComponent<MacOSControllerManager>();
+                    inputManager = gameObject.AddComponent<MacOSInputManager>();
+                    break;
+                default:
+                    // A desktop without a headset: the PC camera rig, driven by mouse and keyboard like the macOS desktop.
+                    cameraRigBuilder = gameObject.AddComponent<PCCameraRigBuilder>();
+                    hmdManager = gameObject.AddComponent<MacOSHmdManager>();
+                    hmdManager.headsetDevice = VRHeadSetDevice.PurePc;
+                    leftControllerManager = leftObj.AddComponent<MacOSControllerManager>();
+                    rightControllerManager = rightObj.AddComponent<MacOSControllerManager>();
+                    inputManager = gameObject.AddComponent<MacOSInputManager>();
+                    break;
+            }
+            rightControllerManager.isDominantHand = true;
+            inputManager.Init(leftControllerManager, rightControllerManager);
+            isNonVRMode = NoneVRPlayerUtils.IsNoneVRDevice(CurrentHeadSetDevice);
+            Debug.LogFormat("[VRSystem] Platform: {0}, headset: {1}, non-VR mode: {2}", currentPlatform, CurrentHeadSetDevice, isNonVRMode);
+        }
+
+        private void BuildCameraRig()
+        {
+            GameObject head, left, right;
+            GameObject[] eyes;
+            cameraRigBuilder.FindVRObjects(out head, out eyes, out left, out right);
+            if (head == null)
+            {
+                Debug.LogError("[VRSystem] The camera rig could not be built.");
+                return;
+            }
+            hmdManager.SetCameraObjs(head, eyes);
+            leftControllerManager.SetControllerObj(left);
+            rightControllerManager.SetControllerObj(right);
+            isCameraRigBuilt = true;
+            Debug.Log("[VRSystem] Camera rig built: " + CameraRigRoot.name);
+            EventBus.TriggerEvent(new CameraRigBuiltEvent());
+        }
+    }
+}

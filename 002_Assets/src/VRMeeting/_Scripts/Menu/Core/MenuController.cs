@@ -1,0 +1,60 @@
+using System;
+using UnityEngine;
+
+namespace VRMeeting.Menu
+{
+    /// <summary>
+    /// The controller of a menu: gets its view and model on Awake, opens (shows the view, then calls back) and
+    /// closes (hides the view, deactivates the menu, then calls back).
+    /// </summary>
+    public abstract class MenuController : MonoBehaviour
+    {
+        private MenuView menuView;
+
+        protected abstract void SetMenuView(MenuView view);
+
+        protected abstract void CreateMenuModel();
+
+        protected virtual void Awake()
+        {
+            menuView = GetComponentInChildren<MenuView>(true);
+            SetMenuView(menuView);
+            CreateMenuModel();
+        }
+
+        public virtual void Open(Action openCompleteCallback = null)
+        {
+            gameObject.SetActive(true);
+            if (menuView == null)
+            {
+                if (openCompleteCallback != null)
+                {
+                    openCompleteCallback();
+                }
+                return;
+            }
+            StartCoroutine(menuView.Show(openCompleteCallback));
+        }
+
+        public virtual void Close(Action closeCompleteCallback = null)
+        {
+            if (menuView == null || !gameObject.activeInHierarchy)
+            {
+                gameObject.SetActive(false);
+                if (closeCompleteCallback != null)
+                {
+                    closeCompleteCallback();
+                }
+                return;
+            }
+            StartCoroutine(menuView.Hide(() =>
+            {
+                gameObject.SetActive(false);
+                if (closeCompleteCallback != null)
+                {
+                    closeCompleteCallback();
+                }
+            }));
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using CommonComponent;
+
+namespace VRMeeting.Menu
+{
+    /// <summary>
+    /// A menu opened from another menu for one hand: initialised by its parent and told which hand it belongs to.
+    /// </summary>
+    public abstract class SubMenuController : MenuController
+    {
+        private Hand assignedHand = Hand.RIGHT;
+
+        public Hand AssignedHand
+        {
+            get { return assignedHand; }
+            set
+            {
+                assignedHand = value;
+                OnHandAssigned(value);
+            }
+        }
+
+        public virtual void Init()
+        {
+        }
+
+        protected virtual void OnHandAssigned(Hand assignedHand)
+        {
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
+    }
+}
