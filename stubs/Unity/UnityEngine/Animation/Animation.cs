@@ -1,0 +1,99 @@
+// Stand-in for the legacy UnityEngine.Animation component (Unity engine): its clips as AnimationStates that play by
+// time (isPlaying is true until a non-looping clip's length has passed); nothing is animated.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animation : Behaviour, IEnumerable
+    {
+        private List<AnimationState> m_States = new List<AnimationState>();
+        private AnimationClip m_Clip;
+
+        public AnimationClip clip
+        {
+            get { return m_Clip; }
+            set
+            {
+                m_Clip = value;
+                if (value != null && this[value.name] == null) AddClip(value, value.name);
+            }
+        }
+
+        public bool playAutomatically { get; set; } = true;
+        public WrapMode wrapMode { get; set; } = WrapMode.Default;
+
+        public AnimationState this[string name]
+        {
+            get { return m_States.Find(s => s.name == name); }
+        }
+
+        public bool isPlaying { get { return m_States.Exists(s => s.playing); } }
+
+        public bool IsPlaying(string name)
+        {
+            AnimationState s = this[name];
+            return s != null && s.playing;
+        }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            RemoveClip(newName);
+            m_States = new List<AnimationState>(m_States) { new AnimationState(clip, newName) };
+        }
+
+        public void RemoveClip(string clipName) { m_States = m_States.FindAll(s => s.name != clipName); }
+
+        public void RemoveClip(AnimationClip clip) { m_States = m_States.FindAll(s => s.clip != clip); }
+
+        public int GetClipCount() { return m_States.Count; }
+
+        public AnimationClip GetClip(string name)
+        {
+            AnimationState s = this[name];
+            return s != null ? s.clip : null;
+        }
+
+        public bool Play() { return m_Clip != null && Play(m_Clip.name); }
+
+        public bool Play(PlayMode mode) { return Play(); }
+
+        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+
+        public bool Play(string animation, PlayMode mode)
+        {
+            AnimationState target = this[animation];
+            if (target == null) return false;
+            foreach (AnimationState s in m_States) if (s != target) s.Stop();
+            if (target.wrapMode == WrapMode.Default) target.wrapMode = wrapMode;
+            target.Start(target.speed < 0f ? target.length : 0f);
+            return true;
+        }
+
+        public void CrossFade(string animation) { Play(animation); }
+
+        public void CrossFade(string animation, float fadeLength) { Play(animation); }
+
+        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
+
+        public void Stop()
+        {
+            foreach (AnimationState s in m_States) s.Stop();
+        }
+
+        public void Stop(string name)
+        {
+            AnimationState s = this[name];
+            if (s != null) s.Stop();
+        }
+
+        public void Rewind()
+        {
+            foreach (AnimationState s in m_States) s.time = 0f;
+        }
+
+        public void Sample() { }
+
+        public IEnumerator GetEnumerator() { return new List<AnimationState>(m_States).GetEnumerator(); }
+    }
+}

@@ -1,0 +1,130 @@
+// Stand-in for UnityEngine.Material (Unity engine): a shader plus its property values, held in tables (no rendering).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        private Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        private Dictionary<string, int> m_Ints = new Dictionary<string, int>();
+        private Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+        private Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
+        private Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+        private Dictionary<string, Vector2> m_Scales = new Dictionary<string, Vector2>();
+        private Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
+        private Dictionary<string, string> m_Tags = new Dictionary<string, string>();
+        private HashSet<string> m_Keywords = new HashSet<string>();
+        private int m_RenderQueue = -1;
+
+        // Instance whose tables these are: a copy made by Instantiate shares them until it first writes.
+        private int m_TablesOwner;
+
+        public Material(Shader shader)
+        {
+            m_TablesOwner = GetInstanceID();
+            this.shader = shader;
+            name = shader != null ? shader.name : "";
+        }
+
+        public Material(Material source)
+        {
+            CopyPropertiesFromMaterial(source);
+            shader = source.shader;
+            name = source.name;
+        }
+
+        // A blank placeholder (for references a scene would have wired).
+        internal Material() : this(Shader.Find("Standard"))
+        {
+        }
+
+        private void Own()
+        {
+            if (m_TablesOwner == GetInstanceID()) return;
+            CopyPropertiesFromMaterial(this);
+        }
+
+        public Shader shader { get; set; }
+
+        public int renderQueue
+        {
+            get { return m_RenderQueue >= 0 ? m_RenderQueue : (shader != null ? shader.renderQueue : 2000); }
+            set { m_RenderQueue = value; }
+        }
+
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+        public string[] shaderKeywords { get { return new List<string>(m_Keywords).ToArray(); } set { m_Keywords = new HashSet<string>(value ?? new string[0]); } }
+
+        /// <summary>True for a property set on this material or the _Color/_MainTex every built-in shader has.</summary>
+        public bool HasProperty(string name)
+        {
+            return name == "_Color" || name == "_MainTex" || m_Floats.ContainsKey(name) || m_Ints.ContainsKey(name)
+                || m_Colors.ContainsKey(name) || m_Vectors.ContainsKey(name) || m_Textures.ContainsKey(name);
+        }
+
+        public bool HasProperty(int nameID) { return HasProperty(Shader.PropertyName(nameID)); }
+
+        public void SetFloat(string name, float value) { Own(); m_Floats[name] = value; }
+        public void SetFloat(int nameID, float value) { SetFloat(Shader.PropertyName(nameID), value); }
+        public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
+        public float GetFloat(int nameID) { return GetFloat(Shader.PropertyName(nameID)); }
+        public void SetInt(string name, int value) { Own(); m_Ints[name] = value; m_Floats[name] = value; }
+        public void SetInt(int nameID, int value) { SetInt(Shader.PropertyName(nameID), value); }
+        public int GetInt(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : (int)GetFloat(name); }
+        public void SetInteger(string name, int value) { SetInt(name, value); }
+        public int GetInteger(string name) { return GetInt(name); }
+        public void SetColor(string name, Color value) { Own(); m_Colors[name] = value; }
+        public void SetColor(int nameID, Color value) { SetColor(Shader.PropertyName(nameID), value); }
+        public Color GetColor(string name) { Color v; return m_Colors.TryGetValue(name, out v) ? v : Color.white; }
+        public Color GetColor(int nameID) { return GetColor(Shader.PropertyName(nameID)); }
+        public void SetVector(string name, Vector4 value) { Own(); m_Vectors[name] = value; }
+        public Vector4 GetVector(string name) { Vector4 v; return m_Vectors.TryGetValue(name, out v) ? v : Vector4.zero; }
+        public void SetTexture(string name, Texture value) { Own(); m_Textures[name] = value; }
+        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.PropertyName(nameID), value); }
+        public Texture GetTexture(string name) { Texture v; return m_Textures.TryGetValue(name, out v) ? v : null; }
+        public Texture GetTexture(int nameID) { return GetTexture(Shader.PropertyName(nameID)); }
+        public void SetTextureScale(string name, Vector2 value) { Own(); m_Scales[name] = value; }
+        public Vector2 GetTextureScale(string name) { Vector2 v; return m_Scales.TryGetValue(name, out v) ? v : Vector2.one; }
+        public void SetTextureOffset(string name, Vector2 value) { Own(); m_Offsets[name] = value; }
+        public Vector2 GetTextureOffset(string name) { Vector2 v; return m_Offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
+
+        public void EnableKeyword(string keyword) { Own(); m_Keywords.Add(keyword); }
+        public void DisableKeyword(string keyword) { Own(); m_Keywords.Remove(keyword); }
+        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
+
+        public void SetOverrideTag(string tag, string val) { Own(); m_Tags[tag] = val; }
+
+        public string GetTag(string tag, bool searchFallbacks, string defaultValue)
+        {
+            string v;
+            return m_Tags.TryGetValue(tag, out v) ? v : defaultValue;
+        }
+
+        public string GetTag(string tag, bool searchFallbacks) { return GetTag(tag, searchFallbacks, ""); }
+
+        public void CopyPropertiesFromMaterial(Material mat)
+        {
+            m_TablesOwner = GetInstanceID();
+            m_Floats = new Dictionary<string, float>(mat.m_Floats);
+            m_Ints = new Dictionary<string, int>(mat.m_Ints);
+            m_Colors = new Dictionary<string, Color>(mat.m_Colors);
+            m_Vectors = new Dictionary<string, Vector4>(mat.m_Vectors);
+            m_Textures = new Dictionary<string, Texture>(mat.m_Textures);
+            m_Scales = new Dictionary<string, Vector2>(mat.m_Scales);
+            m_Offsets = new Dictionary<string, Vector2>(mat.m_Offsets);
+            m_Tags = new Dictionary<string, string>(mat.m_Tags);
+            m_Keywords = new HashSet<string>(mat.m_Keywords);
+            m_RenderQueue = mat.m_RenderQueue;
+        }
+
+        public void Lerp(Material start, Material end, float t)
+        {
+            Own();
+            foreach (var kv in end.m_Floats) m_Floats[kv.Key] = Mathf.Lerp(start.GetFloat(kv.Key), kv.Value, t);
+            foreach (var kv in end.m_Colors) m_Colors[kv.Key] = Color.Lerp(start.GetColor(kv.Key), kv.Value, t);
+        }
+    }
+}

@@ -1,0 +1,69 @@
+// Stand-in for UnityEngine.Shader (Unity engine): a named shader (no compilation); Find gives one per name, and the
+// global keywords/properties are held in tables.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+        private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
+        private static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
+        private static readonly HashSet<string> s_GlobalKeywords = new HashSet<string>();
+
+        private Shader(string name)
+        {
+            this.name = name;
+        }
+
+        // A blank placeholder (for references a scene would have wired).
+        internal Shader() : this("Standard")
+        {
+        }
+
+        public int renderQueue { get; set; } = 2000;
+        public bool isSupported { get { return true; } }
+
+        /// <summary>The shader of that name (the stand-in has every shader a project names).</summary>
+        public static Shader Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            lock (s_Shaders)
+            {
+                Shader s;
+                if (!s_Shaders.TryGetValue(name, out s) || s == null)
+                {
+                    s = new Shader(name);
+                    s_Shaders[name] = s;
+                }
+                return s;
+            }
+        }
+
+        public static int PropertyToID(string name)
+        {
+            lock (s_PropertyIds)
+            {
+                int id;
+                if (!s_PropertyIds.TryGetValue(name, out id))
+                {
+                    id = s_PropertyIds.Count + 1;
+                    s_PropertyIds[name] = id;
+                }
+                return id;
+            }
+        }
+
+        internal static string PropertyName(int id)
+        {
+            lock (s_PropertyIds)
+            {
+                foreach (var kv in s_PropertyIds) if (kv.Value == id) return kv.Key;
+            }
+            return "#" + id;
+        }
+
+        public static void EnableKeyword(string keyword) { s_GlobalKeywords.Add(keyword); }
+        public static void DisableKeyword(string keyword) { s_GlobalKeywords.Remove(keyword); }
+        public static bool IsKeywordEnabled(string keyword) { return s_GlobalKeywords.Contains(keyword); }
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for UnityEngine.GUILayout (Unity engine): automatic-layout debug UI; see GUI (nothing is drawn, buttons
+// click only when pressed with GUI.PressButton).
+namespace UnityEngine
+{
+    public class GUILayout
+    {
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.TakeClick(text); }
+
+        public static void Label(string text, params GUILayoutOption[] options) { }
+
+        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.TakeClick(text) ? !value : value; }
+
+        public static void Space(float pixels) { }
+
+        public static void FlexibleSpace() { }
+
+        public static void BeginHorizontal(params GUILayoutOption[] options) { }
+
+        public static void EndHorizontal() { }
+
+        public static void BeginVertical(params GUILayoutOption[] options) { }
+
+        public static void EndVertical() { }
+
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+    }
+}

@@ -1,0 +1,149 @@
+// Stand-in for UnityEngine.Input (Unity engine): keys, mouse buttons, mouse position, axes and touches. There is no
+// device: a start or a test sets the state with SetKey/SetMouseButton/SetMousePosition/SetAxis/SetTouches (default:
+// nothing pressed). A press or release set between frames is "down"/"up" in the next frame only (or, set during a
+// frame, for the rest of that frame and the next).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        private sealed class ButtonState
+        {
+            public bool pressed;
+            public int changedFrame = int.MinValue;
+        }
+
+        private static readonly Dictionary<KeyCode, ButtonState> s_Keys = new Dictionary<KeyCode, ButtonState>();
+        private static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+        private static Touch[] s_Touches = new Touch[0];
+        private static Vector3 s_MousePosition;
+
+        // ---- setters for a start or a test ----
+
+        public static void SetKey(KeyCode key, bool pressed)
+        {
+            ButtonState s;
+            if (!s_Keys.TryGetValue(key, out s)) s_Keys[key] = s = new ButtonState();
+            if (s.pressed == pressed) return;
+            s.pressed = pressed;
+            s.changedFrame = Time.frameCount;
+        }
+
+        public static void SetMouseButton(int button, bool pressed) { SetKey(KeyCode.Mouse0 + button, pressed); }
+
+        public static void SetMousePosition(Vector3 position) { s_MousePosition = position; }
+
+        public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
+
+        public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
+
+        /// <summary>Releases every key and button, zeroes the axes and removes the touches.</summary>
+        public static void ResetInputAxes()
+        {
+            s_Keys.Clear();
+            s_Axes.Clear();
+            s_Touches = new Touch[0];
+        }
+
+        // ---- queries ----
+
+        private static bool JustChanged(ButtonState s)
+        {
+            int d = Time.frameCount - s.changedFrame;
+            return d == 0 || d == 1;
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            ButtonState s;
+            return s_Keys.TryGetValue(key, out s) && s.pressed;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            ButtonState s;
+            return s_Keys.TryGetValue(key, out s) && s.pressed && JustChanged(s);
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            ButtonState s;
+            return s_Keys.TryGetValue(key, out s) && !s.pressed && JustChanged(s);
+        }
+
+        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
+        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
+
+        private static KeyCode KeyFromName(string name)
+        {
+            KeyCode k;
+            if (name != null && name.Length == 1 && char.IsLetterOrDigit(name[0]))
+            {
+                return char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : (KeyCode)char.ToLowerInvariant(name[0]);
+            }
+            string n = (name ?? "").Replace(" ", "");
+            if (n == "enter") return KeyCode.Return;
+            if (System.Enum.TryParse(n, true, out k)) return k;
+            if (System.Enum.TryParse(n + "Arrow", true, out k)) return k;
+            throw new System.ArgumentException("Input Key named: " + name + " is unknown");
+        }
+
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+
+        public static Vector3 mousePosition { get { return s_MousePosition; } }
+
+        public static Vector2 mouseScrollDelta { get { return new Vector2(0f, GetAxis("Mouse ScrollWheel")); } }
+
+        public static bool mousePresent { get { return true; } }
+
+        public static float GetAxis(string axisName)
+        {
+            float v;
+            return s_Axes.TryGetValue(axisName, out v) ? v : 0f;
+        }
+
+        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+
+        public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
+
+        public static bool anyKey
+        {
+            get
+            {
+                foreach (ButtonState s in s_Keys.Values) if (s.pressed) return true;
+                return false;
+            }
+        }
+
+        public static bool anyKeyDown
+        {
+            get
+            {
+                foreach (ButtonState s in s_Keys.Values) if (s.pressed && JustChanged(s)) return true;
+                return false;
+            }
+        }
+
+        public static string inputString { get { return ""; } }
+
+        public static int touchCount { get { return s_Touches.Length; } }
+
+        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
+
+        public static bool touchSupported { get { return false; } }
+
+        public static bool multiTouchEnabled { get; set; } = true;
+
+        public static Touch GetTouch(int index)
+        {
+            if (index < 0 || index >= s_Touches.Length) throw new System.ArgumentException("Index out of bounds.");
+            return s_Touches[index];
+        }
+
+        public static Vector3 acceleration { get { return Vector3.zero; } }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.SpriteRenderer (Unity engine): holds the sprite and its tint (nothing is drawn).
+namespace UnityEngine
+{
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
+
+        internal override Bounds LocalBounds() { return sprite != null ? sprite.bounds : new Bounds(); }
+    }
+}
