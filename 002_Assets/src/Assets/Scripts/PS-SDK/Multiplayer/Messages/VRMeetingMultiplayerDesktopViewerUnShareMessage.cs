@@ -1,0 +1,13 @@
+namespace VRMeeting.Multiplayer
+{
+    /// <summary>
+    /// Room message: desktop viewer unshared.
+    /// </summary>
+    [System.Serializable]
+    public class VRMeetingMultiplayerDesktopViewerUnShareMessage : VRMeetingMultiplayerBaseMessage
+    {
+        public VRMeetingMultiplayerDesktopViewerUnShareMessage(string senderPlayerId, int serialNum) : base(senderPlayerId, serialNum)
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace VRMeeting.Multiplayer
+{
+    /// <summary>
+    /// Room message: private talk invitation.
+    /// </summary>
+    [System.Serializable]
+    public class VRMeetingPrivateTalkInviteMessage : VRMeetingMultiplayerBaseMessage
+    {
+        public VRMeetingPrivateTalkInviteMessage(string senderPlayerId, int serialNum) : base(senderPlayerId, serialNum)
+        {
+        }
+    }
+}
