@@ -40,11 +40,8 @@ namespace CommonComponent
 
         protected virtual void Awake()
         {
+            // the voice chat plugin sits beside the manager
             voiceChat = GetComponent<IVoiceChat>();
-            if (voiceChat == null)
-            {
-                voiceChat = gameObject.AddComponent<PhotonVoiceChat>();
-            }
 
             voiceChat.StartListeningToLocalPlayerJoinedSessionEvent(OnLocalPlayerJoinedSession);
             voiceChat.StartListeningToLocalPlayerDisconnectedEvent(OnLocalPlayerDisconnected);

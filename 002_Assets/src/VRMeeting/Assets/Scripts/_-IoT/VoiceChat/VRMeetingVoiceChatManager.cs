@@ -26,6 +26,7 @@ namespace VRMeeting
                 {
                     GameObject managerObj = new GameObject("VRMeetingVoiceChatManager");
                     DontDestroyOnLoad(managerObj);
+                    // managerObj.AddComponent<PhotonVoiceChat>();   (back in when PhotonVoiceChat compiles: needs PhotonView, NetworkManager)
                     vrMeetingVoiceChatManager = managerObj.AddComponent<VRMeetingVoiceChatManager>();
                 }
                 return vrMeetingVoiceChatManager;

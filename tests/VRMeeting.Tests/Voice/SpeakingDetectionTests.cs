@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.VoiceChat;
+using Xunit;
+
+namespace VRMeeting.Tests.Voice
+{
+    public class SpeakingDetectionTests
+    {
+        // speech_then_silence.wav (16 kHz): 2 s of background noise, speech from 2.0 s to about 4.6 s, then noise to 8.2 s
+        private const float SpeechStart = 2.0f;
+        private const float SpeechEnd = 4.7f;
+
+        [Fact]
+        public void LocalSpeechOnTheMicrophoneIsDetectedWhereItIsAndNotInTheSilence()
+        {
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
+            UnityHost.Reset();
+            UnityHost.RealTime = true;
+            var started = new List<float>();
+            var stopped = new List<float>();
+            float startTime = 0f;
+            Callback<VoiceChatLocalPlayerStartedSpeakingEvent> onStarted = e => started.Add(Time.realtimeSinceStartup - startTime);
+            Callback<VoiceChatLocalPlayerStoppedSpeakingEvent> onStopped = e => stopped.Add(Time.realtimeSinceStartup - startTime);
+            EventBus.StartListeningEvent(onStarted);
+            EventBus.StartListeningEvent(onStopped);
+            try
+            {
+                // what VRMeetingRoomConnectionState does on entering the room
+                startTime = Time.realtimeSinceStartup;
+                VRMeetingVoiceChatManager.instance.StartDetectLocalPlayerSpeak();
+                UnityHost.RunUntil(() => Time.realtimeSinceStartup - startTime > 8.0f, 5000);
+                VRMeetingVoiceChatManager.instance.StopDetectLocalPlayerSpeak();
+            }
+            finally
+            {
+                EventBus.StopListeningEvent(onStarted);
+                EventBus.StopListeningEvent(onStopped);
+                UnityHost.RealTime = false;
+                UnityHost.Reset();
+            }
+
+            // one speaking stretch: it starts inside the speech, and ends after the speech (the detector looks ~1 s ahead)
+            Assert.Single(started);
+            Assert.InRange(started[0], SpeechStart, SpeechEnd);
+            Assert.Single(stopped);
+            Assert.InRange(stopped[0], SpeechEnd, SpeechEnd + 2.0f);
+        }
+
+        private static string Here([CallerFilePath] string path = "")
+        {
+            return Path.GetDirectoryName(path);
+        }
+    }
+}
