@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Caching (Unity engine): the asset bundle cache, as a table of bundle name -> cached
-// versions (filled by UnityWebRequestAssetBundle downloads that name a version), kept in memory.
+// versions and their bytes (filled by UnityWebRequestAssetBundle downloads that name a version), kept in memory.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,18 +7,34 @@ namespace UnityEngine
     public static class Caching
     {
         private static readonly Dictionary<string, List<Hash128>> s_Versions = new Dictionary<string, List<Hash128>>();
+        private static readonly Dictionary<string, byte[]> s_Bytes = new Dictionary<string, byte[]>();
 
         public static bool ready { get { return true; } }
         public static bool compressionEnabled { get; set; } = true;
 
-        internal static void Add(string bundleName, Hash128 hash)
+        internal static void Add(string url, Hash128 hash, byte[] bytes)
         {
+            string bundleName = BundleName(url);
             lock (s_Versions)
             {
                 List<Hash128> list;
                 if (!s_Versions.TryGetValue(bundleName, out list)) s_Versions[bundleName] = list = new List<Hash128>();
                 if (!list.Contains(hash)) list.Add(hash);
+                s_Bytes[bundleName + "/" + hash] = bytes;
             }
+        }
+
+        /// <summary>The cached bytes of a bundle version, or null.</summary>
+        internal static byte[] Get(string url, Hash128 hash)
+        {
+            string bundleName = BundleName(url);
+            lock (s_Versions)
+            {
+                List<Hash128> list;
+                byte[] bytes;
+                if (s_Versions.TryGetValue(bundleName, out list) && list.Contains(hash) && s_Bytes.TryGetValue(bundleName + "/" + hash, out bytes)) return bytes;
+            }
+            return null;
         }
 
         /// <summary>The bundle name of a URL, path or name (its last part, without a query or extension).</summary>
@@ -79,7 +95,11 @@ namespace UnityEngine
 
         public static bool ClearCache()
         {
-            lock (s_Versions) s_Versions.Clear();
+            lock (s_Versions)
+            {
+                s_Versions.Clear();
+                s_Bytes.Clear();
+            }
             return true;
         }
     }

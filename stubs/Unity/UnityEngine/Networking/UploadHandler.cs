@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.Networking.UploadHandler (Unity engine): the request body and its content type.
+using System;
+
+namespace UnityEngine.Networking
+{
+    public class UploadHandler : IDisposable
+    {
+        internal byte[] m_Data;
+
+        public byte[] data { get { return m_Data; } }
+
+        public string contentType { get; set; }
+
+        public float progress { get; internal set; }
+
+        public virtual void Dispose() { }
+    }
+}

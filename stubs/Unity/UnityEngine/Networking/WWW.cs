@@ -1,0 +1,126 @@
+// Stand-in for UnityEngine.WWW (Unity engine, the old web API): a GET, or a POST when data or a form is given,
+// sent at construction through the stand-in UnityWebRequest. isDone turns true when the response has arrived;
+// error is null on success, "<code> <reason>" for an HTTP error, or the connection error.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine.Networking;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        private readonly UnityWebRequest m_Request;
+        private Texture2D m_Texture;
+
+        public WWW(string url)
+        {
+            m_Request = UnityWebRequest.Get(url);
+            m_Request.SendWebRequest();
+        }
+
+        public WWW(string url, WWWForm form)
+        {
+            m_Request = form == null ? UnityWebRequest.Get(url) : UnityWebRequest.Post(url, form);
+            m_Request.SendWebRequest();
+        }
+
+        public WWW(string url, byte[] postData) : this(url, postData, null)
+        {
+        }
+
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            m_Request = postData == null
+                ? new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET, new DownloadHandlerBuffer(), null)
+                : new UnityWebRequest(url, UnityWebRequest.kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(postData));
+            if (postData != null) m_Request.uploadHandler.contentType = "application/x-www-form-urlencoded";
+            if (headers != null)
+            {
+                foreach (var h in headers) m_Request.SetRequestHeader(h.Key, h.Value);
+            }
+            m_Request.SendWebRequest();
+        }
+
+        public override bool keepWaiting { get { return !isDone; } }
+
+        public string url { get { return m_Request.url; } }
+        public bool isDone { get { return m_Request.isDone; } }
+        public float progress { get { return m_Request.isDone ? 1f : Math.Max(0f, m_Request.downloadProgress); } }
+        public float uploadProgress { get { return m_Request.uploadProgress; } }
+        public int bytesDownloaded { get { return (int)m_Request.downloadedBytes; } }
+
+        public string error
+        {
+            get
+            {
+                if (!m_Request.isDone) return null;
+                if (m_Request.isNetworkError) return m_Request.error;
+                long code = m_Request.responseCode;
+                if (code >= 400)
+                {
+                    string reason = m_Request.error ?? "";
+                    string prefix = "HTTP/1.1 ";
+                    return reason.StartsWith(prefix) ? reason.Substring(prefix.Length) : code.ToString();
+                }
+                return null;
+            }
+        }
+
+        public byte[] bytes
+        {
+            get
+            {
+                if (!m_Request.isDone) return new byte[0];
+                return m_Request.downloadHandler.data ?? new byte[0];
+            }
+        }
+
+        public string text
+        {
+            get
+            {
+                if (!m_Request.isDone) return "";
+                return Encoding.UTF8.GetString(bytes);
+            }
+        }
+
+        public Dictionary<string, string> responseHeaders
+        {
+            get
+            {
+                var headers = m_Request.GetResponseHeaders() ?? new Dictionary<string, string>();
+                if (m_Request.isDone && m_Request.responseCode > 0) headers["STATUS"] = "HTTP/1.1 " + m_Request.responseCode;
+                return headers;
+            }
+        }
+
+        public Texture2D texture
+        {
+            get
+            {
+                if (m_Texture == null)
+                {
+                    m_Texture = new Texture2D(2, 2);
+                    if (isDone) m_Texture.LoadImage(bytes);
+                }
+                return m_Texture;
+            }
+        }
+
+        public Texture2D textureNonReadable { get { return texture; } }
+
+        public void LoadImageIntoTexture(Texture2D tex)
+        {
+            if (tex != null && isDone) tex.LoadImage(bytes);
+        }
+
+        public AssetBundle assetBundle { get { return isDone ? AssetBundle.FromBytes(Caching.BundleName(url), bytes) : null; } }
+
+        public static string EscapeURL(string s) { return UnityWebRequest.EscapeURL(s); }
+
+        public static string UnEscapeURL(string s) { return UnityWebRequest.UnEscapeURL(s); }
+
+        public void Dispose() { m_Request.Dispose(); }
+    }
+}
