@@ -1,0 +1,9 @@
+namespace VRPrototype.VoiceRecognition.Definitions
+{
+    public enum SpeechToTextHandlerStopReason
+    {
+        Stopped,
+        MicrophoneUnavailable,
+        ServiceError,
+    }
+}

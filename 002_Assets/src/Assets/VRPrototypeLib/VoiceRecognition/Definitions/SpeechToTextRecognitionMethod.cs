@@ -1,0 +1,10 @@
+namespace VRPrototype.VoiceRecognition.Definitions
+{
+    public enum SpeechToTextRecognitionMethod
+    {
+        IBMWatsonStreaming,
+        UnityWindowsStreaming,
+        GoogleNonStreaming,
+        IBMWatsonNonStreaming,
+    }
+}
