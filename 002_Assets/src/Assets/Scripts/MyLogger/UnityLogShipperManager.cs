@@ -12,12 +12,12 @@ namespace CommonComponent.LogManager
     /// <summary>
     /// Uploads logs from inside the app, the way LogShipper.exe does from its command line: each log file or folder is
     /// zipped and all zips are posted with the app name, room id, platform and destination path to the log server.
-    /// The server is the setting VRMEETING_LOG_SERVER_URL (the local machine when unset).
+    /// The server is the setting VRMEETING_LOG_SERVER_URL (LogShipper.exe's server when unset).
     /// </summary>
     public static class UnityLogShipperManager
     {
         private const string protocolVersion = "2";
-        private const string defaultServerUrl = "http://127.0.0.1:8554/";
+        private const string defaultServerUrl = "https://logs.example:554/";
 
         public static async Task<LogManager.UploadLogErrorCode> StartUploadLogsTask(string appName, string roomId, string platform, string destPath, string[] localLogPaths, CancellationToken token, int ticketNumber)
         {

@@ -1,0 +1,11 @@
+namespace VRMeeting.Telemetry
+{
+    /// <summary>
+    /// Where content is shared to, reported with sharing telemetry.
+    /// </summary>
+    public enum TelemetrySharingTarget
+    {
+        BigScreen,
+        PublicPanel,
+    }
+}
