@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.Annotation
+{
+    /// <summary>
+    /// A team note (annotation) was published.
+    /// </summary>
+    public class AnnotationTelemetryPublishEvent
+    {
+    }
+}
