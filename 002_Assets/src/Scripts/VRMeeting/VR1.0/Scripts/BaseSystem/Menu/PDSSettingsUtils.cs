@@ -337,32 +337,32 @@ namespace VRMeeting
         #region Tutorials
         public static bool GetSurvivalGuideTutorialPassed()
         {
-            return CurrentSetting.survivalGuideTutorialPassed;
+            return VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialPassed;
         }
 
         public static void SaveSurvivalGuideTutorialPassed(bool value, bool saveToServer)
         {
-            CurrentSetting.survivalGuideTutorialPassed = value;
+            VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialPassed = value;
             Saved(saveToServer);
         }
 
         public static bool GetSurvivalGuideTutorialForPersonalSpacePassed()
         {
-            return CurrentSetting.survivalGuideTutorialForPersonalSpacePassed;
+            return VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialForPersonalSpacePassed;
         }
 
         public static void SaveSurvivalGuideTutorialForPersonalSpacePassed(bool value, bool saveToServer)
         {
-            CurrentSetting.survivalGuideTutorialForPersonalSpacePassed = value;
+            VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialForPersonalSpacePassed = value;
             Saved(saveToServer);
         }
 
         /// <summary>
-        /// Shows the first-time tutorial cards again: their progress is cleared.
+        /// Shows the first-time tutorial cards of the meeting again: their progress is cleared.
         /// </summary>
         public static void ResetFirstTimeTutorialCard(bool saveToServer)
         {
-            VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.ResetTutorialCards();
+            VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone = false;
             Saved(saveToServer);
         }
         #endregion
