@@ -4,7 +4,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
-using VRMeeting.Cell.Attribute;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Multiplayer;

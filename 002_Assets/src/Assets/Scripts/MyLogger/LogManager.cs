@@ -12,7 +12,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
-using VRMeeting.Events.CoreRoom;
 using VRMeeting.Events.Log;
 using Debug = UnityEngine.Debug;
 using Path = System.IO.Path;
