@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using CommonComponent;
+using CommonComponent.MicrophoneRecording;
 using UnityEngine;
 using VRMeeting.Events.VoiceChat;
 using Xunit;
 
 namespace VRMeeting.Tests.Voice
 {
+    [Collection("UnityHost")]
     public class SpeakingDetectionTests
     {
         // speech_then_silence.wav (16 kHz): 2 s of background noise, speech from 2.0 s to about 4.6 s, then noise to 8.2 s
@@ -19,6 +21,7 @@ namespace VRMeeting.Tests.Voice
         public void LocalSpeechOnTheMicrophoneIsDetectedWhereItIsAndNotInTheSilence()
         {
             Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
+            MicrophoneRecordingManager.StopRecording();
             UnityHost.Reset();
             UnityHost.RealTime = true;
             var started = new List<float>();
@@ -40,6 +43,7 @@ namespace VRMeeting.Tests.Voice
             {
                 EventBus.StopListeningEvent(onStarted);
                 EventBus.StopListeningEvent(onStopped);
+                MicrophoneRecordingManager.StopRecording();
                 UnityHost.RealTime = false;
                 UnityHost.Reset();
             }

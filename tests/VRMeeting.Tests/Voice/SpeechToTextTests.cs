@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using CommonComponent;
+using CommonComponent.MicrophoneRecording;
+using UnityEngine;
+using VRMeeting.Events.SpeechToText;
+using VRMeeting.SpeechToText;
+using VRPrototype.VoiceRecognition.Definitions;
+using Xunit;
+
+namespace VRMeeting.Tests.Voice
+{
+    [Collection("UnityHost")]
+    public class SpeechToTextTests
+    {
+        [Fact]
+        public void DictatedUtteranceReachesTheListenerAsFinalText()
+        {
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
+            Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "hello everyone welcome to the meeting");
+            MicrophoneRecordingManager.StopRecording();
+            UnityHost.Reset();
+            UnityHost.RealTime = true;
+            var results = new List<SpeechToTextRecognizeResult>();
+            var notifications = new List<SpeechToTextHandlerProcessingStatus>();
+            try
+            {
+                // the online room state instantiates the device; the keyboard's dictation button raises the event
+                new GameObject("LocalSpeechToTextDevice").AddComponent<LocalSpeechToTextDevice>();
+                EventBus.TriggerEvent(new LocalStartSpeechToTextEventEx(results.Add, r => notifications.Add(r.reason), LanguageCode.en_US));
+                float startTime = Time.realtimeSinceStartup;
+                UnityHost.RunUntil(() => results.Count > 0 || Time.realtimeSinceStartup - startTime > 8.0f, 5000);
+                EventBus.TriggerEvent(new LocalStopSpeechToTextEvent());
+            }
+            finally
+            {
+                MicrophoneRecordingManager.StopRecording();
+                UnityHost.RealTime = false;
+                UnityHost.Reset();
+                Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", null);
+            }
+
+            Assert.Equal(SpeechToTextHandlerProcessingStatus.VoiceDetected, notifications[0]);
+            SpeechToTextRecognizeResult result = Assert.Single(results);
+            Assert.True(result.final);
+            Assert.Equal("hello everyone welcome to the meeting", result.alternatives[0].text);
+        }
+
+        private static string Here([CallerFilePath] string path = "")
+        {
+            return Path.GetDirectoryName(path);
+        }
+    }
+}
