@@ -14,7 +14,7 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; }
 
-        public string path => name == null ? null : "Assets/Scenes/" + name + ".unity";
+        public string path => name == null ? null : SceneManager.PathOf(name);
 
         public int buildIndex { get; }
 

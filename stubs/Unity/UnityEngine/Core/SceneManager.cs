@@ -36,6 +36,19 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCountInBuildSettings => BuildScenes.Count;
 
+        private static readonly Dictionary<string, string> paths = new Dictionary<string, string>();
+
+        /// <summary>A scene is named by its file name; a path ("Assets/Scenes/X.unity") is kept as its path.</summary>
+        private static string Normalize(string nameOrPath)
+        {
+            if (nameOrPath == null || (!nameOrPath.Contains("/") && !nameOrPath.EndsWith(".unity"))) return nameOrPath;
+            string name = System.IO.Path.GetFileNameWithoutExtension(nameOrPath);
+            paths[name] = nameOrPath;
+            return name;
+        }
+
+        internal static string PathOf(string name) => name != null && paths.TryGetValue(name, out string p) ? p : "Assets/Scenes/" + name + ".unity";
+
         private static Scene Make(string name)
         {
             if (name == null) return default;
@@ -62,7 +75,11 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneAt(int index) => Make(loadedScenes[index]);
 
-        public static Scene GetSceneByName(string name) => name == DontDestroyOnLoadSceneName || loadedScenes.Contains(name) ? Make(name) : default;
+        public static Scene GetSceneByName(string name)
+        {
+            name = Normalize(name);
+            return name == DontDestroyOnLoadSceneName || loadedScenes.Contains(name) ? Make(name) : default;
+        }
 
         public static Scene GetSceneByBuildIndex(int buildIndex) => GetSceneByName(NameOf(buildIndex));
 
@@ -94,6 +111,7 @@ namespace UnityEngine.SceneManagement
 
         private static void Finish(string sceneName, LoadSceneMode mode)
         {
+            sceneName = Normalize(sceneName);
             if (mode == LoadSceneMode.Single)
             {
                 foreach (string old in loadedScenes.ToList())
@@ -118,6 +136,7 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
+            sceneName = Normalize(sceneName);
             var op = new AsyncOperation();
             if (!loadedScenes.Contains(sceneName))
             {
