@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.AppEvents;
 
 namespace VRMeeting.States.AppStates
 {

@@ -24,6 +24,9 @@ namespace CommonComponent
         public static readonly string LeftControllerManagerObjectName = "LeftControllerManager";
         public static readonly string RightControllerManagerObjectName = "RightControllerManager";
 
+        /// <summary>The environment variable naming the headset attached to a PC (a VRHeadSetDevice name).</summary>
+        private const string HeadsetVariable = "VRMEETING_HEADSET";
+
         private static VRSystem _instance;
 
         public static VRSystem instance
@@ -165,10 +168,11 @@ namespace CommonComponent
                     inputManager = gameObject.AddComponent<MacOSInputManager>();
                     break;
                 default:
-                    // A desktop without a headset: the PC camera rig, driven by mouse and keyboard like the macOS desktop.
+                    // A PC: the PC camera rig, driven by mouse and keyboard like the macOS desktop; the headset the
+                    // device layer reports (VRMEETING_HEADSET), or none (a plain PC screen).
                     cameraRigBuilder = gameObject.AddComponent<PCCameraRigBuilder>();
                     hmdManager = gameObject.AddComponent<MacOSHmdManager>();
-                    hmdManager.headsetDevice = VRHeadSetDevice.PurePc;
+                    hmdManager.headsetDevice = AttachedHeadset();
                     leftControllerManager = leftObj.AddComponent<MacOSControllerManager>();
                     rightControllerManager = rightObj.AddComponent<MacOSControllerManager>();
                     inputManager = gameObject.AddComponent<MacOSInputManager>();
@@ -178,6 +182,17 @@ namespace CommonComponent
             inputManager.Init(leftControllerManager, rightControllerManager);
             isNonVRMode = NoneVRPlayerUtils.IsNoneVRDevice(CurrentHeadSetDevice);
             Debug.LogFormat("[VRSystem] Platform: {0}, headset: {1}, non-VR mode: {2}", currentPlatform, CurrentHeadSetDevice, isNonVRMode);
+        }
+
+        private static VRHeadSetDevice AttachedHeadset()
+        {
+            VRHeadSetDevice headset;
+            string attached = System.Environment.GetEnvironmentVariable(HeadsetVariable);
+            if (!string.IsNullOrEmpty(attached) && System.Enum.TryParse(attached, true, out headset))
+            {
+                return headset;
+            }
+            return VRHeadSetDevice.PurePc;
         }
 
         private void BuildCameraRig()

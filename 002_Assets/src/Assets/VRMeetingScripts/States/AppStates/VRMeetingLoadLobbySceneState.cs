@@ -1,7 +1,7 @@
 using UnityEngine;
 using CommonComponent;
 using LanneVo;
-using VRArtAPI;
+//using VRArtAPI;
 
 namespace VRMeeting.States.AppStates
 {

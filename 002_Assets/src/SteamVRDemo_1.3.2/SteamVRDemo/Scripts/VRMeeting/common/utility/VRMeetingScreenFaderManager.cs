@@ -1,10 +1,10 @@
 using CommonComponent;
-using CommonComponent.Recording;
+//using CommonComponent.Recording;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using VRMeeting.Lobby.UI;
+//using VRMeeting.Lobby.UI;
 
 namespace VRMeeting
 {
