@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Canvas (Unity engine): a UI root's settings (render mode, sorting, camera); nothing is drawn.
 namespace UnityEngine
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.EventSystems.IPointerDownHandler (Unity UI): receives OnPointerDown events.
+namespace UnityEngine.EventSystems
+{
+    public interface IPointerDownHandler : IEventSystemHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.EventSystems.IPointerEnterHandler (Unity UI): receives OnPointerEnter events.
+namespace UnityEngine.EventSystems
+{
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour (Unity UI): base of the UI components.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+
+        public bool IsDestroyed() { return this == null; }
+    }
+}

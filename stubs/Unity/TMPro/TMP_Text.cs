@@ -1,0 +1,194 @@
+// Stand-in for TMPro.TMP_Text (TextMesh Pro): a text's values (text, color, size, style, alignment). There is no
+// font rasterizer: sizes (preferred/rendered values, bounds) are estimated from the text as characters x font size
+// (0.5 em wide, 1.2 em a line), wrapping at the rectangle's width when word wrapping is on.
+using System;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        protected string m_text = "";
+        private Mesh m_Mesh;
+
+        public virtual string text
+        {
+            get { return m_text; }
+            set { m_text = value ?? ""; }
+        }
+
+        public TMP_FontAsset font { get; set; }
+        public Material fontSharedMaterial { get; set; }
+        public Material fontMaterial { get { return fontSharedMaterial; } set { fontSharedMaterial = value; } }
+        public float fontSize { get; set; } = 36f;
+        public float fontSizeMin { get; set; } = 18f;
+        public float fontSizeMax { get; set; } = 72f;
+        public bool enableAutoSizing { get; set; }
+        public FontStyles fontStyle { get; set; } = FontStyles.Normal;
+        public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
+        public bool enableWordWrapping { get; set; } = true;
+        public TextOverflowModes overflowMode { get; set; } = TextOverflowModes.Overflow;
+        public bool richText { get; set; } = true;
+        public bool isRightToLeftText { get; set; }
+        public float characterSpacing { get; set; }
+        public float wordSpacing { get; set; }
+        public float lineSpacing { get; set; }
+        public float paragraphSpacing { get; set; }
+        public int maxVisibleCharacters { get; set; } = 99999;
+        public int maxVisibleLines { get; set; } = 99999;
+        public Vector4 margin { get; set; }
+        public Color32 faceColor { get; set; } = new Color32(255, 255, 255, 255);
+        public Color32 outlineColor { get; set; } = new Color32(0, 0, 0, 255);
+        public float outlineWidth { get; set; }
+        public bool autoSizeTextContainer { get; set; }
+        public bool havePropertiesChanged { get; set; }
+        public bool isTextOverflowing { get { return false; } }
+
+        public float alpha
+        {
+            get { return color.a; }
+            set
+            {
+                Color c = color;
+                c.a = value;
+                color = c;
+            }
+        }
+
+        public Mesh mesh
+        {
+            get
+            {
+                if (m_Mesh == null) m_Mesh = new Mesh();
+                return m_Mesh;
+            }
+        }
+
+        public virtual void SetText(string sourceText) { text = sourceText; }
+
+        public void SetText(string sourceText, bool syncTextInputBox) { text = sourceText; }
+
+        /// <summary>Formats numbers into the text as TMP does ({0}, {1:2} = two decimals, ...).</summary>
+        public void SetText(string sourceText, float arg0) { text = Format(sourceText, arg0); }
+        public void SetText(string sourceText, float arg0, float arg1) { text = Format(sourceText, arg0, arg1); }
+        public void SetText(string sourceText, float arg0, float arg1, float arg2) { text = Format(sourceText, arg0, arg1, arg2); }
+
+        public void SetText(StringBuilder sourceText) { text = sourceText != null ? sourceText.ToString() : ""; }
+
+        private static string Format(string format, params float[] args)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < format.Length; i++)
+            {
+                int close = format[i] == '{' ? format.IndexOf('}', i) : -1;
+                if (close < 0)
+                {
+                    sb.Append(format[i]);
+                    continue;
+                }
+                string spec = format.Substring(i + 1, close - i - 1);
+                string[] parts = spec.Split(':');
+                int index, decimals = 0;
+                if (!int.TryParse(parts[0], out index) || index < 0 || index >= args.Length)
+                {
+                    sb.Append(format[i]);
+                    continue;
+                }
+                if (parts.Length > 1) int.TryParse(parts[1], out decimals);
+                sb.Append(args[index].ToString("F" + decimals, System.Globalization.CultureInfo.InvariantCulture));
+                i = close;
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>The text without rich-text tags.</summary>
+        public string GetParsedText()
+        {
+            if (!richText) return m_text;
+            var sb = new StringBuilder();
+            bool inTag = false;
+            foreach (char c in m_text)
+            {
+                if (c == '<') inTag = true;
+                else if (c == '>' && inTag) inTag = false;
+                else if (!inTag) sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
+        private float Em { get { return enableAutoSizing ? fontSizeMax : fontSize; } }
+
+        /// <summary>Estimated size of the given text, wrapped at maxWidth (no wrapping when maxWidth &lt;= 0).</summary>
+        private Vector2 Measure(string s, float maxWidth)
+        {
+            float charWidth = Em * 0.5f + characterSpacing * Em / 100f;
+            float lineHeight = Em * 1.2f + lineSpacing * Em / 100f;
+            if (string.IsNullOrEmpty(s)) return Vector2.zero;
+            float width = 0f;
+            int lines = 0;
+            foreach (string line in s.Split('\n'))
+            {
+                float w = line.Length * charWidth;
+                if (maxWidth > 0f && w > maxWidth)
+                {
+                    lines += Mathf.CeilToInt(w / maxWidth);
+                    width = Mathf.Max(width, maxWidth);
+                }
+                else
+                {
+                    lines++;
+                    width = Mathf.Max(width, w);
+                }
+            }
+            return new Vector2(width + margin.x + margin.z, lines * lineHeight + margin.y + margin.w);
+        }
+
+        private float WrapWidth
+        {
+            get
+            {
+                RectTransform rt = rectTransform;
+                return enableWordWrapping && rt != null ? rt.rect.width - margin.x - margin.z : 0f;
+            }
+        }
+
+        public float preferredWidth { get { return Measure(GetParsedText(), 0f).x; } }
+        public float preferredHeight { get { return Measure(GetParsedText(), WrapWidth).y; } }
+        public float minWidth { get { return 0f; } }
+        public float minHeight { get { return 0f; } }
+        public float flexibleWidth { get { return -1f; } }
+        public float flexibleHeight { get { return -1f; } }
+        public float renderedWidth { get { return GetRenderedValues().x; } }
+        public float renderedHeight { get { return GetRenderedValues().y; } }
+
+        public Vector2 GetPreferredValues() { return Measure(GetParsedText(), 0f); }
+        public Vector2 GetPreferredValues(string text) { return Measure(text, 0f); }
+        public Vector2 GetPreferredValues(float width, float height) { return Measure(GetParsedText(), width); }
+        public Vector2 GetPreferredValues(string text, float width, float height) { return Measure(text, width); }
+
+        public Vector2 GetRenderedValues() { return Measure(GetParsedText(), WrapWidth); }
+        public Vector2 GetRenderedValues(bool onlyVisibleCharacters) { return GetRenderedValues(); }
+
+        public Bounds bounds
+        {
+            get
+            {
+                Vector2 size = GetRenderedValues();
+                return new Bounds(Vector3.zero, new Vector3(size.x, size.y, 0f));
+            }
+        }
+
+        public Bounds textBounds { get { return bounds; } }
+
+        public virtual void ForceMeshUpdate() { ForceMeshUpdate(false, false); }
+        public virtual void ForceMeshUpdate(bool ignoreActiveState) { ForceMeshUpdate(ignoreActiveState, false); }
+        public virtual void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing) { havePropertiesChanged = false; }
+
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
+
+        public virtual void UpdateMeshPadding() { }
+    }
+}

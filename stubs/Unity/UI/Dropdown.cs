@@ -1,0 +1,122 @@
+// Stand-in for UnityEngine.UI.Dropdown (Unity UI): a list of options and the chosen index; setting value (clamped to
+// the options) shows the option in the caption and raises onValueChanged when it changes, SetValueWithoutNotify does
+// not. Show/Hide only open/close the list (nothing is drawn).
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+            public OptionData(Sprite image) { this.image = image; }
+            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+
+            public string text { get; set; }
+            public Sprite image { get; set; }
+        }
+
+        [Serializable]
+        public class OptionDataList
+        {
+            public List<OptionData> options { get; set; } = new List<OptionData>();
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
+        private OptionDataList m_Options = new OptionDataList();
+        private int m_Value;
+        private bool m_Expanded;
+
+        public RectTransform template { get; set; }
+        public Text captionText { get; set; }
+        public Image captionImage { get; set; }
+        public Text itemText { get; set; }
+        public Image itemImage { get; set; }
+        public float alphaFadeSpeed { get; set; } = 0.15f;
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+
+        public List<OptionData> options
+        {
+            get { return m_Options.options; }
+            set { m_Options.options = value; RefreshShownValue(); }
+        }
+
+        public int value
+        {
+            get { return m_Value; }
+            set { Set(value, true); }
+        }
+
+        public bool IsExpanded { get { return m_Expanded; } }
+
+        public void SetValueWithoutNotify(int input) { Set(input, false); }
+
+        private void Set(int input, bool sendCallback)
+        {
+            if (Application.isPlaying && (input == m_Value || options.Count == 0)) return;
+            m_Value = Mathf.Clamp(input, 0, options.Count - 1);
+            RefreshShownValue();
+            if (sendCallback) onValueChanged.Invoke(m_Value);
+        }
+
+        public void RefreshShownValue()
+        {
+            OptionData data = options.Count > 0 && m_Value >= 0 && m_Value < options.Count ? options[m_Value] : new OptionData();
+            if (captionText != null) captionText.text = data.text ?? "";
+            if (captionImage != null)
+            {
+                captionImage.sprite = data.image;
+                captionImage.enabled = data.image != null;
+            }
+        }
+
+        public void AddOptions(List<OptionData> options)
+        {
+            this.options.AddRange(options);
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<string> options)
+        {
+            foreach (string s in options) this.options.Add(new OptionData(s));
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<Sprite> options)
+        {
+            foreach (Sprite s in options) this.options.Add(new OptionData(s));
+            RefreshShownValue();
+        }
+
+        public void ClearOptions()
+        {
+            options.Clear();
+            m_Value = 0;
+            RefreshShownValue();
+        }
+
+        public void Show()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            m_Expanded = true;
+        }
+
+        public void Hide() { m_Expanded = false; }
+
+        public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
+
+        public virtual void OnSubmit(BaseEventData eventData) { Show(); }
+
+        public virtual void OnCancel(BaseEventData eventData) { Hide(); }
+    }
+}

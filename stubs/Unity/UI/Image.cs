@@ -1,0 +1,66 @@
+// Stand-in for UnityEngine.UI.Image (Unity UI): shows a sprite; holds the sprite, type and fill values.
+namespace UnityEngine.UI
+{
+    public class Image : MaskableGraphic
+    {
+        public enum Type
+        {
+            Simple = 0,
+            Sliced = 1,
+            Tiled = 2,
+            Filled = 3
+        }
+
+        public enum FillMethod
+        {
+            Horizontal = 0,
+            Vertical = 1,
+            Radial90 = 2,
+            Radial180 = 3,
+            Radial360 = 4
+        }
+
+        private float m_FillAmount = 1f;
+
+        public Sprite sprite { get; set; }
+        public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : sprite; } set { m_OverrideSprite = value; } }
+        private Sprite m_OverrideSprite;
+
+        public Type type { get; set; } = Type.Simple;
+        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+        public bool fillClockwise { get; set; } = true;
+        public int fillOrigin { get; set; }
+        public bool fillCenter { get; set; } = true;
+        public bool preserveAspect { get; set; }
+        public bool useSpriteMesh { get; set; }
+        public float alphaHitTestMinimumThreshold { get; set; }
+        public float pixelsPerUnitMultiplier { get; set; } = 1f;
+
+        public bool hasBorder { get { return overrideSprite != null && overrideSprite.border.sqrMagnitude > 0f; } }
+
+        public override Texture mainTexture
+        {
+            get
+            {
+                if (overrideSprite != null) return overrideSprite.texture;
+                return material != null && material.mainTexture != null ? material.mainTexture : null;
+            }
+        }
+
+        public float preferredWidth { get { return overrideSprite != null ? overrideSprite.rect.width : 0f; } }
+        public float preferredHeight { get { return overrideSprite != null ? overrideSprite.rect.height : 0f; } }
+        public float minWidth { get { return 0f; } }
+        public float minHeight { get { return 0f; } }
+
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
+
+        /// <summary>Sizes the RectTransform to the sprite's pixel size.</summary>
+        public override void SetNativeSize()
+        {
+            if (overrideSprite == null || rectTransform == null) return;
+            rectTransform.sizeDelta = new Vector2(overrideSprite.rect.width, overrideSprite.rect.height);
+        }
+    }
+}

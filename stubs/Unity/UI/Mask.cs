@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.UI.Mask (Unity UI): clips its children to its graphic (nothing is drawn).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public class Mask : UIBehaviour
+    {
+        public bool showMaskGraphic { get; set; } = true;
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public Graphic graphic { get { return GetComponent<Graphic>(); } }
+
+        public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.UI.MaskableGraphic (Unity UI): a graphic that a Mask can clip.
+namespace UnityEngine.UI
+{
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable { get; set; } = true;
+        public bool isMaskingGraphic { get; set; }
+    }
+}

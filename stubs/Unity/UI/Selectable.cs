@@ -1,0 +1,125 @@
+// Stand-in for UnityEngine.UI.Selectable (Unity UI): base of the controls; holds interactable, transition, colors and
+// target graphic. A control is interactable when it and every CanvasGroup above it (up to one ignoring its parents)
+// allow it. The target graphic shows the normal or disabled tint.
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    {
+        public enum Transition
+        {
+            None = 0,
+            ColorTint = 1,
+            SpriteSwap = 2,
+            Animation = 3
+        }
+
+        private static readonly List<Selectable> s_Selectables = new List<Selectable>();
+
+        private bool m_Interactable = true;
+        private Graphic m_TargetGraphic;
+
+        public static Selectable[] allSelectablesArray
+        {
+            get
+            {
+                s_Selectables.RemoveAll(s => s == null);
+                return s_Selectables.ToArray();
+            }
+        }
+
+        public static int allSelectableCount { get { return allSelectablesArray.Length; } }
+
+        protected Selectable()
+        {
+            s_Selectables.Add(this);
+        }
+
+        public Transition transition { get; set; } = Transition.ColorTint;
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public Navigation navigation { get; set; } = Navigation.defaultNavigation;
+        public Animator animator { get { return GetComponent<Animator>(); } }
+
+        public Graphic targetGraphic
+        {
+            get { return m_TargetGraphic; }
+            set
+            {
+                m_TargetGraphic = value;
+                ShowState();
+            }
+        }
+
+        public Image image
+        {
+            get { return m_TargetGraphic as Image; }
+            set { targetGraphic = value; }
+        }
+
+        public bool interactable
+        {
+            get { return m_Interactable; }
+            set
+            {
+                if (m_Interactable == value) return;
+                m_Interactable = value;
+                if (!value && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
+                {
+                    EventSystem.current.SetSelectedGameObject(null);
+                }
+                ShowState();
+            }
+        }
+
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (!group.enabled) continue;
+                    if (!group.interactable) return false;
+                    if (group.ignoreParentGroups) return true;
+                }
+            }
+            return true;
+        }
+
+        private void ShowState()
+        {
+            if (transition != Transition.ColorTint || m_TargetGraphic == null) return;
+            Color tint = (m_Interactable ? colors.normalColor : colors.disabledColor) * colors.colorMultiplier;
+            m_TargetGraphic.CrossFadeColor(tint, 0f, true, true);
+        }
+
+        public virtual void Select()
+        {
+            EventSystem es = EventSystem.current;
+            if (es == null || es.alreadySelecting) return;
+            es.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
+            {
+                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
+            }
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
+
+        public Selectable FindSelectableOnUp() { return navigation.selectOnUp; }
+        public Selectable FindSelectableOnDown() { return navigation.selectOnDown; }
+        public Selectable FindSelectableOnLeft() { return navigation.selectOnLeft; }
+        public Selectable FindSelectableOnRight() { return navigation.selectOnRight; }
+    }
+}

@@ -1,0 +1,60 @@
+// Stand-in for UnityEngine.UI.Slider (Unity UI): a value between min and max (rounded when wholeNumbers); setting
+// value raises onValueChanged when it changes, SetValueWithoutNotify does not.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        public enum Direction
+        {
+            LeftToRight = 0,
+            RightToLeft = 1,
+            BottomToTop = 2,
+            TopToBottom = 3
+        }
+
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        private float m_MinValue;
+        private float m_MaxValue = 1f;
+        private bool m_WholeNumbers;
+        private float m_Value;
+
+        public RectTransform fillRect { get; set; }
+        public RectTransform handleRect { get; set; }
+        public Direction direction { get; set; } = Direction.LeftToRight;
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
+        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
+
+        public virtual float value
+        {
+            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            set { Set(value, true); }
+        }
+
+        public float normalizedValue
+        {
+            get { return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value); }
+            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
+        }
+
+        public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
+
+        protected virtual void Set(float input, bool sendCallback)
+        {
+            float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
+            if (m_WholeNumbers) newValue = Mathf.Round(newValue);
+            if (m_Value == newValue) return;
+            m_Value = newValue;
+            if (sendCallback) onValueChanged.Invoke(newValue);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.TouchScreenKeyboardType (Unity engine): on-screen keyboard layouts.
+namespace UnityEngine
+{
+    public enum TouchScreenKeyboardType
+    {
+        Default = 0,
+        ASCIICapable = 1,
+        NumbersAndPunctuation = 2,
+        URL = 3,
+        NumberPad = 4,
+        PhonePad = 5,
+        NamePhonePad = 6,
+        EmailAddress = 7,
+        Social = 9,
+        Search = 10
+    }
+}
