@@ -136,7 +136,8 @@ namespace UnityEngine
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
+            if (UnityHost.MainThreadId == 0 || UnityHost.MainThreadId == Environment.CurrentManagedThreadId)
+                logMessageReceived?.Invoke(condition, stackTrace, type);
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
 
