@@ -188,10 +188,18 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
             {
                 if (mb.destroyed) continue;
-                MethodInfo m = UnityHost.FindMethod(mb.GetType(), methodName, 1) ?? UnityHost.FindMethod(mb.GetType(), methodName, 0);
+                MethodInfo one = UnityHost.FindMethod(mb.GetType(), methodName, 1), none = UnityHost.FindMethod(mb.GetType(), methodName, 0);
+                MethodInfo m = value == null ? none ?? one : one ?? none;
                 if (m == null) continue;
                 received = true;
-                UnityHost.Call(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
+                object arg = value;
+                if (m.GetParameters().Length == 1)
+                {
+                    Type pt = m.GetParameters()[0].ParameterType;
+                    if (arg == null && pt.IsValueType) arg = Activator.CreateInstance(pt);
+                    if (arg != null && !pt.IsInstanceOfType(arg)) continue;
+                }
+                UnityHost.Call(mb, m, m.GetParameters().Length == 1 ? new[] { arg } : null);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
