@@ -4,7 +4,7 @@ using CommonComponent;
 using VRMeeting.Events.NotificationEvents;
 
 using UnityEngine;
-using VRMeeting.Dialog;
+//using VRMeeting.Dialog;
 
 namespace VRMeeting.Notification
 {

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting;
+using VRMeeting.Events.AppEvents;
+using VRMeeting.Start;
+using Xunit;
+
+// The engine stand-in is one process-wide player loop: tests that run it must not run at the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace VRMeeting.Tests.Start
+{
+    /// <summary>The program started as VRMeeting.Start starts it, in a run folder of its own, with its log kept.</summary>
+    internal sealed class AppRun : IDisposable
+    {
+        private const string StateChangePrefix = "[VRMeetingStateManager] State change: ";
+        private readonly string runDir = Path.Combine(Path.GetTempPath(), "vrmeeting-test-" + Guid.NewGuid().ToString("N"));
+
+        public readonly List<string> Log = new List<string>();
+
+        public AppRun(string[] launchArgs, string headset = null)
+        {
+            UnityHost.Reset();
+            ExtendArgumentUtils.ClearRoomInfoCache();
+            Application.logMessageReceived += OnLog;
+            VRMeetingStart.Boot(runDir, launchArgs, headset);
+            // The first frames: the camera rig is built and the app boots as far as it goes.
+            UnityHost.Run(10);
+        }
+
+        public VRMeetingStateEnum State
+        {
+            get { return (VRMeetingStateEnum)VRMeetingStateManager.instance.GetCurStateId(); }
+        }
+
+        public IEnumerable<string> StateChanges
+        {
+            get { return Log.Where(l => l.StartsWith(StateChangePrefix)).Select(l => l.Substring(StateChangePrefix.Length)); }
+        }
+
+        /// <summary>Asks the state machine for a state, as the states do, and runs frames until it settles in until.</summary>
+        public void GoTo(VRMeetingStateEnum state, VRMeetingStateEnum until)
+        {
+            EventBus.TriggerEvent(new StateToChangeEvent(state));
+            Assert.True(UnityHost.RunUntil(() => State == until, 2000), "stuck in " + State);
+        }
+
+        private void OnLog(string condition, string stackTrace, LogType type)
+        {
+            Log.Add(condition);
+        }
+
+        public void Dispose()
+        {
+            UnityHost.Reset();
+            Application.logMessageReceived -= OnLog;
+            Environment.SetEnvironmentVariable(VRMeetingStart.HeadsetVariable, null);
+            try { Directory.Delete(runDir, true); } catch (IOException) { }
+        }
+    }
+}
