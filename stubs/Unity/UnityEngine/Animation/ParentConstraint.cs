@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Animations.ParentConstraint (Unity engine): a constraint component (settings only; the
+// stand-in evaluates no constraints).
+namespace UnityEngine.Animations
+{
+    public class ParentConstraint : Behaviour
+    {
+        public bool constraintActive { get; set; }
+        public float weight { get; set; } = 1f;
+        public bool locked { get; set; }
+        public int sourceCount { get { return 0; } }
+    }
+}
