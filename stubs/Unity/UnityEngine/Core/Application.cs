@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        public static event LogCallback logMessageReceivedThreaded;
-
         public static event LowMemoryCallback lowMemory;
 
         public static event Func<bool> wantsToQuit;
@@ -79,10 +77,6 @@ namespace UnityEngine
 
         public static bool isFocused => true;
 
-        public static bool isBatchMode => false;
-
-        public static bool runInBackground { get; set; }
-
         public static int targetFrameRate { get; set; } = -1;
 
         public static string productName { get; internal set; } = Environment.GetEnvironmentVariable("UNITY_PRODUCT_NAME") ?? "VRMeeting";
@@ -92,8 +86,6 @@ namespace UnityEngine
         public static string version { get; internal set; } = Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0.0";
 
         public static string identifier => "com." + companyName + "." + productName;
-
-        public static string unityVersion => "2019.4.40f1";
 
         public static SystemLanguage systemLanguage
         {
@@ -131,40 +123,29 @@ namespace UnityEngine
 
         public static void SetStackTraceLogType(LogType logType, StackTraceLogType stackTraceType) => stackTraceTypes[logType] = stackTraceType;
 
-        public static StackTraceLogType GetStackTraceLogType(LogType logType)
-            => stackTraceTypes.TryGetValue(logType, out StackTraceLogType t) ? t : StackTraceLogType.ScriptOnly;
-
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             if (UnityHost.MainThreadId == 0 || UnityHost.MainThreadId == Environment.CurrentManagedThreadId)
                 logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
 
         // ---- quit ----
 
-        public static void Quit() => Quit(0);
-
-        public static void Quit(int exitCode)
+        public static void Quit()
         {
             if (UnityHost.QuitRequested) return;
             if (wantsToQuit != null)
                 foreach (Func<bool> ask in wantsToQuit.GetInvocationList())
                     if (!ask()) return;
             UnityHost.QuitRequested = true;
-            ExitCode = exitCode;
             UnityHost.Broadcast("OnApplicationQuit");
             quitting?.Invoke();
             PlayerPrefs.Save();
         }
 
-        /// <summary>The code given to Quit.</summary>
-        public static int ExitCode { get; private set; }
-
         internal static void ResetState()
         {
             openedUrls.Clear();
-            ExitCode = 0;
         }
     }
 }

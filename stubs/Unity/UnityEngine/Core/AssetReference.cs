@@ -14,16 +14,10 @@ namespace UnityEngine.AddressableAssets
 
         public AssetReference(string guid) { m_AssetGUID = guid ?? ""; }
 
-        public string AssetGUID => m_AssetGUID;
-
-        public object RuntimeKey => m_AssetGUID;
-
         public AsyncOperationHandle<TObject> LoadAssetAsync<TObject>()
         {
             ResourceRequest request = Resources.LoadAsync(m_AssetGUID, typeof(Object));
             return new AsyncOperationHandle<TObject>(request, () => request.asset is TObject t ? t : default);
         }
-
-        public void ReleaseAsset() { }
     }
 }

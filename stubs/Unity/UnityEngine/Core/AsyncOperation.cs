@@ -14,11 +14,6 @@ namespace UnityEngine
 
         public virtual float progress { get; internal set; }
 
-        public int priority { get; set; }
-
-        /// <summary>A scene load waits at 0.9 until this is true.</summary>
-        public bool allowSceneActivation { get; set; } = true;
-
         public event Action<AsyncOperation> completed
         {
             add

@@ -16,7 +16,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             this.load = load;
         }
 
-        public bool IsDone => request == null || request.isDone;
+        private bool IsDone => request == null || request.isDone;
 
         public TObject Result => IsDone && load != null ? load() : default;
 

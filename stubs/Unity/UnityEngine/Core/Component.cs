@@ -33,8 +33,6 @@ namespace UnityEngine
 
         public Component GetComponent(string type) => owner.GetComponent(type);
 
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
-
         public Component GetComponentInChildren(Type t) => owner.GetComponentInChildren(t);
 
         public Component GetComponentInChildren(Type t, bool includeInactive) => owner.GetComponentInChildren(t, includeInactive);
@@ -67,10 +65,6 @@ namespace UnityEngine
 
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => owner.GetComponentsInChildren(includeInactive, result);
 
-        public T[] GetComponentsInParent<T>() => owner.GetComponentsInParent<T>();
-
-        public T[] GetComponentsInParent<T>(bool includeInactive) => owner.GetComponentsInParent<T>(includeInactive);
-
         public void SendMessage(string methodName) => owner.SendMessage(methodName);
 
         public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
@@ -78,12 +72,5 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
-
-        public void BroadcastMessage(string methodName) => owner.BroadcastMessage(methodName);
-
-        public void BroadcastMessage(string methodName, object parameter) => owner.BroadcastMessage(methodName, parameter);
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-            => owner.BroadcastMessage(methodName, parameter, options);
     }
 }

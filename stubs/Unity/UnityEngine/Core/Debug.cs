@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-
         public static void Log(object message) => Write(LogType.Log, message);
 
         public static void Log(object message, Object context) => Write(LogType.Log, message);
@@ -36,8 +34,6 @@ namespace UnityEngine
 
         public static void LogException(Exception exception, Object context)
             => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
-
-        public static void LogAssertion(object message) => Write(LogType.Assert, message);
 
         public static void Assert(bool condition)
         {

@@ -103,12 +103,6 @@ namespace UnityEngine
         public Component GetComponent(string type)
             => components.FirstOrDefault(c => !c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type));
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
@@ -151,10 +145,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive) => InParents(typeof(T), includeInactive).Cast<T>().ToArray();
 
         private IEnumerable<Component> InChildren(Type type, bool includeInactive)
         {
@@ -205,19 +195,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void BroadcastMessage(string methodName, object parameter)
-            => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in cachedTransform.children.ToArray())
-                if (child.gameObject.activeInHierarchy)
-                    child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
-
         /// <summary>An object with a mesh filter, a renderer and a collider of the shape (a cube gets a BoxCollider).</summary>
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
@@ -253,13 +230,5 @@ namespace UnityEngine
             }
             return UnityHost.LiveGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-            => UnityHost.LiveGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-            => UnityHost.LiveGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 }

@@ -8,10 +8,6 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
-
         // ---- coroutines ----
 
         public Coroutine StartCoroutine(IEnumerator routine)

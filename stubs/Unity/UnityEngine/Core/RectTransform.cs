@@ -47,12 +47,6 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get => localPosition;
-            set => localPosition = value;
-        }
-
         private Vector2 ParentSize => parent is RectTransform p ? p.rect.size : Vector2.zero;
 
         private Vector2 Size
@@ -73,28 +67,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                sizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                sizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, pivot);
-            }
-        }
-
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             Vector2 ps = ParentSize;
@@ -104,7 +76,7 @@ namespace UnityEngine
             sizeDelta = d;
         }
 
-        public void GetLocalCorners(Vector3[] fourCornersArray)
+        private void GetLocalCorners(Vector3[] fourCornersArray)
         {
             Rect r = rect;
             fourCornersArray[0] = new Vector3(r.x, r.y, 0f);

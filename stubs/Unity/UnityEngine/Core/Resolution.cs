@@ -7,8 +7,6 @@ namespace UnityEngine
 
         public int height { get; set; }
 
-        public int refreshRate { get; set; }
-
-        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
+        public override string ToString() => width + " x " + height;
     }
 }

@@ -6,27 +6,22 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        internal Scene(string name, int buildIndex)
+        internal Scene(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         public string name { get; }
 
         public string path => name == null ? null : SceneManager.PathOf(name);
 
-        public int buildIndex { get; }
-
         public int handle => name == null ? 0 : name.GetHashCode();
 
         public bool isLoaded => name != null && SceneManager.IsLoaded(name);
 
-        public int rootCount => GetRootGameObjects().Length;
-
         public bool IsValid() => name != null;
 
-        public GameObject[] GetRootGameObjects()
+        internal GameObject[] GetRootGameObjects()
         {
             string n = name;
             return UnityHost.FindObjects(typeof(GameObject), true).Cast<GameObject>()

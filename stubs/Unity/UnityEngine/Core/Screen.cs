@@ -3,13 +3,9 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
+        public static int width => 1920;
 
-        public static int height { get; private set; } = 1080;
-
-        public static float dpi => 96f;
-
-        public static bool fullScreen { get; set; }
+        public static int height => 1080;
 
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 
@@ -21,17 +17,6 @@ namespace UnityEngine
 
         public static bool autorotateToLandscapeRight { get; set; } = true;
 
-        public static int sleepTimeout { get; set; }
-
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-
-        public static Resolution[] resolutions => new[] { currentResolution };
-
-        public static void SetResolution(int w, int h, bool fullscreen)
-        {
-            width = w;
-            height = h;
-            fullScreen = fullscreen;
-        }
+        public static Resolution currentResolution => new Resolution { width = width, height = height };
     }
 }

@@ -13,15 +13,7 @@ namespace UnityEngine
 
         public static string operatingSystem => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
 
-        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-
         public static int graphicsMemorySize => 0;
-
-        public static string graphicsDeviceName => "Null Device";
-
-        public static int processorCount => Environment.ProcessorCount;
-
-        public static string processorType => System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString();
 
         /// <summary>A stable id of this machine and user (a hash of their names).</summary>
         public static string deviceUniqueIdentifier

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static float scale = 1f;
-
         public static float time { get; private set; }
 
         public static float deltaTime { get; private set; }
@@ -13,33 +11,21 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; private set; }
 
-        public static float smoothDeltaTime => deltaTime;
-
-        public static float fixedTime => time;
-
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-
-        public static float timeSinceLevelLoad => time - SceneManagement.SceneManager.LevelLoadTime;
+        internal static float maximumDeltaTime => 0.3333333f;
 
         public static int frameCount { get; private set; }
 
         /// <summary>Wall-clock seconds when UnityHost.RealTime is set, else the unscaled frame time.</summary>
         public static float realtimeSinceStartup => UnityHost.RealTime ? UnityHost.WallSeconds : unscaledTime;
 
-        public static float timeScale
-        {
-            get => scale;
-            set => scale = value < 0f ? 0f : value;
-        }
-
         internal static void Advance(float dt)
         {
             frameCount++;
             unscaledDeltaTime = dt;
             unscaledTime += dt;
-            deltaTime = dt * scale;
+            deltaTime = dt;
             time += deltaTime;
         }
 
@@ -47,7 +33,6 @@ namespace UnityEngine
         {
             time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
             frameCount = 0;
-            scale = 1f;
         }
     }
 }

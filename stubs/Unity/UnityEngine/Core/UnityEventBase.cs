@@ -18,7 +18,5 @@ namespace UnityEngine.Events
         protected Delegate[] Snapshot() { return listeners == null ? Array.Empty<Delegate>() : listeners.ToArray(); }
 
         public void RemoveAllListeners() { listeners?.Clear(); }
-
-        public int GetPersistentEventCount() { return 0; }
     }
 }
