@@ -27,6 +27,11 @@ namespace UnityEngine
             this.format = RenderTextureFormat.ARGB32;
         }
 
+        // A blank placeholder (for references a scene would have wired).
+        internal RenderTexture() : this(2, 2, 0, RenderTextureFormat.Default)
+        {
+        }
+
         public RenderTexture(RenderTexture textureToCopy) : this(textureToCopy.width, textureToCopy.height, textureToCopy.depth, textureToCopy.format)
         {
         }

@@ -3,8 +3,12 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
+        // Blank: a 2x2 texture (for references a scene would have wired); Create sets the real values.
         private Sprite()
         {
+            texture = new Texture2D(2, 2);
+            rect = new Rect(0f, 0f, 2f, 2f);
+            pivot = new Vector2(1f, 1f);
         }
 
         public Texture2D texture { get; private set; }
@@ -56,13 +60,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
-        }
-
-        // A blank placeholder (for references a scene would have wired).
-        internal static Sprite Blank()
-        {
-            var t = new Texture2D(2, 2);
-            return Create(t, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
         }
     }
 }

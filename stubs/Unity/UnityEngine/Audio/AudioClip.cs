@@ -62,8 +62,6 @@ namespace UnityEngine
             return clip;
         }
 
-        // A blank placeholder (for references a scene would have wired): one second of silence.
-        internal static AudioClip Blank() { return Create("blank", 44100, 1, 44100, false); }
 
         /// <summary>Called before the samples are read (a recording microphone writes what it heard so far).</summary>
         internal Action beforeRead;
