@@ -1,11 +1,9 @@
-using HTC.UnityPlugin.Pointercast;
 using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using CommonComponent;
 using VRMeeting.Events.UI;
-using VRMeeting.Managers;
 using UnityEngine.XR;
 
 namespace VRMeeting.Menu

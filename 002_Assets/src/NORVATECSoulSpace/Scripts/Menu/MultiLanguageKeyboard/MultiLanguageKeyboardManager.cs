@@ -1,0 +1,146 @@
+using System;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.MultiLanguageKeyboard;
+
+namespace VRMeeting.Menu
+{
+    /// <summary>
+    /// The app's one virtual keyboard: opened for a menu (its owner) at a place, typed into, and closed again.
+    /// </summary>
+    public class MultiLanguageKeyboardManager : ManagerComponent<MultiLanguageKeyboardManager>
+    {
+        private MultiLanguageKeyboardBaseController keyboard = null;
+        private int keyboardOwnerId = 0;
+        private Action closeKeyboardCallback = null;
+        private KeyboardLanguageType keyboardLanguage = KeyboardLanguageType.ENG;
+        private CurrentKeyboardPlace keyboardPlace = CurrentKeyboardPlace.Lobby;
+
+        public MultiLanguageKeyboardBaseController Keyboard
+        {
+            get { return keyboard; }
+        }
+
+        public void CreateOrReOpenKeyboard(int ownerId, Vector3 position, Vector3 scale, Vector3 eulerAngles, CurrentKeyboardPlace place,
+            bool isResetInput, Action closeCallback, Action<MultiLanguageKeyboardBaseController.KeyType, string> keyPressCallback, Action<bool> inputDirtyCallback)
+        {
+            if (keyboard == null)
+            {
+                keyboard = CreateKeyboard();
+            }
+
+            if (keyboardOwnerId != 0 && keyboardOwnerId != ownerId && closeKeyboardCallback != null)
+            {
+                // the keyboard is taken over by another menu
+                closeKeyboardCallback();
+            }
+
+            keyboardOwnerId = ownerId;
+            keyboardPlace = place;
+            closeKeyboardCallback = closeCallback;
+            keyboard.transform.position = position;
+            keyboard.transform.localScale = scale;
+            keyboard.transform.eulerAngles = eulerAngles;
+            keyboard.SetKeyPressCallback(keyPressCallback);
+            keyboard.SetInputDirtyCallback(inputDirtyCallback);
+            keyboard.Open();
+            if (isResetInput)
+            {
+                keyboard.ClearInputString();
+            }
+            Debug.Log("[MultiLanguageKeyboardManager][CreateOrReOpenKeyboard] owner: " + ownerId + ", place: " + place);
+        }
+
+        public void CloseKeyboard(int ownerId)
+        {
+            if (keyboard == null || ownerId != keyboardOwnerId)
+            {
+                return;
+            }
+
+            keyboard.Close();
+            keyboardOwnerId = 0;
+            closeKeyboardCallback = null;
+        }
+
+        public void SetKeyboardLanguage(KeyboardLanguageType language)
+        {
+            if (keyboard != null && language != keyboardLanguage)
+            {
+                EventBus.TriggerEvent(new SwitchKeyboardLanguageEvent(keyboardLanguage, language, keyboard.GetCursorPosition(),
+                    keyboard.GetIsPrivate(), keyboard.IsDirty, keyboard.IsShowPrivateText(), keyboard.IsWhiteSpaceButtonEnabled()));
+            }
+            keyboardLanguage = language;
+        }
+
+        public KeyboardLanguageType GetKeyboardLanguage()
+        {
+            return keyboardLanguage;
+        }
+
+        public void SetWhiteSpaceButtonEnabled(bool enabled)
+        {
+            GetKeyboard().SetWhiteSpaceButtonEnabled(enabled);
+        }
+
+        public void SetPrivate(bool isPrivate)
+        {
+            GetKeyboard().SetPrivate(isPrivate);
+        }
+
+        public void SetPrivateTextVisible(bool visible)
+        {
+            GetKeyboard().SetIsShowPrivateText(visible);
+        }
+
+        public void SetKeyPressedCallback(Action<MultiLanguageKeyboardBaseController.KeyType, string> keyPressCallback)
+        {
+            GetKeyboard().SetKeyPressCallback(keyPressCallback);
+        }
+
+        public void SetInputStringChangedCallback(Action<string> inputStringChangedCallback)
+        {
+            GetKeyboard().SetInputStringChangedCallback(inputStringChangedCallback);
+        }
+
+        public void SetText(string text)
+        {
+            GetKeyboard().CurrentInputString = text;
+        }
+
+        public string GetText()
+        {
+            return GetKeyboard().GetCurrentText();
+        }
+
+        public void ClearInputString()
+        {
+            GetKeyboard().ClearInputString();
+        }
+
+        public void SetEnterKeyPressed(bool pressed)
+        {
+            GetKeyboard().SetKeyboardEnterPressed(pressed);
+        }
+
+        private MultiLanguageKeyboardBaseController GetKeyboard()
+        {
+            if (keyboard == null)
+            {
+                keyboard = CreateKeyboard();
+                keyboard.gameObject.SetActive(false);
+            }
+            return keyboard;
+        }
+
+        private MultiLanguageKeyboardBaseController CreateKeyboard()
+        {
+            GameObject keyboardObj = new GameObject("MultiLanguageKeyboard");
+            keyboardObj.transform.SetParent(transform);
+            GameObject viewObj = new GameObject("MultiLanguageKeyboardView");
+            viewObj.transform.SetParent(keyboardObj.transform);
+            viewObj.AddComponent<MultiLanguageKeyboardBaseView>();
+            return keyboardObj.AddComponent<MultiLanguageKeyboardBaseController>();
+        }
+    }
+}

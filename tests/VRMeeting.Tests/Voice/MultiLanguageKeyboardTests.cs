@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Menu;
+using Xunit;
+
+namespace VRMeeting.Tests.Voice
+{
+    [Collection("UnityHost")]
+    public class MultiLanguageKeyboardTests
+    {
+        [Fact]
+        public void PrivateTextTypedWithCaseCursorAndZhuyinIsHiddenAndOutputOnEnter()
+        {
+            UnityHost.Reset();
+            var keys = new List<string>();
+            try
+            {
+                // a menu opens the keyboard for a password field
+                MultiLanguageKeyboardManager manager = ManagerComponent<MultiLanguageKeyboardManager>.Instance;
+                manager.CreateOrReOpenKeyboard(7, Vector3.zero, Vector3.one, Vector3.zero, CurrentKeyboardPlace.Room, true,
+                    null, (type, text) => keys.Add(type + ":" + text), null);
+                manager.SetPrivate(true);
+                UnityHost.Step();
+
+                MultiLanguageKeyboardBaseController keyboard = manager.Keyboard;
+                keyboard.OnKeyEnter("a");
+                keyboard.SwitchToUpperCase();
+                keyboard.OnKeyEnter("b");
+                keyboard.OnMoveCursorPreviousPressed();
+                manager.SetKeyboardLanguage(KeyboardLanguageType.ChineseZhuyin);
+                keyboard.OnKeyEnter("ㄅ");
+                Assert.Equal("aㄅB", manager.GetText());
+                Assert.Equal("***", keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>().DisplayedText);
+
+                keyboard.OnBackEnter();
+                keyboard.OnEnterKeyPressed();
+            }
+            finally
+            {
+                UnityHost.Reset();
+            }
+
+            Assert.Equal(new[] { "CHAR:a", "CHAR:B", "CHAR:ㄅ", "BACKSPACE:", "OUTPUT:aB" }, keys);
+        }
+    }
+}
