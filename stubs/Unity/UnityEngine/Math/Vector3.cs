@@ -129,6 +129,8 @@ namespace UnityEngine
             return vector - planeNormal * (Dot(vector, planeNormal) / sqrMag);
         }
 
+        public static Vector3 Exclude(Vector3 excludeThis, Vector3 fromThat) { return ProjectOnPlane(fromThat, excludeThis); }
+
         public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
         {
             return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;

@@ -180,6 +180,15 @@ namespace UnityEngine.Networking
             return Post(uri, form);
         }
 
+        [Obsolete("UnityWebRequest.GetAssetBundle is obsolete. Use UnityWebRequestAssetBundle.GetAssetBundle instead")]
+        public static UnityWebRequest GetAssetBundle(string uri) { return UnityWebRequestAssetBundle.GetAssetBundle(uri); }
+
+        [Obsolete("UnityWebRequest.GetAssetBundle is obsolete. Use UnityWebRequestAssetBundle.GetAssetBundle instead")]
+        public static UnityWebRequest GetAssetBundle(string uri, uint crc) { return UnityWebRequestAssetBundle.GetAssetBundle(uri, crc); }
+
+        [Obsolete("UnityWebRequest.GetAssetBundle is obsolete. Use UnityWebRequestAssetBundle.GetAssetBundle instead")]
+        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc) { return UnityWebRequestAssetBundle.GetAssetBundle(uri, hash, crc); }
+
         // ---- headers ----
 
         public void SetRequestHeader(string name, string value)
