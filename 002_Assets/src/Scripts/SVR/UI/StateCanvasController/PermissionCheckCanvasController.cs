@@ -1,5 +1,5 @@
 using CommonComponent;
-using CommonComponent.EventBus;
+using static CommonComponent.EventBus;
 using CommonComponent.LogManager;
 using SmartLocalization;
 using System;

@@ -1,6 +1,6 @@
 using AvatarSDK.MetaPerson;
 using CommonComponent;
-using CommonComponent.EventBus;
+using static CommonComponent.EventBus;
 using CommonComponent.LogManager;
 using SmartLocalization;
 using System.Collections;

@@ -1,5 +1,5 @@
 using CommonComponent;
-using CommonComponent.EventBus;
+using static CommonComponent.EventBus;
 using UnityEngine;
 using UnityEngine.UI;
 using VRMeeting.Audio;

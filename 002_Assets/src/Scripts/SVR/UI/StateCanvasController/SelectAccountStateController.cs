@@ -1,5 +1,5 @@
 using CommonComponent;
-using CommonComponent.EventBus;
+using static CommonComponent.EventBus;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
