@@ -52,6 +52,8 @@ namespace UnityEngine.UI
 
         private void Set(bool value, bool sendCallback)
         {
+            // A copy made by Instantiate refers to its group but is not in the group's list yet.
+            if (m_Group != null) m_Group.RegisterToggle(this);
             if (m_IsOn == value) return;
             m_IsOn = value;
             if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())

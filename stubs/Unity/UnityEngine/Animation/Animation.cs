@@ -7,8 +7,34 @@ namespace UnityEngine
 {
     public class Animation : Behaviour, IEnumerable
     {
-        private List<AnimationState> m_States = new List<AnimationState>();
+        private List<AnimationState> m_Clips = new List<AnimationState>();
         private AnimationClip m_Clip;
+
+        // Instance whose play states m_Clips holds (a copy made by Instantiate makes its own at first use).
+        private int m_StatesOwner;
+
+        private List<AnimationState> m_States
+        {
+            get
+            {
+                if (m_StatesOwner != GetInstanceID())
+                {
+                    var own = new List<AnimationState>();
+                    foreach (AnimationState s in m_Clips)
+                    {
+                        own.Add(new AnimationState(s.clip, s.name) { speed = s.speed, weight = s.weight, wrapMode = s.wrapMode });
+                    }
+                    m_Clips = own;
+                    m_StatesOwner = GetInstanceID();
+                }
+                return m_Clips;
+            }
+            set
+            {
+                m_Clips = value;
+                m_StatesOwner = GetInstanceID();
+            }
+        }
 
         public AnimationClip clip
         {

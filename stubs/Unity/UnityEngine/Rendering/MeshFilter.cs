@@ -4,7 +4,15 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         private Mesh m_Mesh;
-        private bool m_Own;
+
+        // Instance that made m_Mesh its own copy (a copy made by Instantiate does not own it).
+        private int m_Owner;
+
+        private bool m_Own
+        {
+            get { return m_Owner == GetInstanceID(); }
+            set { m_Owner = value ? GetInstanceID() : 0; }
+        }
 
         public Mesh sharedMesh
         {

@@ -8,6 +8,9 @@ namespace UnityEngine
     {
         private Material[] m_SharedMaterials = new Material[0];
         private Material[] m_OwnMaterials;
+
+        // Instance that made m_OwnMaterials (a copy made by Instantiate makes its own).
+        private int m_OwnMaterialsOwner;
         private bool m_Enabled = true;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
@@ -58,8 +61,9 @@ namespace UnityEngine
         {
             get
             {
-                if (m_OwnMaterials == null || m_OwnMaterials.Length != m_SharedMaterials.Length)
+                if (m_OwnMaterials == null || m_OwnMaterials.Length != m_SharedMaterials.Length || m_OwnMaterialsOwner != GetInstanceID())
                 {
+                    m_OwnMaterialsOwner = GetInstanceID();
                     m_OwnMaterials = new Material[m_SharedMaterials.Length];
                     for (int i = 0; i < m_SharedMaterials.Length; i++)
                     {
