@@ -1,5 +1,5 @@
 using UnityEngine;
-using VRMeeting.CommonComponent;
+using CommonComponent;
 
 namespace VRMeeting.Users
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using VRMeeting.CommonComponent;
+using CommonComponent;
 using static LanneVo.LanneVo;
 
 namespace VRMeeting.Users

@@ -1,5 +1,5 @@
 using UnityEngine;
-using VRMeeting.CommonComponent;
+using CommonComponent;
 using static LanneVo.LanneVo;
 
 namespace VRMeeting.Users.Debugging
