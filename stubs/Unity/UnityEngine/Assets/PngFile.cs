@@ -1,5 +1,6 @@
-// Part of the Unity engine stand-in (no Unity type): reads the size of PNG/JPEG data and writes PNG files from
-// pixels, for Texture2D.LoadImage/EncodeToPNG (the stand-in keeps encoded images as bytes, it does not decode them).
+// Part of the Unity engine stand-in (no Unity type): reads the size of PNG/JPEG data, decodes non-interlaced PNGs
+// (gray and palette of any depth, 8/16-bit RGB, gray+alpha, RGBA) into pixels, and writes PNG files from pixels, for
+// Texture2D.LoadImage/GetPixels/EncodeToPNG. JPEG data is kept as bytes only (its pixels stay blank).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -46,6 +47,118 @@ namespace UnityEngine
                 }
             }
             return false;
+        }
+
+        /// <summary>The pixels of a PNG (rows from the bottom, as Unity stores them); null when it cannot be decoded.</summary>
+        public static Color[] Decode(byte[] data)
+        {
+            int width, height;
+            bool isPng;
+            if (!TryReadSize(data, out width, out height, out isPng) || !isPng) return null;
+            int bitDepth = data[24], colorType = data[25], interlace = data[28];
+            if (interlace != 0) return null;
+            bool packed = bitDepth < 8;
+            if (packed && colorType != 0 && colorType != 3) return null;
+            if (!packed && bitDepth != 8 && bitDepth != 16) return null;
+            int channels;
+            switch (colorType)
+            {
+                case 0: channels = 1; break;
+                case 2: channels = 3; break;
+                case 3: channels = 1; break;
+                case 4: channels = 2; break;
+                case 6: channels = 4; break;
+                default: return null;
+            }
+            var idat = new MemoryStream();
+            byte[] palette = null, alpha = null;
+            int pos = 8;
+            while (pos + 8 <= data.Length)
+            {
+                int length = ReadBigEndian(data, pos);
+                string type = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
+                if (length < 0 || pos + 12 + length > data.Length) break;
+                if (type == "IDAT") idat.Write(data, pos + 8, length);
+                else if (type == "PLTE") { palette = new byte[length]; Buffer.BlockCopy(data, pos + 8, palette, 0, length); }
+                else if (type == "tRNS") { alpha = new byte[length]; Buffer.BlockCopy(data, pos + 8, alpha, 0, length); }
+                else if (type == "IEND") break;
+                pos += 12 + length;
+            }
+            int bpp = packed ? 1 : channels * bitDepth / 8;
+            int stride = packed ? (width * bitDepth + 7) / 8 : width * bpp;
+            int mask = (1 << Math.Min(bitDepth, 8)) - 1;
+            byte[] raw;
+            try
+            {
+                idat.Position = 0;
+                using (var z = new ZLibStream(idat, CompressionMode.Decompress))
+                using (var outStream = new MemoryStream())
+                {
+                    z.CopyTo(outStream);
+                    raw = outStream.ToArray();
+                }
+            }
+            catch (InvalidDataException)
+            {
+                return null;
+            }
+            if (raw.Length < height * (stride + 1)) return null;
+            var prev = new byte[stride];
+            var cur = new byte[stride];
+            var pixels = new Color[width * height];
+            for (int y = 0; y < height; y++)
+            {
+                int rowStart = y * (stride + 1);
+                byte filter = raw[rowStart];
+                for (int i = 0; i < stride; i++)
+                {
+                    int x = raw[rowStart + 1 + i];
+                    int a = i >= bpp ? cur[i - bpp] : 0, b = prev[i], c = i >= bpp ? prev[i - bpp] : 0;
+                    switch (filter)
+                    {
+                        case 1: x += a; break;
+                        case 2: x += b; break;
+                        case 3: x += (a + b) / 2; break;
+                        case 4:
+                            int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
+                            x += pa <= pb && pa <= pc ? a : (pb <= pc ? b : c);
+                            break;
+                    }
+                    cur[i] = (byte)x;
+                }
+                int outRow = (height - 1 - y) * width;
+                for (int px = 0; px < width; px++)
+                {
+                    byte[] v = new byte[channels];
+                    if (packed)
+                    {
+                        int bit = px * bitDepth;
+                        int sample = (cur[bit / 8] >> (8 - bitDepth - bit % 8)) & mask;
+                        v[0] = (byte)(colorType == 0 ? sample * 255 / mask : sample);
+                    }
+                    else
+                    {
+                        for (int ch = 0; ch < channels; ch++) v[ch] = cur[px * bpp + ch * (bitDepth / 8)];
+                    }
+                    Color32 col;
+                    switch (colorType)
+                    {
+                        case 0: col = new Color32(v[0], v[0], v[0], 255); break;
+                        case 2: col = new Color32(v[0], v[1], v[2], 255); break;
+                        case 3:
+                            int idx = v[0];
+                            byte pr = 0, pg = 0, pbv = 0;
+                            if (palette != null && idx * 3 + 2 < palette.Length) { pr = palette[idx * 3]; pg = palette[idx * 3 + 1]; pbv = palette[idx * 3 + 2]; }
+                            col = new Color32(pr, pg, pbv, alpha != null && idx < alpha.Length ? alpha[idx] : (byte)255);
+                            break;
+                        case 4: col = new Color32(v[0], v[0], v[0], v[1]); break;
+                        default: col = new Color32(v[0], v[1], v[2], v[3]); break;
+                    }
+                    pixels[outRow + px] = col;
+                }
+                byte[] t = prev; prev = cur; cur = t;
+            }
+            return pixels;
         }
 
         private static int ReadBigEndian(byte[] d, int at)

@@ -40,8 +40,20 @@ namespace UnityEngine
         }
 
         /// <summary>The pixels, made blank (transparent black) on first use.</summary>
+        /// <summary>The pixels a texture starts with when none were written (a loaded image's decoded pixels).</summary>
+        internal virtual Color[] InitialPixels() { return null; }
+
         internal Color[] Pixels()
         {
+            if (pixels == null)
+            {
+                Color[] initial = InitialPixels();
+                if (initial != null && initial.Length == m_Width * m_Height)
+                {
+                    pixels = initial;
+                    m_PixelsOwner = GetInstanceID();
+                }
+            }
             if (pixels == null || pixels.Length != m_Width * m_Height) pixels = new Color[m_Width * m_Height];
             else if (m_PixelsOwner != GetInstanceID()) pixels = (Color[])pixels.Clone();
             m_PixelsOwner = GetInstanceID();

@@ -34,6 +34,11 @@ namespace UnityEngine
         {
         }
 
+        internal override Color[] InitialPixels()
+        {
+            return encoded != null && encodedIsPng ? PngFile.Decode(encoded) : null;
+        }
+
         public TextureFormat format { get { return m_Format; } }
         public bool isReadable { get { return true; } }
 

@@ -22,11 +22,6 @@ namespace UnityEngine
         {
             if (src == null || dst == null || dst.width == 0 || dst.height == 0) return;
             Color[] to = dst.Pixels();
-            if (src.pixels == null)
-            {
-                System.Array.Clear(to, 0, to.Length);
-                return;
-            }
             Color[] from = src.Pixels();
             for (int y = 0; y < dst.height; y++)
             {
