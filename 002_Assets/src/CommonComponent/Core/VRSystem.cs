@@ -160,6 +160,15 @@ namespace CommonComponent
                     rightControllerManager = rightObj.AddComponent<IOSControllerManager>();
                     inputManager = gameObject.AddComponent<IOSInputManager>();
                     break;
+                case VRPlatform.Android:
+                    // A phone: the mobile camera rig and screen, and the phone's input.
+                    cameraRigBuilder = gameObject.AddComponent<IOSCameraRigBuilder>();
+                    hmdManager = gameObject.AddComponent<IOSHmdManager>();
+                    hmdManager.headsetDevice = VRHeadSetDevice.PureAndroid;
+                    leftControllerManager = leftObj.AddComponent<AndroidControllerManager>();
+                    rightControllerManager = rightObj.AddComponent<AndroidControllerManager>();
+                    inputManager = gameObject.AddComponent<AndroidInputManager>();
+                    break;
                 case VRPlatform.MacOS:
                     cameraRigBuilder = gameObject.AddComponent<MacOSCameraRigBuilder>();
                     hmdManager = gameObject.AddComponent<MacOSHmdManager>();

@@ -66,12 +66,18 @@ namespace VRMeeting
                 .Where(t => t.Namespace == StateNamespace && typeof(IState).IsAssignableFrom(t) && !t.IsAbstract)
                 .ToDictionary(t => t.Name.ToLowerInvariant());
 
-            foreach (VRMeetingStateEnum id in Enum.GetValues(typeof(VRMeetingStateEnum)).Cast<VRMeetingStateEnum>().Distinct())
+            // Every name of a state (spelling variants share a value) is tried: "VRMeeting" + name is its class.
+            foreach (string stateName in Enum.GetNames(typeof(VRMeetingStateEnum)))
             {
+                VRMeetingStateEnum id = (VRMeetingStateEnum)Enum.Parse(typeof(VRMeetingStateEnum), stateName);
+                if (states.ContainsKey((int)id))
+                {
+                    continue;
+                }
                 string className;
                 if (!stateClassNames.TryGetValue(id, out className))
                 {
-                    className = id.ToString().StartsWith("VRMeeting") ? id.ToString() : "VRMeeting" + id;
+                    className = stateName.StartsWith("VRMeeting") ? stateName : "VRMeeting" + stateName;
                 }
                 Type type;
                 if (!stateTypes.TryGetValue(className.ToLowerInvariant(), out type))
