@@ -28,6 +28,11 @@ namespace UnityEngine.EventSystems
             }
         }
 
+        // As in Unity: the system enabled last is the current one.
+        private void OnEnable() { current = this; }
+
+        private void OnDisable() { s_Systems.Remove(this); }
+
         public bool sendNavigationEvents { get; set; } = true;
         public int pixelDragThreshold { get; set; } = 10;
         public GameObject firstSelectedGameObject { get; set; }

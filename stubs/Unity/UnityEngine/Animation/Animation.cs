@@ -54,6 +54,12 @@ namespace UnityEngine
             get { return m_States.Find(s => s.name == name); }
         }
 
+        // As in Unity: playAutomatically plays the default clip when the component is enabled.
+        private void OnEnable()
+        {
+            if (playAutomatically && m_Clip != null) Play();
+        }
+
         public bool isPlaying { get { return m_States.Exists(s => s.playing); } }
 
         public bool IsPlaying(string name)

@@ -64,6 +64,14 @@ namespace UnityEngine
             }
         }
 
+        // As in Unity: an enabled source with playOnAwake starts its clip, a disabled one stops.
+        private void OnEnable()
+        {
+            if (playOnAwake && clip != null) Play();
+        }
+
+        private void OnDisable() { Stop(); }
+
         public void Play()
         {
             if (clip == null) return;
