@@ -1,6 +1,6 @@
 using System.Collections;
 using VRMeeting.Events.AppEvents;
-//using VRMeeting.Events.UI;
+using VRMeeting.Events.UI;
 
 namespace VRMeeting.States.AppStates
 {
