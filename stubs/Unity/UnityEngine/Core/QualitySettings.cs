@@ -3,6 +3,12 @@ namespace UnityEngine
 {
     public static class QualitySettings
     {
+        private static int level;
+
         public static int vSyncCount { get; set; } = 1;
+
+        public static int GetQualityLevel() => level;
+
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
     }
 }
