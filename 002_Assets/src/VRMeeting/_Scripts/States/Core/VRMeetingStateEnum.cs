@@ -2,7 +2,7 @@ namespace VRMeeting
 {
     /// <summary>
     /// Every state of the application, in the order the app goes through them. The other id families
-    /// (AppStateType, AppState, State, ExtendAppState, VRMeetingState, StateID, AlarmStateType and the int ids
+    /// (AppStateType, AppState, State, ExtendAppState, VRMeetingState, StateID, AlarmStateType, Common.VRMeetingAppState, AppStateManager.ApplicationState, Define.State and the int ids
     /// the states pass) name these same values. The int values 4, 26, 28, 33 and 51 are fixed by the states
     /// that pass them as literals.
     /// </summary>
@@ -83,5 +83,7 @@ namespace VRMeeting
         EndScreenState = 62,
         StatusVideoScreenState = 63,
         StatusSharedScreenState = 64,
+        NVDetailedRoomScreenState = 65,
+        ModelViewingState = 66,
     }
 }
