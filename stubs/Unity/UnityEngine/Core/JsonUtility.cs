@@ -144,8 +144,9 @@ namespace UnityEngine
             if (type.IsPrimitive)
             {
                 if (!(node is JsonValue nv)) return existing;
-                if (nv.TryGetValue(out double d)) return Convert.ChangeType(type == typeof(float) || type == typeof(double) ? d : Math.Truncate(d), type, CultureInfo.InvariantCulture);
-                return existing;
+                if (type == typeof(float) || type == typeof(double))
+                    return nv.TryGetValue(out double d) ? Convert.ChangeType(d, type, CultureInfo.InvariantCulture) : existing;
+                return nv.TryGetValue(out decimal m) ? Convert.ChangeType(Math.Truncate(m), type, CultureInfo.InvariantCulture) : existing;
             }
             if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
             {
