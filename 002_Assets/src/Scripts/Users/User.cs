@@ -14,7 +14,7 @@ namespace VRMeeting.Users
         // Customized field
         private UserAvatarInfo avatarInfo;
         private UserSafeZoneInfo safeZoneInfo;
-        private LanneVo.LanneVo.AvatarPoseState avatarPoseState;
+        private LanneVo.AvatarPoseState avatarPoseState;
 
         private bool isRecording;
         private float standPoseHmdHeight;
@@ -71,7 +71,7 @@ namespace VRMeeting.Users
             set => safeZoneInfo = value;
         }
 
-        public LanneVo.LanneVo.AvatarPoseState UserAvatarPoseState
+        public LanneVo.AvatarPoseState UserAvatarPoseState
         {
             get => avatarPoseState;
             set => avatarPoseState = value;
@@ -145,7 +145,7 @@ namespace VRMeeting.Users
                     UserRelationship relationship,
                     VRHeadSetDevice headSetDevice,
                     UserDeviceTrackingMethod controllerTrackingMethod,
-                    LanneVo.LanneVo.AvatarPoseState avatarPoseState,
+                    LanneVo.AvatarPoseState avatarPoseState,
                     UserAvatarInfo avatarInfo,
                     float standPoseHmdHeight,
                     float sitPoseHmdHeight,
@@ -188,7 +188,7 @@ namespace VRMeeting.Users
             relationship = UserRelationship.Unknown;
             headSetDevice = VRHeadSetDevice.NotDefined;
             controllerTrackingMethod = UserDeviceTrackingMethod.Unknown;
-            avatarPoseState = LanneVo.LanneVo.AvatarPoseState.StandPose;
+            avatarPoseState = LanneVo.AvatarPoseState.StandIdleState;
             standPoseHmdHeight = 0;
             sitPoseHmdHeight = 0;
             armLength = 0;

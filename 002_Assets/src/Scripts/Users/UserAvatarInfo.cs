@@ -1,5 +1,6 @@
 using UnityEngine;
 using static LanneVo.LanneVo;
+using LanneVo;
 
 namespace VRMeeting.Users
 {

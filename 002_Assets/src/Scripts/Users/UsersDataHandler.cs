@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using CommonComponent;
-using static LanneVo.LanneVo;
+using LanneVo;
 
 namespace VRMeeting.Users
 {
@@ -45,7 +45,7 @@ namespace VRMeeting.Users
         public bool AddUser(string id, string name, UserStatus status, UserRelationship relationship,
                             VRHeadSetDevice headSetDevice = VRHeadSetDevice.NotDefined,
                             UserDeviceTrackingMethod controllerTrackingMethod = UserDeviceTrackingMethod.Unknown,
-                            AvatarPoseState avatarPoseState = AvatarPoseState.StandPose,
+                            AvatarPoseState avatarPoseState = AvatarPoseState.StandIdleState,
                             UserAvatarInfo avatarInfo = null,
                             float standPoseHmdHeight = 0, float sitPoseHmdHeight = 0, float armLength = 0,
                             bool isRecording = false,

@@ -1,26 +1,10 @@
 namespace LanneVo
 {
     /// <summary>
-    /// Avatar types the user data refers to through LanneVo.LanneVo: pose state, eye tracking and lip sync types,
-    /// and the customizable model data of an avatar.
+    /// Avatar data types the user data refers to through LanneVo.LanneVo.
     /// </summary>
     public static class LanneVo
     {
-        public enum AvatarPoseState
-        {
-            StandPose
-        }
-
-        public enum EyeTrackingType
-        {
-            None
-        }
-
-        public enum LipSyncType
-        {
-            None
-        }
-
         public static class AvatarData
         {
             /// <summary>
