@@ -40,6 +40,7 @@ namespace Photon.Realtime
             {
                 return false;
             }
+            knownClients.Add(client);
             client.State = ClientState.ConnectingToMasterServer;
             DisconnectCause cause = DisconnectCause.None;
             if (!Reachable)
