@@ -1,0 +1,7 @@
+namespace VRMeeting.Events
+{
+    /// <summary>The local user stopped recording the meeting.</summary>
+    public class StopRecordingButtonClickEvent
+    {
+    }
+}
