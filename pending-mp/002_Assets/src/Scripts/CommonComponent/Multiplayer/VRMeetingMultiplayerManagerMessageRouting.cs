@@ -140,6 +140,9 @@ namespace VRMeeting.Multiplayer
             { (int)VRMeetingMultiplayerMessages.SCALE_CONTENT_WINDOW, "OnReceiveScaleContentWindowMessage" },
             { (int)VRMeetingMultiplayerMessages.START_DRAGGING_CONTENT_WINDOW, "OnReceiveStartDragContentWindowMessage" },
             { (int)VRMeetingMultiplayerMessages.START_EDITING_ANNOTATION, "OnReceiveStartEditingAnnotationMessage" },
+            { (int)VRMeetingMultiplayerMessageType.VRMMT_CAST_PDS_SCREEN_WITH_SCREEN_INDEX, "OnReceiveCastPDSScreenWithScreenIndexMessage" },
+            { (int)VRMeetingMultiplayerMessageType.VRMMT_UNCAST_PDS_SCREEN_WITH_SCREEN_INDEX, "OnReceiveUnCastPDSScreenWithScreenIndexMessage" },
+            { (int)VRMeetingMultiplayerMessageType.VRMMT_WHITEBOARD_ASSIGN_LINE_ID, "OnReceiveWhiteboardAssignLineIdMessage" },
         };
 
         private int maxCapacity = 0;
