@@ -662,7 +662,7 @@ namespace VRMeeting.Multiplayer
                                 {
                                     case VRMeetingPlayerInfo.CustomDataType.AvatarPoseState:
                                         {
-                                            int heightCustomDataType = (int)VRMeetingPlayerInfo.CustomDataType.AvatarStandPoseHeight;
+                                            int heightCustomDataType = (int)VRMeetingPlayerInfo.CustomDataType.StandPoseHmdHeight;
                                             if (customData.ContainsKey(heightCustomDataType))
                                             {
                                                 OnOtherPlayerAvatarPoseStateChanged(playerId, (LanneVo.AvatarPoseState)data.Value, (float)customData[heightCustomDataType]);

@@ -2,8 +2,8 @@ using CommonComponent;
 using CommonComponent.Multiplayer;
 using System;
 using UnityEngine;
-using VRMeeting.Attendee.Teleport;
-using VRMeeting.Attendee.WebPanelControl;
+//using VRMeeting.Attendee.Teleport;
+//using VRMeeting.Attendee.WebPanelControl;
 using VRMeeting.Data;
 using VRMeeting.Events;
 using VRMeeting.Events.Draw3D;
@@ -11,12 +11,12 @@ using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.RoomDataEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
-using VRMeeting.Party;
-using VRMeeting.PartyCommunication.CommunicationData;
+//using VRMeeting.Party;
+//using VRMeeting.PartyCommunication.CommunicationData;
 using VRMeeting.Session;
 using VRMeeting.UI;
 using static UnityEngine.UI.Dropdown;
-using VRMeeting.UserSetting;
+//using VRMeeting.UserSetting;
 
 namespace VRMeeting.Multiplayer
 {

@@ -175,10 +175,10 @@ namespace VRMeeting.Multiplayer
                 }
             }
 
-            Action<MessageInfo> route;
-            if (messageRoutes.TryGetValue(messageInfo.messageId, out route))
+            Action<MessageInfo> handle;
+            if (messageRoutes.TryGetValue(messageInfo.messageId, out handle))
             {
-                route(messageInfo);
+                handle(messageInfo);
             }
         }
     }

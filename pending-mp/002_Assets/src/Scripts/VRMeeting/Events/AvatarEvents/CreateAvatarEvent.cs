@@ -6,11 +6,12 @@ namespace VRMeeting.Events.AvatarEvents
     public class CreateAvatarEvent
     {
         public readonly GameObject avatarObj;
-        public readonly LanneVo.LanneVoController avatarController;
+        /// <summary>The avatar's LanneVoController.</summary>
+        public readonly MonoBehaviour avatarController;
         public readonly bool isLocal;
         public readonly bool isPlaySpawnSound;
 
-        public CreateAvatarEvent(GameObject avatarObj, LanneVo.LanneVoController avatarController, bool isLocal, bool isPlaySpawnSound)
+        public CreateAvatarEvent(GameObject avatarObj, MonoBehaviour avatarController, bool isLocal, bool isPlaySpawnSound)
         {
             this.avatarObj = avatarObj;
             this.avatarController = avatarController;
