@@ -7,14 +7,15 @@ namespace VRMeeting.Menu
     /// </summary>
     public abstract class SubMenuController : MenuController
     {
-        private Hand assignedHand = Hand.RIGHT;
+        /// <summary>The hand the sub menu belongs to.</summary>
+        protected Hand hand = Hand.RIGHT;
 
         public Hand AssignedHand
         {
-            get { return assignedHand; }
+            get { return hand; }
             set
             {
-                assignedHand = value;
+                hand = value;
                 OnHandAssigned(value);
             }
         }
