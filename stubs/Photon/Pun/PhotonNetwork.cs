@@ -1,6 +1,7 @@
 // Stand-in for PUN's Photon.Pun.PhotonNetwork: the process-wide PUN client and its room's players.
 using System.Linq;
 using Photon.Realtime;
+using UnityEngine;
 
 namespace Photon.Pun
 {
@@ -14,6 +15,12 @@ namespace Photon.Pun
             {
                 return NetworkingClient.LocalPlayer;
             }
+        }
+
+        /// <summary>Destroys a networked object (in a room the server removes it for every player).</summary>
+        public static void Destroy(GameObject targetGo)
+        {
+            Object.Destroy(targetGo);
         }
 
         public static Player[] PlayerList
