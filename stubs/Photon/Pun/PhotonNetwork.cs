@@ -17,7 +17,7 @@ namespace Photon.Pun
             }
         }
 
-        /// <summary>Destroys a networked object (in a room the server removes it for every player).</summary>
+        /// <summary>Destroys a networked object of this client.</summary>
         public static void Destroy(GameObject targetGo)
         {
             Object.Destroy(targetGo);
