@@ -26,7 +26,7 @@ namespace VRMeeting
                 {
                     GameObject managerObj = new GameObject("VRMeetingVoiceChatManager");
                     DontDestroyOnLoad(managerObj);
-                    // managerObj.AddComponent<PhotonVoiceChat>();   (back in when PhotonVoiceChat compiles: needs PhotonView, NetworkManager)
+                    managerObj.AddComponent<PhotonVoiceChat>();
                     vrMeetingVoiceChatManager = managerObj.AddComponent<VRMeetingVoiceChatManager>();
                 }
                 return vrMeetingVoiceChatManager;
