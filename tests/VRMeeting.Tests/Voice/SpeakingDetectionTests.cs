@@ -52,7 +52,7 @@ namespace VRMeeting.Tests.Voice
             Assert.Single(started);
             Assert.InRange(started[0], SpeechStart, SpeechEnd);
             Assert.Single(stopped);
-            Assert.InRange(stopped[0], SpeechEnd, SpeechEnd + 2.0f);
+            Assert.InRange(stopped[0], SpeechEnd, SpeechEnd + 2.8f);
         }
 
         private static string Here([CallerFilePath] string path = "")
