@@ -8,6 +8,7 @@ using UnityEngine;
 using VRMeeting.Events.SpeechToText;
 using VRMeeting.SpeechToText;
 using VRPrototype.VoiceRecognition.Definitions;
+using VRPrototype.VoiceRecognition.SpeechToTextService;
 using Xunit;
 
 namespace VRMeeting.Tests.Voice
@@ -16,7 +17,7 @@ namespace VRMeeting.Tests.Voice
     public class SpeechToTextTests
     {
         [Fact]
-        public void DictatedUtteranceReachesTheListenerAsFinalText()
+        public void DictatedUtteranceReachesTheListenerAsFinalTextWithItsKeyword()
         {
             Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
             Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "hello everyone welcome to the meeting");
@@ -29,6 +30,7 @@ namespace VRMeeting.Tests.Voice
             {
                 // the online room state instantiates the device; the keyboard's dictation button raises the event
                 new GameObject("LocalSpeechToTextDevice").AddComponent<LocalSpeechToTextDevice>();
+                SpeechToTextRecognitionManager.Instance.DefaultRecognition.AddKeyword("Meeting");
                 EventBus.TriggerEvent(new LocalStartSpeechToTextEventEx(results.Add, r => notifications.Add(r.reason), LanguageCode.en_US));
                 float startTime = Time.realtimeSinceStartup;
                 UnityHost.RunUntil(() => results.Count > 0 || Time.realtimeSinceStartup - startTime > 8.0f, 5000);
@@ -46,6 +48,8 @@ namespace VRMeeting.Tests.Voice
             SpeechToTextRecognizeResult result = Assert.Single(results);
             Assert.True(result.final);
             Assert.Equal("hello everyone welcome to the meeting", result.alternatives[0].text);
+            Assert.True(result.keywordExist);
+            Assert.Equal("Meeting", Assert.Single(result.keywords).text);
         }
 
         private static string Here([CallerFilePath] string path = "")
