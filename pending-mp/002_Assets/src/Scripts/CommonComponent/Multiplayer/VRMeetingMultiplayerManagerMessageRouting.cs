@@ -143,6 +143,9 @@ namespace VRMeeting.Multiplayer
             { (int)VRMeetingMultiplayerMessageType.VRMMT_CAST_PDS_SCREEN_WITH_SCREEN_INDEX, "OnReceiveCastPDSScreenWithScreenIndexMessage" },
             { (int)VRMeetingMultiplayerMessageType.VRMMT_UNCAST_PDS_SCREEN_WITH_SCREEN_INDEX, "OnReceiveUnCastPDSScreenWithScreenIndexMessage" },
             { (int)VRMeetingMultiplayerMessageType.VRMMT_WHITEBOARD_ASSIGN_LINE_ID, "OnReceiveWhiteboardAssignLineIdMessage" },
+            { (int)VRMeetingMessageTypes.CURRENT_STATUS_RESPONSE, "OnReceiveCurrentStatusResponseMessage" },
+            { (int)VRMeetingMessageTypes.ACK, "OnReceiveAckMessage" },
+            { (int)VRMeetingMessageTypes.ALIVE, "OnReceiveAliveMessage" },
         };
 
         private int maxCapacity = 0;

@@ -17,6 +17,9 @@ namespace VRMeeting.Multiplayer
         PUBLIC_NOTE = 1289,
         START_DRAG_ANNOTATION = 1290,
         START_SCALE_ANNOTATION = 1291,
-        START_UPLOAD_ANNOTATION_TXT = 1292
+        START_UPLOAD_ANNOTATION_TXT = 1292,
+        CURRENT_STATUS_RESPONSE = 1293,
+        ACK = 1294,
+        ALIVE = 1295
     }
 }
