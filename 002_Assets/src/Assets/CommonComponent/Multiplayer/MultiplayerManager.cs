@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
+using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
@@ -111,8 +112,10 @@ namespace CommonComponent.Multiplayer
 
             if (client == null)
             {
+                // The manager's client is the PUN client of the process (voice joins the room it is in).
                 client = new LoadBalancingClient();
                 client.AddCallbackTarget(this);
+                PhotonNetwork.NetworkingClient = client;
             }
             PlayerInfo localPlayerInfo = GetLocalPlayerInfo();
             client.UserId = localPlayerInfo != null ? localPlayerInfo.playerId : null;
