@@ -1,6 +1,6 @@
 namespace VRMeeting.Events.Settings
 {
-    public class RestartAppEvent
+    public partial class RestartAppEvent
     {
         public readonly int requester;
         public readonly bool restart;
