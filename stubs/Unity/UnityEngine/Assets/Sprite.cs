@@ -3,8 +3,12 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
+        // Blank: a 2x2 texture (for references a scene would have wired); Create sets the real values.
         private Sprite()
         {
+            texture = new Texture2D(2, 2);
+            rect = new Rect(0f, 0f, 2f, 2f);
+            pivot = new Vector2(1f, 1f);
         }
 
         public Texture2D texture { get; private set; }
@@ -13,6 +17,28 @@ namespace UnityEngine
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Vector4 border { get; private set; }
+
+        /// <summary>The four corners of the sprite's rectangle, in units relative to the pivot.</summary>
+        public Vector2[] vertices
+        {
+            get
+            {
+                float x0 = -pivot.x / pixelsPerUnit, y0 = -pivot.y / pixelsPerUnit;
+                float x1 = (rect.width - pivot.x) / pixelsPerUnit, y1 = (rect.height - pivot.y) / pixelsPerUnit;
+                return new[] { new Vector2(x0, y1), new Vector2(x1, y1), new Vector2(x0, y0), new Vector2(x1, y0) };
+            }
+        }
+
+        public ushort[] triangles { get { return new ushort[] { 0, 1, 2, 2, 1, 3 }; } }
+
+        public Vector2[] uv
+        {
+            get
+            {
+                float w = texture != null && texture.width > 0 ? texture.width : 1f, h = texture != null && texture.height > 0 ? texture.height : 1f;
+                return new[] { new Vector2(rect.xMin / w, rect.yMax / h), new Vector2(rect.xMax / w, rect.yMax / h), new Vector2(rect.xMin / w, rect.yMin / h), new Vector2(rect.xMax / w, rect.yMin / h) };
+            }
+        }
 
         public Bounds bounds
         {
@@ -56,13 +82,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
-        }
-
-        // A blank placeholder (for references a scene would have wired).
-        internal static Sprite Blank()
-        {
-            var t = new Texture2D(2, 2);
-            return Create(t, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
         }
     }
 }
