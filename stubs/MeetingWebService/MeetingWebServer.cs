@@ -1,0 +1,314 @@
+// Stand-in for the meeting web service the client reaches through VRMeeting.WebRequestManager and
+// SimpleRestAPIUtil: an HTTP server on 127.0.0.1 that keeps in memory what clients send and returns it.
+// Only the routes the client code calls, with the paths and JSON shapes the client uses.
+// Meeting-area routes answer in the client's envelope {"version","data","error"}; the user/device/role routes
+// (meeting entrance API) answer plain JSON, as SimpleRestAPIUtil expects.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace MeetingWebService
+{
+    public sealed class MeetingWebServer : IDisposable
+    {
+        public const int DefaultPort = 21283;
+        public const string ServerVersion = "1.0.0";
+        const string UserApi = "api/meetingentrance/v1/user/";
+
+        readonly object gate = new object();
+        readonly Dictionary<string, JsonObject> roomsById = new Dictionary<string, JsonObject>();
+        readonly Dictionary<string, JsonNode> personalData = new Dictionary<string, JsonNode>();
+        readonly Dictionary<string, JsonNode> presenterData = new Dictionary<string, JsonNode>();
+        readonly Dictionary<string, JsonObject> bulletins = new Dictionary<string, JsonObject>();
+        readonly Dictionary<string, List<JsonObject>> devicesByUser = new Dictionary<string, List<JsonObject>>();
+        readonly Dictionary<string, string> paidTypeByUser = new Dictionary<string, string>();
+        readonly Dictionary<string, string> lastDeviceByUser = new Dictionary<string, string>();
+        readonly HashSet<string> seenDevices = new HashSet<string>();
+        HttpListener listener;
+        CancellationTokenSource stop;
+        int nextRoomId = 100001;
+
+        public string BaseUrl { get; private set; }
+        public int Port { get; private set; }
+        public string LatestClientVersion { get; set; } = "1.0.0";
+
+        public static int PortFromSettings(string[] args)
+        {
+            for (int i = 0; args != null && i < args.Length - 1; i++)
+            {
+                if (args[i] == "--port" && int.TryParse(args[i + 1], out int p)) return p;
+            }
+            string env = Environment.GetEnvironmentVariable("MEETING_WEB_SERVICE_PORT");
+            if (int.TryParse(env, out int envPort)) return envPort;
+            return DefaultPort;
+        }
+
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int p = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return p;
+        }
+
+        public void Start(int port)
+        {
+            Port = port;
+            BaseUrl = "http://127.0.0.1:" + port + "/";
+            listener = new HttpListener();
+            listener.Prefixes.Add(BaseUrl);
+            listener.Start();
+            stop = new CancellationTokenSource();
+            Task.Run(() => Loop(stop.Token));
+        }
+
+        public void Dispose()
+        {
+            stop?.Cancel();
+            try { listener?.Stop(); listener?.Close(); } catch (ObjectDisposedException) { }
+            listener = null;
+        }
+
+        // Only a test's own call gives a user another paid type; every user is unpaid ("free") otherwise.
+        public void SetPaidType(string authKey, string role)
+        {
+            lock (gate) paidTypeByUser[authKey] = role;
+        }
+
+        public void AddRoom(string roomId, string password, string creator, long startTime = 0, long endTime = 0, string description = "")
+        {
+            lock (gate) roomsById[roomId] = NewRoom(roomId, password, creator, startTime, endTime, description);
+        }
+
+        public void SetBulletin(string languageCode, string title, string content)
+        {
+            lock (gate) bulletins[languageCode] = new JsonObject { ["title"] = title, ["content"] = content };
+        }
+
+        async Task Loop(CancellationToken token)
+        {
+            while (!token.IsCancellationRequested)
+            {
+                HttpListenerContext ctx;
+                try { ctx = await listener.GetContextAsync(); }
+                catch (Exception) { return; }
+                _ = Task.Run(() => Serve(ctx));
+            }
+        }
+
+        void Serve(HttpListenerContext ctx)
+        {
+            int status = 200;
+            string text;
+            try
+            {
+                string path = ctx.Request.Url.AbsolutePath.Trim('/');
+                string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                string auth = ctx.Request.Headers["AuthKey"] ?? "";
+                string device = ctx.Request.Headers["X-VSYNC-DEVICE-ID"] ?? "";
+                if (path.StartsWith(UserApi, StringComparison.OrdinalIgnoreCase))
+                {
+                    (status, text) = UserRoute(ctx.Request.HttpMethod, path.Substring(UserApi.Length), auth, body);
+                }
+                else
+                {
+                    (status, text) = MeetingRoute(path.ToLowerInvariant(), auth, device, Parse(body));
+                }
+            }
+            catch (Exception e)
+            {
+                status = 500;
+                text = Envelope(null, "Invalid request: " + e.Message);
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(text ?? "");
+            ctx.Response.StatusCode = status;
+            ctx.Response.ContentType = "application/json; charset=utf-8";
+            ctx.Response.ContentLength64 = bytes.Length;
+            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            ctx.Response.Close();
+        }
+
+        static JsonObject Parse(string body)
+        {
+            if (string.IsNullOrWhiteSpace(body)) return new JsonObject();
+            try { return JsonNode.Parse(body) as JsonObject ?? new JsonObject(); }
+            catch (Exception) { return new JsonObject(); }
+        }
+
+        static string Str(JsonObject o, string key)
+        {
+            return o.TryGetPropertyValue(key, out JsonNode n) && n != null ? n.ToString() : "";
+        }
+
+        static long Long(JsonObject o, string key)
+        {
+            return long.TryParse(Str(o, key), out long v) ? v : 0;
+        }
+
+        static string Envelope(JsonNode data, string error = null)
+        {
+            var o = new JsonObject { ["version"] = ServerVersion, ["data"] = data, ["error"] = error };
+            return o.ToJsonString();
+        }
+
+        JsonObject NewRoom(string roomId, string password, string creator, long startTime, long endTime, string description)
+        {
+            return new JsonObject
+            {
+                ["success"] = true,
+                ["roomId"] = roomId,
+                ["password"] = password,
+                ["token"] = Guid.NewGuid().ToString("N"),
+                ["creator"] = creator,
+                ["ownerName"] = creator,
+                ["description"] = description,
+                ["startTime"] = startTime,
+                ["endTime"] = endTime,
+                ["isPersonal"] = false,
+                ["isPersonalOffice"] = false,
+                ["maxNumberCanJoin"] = 16,
+                ["customScene"] = "",
+                ["guestCode"] = "",
+                ["area"] = "local",
+            };
+        }
+
+        (int, string) MeetingRoute(string api, string auth, string device, JsonObject req)
+        {
+            lock (gate)
+            {
+                switch (api)
+                {
+                    case "meetingarea/joinroom":
+                        {
+                            string id = Str(req, "roomId");
+                            if (!roomsById.TryGetValue(id, out JsonObject room) || Str(room, "password") != Str(req, "password"))
+                                return (200, Envelope(null, "Invalid request"));
+                            return (200, Envelope(room.DeepClone()));
+                        }
+                    case "meetingarea/joinroombytoken":
+                        {
+                            JsonObject room = roomsById.Values.FirstOrDefault(r => Str(r, "token") == Str(req, "token"));
+                            return room == null ? (200, Envelope(null, "Invalid token")) : (200, Envelope(room.DeepClone()));
+                        }
+                    case "meetingarea/leaveroom":
+                        return (200, Envelope(JsonValue.Create("OK")));
+                    case "roommanagement/createmeetingroom":
+                        {
+                            string id = (nextRoomId++).ToString();
+                            JsonObject room = NewRoom(id, Str(req, "password"), Str(req, "creator"), Long(req, "startTime"), Long(req, "endTime"), Str(req, "description"));
+                            roomsById[id] = room;
+                            return (200, Envelope(room.DeepClone()));
+                        }
+                    case "roommanagement/getmeetingroomlist":
+                        {
+                            long st = Long(req, "startTime"), et = Long(req, "endTime");
+                            var list = new JsonArray();
+                            foreach (JsonObject r in roomsById.Values.Where(r => Long(r, "endTime") >= st && Long(r, "startTime") <= et).OrderBy(r => Long(r, "startTime")))
+                                list.Add(r.DeepClone());
+                            return (200, Envelope(list));
+                        }
+                    case "personalinfo/getpersonaldata":
+                        {
+                            string id = Str(req, "viveportId");
+                            if (!personalData.TryGetValue(id, out JsonNode saved))
+                                saved = new JsonObject { ["viveportId"] = id, ["data"] = "", ["version"] = "" };
+                            return (200, Envelope(saved.DeepClone()));
+                        }
+                    case "personalinfo/setpersonaldata":
+                        personalData[Str(req, "viveportId")] = req.DeepClone();
+                        return (200, Envelope(JsonValue.Create("OK")));
+                    case "contentroom/getpresenterdata":
+                        {
+                            presenterData.TryGetValue(Str(req, "token"), out JsonNode saved);
+                            return (200, Envelope(saved?.DeepClone() ?? new JsonObject()));
+                        }
+                    case "contentroom/setpresenterdata":
+                        presenterData[Str(req, "token")] = req.DeepClone();
+                        return (200, Envelope(JsonValue.Create("OK")));
+                    case "multiplelogincheck/checkvalidlogin":
+                        {
+                            // The device that signed in last stays valid; an earlier device of the account is told 401.
+                            string key = auth + "|" + device;
+                            if (!seenDevices.Contains(key))
+                            {
+                                seenDevices.Add(key);
+                                lastDeviceByUser[auth] = device;
+                            }
+                            if (lastDeviceByUser[auth] != device)
+                                return (401, Envelope(null, "Invalid token"));
+                            return (200, Envelope(JsonValue.Create(true)));
+                        }
+                    case "health/checkspeed":
+                        return (200, Envelope(JsonValue.Create(Str(req, "areaKey"))));
+                    case "health_vsync_meetingareaselector":
+                        return (200, Envelope(JsonValue.Create("OK")));
+                    case "meetingarea/getserverversion":
+                        return (200, Envelope(JsonValue.Create(ServerVersion)));
+                    case "meetingarea/getserverandlatestclientversions":
+                        return (200, Envelope(new JsonObject { ["serverVersion"] = ServerVersion, ["clientLatestVersion"] = LatestClientVersion }));
+                    case "bulletinboard/getbulletinboard":
+                        {
+                            bulletins.TryGetValue(Str(req, "languageCode"), out JsonObject b);
+                            return (200, Envelope(b?.DeepClone() ?? new JsonObject { ["title"] = "", ["content"] = "" }));
+                        }
+                    case "agoratoken/getappid":
+                        return (200, Envelope(JsonValue.Create("local-rtm-app")));
+                    case "agoratoken/getrtmaccesstoken":
+                        return (200, Envelope(JsonValue.Create("rtm-" + Str(req, "userId"))));
+                    default:
+                        return (404, Envelope(null, "Invalid request"));
+                }
+            }
+        }
+
+        (int, string) UserRoute(string method, string rest, string auth, string body)
+        {
+            if (string.IsNullOrEmpty(auth))
+                return (401, new JsonObject { ["code"] = 401, ["msg"] = "Invalid token" }.ToJsonString());
+            lock (gate)
+            {
+                if (!devicesByUser.TryGetValue(auth, out List<JsonObject> devices))
+                    devicesByUser[auth] = devices = new List<JsonObject>();
+                if (rest == "role" && method == "GET")
+                {
+                    string role = paidTypeByUser.TryGetValue(auth, out string r) ? r : "free";
+                    return (200, new JsonObject { ["userId"] = auth, ["role"] = role }.ToJsonString());
+                }
+                if (rest == "device" && method == "GET")
+                    return (200, new JsonArray(devices.Select(d => (JsonNode)d.DeepClone()).ToArray()).ToJsonString());
+                if (rest == "device" && method == "POST")
+                {
+                    JsonObject req = Parse(body);
+                    string now = DateTime.UtcNow.ToString("o");
+                    devices.RemoveAll(d => Str(d, "sn") == Str(req, "sn"));
+                    var dev = new JsonObject { ["sn"] = Str(req, "sn"), ["name"] = Str(req, "name"), ["type"] = Str(req, "type"), ["created_at"] = now, ["updated_at"] = now };
+                    devices.Add(dev);
+                    return (200, dev.ToJsonString());
+                }
+                if (rest.StartsWith("device/"))
+                {
+                    string[] parts = rest.Split('/');
+                    JsonObject dev = parts.Length == 3 ? devices.FirstOrDefault(d => Str(d, "type") == parts[1] && Str(d, "sn") == parts[2]) : null;
+                    if (dev == null)
+                        return (404, new JsonObject { ["code"] = 404, ["msg"] = "Device not found" }.ToJsonString());
+                    if (method == "DELETE")
+                    {
+                        devices.Remove(dev);
+                        return (200, "");
+                    }
+                    return (200, dev.ToJsonString());
+                }
+                return (404, new JsonObject { ["code"] = 404, ["msg"] = "Not found" }.ToJsonString());
+            }
+        }
+    }
+}
