@@ -1,0 +1,148 @@
+// Stand-in for the Agora Real-time Messaging SDK (agora_rtm): clients of one process reach each other through RtmHub.
+using System;
+using System.Threading;
+
+namespace agora_rtm
+{
+    public class RtmClient : IDisposable
+    {
+        static int lastId;
+        static long lastRequestId;
+        internal readonly int Id;
+        internal readonly RtmClientEventHandler Handler;
+        internal RtmCallManager CallManager;
+        internal string UserId;
+        readonly string appId;
+        bool loggedIn;
+
+        public RtmClient(string appId, RtmClientEventHandler eventHandler)
+        {
+            this.appId = appId;
+            Handler = eventHandler ?? new RtmClientEventHandler();
+            Id = Interlocked.Increment(ref lastId);
+        }
+
+        internal bool IsLoggedIn => loggedIn;
+
+        public int SetLogFile(string filePath)
+        {
+            return 0;
+        }
+
+        public int Login(string token, string userId)
+        {
+            if (string.IsNullOrEmpty(appId) || string.IsNullOrEmpty(token) || string.IsNullOrEmpty(userId))
+            {
+                Handler.OnLoginFailure?.Invoke(Id, LOGIN_ERR_CODE.LOGIN_ERR_INVALID_ARGUMENT);
+                return (int)LOGIN_ERR_CODE.LOGIN_ERR_INVALID_ARGUMENT;
+            }
+            if (loggedIn)
+            {
+                Handler.OnLoginFailure?.Invoke(Id, LOGIN_ERR_CODE.LOGIN_ERR_ALREADY_LOGIN);
+                return (int)LOGIN_ERR_CODE.LOGIN_ERR_ALREADY_LOGIN;
+            }
+            UserId = userId;
+            if (!RtmHub.SignIn(this))
+            {
+                Handler.OnLoginFailure?.Invoke(Id, LOGIN_ERR_CODE.LOGIN_ERR_REJECTED);
+                return (int)LOGIN_ERR_CODE.LOGIN_ERR_REJECTED;
+            }
+            loggedIn = true;
+            Handler.OnConnectionStateChanged?.Invoke(Id, CONNECTION_STATE.CONNECTION_STATE_CONNECTED, CONNECTION_CHANGE_REASON.CONNECTION_CHANGE_REASON_LOGIN_SUCCESS);
+            Handler.OnLoginSuccess?.Invoke(Id);
+            return 0;
+        }
+
+        public int Logout()
+        {
+            if (!loggedIn) return 0;
+            CallManager?.DropAll();
+            foreach (RtmChannel ch in RtmHub.ChannelsOf(this)) ch.Leave();
+            RtmHub.SignOut(this);
+            loggedIn = false;
+            Handler.OnConnectionStateChanged?.Invoke(Id, CONNECTION_STATE.CONNECTION_STATE_DISCONNECTED, CONNECTION_CHANGE_REASON.CONNECTION_CHANGE_REASON_LOGOUT);
+            Handler.OnLogout?.Invoke(Id);
+            return 0;
+        }
+
+        public RtmChannel CreateChannel(string channelId, RtmChannelEventHandler channelEventHandler)
+        {
+            return new RtmChannel(this, channelId, channelEventHandler);
+        }
+
+        public RtmCallManager GetRtmCallManager(RtmCallEventHandler callEventHandler)
+        {
+            CallManager = new RtmCallManager(this, callEventHandler);
+            return CallManager;
+        }
+
+        public TextMessage CreateMessage(string text)
+        {
+            return new TextMessage(text);
+        }
+
+        public int SendMessageToPeer(string peerId, IMessage message)
+        {
+            long requestId = Interlocked.Increment(ref lastRequestId);
+            RtmClient peer = RtmHub.Find(peerId);
+            if (!loggedIn || peer == null)
+            {
+                Handler.OnSendMessageResult?.Invoke(Id, requestId, loggedIn ? PEER_MESSAGE_ERR_CODE.PEER_MESSAGE_ERR_PEER_UNREACHABLE : PEER_MESSAGE_ERR_CODE.PEER_MESSAGE_ERR_NOT_LOGGEDIN);
+                return 0;
+            }
+            peer.Handler.OnMessageReceivedFromPeer?.Invoke(peer.Id, UserId, new TextMessage(message.GetText()));
+            Handler.OnSendMessageResult?.Invoke(Id, requestId, PEER_MESSAGE_ERR_CODE.PEER_MESSAGE_ERR_OK);
+            return 0;
+        }
+
+        public int QueryPeersOnlineStatus(string peerId, ref long requestId)
+        {
+            requestId = Interlocked.Increment(ref lastRequestId);
+            bool online = RtmHub.Find(peerId) != null;
+            var status = new PeerOnlineStatus
+            {
+                peerId = peerId,
+                isOnline = online,
+                onlineState = online ? PEER_ONLINE_STATE.PEER_ONLINE_STATE_ONLINE : PEER_ONLINE_STATE.PEER_ONLINE_STATE_OFFLINE,
+            };
+            Handler.OnQueryPeersOnlineStatusResult?.Invoke(Id, requestId, new[] { status }, 1,
+                loggedIn ? QUERY_PEERS_ONLINE_STATUS_ERR.QUERY_PEERS_ONLINE_STATUS_ERR_OK : QUERY_PEERS_ONLINE_STATUS_ERR.QUERY_PEERS_ONLINE_STATUS_ERR_NOT_LOGGEDIN);
+            return 0;
+        }
+
+        public int GetChannelAttributes(string channelId, ref long requestId)
+        {
+            requestId = Interlocked.Increment(ref lastRequestId);
+            RtmChannelAttribute[] attrs = RtmHub.Attributes(channelId);
+            Handler.OnGetChannelAttributesResult?.Invoke(Id, requestId, attrs, attrs.Length,
+                loggedIn ? ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_OK : ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_NOT_LOGGEDIN);
+            return 0;
+        }
+
+        public int AddOrUpdateChannelAttributes(string channelId, RtmChannelAttribute[] attributes, bool enableNotificationToChannelMembers, ref long requestId)
+        {
+            requestId = Interlocked.Increment(ref lastRequestId);
+            if (!loggedIn)
+            {
+                Handler.OnSetChannelAttributesResult?.Invoke(Id, requestId, ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_NOT_LOGGEDIN);
+                return 0;
+            }
+            RtmHub.SetAttributes(channelId, attributes, UserId);
+            Handler.OnSetChannelAttributesResult?.Invoke(Id, requestId, ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_OK);
+            if (enableNotificationToChannelMembers)
+            {
+                foreach (RtmChannel member in RtmHub.Members(channelId))
+                {
+                    RtmChannelAttribute[] all = RtmHub.Attributes(channelId);
+                    member.Handler.OnAttributesUpdated?.Invoke(member.Client.Id, all, all.Length);
+                }
+            }
+            return 0;
+        }
+
+        public void Dispose()
+        {
+            Logout();
+        }
+    }
+}
