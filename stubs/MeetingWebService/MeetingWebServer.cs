@@ -289,7 +289,8 @@ namespace MeetingWebService
                 {
                     JsonObject req = Parse(body);
                     string now = DateTime.UtcNow.ToString("o");
-                    devices.RemoveAll(d => Str(d, "sn") == Str(req, "sn"));
+                    // One device per account and device type: registering this one removes the others.
+                    devices.RemoveAll(d => Str(d, "sn") == Str(req, "sn") || Str(d, "type") == Str(req, "type"));
                     var dev = new JsonObject { ["sn"] = Str(req, "sn"), ["name"] = Str(req, "name"), ["type"] = Str(req, "type"), ["created_at"] = now, ["updated_at"] = now };
                     devices.Add(dev);
                     return (200, dev.ToJsonString());

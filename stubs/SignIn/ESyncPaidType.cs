@@ -1,0 +1,13 @@
+// Stand-in for the sign-in service (HTC account / Viveport sign-in behind CommonComponent.SocialManager): keeps the accounts it is given.
+namespace CommonComponent
+{
+    public enum ESyncPaidType
+    {
+        Unkown,
+        XR_Suite,
+        Enterprise,
+        Free,
+        Personal,
+        None,
+    }
+}
