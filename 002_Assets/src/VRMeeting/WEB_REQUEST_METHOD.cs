@@ -1,0 +1,8 @@
+namespace VRMeeting
+{
+    public enum WEB_REQUEST_METHOD
+    {
+        Get,
+        Post,
+    }
+}
