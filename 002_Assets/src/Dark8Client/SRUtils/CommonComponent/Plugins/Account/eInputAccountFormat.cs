@@ -1,0 +1,10 @@
+namespace CommonComponent
+{
+    public enum eInputAccountFormat
+    {
+        NotDefined,
+        Mail,
+        NumberWithPlus,
+        PureNumber,
+    }
+}

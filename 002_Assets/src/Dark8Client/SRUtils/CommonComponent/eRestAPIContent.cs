@@ -1,0 +1,9 @@
+namespace CommonComponent
+{
+    public enum eRestAPIContent
+    {
+        Jason,
+        FormUrlEnocded,
+        FormData,
+    }
+}
