@@ -178,6 +178,7 @@ namespace MeetingWebService
                 ["customScene"] = "",
                 ["guestCode"] = "",
                 ["area"] = "local",
+                ["areaAddress"] = BaseUrl,
             };
         }
 
@@ -190,14 +191,17 @@ namespace MeetingWebService
                     case "meetingarea/joinroom":
                         {
                             string id = Str(req, "roomId");
+                            // A wrong room id or password is answered inside the data: the client shows data.error.
                             if (!roomsById.TryGetValue(id, out JsonObject room) || Str(room, "password") != Str(req, "password"))
-                                return (200, Envelope(null, "Invalid request"));
+                                return (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid request" }));
                             return (200, Envelope(room.DeepClone()));
                         }
                     case "meetingarea/joinroombytoken":
                         {
                             JsonObject room = roomsById.Values.FirstOrDefault(r => Str(r, "token") == Str(req, "token"));
-                            return room == null ? (200, Envelope(null, "Invalid token")) : (200, Envelope(room.DeepClone()));
+                            return room == null
+                                ? (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid token" }))
+                                : (200, Envelope(room.DeepClone()));
                         }
                     case "meetingarea/leaveroom":
                         return (200, Envelope(JsonValue.Create("OK")));
@@ -261,9 +265,9 @@ namespace MeetingWebService
                             return (200, Envelope(b?.DeepClone() ?? new JsonObject { ["title"] = "", ["content"] = "" }));
                         }
                     case "agoratoken/getappid":
-                        return (200, Envelope(JsonValue.Create("local-rtm-app")));
+                        return (200, Envelope(new JsonObject { ["appId"] = "local-rtm-app-id" }));
                     case "agoratoken/getrtmaccesstoken":
-                        return (200, Envelope(JsonValue.Create("rtm-" + Str(req, "userId"))));
+                        return (200, Envelope(new JsonObject { ["token"] = "rtm-token-" + Str(req, "uid") }));
                     default:
                         return (404, Envelope(null, "Invalid request"));
                 }

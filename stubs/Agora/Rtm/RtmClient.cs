@@ -95,17 +95,21 @@ namespace agora_rtm
             return 0;
         }
 
-        public int QueryPeersOnlineStatus(string peerId, ref long requestId)
+        public int QueryPeersOnlineStatus(string[] peerIds, ref long requestId)
         {
             requestId = Interlocked.Increment(ref lastRequestId);
-            bool online = RtmHub.Find(peerId) != null;
-            var status = new PeerOnlineStatus
+            var statuses = new PeerOnlineStatus[peerIds.Length];
+            for (int i = 0; i < peerIds.Length; i++)
             {
-                peerId = peerId,
-                isOnline = online,
-                onlineState = online ? PEER_ONLINE_STATE.PEER_ONLINE_STATE_ONLINE : PEER_ONLINE_STATE.PEER_ONLINE_STATE_OFFLINE,
-            };
-            Handler.OnQueryPeersOnlineStatusResult?.Invoke(Id, requestId, new[] { status }, 1,
+                bool online = RtmHub.Find(peerIds[i]) != null;
+                statuses[i] = new PeerOnlineStatus
+                {
+                    peerId = peerIds[i],
+                    isOnline = online,
+                    onlineState = online ? PEER_ONLINE_STATE.PEER_ONLINE_STATE_ONLINE : PEER_ONLINE_STATE.PEER_ONLINE_STATE_OFFLINE,
+                };
+            }
+            Handler.OnQueryPeersOnlineStatusResult?.Invoke(Id, requestId, statuses, statuses.Length,
                 loggedIn ? QUERY_PEERS_ONLINE_STATUS_ERR.QUERY_PEERS_ONLINE_STATUS_ERR_OK : QUERY_PEERS_ONLINE_STATUS_ERR.QUERY_PEERS_ONLINE_STATUS_ERR_NOT_LOGGEDIN);
             return 0;
         }
