@@ -23,22 +23,59 @@ namespace CommonComponent
         protected bool m_bSaveAccToken = true;
         protected int m_nAsyncDelay = 100;
 
-        public abstract void Init();
+        public virtual void Init()
+        {
+        }
+
         public abstract void SigninByMailAsync(string mail, string pwd, AccountHelperCallBack ahCallBack, bool KeepInfo = false);
         public abstract void SigninByViveportUser(AccountHelperCallBack ahCallBack);
         public abstract void GetPublicIdAsync(AccountHelperCallBack ahCallBack);
         public abstract void RefreshAccessTokenAsync(AccountHelperCallBack ahCallBack);
-        public abstract bool IsLastLoginExpired(out AccountProfile acProfile);
-        public abstract bool IsLastLoginExpired(out List<AccountProfile> accProfiles, out AccountProfile viveportLoginUserProfile);
-        public abstract bool IsLastLoginExpired(out List<AccountProfile> accProfiles, out AccountProfile viveportLoginUserProfile, out bool bViveportUserChanged);
-        public abstract bool IsTokenExpired();
-        public abstract void SignOut();
-        public abstract bool IsLocalEnvironment();
-        public abstract string GetAccessToken();
         public abstract void GetUserPaidTypeAsync(AccountHelperCallBack ahCallBack);
         public abstract void RegisterDeviceAsync(RegisterDeviceData regDeviceData, AccountHelperCallBack ahCallBack);
         public abstract void GetRegisterDeviceListAsync(AccountHelperCallBack ahCallBack);
         public abstract void IsDeviceValidAsync(string deviceSN, AccountHelperCallBack ahCallBack);
         public abstract void DeleteDeviceAsync(string deviceSN, AccountHelperCallBack ahCallBack);
+
+        public virtual bool IsLastLoginExpired(out AccountProfile acProfile)
+        {
+            acProfile = m_AccountProfile;
+            return IsTokenExpired();
+        }
+
+        public virtual bool IsLastLoginExpired(out List<AccountProfile> accProfiles, out AccountProfile viveportLoginUserProfile)
+        {
+            accProfiles = new List<AccountProfile> { m_AccountProfile };
+            viveportLoginUserProfile = m_ViveportLoginUser;
+            return IsTokenExpired();
+        }
+
+        public virtual bool IsLastLoginExpired(out List<AccountProfile> accProfiles, out AccountProfile viveportLoginUserProfile, out bool bViveportUserChanged)
+        {
+            bViveportUserChanged = false;
+            return IsLastLoginExpired(out accProfiles, out viveportLoginUserProfile);
+        }
+
+        public virtual bool IsTokenExpired()
+        {
+            return AccountAuthUtility.GetTimestamp() > m_nTokenExpiredTime;
+        }
+
+        public virtual void SignOut()
+        {
+            m_CurrentAccessToken = "";
+            m_CurrentRereshToken = "";
+            m_nTokenExpiredTime = 0;
+        }
+
+        public virtual bool IsLocalEnvironment()
+        {
+            return false;
+        }
+
+        public virtual string GetAccessToken()
+        {
+            return m_CurrentAccessToken;
+        }
     }
 }

@@ -1,0 +1,4 @@
+// Namespace of an outside plugin the web code imports without using any of its types.
+namespace UVC_VMS
+{
+}
