@@ -22,7 +22,7 @@ namespace CommonComponent
         /// <param name="restAPIData">Rest API 輸入資料物件</param>
         /// <param name="szMethod">method ex: POST, GET</param>
         /// <param name="eContentType">傳送資料格式 default : Jason</param>
-        public SimpleRestAPIUtil(RestAPIData restAPIData, string szMethod, eRestAPIContent eContentType = eRestAPIContent.Jason)
+        public SimpleRestAPIUtil(RestAPIData restAPIData, string szMethod = "POST", eRestAPIContent eContentType = eRestAPIContent.Jason)
         {
             m_apiData = restAPIData;
             m_szMethod = szMethod;

@@ -10,6 +10,8 @@ namespace CommonComponent
     {
         // Refresh the access token at most this often (milliseconds).
         protected static readonly long _RefreshTokenPeriod = 60 * 1000;
+        // Public name given to a profile that has none.
+        protected const string _FakePbName = "Guest";
 
         protected AccountProfile m_AccountProfile = new AccountProfile();
         protected AccountProfile m_ViveportLoginUser;
