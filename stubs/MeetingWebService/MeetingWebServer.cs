@@ -223,11 +223,15 @@ namespace MeetingWebService
                     case "personalinfo/getpersonaldata":
                         {
                             string id = Str(req, "viveportId");
+                            if (id == "")
+                                return (200, Envelope(null, "Invalid request"));
                             if (!personalData.TryGetValue(id, out JsonNode saved))
                                 saved = new JsonObject { ["viveportId"] = id, ["data"] = "", ["version"] = "" };
                             return (200, Envelope(saved.DeepClone()));
                         }
                     case "personalinfo/setpersonaldata":
+                        if (Str(req, "viveportId") == "")
+                            return (200, Envelope(null, "Invalid request"));
                         personalData[Str(req, "viveportId")] = req.DeepClone();
                         return (200, Envelope(JsonValue.Create("OK")));
                     case "contentroom/getpresenterdata":
