@@ -83,9 +83,9 @@ namespace MeetingWebService
             lock (gate) paidTypeByUser[authKey] = role;
         }
 
-        public void AddRoom(string roomId, string password, string creator, long startTime = 0, long endTime = 0, string description = "")
+        public void AddRoom(string roomId, string hostCode, string partCode, string creator, long startTime = 0, long endTime = 0, string description = "")
         {
-            lock (gate) roomsById[roomId] = NewRoom(roomId, password, creator, startTime, endTime, description);
+            lock (gate) roomsById[roomId] = NewRoom(roomId, hostCode, partCode, creator, startTime, endTime, description);
         }
 
         public void SetBulletin(string languageCode, string title, string content)
@@ -159,27 +159,34 @@ namespace MeetingWebService
             return o.ToJsonString();
         }
 
-        JsonObject NewRoom(string roomId, string password, string creator, long startTime, long endTime, string description)
+        JsonObject NewRoom(string roomId, string hostCode, string partCode, string creator, long startTime, long endTime, string description)
         {
             return new JsonObject
             {
                 ["success"] = true,
                 ["roomId"] = roomId,
-                ["password"] = password,
+                ["hostCode"] = hostCode,
+                ["partCode"] = partCode,
                 ["token"] = Guid.NewGuid().ToString("N"),
                 ["creator"] = creator,
                 ["ownerName"] = creator,
                 ["description"] = description,
                 ["startTime"] = startTime,
                 ["endTime"] = endTime,
+                ["isRecurring"] = false,
                 ["isPersonal"] = false,
                 ["isPersonalOffice"] = false,
                 ["maxNumberCanJoin"] = 16,
                 ["customScene"] = "",
-                ["guestCode"] = "",
+                ["guestCode"] = partCode,
                 ["area"] = "local",
                 ["areaAddress"] = BaseUrl,
             };
+        }
+
+        static string NewCode()
+        {
+            return Random.Shared.Next(100000, 999999).ToString();
         }
 
         (int, string) MeetingRoute(string api, string auth, string device, JsonObject req)
@@ -190,11 +197,15 @@ namespace MeetingWebService
                 {
                     case "meetingarea/joinroom":
                         {
-                            string id = Str(req, "roomId");
-                            // A wrong room id or password is answered inside the data: the client shows data.error.
-                            if (!roomsById.TryGetValue(id, out JsonObject room) || Str(room, "password") != Str(req, "password"))
+                            // The host code makes the user the host; the participant code lets a guest in. Anything else
+                            // is answered inside the data: the client shows data.error.
+                            string id = Str(req, "roomId"), code = Str(req, "password");
+                            if (!roomsById.TryGetValue(id, out JsonObject room) || code == "" || (code != Str(room, "hostCode") && code != Str(room, "partCode")))
                                 return (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid request" }));
-                            return (200, Envelope(room.DeepClone()));
+                            JsonObject joined = (JsonObject)room.DeepClone();
+                            joined["isHost"] = code == Str(room, "hostCode");
+                            joined["password"] = code;
+                            return (200, Envelope(joined));
                         }
                     case "meetingarea/joinroombytoken":
                         {
@@ -208,7 +219,7 @@ namespace MeetingWebService
                     case "roommanagement/createmeetingroom":
                         {
                             string id = (nextRoomId++).ToString();
-                            JsonObject room = NewRoom(id, Str(req, "password"), Str(req, "creator"), Long(req, "startTime"), Long(req, "endTime"), Str(req, "description"));
+                            JsonObject room = NewRoom(id, NewCode(), NewCode(), Str(req, "creator"), Long(req, "startTime"), Long(req, "endTime"), Str(req, "description"));
                             roomsById[id] = room;
                             return (200, Envelope(room.DeepClone()));
                         }
@@ -216,9 +227,33 @@ namespace MeetingWebService
                         {
                             long st = Long(req, "startTime"), et = Long(req, "endTime");
                             var list = new JsonArray();
-                            foreach (JsonObject r in roomsById.Values.Where(r => Long(r, "endTime") >= st && Long(r, "startTime") <= et).OrderBy(r => Long(r, "startTime")))
+                            foreach (JsonObject r in roomsById.Values.Where(r => !(bool)r["isPersonalOffice"] && Long(r, "endTime") >= st && Long(r, "startTime") <= et).OrderBy(r => Long(r, "startTime")))
                                 list.Add(r.DeepClone());
                             return (200, Envelope(list));
+                        }
+                    case "roommanagement/getpersonalofficelist":
+                        {
+                            // Every user has one personal office, made the first time it is asked for.
+                            string owner = Str(req, "creator");
+                            JsonObject office = roomsById.Values.FirstOrDefault(r => (bool)r["isPersonalOffice"] && Str(r, "creator") == owner);
+                            if (office == null)
+                            {
+                                string id = (nextRoomId++).ToString();
+                                office = NewRoom(id, NewCode(), NewCode(), owner, 0, long.MaxValue / 2, "");
+                                office["isPersonalOffice"] = true;
+                                office["isPersonal"] = true;
+                                office["ownerName"] = Str(req, "ownerName");
+                                roomsById[id] = office;
+                            }
+                            return (200, Envelope(new JsonArray(office.DeepClone())));
+                        }
+                    case "roommanagement/updateroomownername":
+                        {
+                            JsonObject room = roomsById.Values.FirstOrDefault(r => Str(r, "token") == Str(req, "token"));
+                            if (room == null)
+                                return (200, Envelope(null, "Invalid token"));
+                            room["ownerName"] = Str(req, "ownerName");
+                            return (200, Envelope(JsonValue.Create("OK")));
                         }
                     case "personalinfo/getpersonaldata":
                         {

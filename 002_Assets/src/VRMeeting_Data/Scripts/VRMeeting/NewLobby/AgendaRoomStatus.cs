@@ -1,0 +1,9 @@
+namespace VRMeeting.NoneVR
+{
+    public enum AgendaRoomStatus
+    {
+        NotStarted,
+        InProgress,
+        Expire,
+    }
+}
