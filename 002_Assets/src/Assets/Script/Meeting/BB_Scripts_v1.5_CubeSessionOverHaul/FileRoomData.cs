@@ -2,8 +2,9 @@ using System;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
+using VRMeeting.Session;
 
-namespace VRMeeting.Session
+namespace VRMeeting
 {
     /// <summary>
     /// The room the server let this user into (answer of meetingarea/joinroom): its id, password, token, owner and
