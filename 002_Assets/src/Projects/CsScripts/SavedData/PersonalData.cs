@@ -3,13 +3,14 @@ using System;
 namespace VRMeeting.SavedData
 {
     /// <summary>
-    /// The user's name and measured heights.
+    /// Body data of a user on one device family: measured heights (-1 until calibrated), unit shown, display name.
     /// </summary>
     [Serializable]
     public class PersonalData
     {
-        public string userName;
-        public float standingHeight;
-        public float sittingHeight;
+        public float standingHeight = -1f;
+        public float sittingHeight = -1f;
+        public CalibrationUnit calibrationUnit;
+        public string userName = "";
     }
 }

@@ -298,14 +298,17 @@ namespace VRMeeting
         #endregion
 
         #region Audio
+        /// <summary>
+        /// Volume of the environment sound in percent (it is kept as a 0..1 factor).
+        /// </summary>
         public static int GetEnvironmentSoundVolume()
         {
-            return CurrentSetting.environmentSoundVolume;
+            return (int)Math.Round(CurrentSetting.environmentSoundVolume * 100f);
         }
 
         public static void SaveEnvironmentSoundVolume(int value, bool saveToServer)
         {
-            CurrentSetting.environmentSoundVolume = value;
+            CurrentSetting.environmentSoundVolume = value / 100f;
             Saved(saveToServer);
         }
 
