@@ -1,5 +1,4 @@
 using UnityEngine;
-using VRMeeting.Define;
 using VRMeeting.Menu;
 using VRMeeting.SavedData;
 
