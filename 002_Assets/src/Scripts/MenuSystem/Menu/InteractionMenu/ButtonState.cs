@@ -1,0 +1,13 @@
+namespace VRMeeting.Menu
+{
+    /// <summary>
+    /// Look of a VR button.
+    /// </summary>
+    public enum ButtonState
+    {
+        Normal,
+        Hovered,
+        Pressed,
+        Disabled,
+    }
+}
