@@ -1,15 +1,18 @@
-namespace VRMeeting.Table.TableRequestCallbackDef
+namespace VRMeeting.Table
 {
     /// <summary>
     /// Callback shapes of the meetingtable web service requests.
     /// </summary>
-    public delegate void GetTablesDataCallback(string tablesJson);
+    public static class TableRequestCallbackDef
+    {
+        public delegate void GetTablesDataCallback(string tablesJson);
 
-    public delegate void TableShareCallback(string result);
+        public delegate void TableShareCallback(string result);
 
-    public delegate void TableCloseCallback(string result);
+        public delegate void TableCloseCallback(string result);
 
-    public delegate void EnterSeatCallback(string result);
+        public delegate void EnterSeatCallback(string result);
 
-    public delegate void LeaveSeatCallback(string result);
+        public delegate void LeaveSeatCallback(string result);
+    }
 }
