@@ -24,7 +24,7 @@ namespace CommonComponent
             public string Password;
             public AccountProfile Profile;
             public bool Suspended;
-            public ESyncPaidType PaidType = ESyncPaidType.Free;
+            public string Role = "free";
             public List<RegisterDeviceData> Devices = new List<RegisterDeviceData>();
         }
 
@@ -65,9 +65,24 @@ namespace CommonComponent
             lock (gate) if (accounts.TryGetValue(mail, out Account a)) a.Suspended = true;
         }
 
-        public void SetPaidType(string mail, ESyncPaidType paidType)
+        // The role the service keeps for an account ("free", "personal", "enterprise", "xr-suite"); only a test sets it.
+        public void SetPaidType(string mail, string role)
         {
-            lock (gate) if (accounts.TryGetValue(mail, out Account a)) a.PaidType = paidType;
+            lock (gate) if (accounts.TryGetValue(mail, out Account a)) a.Role = role;
+        }
+
+        // The program's CommonComponent.ESyncPaidType value for a role, as the account handler converts it.
+        static object PaidType(string role)
+        {
+            Type paidType = AppDomain.CurrentDomain.GetAssemblies()
+                .Select(asm => asm.GetType("CommonComponent.ESyncPaidType", false))
+                .FirstOrDefault(t => t != null);
+            string name = role == "free" || role == "lite" ? "Free"
+                : role == "personal" ? "Personal"
+                : role == "enterprise" ? "Enterprise"
+                : role == "xr-suite" ? "XR_Suite"
+                : "Unkown";
+            return paidType == null ? (object)name : Enum.Parse(paidType, name);
         }
 
         Account CurrentAccount()
@@ -223,8 +238,8 @@ namespace CommonComponent
             {
                 Account a = CurrentAccount();
                 result = a == null
-                    ? Result(ReturnCode.ReturnCodeFailed, ESyncPaidType.Unkown, AccountBaseResult._DefaultPaidTypeError)
-                    : Result(ReturnCode.ReturnCodeSuccess, a.PaidType, "Success");
+                    ? Result(ReturnCode.ReturnCodeFailed, PaidType(""), AccountBaseResult._DefaultPaidTypeError)
+                    : Result(ReturnCode.ReturnCodeSuccess, PaidType(a.Role), "Success");
             }
             ahCallBack?.Invoke(result);
         }
