@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Net;
+using MeetingWebService;
+using UnityEngine;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The meeting web service the app talks to: the loopback stand-in, started once per process (port from
+    /// MEETING_WEB_SERVICE_PORT, default 21283, or a free one when that is taken) and named for every server location
+    /// in the IpConfig.txt the app's WebRequestManager reads at start.
+    /// </summary>
+    internal static class MeetingServices
+    {
+        private static MeetingWebServer server;
+
+        public static MeetingWebServer Server
+        {
+            get { return server; }
+        }
+
+        public static void NameInIpConfig()
+        {
+            if (server == null)
+            {
+                server = new MeetingWebServer();
+                try
+                {
+                    server.Start(MeetingWebServer.PortFromSettings(new string[0]));
+                }
+                catch (HttpListenerException)
+                {
+                    server = new MeetingWebServer();
+                    server.Start(MeetingWebServer.FreePort());
+                }
+            }
+            string url = server.BaseUrl;
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "IpConfig.txt"),
+                "{\"WebServers\":[\"" + url + "\",\"" + url + "\",\"" + url + "\",\"" + url + "\"],\"AvatarDataServer\":\"" + url
+                + "\",\"CloudStorageStatusServer\":\"" + url + "\"}");
+            Debug.Log("[MeetingServices] Meeting web service: " + url);
+        }
+    }
+}
