@@ -1,7 +1,7 @@
 namespace VRMeeting.SavedData
 {
     /// <summary>
-    /// The device families whose personal data are kept apart.
+    /// The device families a user's saved data is kept apart for.
     /// </summary>
     public enum DataSavedPlatform
     {

@@ -3,7 +3,7 @@ using System;
 namespace VRMeeting.SavedData
 {
     /// <summary>
-    /// The user's answer to a dialog's "don't show again" and its option.
+    /// "Don't show again" answer (and the option chosen) a user gave to one dialog.
     /// </summary>
     [Serializable]
     public class DialogSetting

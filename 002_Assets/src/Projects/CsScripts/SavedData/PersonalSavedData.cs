@@ -4,18 +4,17 @@ using System.Collections.Generic;
 namespace VRMeeting.SavedData
 {
     /// <summary>
-    /// Everything kept for the user on the server: the data of each device family and what holds for all devices.
+    /// Everything kept on the server for one user: one Data per device family, and the flags shared by all devices.
     /// </summary>
     [Serializable]
     public class PersonalSavedData
     {
         public Dictionary<string, Data> data = new Dictionary<string, Data>();
-
-        public bool HasLoginedAccount { get; set; }
-        public bool AgreeLegalInformation { get; set; }
-        public bool ClosedUploadFileHint { get; set; }
-        public bool SurvivalGuideTutorialPassed { get; set; }
-        public bool SurvivalGuideTutorialForPersonalSpacePassed { get; set; }
+        public bool AgreeLegalInformation;
+        public bool SurvivalGuideTutorialPassed;
+        public bool SurvivalGuideTutorialForPersonalSpacePassed;
+        public bool ClosedUploadFileHint;
+        public bool HasLoginedAccount;
 
         public PersonalSavedData()
         {

@@ -3,7 +3,7 @@ using System;
 namespace VRMeeting.SavedData
 {
     /// <summary>
-    /// How far the user got through the first-time pages and cards.
+    /// First-time steps a user has been through.
     /// </summary>
     [Serializable]
     public class Progress
