@@ -9,6 +9,8 @@ namespace UnityEngine
         private Action<AsyncOperation> completedHandlers;
         private bool done;
 
+        public AsyncOperation() { UnityHost.Track(this); }
+
         /// <summary>Set by the engine side when the job has finished.</summary>
         public virtual bool isDone => done;
 
