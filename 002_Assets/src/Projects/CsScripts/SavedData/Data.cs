@@ -3,23 +3,20 @@ using System;
 namespace VRMeeting.SavedData
 {
     /// <summary>
-    /// The data kept for one device family: progress, body data and settings.
+    /// A user's saved data on one device family: progress through the first-time steps, settings, body data.
     /// </summary>
     [Serializable]
     public class Data
     {
         public Progress progress = new Progress();
-        public PersonalData personalData = new PersonalData();
         public Setting setting = new Setting();
+        public PersonalData personalData = new PersonalData();
 
-        /// <summary>
-        /// Forgets everything kept for this device family.
-        /// </summary>
         public void Reset()
         {
             progress = new Progress();
-            personalData = new PersonalData();
             setting = new Setting();
+            personalData = new PersonalData();
         }
     }
 }

@@ -4,29 +4,33 @@ using System.Collections.Generic;
 namespace VRMeeting.SavedData
 {
     /// <summary>
-    /// The user's settings on one device family, with their defaults.
+    /// A user's settings on one device family.
     /// </summary>
     [Serializable]
     public class Setting
     {
-        /// <summary>
-        /// Visual quality for a device that never chose one: unset, the app picks it.
-        /// </summary>
-        public const int UnsetVisualQuality = 3;
+        // VisualQuality.High
+        private const int DefaultVisualQuality = 2;
 
         public string preferedLanguage = "";
+        public int preferedKeyboardLanguage;
+        public int visualQuality = DefaultVisualQuality;
+        public bool demoMode;
+        public bool safeZone = true;
+        public bool facialTracking = true;
+        public bool viewerModeActionTutorial = true;
+        public bool alwaysShowTutorial;
+        public bool environmentSoundMute;
+        public float environmentSoundVolume = 1.0f;
+        public List<DialogSetting> dialogSettings = new List<DialogSetting>();
         public string stickyLanguage = "en_US";
-        public int preferedKeyboardLanguage = (int)KeyboardLanguageType.ENG;
-        public int visualQuality = UnsetVisualQuality;
         public int screenshotResolution = (int)ScreenshotResolutionType._1080P;
         public int nameplateCard;
         public bool participantActivityNotification = true;
         public bool controllerHint = true;
-        public bool facialTracking = true;
         public bool handTracking = true;
         public bool pod = true;
         public bool whiteboardHighSensitivity;
-        public bool safeZone;
         public int safeZoneSizeType = (int)SafeZoneSizeType.Personal;
         public bool allowPermissionRequest = true;
         public bool agoraProxy;
@@ -38,17 +42,11 @@ namespace VRMeeting.SavedData
         public bool alwaysAskWhenDetectDifferentHeight = true;
         public bool alwaysAskWhenClearWhiteboardCanvas = true;
         public bool alwaysAskWhenDeleteWhiteboard = true;
-        public int environmentSoundVolume = 100;
-        public bool environmentSoundMute;
         public int location = (int)LocationSettingOption.Pending;
-        public bool demoMode;
-        public bool alwaysShowTutorial;
-        public bool viewerModeActionTutorial = true;
-        public List<DialogSetting> dialogSettings = new List<DialogSetting>();
 
         public void ResetVisualQuality()
         {
-            visualQuality = (int)VisualQuality.Mid;
+            visualQuality = DefaultVisualQuality;
         }
 
         public void ResetDialogSettings()
