@@ -1,0 +1,137 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ICSharpCode.SharpZipLib.Zip;
+using Xunit;
+
+namespace LogShipper.Tests
+{
+	// Runs LogShipper.exe under mono as a user would (the window under xvfb-run, worked by WindowDriver.exe)
+	// against the log server stand-in, reached as https://logs.example:554/ through .ci/setup's hosts entry.
+	public class LogShipperTests : IClassFixture<LogServerFixture>, IDisposable
+	{
+		static readonly string Exe = Metadata("LogShipperExe");
+		static readonly string Driver = Metadata("WindowDriverExe");
+		readonly string store;
+		readonly string work = Directory.CreateTempSubdirectory("logs").FullName;
+
+		public LogShipperTests(LogServerFixture server)
+		{
+			store = server.Store;
+		}
+
+		[Fact]
+		public void CommandLineUpload_ZipsWithDestPathPassword_PostsFields_DeletesLocalLogs()
+		{
+			string log = Write("app.log", "line 1\nline 2\n");
+			string folder = Path.GetDirectoryName(Write("net/net.log", "net"));
+			string dest = "cmd" + Guid.NewGuid().ToString("N") + "/Avatar";
+
+			string output = Run("mono", Exe, "Sync", "room7", "Windows", dest, log, folder, Path.Combine(work, "missing.log"));
+
+			Assert.Contains("Finish. Response: Stored 2 file(s)", output);
+			Assert.Empty(Directory.GetFileSystemEntries(work));
+			string stored = Path.Combine(store, dest);
+			Assert.Equal(new[] { "ProtocolVersion=2", "AppName=Sync", "RoomId=room7", "Platform=Windows", "DestPath=" + dest },
+				File.ReadAllLines(Path.Combine(stored, "fields.txt")));
+			Assert.True(File.Exists(Path.Combine(stored, "net.zip")));
+			string password = (string)Assembly.LoadFrom(Exe).GetType("LogShipper.Program")
+				.GetMethod("GetPassword", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { dest });
+			using var zip = new ZipFile(Path.Combine(stored, "app.log.zip")) { Password = password };
+			using var reader = new StreamReader(zip.GetInputStream(zip.GetEntry("app.log")));
+			Assert.Equal("line 1\nline 2\n", reader.ReadToEnd());
+		}
+
+		[Fact]
+		public void CommandLine_FewerThanFiveArguments_DoesNothing()
+		{
+			string log = Write("app.log", "x");
+			Assert.Equal("", Run("mono", Exe, "Sync", "room7", "Windows", log));
+			Assert.True(File.Exists(log));
+		}
+
+		[Fact]
+		public void CommandLine_NoExistingFile_SaysNoFileToUpload()
+		{
+			string output = Run("mono", Exe, "Sync", "room7", "Windows", "nofile-path/Common", Path.Combine(work, "missing.log"));
+			Assert.Contains("No file to upload. Stop uploading.", output);
+			Assert.False(Directory.Exists(Path.Combine(store, "nofile-path")));
+		}
+
+		[Fact]
+		public void WindowUpload_QueuesOnBackgroundThread_ShowsLinesInOutput()
+		{
+			string log = Write("app.log", "window log");
+			string user = "u" + Guid.NewGuid().ToString("N");
+
+			string output = Window("set", "comboBoxCategory=Video", "set", "textBoxRoomData=room9", "set", "textBoxUserIDName=" + user,
+				"pick", log, "click", "buttonUpload", "wait", "Finish", "output");
+
+			Assert.DoesNotContain("MessageBox", output);
+			Assert.Contains("Add upload task to queue, files: " + log + ", ", output);
+			Assert.Contains("Start to upload, file count: 1", output);
+			Assert.Contains("Finish. Response: Stored 1 file(s)", output);
+			Assert.True(File.Exists(Path.Combine(Directory.GetDirectories(store, user + "_*").Single(), "Common", "app.log.zip")));
+		}
+
+		[Fact]
+		public void WindowUpload_EachEmptyField_GivesItsMessageBox_AndNoUpload()
+		{
+			string output = Window("click", "buttonUpload", "set", "comboBoxCategory=Crash", "click", "buttonUpload",
+				"set", "textBoxRoomData=room9", "click", "buttonUpload", "set", "textBoxUserIDName=nobody", "click", "buttonUpload", "output");
+
+			Assert.Equal(new[] { "MessageBox: Please select category.", "MessageBox: Please enter server and room id.",
+				"MessageBox: Please enter user id and name.", "MessageBox: Please select log files.", "Output: ", "Running" },
+				output.Replace("\r", "").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+			Assert.Empty(Directory.GetDirectories(store, "nobody_*"));
+		}
+
+		[Fact]
+		public void ClearOutput_EmptiesOutputBox_AndCancel_ClosesProgram()
+		{
+			string log = Write("app.log", "x");
+
+			string output = Window("set", "comboBoxCategory=UI", "set", "textBoxRoomData=room9", "set", "textBoxUserIDName=clear",
+				"pick", log, "click", "buttonUpload", "wait", "Finish", "click", "buttonClearOutput", "output", "click", "buttonCancel");
+
+			Assert.Equal("Output: \nExited\n", output.Replace("\r", ""));
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(work, true);
+		}
+
+		string Write(string name, string text)
+		{
+			string path = Path.Combine(work, name);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, text);
+			return path;
+		}
+
+		string Window(params string[] steps)
+		{
+			return Run("xvfb-run", new[] { "-a", "mono", Driver, Exe }.Concat(steps).ToArray());
+		}
+
+		static string Run(string program, params string[] args)
+		{
+			var start = new ProcessStartInfo(program) { RedirectStandardOutput = true, RedirectStandardError = true };
+			args.ToList().ForEach(start.ArgumentList.Add);
+			using var process = Process.Start(start);
+			process.ErrorDataReceived += (sender, e) => { };
+			process.BeginErrorReadLine();
+			string output = process.StandardOutput.ReadToEnd();
+			Assert.True(process.WaitForExit(120000));
+			return output;
+		}
+
+		static string Metadata(string key)
+		{
+			return typeof(LogShipperTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == key).Value;
+		}
+	}
+}
