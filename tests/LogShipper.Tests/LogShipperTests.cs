@@ -29,7 +29,7 @@ namespace LogShipper.Tests
 			string folder = Path.GetDirectoryName(Write("net/net.log", "net"));
 			string dest = "cmd" + Guid.NewGuid().ToString("N") + "/Avatar";
 
-			string output = Run("mono", Exe, "Sync", "room7", "Windows", dest, log, folder, Path.Combine(work, "missing.log"));
+			string output = Run("mono", new[] { Exe, "Sync", "room7", "Windows", dest, log, folder, Path.Combine(work, "missing.log") });
 
 			Assert.Contains("Finish. Response: Stored 2 file(s)", output);
 			Assert.Empty(Directory.GetFileSystemEntries(work));
@@ -48,14 +48,14 @@ namespace LogShipper.Tests
 		public void CommandLine_FewerThanFiveArguments_DoesNothing()
 		{
 			string log = Write("app.log", "x");
-			Assert.Equal("", Run("mono", Exe, "Sync", "room7", "Windows", log));
+			Assert.Equal("", Run("mono", new[] { Exe, "Sync", "room7", "Windows", log }));
 			Assert.True(File.Exists(log));
 		}
 
 		[Fact]
 		public void CommandLine_NoExistingFile_SaysNoFileToUpload()
 		{
-			string output = Run("mono", Exe, "Sync", "room7", "Windows", "nofile-path/Common", Path.Combine(work, "missing.log"));
+			string output = Run("mono", new[] { Exe, "Sync", "room7", "Windows", "nofile-path/Common", Path.Combine(work, "missing.log") });
 			Assert.Contains("No file to upload. Stop uploading.", output);
 			Assert.False(Directory.Exists(Path.Combine(store, "nofile-path")));
 		}
@@ -112,21 +112,26 @@ namespace LogShipper.Tests
 			return path;
 		}
 
+		// HOME is the test's folder, so Mono's file dialog starts afresh (it would go to a deleted folder it remembered).
 		string Window(params string[] steps)
 		{
-			return Run("xvfb-run", new[] { "-a", "mono", Driver, Exe }.Concat(steps).ToArray());
+			return Run("xvfb-run", new[] { "-a", "mono", Driver, Exe }.Concat(steps).ToArray(), work);
 		}
 
-		static string Run(string program, params string[] args)
+		static string Run(string program, string[] args, string home = null)
 		{
 			var start = new ProcessStartInfo(program) { RedirectStandardOutput = true, RedirectStandardError = true };
+			start.Environment["HOME"] = home ?? Environment.GetEnvironmentVariable("HOME");
 			args.ToList().ForEach(start.ArgumentList.Add);
 			using var process = Process.Start(start);
-			process.ErrorDataReceived += (sender, e) => { };
+			var output = process.StandardOutput.ReadToEndAsync();
 			process.BeginErrorReadLine();
-			string output = process.StandardOutput.ReadToEnd();
-			Assert.True(process.WaitForExit(120000));
-			return output;
+			if (!process.WaitForExit(120000))
+			{
+				process.Kill(true);
+				Assert.Fail(program + " did not end; it printed: " + output.Result);
+			}
+			return output.Result;
 		}
 
 		static string Metadata(string key)

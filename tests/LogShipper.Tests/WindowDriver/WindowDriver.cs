@@ -7,6 +7,7 @@
 //   output          print the output box ("Output: ...")
 // At the end it prints "Exited" if the program has ended (Cancel), else "Running", and stops.
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -22,7 +23,7 @@ static class WindowDriver
 		var ui = new Thread(() => main.Invoke(null, new object[] { new string[0] }));
 		ui.SetApartmentState(ApartmentState.STA);
 		ui.Start();
-		form = Until(() => OtherForm(null), 20000);
+		form = Until(() => OtherForms(null).FirstOrDefault(), 20000);
 		Until(() => form.IsHandleCreated && form.Visible, 20000);
 		for (int i = 1; i < args.Length; i++)
 		{
@@ -57,30 +58,50 @@ static class WindowDriver
 
 	static void Pick(string path)
 	{
-		form.BeginInvoke((MethodInvoker)(() => ((Button)Find("buttonSelectLogFile")).PerformClick()));
-		var dialog = Until(() => OtherForm(form), 20000);
-		OnUi(() =>
+		// Mono's dialog can drop a name typed while it fills itself in: type it again until the list shows the file.
+		Until(() =>
 		{
-			var controls = All(dialog);
-			controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-			controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
-			return 0;
-		});
-		Until(() => OtherForm(form) == null, 20000);
+			var forms = OtherForms(form);
+			if (forms.Length > 0)
+			{
+				OnUi(() =>
+				{
+					var controls = All(forms[0]);
+					controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+					controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick();
+					return 0;
+				});
+				Thread.Sleep(300);
+			}
+			else if (OnUi(() => ((ListBox)Find("listBoxSelectedLogFile")).Items.Count == 0))
+			{
+				form.BeginInvoke((MethodInvoker)(() => ((Button)Find("buttonSelectLogFile")).PerformClick()));
+				Until(() => OtherForms(form).Length > 0, 20000);
+			}
+			else
+			{
+				return true;
+			}
+			return false;
+		}, 60000);
 	}
 
 	static void Click(string name)
 	{
-		form.BeginInvoke((MethodInvoker)(() => ((Button)Find(name)).PerformClick()));
-		var box = Until(() => OtherForm(form), 1500);
-		if (box == null || box.GetType().Name != "MessageBoxForm")
+		bool returned = false;
+		form.BeginInvoke((MethodInvoker)(() => { ((Button)Find(name)).PerformClick(); returned = true; }));
+		var box = Until(() => returned ? form : OtherForms(form).FirstOrDefault(), 30000);
+		if (box != null && box.GetType().Name == "MessageBoxForm")
 		{
-			return;
+			Console.WriteLine("MessageBox: " + box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+			CloseBox(box);
 		}
-		var text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-		Console.WriteLine("MessageBox: " + text);
+	}
+
+	static void CloseBox(Form box)
+	{
 		OnUi(() => { All(box).OfType<Button>().First().PerformClick(); return 0; });
-		Until(() => OtherForm(form) == null, 20000);
+		Until(() => !OtherForms(form).Contains(box), 20000);
 		OnUi(() => { box.Dispose(); return 0; });
 	}
 
@@ -94,15 +115,15 @@ static class WindowDriver
 		return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c))).ToArray();
 	}
 
-	static Form OtherForm(Form except)
+	static Form[] OtherForms(Form except)
 	{
 		try
 		{
-			return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != except && f.Visible);
+			return Application.OpenForms.Cast<Form>().Where(f => f != except && f.Visible).ToArray();
 		}
 		catch (InvalidOperationException)
 		{
-			return null;
+			return OtherForms(except);
 		}
 	}
 
@@ -113,10 +134,11 @@ static class WindowDriver
 
 	static T Until<T>(Func<T> get, int timeoutMs)
 	{
-		for (int waited = 0; ; waited += 50)
+		var watch = Stopwatch.StartNew();
+		while (true)
 		{
 			T value = get();
-			if ((value is bool && (bool)(object)value) || (!(value is bool) && value != null) || waited >= timeoutMs)
+			if ((value is bool ? (bool)(object)value : value != null) || watch.ElapsedMilliseconds >= timeoutMs)
 			{
 				return value;
 			}
