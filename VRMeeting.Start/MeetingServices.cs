@@ -11,7 +11,7 @@ namespace VRMeeting.Start
     /// MEETING_WEB_SERVICE_PORT, default 21283, or a free one when that is taken) and named for every server location
     /// in the IpConfig.txt the app's WebRequestManager reads at start.
     /// </summary>
-    internal static class MeetingServices
+    public static class MeetingServices
     {
         private static MeetingWebServer server;
 

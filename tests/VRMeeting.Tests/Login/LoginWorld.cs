@@ -1,35 +1,38 @@
 using System;
-using System.IO;
 using CommonComponent;
 using MeetingWebService;
 using UnityEngine;
+using VRMeeting.Start;
+using VRMeeting.Tests.Start;
 
 namespace VRMeeting.Tests.Login
 {
-    /// <summary>The meeting web service stand-in on loopback, named in the app's IpConfig.txt, with a fresh player loop.</summary>
+    /// <summary>The program started as VRMeeting.Start starts it, with the meeting web service it names, frames in real time.</summary>
     internal sealed class LoginWorld : IDisposable
     {
-        public readonly MeetingWebServer Server = new MeetingWebServer();
-        public readonly WebRequestManager Web;
+        public readonly AppRun App = new AppRun(new string[0]);
 
         public LoginWorld()
         {
-            Server.Start(MeetingWebServer.FreePort());
-            UnityHost.Reset();
             UnityHost.RealTime = true;
-            string dir = Path.Combine(Path.GetTempPath(), "login-tests-" + Guid.NewGuid().ToString("N"));
-            UnityHost.SetPaths(dir, Path.Combine(dir, "persistent"));
-            Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(Path.Combine(Application.persistentDataPath, "IpConfig.txt"), "{\"WebServers\":[\"" + Server.BaseUrl + "\"]}");
-            Web = ManagerComponent<WebRequestManager>.Instance;
-            Web.SelectLoginServerUrl(WebRequestManager.LoginServerLocation.LocalServer);
+            // As VRMeetingLoadCommonResourceState does: the production location, which IpConfig.txt points at this machine.
+            Web.SelectLoginServerUrl(WebRequestManager.LoginServerLocation.AwsPrdServer);
+        }
+
+        public MeetingWebServer Server
+        {
+            get { return MeetingServices.Server; }
+        }
+
+        public WebRequestManager Web
+        {
+            get { return ManagerComponent<WebRequestManager>.Instance; }
         }
 
         public void Dispose()
         {
-            UnityHost.Reset();
             UnityHost.RealTime = false;
-            Server.Dispose();
+            App.Dispose();
         }
     }
 }
