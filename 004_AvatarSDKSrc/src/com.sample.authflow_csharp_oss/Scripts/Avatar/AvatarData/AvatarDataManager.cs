@@ -833,7 +833,8 @@ namespace LanneVo.AvatarData
             /// </summary>
             NoData,
             Timeout,
-            GeneralError
+            GeneralError,
+            NotExist
         }
     }
 }

@@ -11,7 +11,10 @@ namespace LanneVo.AvatarData
             Unknown = 0,
             Requesting,
             HasData,
-            NoData
+            NoData,
+            None,
+            NotValidated,
+            NotExist
         }
 
         private long? id;

@@ -1,0 +1,4 @@
+namespace LanneVo.Networking
+{
+    public delegate void StringDelegate(string str);
+}

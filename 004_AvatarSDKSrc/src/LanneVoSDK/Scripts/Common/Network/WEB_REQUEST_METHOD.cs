@@ -1,0 +1,8 @@
+namespace LanneVo.Networking
+{
+    public enum WEB_REQUEST_METHOD
+    {
+        Get,
+        Post
+    }
+}

@@ -1,0 +1,4 @@
+namespace LanneVo.Networking
+{
+    public delegate void WebRequestDownloadCompleteDelegate(byte[] data, string landingPath);
+}

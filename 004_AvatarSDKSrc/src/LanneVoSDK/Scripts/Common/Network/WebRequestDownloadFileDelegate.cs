@@ -1,0 +1,6 @@
+using UnityEngine.Networking;
+
+namespace LanneVo.Networking
+{
+    public delegate void WebRequestDownloadFileDelegate(UnityWebRequest request, string filePath);
+}
