@@ -1,0 +1,11 @@
+// Stand-in for ViveSR.anipal.Lip.SRanipal_Lip_Framework (HTC SRanipal): no lip tracker here, so the framework is
+// STOP unless a test's own call sets Status.
+namespace ViveSR.anipal.Lip
+{
+    public class SRanipal_Lip_Framework : UnityEngine.MonoBehaviour
+    {
+        public enum FrameworkStatus { STOP, START, WORKING, ERROR, NOT_SUPPORT }
+
+        public static FrameworkStatus Status = FrameworkStatus.STOP;
+    }
+}
