@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace LanneVo
+{
+    public abstract class BaseLipSyncController : MonoBehaviour
+    {
+        public LanneVoController AvatarController { get; set; }
+        public abstract void Initialize();
+        public abstract void UpdateController();
+        public abstract void Deinitialize();
+    }
+}

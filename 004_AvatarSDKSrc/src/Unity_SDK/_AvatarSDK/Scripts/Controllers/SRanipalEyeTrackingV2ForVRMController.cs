@@ -1,0 +1,7 @@
+namespace LanneVo
+{
+    /// <summary>Eye tracking for VRM avatars.</summary>
+    public class SRanipalEyeTrackingV2ForVRMController : SRanipalEyeTrackingV2Controller
+    {
+    }
+}
