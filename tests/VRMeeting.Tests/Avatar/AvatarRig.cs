@@ -40,7 +40,7 @@ namespace VRMeeting.Tests.Avatar
 
             var mesh = new Mesh();
             foreach (var shape in new[] { "FacialExpression.Detect_SaySmall", "FacialExpression.Detect_Mouth_O_Shape", "FacialExpression.Detect_SayMedium",
-                "FacialExpression.Detect_Mouth_Upper_Overturn", "FacialExpression.Detect_Jaw_Open", "FacialExpression.Detect_SayLarge", "FacialExpression.Detect_Blink" })
+                "FacialExpression.Detect_Mouth_Upper_Overturn", "FacialExpression.Detect_Jaw_Open", "FacialExpression.Detect_SayLarge", "FacialExpression.Detect_Blink", "Eye_Left_Blink" })
             {
                 mesh.AddBlendShapeFrame(shape, 100f, null, null, null);
             }
