@@ -15,5 +15,7 @@ namespace LanneVo.AvatarCreator
         NftVrm = 5,
         HalfBody = 6,
         CartoonFullBodyVrm=7,
+        Preset = 8,
+        None = 9,
     }
 }

@@ -17,6 +17,8 @@ namespace LanneVo.AvatarData
         public string upperBodyStyle;
         public string upperBodyColor;
         public string upperBodyPatternStyle;
+        public string upperBodyColor2;
+        public string upperBodyPatternStyle2;
         public string lowerBodyStyle;
         public string lowerBodyColor;
         public string lowerBodyPatternStyle;
