@@ -140,6 +140,12 @@ namespace VRMeeting.Multiplayer
             { (int)VRMeetingMultiplayerMessages.SCALE_CONTENT_WINDOW, "OnReceiveScaleContentWindowMessage" },
             { (int)VRMeetingMultiplayerMessages.START_DRAGGING_CONTENT_WINDOW, "OnReceiveStartDragContentWindowMessage" },
             { (int)VRMeetingMultiplayerMessages.START_EDITING_ANNOTATION, "OnReceiveStartEditingAnnotationMessage" },
+            { (int)VRMeetingMultiplayerMessageType.VRMMT_CAST_PDS_SCREEN_WITH_SCREEN_INDEX, "OnReceiveCastPDSScreenWithScreenIndexMessage" },
+            { (int)VRMeetingMultiplayerMessageType.VRMMT_UNCAST_PDS_SCREEN_WITH_SCREEN_INDEX, "OnReceiveUnCastPDSScreenWithScreenIndexMessage" },
+            { (int)VRMeetingMultiplayerMessageType.VRMMT_WHITEBOARD_ASSIGN_LINE_ID, "OnReceiveWhiteboardAssignLineIdMessage" },
+            { (int)VRMeetingMessageTypes.CURRENT_STATUS_RESPONSE, "OnReceiveCurrentStatusResponseMessage" },
+            { (int)VRMeetingMessageTypes.ACK, "OnReceiveAckMessage" },
+            { (int)VRMeetingMessageTypes.ALIVE, "OnReceiveAliveMessage" },
         };
 
         private int maxCapacity = 0;
@@ -172,10 +178,10 @@ namespace VRMeeting.Multiplayer
                 }
             }
 
-            Action<MessageInfo> route;
-            if (messageRoutes.TryGetValue(messageInfo.messageId, out route))
+            Action<MessageInfo> handle;
+            if (messageRoutes.TryGetValue(messageInfo.messageId, out handle))
             {
-                route(messageInfo);
+                handle(messageInfo);
             }
         }
     }
