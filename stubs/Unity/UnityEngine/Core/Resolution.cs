@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resolution (Unity engine): a screen size and refresh rate.
+// Stand-in for UnityEngine.Resolution (Unity engine): a screen size.
 namespace UnityEngine
 {
     public struct Resolution

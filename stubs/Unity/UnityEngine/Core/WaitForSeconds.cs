@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WaitForSeconds (Unity engine): a coroutine waits this many seconds of scaled time.
+// Stand-in for UnityEngine.WaitForSeconds (Unity engine): a coroutine waits this many seconds of game time (Time.time).
 namespace UnityEngine
 {
     public sealed class WaitForSeconds : YieldInstruction

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WaitForSecondsRealtime (Unity engine): waits this many seconds of unscaled time.
+// Stand-in for UnityEngine.WaitForSecondsRealtime (Unity engine): waits this many seconds of Time.realtimeSinceStartup.
 namespace UnityEngine
 {
     public class WaitForSecondsRealtime : CustomYieldInstruction
