@@ -1,0 +1,192 @@
+using System;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Dialog;
+using VRMeeting.UI;
+
+namespace VRMeeting.Menu
+{
+    /// <summary>
+    /// The common message dialog: localized title, message and button labels, confirm/cancel callbacks, an optional
+    /// "don't show again" check box (kept through VRMeetingDialogManager), and where it stands (in front of the
+    /// player, or following the user at a position).
+    /// </summary>
+    public class CommonConfirmMessageMenuController : MenuController
+    {
+        [SerializeField]
+        private TextMeshProUGUI titleText;
+        [SerializeField]
+        private TextMeshProUGUI messageText;
+        [SerializeField]
+        private TextMeshProUGUI confirmButtonText;
+        [SerializeField]
+        private TextMeshProUGUI cancelButtonText;
+        [SerializeField]
+        private GameObject cancelButton;
+        [SerializeField]
+        private GameObject checkBox;
+        [SerializeField]
+        private GameObject checkBoxChecked;
+
+        private Action confirmedCallback;
+        private Action canceledCallback;
+        private string dialogId = "";
+        private VRMeetingDialogManager.DialogType dialogType = VRMeetingDialogManager.DialogType.Confirm;
+        private bool isChecked;
+        private bool applyCheckboxValueImmediately;
+        private bool waitSaveCompleted;
+        private bool alwaysMoveInFrontOfPlayer;
+        private bool followUser;
+        private Vector3 followPosition;
+
+        public bool IsChecked
+        {
+            get { return isChecked; }
+        }
+
+        protected override void SetMenuView(MenuView view)
+        {
+        }
+
+        protected override void CreateMenuModel()
+        {
+        }
+
+        private static string Localized(string key)
+        {
+            string text = SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+            return string.IsNullOrEmpty(text) ? key : text;
+        }
+
+        public void SetDialogId(string id)
+        {
+            dialogId = id;
+        }
+
+        public void SetDialogType(VRMeetingDialogManager.DialogType type)
+        {
+            dialogType = type;
+            cancelButton.SetActive(type != VRMeetingDialogManager.DialogType.Confirm && type != VRMeetingDialogManager.DialogType.ConfirmWithCheckBox);
+            checkBox.SetActive(type == VRMeetingDialogManager.DialogType.ConfirmWithCheckBox
+                || type == VRMeetingDialogManager.DialogType.ConfirmCancelWithCheckBox
+                || type == VRMeetingDialogManager.DialogType.ConfirmCancelWithCheckBoxOption);
+        }
+
+        public void SetTitle(string localizationKey)
+        {
+            titleText.text = Localized(localizationKey);
+        }
+
+        public void SetMessage(string localizationKey, params string[] msgParams)
+        {
+            string message = Localized(localizationKey);
+            if (msgParams != null && msgParams.Length > 0 && !(msgParams.Length == 1 && string.IsNullOrEmpty(msgParams[0])))
+            {
+                message = string.Format(message, msgParams);
+            }
+            messageText.text = message;
+        }
+
+        public void SetConfirmButtonText(string localizationKey)
+        {
+            confirmButtonText.text = Localized(localizationKey);
+        }
+
+        public void SetCancelButtonText(string localizationKey)
+        {
+            cancelButtonText.text = Localized(localizationKey);
+        }
+
+        public void SetConfirmedCallback(Action callback)
+        {
+            confirmedCallback = callback;
+        }
+
+        public void SetCanceledCallback(Action callback)
+        {
+            canceledCallback = callback;
+        }
+
+        public void SetApplyCheckboxValueImmediately(bool value)
+        {
+            applyCheckboxValueImmediately = value;
+        }
+
+        public void SetWaitSaveCompleted(bool value)
+        {
+            waitSaveCompleted = value;
+        }
+
+        public void SetAlwaysMoveInFrontOfPlayer(bool value)
+        {
+            alwaysMoveInFrontOfPlayer = value;
+        }
+
+        public void AlwaysFollowUser(bool follow, Vector3 position)
+        {
+            followUser = follow;
+            followPosition = position;
+            if (follow)
+            {
+                transform.position = position;
+            }
+        }
+
+        public override void Open(Action openCompleteCallback = null)
+        {
+            if (alwaysMoveInFrontOfPlayer && VRMeetingFrontMenuManager.instance != null)
+            {
+                transform.position = VRMeetingFrontMenuManager.instance.GetCurrentInFrontOfPlayerPosition(2.5f);
+            }
+            base.Open(openCompleteCallback);
+        }
+
+        private void LateUpdate()
+        {
+            if (followUser)
+            {
+                transform.position = followPosition;
+            }
+        }
+
+        public void OnCheckBoxClicked()
+        {
+            isChecked = !isChecked;
+            checkBoxChecked.SetActive(isChecked);
+            if (applyCheckboxValueImmediately)
+            {
+                SaveCheckBox(null);
+            }
+        }
+
+        public void OnConfirmButtonClicked()
+        {
+            if (checkBox.activeSelf && !applyCheckboxValueImmediately)
+            {
+                if (waitSaveCompleted)
+                {
+                    // The callback runs once the choice is kept on the server.
+                    SaveCheckBox(saved => confirmedCallback?.Invoke());
+                    return;
+                }
+                SaveCheckBox(null);
+            }
+            confirmedCallback?.Invoke();
+        }
+
+        public void OnCancelButtonClicked()
+        {
+            canceledCallback?.Invoke();
+        }
+
+        private void SaveCheckBox(Action<bool> onSaved)
+        {
+            if (string.IsNullOrEmpty(dialogId) || VRMeetingDialogManager.instance == null)
+            {
+                onSaved?.Invoke(false);
+                return;
+            }
+            VRMeetingDialogManager.instance.SaveDontShowAgain(dialogId, isChecked, "", onSaved);
+        }
+    }
+}
