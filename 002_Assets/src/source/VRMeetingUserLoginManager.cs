@@ -7,12 +7,12 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Photon.Pun;
 using Photon.Realtime;
-using static VRMeeting.SyncProxy;
+//using static VRMeeting.SyncProxy;
 using VRMeeting.Menu;
 using VRMeeting.Dialog;
 using VRMeeting.Events.UerLoginEvent;
 using VRMeeting.Events.UI;
-using VRMeeting.RoomList;
+//using VRMeeting.RoomList;
 using VRMeeting.Multiplayer;
 
 namespace VRMeeting

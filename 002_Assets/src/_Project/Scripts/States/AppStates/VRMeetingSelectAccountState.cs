@@ -4,12 +4,12 @@ using VRMeeting.Events;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.NoneVR;
 using CommonComponent;
-using VRMeeting.TelemetryTracker;
+//using VRMeeting.TelemetryTracker;
 using VRMeeting.Multiplayer;
 using VRMeeting.Events.UI;
-using VRMeeting.Utilities;
+//using VRMeeting.Utilities;
 using static CommonComponent.SocialManager;
-using VRMeeting.User;
+//using VRMeeting.User;
 using VRMeeting.Menu;
 using CommonComponent.LogManager;
 

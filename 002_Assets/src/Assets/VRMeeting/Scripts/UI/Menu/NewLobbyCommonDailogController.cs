@@ -1,0 +1,72 @@
+using System;
+using TMPro;
+using UnityEngine;
+
+namespace VRMeeting.Menu
+{
+    /// <summary>
+    /// The lobby's message board: a title, a message and up to two buttons, each text a localization key with the
+    /// text to show when the key has none; a button without text is hidden.
+    /// </summary>
+    public class NewLobbyCommonDailogController : MenuController
+    {
+        [SerializeField]
+        private TextMeshProUGUI titleText;
+        [SerializeField]
+        private TextMeshProUGUI contentText;
+        [SerializeField]
+        private TextMeshProUGUI confirmButtonText;
+        [SerializeField]
+        private TextMeshProUGUI cancelButtonText;
+
+        private Action confirmCallback;
+        private Action cancelCallback;
+
+        protected override void SetMenuView(MenuView view)
+        {
+        }
+
+        protected override void CreateMenuModel()
+        {
+        }
+
+        private static string Text(string key, string defaultText)
+        {
+            string text = string.IsNullOrEmpty(key) ? null : SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+            return string.IsNullOrEmpty(text) ? (defaultText ?? "") : text;
+        }
+
+        public void InitCommonDialog(string titleKey, string titleDefault, string contentKey, string contentDefault,
+            string confirmKey, string confirmDefault, string cancelKey, string cancelDefault, Action onConfirm, Action onCancel)
+        {
+            titleText.text = Text(titleKey, titleDefault);
+            contentText.text = Text(contentKey, contentDefault);
+            confirmButtonText.text = Text(confirmKey, confirmDefault);
+            cancelButtonText.text = Text(cancelKey, cancelDefault);
+            confirmButtonText.transform.parent.gameObject.SetActive(confirmButtonText.text.Length > 0);
+            cancelButtonText.transform.parent.gameObject.SetActive(cancelButtonText.text.Length > 0);
+            confirmCallback = onConfirm;
+            cancelCallback = onCancel;
+        }
+
+        public string Title
+        {
+            get { return titleText.text; }
+        }
+
+        public string Content
+        {
+            get { return contentText.text; }
+        }
+
+        public void OnConfirmBtnClicked()
+        {
+            confirmCallback?.Invoke();
+        }
+
+        public void OnCancelBtnClicked()
+        {
+            cancelCallback?.Invoke();
+        }
+    }
+}
