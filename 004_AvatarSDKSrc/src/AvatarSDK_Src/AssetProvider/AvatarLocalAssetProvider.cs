@@ -7,6 +7,7 @@ using LanneVo.AvatarCreator.Decorator;
 
 namespace LanneVo.AvatarCreator.AssetProvider
 {
+    using JSONObject = ItSeez3D.SimpleJSON.JSONObject;
     public class AvatarLocalAssetProvider : AvatarAssetProvider
     {
         //Male Stylized Avatar Head Prefab

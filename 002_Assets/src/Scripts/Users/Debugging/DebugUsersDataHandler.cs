@@ -1,6 +1,6 @@
 using UnityEngine;
 using CommonComponent;
-using static LanneVo.LanneVo;
+using AvatarData = LanneVo.AvatarData;
 
 namespace VRMeeting.Users.Debugging
 {

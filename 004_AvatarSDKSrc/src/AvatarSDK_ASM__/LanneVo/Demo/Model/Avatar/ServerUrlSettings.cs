@@ -3,6 +3,7 @@ using ItSeez3D.SimpleJSON;
 
 namespace LanneVo.Networking
 {
+    using JSONObject = ItSeez3D.SimpleJSON.JSONObject;
     /// <summary>
     /// Define server url
     /// </summary>
