@@ -1,5 +1,5 @@
 using UnityEngine;
-using static LanneVo.LanneVo;
+using AvatarData = LanneVo.AvatarData;
 using LanneVo;
 
 namespace VRMeeting.Users
