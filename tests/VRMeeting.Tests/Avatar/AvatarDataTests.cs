@@ -26,7 +26,7 @@ namespace VRMeeting.Tests.Avatar
                 go.SetActive(false);
                 var settings = go.AddComponent<ServerUrlSettingsWithSelection>();
                 settings.urlSettingsProduction = new TextAsset("{\"url_avatar_data_api_base\":\"" + service.ApiBase + "\"}");
-                var web = go.AddComponent<WebRequestManager>();
+                var web = go.AddComponent<LanneVo.Networking.WebRequestManager>();
                 var server = go.AddComponent<ViveServerAvatarService>();
                 server.serverUrlSettings = settings;
                 server.webRequestManager = web;

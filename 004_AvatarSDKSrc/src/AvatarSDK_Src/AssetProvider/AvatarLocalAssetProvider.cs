@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ItSeez3D.SimpleJSON;
 using LanneVo;
 using LanneVo.AvatarCreator.AssetProvider;
 using LanneVo.AvatarCreator.Decorator;
 
 namespace LanneVo.AvatarCreator.AssetProvider
 {
+    using ItSeez3D.SimpleJSON;
     public class AvatarLocalAssetProvider : AvatarAssetProvider
     {
         //Male Stylized Avatar Head Prefab

@@ -16,7 +16,7 @@ namespace LanneVo.Networking
 
         protected const string KEY_URL_ENTERPRISE = "url_enterprise";
 
-        protected JSONObject urlJSON;
+        protected ItSeez3D.SimpleJSON.JSONObject urlJSON;
 
         public TextAsset urlSettings;
 
