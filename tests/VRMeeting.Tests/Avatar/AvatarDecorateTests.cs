@@ -1,0 +1,92 @@
+using System.Reflection;
+using LanneVo.AvatarCreator;
+using LanneVo.AvatarCreator.AssetProvider;
+using LanneVo.AvatarCreator.Decorator;
+using LanneVo.AvatarData;
+using LanneVo.Model;
+using UnityEngine;
+using Xunit;
+
+namespace VRMeeting.Tests.Avatar
+{
+    public class AvatarDecorateTests
+    {
+        [Fact]
+        public void DecorateAvatar_GlassesFromTheLocalAssetsAndTheBodyShapeFromTheModelData()
+        {
+            UnityHost.Reset();
+            // The local assets: the id-to-folder record, the folder's settings and its glasses prefab (bone root and model root).
+            Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{\"glasses_01\":\"AvatarPrefabs/Glasses/\"}"));
+            Resources.Register("AvatarPrefabs/Glasses/deco_settings", new TextAsset("{\"ModelLod1Path\":\"glasses_01\"}"));
+            Resources.Register("AvatarPrefabs/avatar_nft_deco_id_path", new TextAsset("{}"));
+            var glasses = UnityHost.NewPrefab("glasses_01");
+            var marker = glasses.AddComponent<ModelPrefabStructureMarker>();
+            marker.boneRoot = Child(glasses.transform, "GlassesBone");
+            marker.modelRoot = Child(glasses.transform, "GlassesModel");
+            Child(marker.modelRoot, "Lens").gameObject.AddComponent<MeshRenderer>();
+            Resources.Register("AvatarPrefabs/Glasses/glasses_01", glasses);
+
+            // A stylized avatar as the generator leaves it: model root with its LOD group, head, bones and body parts.
+            var avatarBase = new GameObject("Avatar").AddComponent<AvatarBase>();
+            avatarBase.Type = AvatarType.Stylized;
+            Transform modelRoot = Child(avatarBase.transform, "Model");
+            modelRoot.gameObject.AddComponent<LODGroup>().SetLODs(new[] { new LOD(0.5f, new Renderer[0]) });
+            Transform headBone = Child(avatarBase.transform, "Head");
+            Wire(avatarBase, "modelRoot", modelRoot);
+            Wire(avatarBase, "headModelRoot", Child(modelRoot, "HeadModel"));
+            Wire(avatarBase, "headBone", headBone);
+            Wire(avatarBase, "headTopBone", Child(headBone, "HeadTop"));
+            Mesh(Child(avatarBase.HeadModelRoot, "HeadMesh"), "Wolf3D.Face_Chubby");
+            var upper = Mesh(Child(modelRoot, "UpperBody"), "Upper.BodyType_Fat", "Upper.BodyType_Skinny", "Upper.BodyType_Strong");
+            var lower = Mesh(Child(modelRoot, "LowerBody"), "Lower.BodyType_Fat", "Lower.BodyType_Skinny", "Lower.BodyType_Strong");
+            avatarBase.SetModelRootForAvatarParts(AvatarPartsType.UpperBody, upper.transform);
+            avatarBase.SetModelRootForAvatarParts(AvatarPartsType.LowerBody, lower.transform);
+
+            var decoratorObject = new GameObject("AvatarCreator");
+            var decorator = decoratorObject.AddComponent<AvatarDecorator>();
+            decorator.InitializeAssetProvider(decoratorObject.AddComponent<AvatarLocalAssetProvider>(), null, null);
+            decorator.InitAvatarTypeDecorator();
+            var model = new LanneVoModelData { gender = (int)AvatarGender.Male, glassesStyle = "glasses_01", bodyTypeFatRate = -40f, bodyTypeMuscleRate = 30f };
+
+            // Glasses: the model goes under the model root, its bones on the head at the male offset; the self view culls it.
+            decorator.SetGlasses(avatarBase, model);
+            Transform worn = modelRoot.Find("Glasses");
+            Assert.NotNull(worn);
+            Assert.Equal("Glasses_LOD1", worn.GetChild(0).name);
+            Assert.Contains(worn, avatarBase.CullingTransforms);
+            Transform bones = headBone.Find("GlassesBone");
+            Assert.Equal(new Vector3(1.57f, -0.005f, 0f), bones.localPosition);
+
+            // Body shape: a negative fat rate makes the body skinny; the muscle rate makes it strong.
+            decorator.SetFatThinAndMuscleRateFromData(avatarBase, model);
+            Assert.Equal(new[] { 0f, 40f, 30f }, new[] { upper.GetBlendShapeWeight(0), upper.GetBlendShapeWeight(1), upper.GetBlendShapeWeight(2) });
+            Assert.Equal(40f, lower.GetBlendShapeWeight(1));
+            UnityHost.Reset();
+        }
+
+        private static Transform Child(Transform parent, string name)
+        {
+            Transform child = new GameObject(name).transform;
+            child.SetParent(parent, false);
+            return child;
+        }
+
+        private static SkinnedMeshRenderer Mesh(Transform holder, params string[] blendShapes)
+        {
+            var mesh = new Mesh();
+            foreach (var shape in blendShapes)
+            {
+                mesh.AddBlendShapeFrame(shape, 100f, null, null, null);
+            }
+            var renderer = holder.gameObject.AddComponent<SkinnedMeshRenderer>();
+            renderer.sharedMesh = mesh;
+            return renderer;
+        }
+
+        /// <summary>Sets a reference the avatar prefab holds.</summary>
+        private static void Wire(AvatarBase avatarBase, string field, Transform value)
+        {
+            typeof(AvatarBase).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(avatarBase, value);
+        }
+    }
+}
