@@ -1,5 +1,5 @@
 using UnityEngine;
-using static CommonComponent;
+using CommonComponent;
 
 namespace VRMeeting.Events.Multiplayer
 {

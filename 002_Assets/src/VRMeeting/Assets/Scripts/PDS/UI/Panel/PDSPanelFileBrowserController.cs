@@ -8,7 +8,7 @@ using VRMeeting.Data;
 using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.Events.PDS.UI.Panel;
 using VRMeeting.Events.SyncMenu;
-using VRMeeting.Events.UI.FileOpUiEvents;
+using static VRMeeting.Events.UI.FileOpUiEvents;
 
 namespace VRMeeting.PDS.UI.Panel
 {

@@ -3,7 +3,7 @@ using VRMeeting.Events.PDS.UI;
 using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.Multiplayer;
 using VRMeeting.Data;
-using VRMeeting.Events.UI.FileOpUiEvents;
+using static VRMeeting.Events.UI.FileOpUiEvents;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.Session;
 using VRMeeting.Utils;
