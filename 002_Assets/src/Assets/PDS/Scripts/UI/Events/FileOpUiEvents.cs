@@ -12,6 +12,8 @@ namespace VRMeeting.Events.UI
             public int idx;
             public string url;
             public string location;
+
+            public string Url { get { return url; } }
         }
 
         [Serializable]
