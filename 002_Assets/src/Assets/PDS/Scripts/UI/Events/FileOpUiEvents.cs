@@ -31,6 +31,7 @@ namespace VRMeeting.Events.UI
             public string underFolder;
             public long size;
             public long lastWriteTimeStamp;
+            public bool is360Video;
             public FileBlobInfoData blobData;
         }
 
