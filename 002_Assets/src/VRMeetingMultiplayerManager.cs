@@ -1,12 +1,12 @@
 using UnityEngine;
 using CommonComponent.Multiplayer;
 using CommonComponent;
-using CommonComponent.Multiplayer.VC;
-using VRMeeting.MessageName;
+//using CommonComponent.Multiplayer.VC;
+//using VRMeeting.MessageName;
 using VRMeeting.AvatarCollider;
 using VRMeeting.Emoji;
 using VRMeeting.PrivateTalk;
-using CommonComponent.Multiplayer.Text;
+//using CommonComponent.Multiplayer.Text;
 
 namespace VRMeeting.Multiplayer
 {

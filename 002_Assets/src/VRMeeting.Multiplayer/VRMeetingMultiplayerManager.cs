@@ -3,7 +3,7 @@ using Photon.Pun;
 using Photon.Realtime;
 using CommonComponent;
 using CommonComponent.Multiplayer;
-using TriLib;
+//using TriLib;
 using VRMeeting.Events;
 using VRMeeting.Events.Multiplayer;
 

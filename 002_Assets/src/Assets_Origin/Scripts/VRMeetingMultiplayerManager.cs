@@ -4,12 +4,12 @@ using CommonComponent.Multiplayer;
 using UnityEngine;
 using Photon.Pun;
 using Photon.Realtime;
-using Oculus.Avatar;
+//using Oculus.Avatar;
 using System.Net.NetworkInformation;
 using Newtonsoft.Json;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.UI;
-using VRMeeting.Events.UI.FileOpUiEvents;
+using static VRMeeting.Events.UI.FileOpUiEvents;
 using VRMeeting.Data;
 
 namespace VRMeeting.Multiplayer

@@ -6,17 +6,17 @@ using UnityEngine;
 using UnityEngine.SpatialTracking;
 using VRMeeting;
 using VRMeeting.Multiplayer;
-using DG.Tweening;
-using TriLib;
-using CommonComponent.Utils;
-using SimpleFileBrowser;
-using ZXing;
-using LightBuzz.Jpeg;
+//using DG.Tweening;
+//using TriLib;
+//using CommonComponent.Utils;
+//using SimpleFileBrowser;
+//using ZXing;
+//using LightBuzz.Jpeg;
 #if UNITY_ANDROID || UNITY_EDITOR
 using Assets.Plugins.OpenVR.Scripts;
 #endif
 using VRMeeting.Events;
-using VRMeeting.DataModel;
+//using VRMeeting.DataModel;
 using VRMeeting.Events.Multiplayer;
 
 namespace VRMeeting.Multiplayer

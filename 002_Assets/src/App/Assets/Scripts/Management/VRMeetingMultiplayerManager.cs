@@ -5,19 +5,19 @@ using Newtonsoft.Json;
 
 using Photon.Realtime;
 
-using VRMeeting.Events.AssetbundleLoaderEvents;
-using VRMeeting.Events.AvatarModelEvents;
-using VRMeeting.Events.InGameUiEvents;
-using VRMeeting.Events.ScriptableEvents;
+//using VRMeeting.Events.AssetbundleLoaderEvents;
+//using VRMeeting.Events.AvatarModelEvents;
+//using VRMeeting.Events.InGameUiEvents;
+//using VRMeeting.Events.ScriptableEvents;
 using VRMeeting.Events.Multiplayer;
-using VRMeeting.Events.DocumentsEvents;
+//using VRMeeting.Events.DocumentsEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Events.RoomDataEvents;
-using VRMeeting.Panel;
+//using VRMeeting.Panel;
 using VRMeeting.Data;
 
 using CommonComponent;
-using CommonComponent.Network;
+//using CommonComponent.Network;
 using CommonComponent.Multiplayer;
 
 using VRMeeting.Session;

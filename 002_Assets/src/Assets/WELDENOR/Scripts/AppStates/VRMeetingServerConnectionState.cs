@@ -1,13 +1,13 @@
 using CommonComponent;
 using UnityEngine;
-using VRMeeting.Args;
-using VRMeeting.Dialog;
+//using VRMeeting.Args;
+//using VRMeeting.Dialog;
 using VRMeeting.Events;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.TelemetryEvents;
 using VRMeeting.Events.UI;
-using VRMeeting.Http;
+//using VRMeeting.Http;
 using VRMeeting.Multiplayer;
 using VRMeeting.NewLobby;
 using VRMeeting.NoneVR.UICanvas;

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using CommonComponent;
 using CommonComponent.Multiplayer;
 using System;
-using VRMeeting.UI.MessageBox;
+//using VRMeeting.UI.MessageBox;
 using Newtonsoft.Json;
 
 using VRMeeting.Session;
-using VRMeeting.Events.UI.FileOpUiEvents;
+using static VRMeeting.Events.UI.FileOpUiEvents;
 using VRMeeting.Data;
 using VRMeeting.Events.Multiplayer;
 using UnityEngine.Networking;

@@ -5,9 +5,9 @@ using VRMeeting.Events;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Session;
 using System.Collections;
-using CommonComponent.Accounts;
+//using CommonComponent.Accounts;
 using VRMeeting.Events.CloudStorage;
-using HTCMoviePlayer;
+//using HTCMoviePlayer;
 
 namespace VRMeeting.States.AppStates
 {

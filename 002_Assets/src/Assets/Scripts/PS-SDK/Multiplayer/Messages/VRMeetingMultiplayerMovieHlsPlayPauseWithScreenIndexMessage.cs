@@ -9,9 +9,9 @@ namespace VRMeeting.Multiplayer
         public int screenIndex;
         public bool isPlay;
         public long movieStartTime;
-        public double currentTime;
+        public long currentTime;
 
-        public VRMeetingMultiplayerMovieHlsPlayPauseWithScreenIndexMessage(string senderPlayerId, int serialNum, int screenIndex, bool isPlay, long movieStartTime, double currentTime) : base(senderPlayerId, serialNum)
+        public VRMeetingMultiplayerMovieHlsPlayPauseWithScreenIndexMessage(string senderPlayerId, int serialNum, int screenIndex, bool isPlay, long movieStartTime, long currentTime) : base(senderPlayerId, serialNum)
         {
             this.screenIndex = screenIndex;
             this.isPlay = isPlay;

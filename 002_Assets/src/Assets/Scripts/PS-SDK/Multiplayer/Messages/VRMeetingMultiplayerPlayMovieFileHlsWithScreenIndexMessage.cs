@@ -14,9 +14,9 @@ namespace VRMeeting.Multiplayer
         public bool isPlay;
         public int volume;
         public long movieStartTime;
-        public double currentTime;
+        public long currentTime;
 
-        public VRMeetingMultiplayerPlayMovieFileHlsWithScreenIndexMessage(string senderPlayerId, int serialNum, string filename, string underFolder, string hlsFilePath, string url, int screenIndex, bool isPlay, int volume, long movieStartTime, double currentTime) : base(senderPlayerId, serialNum)
+        public VRMeetingMultiplayerPlayMovieFileHlsWithScreenIndexMessage(string senderPlayerId, int serialNum, string filename, string underFolder, string hlsFilePath, string url, int screenIndex, bool isPlay, int volume, long movieStartTime, long currentTime) : base(senderPlayerId, serialNum)
         {
             this.filename = filename;
             this.underFolder = underFolder;

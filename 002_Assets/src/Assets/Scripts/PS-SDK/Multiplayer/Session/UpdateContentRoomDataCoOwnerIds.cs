@@ -13,5 +13,6 @@ namespace VRMeeting.Session
         public long id;
         public string coOwnerIds;
         public string data;
+        public bool isPublishedByRoomCreator;
     }
 }
