@@ -12,7 +12,7 @@ namespace VRMeeting
         public delegate void GetFileListRequestCb(string fileListJson);
         public delegate void AccessRoomDataRequestCb(RequestRoomDataEvent roomData);
         public delegate void AccessRoomPrenseterDataRequestCb(PrenseterAndWebViewOwnerData presenterData);
-        public delegate void AccessRoomPrenseterDatasRequestCb(PrenseterAndWebViewOwnerData[] presenterDatas);
+        public delegate void AccessRoomPrenseterDatasRequestCb(PrenseterAndWebViewOwnerDatas presenterDatas);
         public delegate void RetrievePrivateSpecialRoomsCb(string roomsJson);
         public delegate void GetUploadedSizeDelegate(long uploadedSize);
         public delegate void AvatarDataAndKeyDelegate(string avatarData, string avatarKey);
@@ -23,7 +23,7 @@ namespace VRMeeting
         public delegate void SetContentRoomExtraBigScreenCb(string result);
         public delegate void CheckCloudStorageAccessDelegate(bool canAccess);
         public delegate void FreeUserRemainingUsageDelegate(int remainingUsage);
-        public delegate void GetContentRoomPdfCb(string pdfJson);
-        public delegate void GetContentRoomPdfWithScreenIndexCb(string pdfJson, int screenIndex);
+        public delegate void GetContentRoomPdfCb(PdfFileData pdfData);
+        public delegate void GetContentRoomPdfWithScreenIndexCb(PdfFileDataForAllScreens pdfDatas);
     }
 }
