@@ -1,0 +1,15 @@
+namespace VRMeeting.Events.UI
+{
+    /// <summary>
+    /// The app's language changed to the given language code.
+    /// </summary>
+    public class LanguageChangeEvent
+    {
+        public readonly string language;
+
+        public LanguageChangeEvent(string language)
+        {
+            this.language = language;
+        }
+    }
+}
