@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+using VRMeeting.NewLobby;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Login
+{
+    public class NameEditorTests : IDisposable
+    {
+        private readonly LoginWorld world = new LoginWorld();
+
+        public void Dispose()
+        {
+            world.Dispose();
+        }
+
+        [Fact]
+        public void NameTypedInTheLobbyEditorIsSavedForEveryDevice()
+        {
+            UsersDataHandler users = VRMeetingDataManager.instance.UsersData;
+            users.AddUser("guid-2", "Ann", UserStatus.Available, UserRelationship.Myself);
+            users.Me.Profile.ViveportId = "ann-2";
+            var menu = new GameObject("NameEditor");
+            menu.AddComponent<NewLobbyNameEditorMenuView>();
+            var editor = menu.AddComponent<NewLobbyNameEditorMenuController>();
+            bool closed = false;
+            editor.AddMenuClosedListener(() => closed = true);
+            editor.SetupKeyboard();
+
+            KeyboardHelper keyboard = menu.GetComponentInChildren<KeyboardHelper>(true);
+            keyboard.InputString("Bob");
+            keyboard.Enter();
+            editor.OnCheckBtnClick();
+
+            Assert.True(UnityHost.RunUntil(() => closed, 600));
+            Assert.Equal("Bob", users.Me.Profile.Name);
+            foreach (VRMeeting.SavedData.Data data in VRMeetingDataManager.instance.PersonalSavedData.TotalData.data.Values)
+            {
+                Assert.Equal("Bob", data.personalData.userName);
+            }
+        }
+    }
+}
