@@ -3,12 +3,12 @@ using static CommonComponent.EventBus;
 using CommonComponent.LogManager;
 using SmartLocalization;
 using System;
-using VRMeeting.DataStructure;
+//using VRMeeting.DataStructure;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
-using VRMeeting.PagePanel;
-using VRMeeting.PagePanel.Confirm;
+//using VRMeeting.PagePanel;
+//using VRMeeting.PagePanel.Confirm;
 using VRMeeting.Users;
 
 namespace VRMeeting.NoneVR.UICanvas
