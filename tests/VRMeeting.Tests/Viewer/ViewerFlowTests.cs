@@ -1,0 +1,48 @@
+using System.Reflection;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.UI;
+using VRMeeting.NoneVR.UICanvas;
+using VRMeeting.Tests.Start;
+using Xunit;
+
+namespace VRMeeting.Tests.Viewer
+{
+    public class ViewerFlowTests
+    {
+        /// <summary>Job 1: in the viewer, the mode selection canvas reports the non-VR choice and hides itself.</summary>
+        [Fact]
+        public void NonVRClickChoosesViewerModeAndHidesTheCanvas()
+        {
+            using (new AppRun(new[] { "--ViewerMode" }))
+            {
+                bool ready = false;
+                bool? nonVR = null;
+                Callback<VRNonVRModeUIReadyEvent> onReady = e => ready = true;
+                Callback<SelectVRNonVRModeEvent> onSelect = e => nonVR = e.isNonVRMode;
+                EventBus.StartListeningEvent(onReady);
+                EventBus.StartListeningEvent(onSelect);
+
+                GameObject canvas = new GameObject("SelectVRNonVRModeStateCanvas");
+                canvas.SetActive(false);
+                GameObject uiRoot = new GameObject("UIRoot");
+                uiRoot.transform.SetParent(canvas.transform, false);
+                uiRoot.AddComponent<SelectVRNonVRModeStateCanvasView>();
+                var controller = canvas.AddComponent<SelectVRNonVRModeStateCanvasController>();
+                typeof(ViewerModeCanvasController).GetField("uiRootObject", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(controller, uiRoot);
+                canvas.SetActive(true);
+                UnityHost.Run(2);
+
+                controller.OnNonVRClick();
+                EventBus.StopListeningEvent(onReady);
+                EventBus.StopListeningEvent(onSelect);
+
+                Assert.True(ready);
+                Assert.Equal(1, controller.uiId);
+                Assert.True(nonVR);
+                Assert.False(uiRoot.activeSelf);
+            }
+        }
+    }
+}
