@@ -11,8 +11,7 @@ namespace VRMeeting.Tests.Avatar
         {
             UnityHost.Reset();
             var chair = UnityHost.NewPrefab("Chair");
-            LanneVoManager.instance.GetType().GetField("chairPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(LanneVoManager.instance, chair);
+            LanneVoManager.instance.ChairPrefab = chair;
             LanneVoManager.instance.IsEnableSittingPose = false;
             var rig = new AvatarRig(isLocal: true);
             rig.Controller.CalibrationType = CalibrationType.UniformScale;

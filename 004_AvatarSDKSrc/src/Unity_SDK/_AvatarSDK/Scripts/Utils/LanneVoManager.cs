@@ -40,11 +40,12 @@ namespace LanneVo
         public bool IsEnableSRanipalFacialTracking { get => isEnableSRanipalFacialTracking; set => isEnableSRanipalFacialTracking = value; }
         public bool IsEnableSRanipalEyeTracking { get => isEnableSRanipalEyeTracking; set => isEnableSRanipalEyeTracking = value; }
         public bool IsEnableSittingPose { get => isEnableSittingPose; set => isEnableSittingPose = value; }
-        public GameObject AvatarAppearVFXPrefab => avatarAppearVFXPrefab;
-        public GameObject ChairPrefab => chairPrefab;
-        public GameObject ChairAppearVFXPrefab => chairAppearVFXPrefab;
-        public GameObject ChairDisappearVFXPrefab => chairDisappearVFXPrefab;
-        public ChairPrefabSetting[] ChairPrefabSettings => chairPrefabSettings;
+        public GameObject AvatarAppearVFXPrefab { get => avatarAppearVFXPrefab; set => avatarAppearVFXPrefab = value; }
+        public GameObject ChairPrefab { get => chairPrefab; set => chairPrefab = value; }
+        public GameObject ChairAppearVFXPrefab { get => chairAppearVFXPrefab; set => chairAppearVFXPrefab = value; }
+        public GameObject ChairDisappearVFXPrefab { get => chairDisappearVFXPrefab; set => chairDisappearVFXPrefab = value; }
+        /// <summary>Chairs by chair index (regions of the room); a chair index outside them uses the default chair.</summary>
+        public ChairPrefabSetting[] ChairPrefabSettings { get => chairPrefabSettings; set => chairPrefabSettings = value; }
 
         /// <summary>Loads the avatar animator controllers ahead of the first avatar (see AvatarAnimationUtils).</summary>
         public IEnumerator LoadAnimationDataAsync()
@@ -57,6 +58,15 @@ namespace LanneVo
                     yield return null;
                 }
             }
+        }
+
+        /// <summary>One selectable chair: its prefab and the effects played when it appears and disappears.</summary>
+        [System.Serializable]
+        public class ChairPrefabSetting
+        {
+            public GameObject chairPrefab;
+            public GameObject chairAppearVFXPrefab;
+            public GameObject chairDisappearVFXPrefab;
         }
     }
 }
