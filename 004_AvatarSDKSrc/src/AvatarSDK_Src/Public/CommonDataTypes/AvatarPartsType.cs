@@ -9,6 +9,8 @@ namespace LanneVo.AvatarCreator
         Feet = 40,
         Other = 50,
         Glasses = 50 + 1,
-        Hair = 50 + 2
+        Hair = 50 + 2,
+        Upperbody = UpperBody,
+        Lowerbody = LowerBody
     }
 }

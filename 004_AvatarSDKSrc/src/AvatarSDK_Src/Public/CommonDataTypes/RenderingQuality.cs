@@ -6,6 +6,7 @@ namespace LanneVo.AvatarCreator
     public enum RenderingQuality
     {
         Standard,
-        LowQuality
+        LowQuality,
+        Lv1_SD_Phone
     }
 }

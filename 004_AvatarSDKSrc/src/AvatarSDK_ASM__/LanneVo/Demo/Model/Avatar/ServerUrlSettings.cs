@@ -98,6 +98,7 @@ namespace LanneVo.Networking
         {
             Production,
             Stage,
+            PRODUCTION = Production,
         }
 
         public ServerOption serverOption;
