@@ -7,6 +7,7 @@ namespace LanneVo
         LeftHandFreezeState = 2,
         SitState = 3,
         SitIdleState = 4,
-        Size = 5
+        Size = 5,
+        Editing = 6
     }
 }
