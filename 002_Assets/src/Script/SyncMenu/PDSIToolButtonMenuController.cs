@@ -1,0 +1,68 @@
+using System;
+using CommonComponent;
+using VRMeeting.Events.SyncMenu;
+using VRMeeting.Menu;
+
+namespace VRMeeting.SyncMenu.Tool
+{
+    /// <summary>
+    /// A button of the sync menu that puts a tool (pen, laser pen, emoji, comment, camera) in a hand. Each hand holds at
+    /// most one tool: selecting a tool puts it in the hand, selecting it again takes it away, and the tool last taken
+    /// away is remembered so that a double click on the app menu button can bring it back.
+    /// </summary>
+    public abstract class PDSIToolButtonMenuController : MenuController
+    {
+        public static PDSIToolButtonMenuController leftSelectedToolMenuController;
+        public static PDSIToolButtonMenuController rightSelectedToolMenuController;
+        public static PDSIToolButtonMenuController leftPreviousToolMenuController;
+        public static PDSIToolButtonMenuController rightPreviousToolMenuController;
+        public static Type leftSelectedToolMenuControllerType;
+        public static Type rightSelectedToolMenuControllerType;
+
+        /// <summary>
+        /// Whether the tool may not be used now (for example a free user's tool).
+        /// </summary>
+        public bool IsProhibited { get; protected set; }
+
+        public void SelectOnTool(Hand hand)
+        {
+            SelectOnTool(hand, new InputInfo());
+        }
+
+        public virtual void SelectOnTool(Hand hand, InputInfo info)
+        {
+            bool isLeft = hand == Hand.LEFT;
+            PDSIToolButtonMenuController selected = isLeft ? leftSelectedToolMenuController : rightSelectedToolMenuController;
+            if (selected == this)
+            {
+                // The tool goes back: the hand is empty and remembers it.
+                SetSelected(isLeft, null);
+                if (isLeft)
+                {
+                    leftPreviousToolMenuController = this;
+                }
+                else
+                {
+                    rightPreviousToolMenuController = this;
+                }
+                return;
+            }
+            SetSelected(isLeft, this);
+            EventBus.TriggerEvent(new PDSToolButtonSelectedEvent());
+        }
+
+        private static void SetSelected(bool isLeft, PDSIToolButtonMenuController tool)
+        {
+            if (isLeft)
+            {
+                leftSelectedToolMenuController = tool;
+                leftSelectedToolMenuControllerType = tool == null ? null : tool.GetType();
+            }
+            else
+            {
+                rightSelectedToolMenuController = tool;
+                rightSelectedToolMenuControllerType = tool == null ? null : tool.GetType();
+            }
+        }
+    }
+}
