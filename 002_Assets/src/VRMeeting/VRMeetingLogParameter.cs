@@ -8,7 +8,7 @@ using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Multiplayer;
 
-namespace VRMeeting.LogManager
+namespace VRMeeting.Log
 {
     public class VRMeetingLogParameter : CommonComponent.LogManager.ILogParameter
     {

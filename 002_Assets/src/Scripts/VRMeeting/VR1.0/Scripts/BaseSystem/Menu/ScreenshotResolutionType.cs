@@ -1,4 +1,4 @@
-namespace VRMeeting
+namespace VRMeeting.SavedData
 {
     /// <summary>
     /// Resolution of the screenshots the user takes.
