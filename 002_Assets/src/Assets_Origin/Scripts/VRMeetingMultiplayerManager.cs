@@ -9,7 +9,7 @@ using System.Net.NetworkInformation;
 using Newtonsoft.Json;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.UI;
-using VRMeeting.Events.UI.FileOpUiEvents;
+using static VRMeeting.Events.UI.FileOpUiEvents;
 using VRMeeting.Data;
 
 namespace VRMeeting.Multiplayer

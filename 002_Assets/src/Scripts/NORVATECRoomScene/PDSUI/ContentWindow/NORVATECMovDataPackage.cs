@@ -1,6 +1,6 @@
 using UnityEngine;
 using VRMeeting.UI.FileOp;
-using VRMeeting.Events.UI.FileOpUiEvents;
+using static VRMeeting.Events.UI.FileOpUiEvents;
 
 
 

@@ -7,7 +7,7 @@ using VRMeeting.UI.MessageBox;
 using Newtonsoft.Json;
 
 using VRMeeting.Session;
-using VRMeeting.Events.UI.FileOpUiEvents;
+using static VRMeeting.Events.UI.FileOpUiEvents;
 using VRMeeting.Data;
 using VRMeeting.Events.Multiplayer;
 using UnityEngine.Networking;
