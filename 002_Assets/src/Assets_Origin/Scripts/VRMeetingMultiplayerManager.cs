@@ -4,7 +4,7 @@ using CommonComponent.Multiplayer;
 using UnityEngine;
 using Photon.Pun;
 using Photon.Realtime;
-using Oculus.Avatar;
+//using Oculus.Avatar;
 using System.Net.NetworkInformation;
 using Newtonsoft.Json;
 using VRMeeting.Events.Multiplayer;

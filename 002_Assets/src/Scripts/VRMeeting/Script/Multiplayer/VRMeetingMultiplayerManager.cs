@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using CommonComponent;
 using CommonComponent.Multiplayer;
 using System;
-using VRMeeting.UI.MessageBox;
+//using VRMeeting.UI.MessageBox;
 using Newtonsoft.Json;
 
 using VRMeeting.Session;
