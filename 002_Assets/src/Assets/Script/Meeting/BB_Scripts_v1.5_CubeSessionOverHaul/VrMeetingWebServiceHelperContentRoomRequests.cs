@@ -26,7 +26,7 @@ namespace VRMeeting
             }, p_errorCb, false);
         }
 
-        public void SetContentRoomDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
+        public void SetContentRoomDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             setRoomDataRequestCb = p_cb;
             PostContentRoomRequest(SET_CONTENT_ROOM_DATA_WEB_API, p_data, delegate (string inData)
@@ -35,10 +35,10 @@ namespace VRMeeting
                 {
                     setRoomDataRequestCb(ToRoomData(inData));
                 }
-            }, p_errorCb, false);
+            }, p_errorCb, p_immediately);
         }
 
-        public void SetContentRoomModelDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
+        public void SetContentRoomModelDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             setRoomModelDataRequestCb = p_cb;
             PostContentRoomRequest(SET_CONTENT_ROOM_MODEL_DATA_WEB_API, p_data, delegate (string inData)
@@ -47,7 +47,7 @@ namespace VRMeeting
                 {
                     setRoomModelDataRequestCb(ToRoomData(inData));
                 }
-            }, p_errorCb, false);
+            }, p_errorCb, p_immediately);
         }
 
         public void GetContentRoomMovieDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
@@ -98,7 +98,7 @@ namespace VRMeeting
             }, p_errorCb, false);
         }
 
-        public void SetContentRoomMovieHlsDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
+        public void SetContentRoomMovieHlsDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             setRoomMovieHlsDataRequestCb = p_cb;
             PostContentRoomRequest(SET_CONTENT_ROOM_MOVIE_HLS_DATA_WEB_API, p_data, delegate (string inData)
@@ -107,10 +107,10 @@ namespace VRMeeting
                 {
                     setRoomMovieHlsDataRequestCb(ToRoomData(inData));
                 }
-            }, p_errorCb, false);
+            }, p_errorCb, p_immediately);
         }
 
-        public void SetContentRoomMovieHlsDataScreensRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
+        public void SetContentRoomMovieHlsDataScreensRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             setRoomMovieHlsDataRequestScreensCb = p_cb;
             PostContentRoomRequest(SET_CONTENT_ROOM_MOVIE_HLS_DATA_SCREENS_WEB_API, p_data, delegate (string inData)
@@ -119,7 +119,7 @@ namespace VRMeeting
                 {
                     setRoomMovieHlsDataRequestScreensCb(ToRoomData(inData));
                 }
-            }, p_errorCb, false);
+            }, p_errorCb, p_immediately);
         }
 
         public void GetContentRoomPicDataScreensRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
@@ -134,7 +134,7 @@ namespace VRMeeting
             }, p_errorCb, false);
         }
 
-        public void SetContentRoomPicDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
+        public void SetContentRoomPicDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             setRoomPicDataRequestCb = p_cb;
             PostContentRoomRequest(SET_CONTENT_ROOM_PIC_DATA_WEB_API, p_data, delegate (string inData)
@@ -143,10 +143,10 @@ namespace VRMeeting
                 {
                     setRoomPicDataRequestCb(ToRoomData(inData));
                 }
-            }, p_errorCb, false);
+            }, p_errorCb, p_immediately);
         }
 
-        public void SetContentRoomPicDataScreensRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
+        public void SetContentRoomPicDataScreensRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             setRoomPicDataScreensRequestCb = p_cb;
             PostContentRoomRequest(SET_CONTENT_ROOM_PIC_DATA_SCREENS_WEB_API, p_data, delegate (string inData)
@@ -155,7 +155,7 @@ namespace VRMeeting
                 {
                     setRoomPicDataScreensRequestCb(ToRoomData(inData));
                 }
-            }, p_errorCb, false);
+            }, p_errorCb, p_immediately);
         }
 
         public void GetContentRoomNoteDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
@@ -170,7 +170,7 @@ namespace VRMeeting
             }, p_errorCb, false);
         }
 
-        public void SetContentRoomNoteDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
+        public void SetContentRoomNoteDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             setRoomNoteDataRequestCb = p_cb;
             PostContentRoomRequest(SET_CONTENT_ROOM_NOTE_DATA_WEB_API, p_data, delegate (string inData)
@@ -179,7 +179,7 @@ namespace VRMeeting
                 {
                     setRoomNoteDataRequestCb(ToRoomData(inData));
                 }
-            }, p_errorCb, false);
+            }, p_errorCb, p_immediately);
         }
 
         public void GetContentRoomDraw3DDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
@@ -194,7 +194,7 @@ namespace VRMeeting
             }, p_errorCb, false);
         }
 
-        public void SetContentRoomDraw3DDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
+        public void SetContentRoomDraw3DDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             setRoomDraw3DDataRequestCb = p_cb;
             PostContentRoomRequest(SET_CONTENT_ROOM_DRAW_3D_DATA_WEB_API, p_data, delegate (string inData)
@@ -203,7 +203,7 @@ namespace VRMeeting
                 {
                     setRoomDraw3DDataRequestCb(ToRoomData(inData));
                 }
-            }, p_errorCb, false);
+            }, p_errorCb, p_immediately);
         }
 
         public void ClearContentRoomDraw3DDataRequest(object p_data, AccessRoomDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
@@ -278,7 +278,7 @@ namespace VRMeeting
             }, p_errorCb, p_immediately);
         }
 
-        public void SetContentRoomWebOwnerDataRequest(object p_data, AccessRoomPrenseterDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb)
+        public void SetContentRoomWebOwnerDataRequest(object p_data, AccessRoomPrenseterDataRequestCb p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             setContentRoomWebOwnerDataCb = p_cb;
             PostContentRoomRequest(SET_CONTENT_ROOM_WEBOWNER_DATA_WEB_API, p_data, delegate (string inData)
@@ -287,7 +287,7 @@ namespace VRMeeting
                 {
                     setContentRoomWebOwnerDataCb(FromJsonOrNull<PrenseterAndWebViewOwnerData>(inData));
                 }
-            }, p_errorCb, false);
+            }, p_errorCb, p_immediately);
         }
 
         public void GetContentRoomPdfDataRequest(object p_data, GetContentRoomPdfCb p_cb, CallbackDefs.StringDelegate p_errorCb)

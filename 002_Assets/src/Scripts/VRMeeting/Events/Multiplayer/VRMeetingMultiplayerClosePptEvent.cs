@@ -8,7 +8,7 @@ namespace VRMeeting.Events.Multiplayer
         public readonly int screenIndex;
         public readonly string fileId;
 
-        public VRMeetingMultiplayerClosePptEvent(string senderPlayerId, int screenIndex, string fileId)
+        public VRMeetingMultiplayerClosePptEvent(string senderPlayerId, int screenIndex = 0, string fileId = "")
             : base(senderPlayerId)
         {
             this.screenIndex = screenIndex;

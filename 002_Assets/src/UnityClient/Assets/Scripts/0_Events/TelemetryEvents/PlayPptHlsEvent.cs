@@ -1,3 +1,4 @@
+using VRMeeting.Data;
 namespace VRMeeting.Events.UI
 {
     /// <summary>

@@ -1,0 +1,18 @@
+namespace VRMeeting.Events.Multiplayer
+{
+    /// <summary>
+    /// Another player's "un request control3 dmodel" message, received from the room.
+    /// </summary>
+    public class VRMeetingMultiplayerUnRequestControl3DModelEvent : VRMeetingMultiplayerBaseEvent
+    {
+        public readonly long modelId;
+        public readonly string unRequesterId;
+
+        public VRMeetingMultiplayerUnRequestControl3DModelEvent(string senderPlayerId, long modelId, string unRequesterId)
+            : base(senderPlayerId)
+        {
+            this.modelId = modelId;
+            this.unRequesterId = unRequesterId;
+        }
+    }
+}
