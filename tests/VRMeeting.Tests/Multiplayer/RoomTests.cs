@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Multiplayer;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Multiplayer
+{
+    /// <summary>
+    /// The program started as VRMeeting.Start starts it: its app root's multiplayer manager is Ann's client; Bob's
+    /// client is a second manager in the same process. Both reach the Photon server stand-in.
+    /// </summary>
+    public class RoomTests : IDisposable
+    {
+        private readonly AppRun app;
+        private readonly VRMeetingMultiplayerManager ann;
+        private readonly VRMeetingMultiplayerManager bob;
+        private readonly List<object> events = new List<object>();
+
+        public RoomTests()
+        {
+            PhotonServerStandIn.Reset();
+            app = new AppRun(new string[0]);
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            ann = VRMeetingMultiplayerManager.instance;
+            bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+        }
+
+        public void Dispose()
+        {
+            app.Dispose();
+            PhotonServerStandIn.Reset();
+        }
+
+        private static ConnectOptions LocalServer()
+        {
+            return new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1");
+        }
+
+        // The local user the manager reads when it connects (both clients share the process's data manager).
+        private static void SignIn(string id)
+        {
+            VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
+        }
+
+        private void Connect(VRMeetingMultiplayerManager client, string id)
+        {
+            SignIn(id);
+            client.JoinLobby(LocalServer());
+            Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
+        }
+
+        private void JoinRoom(VRMeetingMultiplayerManager client)
+        {
+            client.JoinOrCreateRoom("meeting", true, 10, 1);
+            Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), "not in room");
+        }
+
+        private void Record<T>()
+        {
+            EventBus.StartListeningEvent<T>(e => events.Add(e));
+        }
+
+        [Fact]
+        public void ConnectingJoinsTheLobbyAndAnUnreachableServerIsReportedAsAFailure()
+        {
+            Record<PlayerJoinedLobbyEvent>();
+            Record<ConnectionFailEvent>();
+            Connect(ann, "ann");
+            UnityHost.Run(5);
+            Assert.Contains(events, e => e is PlayerJoinedLobbyEvent);
+
+            PhotonServerStandIn.Reachable = false;
+            SignIn("bob");
+            bob.JoinLobby(LocalServer());
+            UnityHost.Run(5);
+            Assert.False(bob.IsConnected());
+            Assert.Contains(events, e => e is ConnectionFailEvent);
+        }
+
+        [Fact]
+        public void OthersJoiningAndLeavingTheRoomAreSeenAndKeptAsOnlineUsers()
+        {
+            Record<OtherPlayerJoinedRoomEvent>();
+            Record<OtherPlayerLeftRoomEvent>();
+            Connect(ann, "ann");
+            JoinRoom(ann);
+            Connect(bob, "bob");
+            JoinRoom(bob);
+            UnityHost.Run(5);
+            Assert.Contains(events, e => e is OtherPlayerJoinedRoomEvent j && j.userId == "bob");
+            Assert.NotNull(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob"));
+
+            bob.DisconnectToServer(true);
+            UnityHost.Run(5);
+            Assert.Contains(events, e => e is OtherPlayerLeftRoomEvent l && l.user.Profile.Id == "bob");
+        }
+    }
+}
