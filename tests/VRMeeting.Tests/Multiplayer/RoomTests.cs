@@ -5,6 +5,7 @@ using CommonComponent.Multiplayer;
 using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.Multiplayer.HostControl;
 using VRMeeting.Multiplayer;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
@@ -100,6 +101,49 @@ namespace VRMeeting.Tests.Multiplayer
             bob.DisconnectToServer(true);
             UnityHost.Run(5);
             Assert.Contains(events, e => e is OtherPlayerLeftRoomEvent l && l.user.Profile.Id == "bob");
+        }
+
+        [Fact]
+        public void ARoomMessageIsRoutedToTheOtherClientsHandlerOnly()
+        {
+            Record<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>();
+            Connect(ann, "ann");
+            JoinRoom(ann);
+            Connect(bob, "bob");
+            JoinRoom(bob);
+
+            SignIn("ann");
+            ann.SendHostControlLockLaserRoomMessage(true);
+            UnityHost.Run(5);
+
+            VRMeetingMultiplayerHostControlBeRequestLockLaserEvent received = Assert.Single(events) as VRMeetingMultiplayerHostControlBeRequestLockLaserEvent;
+            Assert.Equal(("ann", true), (received.senderPlayerId, received.Lock));
+        }
+
+        [Fact]
+        public void ALateJoinerGetsTheCurrentStatusFromTheRoomAndAcknowledgesIt()
+        {
+            Record<VRMeetingMultiplayerCurrentStatusResponseEvent>();
+            Record<VRMeetingMultiplayerAckEvent>();
+            EventBus.StartListeningEvent<OtherPlayerJoinedRoomEvent>(e =>
+            {
+                SignIn("ann");
+                ann.SendCurrentStatusResponseMessage(e.userId, "deck.pptx", 3);
+            });
+            Connect(ann, "ann");
+            JoinRoom(ann);
+            Connect(bob, "bob");
+            JoinRoom(bob);
+            UnityHost.Run(5);
+
+            VRMeetingMultiplayerCurrentStatusResponseEvent status = Assert.Single(events) as VRMeetingMultiplayerCurrentStatusResponseEvent;
+            Assert.Equal(("ann", "deck.pptx", 3), (status.senderPlayerId, status.currentlyOpenedPptFileId, status.currentlyOpenedPptPageIndex));
+
+            SignIn("bob");
+            bob.SendAckMessage(status.senderPlayerId, 1);
+            UnityHost.Run(5);
+            VRMeetingMultiplayerAckEvent ack = events[1] as VRMeetingMultiplayerAckEvent;
+            Assert.Equal(("bob", "ann", 1), (ack.senderPlayerId, ack.originalSenderId, ack.originalSerialNum));
         }
     }
 }
