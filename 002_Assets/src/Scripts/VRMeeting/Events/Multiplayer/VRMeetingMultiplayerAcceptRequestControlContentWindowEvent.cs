@@ -1,16 +1,18 @@
 namespace VRMeeting.Events.Multiplayer
 {
-    // The owner accepted requesterId's request for control of the published content window guid.
+    /// <summary>
+    /// Another player's "accept request control content window" message, received from the room.
+    /// </summary>
     public class VRMeetingMultiplayerAcceptRequestControlContentWindowEvent : VRMeetingMultiplayerBaseEvent
     {
         public readonly string guid;
         public readonly string requesterId;
 
-        public VRMeetingMultiplayerAcceptRequestControlContentWindowEvent(string senderPlayerId, string inGuid, string inRequesterId)
+        public VRMeetingMultiplayerAcceptRequestControlContentWindowEvent(string senderPlayerId, string guid, string requesterId)
             : base(senderPlayerId)
         {
-            guid = inGuid;
-            requesterId = inRequesterId;
+            this.guid = guid;
+            this.requesterId = requesterId;
         }
     }
 }

@@ -1,16 +1,18 @@
 namespace VRMeeting.Events.Multiplayer
 {
-    // The requester cancelled the request for control of the published content window guid.
+    /// <summary>
+    /// Another player's "cancel request control content window" message, received from the room.
+    /// </summary>
     public class VRMeetingMultiplayerCancelRequestControlContentWindowEvent : VRMeetingMultiplayerBaseEvent
     {
         public readonly string guid;
         public readonly string requesterId;
 
-        public VRMeetingMultiplayerCancelRequestControlContentWindowEvent(string senderPlayerId, string inGuid, string inRequesterId)
+        public VRMeetingMultiplayerCancelRequestControlContentWindowEvent(string senderPlayerId, string guid, string requesterId)
             : base(senderPlayerId)
         {
-            guid = inGuid;
-            requesterId = inRequesterId;
+            this.guid = guid;
+            this.requesterId = requesterId;
         }
     }
 }

@@ -1,16 +1,18 @@
 namespace VRMeeting.Events.Multiplayer
 {
-    // Another user deleted (or made private again) the published content window guid.
+    /// <summary>
+    /// Another player's "del content window" message, received from the room.
+    /// </summary>
     public class VRMeetingMultiplayerDelContentWindowEvent : VRMeetingMultiplayerBaseEvent
     {
         public readonly string guid;
         public readonly long timeStamp;
 
-        public VRMeetingMultiplayerDelContentWindowEvent(string senderPlayerId, string inGuid, long inTimeStamp)
+        public VRMeetingMultiplayerDelContentWindowEvent(string senderPlayerId, string guid, long timeStamp)
             : base(senderPlayerId)
         {
-            guid = inGuid;
-            timeStamp = inTimeStamp;
+            this.guid = guid;
+            this.timeStamp = timeStamp;
         }
     }
 }
