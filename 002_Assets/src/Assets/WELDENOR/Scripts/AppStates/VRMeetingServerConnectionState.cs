@@ -1,7 +1,7 @@
 using CommonComponent;
 using UnityEngine;
 //using VRMeeting.Args;
-//using VRMeeting.Dialog;
+using VRMeeting.Dialog;
 using VRMeeting.Events;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.Multiplayer;

@@ -4,7 +4,7 @@ using CommonComponent;
 using VRMeeting.Events;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.Multiplayer;
-//using VRMeeting.Dialog;
+using VRMeeting.Dialog;
 using VRMeeting.Multiplayer;
 using VRMeeting.Events.UI;
 using SmartLocalization;

@@ -1,6 +1,6 @@
-using ApplicationConstant;
+//using ApplicationConstant;
 using VRMeeting.Events.UI;
-using VRMeeting.Events.ViewerMode;
+//using VRMeeting.Events.ViewerMode;
 using VRMeeting.Menu;
 using SmartLocalization;
 using CommonComponent;
