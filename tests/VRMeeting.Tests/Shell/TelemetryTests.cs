@@ -1,7 +1,8 @@
 using System.Linq;
 using TelemetryCollector;
-using UnityEngine;
 using VRMeeting.BI;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Shell
@@ -11,21 +12,21 @@ namespace VRMeeting.Tests.Shell
         [Fact]
         public void AppLifecycleDataPointsReachTheCollector()
         {
-            UnityHost.Reset();
-            new GameObject("[Telemetry]").AddComponent<VRMeetingBIManager>();
             int before = Collector.Received().Count;
-
-            // An app end with no app start sent is not reported.
-            VRMeetingBIManager.instance.SendAppEnd();
-            VRMeetingBIManager.instance.SendAppStart();
-            UnityHost.Step();
-            VRMeetingBIManager.instance.SendAppEnd();
+            using (new AppRun(new string[0]))
+            {
+                // Signed in, as when the app start is reported.
+                VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
+                // An app end with no app start sent is not reported.
+                VRMeetingBIManager.instance.SendAppEnd();
+                VRMeetingBIManager.instance.SendAppStart();
+                VRMeetingBIManager.instance.SendAppEnd();
+            }
 
             var points = Collector.Received().Skip(before).Select(r => r.Fields).ToList();
             Assert.Equal(new[] { "App start", "App end" }, points.Select(p => p["ev"]));
             Assert.All(points, p => Assert.Equal("app_lifecycle", p["category"]));
             Assert.Equal(points[0]["session_id"], points[1]["session_id"]);
-            UnityHost.Reset();
         }
     }
 }
