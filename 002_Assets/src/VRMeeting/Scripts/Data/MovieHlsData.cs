@@ -12,6 +12,9 @@ namespace VRMeeting.Data
         public string hlsFilePath;
         public string hlsUrl;
         public string mediaServiceURL;
+        public string assetInfoId;
+        public bool is360Video;
+        public float totalVideoDuration;
         public long movieStartTime;
         public long currentTime;
 
