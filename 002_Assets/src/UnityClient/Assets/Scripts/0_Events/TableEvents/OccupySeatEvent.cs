@@ -1,5 +1,5 @@
 using UnityEngine;
-using VRMeeting.Controller;
+//using VRMeeting.Controller;
 
 namespace VRMeeting.Events.TableEvents
 {
