@@ -1,15 +1,15 @@
 using CommonComponent;
 using static CommonComponent.EventBus;
 using CommonComponent.LogManager;
-using HTC.UnityPlugin.VRModuleManagement;
+//using HTC.UnityPlugin.VRModuleManagement;
 using System;
 using UnityEngine;
-using VRMeeting.Events.Device;
+//using VRMeeting.Events.Device;
 using VRMeeting.Events.Log;
 using VRMeeting.Events.UI;
-using VRMeeting.MainStation;
+//using VRMeeting.MainStation;
 using VRMeeting.Menu;
-using VRMeeting.Room;
+//using VRMeeting.Room;
 using VRMeeting.Users;
 
 namespace VRMeeting.NoneVR.UICanvas
