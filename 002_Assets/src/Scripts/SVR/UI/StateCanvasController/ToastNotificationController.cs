@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRMeeting.Events.PDS;
 using VRMeeting.Menu;
-using VRMeeting.Room;
+//using VRMeeting.Room;
 
 namespace VRMeeting.NoneVR.UICanvas
 {
