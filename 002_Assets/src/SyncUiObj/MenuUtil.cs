@@ -36,6 +36,14 @@ namespace VRMeeting.Menu
         }
 
         /// <summary>
+        /// The part of a pointer input that belongs to the given hand.
+        /// </summary>
+        public static ControllerInfo GetControlOfHand(Hand hand, InputInfo info)
+        {
+            return hand == Hand.RIGHT ? info.RightControl : info.LeftControl;
+        }
+
+        /// <summary>
         /// Puts the menu the given distance in front of the player, facing the player.
         /// </summary>
         public static void MoveInFrontOfPlayer(Transform menu, float distance)

@@ -1,16 +1,11 @@
 namespace CommonComponent
 {
     /// <summary>
-    /// What a pointer input came with: per hand, the controller that gave it.
+    /// What a pointer input came with: per hand, the controller that gave it and what its pointer hit.
     /// </summary>
     public class InputInfo
     {
-        public class ControlInfo
-        {
-            public IControllerManager controlManager;
-        }
-
-        public ControlInfo LeftControl = new ControlInfo();
-        public ControlInfo RightControl = new ControlInfo();
+        public ControllerInfo LeftControl = new ControllerInfo();
+        public ControllerInfo RightControl = new ControllerInfo();
     }
 }
