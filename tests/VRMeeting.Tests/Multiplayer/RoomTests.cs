@@ -86,7 +86,7 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
-        public void OthersJoiningAndLeavingTheRoomAreSeenAndKeptAsOnlineUsers()
+        public void OthersJoiningRejoiningAndLeavingTheRoomAreSeenAndKeptAsOnlineUsers()
         {
             Record<OtherPlayerJoinedRoomEvent>();
             Record<OtherPlayerLeftRoomEvent>();
@@ -97,6 +97,12 @@ namespace VRMeeting.Tests.Multiplayer
             UnityHost.Run(5);
             Assert.Contains(events, e => e is OtherPlayerJoinedRoomEvent j && j.userId == "bob");
             Assert.NotNull(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob"));
+
+            // Bob's connection drops (his client is the process's PUN client, the last to connect): he rejoins.
+            Record<PlayerReJoinedRoomEvent>();
+            PhotonServerStandIn.DropConnection(Photon.Pun.PhotonNetwork.NetworkingClient);
+            Assert.True(UnityHost.RunUntil(() => events.Exists(e => e is PlayerReJoinedRoomEvent), 100), "no rejoin");
+            Assert.True(bob.IsInRoom());
 
             bob.DisconnectToServer(true);
             UnityHost.Run(5);
