@@ -1,7 +1,7 @@
 /* Stand-in for the crash handler native plugin (CrashHandlerDll) that LogManager sets up: there is no crash reporter
    here, so it keeps the settings it is given (app, room, platform, user, log folder, current log, auto upload) in
    crash_handler.txt of the log folder it is given, where a crash report would go. The strings come as UTF-16
-   (LPTStr). Built with: gcc -shared -fPIC -O2 -o libCrashHandlerDll.so crash_handler.c && strip libCrashHandlerDll.so */
+   (LPTStr). VRMeeting.csproj builds it with gcc. */
 #include <stdint.h>
 #include <stdio.h>
 
