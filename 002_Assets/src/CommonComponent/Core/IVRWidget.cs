@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace CommonComponent
+{
+    /// <summary>
+    /// A UI part the controller's pointer can point at; it can ask for the pointer's cursor to be hidden over it
+    /// (e.g. while the window it belongs to is dragged and shows its own cursor)
+    /// </summary>
+    public class IVRWidget : MonoBehaviour
+    {
+        private bool hideCursor;
+
+        public bool HideCursor
+        {
+            get { return hideCursor; }
+        }
+
+        public void SetHideCursor(bool inHide)
+        {
+            hideCursor = inHide;
+        }
+    }
+}
