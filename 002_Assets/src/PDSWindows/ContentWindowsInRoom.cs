@@ -7,5 +7,22 @@ namespace VRMeeting
     public class ContentWindowsInRoom
     {
         public PublishedContentWindowData[] contentWindows;
+
+        public bool HasContentWindowWithGuid(string inGuid)
+        {
+            if (null == contentWindows || string.IsNullOrEmpty(inGuid))
+            {
+                return false;
+            }
+
+            for (int i = 0; i < contentWindows.Length; i++)
+            {
+                if (null != contentWindows[i] && contentWindows[i].guid == inGuid)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
     }
 }

@@ -10,7 +10,6 @@ using VRMeeting.Users;
 using VRMeeting.Events.PDS;
 using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Multiplayer;
-using VRMeeting.PDS.UI.Helper;
 using VRMeeting.PDSBigScreen;
 
 namespace VRMeeting.PDS.UI
