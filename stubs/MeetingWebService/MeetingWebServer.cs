@@ -26,6 +26,9 @@ namespace MeetingWebService
         readonly Dictionary<string, JsonObject> roomsById = new Dictionary<string, JsonObject>();
         readonly Dictionary<string, JsonNode> personalData = new Dictionary<string, JsonNode>();
         readonly Dictionary<string, JsonNode> presenterData = new Dictionary<string, JsonNode>();
+        // Published content windows by guid (each names its room by belongRoomToken); big screen presenters by "token|screen"
+        readonly Dictionary<string, JsonObject> contentWindows = new Dictionary<string, JsonObject>();
+        readonly Dictionary<string, JsonObject> screenPresenters = new Dictionary<string, JsonObject>();
         readonly Dictionary<string, JsonObject> bulletins = new Dictionary<string, JsonObject>();
         readonly Dictionary<string, List<JsonObject>> devicesByUser = new Dictionary<string, List<JsonObject>>();
         readonly Dictionary<string, string> paidTypeByUser = new Dictionary<string, string>();
@@ -277,6 +280,38 @@ namespace MeetingWebService
                     case "contentroom/setpresenterdata":
                         presenterData[Str(req, "token")] = req.DeepClone();
                         return (200, Envelope(JsonValue.Create("OK")));
+                    case "contentroom/setpresenterdatascreens":
+                        {
+                            // One presenter a screen: another user's cast to a held screen is refused; an empty presenter frees it.
+                            string key = Str(req, "token") + "|" + Str(req, "screenIndex");
+                            string presenter = Str(req, "presenterId");
+                            if (presenter != "" && screenPresenters.TryGetValue(key, out JsonObject held) && Str(held, "presenterId") != "" && Str(held, "presenterId") != presenter)
+                                return (200, Envelope(null, "ERROR_SET_PRESENTER_DATA_PRESENTER_ALREADY_EXISTED"));
+                            var data = new JsonObject { ["token"] = Str(req, "token"), ["screenIndex"] = Long(req, "screenIndex"), ["presenterId"] = presenter, ["presenterName"] = Str(req, "presenterName"), ["isOccupiedByRoomCreator"] = false, ["lastUpdateTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
+                            screenPresenters[key] = data;
+                            return (200, Envelope(data.DeepClone()));
+                        }
+                    case "publishedcontentwindow/getcontentwindowsdata":
+                        {
+                            var wins = contentWindows.Values.Where(w => Str(w, "belongRoomToken") == Str(req, "token")).Select(w => (JsonNode)w.DeepClone()).ToArray();
+                            return (200, Envelope(new JsonObject { ["contentWindows"] = new JsonArray(wins) }));
+                        }
+                    case "publishedcontentwindow/updatecontentwindowdata":
+                        if (Str(req, "guid") == "")
+                            return (200, Envelope(null, "Invalid request"));
+                        contentWindows[Str(req, "guid")] = (JsonObject)req.DeepClone();
+                        return (200, Envelope(JsonValue.Create("OK")));
+                    case "publishedcontentwindow/deletecontentwindowdata":
+                        if (!contentWindows.Remove(Str(req, "guid")))
+                            return (200, Envelope(null, "Content window not found"));
+                        return (200, Envelope(JsonValue.Create("OK")));
+                    case "publishedcontentwindow/updatecontentwindowownerid":
+                        {
+                            if (!contentWindows.TryGetValue(Str(req, "guid"), out JsonObject win))
+                                return (200, Envelope(null, "Content window not found"));
+                            win["ownerId"] = Str(req, "ownerId");
+                            return (200, Envelope(JsonValue.Create("OK")));
+                        }
                     case "multiplelogincheck/checkvalidlogin":
                         {
                             // The device that signed in last stays valid; an earlier device of the account is told 401.

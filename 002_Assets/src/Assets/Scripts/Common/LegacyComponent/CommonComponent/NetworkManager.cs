@@ -39,6 +39,20 @@ namespace CommonComponent
         }
 
         /// <summary>
+        /// Send the local player's information (name, mute, settings in its custom data...) to the players of the room.
+        /// </summary>
+        public void SetPlayerInfo(PlayerInfo inPlayerInfo)
+        {
+            if (inPlayerInfo == null || PhotonNetwork.LocalPlayer == null)
+            {
+                Debug.LogError("[NetworkManager][SetPlayerInfo] no player info or no local player");
+                return;
+            }
+
+            PhotonNetwork.LocalPlayer.SetCustomProperties(PhotonNetworkUtility.CreatePlayerProperties(inPlayerInfo));
+        }
+
+        /// <summary>
         /// Instantiate the prefab of this name for the network; the local player owns it.
         /// </summary>
         public void InstantiateNetworkObject(string prefabName, out GameObject networkObject)
