@@ -59,7 +59,7 @@ namespace VRMeeting.PDS.UI
                 return;
             }
 
-            InputInfo.ControlInfo tempControl = Hand.LEFT == hand ? info.LeftControl : info.RightControl;
+            var tempControl = Hand.LEFT == hand ? info.LeftControl : info.RightControl;
             if (null == tempControl || null == tempControl.controlManager || null == tempControl.controlManager.ControllerObj)
             {
                 return;
