@@ -9,5 +9,7 @@ namespace VRMeeting.Data
     public class AccessTokenData
     {
         public string token;
+        public string secretKey;
+        public string salt;
     }
 }

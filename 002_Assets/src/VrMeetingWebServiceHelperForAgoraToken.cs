@@ -10,6 +10,7 @@ namespace VRMeeting
     {
         private const string GET_APP_ID_WEB_API = "agoratoken/getappid";
         private const string GET_RTM_ACCESS_TOKEN_WEB_API = "agoratoken/getrtmaccesstoken";
+        private const string GET_ACCESS_TOKEN_WEB_API = "agoratoken/getaccesstoken";
 
         public void GetAppIdRequest(AgoraRequestAppIdInputData inData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrorCb)
         {
@@ -19,6 +20,11 @@ namespace VRMeeting
         public void GetRTMAccessTokenRequest(AgoraRTMRequestAccessTokenInputData inData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrorCb)
         {
             Send(GET_RTM_ACCESS_TOKEN_WEB_API, inData, inData.token, inCb, inErrorCb);
+        }
+
+        public void GetAccessTokenRequest(AgoraRequestAccessTokenInputData inData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrorCb)
+        {
+            Send(GET_ACCESS_TOKEN_WEB_API, inData, inData.token, inCb, inErrorCb);
         }
 
         private void Send(string api, object body, string roomToken, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrorCb)

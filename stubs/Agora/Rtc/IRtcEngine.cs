@@ -19,6 +19,20 @@ namespace agora_gaming_rtc
         public AUDIO_PROFILE_TYPE AudioProfile { get; private set; }
         public AUDIO_SCENARIO_TYPE AudioScenario { get; private set; }
         public string Parameters { get; private set; }
+        public CHANNEL_PROFILE ChannelProfile { get; private set; }
+        public CLIENT_ROLE_TYPE Role { get; private set; } = CLIENT_ROLE_TYPE.CLIENT_ROLE_AUDIENCE;
+        public bool Encrypted { get; private set; }
+        public string JoinedChannel { get; private set; }
+        public bool LocalVideoEnabled { get; private set; }
+        public bool LocalVideoMuted { get; private set; }
+        public int PushedFrames { get; private set; }
+        public System.Action<CONNECTION_STATE_TYPE, CONNECTION_CHANGED_REASON_TYPE> OnConnectionStateChanged;
+        public System.Action<string, uint, int> OnJoinChannelSuccess;
+        public System.Action<uint, int> OnUserJoined;
+        public System.Action<RemoteVideoStats> OnRemoteVideoStats;
+        public System.Action<RemoteAudioStats> OnRemoteAudioStats;
+        public System.Action<uint, bool> OnUserEnableLocalVideo;
+        public System.Action<uint, REMOTE_VIDEO_STATE, REMOTE_VIDEO_STATE_REASON, int> OnRemoteVideoStateChanged;
 
         IRtcEngine(string appId)
         {
@@ -41,6 +55,45 @@ namespace agora_gaming_rtc
             engine = null;
         }
 
+        public static string GetSdkVersion()
+        {
+            return "stand-in";
+        }
+
+        public int SetChannelProfile(CHANNEL_PROFILE profile) { ChannelProfile = profile; return 0; }
+        public AgoraChannel CreateChannel(string channelId) { return new AgoraChannel(channelId); }
+        public int SetClientRole(CLIENT_ROLE_TYPE role) { Role = role; return 0; }
+        public int SetClientRole(CLIENT_ROLE_TYPE role, ClientRoleOptions options) { Role = role; return 0; }
+        public int EnableEncryption(bool enabled, EncryptionConfig config)
+        {
+            if (enabled && string.IsNullOrEmpty(config.encryptionKey)) return -2;
+            Encrypted = enabled;
+            return 0;
+        }
+        // no media server: a join with a token succeeds at once and reports itself; no remote user ever joins
+        public int JoinChannel(string token, string channelId, string info, uint uid, ChannelMediaOptions options)
+        {
+            if (string.IsNullOrEmpty(token) || string.IsNullOrEmpty(channelId)) return -2;
+            JoinedChannel = channelId;
+            OnConnectionStateChanged?.Invoke(CONNECTION_STATE_TYPE.CONNECTION_STATE_CONNECTED, CONNECTION_CHANGED_REASON_TYPE.CONNECTION_CHANGED_JOIN_SUCCESS);
+            OnJoinChannelSuccess?.Invoke(channelId, uid, 0);
+            return 0;
+        }
+        public int LeaveChannel()
+        {
+            if (JoinedChannel == null) return 0;
+            JoinedChannel = null;
+            OnConnectionStateChanged?.Invoke(CONNECTION_STATE_TYPE.CONNECTION_STATE_DISCONNECTED, CONNECTION_CHANGED_REASON_TYPE.CONNECTION_CHANGED_LEAVE_CHANNEL);
+            return 0;
+        }
+        public int EnableLocalVideo(bool enabled) { LocalVideoEnabled = enabled; return 0; }
+        public int MuteLocalVideoStream(bool mute) { LocalVideoMuted = mute; return 0; }
+        public int PushVideoFrame(ExternalVideoFrame frame)
+        {
+            if (!ExternalVideoSource || frame == null || frame.buffer == null) return -2;
+            PushedFrames++;
+            return 0;
+        }
         public int SetParameters(string parameters) { Parameters = parameters; return 0; }
         public int SetMultiChannelWant(bool multiChannelWant) { MultiChannelWanted = multiChannelWant; return 0; }
         public int EnableLocalAudio(bool enabled) { LocalAudioEnabled = enabled; return 0; }

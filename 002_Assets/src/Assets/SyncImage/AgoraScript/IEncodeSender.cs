@@ -1,0 +1,49 @@
+using System.Threading.Tasks;
+using UnityEngine;
+
+namespace SyncImage
+{
+    /// <summary>
+    /// Base of the senders that stream captured frames to a room
+    /// </summary>
+    public abstract class IEncodeSender : MonoBehaviour
+    {
+        protected string room;
+        protected string token;
+        private float lastPushTime = float.MinValue;
+
+        public virtual void Setup(string room, string token)
+        {
+            this.room = room;
+            this.token = token;
+            lastPushTime = float.MinValue;
+        }
+
+        public virtual void Stop()
+        {
+            room = null;
+            token = null;
+        }
+
+        public abstract bool IsReady();
+
+        public abstract bool IsNotAckTooLong();
+
+        /// <summary>
+        /// A frame is pushed once per nowGetTextureTime seconds
+        /// </summary>
+        public virtual bool IsTimeToPush(float nowGetTextureTime)
+        {
+            if (Time.realtimeSinceStartup - lastPushTime < nowGetTextureTime)
+            {
+                return false;
+            }
+            lastPushTime = Time.realtimeSinceStartup;
+            return true;
+        }
+
+        public abstract Task PushFrameData(byte[] rawFrameData, int width, int height);
+
+        public abstract void PushFrameDataVoid(byte[] rawFrameData, int width, int height);
+    }
+}
