@@ -1,0 +1,12 @@
+namespace VRMeeting
+{
+    public class ControllerManagerInputFocusChangedEvent
+    {
+        public readonly bool inFocus;
+
+        public ControllerManagerInputFocusChangedEvent(bool inFocus)
+        {
+            this.inFocus = inFocus;
+        }
+    }
+}

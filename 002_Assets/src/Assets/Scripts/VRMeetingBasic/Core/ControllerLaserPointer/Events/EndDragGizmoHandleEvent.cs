@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.Gizmo3D
+{
+    public class EndDragGizmoHandleEvent
+    {
+        public readonly CommonComponent.Hand handId;
+
+        public EndDragGizmoHandleEvent(CommonComponent.Hand handId)
+        {
+            this.handId = handId;
+        }
+    }
+}
