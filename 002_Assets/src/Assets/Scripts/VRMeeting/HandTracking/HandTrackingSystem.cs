@@ -47,5 +47,17 @@ namespace CommonComponent.HandTracking
         {
             get { return rightHandManager; }
         }
+
+        /// <summary>
+        /// Whether the tracking sees either hand now (the user is using hands rather than controllers).
+        /// </summary>
+        public bool IsDetectedHandTracking
+        {
+            get
+            {
+                return (leftHandManager != null && leftHandManager.IsHandDetected)
+                    || (rightHandManager != null && rightHandManager.IsHandDetected);
+            }
+        }
     }
 }
