@@ -1,8 +1,9 @@
 using System;
 using TMPro;
 using UnityEngine;
+using VRMeeting.Menu;
 
-namespace VRMeeting.Menu
+namespace VRMeeting.NewLobby
 {
     /// <summary>
     /// The lobby's message board: a title, a message and up to two buttons, each text a localization key with the
@@ -37,7 +38,7 @@ namespace VRMeeting.Menu
         }
 
         public void InitCommonDialog(string titleKey, string titleDefault, string contentKey, string contentDefault,
-            string confirmKey, string confirmDefault, string cancelKey, string cancelDefault, Action onConfirm, Action onCancel)
+            string confirmKey, string confirmDefault, string cancelKey, string cancelDefault, Action onConfirm, Action onCancel = null)
         {
             titleText.text = Text(titleKey, titleDefault);
             contentText.text = Text(contentKey, contentDefault);

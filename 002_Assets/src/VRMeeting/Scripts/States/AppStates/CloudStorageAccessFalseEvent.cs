@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.CloudStorage
+{
+    /// <summary>
+    /// The cloud storage refused access.
+    /// </summary>
+    public class CloudStorageAccessFalseEvent
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace VRMeeting.NewLobby.Events.UI
+{
+    public enum VersionCheckOverlayDisplayMethod
+    {
+        Open,
+        Close
+    }
+}
