@@ -68,6 +68,7 @@ namespace MeetingWebService
             BaseUrl = "http://127.0.0.1:" + port + "/";
             listener = new HttpListener();
             listener.Prefixes.Add(BaseUrl);
+            listener.Prefixes.Add("http://localhost:" + port + "/");
             listener.Start();
             stop = new CancellationTokenSource();
             Task.Run(() => Loop(stop.Token));
@@ -332,7 +333,7 @@ namespace MeetingWebService
                     case "meetingarea/getserverversion":
                         return (200, Envelope(JsonValue.Create(ServerVersion)));
                     case "meetingarea/getserverandlatestclientversions":
-                        return (200, Envelope(new JsonObject { ["serverVersion"] = ServerVersion, ["clientLatestVersion"] = LatestClientVersion }));
+                        return (200, Envelope(new JsonObject { ["data"] = new JsonObject { ["serverVersion"] = ServerVersion, ["clientLatestVersion"] = LatestClientVersion } }));
                     case "bulletinboard/getbulletinboard":
                         {
                             bulletins.TryGetValue(Str(req, "languageCode"), out JsonObject b);

@@ -14,8 +14,8 @@ namespace VRMeeting.Tests.Start
             {
                 UnityHost.Run(320);
 
-                Assert.Equal(new[] { "(none) -> InitAppState", "InitAppState -> SettingState", "SettingState -> CheckSSOState" }, app.StateChanges.ToArray());
-                Assert.Equal(VRMeetingStateEnum.CheckSSOState, app.State);
+                Assert.Equal(new[] { "(none) -> InitAppState", "InitAppState -> SettingState", "SettingState -> CheckSSOState", "CheckSSOState -> CheckAndWaitViveportState" }, app.StateChanges.ToArray());
+                Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, app.State);
                 Assert.True(app.Log.IndexOf("[VRSystem] Camera rig built: [PCCameraRig]") < app.Log.IndexOf("[AppRoot] App managers enabled"));
                 Assert.Contains("[BootUpScreenMenuController]: Finished showing splash screen", app.Log);
             }
