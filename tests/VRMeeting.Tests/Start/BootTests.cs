@@ -1,6 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
+using CommonComponent;
 using UnityEngine;
 using VRMeeting;
+using VRMeeting.NewLobby.Events.UI;
+using VRMeeting.Start;
 using Xunit;
 
 namespace VRMeeting.Tests.Start
@@ -18,6 +22,34 @@ namespace VRMeeting.Tests.Start
                 Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, app.State);
                 Assert.True(app.Log.IndexOf("[VRSystem] Camera rig built: [PCCameraRig]") < app.Log.IndexOf("[AppRoot] App managers enabled"));
                 Assert.Contains("[BootUpScreenMenuController]: Finished showing splash screen", app.Log);
+            }
+        }
+
+        [Fact]
+        public void SSOCheck_ClientOlderThanTheLatest_OpensTheVersionBoardAndGoesNoFurther()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                UnityHost.Run(320);
+                var checks = new List<NewLobbyVersionCheckEvent>();
+                Callback<NewLobbyVersionCheckEvent> onCheck = e => checks.Add(e);
+                EventBus.StartListeningEvent(onCheck);
+                MeetingServices.Server.LatestClientVersion = "9.0.0";
+                try
+                {
+                    app.GoTo(VRMeetingStateEnum.CheckSSOState, VRMeetingStateEnum.CheckSSOState);
+                    Assert.True(UnityHost.RunUntil(() => checks.Count > 0, 2000));
+                    UnityHost.Run(100);
+                }
+                finally
+                {
+                    MeetingServices.Server.LatestClientVersion = "1.0.0";
+                    EventBus.StopListeningEvent(onCheck);
+                }
+
+                Assert.Equal(VersionCheckOverlayDisplayType.ClientVersion, checks[0].overlayDisplayType);
+                Assert.Equal(VersionCheckOverlayDisplayMethod.Open, checks[0].overlayDisplayMethod);
+                Assert.Equal(VRMeetingStateEnum.CheckSSOState, app.State);
             }
         }
     }
