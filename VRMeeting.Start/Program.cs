@@ -7,7 +7,7 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// Starts the VR meeting program: dotnet run --project VRMeeting.Start -- [--frames N] [--run-dir DIR]
-    /// [--headset DEVICE] [app arguments: --ViewerMode, --NewLobby, --ViewerDebug, a deep link...].
+    /// [--headset DEVICE] [--leave-dialogs-open] [app arguments: --ViewerMode, --NewLobby, --ViewerDebug, a deep link...].
     /// </summary>
     public static class Program
     {
@@ -16,6 +16,7 @@ namespace VRMeeting.Start
             int frames = 1200;
             string runDir = Path.Combine(AppContext.BaseDirectory, "run");
             string headset = null;
+            bool confirmDialogs = true;
             var appArgs = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
@@ -31,6 +32,10 @@ namespace VRMeeting.Start
                 {
                     headset = args[++i];
                 }
+                else if (args[i] == "--leave-dialogs-open")
+                {
+                    confirmDialogs = false;
+                }
                 else
                 {
                     appArgs.Add(args[i]);
@@ -38,6 +43,10 @@ namespace VRMeeting.Start
             }
 
             VRMeetingStart.Boot(runDir, appArgs.ToArray(), headset);
+            if (confirmDialogs)
+            {
+                new GameObject("[User]").AddComponent<DialogConfirmer>();
+            }
             UnityHost.Run(frames);
 
             int stateId = VRMeetingStateManager.instance != null ? VRMeetingStateManager.instance.GetCurStateId() : -1;

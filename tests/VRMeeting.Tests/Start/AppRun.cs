@@ -6,6 +6,7 @@ using CommonComponent;
 using UnityEngine;
 using VRMeeting;
 using VRMeeting.Events.AppEvents;
+using VRMeeting.Menu;
 using VRMeeting.Start;
 using Xunit;
 
@@ -30,6 +31,17 @@ namespace VRMeeting.Tests.Start
             VRMeetingStart.Boot(runDir, launchArgs, headset);
             // The first frames: the camera rig is built and the app boots as far as it goes.
             UnityHost.Run(10);
+            // SettingState asks for the location permission: the user allows it and the boot goes on.
+            if (OpenDialog != null)
+            {
+                OpenDialog.OnConfirmButtonClicked();
+            }
+        }
+
+        /// <summary>The dialog shown now (VRMeetingDialogManager shows one at a time), or null.</summary>
+        public CommonConfirmMessageMenuController OpenDialog
+        {
+            get { return UnityEngine.Object.FindObjectOfType<CommonConfirmMessageMenuController>(); }
         }
 
         public VRMeetingStateEnum State

@@ -187,7 +187,11 @@ namespace VRMeeting
 
         private void Start()
         {
+            // The init set and the common set (the confirm dialogs, message menus) load at start: the boot states
+            // already open dialogs and error menus from the common set. LoadCommonResourceState asks for the common
+            // set again with the lobby set; a set that is loaded is not loaded twice.
             prefabLoader.LoadInitPrefab(() => OnPrefabLoaded(PrefabSourceType.InitPrefab));
+            LoadCommonPrefab();
         }
 
         private void OnDestroy()

@@ -20,7 +20,16 @@ namespace VRMeeting
 
         private static void Saved(bool saveToServer, Action<bool> onSaveDataCompletedCallback = null)
         {
-            if (saveToServer)
+            if (saveToServer && VRMeetingDataManager.instance.UsersData.Me == null)
+            {
+                // Before sign-in (the boot's settings) there is no account to save under: the setting stays in memory.
+                Debug.Log("[PDSSettingsUtils] No user signed in yet: setting kept in memory only");
+                if (onSaveDataCompletedCallback != null)
+                {
+                    onSaveDataCompletedCallback(false);
+                }
+            }
+            else if (saveToServer)
             {
                 VRMeetingDataManager.instance.PersonalSavedData.SaveDataToServer(onSaveDataCompletedCallback);
             }

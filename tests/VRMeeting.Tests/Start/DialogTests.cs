@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Linq;
+using CommonComponent;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Dialog;
+using VRMeeting.Events.WebRequest;
+using VRMeeting.Menu;
+using Xunit;
+using static VRMeeting.Dialog.VRMeetingDialogManager;
+
+namespace VRMeeting.Tests.Start
+{
+    public class DialogTests
+    {
+        private static string Shown(string field)
+        {
+            CommonConfirmMessageMenuController[] open = Object.FindObjectsOfType<CommonConfirmMessageMenuController>();
+            Assert.Single(open);
+            return open[0].transform.Find(field).GetComponent<TextMeshProUGUI>().text;
+        }
+
+        [Fact]
+        public void Dialogs_HigherPriorityPushesTheShownOneBackIntoTheQueue_ErrorHandlingShowsWebRequestErrorsInTurn()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                var answers = new List<string>();
+                VRMeetingDialogManager dialogs = VRMeetingDialogManager.instance;
+                dialogs.OpenDialog("info1", DialogPriority.Info, DialogType.ConfirmCancel, "", "info one", () => answers.Add("info1"));
+                UnityHost.Run(2);
+                dialogs.OpenDialog("warning", DialogPriority.Warning, DialogType.ConfirmCancel, "", "warning", () => answers.Add("warning"));
+                dialogs.OpenDialog("info2", DialogPriority.Info, DialogType.Confirm, "", "info two", () => answers.Add("info2"));
+                UnityHost.Run(2);
+                Assert.Equal("warning", Shown("messageText"));
+
+                app.OpenDialog.OnConfirmButtonClicked();
+                UnityHost.Run(2);
+                Assert.Equal("info one", Shown("messageText"));
+                app.OpenDialog.OnCancelButtonClicked();
+                UnityHost.Run(2);
+                Assert.Equal("info two", Shown("messageText"));
+                app.OpenDialog.OnConfirmButtonClicked();
+                UnityHost.Run(2);
+                Assert.Null(app.OpenDialog);
+                Assert.Equal(new[] { "warning", "info2" }, answers);
+
+                // The SSO check started the error handling: failed web requests are reported one after the other.
+                Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, app.State);
+                EventBus.TriggerEvent(new WebRequestTimeoutErrorEvent());
+                EventBus.TriggerEvent(new WebRequestGenericErrorEvent());
+                UnityHost.Run(2);
+                Assert.Equal("Web request timeout", Shown("titleText"));
+                Assert.True(BackdropUiManager.instance.IsShown);
+                app.OpenDialog.OnConfirmButtonClicked();
+                UnityHost.Run(2);
+                Assert.Equal("Web request generic error", Shown("messageText"));
+                app.OpenDialog.OnConfirmButtonClicked();
+                UnityHost.Run(2);
+                Assert.Null(app.OpenDialog);
+                Assert.False(BackdropUiManager.instance.IsShown);
+            }
+        }
+    }
+}
