@@ -83,5 +83,34 @@ namespace CommonComponent
         {
             UpdateControllerIndex();
         }
+
+        private ILaserPointer laserPointer;
+
+        /// <summary>Shows this hand's laser pointer, starting at offset from the controller, drawn in the given style.</summary>
+        public void EnableLaserPointer(Vector3 offset, LaserPointerStyle style)
+        {
+            if (laserPointer == null)
+            {
+                if (controllerObj == null)
+                {
+                    return;
+                }
+                GameObject pointerObj = new GameObject("LaserPointer");
+                pointerObj.transform.SetParent(controllerObj.transform, false);
+                laserPointer = pointerObj.AddComponent<ILaserPointer>();
+            }
+            laserPointer.transform.localPosition = offset;
+            laserPointer.Style = style;
+            laserPointer.gameObject.SetActive(true);
+        }
+
+        /// <summary>Hides this hand's laser pointer.</summary>
+        public void DisableLaserPointer()
+        {
+            if (laserPointer != null)
+            {
+                laserPointer.gameObject.SetActive(false);
+            }
+        }
     }
 }

@@ -48,6 +48,14 @@ namespace CommonComponent.HandTracking
             get { return rightHandManager; }
         }
 
+        private readonly HandTrackingInput input = new HandTrackingInput();
+
+        /// <summary>How the tracked hands give input (touching UI with a finger or pointing a laser).</summary>
+        public HandTrackingInput Input
+        {
+            get { return input; }
+        }
+
         /// <summary>
         /// Whether the tracking sees either hand now (the user is using hands rather than controllers).
         /// </summary>

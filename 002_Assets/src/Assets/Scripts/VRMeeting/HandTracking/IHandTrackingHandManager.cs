@@ -11,5 +11,26 @@ namespace CommonComponent.HandTracking
         /// Whether the hand is seen by the tracking now.
         /// </summary>
         public abstract bool IsHandDetected { get; }
+
+        private bool isLaserPointerEnabled;
+
+        private HandLaserPointerStyle laserPointerStyle;
+
+        /// <summary>Whether the hand's laser pointer is on (it shows while the hand is seen).</summary>
+        public bool IsLaserPointerEnabled
+        {
+            get { return isLaserPointerEnabled; }
+        }
+
+        public void EnableLaserPointer(HandLaserPointerStyle style)
+        {
+            laserPointerStyle = style;
+            isLaserPointerEnabled = true;
+        }
+
+        public void DisableLaserPointer()
+        {
+            isLaserPointerEnabled = false;
+        }
     }
 }

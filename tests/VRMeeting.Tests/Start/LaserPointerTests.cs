@@ -1,0 +1,41 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.TeleportEvents;
+using VRMeeting.Events.UI;
+using Xunit;
+
+namespace VRMeeting.Tests.Start
+{
+    public class LaserPointerTests
+    {
+        private static Transform Pointer(IControllerManager controller)
+        {
+            return controller.ControllerObj.transform.Find("LaserPointer");
+        }
+
+        [Fact]
+        public void LaserPointersShowWhileAMenuHasFocus_AndHideWhileTheTeleporterSearches()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                IControllerManager left = VRSystem.instance.LeftControllerManager;
+                Assert.Null(Pointer(left));
+
+                EventBus.TriggerEvent(new MenuFocusEvent("SettingsMenu"));
+                UnityHost.Run(1);
+                Assert.True(Pointer(left).gameObject.activeSelf);
+                Assert.True(Pointer(VRSystem.instance.RightControllerManager).gameObject.activeSelf);
+                Assert.Equal(VRMeetingControllerModelManager.ViveLeftControllerLaserPointerOffset, Pointer(left).localPosition);
+
+                EventBus.TriggerEvent(new StartSearchingTeleportingPointEvent());
+                UnityHost.Run(1);
+                Assert.False(Pointer(left).gameObject.activeSelf);
+
+                EventBus.TriggerEvent(new StopSearchingTeleportingPointEvent());
+                EventBus.TriggerEvent(new MenuLeaveFocusEvent("SettingsMenu"));
+                UnityHost.Run(1);
+                Assert.False(Pointer(left).gameObject.activeSelf);
+            }
+        }
+    }
+}
