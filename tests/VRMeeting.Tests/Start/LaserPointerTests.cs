@@ -10,7 +10,7 @@ namespace VRMeeting.Tests.Start
     {
         private static Transform Pointer(IControllerManager controller)
         {
-            return controller.ControllerObj.transform.Find("LaserPointer");
+            return controller.ControllerObj.GetComponentInChildren<ILaserPointer>(true).transform;
         }
 
         [Fact]
@@ -19,7 +19,7 @@ namespace VRMeeting.Tests.Start
             using (var app = new AppRun(new string[0], "Vive"))
             {
                 IControllerManager left = VRSystem.instance.LeftControllerManager;
-                Assert.Null(Pointer(left));
+                Assert.Null(left.Pointer);
 
                 EventBus.TriggerEvent(new MenuFocusEvent("SettingsMenu"));
                 UnityHost.Run(1);

@@ -84,7 +84,13 @@ namespace CommonComponent
             UpdateControllerIndex();
         }
 
-        private ILaserPointer laserPointer;
+        /// <summary>The laser pointer of this hand's controller (null while the controller has none).</summary>
+        public ILaserPointer Pointer
+        {
+            get { return null != controllerObj ? controllerObj.GetComponentInChildren<ILaserPointer>() : null; }
+        }
+
+        private ControllerLaserPointer laserPointer;
 
         /// <summary>Shows this hand's laser pointer, starting at offset from the controller, drawn in the given style.</summary>
         public void EnableLaserPointer(Vector3 offset, LaserPointerStyle style)
@@ -95,9 +101,7 @@ namespace CommonComponent
                 {
                     return;
                 }
-                GameObject pointerObj = new GameObject("LaserPointer");
-                pointerObj.transform.SetParent(controllerObj.transform, false);
-                laserPointer = pointerObj.AddComponent<ILaserPointer>();
+                laserPointer = ControllerLaserPointer.Create(controllerObj.transform);
             }
             laserPointer.transform.localPosition = offset;
             laserPointer.Style = style;

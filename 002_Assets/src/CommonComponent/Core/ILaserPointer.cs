@@ -3,18 +3,26 @@ using UnityEngine;
 namespace CommonComponent
 {
     /// <summary>
-    /// The laser pointer of a controller (a child of the controller object, shown by IControllerManager.EnableLaserPointer).
-    /// All pointers aim at the same layers (the raycast mask) and are drawn on one layer.
+    /// The laser pointer of a controller (its "LaserPointer" child draws the ray). The layers the pointers hit and
+    /// the layer their meshes are drawn on are shared by all pointers.
     /// </summary>
-    public class ILaserPointer : MonoBehaviour
+    public abstract class ILaserPointer : MonoBehaviour
     {
-        private static int raycastLayerMask;
-        private static int meshRendererLayer = -1;
+        private static int hitLayerMask = ~0;
+        private static string meshRendererLayer = string.Empty;
 
-        /// <summary>The style the pointer is drawn in.</summary>
-        public LaserPointerStyle Style { get; set; }
+        /// <summary>The layers every laser pointer hits.</summary>
+        public static int HitLayerMask
+        {
+            get { return hitLayerMask; }
+        }
 
-        /// <summary>Lets every laser pointer hit (or no longer hit) the named layer.</summary>
+        public static string MeshRendererLayer
+        {
+            get { return meshRendererLayer; }
+        }
+
+        /// <summary>Lets the pointers hit the named layer, or not.</summary>
         public static void SetLayerMask(string layerName, bool enable)
         {
             int layer = LayerMask.NameToLayer(layerName);
@@ -22,41 +30,13 @@ namespace CommonComponent
             {
                 return;
             }
-            if (enable)
-            {
-                raycastLayerMask |= 1 << layer;
-            }
-            else
-            {
-                raycastLayerMask &= ~(1 << layer);
-            }
+            hitLayerMask = enable ? (hitLayerMask | (1 << layer)) : (hitLayerMask & ~(1 << layer));
         }
 
-        /// <summary>Draws every laser pointer (their meshes) on the named layer.</summary>
+        /// <summary>Draws the pointers' meshes on the named layer.</summary>
         public static void SetMeshRendererLayerMask(string layerName)
         {
-            meshRendererLayer = LayerMask.NameToLayer(layerName);
-            foreach (ILaserPointer pointer in FindObjectsOfType<ILaserPointer>())
-            {
-                pointer.ApplyMeshRendererLayer();
-            }
-        }
-
-        private void OnEnable()
-        {
-            ApplyMeshRendererLayer();
-        }
-
-        private void ApplyMeshRendererLayer()
-        {
-            if (meshRendererLayer < 0)
-            {
-                return;
-            }
-            foreach (Transform t in GetComponentsInChildren<Transform>(true))
-            {
-                t.gameObject.layer = meshRendererLayer;
-            }
+            meshRendererLayer = layerName;
         }
     }
 }

@@ -12,25 +12,37 @@ namespace CommonComponent.HandTracking
         /// </summary>
         public abstract bool IsHandDetected { get; }
 
-        private bool isLaserPointerEnabled;
+        [SerializeField]
+        private GameObject handRayObj;
 
-        private HandLaserPointerStyle laserPointerStyle;
+        /// <summary>The hand's laser ray object (the hand laser pointer is on it).</summary>
+        public GameObject HandRayObj
+        {
+            get { return handRayObj; }
+        }
 
-        /// <summary>Whether the hand's laser pointer is on (it shows while the hand is seen).</summary>
+        /// <summary>Whether the hand's laser ray is shown now.</summary>
         public bool IsLaserPointerEnabled
         {
-            get { return isLaserPointerEnabled; }
+            get { return null != handRayObj && handRayObj.activeInHierarchy; }
         }
 
+        /// <summary>Shows the hand's laser ray (drawn in the given style).</summary>
         public void EnableLaserPointer(HandLaserPointerStyle style)
         {
-            laserPointerStyle = style;
-            isLaserPointerEnabled = true;
+            if (null != handRayObj)
+            {
+                handRayObj.SetActive(true);
+            }
         }
 
+        /// <summary>Hides the hand's laser ray.</summary>
         public void DisableLaserPointer()
         {
-            isLaserPointerEnabled = false;
+            if (null != handRayObj)
+            {
+                handRayObj.SetActive(false);
+            }
         }
     }
 }
