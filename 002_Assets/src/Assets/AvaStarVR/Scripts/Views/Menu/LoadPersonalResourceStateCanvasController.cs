@@ -1,4 +1,4 @@
-using ApplicationConstant;
+//using ApplicationConstant;
 using CommonComponent;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;

@@ -5,11 +5,11 @@ namespace VRMeeting.Events.UI
     /// </summary>
     public class LanguageChangeEvent
     {
-        public readonly string language;
+        public readonly string langCode;
 
         public LanguageChangeEvent(string language)
         {
-            this.language = language;
+            this.langCode = language;
         }
     }
 }
