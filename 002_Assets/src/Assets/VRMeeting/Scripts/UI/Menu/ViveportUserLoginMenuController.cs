@@ -295,7 +295,7 @@ namespace VRMeeting.Menu {
             CommonComponent.EventBus.TriggerEvent(new MenuItemSelectEvent());
             userLoginMenuView.SetLoginButtonActive(false);
             Debug.Log("[ViveportUserLoginMenuController:OnBRARIBEXAccountsTermsAndConditionsBtnClicked]");
-            VRMeetingLegalInfoManager.instance.OpenLegalInfo(VRMeetingLegalInfoManager.LegalInfoType.BRARIBEX_Accounts_Terms_and_conditions,
+            VRMeetingLegalInfoManager.instance.OpenLegalInfo(VRMeetingLegalInfoManager.LegalInfoType.HTC_Accounts_Terms_and_conditions,
                 LegalMenuSpawnPostion, ResetMenuState);
         }
 

@@ -1,7 +1,7 @@
-using AvatarSystem.Common;
-using ViewerAvatarDefine;
+//using AvatarSystem.Common;
+//using ViewerAvatarDefine;
 using UnityEngine;
-using Valve.VR;
+//using Valve.VR;
 
 namespace VRMeeting
 {
