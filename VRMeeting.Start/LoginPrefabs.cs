@@ -13,27 +13,24 @@ namespace VRMeeting.Start
     /// </summary>
     public static class LoginPrefabs
     {
-        public static void Fill(ScriptableObject settings)
+        public static void Fill(string settingsFolder)
         {
-            if (settings is InitPrefabSettings init)
-            {
-                FillWebView(init.WebviewPrefabsCategory.legalWebview);
-            }
-            else if (settings is CommonPrefabSettings common)
-            {
-                FillConfirmMenu(common.MenuPrefabsCategory.confirmMessageMenuPrefab);
-                FillConfirmMenu(common.MenuPrefabsCategory.confirmOrCancelMessageMenuPrefab);
-                FillConfirmMenu(common.MenuPrefabsCategory.confirmOrCancelMessageMenuWithCheckBoxPrefab);
-                common.MenuPrefabsCategory.webpageLegalInfoMenuPrefab.AddComponent<WebpageLegalInfoMenuController>();
-                common.MenuPrefabsCategory.thirdPartyLegalInfoMenuPrefab.AddComponent<ThirdPartyLegalInfoMenuController>();
-            }
-            else if (settings is LobbyPrefabSettings lobby)
-            {
-                lobby.MenuPrefabsCategory.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuView>();
-                lobby.MenuPrefabsCategory.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuController>();
-                lobby.MenuPrefabsCategory.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
-                lobby.MenuPrefabsCategory.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
-            }
+            InitPrefabSettings init = Resources.Load<InitPrefabSettings>(settingsFolder + PrefabSourceType.InitPrefab + "Settings");
+            FillWebView(init.WebviewPrefabsCategory.legalWebview);
+
+            CommonPrefabSettings.MenuPrefabs common = Resources.Load<CommonPrefabSettings>(settingsFolder + PrefabSourceType.CommonPrefab + "Settings").MenuPrefabsCategory;
+            // The confirm dialogs may already carry their controller (the dialog prefabs of the boot).
+            FillConfirmMenu(common.confirmMessageMenuPrefab);
+            FillConfirmMenu(common.confirmOrCancelMessageMenuPrefab);
+            FillConfirmMenu(common.confirmOrCancelMessageMenuWithCheckBoxPrefab);
+            common.webpageLegalInfoMenuPrefab.AddComponent<WebpageLegalInfoMenuController>();
+            common.thirdPartyLegalInfoMenuPrefab.AddComponent<ThirdPartyLegalInfoMenuController>();
+
+            LobbyPrefabSettings.MenuPrefabs lobby = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").MenuPrefabsCategory;
+            lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuView>();
+            lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuController>();
+            lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
+            lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
         }
 
         private static void FillConfirmMenu(GameObject prefab)

@@ -14,7 +14,6 @@ namespace CommonComponent
             ReturnCodeSuccess = 1,
             ReturnCodeFailed = 2,
             LoginCheckFailed_EmailError = 12,
-            LoginCheckFailed_AccountNotFound = 13,
             LoginCheckFailed_PhoneNumberError = 14,
             ReturnCodeAccountSuspended = 17,
         }
@@ -115,9 +114,8 @@ namespace CommonComponent
                     result = Result(ReturnCode.LoginCheckFailed_EmailError, current, AccountBaseResult._DefaultLoginError);
                 else if (mail.All(char.IsDigit))
                     result = Result(ReturnCode.LoginCheckFailed_PhoneNumberError, current, AccountBaseResult._DefaultPhoneNumberError);
-                else if (!accounts.TryGetValue(mail, out a))
-                    result = Result(ReturnCode.LoginCheckFailed_AccountNotFound, current, AccountBaseResult._DefaultLoginError);
-                else if (a.Password != pwd)
+                // Like the account service, an unknown mail is not told apart from a wrong password.
+                else if (!accounts.TryGetValue(mail, out a) || a.Password != pwd)
                     result = Result(ReturnCode.LoginCheckFailed_EmailError, current, AccountBaseResult._DefaultLoginError);
                 else if (a.Suspended)
                     result = Result(ReturnCode.ReturnCodeAccountSuspended, current, AccountBaseResult._DefaultLoginError);

@@ -10,6 +10,8 @@ namespace VRMeeting.Menu
     /// </summary>
     public class MultiLanguageKeyboardManager : ManagerComponent<MultiLanguageKeyboardManager>
     {
+        private const int KeyboardMaxTextLength = 128;
+
         private MultiLanguageKeyboardBaseController keyboard = null;
         private int keyboardOwnerId = 0;
         private Action closeKeyboardCallback = null;
@@ -140,7 +142,10 @@ namespace VRMeeting.Menu
             GameObject viewObj = new GameObject("MultiLanguageKeyboardView");
             viewObj.transform.SetParent(keyboardObj.transform);
             viewObj.AddComponent<MultiLanguageKeyboardBaseView>();
-            return keyboardObj.AddComponent<MultiLanguageKeyboardBaseController>();
+            MultiLanguageKeyboardBaseController controller = keyboardObj.AddComponent<MultiLanguageKeyboardBaseController>();
+            // As the keyboard prefab sets it: long enough for an account mail, a password or a room id.
+            controller.MaxStringLength = KeyboardMaxTextLength;
+            return controller;
         }
     }
 }

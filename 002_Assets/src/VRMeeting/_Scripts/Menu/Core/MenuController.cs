@@ -10,6 +10,8 @@ namespace VRMeeting.Menu
     public abstract class MenuController : MonoBehaviour
     {
         private MenuView menuView;
+        // A close still hiding the view: opening the menu again stops it.
+        private Coroutine hiding;
 
         protected abstract void SetMenuView(MenuView view);
 
@@ -24,6 +26,11 @@ namespace VRMeeting.Menu
 
         public virtual void Open(Action openCompleteCallback = null)
         {
+            if (hiding != null)
+            {
+                StopCoroutine(hiding);
+                hiding = null;
+            }
             gameObject.SetActive(true);
             if (menuView == null)
             {
@@ -47,8 +54,9 @@ namespace VRMeeting.Menu
                 }
                 return;
             }
-            StartCoroutine(menuView.Hide(() =>
+            hiding = StartCoroutine(menuView.Hide(() =>
             {
+                hiding = null;
                 gameObject.SetActive(false);
                 if (closeCompleteCallback != null)
                 {

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.UerLoginEvent;
+using VRMeeting.Menu;
+using Xunit;
+
+namespace VRMeeting.Tests.Login
+{
+    public class SignInTests : IDisposable
+    {
+        private readonly LoginWorld world = new LoginWorld();
+        private readonly List<string> errors = new List<string>();
+
+        public SignInTests()
+        {
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann (HTC)", "ann-1");
+            EventBus.StartListeningEvent<ViveportLoginErrMsgEvent>(OnError);
+        }
+
+        public void Dispose()
+        {
+            EventBus.StopListeningEvent<ViveportLoginErrMsgEvent>(OnError);
+            SocialManager.instance.AccountSignOut();
+            world.Dispose();
+        }
+
+        private void OnError(ViveportLoginErrMsgEvent e)
+        {
+            errors.Add(e.message);
+        }
+
+        /// <summary>Clicks a text box of the login menu, deletes what the keyboard it opens shows, types the text and Enter.</summary>
+        internal static void Type(Action clickTextBox, string text)
+        {
+            clickTextBox();
+            MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+            int shown = keyboard.CurrentInputString.Length;
+            for (int i = 0; i < shown; i++)
+            {
+                keyboard.OnMoveCursorNextPressed();
+            }
+            for (int i = 0; i < shown; i++)
+            {
+                keyboard.OnBackEnter();
+            }
+            foreach (char c in text)
+            {
+                keyboard.OnKeyEnter(c.ToString());
+            }
+            keyboard.OnEnterKeyPressed();
+        }
+
+        internal static ViveportUserLoginMenuController WaitForLoginMenu()
+        {
+            ViveportUserLoginMenuController menu = null;
+            Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<ViveportUserLoginMenuController>()) != null, 2000));
+            return menu;
+        }
+
+        internal static void SignIn(ViveportUserLoginMenuController menu, string mail, string password)
+        {
+            Type(menu.OnViveportIdTextboxClicked, mail);
+            Type(menu.OnPasswordTextboxClicked, password);
+            menu.OnConfirmClicked();
+        }
+
+        [Fact]
+        public void WrongPasswordOrUnknownAccountShowsTheErrorThenTheRightOneGoesOn()
+        {
+            ViveportUserLoginMenuController menu = WaitForLoginMenu();
+
+            SignIn(menu, "ann@example.com", "wrong");
+            SignIn(menu, "bob@example.com", "secret1");
+            Assert.Equal(new[] { "User login login failed email", "User login login failed email" }, errors);
+            Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
+
+            SignIn(menu, "ann@example.com", "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.CheckAndWaitViveportState, 600));
+            UnityHost.Run(5);
+
+            Assert.Equal(VRMeetingStateEnum.CheckCalibrationDataState, world.App.State);
+            Assert.False(menu.gameObject.activeSelf);
+            Assert.Equal("ann-1", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
+            Assert.Equal("Ann ", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
+        }
+    }
+}
