@@ -9,7 +9,7 @@ namespace VRMeeting.HostControl
     using VRMeeting.Events.HostControl;
     using VRMeeting.Users;
     using VRMeeting.Table;
-    using VRMeeting.Table.TableRequestCallbackDef;
+    using static VRMeeting.Table.TableRequestCallbackDef;
     using System.Collections.Generic;
     using VRMeeting.PDS.UI.Panel.HostControl;
     using VRMeeting.GroupTeleport;

@@ -14,7 +14,7 @@ namespace VRMeeting
 
         public string RoomId { get; private set; }
 
-        public string AuthenticationCode { get; private set; }
+        public string AuthenticationCode { get; set; }
 
         public MultiplayerServer CurrentMultiplayerServer { get; private set; }
 

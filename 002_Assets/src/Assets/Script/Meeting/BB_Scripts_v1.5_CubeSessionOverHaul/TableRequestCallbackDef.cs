@@ -5,7 +5,14 @@ namespace VRMeeting.Table
     /// </summary>
     public static class TableRequestCallbackDef
     {
-        public delegate void GetTablesDataCallback(string tablesJson);
+        // How a table request ended
+        public enum TableSharingControlCode
+        {
+            OK,
+            Failed,
+        }
+
+        public delegate void GetTablesDataCallback(TableData[] tablesData, TableSharingControlCode code);
 
         public delegate void TableShareCallback(string result);
 
