@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 
 namespace MeetingWebService
 {
-    public sealed class MeetingWebServer : IDisposable
+    public sealed partial class MeetingWebServer : IDisposable
     {
         public const int DefaultPort = 21283;
         public const string ServerVersion = "1.0.0";
@@ -344,7 +344,7 @@ namespace MeetingWebService
                     case "agoratoken/getrtmaccesstoken":
                         return (200, Envelope(new JsonObject { ["token"] = "rtm-token-" + Str(req, "uid") }));
                     default:
-                        return (404, Envelope(null, "Invalid request"));
+                        return CollabRoute(api, req);
                 }
             }
         }

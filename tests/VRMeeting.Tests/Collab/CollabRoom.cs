@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.Multiplayer;
+using VRMeeting.Session;
+using VRMeeting.Tests.Login;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Collab
+{
+    /// <summary>
+    /// The started program in room 510001 of the meeting web service (host code host-7, guest code guest-7), joined with
+    /// the guest code: Ann's client is the program's multiplayer manager, Bob's a second one in the same Photon room.
+    /// </summary>
+    internal sealed class CollabRoom : IDisposable
+    {
+        public readonly LoginWorld World;
+        public readonly VRMeetingMultiplayerManager Ann;
+        public readonly VRMeetingMultiplayerManager Bob;
+        public readonly List<object> Events = new List<object>();
+
+        public CollabRoom()
+        {
+            PhotonServerStandIn.Reset();
+            World = new LoginWorld();
+            World.Server.AddRoom("510001", "host-7", "guest-7", "ann");
+            FileRoomData room = null;
+            new VrMeetingWebServiceHelper().JoinFileRoomRequest(new EnterContentRoomData { roomId = "510001", password = "guest-7" }, d => room = d, e => { });
+            Assert.True(UnityHost.RunUntil(() => room != null, 600));
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(room);
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("510001", "guest-7", MultiplayerServer.OfficialServer);
+            Ann = VRMeetingMultiplayerManager.instance;
+            Bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+            Join(Ann, "ann");
+            Join(Bob, "bob");
+        }
+
+        /// <summary>The user of this process from now on (the one both clients' events are handled for).</summary>
+        public static void SignIn(string id)
+        {
+            VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
+        }
+
+        private static void Join(VRMeetingMultiplayerManager client, string id)
+        {
+            SignIn(id);
+            client.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1"));
+            Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
+            client.JoinOrCreateRoom("510001", true, 10, 1);
+            Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), id + " not in room");
+        }
+
+        public void Record<T>()
+        {
+            EventBus.StartListeningEvent<T>(e => Events.Add(e));
+        }
+
+        /// <summary>Runs frames until an event of type T has been recorded, and gives the last one.</summary>
+        public T WaitFor<T>() where T : class
+        {
+            Assert.True(UnityHost.RunUntil(() => Events.Exists(e => e is T), 600), typeof(T).Name + " never came");
+            T found = (T)Events.FindLast(e => e is T);
+            Events.Clear();
+            return found;
+        }
+
+        public void Dispose()
+        {
+            World.Dispose();
+            PhotonServerStandIn.Reset();
+        }
+    }
+}
