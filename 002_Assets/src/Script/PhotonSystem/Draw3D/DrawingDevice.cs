@@ -1,0 +1,233 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting;
+
+namespace Draw3D
+{
+    /// <summary>
+    /// A drawing tool in the hand: while draw mode is on, the trigger (pressed down and up on the drawing hand) draws
+    /// with the pen nib (a little in front of the controller), or erases the line the nib touches while the eraser is
+    /// on. What a stroke becomes (a 3D line, a whiteboard line) is the subclass's; pen state changes go to the others.
+    /// </summary>
+    public abstract class DrawingDevice : MonoBehaviour
+    {
+        public float fecthPointDistanceStep = 0.01f;
+        public float smoothPointSegmentLength = 0.01f;
+        public float simplifiedTolerence = 0.01f;
+        public float drawingFetchTime = 0.033f;
+        public float nibOffset = 0.05f;
+        public float eraserRadius = 0.03f;
+        public PDSDrawTool myDrawTool = new PDSDrawTool();
+
+        [SerializeField] protected Color initColor = Color.white;
+        [SerializeField] protected PDSDraw3DDeviceHelper deviceHelper;
+
+        protected int pointingUIMask;
+        protected Color currentColor = Color.white;
+        protected Hand currentActivedHand = Hand.RIGHT;
+        protected Vector3? prePosition = null;
+        protected float drawingFetchStunElapse = 0f;
+        protected float flushDrawingLineTime = 0f;
+        protected float flushDrawingLineInterval = 0.5f;
+        protected bool isTriggerOn = false;
+        protected bool isClearing = false;
+        protected bool isGettingWhenClearing = false;
+        protected bool isHostControlLockDraw = false;
+        protected bool isEraserModeOn = false;
+
+        private bool isDrawModeOn = false;
+        private bool isPauseState = false;
+        private bool isDrawToolsDirty = false;
+        private PDSDrawLinesHelper linesForErasing;
+
+        public bool IsDrawing { get; protected set; }
+
+        public bool IsDrawModeOn
+        {
+            get { return isDrawModeOn && !isPauseState; }
+            set
+            {
+                DirtyDrawTools();
+                isDrawModeOn = value;
+                if (!isDrawModeOn)
+                {
+                    isTriggerOn = false;
+                }
+            }
+        }
+
+        public bool IsEraserModeOn
+        {
+            get { return isEraserModeOn && !isPauseState; }
+            set
+            {
+                DirtyDrawTools();
+                isEraserModeOn = value;
+                myDrawTool.draw3DTriggerCommand.isEraserModeOn = value;
+            }
+        }
+
+        public Color PenColor
+        {
+            get { return currentColor; }
+            set
+            {
+                DirtyDrawTools();
+                currentColor = value;
+            }
+        }
+
+        protected virtual void SendPenStateMessage(bool isOn, bool useEraser)
+        {
+        }
+
+        protected virtual bool IsAllowDrawing()
+        {
+            return isTriggerOn;
+        }
+
+        protected virtual bool IsAllowErasing()
+        {
+            return isTriggerOn;
+        }
+
+        protected virtual void OnPause(bool pauseState)
+        {
+        }
+
+        protected abstract void Draw();
+
+        protected abstract void Stop();
+
+        protected abstract void EraseLine(Draw3DLine line);
+
+        protected void RegisterCallback(VRMeetingAppLifeCyclePriority priority)
+        {
+            if (VRMeetingAppLifeCycleManager.instance != null)
+            {
+                VRMeetingAppLifeCycleManager.instance.RegisterApplicationPauseCallback(priority, OnApplicationPauseChanged);
+            }
+        }
+
+        protected void UnregisterCallback(VRMeetingAppLifeCyclePriority priority)
+        {
+            if (VRMeetingAppLifeCycleManager.instance != null)
+            {
+                VRMeetingAppLifeCycleManager.instance.UnregisterApplicationPauseCallback(priority, OnApplicationPauseChanged);
+            }
+        }
+
+        // The pen state goes to the others on the next frame
+        protected void DirtyDrawTools()
+        {
+            isDrawToolsDirty = true;
+        }
+
+        protected void PlayDrawingSound()
+        {
+            Debug.Log("[DrawingDevice] drawing starts");
+        }
+
+        protected void StopDrawingSound()
+        {
+            Debug.Log("[DrawingDevice] drawing stops");
+        }
+
+        // The pen nib of the drawing hand, or null without a controller
+        protected Vector3? GetCurrentPoint()
+        {
+            if (VRSystem.instance == null)
+            {
+                return null;
+            }
+            IControllerManager controller = currentActivedHand == Hand.LEFT ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
+            if (controller == null || controller.ControllerObj == null)
+            {
+                return null;
+            }
+            Transform hand = controller.ControllerObj.transform;
+            return hand.position + hand.forward * nibOffset;
+        }
+
+        private void OnApplicationPauseChanged(bool pauseState)
+        {
+            isPauseState = pauseState;
+            DirtyDrawTools();
+            OnPause(pauseState);
+        }
+
+        protected virtual void Update()
+        {
+            if (isDrawToolsDirty)
+            {
+                isDrawToolsDirty = false;
+                SendPenStateMessage(IsDrawModeOn, IsEraserModeOn);
+            }
+
+            if (!IsDrawModeOn || isHostControlLockDraw)
+            {
+                if (IsDrawing)
+                {
+                    Stop();
+                }
+                return;
+            }
+
+            ReadTrigger();
+            if (IsEraserModeOn)
+            {
+                if (IsDrawing)
+                {
+                    Stop();
+                }
+                if (IsAllowErasing())
+                {
+                    EraseLineAtNib();
+                }
+            }
+            else if (IsAllowDrawing())
+            {
+                Draw();
+            }
+            else if (IsDrawing)
+            {
+                Stop();
+            }
+        }
+
+        private void ReadTrigger()
+        {
+            if (VRSystem.instance == null || VRSystem.instance.Input == null)
+            {
+                return;
+            }
+            if (VRSystem.instance.Input.GetPressDown(ButtonId.TRIGGER, currentActivedHand))
+            {
+                isTriggerOn = true;
+            }
+            else if (VRSystem.instance.Input.GetPressUp(ButtonId.TRIGGER, currentActivedHand))
+            {
+                isTriggerOn = false;
+            }
+        }
+
+        private void EraseLineAtNib()
+        {
+            Vector3? nib = GetCurrentPoint();
+            if (nib == null)
+            {
+                return;
+            }
+            if (linesForErasing == null)
+            {
+                linesForErasing = GetComponentInChildren<PDSDrawLinesHelper>(true);
+            }
+            Draw3DLine line = linesForErasing != null ? linesForErasing.GetLineNear(nib.Value, eraserRadius) : null;
+            if (line != null && !line.IsDeleting)
+            {
+                line.IsDeleting = true;
+                EraseLine(line);
+            }
+        }
+    }
+}

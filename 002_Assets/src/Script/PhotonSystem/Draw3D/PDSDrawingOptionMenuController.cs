@@ -1,0 +1,33 @@
+using UnityEngine;
+using VRMeeting.Menu;
+
+namespace Draw3D
+{
+    /// <summary>
+    /// The 3D drawing options menu: the pen colour it opens with and whether the eraser is on.
+    /// </summary>
+    public class PDSDrawingOptionMenuController : MenuController
+    {
+        private Color selectedColor = Color.white;
+        private bool isEraserOn;
+
+        public bool IsEraserOn
+        {
+            get { return isEraserOn; }
+            set { isEraserOn = value; }
+        }
+
+        public void InitialMenuStatus(Color penColor)
+        {
+            selectedColor = penColor;
+        }
+
+        protected override void SetMenuView(MenuView view)
+        {
+        }
+
+        protected override void CreateMenuModel()
+        {
+        }
+    }
+}
