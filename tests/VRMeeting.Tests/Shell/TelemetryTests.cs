@@ -23,10 +23,25 @@ namespace VRMeeting.Tests.Shell
                 VRMeetingBIManager.instance.SendAppEnd();
             }
 
-            var points = Collector.Received().Skip(before).Select(r => r.Fields).ToList();
+            var points = Collector.Received().Skip(before).Where(r => r.Kind == "bi").Select(r => r.Fields).ToList();
             Assert.Equal(new[] { "App start", "App end" }, points.Select(p => p["ev"]));
             Assert.All(points, p => Assert.Equal("app_lifecycle", p["category"]));
             Assert.Equal(points[0]["session_id"], points[1]["session_id"]);
+        }
+   
+        [Fact]
+        public void TheTelemetryManagerOnTheAppRootReportsTheAppStart()
+        {
+            int before = Collector.Received().Count;
+            using (new AppRun(new string[0]))
+            {
+            }
+
+            var hit = Collector.Received().Skip(before).Single(r => r.Kind == "event");
+            Assert.Equal("App", hit.Fields["ec"]);
+            Assert.Equal("App start", hit.Fields["el"]);
+            Assert.Equal("VIVE Sync", hit.Fields["an"]);
+            Assert.False(string.IsNullOrEmpty(hit.Fields["cid"]));
         }
     }
 }

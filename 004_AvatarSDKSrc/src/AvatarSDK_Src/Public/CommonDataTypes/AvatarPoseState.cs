@@ -8,6 +8,12 @@ namespace LanneVo
         SitState = 3,
         SitIdleState = 4,
         Size = 5,
-        Editing = 6
+        Editing = 6,
+        Unknown = -1,
+        Upright = 7,
+        TPose = 8,
+        Walk = 9,
+        Seated = 10,
+        FootCrossed = 11
     }
 }

@@ -1,4 +1,4 @@
-namespace VRMeeting.Telemetry
+namespace VRMeeting.Events.TelemetryEvents
 {
     /// <summary>
     /// Where content is shared to, reported with sharing telemetry.

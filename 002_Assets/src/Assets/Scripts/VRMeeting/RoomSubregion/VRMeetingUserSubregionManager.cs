@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace VRMeeting
+{
+	/// <summary>
+	/// Knows the subregions of the room: which are presentation (cast screen) regions and which are spatial voice (garden) regions.
+	/// </summary>
+	public class VRMeetingUserSubregionManager : MonoBehaviour
+	{
+		private static VRMeetingUserSubregionManager subregionMgr = null;
+
+		public static VRMeetingUserSubregionManager instance
+		{
+			get
+			{
+				if (subregionMgr == null)
+				{
+					subregionMgr = FindObjectOfType(typeof(VRMeetingUserSubregionManager)) as VRMeetingUserSubregionManager;
+				}
+				return subregionMgr;
+			}
+		}
+
+		/// <summary>
+		/// Region ids of the room that have a cast screen.
+		/// </summary>
+		public List<string> castScreenRegionIds = new List<string>();
+
+		/// <summary>
+		/// Region ids of the room with spatial voice.
+		/// </summary>
+		public List<string> spatialVoiceRegionIds = new List<string>();
+
+		public bool IsCastScreenRegion(string regionId)
+		{
+			return !string.IsNullOrEmpty(regionId) && castScreenRegionIds.Contains(regionId);
+		}
+
+		public bool IsSpatialVoiceRegion(string regionId)
+		{
+			return !string.IsNullOrEmpty(regionId) && spatialVoiceRegionIds.Contains(regionId);
+		}
+	}
+}
