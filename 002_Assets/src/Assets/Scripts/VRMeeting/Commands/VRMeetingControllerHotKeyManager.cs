@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using CommonComponent;
+using VRMeeting.HandTracking;
+using UnityEngine;
+using VRMeeting.Commands;
+
+namespace VRMeeting
+{
+    /// <summary>
+    /// Maps the controller buttons to the commands registered for them: each frame a button pressed down runs the
+    /// commands registered for that button and the hand pressing it.
+    /// </summary>
+    public class VRMeetingControllerHotKeyManager : MonoBehaviour
+    {
+        private static VRMeetingControllerHotKeyManager hotKeyManager;
+
+        public static VRMeetingControllerHotKeyManager instance
+        {
+            get
+            {
+                if (hotKeyManager == null)
+                {
+                    hotKeyManager = FindObjectOfType(typeof(VRMeetingControllerHotKeyManager)) as VRMeetingControllerHotKeyManager;
+                }
+                return hotKeyManager;
+            }
+        }
+
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> appMenuButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+        private readonly Dictionary<GestureType, List<KeyValuePair<GestureCommand, Command.TriggerHand>>> handGestureCommands =
+            new Dictionary<GestureType, List<KeyValuePair<GestureCommand, Command.TriggerHand>>>();
+
+        public void RegisterAppMenuButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            appMenuButtonCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterAppMenuButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            appMenuButtonCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void RegisterHandGestureCommand(GestureCommand command, GestureType gesture, Command.TriggerHand triggerHand)
+        {
+            if (!handGestureCommands.ContainsKey(gesture))
+            {
+                handGestureCommands.Add(gesture, new List<KeyValuePair<GestureCommand, Command.TriggerHand>>());
+            }
+            handGestureCommands[gesture].Add(new KeyValuePair<GestureCommand, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterHandGestureCommand(GestureCommand command, GestureType gesture, Command.TriggerHand triggerHand)
+        {
+            if (handGestureCommands.ContainsKey(gesture))
+            {
+                handGestureCommands[gesture].Remove(new KeyValuePair<GestureCommand, Command.TriggerHand>(command, triggerHand));
+            }
+        }
+
+        private void Update()
+        {
+            if (VRSystem.instance == null || VRSystem.instance.Input == null)
+            {
+                return;
+            }
+            foreach (Hand hand in new[] { Hand.LEFT, Hand.RIGHT })
+            {
+                if (VRSystem.instance.Input.GetPressDown(ButtonId.APPLICATION_MENU, hand))
+                {
+                    Run(appMenuButtonCommands, hand);
+                }
+            }
+        }
+
+        private static void Run(List<KeyValuePair<Command, Command.TriggerHand>> commands, Hand hand)
+        {
+            // A command may register or unregister others while it runs.
+            foreach (var pair in commands.ToArray())
+            {
+                if (IsTriggeredBy(pair.Value, hand))
+                {
+                    pair.Key.PressDown(hand);
+                }
+            }
+        }
+
+        private static bool IsTriggeredBy(Command.TriggerHand triggerHand, Hand hand)
+        {
+            switch (triggerHand)
+            {
+                case Command.TriggerHand.Either:
+                    return true;
+                case Command.TriggerHand.LEFT:
+                case Command.TriggerHand.LeftOnly:
+                    return hand == Hand.LEFT;
+                default:
+                    return hand == Hand.RIGHT;
+            }
+        }
+    }
+}

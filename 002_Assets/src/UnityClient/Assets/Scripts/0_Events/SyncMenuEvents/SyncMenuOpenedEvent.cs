@@ -1,0 +1,9 @@
+namespace VRMeeting
+{
+    /// <summary>
+    /// The sync menu finished opening.
+    /// </summary>
+    public class SyncMenuOpenedEvent
+    {
+    }
+}

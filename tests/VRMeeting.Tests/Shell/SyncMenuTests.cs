@@ -1,0 +1,46 @@
+using UnityEngine;
+using VRMeeting.SyncMenu;
+using VRMeeting.Tests.Start;
+using Xunit;
+
+namespace VRMeeting.Tests.Shell
+{
+    public class SyncMenuTests
+    {
+        // The PC's app menu button is the right mouse button.
+        private static void ClickAppMenuButton()
+        {
+            Input.SetMouseButton(1, true);
+            UnityHost.Run(1);
+            Input.SetMouseButton(1, false);
+            UnityHost.Run(1);
+        }
+
+        [Fact]
+        public void TheAppMenuButtonOpensTheSyncMenuBeforeTheUserAndClosesIt()
+        {
+            using (new AppRun(new string[0]))
+            {
+                // Created as VRMeetingOnlineRoomState creates it when the room is entered.
+                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
+                UnityHost.Run(1);
+                PDSSyncMenuController menu = Object.FindObjectOfType<PDSSyncMenuController>(true);
+                Assert.False(menu.gameObject.activeSelf);
+
+                ClickAppMenuButton();
+                // A single click acts once the double click period (0.4 s) has passed.
+                Assert.False(menu.gameObject.activeSelf);
+                UnityHost.Run(30);
+                Assert.True(menu.gameObject.activeSelf);
+                Transform head = CommonComponent.VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 offset = menu.transform.position - head.position;
+                Assert.True(offset.z > 0.5f && offset.y < 0, "menu at " + menu.transform.position);
+
+                ClickAppMenuButton();
+                UnityHost.Run(60);
+                Assert.False(menu.gameObject.activeSelf);
+                Assert.Equal(-10000f, menu.transform.position.y);
+            }
+        }
+    }
+}
