@@ -1,15 +1,24 @@
 using UnityEngine;
+using VRMeeting.Menu;
 using VRMeeting.SyncMenu;
+using VRMeeting.SyncMenu.CentralFunction;
 
 namespace VRMeeting.Start
 {
     /// <summary>
-    /// What the sync menu device prefab holds (the prefab VRMeetingOnlineRoomState instantiates for a room): the device
-    /// with its sync menu prefab (controller, view and close animation) and the floating option button prefab.
+    /// What the room's device prefabs hold (the prefabs VRMeetingOnlineRoomState instantiates for a room): the sync menu
+    /// device with its sync menu prefab (controller, view, close animation, mute button) and floating option button
+    /// prefab, and the local mic device.
     /// </summary>
-    internal static class SyncMenuDevicePrefab
+    internal static class RoomDevicePrefabs
     {
-        public static void Fill(GameObject devicePrefab)
+        public static void Fill(VRMeetingPrefabManager.DevicePrefabs devicePrefabs)
+        {
+            FillSyncMenuDevice(devicePrefabs.syncMenuDevicePrefab);
+            devicePrefabs.localMicDevicePrefab.AddComponent<LocalMicDevice>();
+        }
+
+        private static void FillSyncMenuDevice(GameObject devicePrefab)
         {
             GameObject syncMenu = UnityHost.NewPrefab("PDSSyncMenu");
             syncMenu.AddComponent<PDSSyncMenuController>();
@@ -19,6 +28,9 @@ namespace VRMeeting.Start
             PDSSyncMenuAnimationHandler animationHandler = view.AddComponent<PDSSyncMenuAnimationHandler>();
             VRMeetingStart.Wire(animationHandler, "animator", view.AddComponent<Animator>());
             VRMeetingStart.Wire(syncMenuView, "animationHandler", animationHandler);
+            GameObject muteMic = new GameObject("MuteMicFunction");
+            muteMic.transform.SetParent(view.transform, false);
+            muteMic.AddComponent<PDSMuteMicFunction>();
 
             GameObject optionButton = UnityHost.NewPrefab("PDSFloatingOptionButton");
             optionButton.AddComponent<PDSFloatingOptionButtonController>();
