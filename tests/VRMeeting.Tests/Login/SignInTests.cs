@@ -28,7 +28,11 @@ namespace VRMeeting.Tests.Login
 
         private void OnError(ViveportLoginErrMsgEvent e)
         {
-            errors.Add(e.message);
+            // The menu's Setup clears the message (an empty one); the errors are the others.
+            if (e.message.Length > 0)
+            {
+                errors.Add(e.message);
+            }
         }
 
         /// <summary>Clicks a text box of the login menu, deletes what the keyboard it opens shows, types the text and Enter.</summary>

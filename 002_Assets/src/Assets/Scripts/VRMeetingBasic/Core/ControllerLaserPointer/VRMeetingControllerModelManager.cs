@@ -57,5 +57,20 @@ namespace VRMeeting
                     return false;
             }
         }
+
+        public ControllerModel GetUserControllerModel(bool isLeft)
+        {
+            IControllerManager controller = isLeft ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
+            if (controller == null || controller.ControllerObj == null)
+            {
+                return null;
+            }
+            ControllerModel model = controller.ControllerObj.GetComponentInChildren<ControllerModel>(true);
+            if (model == null)
+            {
+                model = controller.ControllerObj.AddComponent<ControllerModel>();
+            }
+            return model;
+        }
     }
 }
