@@ -9,7 +9,7 @@ namespace VRMeeting
     public partial class VrMeetingWebServiceHelper
     {
         public delegate void JoinFileRoomRequestCb(FileRoomData fileRoomData);
-        public delegate void GetFileListRequestCb(string fileListJson);
+        public delegate void GetFileListRequestCb(VRMeeting.Events.UI.FileOpUiEvents.ShowFileListEvent fileList);
         public delegate void AccessRoomDataRequestCb(RequestRoomDataEvent roomData);
         public delegate void AccessRoomPrenseterDataRequestCb(PrenseterAndWebViewOwnerData presenterData);
         public delegate void AccessRoomPrenseterDatasRequestCb(PrenseterAndWebViewOwnerDatas presenterDatas);

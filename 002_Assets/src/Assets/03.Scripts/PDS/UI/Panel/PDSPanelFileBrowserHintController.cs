@@ -3,7 +3,7 @@ using TMPro;
 
 using VRMeeting.Events;
 using VRMeeting.Events.UI;
-using VRMeeting.Events.Localization;
+//using VRMeeting.Events.Localization;
 using VRMeeting.Events.PDS;
 using VRMeeting.Events.PDS.UI;
 using VRMeeting.Events.PDS.UI.ContentWindow;

@@ -22,6 +22,20 @@ namespace VRMeeting.Events.UI
             public BlobInfo[] blobServiceURL;
             public string cdnServiceURL;
             public string[] cdnURLForPlatforms;
+
+            // The blob url of the given region (area key), else the first one.
+            public string GetBlobUrl(string inRegionKey)
+            {
+                if (null == blobServiceURL || blobServiceURL.Length == 0)
+                    return string.Empty;
+
+                for (int i = 0; i < blobServiceURL.Length; i++)
+                {
+                    if (null != blobServiceURL[i] && blobServiceURL[i].location == inRegionKey)
+                        return blobServiceURL[i].url;
+                }
+                return null != blobServiceURL[0] ? blobServiceURL[0].url : string.Empty;
+            }
         }
 
         [Serializable]
@@ -33,6 +47,7 @@ namespace VRMeeting.Events.UI
             public long lastWriteTimeStamp;
             public bool is360Video;
             public FileBlobInfoData blobData;
+            public string category;
         }
 
         [Serializable]

@@ -10,7 +10,7 @@ using VRMeeting.Events.PDS;
 using System;
 using UnityEngine.UI;
 using VRMeeting.Events.HostControl;
-using VRMeeting.PDS.SDK;
+//using VRMeeting.PDS.SDK;
 
 namespace VRMeeting.PDS.UI.Panel
 {
