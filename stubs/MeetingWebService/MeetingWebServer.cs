@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 
 namespace MeetingWebService
 {
-    public sealed class MeetingWebServer : IDisposable
+    public sealed partial class MeetingWebServer : IDisposable
     {
         public const int DefaultPort = 21283;
         public const string ServerVersion = "1.0.0";
@@ -118,6 +118,7 @@ namespace MeetingWebService
                 string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 string auth = ctx.Request.Headers["AuthKey"] ?? "";
                 string device = ctx.Request.Headers["X-VSYNC-DEVICE-ID"] ?? "";
+                if (FileRoute(path.ToLowerInvariant(), Parse(body), ctx.Response)) return;
                 if (path.StartsWith(UserApi, StringComparison.OrdinalIgnoreCase))
                 {
                     (status, text) = UserRoute(ctx.Request.HttpMethod, path.Substring(UserApi.Length), auth, body);

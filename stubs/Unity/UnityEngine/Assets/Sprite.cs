@@ -64,6 +64,12 @@ namespace UnityEngine
             return sprite;
         }
 
+        // generateFallbackPhysicsShape: no physics shape is made here.
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border, bool generateFallbackPhysicsShape)
+        {
+            return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, border);
+        }
+
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
         {
             return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);

@@ -1,0 +1,162 @@
+// Stand-in for the meeting web service's cloud file storage and file operations: the user's file list, downloading
+// a file with the room token, and the pages of PDF and PowerPoint files. No page is rendered: the page count is read
+// from the file (PDF page objects, .pptx slide entries) and a page comes back as a blank PNG whose width is
+// 100 + the page number, so the client keeps page number and count as it would with real page images.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+
+namespace MeetingWebService
+{
+    public sealed partial class MeetingWebServer
+    {
+        sealed class StoredFile
+        {
+            public string Owner, Name, UnderFolder, Category;
+            public byte[] Bytes;
+            public long Time;
+        }
+
+        readonly List<StoredFile> files = new List<StoredFile>();
+
+        // A file in the cloud storage of the user with this viveport id (what the user uploaded from the web site).
+        public void AddUserFile(string viveportId, string name, byte[] bytes, string underFolder = "")
+        {
+            lock (gate)
+            {
+                files.RemoveAll(f => f.Owner == viveportId && f.Name == name && f.UnderFolder == underFolder);
+                files.Add(new StoredFile { Owner = viveportId, Name = name, UnderFolder = underFolder, Bytes = bytes, Category = CategoryOf(name), Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+            }
+        }
+
+        static string CategoryOf(string name)
+        {
+            switch (Path.GetExtension(name).ToLowerInvariant())
+            {
+                case ".jpg": case ".jpeg": case ".png": case ".bmp": return "picture";
+                case ".mp4": case ".mov": case ".avi": return "video";
+                case ".ab": case ".zip": case ".fbx": case ".obj": case ".glb": return "model";
+                default: return "document";
+            }
+        }
+
+        bool FileRoute(string api, JsonObject req, HttpListenerResponse res)
+        {
+            switch (api)
+            {
+                case "meetingroom/getfilelistuseraccstorage":
+                    {
+                        var list = new JsonArray();
+                        lock (gate)
+                        {
+                            foreach (StoredFile f in files.Where(f => f.Owner == Str(req, "viveportId")))
+                                list.Add(new JsonObject { ["name"] = f.Name, ["underFolder"] = f.UnderFolder, ["size"] = f.Bytes.Length, ["lastWriteTimeStamp"] = f.Time, ["category"] = f.Category });
+                        }
+                        Answer(res, 200, Envelope(new JsonObject { ["files"] = list }));
+                        return true;
+                    }
+                case "meetingroom/downloadwithtoken":
+                    return Raw(res, Find(req), f => f.Bytes, "application/octet-stream");
+                case "fileoperation/pdftotalpages":
+                case "fileoperation/ppttotalpages":
+                    {
+                        StoredFile f = Find(req);
+                        Answer(res, f == null ? 404 : 200, f == null ? Envelope(null, "File not found") : Envelope(PageCount(f)));
+                        return true;
+                    }
+                case "fileoperation/showpdfpageindexuid":
+                case "fileoperation/openpptwithtokenanduid":
+                    {
+                        StoredFile f = Find(req);
+                        int page = (int)Long(req, "PageIndex");
+                        if (f != null && (page < 1 || page > PageCount(f))) f = null;
+                        return Raw(res, f, x => BlankPng(100 + page, 100), "image/png");
+                    }
+                case "fileoperation/getppthlsdata":
+                    // No HLS conversion here: the client falls back to the page API.
+                    Answer(res, 200, Envelope(null, "HLS not generated"));
+                    return true;
+                case "fileoperation/setpdfsharestatus":
+                    Answer(res, 200, Envelope("ok"));
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        StoredFile Find(JsonObject req)
+        {
+            lock (gate)
+                return files.FirstOrDefault(f => f.Name == Str(req, "filepath") && f.UnderFolder == Str(req, "underFolder"));
+        }
+
+        static int PageCount(StoredFile f)
+        {
+            if (f.Name.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
+                return Regex.Matches(Encoding.Latin1.GetString(f.Bytes), @"/Type\s*/Page(?!s)").Count;
+            try
+            {
+                using var zip = new ZipArchive(new MemoryStream(f.Bytes));
+                return zip.Entries.Count(e => Regex.IsMatch(e.FullName, @"^ppt/slides/slide\d+\.xml$"));
+            }
+            catch (InvalidDataException) { return 0; }
+        }
+
+        static bool Raw(HttpListenerResponse res, StoredFile f, Func<StoredFile, byte[]> body, string type)
+        {
+            if (f == null) { Answer(res, 404, Envelope(null, "File not found")); return true; }
+            byte[] bytes = body(f);
+            res.StatusCode = 200;
+            res.ContentType = type;
+            res.ContentLength64 = bytes.Length;
+            res.OutputStream.Write(bytes, 0, bytes.Length);
+            res.Close();
+            return true;
+        }
+
+        static void Answer(HttpListenerResponse res, int status, string text)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            res.StatusCode = status;
+            res.ContentType = "application/json; charset=utf-8";
+            res.ContentLength64 = bytes.Length;
+            res.OutputStream.Write(bytes, 0, bytes.Length);
+            res.Close();
+        }
+
+        // A white 8-bit grey PNG of the given size.
+        static byte[] BlankPng(int w, int h)
+        {
+            var raw = new byte[(w + 1) * h];
+            for (int y = 0; y < h; y++) for (int x = 1; x <= w; x++) raw[y * (w + 1) + x] = 255;
+            var z = new MemoryStream();
+            using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true)) zs.Write(raw, 0, raw.Length);
+            var png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            var ihdr = new byte[13];
+            BE(ihdr, 0, w); BE(ihdr, 4, h); ihdr[8] = 8; ihdr[9] = 0;
+            Chunk(png, "IHDR", ihdr);
+            Chunk(png, "IDAT", z.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void BE(byte[] b, int at, int v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            var len = new byte[4]; BE(len, 0, data.Length); s.Write(len);
+            byte[] td = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+            s.Write(td);
+            uint c = 0xFFFFFFFF;
+            foreach (byte b in td) { c ^= b; for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1; }
+            var crc = new byte[4]; BE(crc, 0, (int)~c); s.Write(crc);
+        }
+    }
+}
