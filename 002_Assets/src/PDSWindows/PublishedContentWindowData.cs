@@ -6,29 +6,9 @@ namespace VRMeeting
     // A content window published to the room, as kept by the meeting web service and sent to the others:
     // who owns it, who may control it with the owner (co-owners, comma separated ids), what it shows and where it is.
     [Serializable]
-    public class PublishedContentWindowData
+    public class PublishedContentWindowData : UpdatePublishedContentWindowInputData
     {
         private const char CoOwnerIdSeparator = ',';
-
-        public string guid;
-        public string ownerId;
-        public string ownerName;
-        public string coOwnerIds;
-        public string contentType;
-        public string genericData;
-        public string extraData;
-        public string belongRoomToken;
-        public bool isPublishedByRoomCreator;
-
-        public float posX;
-        public float posY;
-        public float posZ;
-        public float rotEulerX;
-        public float rotEulerY;
-        public float rotEulerZ;
-        public float scaleX;
-        public float scaleY;
-        public float scaleZ;
 
         private List<string> GetCoOwnerIdList()
         {

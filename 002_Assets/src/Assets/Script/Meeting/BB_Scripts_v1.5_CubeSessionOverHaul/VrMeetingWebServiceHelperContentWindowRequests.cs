@@ -13,12 +13,12 @@ namespace VRMeeting
         }
 
         // Adds the window to the room (by its guid) or replaces its data
-        public void UpdateContentWindowDataRequest(PublishedContentWindowData p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
+        public void UpdateContentWindowDataRequest(UpdatePublishedContentWindowInputData p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             PostContentRoomRequest(UPDATE_PUBLISHED_CONTENT_WINDOWS_DATA_WEB_API, p_data, p_cb, p_errorCb, p_immediately);
         }
 
-        public void DeleteContentWindowDataRequest(PublishedContentWindowData p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
+        public void DeleteContentWindowDataRequest(UpdatePublishedContentWindowInputData p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately = false)
         {
             PostContentRoomRequest(DELETE_PUBLISHED_CONTENT_WINDOWS_DATA_WEB_API, p_data, p_cb, p_errorCb, p_immediately);
         }

@@ -8,7 +8,7 @@ namespace VRMeeting
     /// <summary>
     /// File requests of the content-window part: the user's cloud file list, downloading a file (from the web service
     /// with the room token, or from a blob/CDN url), the pages of a PDF or a presentation (total count and one page
-    /// as an image) and the PDF share state. Lists and counts come back in the answer's data; files and pages come
+    /// as an image), opening a movie's stream and the PDF share state. Lists and counts come back in the answer's data; files and pages come
     /// back as raw bytes to the caller's WebRequestDownloadComplete.
     /// </summary>
     public partial class VrMeetingWebServiceHelper
@@ -41,6 +41,17 @@ namespace VRMeeting
         public void GetPptHlsData(FileNameTokenUid p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
         {
             PostFileRequest(GET_PPT_FILE_HLS_DATA_WEB_API, p_data, p_cb, p_errorCb);
+        }
+
+        // The answer's data tells where the movie is streamed from (RTSP, or HLS for the second).
+        public void OpenMovieFileRequest(FileNameTokenUid p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
+        {
+            PostFileRequest(OPEN_MOVIE_FILE_WEB_API, p_data, p_cb, p_errorCb);
+        }
+
+        public void OpenHlsMovieFileRequest(FileNameTokenUid p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
+        {
+            PostFileRequest(OPEN_HLS_MOVIE_FILE_WEB_API, p_data, p_cb, p_errorCb);
         }
 
         public void SetPdfShareStatusRequest(FilePdfInputData p_data, bool p_immediately, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)

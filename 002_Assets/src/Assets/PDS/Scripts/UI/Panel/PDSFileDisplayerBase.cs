@@ -66,7 +66,7 @@ namespace VRMeeting.PDS.UI.Panel
         #endregion
         #region Override
 
-        public virtual void Show(FileOpUiEvents.SingleFileData inFileData, object inOtherParam, CallbackDefs.ObjDelegate inCb = null, CallbackDefs.StringDelegate inErrCb = null)
+        public virtual void Show(FileOpUiEvents.SingleFileData inFileData, object inOtherParam = null, CallbackDefs.ObjDelegate inCb = null, CallbackDefs.StringDelegate inErrCb = null)
         {
             // otherParam is not used.
             fileData = inFileData;

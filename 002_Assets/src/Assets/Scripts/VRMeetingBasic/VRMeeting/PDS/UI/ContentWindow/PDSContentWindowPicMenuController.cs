@@ -6,10 +6,10 @@ using VRMeeting.Data;
 using static VRMeeting.Events.UI.FileOpUiEvents;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.Session;
-using VRMeeting.Utils;
+//using VRMeeting.Utils;
 using VRMeeting.Events;
 using CommonComponent;
-using CommonComponent.SimpleDataDynamicSyncSys;
+//using CommonComponent.SimpleDataDynamicSyncSys;
 using VRMeeting.Telemetry;
 using VRMeeting.Events.TelemetryEvents;
 

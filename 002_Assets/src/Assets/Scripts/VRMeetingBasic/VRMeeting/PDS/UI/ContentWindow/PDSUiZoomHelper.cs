@@ -1,0 +1,100 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace VRMeeting.PDS.UI.ContentWindow
+{
+    // Moves and zooms the inner content of a window (a picture): dragging with a pointer moves it, the zoom buttons
+    // scale it in steps between the zoom min and max. Each change is reported to the window with the content's
+    // position and scale (x, y, scaleX, scaleY), so the window can keep and sync them. Nothing moves while not allowed.
+    public class PDSUiZoomHelper : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        public delegate void MoveZoomDelegate(float inX, float inY, float inScaleX, float inScaleY);
+
+        [SerializeField] private Transform controlledTransform;
+        [SerializeField] private float zoomMin = 1f;
+        [SerializeField] private float zoomMax = 4f;
+        [SerializeField] private float zoomStep = 0.5f;
+
+        private MoveZoomDelegate draggingStartCb;
+        private MoveZoomDelegate draggingUpdateCb;
+        private MoveZoomDelegate draggingEndCb;
+        private MoveZoomDelegate zoomUpdateCb;
+
+        public bool Allow { get; set; } = true;
+
+        private Transform Controlled
+        {
+            get { return null != controlledTransform ? controlledTransform : transform; }
+        }
+
+        public void RegisterCbForDraggingStart(MoveZoomDelegate inCb) { draggingStartCb += inCb; }
+        public void UnregisterCbForDraggingStart(MoveZoomDelegate inCb) { draggingStartCb -= inCb; }
+        public void RegisterCbForDraggingUpdate(MoveZoomDelegate inCb) { draggingUpdateCb += inCb; }
+        public void UnregisterCbForDraggingUpdate(MoveZoomDelegate inCb) { draggingUpdateCb -= inCb; }
+        public void RegisterCbForDraggingEnd(MoveZoomDelegate inCb) { draggingEndCb += inCb; }
+        public void UnregisterCbForDraggingEnd(MoveZoomDelegate inCb) { draggingEndCb -= inCb; }
+        public void RegisterCbForZoomUpdate(MoveZoomDelegate inCb) { zoomUpdateCb += inCb; }
+        public void UnregisterCbForZoomUpdate(MoveZoomDelegate inCb) { zoomUpdateCb -= inCb; }
+
+        public Vector3 GetControlledTransformLocalPos() { return Controlled.localPosition; }
+        public Vector3 GetControlledTransformScale() { return Controlled.localScale; }
+        public float GetZoomMax() { return zoomMax; }
+        public float GetZoomMin() { return zoomMin; }
+
+        public void MoveTo(float inX, float inY)
+        {
+            Vector3 tempPos = Controlled.localPosition;
+            Controlled.localPosition = new Vector3(inX, inY, tempPos.z);
+        }
+
+        public void ZoomTo(float inScaleX, float inScaleY)
+        {
+            Controlled.localScale = new Vector3(Mathf.Clamp(inScaleX, zoomMin, zoomMax), Mathf.Clamp(inScaleY, zoomMin, zoomMax), Controlled.localScale.z);
+            Report(zoomUpdateCb);
+        }
+
+        public void ZoomInStep()
+        {
+            Vector3 tempScale = Controlled.localScale;
+            ZoomTo(tempScale.x + zoomStep, tempScale.y + zoomStep);
+        }
+
+        public void ZoomOutStep()
+        {
+            Vector3 tempScale = Controlled.localScale;
+            ZoomTo(tempScale.x - zoomStep, tempScale.y - zoomStep);
+        }
+
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+            if (Allow)
+                Report(draggingStartCb);
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (!Allow)
+                return;
+
+            Vector3 tempPos = Controlled.localPosition;
+            MoveTo(tempPos.x + eventData.delta.x, tempPos.y + eventData.delta.y);
+            Report(draggingUpdateCb);
+        }
+
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            if (Allow)
+                Report(draggingEndCb);
+        }
+
+        private void Report(MoveZoomDelegate inCb)
+        {
+            if (null != inCb)
+            {
+                Vector3 tempPos = Controlled.localPosition;
+                Vector3 tempScale = Controlled.localScale;
+                inCb(tempPos.x, tempPos.y, tempScale.x, tempScale.y);
+            }
+        }
+    }
+}
