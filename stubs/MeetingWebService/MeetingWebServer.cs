@@ -118,6 +118,7 @@ namespace MeetingWebService
                 string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 string auth = ctx.Request.Headers["AuthKey"] ?? "";
                 string device = ctx.Request.Headers["X-VSYNC-DEVICE-ID"] ?? "";
+                if (FileRoute(path.ToLowerInvariant(), Parse(body), ctx.Response)) return;
                 if (path.StartsWith(UserApi, StringComparison.OrdinalIgnoreCase))
                 {
                     (status, text) = UserRoute(ctx.Request.HttpMethod, path.Substring(UserApi.Length), auth, body);

@@ -4,40 +4,11 @@ using UnityEngine;
 namespace VRMeeting
 {
     /// <summary>
-    /// The models of the user's controllers: the ControllerModel under each controller of the camera rig.
+    /// The controller models of the headsets the app runs on: where each model's laser pointer starts (an offset from the
+    /// controller), and which models point with the dominant hand only.
     /// </summary>
     public class VRMeetingControllerModelManager : MonoBehaviour
     {
-        private static VRMeetingControllerModelManager controllerModelManager;
-
-        public static VRMeetingControllerModelManager instance
-        {
-            get
-            {
-                if (controllerModelManager == null)
-                {
-                    controllerModelManager = FindObjectOfType(typeof(VRMeetingControllerModelManager)) as VRMeetingControllerModelManager;
-                }
-                return controllerModelManager;
-            }
-        }
-
-        public ControllerModel GetUserControllerModel(bool isLeft)
-        {
-            IControllerManager controller = isLeft ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
-            if (controller == null || controller.ControllerObj == null)
-            {
-                return null;
-            }
-            ControllerModel model = controller.ControllerObj.GetComponentInChildren<ControllerModel>(true);
-            if (model == null)
-            {
-                model = controller.ControllerObj.AddComponent<ControllerModel>();
-            }
-            return model;
-        }
-
-        // Where each controller model's laser pointer starts, from the controller.
         public static readonly Vector3 ViveLeftControllerLaserPointerOffset = new Vector3(0f, -0.009f, 0.04f);
         public static readonly Vector3 ViveRightControllerLaserPointerOffset = new Vector3(0f, -0.009f, 0.04f);
         public static readonly Vector3 JoystickLeftControllerLaserPointerOffset = new Vector3(0.005f, -0.02f, 0.03f);
@@ -50,6 +21,20 @@ namespace VRMeeting
         public static readonly Vector3 FocusFinchRightControllerLaserPointerOffset = new Vector3(0f, 0f, 0.05f);
         public static readonly Vector3 PacLeftControllerLaserPointerOffset = new Vector3(0f, 0f, 0.08f);
         public static readonly Vector3 PacRightControllerLaserPointerOffset = new Vector3(0f, 0f, 0.08f);
+
+        private static VRMeetingControllerModelManager controllerModelManager;
+
+        public static VRMeetingControllerModelManager instance
+        {
+            get
+            {
+                if (!controllerModelManager)
+                {
+                    controllerModelManager = FindObjectOfType(typeof(VRMeetingControllerModelManager)) as VRMeetingControllerModelManager;
+                }
+                return controllerModelManager;
+            }
+        }
 
         /// <summary>
         /// Whether the hand's laser pointer shows on the dominant hand only: the single-controller models (the 3DoF
@@ -71,6 +56,21 @@ namespace VRMeeting
                 default:
                     return false;
             }
+        }
+
+        public ControllerModel GetUserControllerModel(bool isLeft)
+        {
+            IControllerManager controller = isLeft ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
+            if (controller == null || controller.ControllerObj == null)
+            {
+                return null;
+            }
+            ControllerModel model = controller.ControllerObj.GetComponentInChildren<ControllerModel>(true);
+            if (model == null)
+            {
+                model = controller.ControllerObj.AddComponent<ControllerModel>();
+            }
+            return model;
         }
     }
 }
