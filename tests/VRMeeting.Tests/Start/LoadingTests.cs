@@ -22,8 +22,15 @@ namespace VRMeeting.Tests.Start
                 UnityHost.Run(200);
                 Assert.Contains("[ScreenFader] Camera (head) faded in to the scene", app.Log);
 
-                app.GoTo(VRMeetingStateEnum.LoadRoomSceneState, VRMeetingStateEnum.PostLoadRoomSceneState);
+                // Into a room: its resources (behind a fade to the compositor), then its scene; out again: back to the lobby.
+                app.GoTo(VRMeetingStateEnum.LoadRoomResourceState, VRMeetingStateEnum.PostLoadRoomSceneState);
                 Assert.Equal("PCRoomScene", SceneManager.GetActiveScene().name);
+                Assert.True(app.Log.IndexOf("[VRMeetingSteamVRCompositorController] Fade out to compositor: 0.5 s") < app.Log.IndexOf("[MovieTextureManager] Movie player ready"));
+
+                app.GoTo(VRMeetingStateEnum.UnloadRoomResourceState, VRMeetingStateEnum.WaitVrState);
+                Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
+                Assert.Equal(new[] { "LoadRoomResourceState -> LoadRoomSceneState", "UnloadRoomResourceState -> LoadLobbySceneState" },
+                    app.StateChanges.Where(c => c.EndsWith("-> LoadRoomSceneState") || c.StartsWith("UnloadRoomResourceState")).ToArray());
             }
         }
     }

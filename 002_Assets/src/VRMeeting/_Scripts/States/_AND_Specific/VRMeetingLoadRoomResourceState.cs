@@ -2,7 +2,7 @@ using CommonComponent;
 using System.Collections;
 using UnityEngine;
 using VRMeeting.Events.AppEvents;
-using VRMeeting.Events.EnvironmentEvents;
+//using VRMeeting.Events.EnvironmentEvents;
 using VRMeeting.Events.UI;
 
 namespace VRMeeting.States.AppStates

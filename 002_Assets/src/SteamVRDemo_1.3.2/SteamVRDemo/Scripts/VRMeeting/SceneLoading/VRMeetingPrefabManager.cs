@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using VRMeeting.CommonPrefabs;
 using VRMeeting.InitPrefabs;
@@ -185,6 +186,9 @@ namespace VRMeeting
             }
         }
 
+        // Sets being loaded: a set asked for again while it loads is not loaded a second time (the loader would add it twice).
+        private readonly HashSet<PrefabSourceType> loading = new HashSet<PrefabSourceType>();
+
         private void Start()
         {
             // The init set and the common set (the confirm dialogs, message menus) load at start: the boot states
@@ -204,21 +208,31 @@ namespace VRMeeting
 
         public void LoadCommonPrefab()
         {
-            prefabLoader.LoadCommonPrefab(() => OnPrefabLoaded(PrefabSourceType.CommonPrefab));
+            if (loading.Add(PrefabSourceType.CommonPrefab))
+            {
+                prefabLoader.LoadCommonPrefab(() => OnPrefabLoaded(PrefabSourceType.CommonPrefab));
+            }
         }
 
         public void LoadLobbyPrefab()
         {
-            prefabLoader.LoadLobbyPrefab(() => OnPrefabLoaded(PrefabSourceType.LobbyPrefab));
+            if (loading.Add(PrefabSourceType.LobbyPrefab))
+            {
+                prefabLoader.LoadLobbyPrefab(() => OnPrefabLoaded(PrefabSourceType.LobbyPrefab));
+            }
         }
 
         public void LoadInMeetingPrefab()
         {
-            prefabLoader.LoadInMeetingPrefab(() => OnPrefabLoaded(PrefabSourceType.InMeetingPrefab));
+            if (loading.Add(PrefabSourceType.InMeetingPrefab))
+            {
+                prefabLoader.LoadInMeetingPrefab(() => OnPrefabLoaded(PrefabSourceType.InMeetingPrefab));
+            }
         }
 
         private void OnPrefabLoaded(PrefabSourceType type)
         {
+            loading.Remove(type);
             Debug.LogFormat("[VRMeetingPrefabManager] {0} loaded: {1}", type, prefabLoader.isLoaded(type));
         }
     }
