@@ -116,5 +116,29 @@ namespace CommonComponent
                 laserPointer.gameObject.SetActive(false);
             }
         }
+
+        private IControllerCalloutHint calloutHint;
+
+        /// <summary>The call-out hints on this controller (set up by InitControllerCalloutHint).</summary>
+        public IControllerCalloutHint CalloutHint
+        {
+            get { return calloutHint; }
+        }
+
+        /// <summary>Puts call-out hints of the given kind on the controller; with clearShownHints the hints shown so far go.</summary>
+        public void InitControllerCalloutHint<T>(bool clearShownHints) where T : IControllerCalloutHint
+        {
+            if (calloutHint != null && (clearShownHints || !(calloutHint is T)))
+            {
+                Destroy(calloutHint.gameObject);
+                calloutHint = null;
+            }
+            if (calloutHint == null)
+            {
+                GameObject hintObj = new GameObject("ControllerCalloutHint");
+                hintObj.transform.SetParent(controllerObj != null ? controllerObj.transform : transform, false);
+                calloutHint = hintObj.AddComponent<T>();
+            }
+        }
     }
 }

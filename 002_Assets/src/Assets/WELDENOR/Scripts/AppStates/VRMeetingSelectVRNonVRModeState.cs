@@ -1,7 +1,7 @@
 using CommonComponent;
 using System.Collections;
 using UnityEngine;
-using VRMeeting.Audio;
+//using VRMeeting.Audio;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.ViewerMode;
 using VRMeeting.NoneVR;

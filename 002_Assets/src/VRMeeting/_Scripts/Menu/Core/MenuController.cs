@@ -9,6 +9,16 @@ namespace VRMeeting.Menu
     /// </summary>
     public abstract class MenuController : MonoBehaviour
     {
+        /// <summary>
+        /// The viewer-mode canvases by id (ViewerModeCanvasController.uiId) under the names the states show and hide
+        /// them by (ViewerModeCanvasController.ViewerModeCanvasState.WarningMsg): the warning to put the headset on
+        /// or take the viewer mode is the VR / non-VR mode selection canvas.
+        /// </summary>
+        public static class ViewerModeCanvasState
+        {
+            public const int WarningMsg = 1;
+        }
+
         private MenuView menuView;
         // A close still hiding the view: opening the menu again stops it.
         private Coroutine hiding;
