@@ -1,4 +1,7 @@
 using CommonComponent;
+using SmartLocalization;
+using UnityEngine;
+using VRMeeting.NewLobby;
 using VRMeeting;
 using Xunit;
 
@@ -22,6 +25,24 @@ namespace VRMeeting.Tests.Start
                 Assert.False(VRSystem.instance.IsNonVRMode);
                 Assert.False(VRMeetingControllerLaserPointerManager.instance.IsViewerMode);
                 Assert.Equal(VRHeadSetDevice.Vive, VRMeetingDataManager.instance.UsersData.Me.HeadSetDevice);
+            }
+        }
+
+        [Fact]
+        public void FirstTimeUserPicksTheLanguageFromTheMenu_ThenTheNewLobbyGoesOn()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000));
+                app.GoTo(VRMeetingStateEnum.LanguageSelectionState, VRMeetingStateEnum.LanguageSelectionState);
+                NewLobbyLanguageSelectionMenuController menu = null;
+                Assert.True(UnityHost.RunUntil(() => (menu = Object.FindObjectOfType<NewLobbyLanguageSelectionMenuController>()) != null, 10));
+
+                menu.OnLanguageButtonClicked("zh-TW");
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyCheckCalibrationDataState, 2000));
+                Assert.Equal("zh-TW", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+                Assert.Equal((int)LanneVo.KeyboardLanguage.TW, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.preferedKeyboardLanguage & (int)LanneVo.KeyboardLanguage.TW);
+                Assert.Null(Object.FindObjectOfType<NewLobbyLanguageSelectionMenuController>());
             }
         }
     }
