@@ -83,5 +83,11 @@ namespace CommonComponent
         {
             UpdateControllerIndex();
         }
+
+        /// <summary>The laser pointer of this hand's controller (null while the controller has none).</summary>
+        public ILaserPointer Pointer
+        {
+            get { return null != controllerObj ? controllerObj.GetComponentInChildren<ILaserPointer>() : null; }
+        }
     }
 }

@@ -181,7 +181,7 @@ namespace VRMeeting.Multiplayer
 
                     if (str.EndsWith(".ab")) // 如果要加载的是ab包
                     {
-                        string dlKey = "_windows.ab";
+                        string dlKey = ModelViewingDevice.GetProperFileExtendName();
                         if (!str.EndsWith(dlKey))
                         {
                             // 所有平台都要去掉错误的ab包

@@ -14,5 +14,11 @@ namespace VRMeeting.Events.Multiplayer
             this.modelId = modelId;
             this.unRequesterId = unRequesterId;
         }
+
+        /// <summary>The co-owner giving up control (the model viewer's name for it).</summary>
+        public string requesterId
+        {
+            get { return unRequesterId; }
+        }
     }
 }

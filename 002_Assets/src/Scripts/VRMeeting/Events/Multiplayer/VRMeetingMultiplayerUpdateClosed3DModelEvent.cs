@@ -12,5 +12,11 @@ namespace VRMeeting.Events.Multiplayer
         {
             this.coOwnerIds = coOwnerIds;
         }
+
+        /// <summary>The 3D models the room still has (the model viewer's name for the list).</summary>
+        public System.Collections.Generic.List<VRMeeting.Session.UpdateContentRoomDataCoOwnerIds> urdList
+        {
+            get { return coOwnerIds; }
+        }
     }
 }

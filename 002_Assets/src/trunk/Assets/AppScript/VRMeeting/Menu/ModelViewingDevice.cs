@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using System.Linq;
 using System.Runtime;
 using TriLib;
-using Assimp.Configs;
+//using Assimp.Configs;
 using VRMeeting.Gizmo3D;
 using VRMeeting.Multiplayer;
 using VRMeeting.Data;
@@ -39,7 +39,7 @@ using VRMeeting.ModelInteraction;
 using VRMeeting.Users;
 using VRMeeting.Menu.ContextMenu;
 using VRMeeting.Session;
-using VRMeeting.Tutorials;
+//using VRMeeting.Tutorials;
 
 namespace VRMeeting.Menu
 {

@@ -1,0 +1,7 @@
+namespace VRMeeting.Events.Emoji
+{
+    // The emoji option menu is opened.
+    public class CreateEmojiOptionMenuEvent
+    {
+    }
+}
