@@ -1,5 +1,5 @@
 // Stand-in for TriLib.AssetLoaderBase (TriLib model loader): reads a model file into a GameObject with one child a
-// mesh. Reads Wavefront OBJ text ("v" vertices, "f" polygons, "o"/"g" objects); other formats are refused with
+// mesh. Reads Wavefront OBJ text ("v" vertices, "f" polygons triangulated, "o"/"g" objects); other formats are refused with
 // LoadFailedException. Before building, the face count is handed to verifyFaceLimitCallback (which may throw to refuse).
 using System;
 using System.Collections.Generic;
@@ -72,7 +72,8 @@ namespace TriLib
                                 current.triangles.Add(corners[i - 1]);
                                 current.triangles.Add(corners[i]);
                             }
-                            current.faces++;
+                            // Triangulated as the importer does: a polygon of n corners is n - 2 faces.
+                            current.faces += Math.Max(0, corners.Count - 2);
                             break;
                     }
                 }

@@ -1,0 +1,42 @@
+using UnityEngine;
+using VRMeeting.Gizmo3D;
+using VRMeeting.Menu;
+using VRMeeting.ModelInteraction;
+using VRMeeting.Multiplayer;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// What the scene's prefabs of the media part hold, given to the blank prefabs of the prefab manager: the model
+    /// viewing device (the online room state instantiates it) with its model control helper, the model control
+    /// prefab with its gizmo, the transform sync of the shared models, the model loading board and the card the
+    /// model owner sees when someone asks to control a model.
+    /// </summary>
+    internal static class MediaPrefabs
+    {
+        internal static void Equip(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject gizmo = UnityHost.NewPrefab("Gizmo3D");
+            gizmo.AddComponent<GizmoManager>();
+
+            GameObject modelControl = UnityHost.NewPrefab("ModelControl");
+            VRMeetingStart.Wire(modelControl.AddComponent<ModelControl>(), "gizmoPrefab", gizmo);
+
+            GameObject reticle = UnityHost.NewPrefab("LaserPointerReticle");
+            reticle.AddComponent<LaserPointerReticle>();
+
+            GameObject device = prefabManager.DevicePrefabsCategory.modelViewingDevicePrefab;
+            ModelControlHelper helper = device.AddComponent<ModelControlHelper>();
+            helper.modelControlPrefab = modelControl;
+            VRMeetingStart.Wire(helper, "laserPointerReticlePrefab", reticle);
+            device.AddComponent<VRMeetingMultiplayerTransformSyncManager>();
+            device.AddComponent<ModelViewingDevice>();
+
+            GameObject loadingBoard = prefabManager.MenuPrefabsCategory.modelLoadingMenuPrefab;
+            VRMeetingStart.Wire(loadingBoard.AddComponent<ModelLoadingBoardMenuController>(), "view", loadingBoard.AddComponent<ModelLoadingBoardMenuView>());
+
+            GameObject requestControl = prefabManager.MenuPrefabsCategory.request3DModelControlUiPrefab;
+            VRMeetingStart.Wire(requestControl.AddComponent<Request3DModelControlUiController>(), "menuView", requestControl.AddComponent<Request3DModelControlUiView>());
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.UI;
+using VRMeeting.Gizmo3D;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// The started program's model viewing device (instantiated from its device prefab, as the online room state does)
+    /// gets a shared model from the room, downloads the file from a loopback server and loads it with TriLib.
+    /// </summary>
+    public class ModelViewingTests : IDisposable
+    {
+        private readonly AppRun app = new AppRun(new string[0]);
+        private readonly HttpListener server = new HttpListener();
+        private readonly string url;
+        private byte[] file;
+
+        public ModelViewingTests()
+        {
+            int port = 20000 + Environment.ProcessId % 20000;
+            url = "http://127.0.0.1:" + port + "/models/";
+            server.Prefixes.Add(url);
+            server.Start();
+            new Thread(() =>
+            {
+                while (server.IsListening)
+                {
+                    try
+                    {
+                        HttpListenerContext c = server.GetContext();
+                        c.Response.ContentLength64 = file.Length;
+                        if (c.Request.HttpMethod != "HEAD") c.Response.OutputStream.Write(file, 0, file.Length);
+                        c.Response.Close();
+                    }
+                    catch (Exception) { }
+                }
+            }) { IsBackground = true }.Start();
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "Ann", UserStatus.Available, UserRelationship.Myself);
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.modelViewingDevicePrefab);
+        }
+
+        public void Dispose()
+        {
+            UnityHost.Platform = RuntimePlatform.WindowsPlayer;
+            server.Stop();
+            app.Dispose();
+        }
+
+        private static byte[] Obj(int quads)
+        {
+            var obj = new StringBuilder("o Grid\n");
+            for (int i = 0; i <= quads; i++) obj.Append("v " + i + " 0 0\nv " + i + " 1 0\n");
+            for (int i = 0; i < quads; i++) obj.Append("f " + (2 * i + 1) + " " + (2 * i + 3) + " " + (2 * i + 4) + " " + (2 * i + 2) + "\n");
+            return Encoding.ASCII.GetBytes(obj.ToString());
+        }
+
+        private void Share(string fileId, long id)
+        {
+            EventBus.TriggerEvent(new VRMeetingMultiplayerPlay3DModelEvent("ann", fileId, "models", fileId, true, false,
+                new Vector3(0, 1, 2), Quaternion.identity, Vector3.one, null, null, url + fileId, "", false, id));
+        }
+
+        [Fact]
+        public void ASharedObjModelIsDownloadedLoadedAndPlacedUnderAModelControl()
+        {
+            file = Obj(3);
+            Share("grid.obj", 41);
+
+            Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
+            ModelControl control = ModelControl.modelControls[0];
+            Assert.Equal((41L, "ann"), (control.ObjectId, control.modelControlOwner));
+            Mesh mesh = control.GetComponentsInChildren<MeshFilter>().Single().sharedMesh;
+            Assert.Equal((8, 6 * 3), (mesh.vertexCount, mesh.triangles.Length));
+            Assert.NotNull(control.gizmoManager);
+        }
+
+        [Fact]
+        public void OnAPhoneAModelPastThePolygonLimitIsRefused()
+        {
+            UnityHost.Platform = RuntimePlatform.Android;
+            string error = null;
+            EventBus.StartListeningEvent<FileRequestErrorEvent>(e => error = e.msg);
+            file = Obj(100000);
+            Share("big.obj", 42);
+
+            Assert.True(UnityHost.RunUntil(() => error != null, 600));
+            Assert.Equal("STRING_TooManyPolygons", error);
+            Assert.Empty(ModelControl.modelControls);
+        }
+    }
+}
