@@ -1,4 +1,4 @@
-namespace VRMeeting.RemoteDesktop
+namespace VRMeeting
 {
     /// <summary>
     /// Sync RTM helpers

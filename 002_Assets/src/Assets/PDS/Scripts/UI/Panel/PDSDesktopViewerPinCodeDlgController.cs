@@ -137,8 +137,8 @@ namespace VRMeeting.PDS.UI.Panel
         {
             switch (type)
             {
-                case MultiLanguageKeyboardBaseController.KeyType.OkBtn:
-                case MultiLanguageKeyboardBaseController.KeyType.EnterBtn:
+                case MultiLanguageKeyboardBaseController.KeyType.OUTPUT:
+                case MultiLanguageKeyboardBaseController.KeyType.ENTER:
                     SetInputText(text);
                     CheckIsInputValid(text);
                     keyboardSpawner.CloseInRoomKeyboard();

@@ -1,8 +1,8 @@
-using CommonComponent.Common;
-using CommonComponent.Managers;
+//using CommonComponent.Common;
+//using CommonComponent.Managers;
 using SelteRen;
 using VRMeeting.Events.WebView;
-using JSKeyboards.Views;
+//using JSKeyboards.Views;
 
 namespace VRMeeting.Menu
 {

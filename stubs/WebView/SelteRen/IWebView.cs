@@ -1,0 +1,204 @@
+// Stands in for the SelteRen web view browser SDK: the browser engine behind SelteRen.WebView (one per web view, made by
+// CreateInstance under the web view's object). No page is fetched here: the engine is ready the frame after it is made,
+// a set url "loads" in the next frame (url changed, load started then finished, the caller told it loaded) and the page
+// keeps the size, zoom, user agent, layer and shown state it is given.
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace SelteRen
+{
+    public class IWebView : MonoBehaviour
+    {
+        public enum LoadStatus
+        {
+            Started = 0,
+            Finished = 1,
+            Failed = 2,
+            Updated = 3,
+        }
+
+        public UnityEvent onInitialized = new UnityEvent();
+        public UnityEvent<int, float> onLoadProgressChanged = new UnityEvent<int, float>();
+        public UnityEvent<CursorType> onCursorChanged = new UnityEvent<CursorType>();
+        public UnityEvent<string, bool, bool> onNodeEditableChanged = new UnityEvent<string, bool, bool>();
+        public UnityEvent<string, string> onUrlChanged = new UnityEvent<string, string>();
+        public UnityEvent<string, string> onMessage = new UnityEvent<string, string>();
+        public UnityEvent onLoadFailed = new UnityEvent();
+
+        private bool isShow;
+        private bool isMobileView = true;
+        private float zoom = 1f;
+        private int meshLayer;
+        private bool onlyVideo;
+        private bool paused;
+        private Mesh renderMesh;
+        private Texture2D texture;
+        private Material shareMaterial;
+        private INewWebViewUISpawner newBrowserUISpawner;
+
+        public string url { get; private set; } = string.Empty;
+
+        public static IWebView CreateInstance(GameObject parent, Vector3 scale)
+        {
+            GameObject engine = new GameObject("WebViewEngine");
+            engine.transform.SetParent(parent.transform, false);
+            engine.transform.localScale = scale;
+            return engine.AddComponent<IWebView>();
+        }
+
+        private void Start()
+        {
+            texture = new Texture2D(16, 16);
+            shareMaterial = new Material(Shader.Find("Unlit/Texture"));
+            shareMaterial.mainTexture = texture;
+            onInitialized.Invoke();
+        }
+
+        public bool IsShow()
+        {
+            return isShow;
+        }
+
+        public void Show(bool bShow)
+        {
+            isShow = bShow;
+        }
+
+        public void SetRenderMesh(Mesh mesh)
+        {
+            renderMesh = mesh;
+        }
+
+        public void SetUserAgent(bool isMobileView)
+        {
+            this.isMobileView = isMobileView;
+        }
+
+        public void SetUrl(string newUrl, Action<bool> onLoaded)
+        {
+            StartCoroutine(Load(newUrl, onLoaded));
+        }
+
+        private IEnumerator Load(string newUrl, Action<bool> onLoaded)
+        {
+            onLoadProgressChanged.Invoke((int)LoadStatus.Started, 0f);
+            yield return null;
+            url = newUrl;
+            onUrlChanged.Invoke(newUrl, newUrl);
+            onLoadProgressChanged.Invoke((int)LoadStatus.Finished, 1f);
+            onLoaded?.Invoke(true);
+        }
+
+        public void Reload()
+        {
+            SetUrl(url, null);
+        }
+
+        public void Resize(int width, int height)
+        {
+            texture = new Texture2D(width, height);
+            if (shareMaterial != null)
+            {
+                shareMaterial.mainTexture = texture;
+            }
+        }
+
+        public void TypeText(string text)
+        {
+        }
+
+        public void PressKey(KeyCode key)
+        {
+        }
+
+        public void CursorMove(Vector2 pos)
+        {
+        }
+
+        public void Click(Vector2 pos)
+        {
+        }
+
+        public void PressDown(Vector2 pos)
+        {
+        }
+
+        public void PressUp(Vector2 pos)
+        {
+        }
+
+        public void Focus()
+        {
+        }
+
+        public void Blur()
+        {
+        }
+
+        public void Move(Vector2 mousePos, float deltaX, float deltaY)
+        {
+        }
+
+        public void Zoom(float factor)
+        {
+            zoom = factor;
+        }
+
+        public float GetZoom()
+        {
+            return zoom;
+        }
+
+        public Texture GetTexture()
+        {
+            return texture;
+        }
+
+        public Material GetShareMaterial()
+        {
+            return shareMaterial;
+        }
+
+        public void SetOnlyVideo(bool isOnlyVideo)
+        {
+            onlyVideo = isOnlyVideo;
+        }
+
+        public void SetMeshLayer(int layer)
+        {
+            meshLayer = layer;
+        }
+
+        public int GetMeshLayer()
+        {
+            return meshLayer;
+        }
+
+        public void EvalJS(string script, Action<string> resultCallback)
+        {
+            resultCallback?.Invoke(string.Empty);
+        }
+
+        public void SetNewBrowserUISpawner(INewWebViewUISpawner spawner)
+        {
+            newBrowserUISpawner = spawner;
+        }
+
+        public INewWebViewUISpawner GetNewBrowserUISpawner()
+        {
+            return newBrowserUISpawner;
+        }
+
+        public void Pause()
+        {
+            paused = true;
+        }
+
+        public void Resume()
+        {
+            paused = false;
+        }
+    }
+}
