@@ -1,7 +1,8 @@
 // Stands in for the SelteRen web view browser SDK: the browser engine behind SelteRen.WebView (one per web view, made by
-// CreateInstance under the web view's object). No page is fetched here: the engine is ready the frame after it is made,
-// a set url "loads" in the next frame (url changed, load started then finished, the caller told it loaded) and the page
-// keeps the size, zoom, user agent, layer and shown state it is given.
+// CreateInstance under the web view's object). The engine is ready the frame after it is made; a set http(s) url is
+// fetched (load started, then url changed and the page's <title> reported, load finished, the caller told it loaded;
+// an unreachable or failing url reports the load failed), other urls (about:blank) load in the next frame. The page
+// keeps the size, zoom, user agent, layer and shown state it is given; nothing is rendered.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -85,10 +86,43 @@ namespace SelteRen
         {
             onLoadProgressChanged.Invoke((int)LoadStatus.Started, 0f);
             yield return null;
+            string title = newUrl;
+            if (newUrl != null && (newUrl.StartsWith("http://") || newUrl.StartsWith("https://")))
+            {
+                System.Threading.Tasks.Task<string> fetch = Fetch(newUrl);
+                while (!fetch.IsCompleted)
+                {
+                    yield return null;
+                }
+                if (fetch.IsFaulted || fetch.IsCanceled)
+                {
+                    Debug.Log("[IWebView] load failed: " + newUrl + " " + fetch.Exception?.GetBaseException().Message);
+                    onLoadProgressChanged.Invoke((int)LoadStatus.Failed, 0f);
+                    onLoadFailed.Invoke();
+                    onLoaded?.Invoke(false);
+                    yield break;
+                }
+                System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(fetch.Result, "<title[^>]*>(.*?)</title>",
+                    System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+                title = m.Success ? System.Net.WebUtility.HtmlDecode(m.Groups[1].Value.Trim()) : newUrl;
+            }
             url = newUrl;
-            onUrlChanged.Invoke(newUrl, newUrl);
+            onUrlChanged.Invoke(newUrl, title);
+            // The title the page reports once it is parsed (the web view takes a title from an empty-url change).
+            onUrlChanged.Invoke(string.Empty, title);
             onLoadProgressChanged.Invoke((int)LoadStatus.Finished, 1f);
             onLoaded?.Invoke(true);
+        }
+
+        private static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+
+        private static async System.Threading.Tasks.Task<string> Fetch(string pageUrl)
+        {
+            using (System.Net.Http.HttpResponseMessage response = await http.GetAsync(pageUrl).ConfigureAwait(false))
+            {
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+            }
         }
 
         public void Reload()
