@@ -5,9 +5,9 @@ namespace VRMeeting.Events.WebView
     public class WebViewWindowStatusEvent
     {
         public readonly bool isCreate;
-        public readonly WebView webView;
+        public readonly SelteRen.WebView webView;
 
-        public WebViewWindowStatusEvent(bool isCreate, WebView webView)
+        public WebViewWindowStatusEvent(bool isCreate, SelteRen.WebView webView)
         {
             this.isCreate = isCreate;
             this.webView = webView;
