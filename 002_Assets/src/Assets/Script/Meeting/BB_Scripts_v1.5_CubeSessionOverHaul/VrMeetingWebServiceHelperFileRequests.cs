@@ -96,6 +96,11 @@ namespace VRMeeting
             }
         }
 
+        public void AddContentRoomMultipleModelDataRequest(object p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
+        {
+            PostContentRoomRequest(ADD_CONTENT_ROOM_MULTIPLE_MODEL_DATA_WEB_API, p_data, p_cb, p_errorCb, false);
+        }
+
         private void PostFileRequest(string p_api, object p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
         {
             PostContentRoomRequest(p_api, p_data, p_cb, p_errorCb, false);

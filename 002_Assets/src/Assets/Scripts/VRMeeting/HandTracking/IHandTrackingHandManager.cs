@@ -12,6 +12,15 @@ namespace CommonComponent.HandTracking
         /// </summary>
         public abstract bool IsHandDetected { get; }
 
+        [SerializeField]
+        private GameObject handRayObj;
+
+        /// <summary>The hand's laser ray object (the hand laser pointer is on it).</summary>
+        public GameObject HandRayObj
+        {
+            get { return handRayObj; }
+        }
+
         private bool isLaserPointerEnabled;
 
         private HandLaserPointerStyle laserPointerStyle;
@@ -26,11 +35,19 @@ namespace CommonComponent.HandTracking
         {
             laserPointerStyle = style;
             isLaserPointerEnabled = true;
+            if (handRayObj != null)
+            {
+                handRayObj.SetActive(true);
+            }
         }
 
         public void DisableLaserPointer()
         {
             isLaserPointerEnabled = false;
+            if (handRayObj != null)
+            {
+                handRayObj.SetActive(false);
+            }
         }
     }
 }
