@@ -10,7 +10,7 @@ namespace VRMeeting.Tests.Start
     {
         private static Transform Pointer(IControllerManager controller)
         {
-            return controller.ControllerObj.GetComponentInChildren<ILaserPointer>(true).transform;
+            return controller.ControllerObj.transform.Find("LaserPointer");
         }
 
         [Fact]
@@ -19,7 +19,7 @@ namespace VRMeeting.Tests.Start
             using (var app = new AppRun(new string[0], "Vive"))
             {
                 IControllerManager left = VRSystem.instance.LeftControllerManager;
-                Assert.Null(left.Pointer);
+                Assert.Null(Pointer(left));
 
                 EventBus.TriggerEvent(new MenuFocusEvent("SettingsMenu"));
                 UnityHost.Run(1);

@@ -87,10 +87,10 @@ namespace CommonComponent
         /// <summary>The laser pointer of this hand's controller (null while the controller has none).</summary>
         public ILaserPointer Pointer
         {
-            get { return null != controllerObj ? controllerObj.GetComponentInChildren<ILaserPointer>() : null; }
+            get { return laserPointer; }
         }
 
-        private ControllerLaserPointer laserPointer;
+        private ILaserPointer laserPointer;
 
         /// <summary>Shows this hand's laser pointer, starting at offset from the controller, drawn in the given style.</summary>
         public void EnableLaserPointer(Vector3 offset, LaserPointerStyle style)
@@ -101,7 +101,9 @@ namespace CommonComponent
                 {
                     return;
                 }
-                laserPointer = ControllerLaserPointer.Create(controllerObj.transform);
+                GameObject pointerObj = new GameObject("LaserPointer");
+                pointerObj.transform.SetParent(controllerObj.transform, false);
+                laserPointer = pointerObj.AddComponent<ILaserPointer>();
             }
             laserPointer.transform.localPosition = offset;
             laserPointer.Style = style;

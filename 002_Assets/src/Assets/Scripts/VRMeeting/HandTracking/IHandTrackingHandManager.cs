@@ -21,25 +21,30 @@ namespace CommonComponent.HandTracking
             get { return handRayObj; }
         }
 
-        /// <summary>Whether the hand's laser ray is shown now.</summary>
+        private bool isLaserPointerEnabled;
+
+        private HandLaserPointerStyle laserPointerStyle;
+
+        /// <summary>Whether the hand's laser pointer is on (it shows while the hand is seen).</summary>
         public bool IsLaserPointerEnabled
         {
-            get { return null != handRayObj && handRayObj.activeInHierarchy; }
+            get { return isLaserPointerEnabled; }
         }
 
-        /// <summary>Shows the hand's laser ray (drawn in the given style).</summary>
         public void EnableLaserPointer(HandLaserPointerStyle style)
         {
-            if (null != handRayObj)
+            laserPointerStyle = style;
+            isLaserPointerEnabled = true;
+            if (handRayObj != null)
             {
                 handRayObj.SetActive(true);
             }
         }
 
-        /// <summary>Hides the hand's laser ray.</summary>
         public void DisableLaserPointer()
         {
-            if (null != handRayObj)
+            isLaserPointerEnabled = false;
+            if (handRayObj != null)
             {
                 handRayObj.SetActive(false);
             }
