@@ -65,5 +65,13 @@ namespace VRMeeting
         {
             return sceneConfig.RoomSceneKey(sceneName);
         }
+
+        private readonly LogoManager logoManager = new LogoManager();
+
+        /// <summary>The logo of the rooms.</summary>
+        public LogoManager LogoManager
+        {
+            get { return logoManager; }
+        }
     }
 }
