@@ -20,8 +20,5 @@ namespace VRMeeting.Menu
             RealIdentity_And_OnlyShowBFbuttonPressCard,
             AllTheTime = AlwaysShow,
         }
-
-        /// <summary>When the name cards are shown now; the online room state sets it as the user comes in.</summary>
-        public static VisibilityMode Visibility { get; set; } = VisibilityMode.Automatic;
     }
 }
