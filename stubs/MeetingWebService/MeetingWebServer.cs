@@ -292,6 +292,12 @@ namespace MeetingWebService
                             screenPresenters[key] = data;
                             return (200, Envelope(data.DeepClone()));
                         }
+                    case "contentroom/getpresenterdatascreens":
+                        {
+                            // The presenters of the room's big screens, by screen index.
+                            var screens = screenPresenters.Where(p => p.Key.StartsWith(Str(req, "token") + "|")).OrderBy(p => Long(p.Value, "screenIndex")).Select(p => (JsonNode)p.Value.DeepClone()).ToArray();
+                            return (200, Envelope(new JsonArray(screens)));
+                        }
                     case "publishedcontentwindow/getcontentwindowsdata":
                         {
                             var wins = contentWindows.Values.Where(w => Str(w, "belongRoomToken") == Str(req, "token")).Select(w => (JsonNode)w.DeepClone()).ToArray();
