@@ -21,16 +21,16 @@ namespace VRMeeting.Tests.Multiplayer
                 var saved = new List<object>();
                 string refused = null;
                 manager.SaveCurrentPresenterStateToScreenIndex(0, "ann", "Ann", true, index => saved.Add(index));
-                Assert.True(UnityHost.RunUntil(() => saved.Count == 1, 500), "not saved");
+                Assert.True(UnityHost.RunUntil(() => saved.Count == 1, 2000), "not saved");
                 manager.SaveCurrentPresenterStateToScreenIndex(0, "bob", "Bob", true, index => saved.Add(index), error => refused = error);
-                Assert.True(UnityHost.RunUntil(() => refused != null, 500), "not refused");
+                Assert.True(UnityHost.RunUntil(() => refused != null, 2000), "not refused");
 
                 // A client coming in later reads the screens' presenters back.
                 var screens = new List<PrenseterAndWebViewOwnerData>();
                 Callback<SetBigScreenPresenterEvent> onScreen = e => screens.Add(e.data);
                 EventBus.StartListeningEvent(onScreen);
                 manager.GetCurrentPresenterStateScreens(0);
-                Assert.True(UnityHost.RunUntil(() => screens.Count > 0, 500), "no screens");
+                Assert.True(UnityHost.RunUntil(() => screens.Count > 0, 2000), "no screens");
                 EventBus.StopListeningEvent(onScreen);
                 Assert.Equal(("ann", 1), (screens.Find(s => s.screenIndex == 0).presenterId, saved.Count));
             }

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using CommonComponent;
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Multiplayer;
+using VRMeeting.NewLobby;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Multiplayer
+{
+    /// <summary>The connection states as the program's state machine runs them, against the Photon server stand-in.</summary>
+    public class ConnectionStateTests : IDisposable
+    {
+        private readonly AppRun app;
+
+        public ConnectionStateTests()
+        {
+            PhotonServerStandIn.Reset();
+            app = new AppRun(new string[0]);
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+            // The Photon app id the installation ships.
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+        }
+
+        public void Dispose()
+        {
+            app.Dispose();
+            PhotonServerStandIn.Reset();
+        }
+
+        [Fact]
+        public void ServerConnectionJoinsTheLobbyAndGoesOnToTheLobby()
+        {
+            app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+            Assert.True(VRMeetingMultiplayerManager.instance.IsConnected());
+            Assert.Contains("ServerConnectionState -> LobbyIndoorState", app.StateChanges);
+        }
+
+        [Fact]
+        public void AnUnreachableServerOpensTheErrorMenu()
+        {
+            PhotonServerStandIn.Reachable = false;
+            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
+            NewLobbyCommonDailogController board = null;
+            Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobbyCommonDailogController>()) != null, 2000), "no error menu");
+            string key = "STRING_ErrorHandling_Network_ExceptionOnConnect";
+            string text = SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+            Assert.Equal(string.IsNullOrEmpty(text) ? key : text, board.Content);
+            Assert.Equal(VRMeetingStateEnum.ServerConnectionState, app.State);
+        }
+    }
+}
