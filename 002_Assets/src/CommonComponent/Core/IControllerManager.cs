@@ -84,6 +84,12 @@ namespace CommonComponent
             UpdateControllerIndex();
         }
 
+        /// <summary>The laser pointer of this hand's controller (null while the controller has none).</summary>
+        public ILaserPointer Pointer
+        {
+            get { return laserPointer; }
+        }
+
         private ILaserPointer laserPointer;
 
         /// <summary>Shows this hand's laser pointer, starting at offset from the controller, drawn in the given style.</summary>
