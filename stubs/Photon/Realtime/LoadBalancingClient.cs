@@ -26,6 +26,7 @@ namespace Photon.Realtime
         public Player LocalPlayer { get; internal set; }
         public Room CurrentRoom { get; internal set; }
         public List<RoomInfo> RoomList { get; } = new List<RoomInfo>();
+        public LoadBalancingPeer LoadBalancingPeer { get; } = new LoadBalancingPeer();
 
         public ClientState State
         {

@@ -27,6 +27,7 @@ namespace VRMeeting
                     GameObject managerObj = new GameObject("VRMeetingVoiceChatManager");
                     DontDestroyOnLoad(managerObj);
                     managerObj.AddComponent<PhotonVoiceChat>();
+                    managerObj.AddComponent<CommonComponent.VoiceChat.Statistics.VoiceChatStatistics>();
                     vrMeetingVoiceChatManager = managerObj.AddComponent<VRMeetingVoiceChatManager>();
                 }
                 return vrMeetingVoiceChatManager;
