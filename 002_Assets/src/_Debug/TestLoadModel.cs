@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime;
 using TMPro;
 using TriLib;
-using TriLib.AssimpInterop;
+//using TriLib.AssimpInterop;
 using UnityEngine;
 using UnityEngine.Networking;
 using VRMeeting;
@@ -12,10 +12,10 @@ using VRMeeting.Events;
 using VRMeeting.Events.Gizmo3D;
 using VRMeeting.Events.PDS;
 using VRMeeting.Events.UI;
-using VRMeeting.Events.UI.FileOp;
-using VRMeeting.Logger;
+//using VRMeeting.Events.UI.FileOp;
+//using VRMeeting.Logger;
 using VRMeeting.Menu;
-using VRMeeting.Utility;
+//using VRMeeting.Utility;
 
 public class TestLoadModel : MonoBehaviour
 {
