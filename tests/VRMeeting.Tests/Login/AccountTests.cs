@@ -1,0 +1,54 @@
+using System;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Menu;
+using Xunit;
+
+namespace VRMeeting.Tests.Login
+{
+    /// <summary>A Viveport account is signed in on this machine (the Viveport desktop client): the app offers it or another account.</summary>
+    public class AccountTests : IDisposable
+    {
+        private readonly LoginWorld world;
+        private SelectAccountMenuController menu;
+
+        public AccountTests()
+        {
+            ViveMagnetHelper.AddSignedInUser(new AccountProfile { Mail = "cat@example.com", PublicName = "Cat", PublicId = "cat-3" });
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+            world = new LoginWorld();
+            Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<SelectAccountMenuController>()) != null, 2000));
+            Assert.Equal(VRMeetingStateEnum.SelectAccountState, world.App.State);
+        }
+
+        public void Dispose()
+        {
+            ViveMagnetHelper.ClearSignedInUsers();
+            SocialManager.instance.AccountSignOut();
+            world.Dispose();
+        }
+
+        [Fact]
+        public void ChoosingTheViveportAccountSignsItInAndLoadsThePersonalResources()
+        {
+            menu.OnViveportLoginButtonClicked();
+
+            Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.SelectAccountState, 600));
+            Assert.Equal(VRMeetingStateEnum.LoadPersonalResourceState, world.App.State);
+            Assert.Equal("cat-3", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
+            Assert.True(SocialManager.instance.IsSignInAccount("cat-3"));
+        }
+
+        [Fact]
+        public void AnotherAccountOpensTheSignInMenuForIt()
+        {
+            menu.OnAnotherAccountButtonClicked();
+            ViveportUserLoginMenuController login = SignInTests.WaitForLoginMenu();
+            Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
+
+            SignInTests.SignIn(login, "ann@example.com", "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 600));
+            Assert.Equal("ann-1", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
+        }
+    }
+}
