@@ -1,0 +1,54 @@
+using System;
+using CommonComponent;
+using SmartLocalization;
+using UnityEngine;
+using VRMeeting.Menu;
+using Xunit;
+
+namespace VRMeeting.Tests.Login
+{
+    public class LegalTests : IDisposable
+    {
+        private readonly LoginWorld world = new LoginWorld();
+
+        public void Dispose()
+        {
+            LanguageManager.Instance.ChangeLanguage("en-US");
+            world.Dispose();
+        }
+
+        [Fact]
+        public void PrivacyPolicyOfTheLoginMenuOpensInTheCurrentLanguageAndClosesBackToTheMenu()
+        {
+            ViveportUserLoginMenuController login = SignInTests.WaitForLoginMenu();
+            LanguageManager.Instance.ChangeLanguage("zh-TW");
+
+            login.OnPrivacyBtnClicked();
+            SelteRen.WebView page = UnityEngine.Object.FindObjectOfType<SelteRen.WebView>();
+            Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl == UrlUtils.PrivacyCHT, 100));
+            WebpageLegalInfoMenuController legal = UnityEngine.Object.FindObjectOfType<WebpageLegalInfoMenuController>();
+            Assert.Equal("<u>隱私權政策</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+            Assert.True(page.IsShow());
+
+            legal.OnCloseButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
+            Assert.False(page.IsShow());
+            Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
+        }
+
+        [Fact]
+        public void LegalTermsNotAgreedYetAreAskedAndAgreeingIsReported()
+        {
+            Assert.True(UnityHost.RunUntil(() => VRMeetingLegalInfoManager.instance != null, 600));
+            bool? agreed = null;
+            VRMeetingLegalInfoManager.instance.LegalConfirmCallback += a => agreed = a;
+
+            VRMeetingLegalInfoManager.instance.CheckLegalMenuAgreed(false);
+            ThirdPartyLegalConfirmMenuController confirm = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>();
+            confirm.OnAgreeButtonClicked();
+
+            Assert.True(agreed);
+            Assert.True(UnityHost.RunUntil(() => !confirm.gameObject.activeSelf, 100));
+        }
+    }
+}
