@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CommonComponent;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Menu;
+using Xunit;
+
+namespace VRMeeting.Tests.Login
+{
+    /// <summary>After signing in: token refresh, the account's devices, its paid type.</summary>
+    public class SessionTests : IDisposable
+    {
+        private const string Mail = "ann@example.com";
+        private readonly LoginWorld world = new LoginWorld();
+
+        public SessionTests()
+        {
+            SocialManager.instance.AddAccount(Mail, "secret1", "Ann", "ann-1");
+        }
+
+        public void Dispose()
+        {
+            UnityHost.FrameTime = 1f / 60f;
+            SocialManager.instance.AccountSignOut();
+            SocialManager.instance.AddAccount(Mail, "secret1", "Ann", "ann-1");
+            world.Dispose();
+        }
+
+        private void SignIn()
+        {
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), Mail, "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 600));
+        }
+
+        /// <summary>The open confirm dialog showing the message (localized) and nothing else open with it.</summary>
+        private static CommonConfirmMessageMenuController WaitForDialog(string message)
+        {
+            CommonConfirmMessageMenuController dialog = null;
+            Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<CommonConfirmMessageMenuController>()
+                .FirstOrDefault(d => d.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == message))) != null, 100));
+            return dialog;
+        }
+
+        private static List<RegisterDeviceData> Devices()
+        {
+            List<RegisterDeviceData> devices = null;
+            SocialManager.instance.GetRegisterDeviceListAsync(r => devices = r.GetResultObject() as List<RegisterDeviceData>);
+            return devices;
+        }
+
+        [Fact]
+        public void TokenIsRefreshedEveryHalfHourUntilTheAccountIsSuspended()
+        {
+            SignIn();
+            string firstToken = VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken;
+            UnityHost.RealTime = false;
+            UnityHost.FrameTime = 60f;
+
+            UnityHost.Run(35);
+            Assert.NotEqual(firstToken, VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken);
+            Assert.Equal(SocialManager.instance.GetAccessToken(), VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken);
+
+            SocialManager.instance.SuspendAccount(Mail);
+            UnityHost.Run(35);
+            WaitForDialog("User login refresh token failed").OnConfirmButtonClicked();
+            Assert.True(UnityHost.QuitRequested);
+        }
+
+        [Fact]
+        public void SuspendedAccountCannotSignInAndIsTold()
+        {
+            SocialManager.instance.SuspendAccount(Mail);
+            ViveportUserLoginMenuController login = SignInTests.WaitForLoginMenu();
+
+            SignInTests.SignIn(login, Mail, "secret1");
+
+            WaitForDialog("User login account suspended");
+            Assert.True(UnityHost.RunUntil(() => !login.gameObject.activeSelf, 100));
+            Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
+        }
+
+        [Fact]
+        public void AnotherRegisteredDeviceIsKickedAfterTheNoticeAndThisOneLeavesOnQuit()
+        {
+            SignIn();
+            SocialManager.instance.RegisterDeviceAsync(new RegisterDeviceData { SN = "other-pc", Name = "Other PC", Type = BusinessProfileUtils.devType }, null);
+            bool registered = false;
+            VRMeetingUserLoginManager.instance.RegisterDeviceCallback += () => registered = true;
+
+            // As VRMeetingLoadPersonalResourceState does once signed in.
+            VRMeetingUserLoginManager.instance.DoDeviceRegister();
+            WaitForDialog("Kick other device").OnConfirmButtonClicked();
+
+            Assert.True(UnityHost.RunUntil(() => registered, 100));
+            Assert.Equal(new[] { BusinessProfileUtils.devId }, Devices().Select(d => d.SN));
+            Application.Quit();
+            Assert.Empty(Devices());
+        }
+
+        [Fact]
+        public void PaidTypeIsUnpaidUntilTheServiceSaysOtherwiseAndUpsellOpensThePricingPage()
+        {
+            SignIn();
+            int answers = 0;
+            VRMeetingUserLoginManager.instance.GetUserPaidTypeCallback += () => answers++;
+
+            VRMeetingUserLoginManager.instance.GerUserPaidType();
+            Assert.Equal(ESyncPaidType.Free, VRMeetingDataManager.instance.UsersData.Me.UserPaidType);
+            SocialManager.instance.SetPaidType(Mail, "enterprise");
+            VRMeetingUserLoginManager.instance.GerUserPaidType();
+            Assert.Equal(ESyncPaidType.Enterprise, VRMeetingDataManager.instance.UsersData.Me.UserPaidType);
+            Assert.Equal(2, answers);
+
+            VRMeetingUserLoginManager.instance.OpenUpSellMenu();
+            WaitForDialog("Upgrade").OnConfirmButtonClicked();
+            Assert.Contains(BusinessProfileUtils.PricingPageUrl, Application.OpenedURLs);
+        }
+    }
+}
