@@ -57,7 +57,7 @@ namespace VRMeeting.UserRole
             EventBus.StartListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoom);
             EventBus.StartListeningEvent<OtherPlayerJoinedRoomEvent>(OnOtherPlayerJoinedRoom);
             EventBus.StartListeningEvent<PlayerBeForcedLeaveRoomEvent>(OnPlayerBeForcedLeaveRoom);
-            EventBus.StartListeningEvent<ViewerMode.ViewerModeReturnOfficeRequestJoinMenuEvent>(OnViewerModeReturnOfficeRequestJoinMenuEvent);
+            EventBus.StartListeningEvent<Events.ViewerMode.ViewerModeReturnOfficeRequestJoinMenuEvent>(OnViewerModeReturnOfficeRequestJoinMenuEvent);
             EventBus.StartListeningEvent<PersonalOfficeOwnerStatusChangedEvent>(OnPersonalOfficeOwnerStatusChanged);
 
             VRMeetingAppLifeCycleManager.instance.RegisterApplicationPauseCallback(VRMeetingAppLifeCyclePriority.UserRoleDevice, this.UserRoleOnApplicationPause);
@@ -91,7 +91,7 @@ namespace VRMeeting.UserRole
                 EventBus.StopListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoom);
                 EventBus.StopListeningEvent<OtherPlayerJoinedRoomEvent>(OnOtherPlayerJoinedRoom);
                 EventBus.StopListeningEvent<PlayerBeForcedLeaveRoomEvent>(OnPlayerBeForcedLeaveRoom);
-                EventBus.StopListeningEvent<ViewerMode.ViewerModeReturnOfficeRequestJoinMenuEvent>(OnViewerModeReturnOfficeRequestJoinMenuEvent);
+                EventBus.StopListeningEvent<Events.ViewerMode.ViewerModeReturnOfficeRequestJoinMenuEvent>(OnViewerModeReturnOfficeRequestJoinMenuEvent);
                 EventBus.StopListeningEvent<PersonalOfficeOwnerStatusChangedEvent>(OnPersonalOfficeOwnerStatusChanged);
 
                 if (null != VRMeetingAppLifeCycleManager.instance)
@@ -104,7 +104,7 @@ namespace VRMeeting.UserRole
             IRequestToJoinMenuController controller = null;
             if (CommonComponent.VRSystem.instance.IsNonVRMode)
             {
-                EventBus.TriggerEvent(new ViewerMode.ViewerModeRetrieveOfficeRequestJoinMenuEvent());
+                EventBus.TriggerEvent(new Events.ViewerMode.ViewerModeRetrieveOfficeRequestJoinMenuEvent());
                 if ((tempMenuController as UnityEngine.Object) != null)
                 {
                     controller = tempMenuController;
@@ -125,7 +125,7 @@ namespace VRMeeting.UserRole
 
         private IRequestToJoinMenuController tempMenuController;
 
-        private void OnViewerModeReturnPrivateTalkMenuEvent(ViewerMode.ViewerModeReturnOfficeRequestJoinMenuEvent theEvent)
+        private void OnViewerModeReturnPrivateTalkMenuEvent(Events.ViewerMode.ViewerModeReturnOfficeRequestJoinMenuEvent theEvent)
         {
             tempMenuController = theEvent.menuController;
         }
@@ -449,7 +449,7 @@ namespace VRMeeting.UserRole
             EventBus.TriggerEvent(new Events.AppEvents.StateToChangeEvent(Common.VRMeetingAppState.FORCE_LEAVE_ROOM));
         }
 
-        private void OnViewerModeReturnOfficeRequestJoinMenuEvent(ViewerMode.ViewerModeReturnOfficeRequestJoinMenuEvent theEvent)
+        private void OnViewerModeReturnOfficeRequestJoinMenuEvent(Events.ViewerMode.ViewerModeReturnOfficeRequestJoinMenuEvent theEvent)
         {
             tempMenuController = theEvent.menuController;
         }

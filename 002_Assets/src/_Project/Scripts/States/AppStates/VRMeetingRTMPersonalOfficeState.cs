@@ -7,6 +7,7 @@ using UnityEngine;
 using VRMeeting.Dialog;
 using VRMeeting.NewLobby;
 using VRMeeting.NoneVR.UICanvas;
+using VRMeeting.Multiplayer;
 
 namespace VRMeeting.States.AppStates
 {

@@ -69,5 +69,8 @@ namespace VRMeeting.NewLobby
         {
             cancelCallback?.Invoke();
         }
+
+        // The 2D (viewer) canvas was told to show this dialog too (OpenCommonMessageMenuEvent).
+        public bool isNotifiedViewer;
     }
 }
