@@ -1,3 +1,4 @@
+using Draw3D;
 using UnityEngine;
 
 namespace VRMeeting.Start
@@ -11,6 +12,14 @@ namespace VRMeeting.Start
         public static void Build(VRMeetingPrefabManager.DevicePrefabs devices)
         {
             devices.hostControlDevicePrefab.AddComponent<HostControl.HostControlDevice>();
+
+            GameObject draw3D = devices.draw3DDevicePrefab;
+            PDSDraw3DDevice draw3DDevice = draw3D.AddComponent<PDSDraw3DDevice>();
+            VRMeetingStart.Wire(draw3DDevice, "linesHelper", draw3D.AddComponent<PDSDrawLinesHelper>());
+            VRMeetingStart.Wire(draw3DDevice, "deviceHelper", draw3D.AddComponent<PDSDraw3DDeviceHelper>());
+            GameObject draw3DOptionMenu = UnityHost.NewPrefab("PDSDrawingOptionMenu");
+            draw3DOptionMenu.AddComponent<PDSDrawingOptionMenuController>();
+            VRMeetingStart.Wire(draw3DDevice, "optionMenuPrefab", draw3DOptionMenu);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the meeting web service (continued): the collaboration routes of a room, found by its token.
 // Host control: the host code check, the room-wide host control settings (kept as the JSON string the client sends)
-// and each participant's individual locks; setting them needs the room's host code. Meeting tables and 3D drawing
-// lines: none are kept yet (empty answers).
+// and each participant's individual locks; setting them needs the room's host code. 3D drawing: each room's
+// finished lines (the client's line JSON, by line id), handed whole to a client joining. Meeting tables: none kept yet.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -12,6 +12,14 @@ namespace MeetingWebService
     {
         readonly Dictionary<string, string> hostControlByToken = new Dictionary<string, string>();
         readonly Dictionary<string, Dictionary<string, JsonObject>> individualLocksByToken = new Dictionary<string, Dictionary<string, JsonObject>>();
+
+        // 3D drawing lines by room token, then by line id
+        readonly Dictionary<string, Dictionary<string, string>> draw3DLinesByToken = new Dictionary<string, Dictionary<string, string>>();
+
+        static long Now()
+        {
+            return System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
 
         JsonObject RoomByToken(string token)
         {
@@ -59,11 +67,30 @@ namespace MeetingWebService
                             .Select(l => (JsonNode)l.DeepClone()).ToArray();
                         return (200, Envelope(new JsonObject { ["usersStatus"] = new JsonArray(status) }));
                     }
+                case "contentroom/adddraw3ddata":
+                    {
+                        // A finished 3D line (its JSON, kept by line id) is saved and echoed with the save time
+                        if (room == null) return (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid token" }));
+                        if (!draw3DLinesByToken.TryGetValue(token, out Dictionary<string, string> lines))
+                            draw3DLinesByToken[token] = lines = new Dictionary<string, string>();
+                        lines[Str(req, "lineId")] = Str(req, "data");
+                        return (200, Envelope(new JsonObject { ["success"] = true, ["data"] = Str(req, "data"), ["utcTime"] = Now() }));
+                    }
+                case "contentroom/deletedraw3ddata":
+                    if (draw3DLinesByToken.TryGetValue(token, out Dictionary<string, string> kept)) kept.Remove(Str(req, "lineId"));
+                    return (200, Envelope(new JsonObject { ["success"] = room != null, ["data"] = Str(req, "lineId"), ["utcTime"] = Now() }));
+                case "contentroom/cleardraw3ddata":
+                    draw3DLinesByToken.Remove(token);
+                    return (200, Envelope(new JsonObject { ["success"] = room != null, ["data"] = "", ["utcTime"] = Now() }));
                 case "contentroom/syncdraw3ddata":
-                    // The room's 3D drawing as a late joiner gets it: no line is kept yet
-                    return room == null
-                        ? (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid token" }))
-                        : (200, Envelope(new JsonObject { ["success"] = true, ["data"] = "", ["utcTime"] = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() }));
+                    {
+                        // The room's 3D drawing as a late joiner gets it: {"serializedData":[every kept line]}
+                        if (room == null) return (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid token" }));
+                        string data = "";
+                        if (draw3DLinesByToken.TryGetValue(token, out Dictionary<string, string> lines) && lines.Count > 0)
+                            data = new JsonObject { ["serializedData"] = new JsonArray(lines.Values.Select(l => JsonNode.Parse(l)).ToArray()) }.ToJsonString();
+                        return (200, Envelope(new JsonObject { ["success"] = true, ["data"] = data, ["utcTime"] = Now() }));
+                    }
                 case "meetingtable/gettables":
                     return room == null ? (200, Envelope(null, "Invalid token")) : (200, Envelope(new JsonArray()));
                 default:
