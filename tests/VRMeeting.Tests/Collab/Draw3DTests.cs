@@ -64,5 +64,28 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => bobLines.GetLine(annLine.lineId) == null, 600));
             Assert.Null(annLines.GetLine(annLine.lineId));
         }
+
+        [Fact]
+        public void ClearingTakesEveryLineAwayAlsoForWhoeverJoinsAfter()
+        {
+            CollabRoom.SignIn("ann");
+            PDSDrawLinesHelper annLines = EnterRoomWithDrawingDevice();
+            room.Record<MyClearCompletedEvent>();
+            EventBus.TriggerEvent(new PDSDraw3DDeviceEnableEvent(true, Hand.RIGHT));
+            Stroke(new Vector3(0, 1, 0.5f), new Vector3(0.03f, 0, 0));
+            Assert.True(UnityHost.RunUntil(() => annLines.GetLineNear(new Vector3(0.1f, 1, 0.55f), 0.01f) != null, 10));
+
+            // The options menu's clear button.
+            EventBus.TriggerEvent(new ClearDrawingLineEvent());
+            room.WaitFor<MyClearCompletedEvent>();
+            Assert.Null(annLines.GetLineNear(new Vector3(0.1f, 1, 0.55f), 0.01f));
+
+            CollabRoom.SignIn("bob");
+            PDSDrawLinesHelper bobLines = EnterRoomWithDrawingDevice();
+            room.Record<GetDraw3DStateResultEvent>();
+            EventBus.TriggerEvent(new CreateAvatarEvent(null, null, true, false));
+            Assert.Equal("", room.WaitFor<GetDraw3DStateResultEvent>().inData.data);
+            Assert.Empty(bobLines.GetComponentsInChildren<LineRenderer>());
+        }
     }
 }
