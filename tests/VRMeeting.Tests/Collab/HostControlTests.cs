@@ -50,5 +50,21 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => answer != null, 600));
             Assert.True(JsonUtility.FromJson<HostControlAllIndUserStatusData>(answer).GetStatusDataByUserId("bob").mute);
         }
+
+        [Fact]
+        public void MuteAllIsKeptAsTheRoomsSettingSoAGuestEnteringLaterIsMuted()
+        {
+            CollabRoom.SignIn("ann");
+            EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeAssignedCoHostEvent("ann", "host-7"));
+            EventBus.TriggerEvent(new HostControlUiTriggerMuteAllUsersEvent(true));
+            Assert.True(UnityHost.RunUntil(() => room.World.App.Log.Exists(l => l.Contains("OnSetHostControlStatusDataRoomMuteComplete")), 600));
+
+            // Bob's program enters the room with the guest code and makes its host control device.
+            CollabRoom.SignIn("bob");
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("510001", "guest-7", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
+            room.Events.Clear();
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
+            Assert.True(room.WaitFor<HostControlBeRequestedToMuteEvent>().isMute);
+        }
     }
 }
