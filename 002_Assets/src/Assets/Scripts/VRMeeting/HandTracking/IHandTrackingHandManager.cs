@@ -12,6 +12,27 @@ namespace CommonComponent.HandTracking
         /// </summary>
         public abstract bool IsHandDetected { get; }
 
+        private bool isLaserPointerEnabled;
+
+        private HandLaserPointerStyle laserPointerStyle;
+
+        /// <summary>Whether the hand's laser pointer is on (it shows while the hand is seen).</summary>
+        public bool IsLaserPointerEnabled
+        {
+            get { return isLaserPointerEnabled; }
+        }
+
+        public void EnableLaserPointer(HandLaserPointerStyle style)
+        {
+            laserPointerStyle = style;
+            isLaserPointerEnabled = true;
+        }
+
+        public void DisableLaserPointer()
+        {
+            isLaserPointerEnabled = false;
+        }
+
         [SerializeField]
         private GameObject handRayObj;
 
@@ -19,12 +40,6 @@ namespace CommonComponent.HandTracking
         public GameObject HandRayObj
         {
             get { return handRayObj; }
-        }
-
-        /// <summary>Whether the hand's laser ray is shown now.</summary>
-        public bool IsLaserPointerEnabled
-        {
-            get { return null != handRayObj && handRayObj.activeInHierarchy; }
         }
     }
 }

@@ -2,16 +2,16 @@ using CommonComponent;
 
 namespace VRMeeting.Events.Draw3D
 {
-    // The drawing pen of one hand is switched on or off.
+    /// <summary>The 3D pen is taken in a hand (or put away) from the sync menu.</summary>
     public class PDSDraw3DDeviceEnableEvent
     {
-        public readonly Hand hand;
         public readonly bool isEnable;
+        public readonly Hand hand;
 
-        public PDSDraw3DDeviceEnableEvent(Hand hand, bool isEnable)
+        public PDSDraw3DDeviceEnableEvent(bool isEnable, Hand hand)
         {
-            this.hand = hand;
             this.isEnable = isEnable;
+            this.hand = hand;
         }
     }
 }

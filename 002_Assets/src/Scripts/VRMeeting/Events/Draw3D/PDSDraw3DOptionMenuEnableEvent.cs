@@ -2,25 +2,18 @@ using UnityEngine;
 
 namespace VRMeeting.Events.Draw3D
 {
-    // The drawing pen's option menu is opened (optionally at a spawn pose) or closed.
+    /// <summary>The 3D drawing options menu is opened (where given, or in front of the user) or closed.</summary>
     public class PDSDraw3DOptionMenuEnableEvent
     {
         public readonly bool isEnable;
         public readonly bool setSpawnLocation;
         public readonly Vector3 spawnPosition;
         public readonly Quaternion spawnRotation;
+        public readonly Vector3 spawnScale;
 
         public PDSDraw3DOptionMenuEnableEvent(bool isEnable)
         {
             this.isEnable = isEnable;
-        }
-
-        public PDSDraw3DOptionMenuEnableEvent(bool isEnable, Vector3 spawnPosition, Quaternion spawnRotation)
-        {
-            this.isEnable = isEnable;
-            setSpawnLocation = true;
-            this.spawnPosition = spawnPosition;
-            this.spawnRotation = spawnRotation;
         }
     }
 }

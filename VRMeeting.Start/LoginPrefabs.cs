@@ -1,0 +1,53 @@
+using UnityEngine;
+using VRMeeting.CommonPrefabs;
+using VRMeeting.InitPrefabs;
+using VRMeeting.LobbyPrefabs;
+using VRMeeting.Menu;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// What the sign-in, account and legal prefabs hold in the project's prefab sets: the menu scripts (view and
+    /// controller) on the blank prefabs VRMeetingStart makes, and the legal web view (a web view holder over a SelteRen
+    /// web view with its actions controller).
+    /// </summary>
+    public static class LoginPrefabs
+    {
+        public static void Fill(string settingsFolder)
+        {
+            InitPrefabSettings init = Resources.Load<InitPrefabSettings>(settingsFolder + PrefabSourceType.InitPrefab + "Settings");
+            FillWebView(init.WebviewPrefabsCategory.legalWebview);
+
+            CommonPrefabSettings.MenuPrefabs common = Resources.Load<CommonPrefabSettings>(settingsFolder + PrefabSourceType.CommonPrefab + "Settings").MenuPrefabsCategory;
+            // The confirm dialogs may already carry their controller (the dialog prefabs of the boot).
+            FillConfirmMenu(common.confirmMessageMenuPrefab);
+            FillConfirmMenu(common.confirmOrCancelMessageMenuPrefab);
+            FillConfirmMenu(common.confirmOrCancelMessageMenuWithCheckBoxPrefab);
+            common.webpageLegalInfoMenuPrefab.AddComponent<WebpageLegalInfoMenuController>();
+            common.thirdPartyLegalInfoMenuPrefab.AddComponent<ThirdPartyLegalInfoMenuController>();
+
+            LobbyPrefabSettings.MenuPrefabs lobby = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").MenuPrefabsCategory;
+            lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuView>();
+            lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuController>();
+            lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
+            lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
+        }
+
+        private static void FillConfirmMenu(GameObject prefab)
+        {
+            if (prefab.GetComponent<CommonConfirmMessageMenuController>() == null)
+            {
+                prefab.AddComponent<CommonConfirmMessageMenuController>();
+            }
+        }
+
+        private static void FillWebView(GameObject prefab)
+        {
+            GameObject page = new GameObject("WebView");
+            page.transform.SetParent(prefab.transform, false);
+            SelteRen.WebView webView = page.AddComponent<SelteRen.WebView>();
+            page.AddComponent<SelteRen.WebViewActionsController>();
+            VRMeetingStart.Wire(prefab.AddComponent<IWebViewController>(), "webView", webView);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.SyncMenu;
+using VRMeeting.SyncMenu.CentralFunction;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// What the room's device prefabs hold (the prefabs VRMeetingOnlineRoomState instantiates for a room): the sync menu
+    /// device with its sync menu prefab (controller, view, close animation, mute button) and floating option button
+    /// prefab, and the local mic device.
+    /// </summary>
+    internal static class RoomDevicePrefabs
+    {
+        public static void Fill(VRMeetingPrefabManager.DevicePrefabs devicePrefabs)
+        {
+            FillSyncMenuDevice(devicePrefabs.syncMenuDevicePrefab);
+            devicePrefabs.localMicDevicePrefab.AddComponent<LocalMicDevice>();
+        }
+
+        private static void FillSyncMenuDevice(GameObject devicePrefab)
+        {
+            GameObject syncMenu = UnityHost.NewPrefab("PDSSyncMenu");
+            syncMenu.AddComponent<PDSSyncMenuController>();
+            GameObject view = new GameObject("PDSSyncMenuView");
+            view.transform.SetParent(syncMenu.transform, false);
+            PDSSyncMenuView syncMenuView = view.AddComponent<PDSSyncMenuView>();
+            PDSSyncMenuAnimationHandler animationHandler = view.AddComponent<PDSSyncMenuAnimationHandler>();
+            VRMeetingStart.Wire(animationHandler, "animator", view.AddComponent<Animator>());
+            VRMeetingStart.Wire(syncMenuView, "animationHandler", animationHandler);
+            GameObject muteMic = new GameObject("MuteMicFunction");
+            muteMic.transform.SetParent(view.transform, false);
+            muteMic.AddComponent<PDSMuteMicFunction>();
+
+            GameObject optionButton = UnityHost.NewPrefab("PDSFloatingOptionButton");
+            optionButton.AddComponent<PDSFloatingOptionButtonController>();
+
+            PDSSyncMenuPocDevice device = devicePrefab.AddComponent<PDSSyncMenuPocDevice>();
+            VRMeetingStart.Wire(device, "syncMenuPrefab", syncMenu);
+            VRMeetingStart.Wire(device, "optionButtonPrefab", optionButton);
+        }
+    }
+}
