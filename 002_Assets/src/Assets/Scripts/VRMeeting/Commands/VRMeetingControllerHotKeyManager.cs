@@ -69,7 +69,23 @@ namespace VRMeeting
                 {
                     Run(appMenuButtonCommands, hand);
                 }
+                if (VRSystem.instance.Input.GetPressDown(ButtonId.TRIGGER, hand))
+                {
+                    Run(triggerButtonCommands, hand);
+                }
             }
+        }
+
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> triggerButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+
+        public void RegisterTriggerButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            triggerButtonCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterTriggerButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            triggerButtonCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
         }
 
         private static void Run(List<KeyValuePair<Command, Command.TriggerHand>> commands, Hand hand)

@@ -22,5 +22,29 @@ namespace VRMeeting
                 highlightedButtons.Remove(buttonId);
             }
         }
+
+        /// <summary>What the controller holds now (a tool model shown on it), Default for none.</summary>
+        public enum Mode
+        {
+            Default,
+            CameraTool,
+            DrawingPen,
+            DrawingEraser,
+            Note,
+        }
+
+        public Mode CurrentMode { get; private set; } = Mode.Default;
+
+        public void SetMode(Mode mode, bool on)
+        {
+            if (on)
+            {
+                CurrentMode = mode;
+            }
+            else if (CurrentMode == mode)
+            {
+                CurrentMode = Mode.Default;
+            }
+        }
     }
 }

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using VRMeeting.Utility;
+//using VRMeeting.Utility;
 using VRMeeting.Events.HostControl;
 using VRMeeting.ScreenCapture;
 using VRMeeting.Commands;
@@ -9,9 +9,9 @@ using VRMeeting.Multiplayer;
 using VRMeeting.AvatarCollider;
 using VRMeeting.Events.Handshake;
 using VRMeeting.Events.ScreenCapture;
-using VRMeeting.Events.Highlighting;
+//using VRMeeting.Events.Highlighting;
 using VRMeeting.Events.Note;
-using VRMeeting.Highlighting;
+//using VRMeeting.Highlighting;
 
 namespace VRMeeting.Menu
 {

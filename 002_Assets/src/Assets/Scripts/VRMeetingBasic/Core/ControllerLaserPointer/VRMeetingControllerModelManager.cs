@@ -72,5 +72,18 @@ namespace VRMeeting
             }
             return model;
         }
+
+        /// <summary>Shows (or takes away) a tool's model on both controllers of the user.</summary>
+        public void SwitchModelMode(ControllerModel.Mode mode, bool on)
+        {
+            foreach (bool isLeft in new[] { true, false })
+            {
+                ControllerModel model = GetUserControllerModel(isLeft);
+                if (model != null)
+                {
+                    model.SetMode(mode, on);
+                }
+            }
+        }
     }
 }
