@@ -17,7 +17,12 @@ namespace VRMeeting.Tests.Windows
         public void PdfPagesTurnForwardAndBackWithinTheFilesPageCount()
         {
             world.Login.Server.AddUserFile("ann-id", "deck.pdf", WindowsWorld.Pdf(3));
-            var model = new GameObject("PdfMenu").AddComponent<PdfMenuModel>();
+            var menu = new GameObject("PdfMenu");
+            var model = menu.AddComponent<PdfMenuModel>();
+            var view = menu.AddComponent<PdfMenuView>();
+            // The display screen of the menu's prefab, with its material.
+            var screen = view.GetComponentInChildren<MeshRenderer>(true);
+            screen.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
             byte[] page = null;
 
             model.OpenPdfFile("deck.pdf", "", null, (bytes, path) => page = bytes);
@@ -38,6 +43,8 @@ namespace VRMeeting.Tests.Windows
             model.RequestPdfPageIndex((bytes, path) => page = bytes);
             Assert.True(UnityHost.RunUntil(() => page != null, 600));
             Assert.Equal(103, WindowsWorld.PngWidth(page));
+            view.SetDisplayTexture(page);
+            Assert.Equal(103, screen.material.mainTexture.width);
 
             model.UpdatePageInfo(PdfMenuModel.PageAct.PagePrev);
             Assert.Equal(2, model.CurrentPageIndex);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using CommonComponent;
-using VRMeeting.AVProVideo;
-using VRMeeting.CyberneticConnectivity;
+//using VRMeeting.AVProVideo;
+//using VRMeeting.CyberneticConnectivity;
 
 namespace VRMeeting.Menu
 {
