@@ -23,6 +23,11 @@ namespace CommonComponent
             get { return cameraRigSpawnerObj; }
         }
 
+        public GameObject HeightAdjusterObj
+        {
+            get { return heightAdjusterObj; }
+        }
+
         public abstract void FindVRObjects(out GameObject mainCameraHead, out GameObject[] mainCameraEyes, out GameObject leftController, out GameObject rightController);
 
         protected void SetCameraRigSpawnerObj()

@@ -80,6 +80,20 @@ namespace CommonComponent
             get { return cameraRigBuilder != null ? cameraRigBuilder.CameraRigObj : null; }
         }
 
+        public VRHeightAdjuster HeightAdjuster
+        {
+            get
+            {
+                GameObject adjusterObj = cameraRigBuilder != null ? cameraRigBuilder.HeightAdjusterObj : null;
+                if (adjusterObj == null)
+                {
+                    return null;
+                }
+                VRHeightAdjuster adjuster = adjusterObj.GetComponent<VRHeightAdjuster>();
+                return adjuster != null ? adjuster : adjusterObj.AddComponent<VRHeightAdjuster>();
+            }
+        }
+
         public VRHeadSetDevice CurrentHeadSetDevice
         {
             get { return hmdManager != null ? hmdManager.HeadsetDeviceType() : VRHeadSetDevice.NotDefined; }

@@ -1,4 +1,9 @@
+using CommonComponent;
+using LanneVo;
 using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.NameCard;
+using VRMeeting.Events.VoiceChat;
 
 namespace VRMeeting.Menu
 {
@@ -19,6 +24,171 @@ namespace VRMeeting.Menu
             RealIdentity_And_IgnoreDefaultNameCard,
             RealIdentity_And_OnlyShowBFbuttonPressCard,
             AllTheTime = AlwaysShow,
+        }
+
+        /// <summary>
+        /// How name cards show now (the general settings' choice).
+        /// </summary>
+        public static VisibilityMode Visibility = VisibilityMode.RealIdentity_And_ShowDefaultNameCard;
+
+        private static readonly float HeadOffset = 0.25f;
+
+        private NameCardView view;
+        private string userId;
+        private bool isMute;
+        private bool isSpeaking;
+        private bool isBRBMode;
+        private bool isPlaying360Video;
+        private bool isForcedToShow;
+
+        private NameCardView View
+        {
+            get
+            {
+                if (view == null)
+                {
+                    view = GetComponentInChildren<NameCardView>(true);
+                }
+                return view;
+            }
+        }
+
+        public void SetName(string name)
+        {
+            View?.SetNameText(name);
+        }
+
+        public void SetId(string id)
+        {
+            userId = id;
+        }
+
+        public void SetDevice(VRHeadSetDevice headSetDevice)
+        {
+            View?.SetDevice(headSetDevice);
+        }
+
+        // The card floats over the avatar's head (or its root while the avatar has no head bone).
+        public void SetAvatarTransform(GameObject avatarObj)
+        {
+            LanneVoController controller = avatarObj == null ? null : avatarObj.GetComponent<LanneVoController>();
+            Transform head = controller != null && controller.Head != null ? controller.Head : (avatarObj == null ? null : avatarObj.transform);
+            View?.SetHeadTransform(head, HeadOffset);
+        }
+
+        public void SetFaceTarget(Transform faceTarget)
+        {
+            View?.SetFaceTarget(faceTarget);
+        }
+
+        public void InitializeMuteStatue()
+        {
+            isMute = VRMeetingVoiceChatManager.instance != null && VRMeetingVoiceChatManager.instance.IsRemotePlayerMute(userId);
+            View?.SetMuteIconVisible(isMute);
+        }
+
+        public void SetIsBRBMode(bool isBRBMode)
+        {
+            this.isBRBMode = isBRBMode;
+            RefreshState();
+        }
+
+        public void SetIsPlaying360Video(bool isPlaying360Video)
+        {
+            this.isPlaying360Video = isPlaying360Video;
+            RefreshState();
+        }
+
+        public void Open()
+        {
+            gameObject.SetActive(true);
+            if (View != null)
+            {
+                StartCoroutine(View.Show(RefreshState));
+            }
+        }
+
+        public bool IsMute { get { return isMute; } }
+        public bool IsSpeaking { get { return isSpeaking; } }
+        public bool IsBRBMode { get { return isBRBMode; } }
+
+        private void RefreshState()
+        {
+            if (View == null)
+            {
+                return;
+            }
+            if (isBRBMode)
+            {
+                View.SetBRBState(Visibility, isForcedToShow);
+            }
+            else if (isPlaying360Video)
+            {
+                View.Set360VideoState(Visibility, isForcedToShow);
+            }
+            else if (isSpeaking)
+            {
+                View.SetSpeakingState(Visibility, isForcedToShow);
+            }
+            else
+            {
+                View.SetDefaultState(Visibility, isForcedToShow);
+            }
+        }
+
+        private void OnEnable()
+        {
+            EventBus.StartListeningEvent<VoiceChatOtherPlayerStartedSpeakingEvent>(OnStartedSpeaking);
+            EventBus.StartListeningEvent<VoiceChatOtherPlayerStoppedSpeakingEvent>(OnStoppedSpeaking);
+            EventBus.StartListeningEvent<VRMeetingMultiplayerOtherPlayerMuteStateChangedEvent>(OnMuteStateChanged);
+            EventBus.StartListeningEvent<OnOtherPlayerBRBModeChangedEvent>(OnBRBModeChanged);
+            EventBus.StartListeningEvent<ForceShowNameCardEvent>(OnForceShow);
+            EventBus.StartListeningEvent<UnforceShowNameCardEvent>(OnUnforceShow);
+        }
+
+        private void OnDisable()
+        {
+            EventBus.StopListeningEvent<VoiceChatOtherPlayerStartedSpeakingEvent>(OnStartedSpeaking);
+            EventBus.StopListeningEvent<VoiceChatOtherPlayerStoppedSpeakingEvent>(OnStoppedSpeaking);
+            EventBus.StopListeningEvent<VRMeetingMultiplayerOtherPlayerMuteStateChangedEvent>(OnMuteStateChanged);
+            EventBus.StopListeningEvent<OnOtherPlayerBRBModeChangedEvent>(OnBRBModeChanged);
+            EventBus.StopListeningEvent<ForceShowNameCardEvent>(OnForceShow);
+            EventBus.StopListeningEvent<UnforceShowNameCardEvent>(OnUnforceShow);
+        }
+
+        private void LateUpdate()
+        {
+            View?.UpdateViewTransform();
+        }
+
+        private void OnStartedSpeaking(VoiceChatOtherPlayerStartedSpeakingEvent eventArg)
+        {
+            if (eventArg.playerId == userId) { isSpeaking = true; RefreshState(); }
+        }
+
+        private void OnStoppedSpeaking(VoiceChatOtherPlayerStoppedSpeakingEvent eventArg)
+        {
+            if (eventArg.playerId == userId) { isSpeaking = false; RefreshState(); }
+        }
+
+        private void OnMuteStateChanged(VRMeetingMultiplayerOtherPlayerMuteStateChangedEvent eventArg)
+        {
+            if (eventArg.senderPlayerId == userId) { isMute = eventArg.isMute; View?.SetMuteIconVisible(isMute); }
+        }
+
+        private void OnBRBModeChanged(OnOtherPlayerBRBModeChangedEvent eventArg)
+        {
+            if (eventArg.userId == userId) { SetIsBRBMode(eventArg.isBRBMode); }
+        }
+
+        private void OnForceShow(ForceShowNameCardEvent eventArg)
+        {
+            if (eventArg.targetUserId == userId) { isForcedToShow = true; RefreshState(); }
+        }
+
+        private void OnUnforceShow(UnforceShowNameCardEvent eventArg)
+        {
+            if (eventArg.targetUserId == userId) { isForcedToShow = false; RefreshState(); }
         }
     }
 }

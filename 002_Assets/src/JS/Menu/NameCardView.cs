@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using CommonComponent;
 using TMPro;
-using VRMeeting.Language;
+//using VRMeeting.Language;
 
 namespace VRMeeting.Menu
 {

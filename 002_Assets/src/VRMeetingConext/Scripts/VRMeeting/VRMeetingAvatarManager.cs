@@ -436,7 +436,7 @@ namespace VRMeeting {
                     selfAvatar.avatarController.IsForceLeftHandToIdle = true;
                     selfAvatar.avatarController.IsForceRightHandToIdle = true;
                 } else {
-                    selfAvatar.avatarController.IsForceToIdle = !isDisableSelfAvatarIdle && (isForceSelfAvatarToIdle || VRMeetingUserActivityDetector.instance.IsUserIdle || LanneVo.IsBRBMode);
+                    selfAvatar.avatarController.IsForceToIdle = !isDisableSelfAvatarIdle && (isForceSelfAvatarToIdle || VRMeetingUserActivityDetector.instance.IsUserIdle || VRMeetingDataManager.instance.UsersData.Me.IsBRBMode);
                     selfAvatar.avatarController.IsForceLeftHandToIdle = !inFocus || (!VRSystem.instance.LeftControllerManager.IsReady() && !HandTrackingSystem.instance.LeftHandManager.IsHandDetected);
                     selfAvatar.avatarController.IsForceRightHandToIdle = !inFocus || (!VRSystem.instance.RightControllerManager.IsReady() && !HandTrackingSystem.instance.RightHandManager.IsHandDetected);
                 }
@@ -1012,7 +1012,7 @@ namespace VRMeeting {
                     Transform hmd = CommonComponent.VRSystem.instance.HmdManager.CameraHeadObj.transform;
                     infoObject.transform.position = (hmd.position + (hmd.forward * 7) - hmd.up);
                     infoObject.transform.forward = infoObject.transform.position - hmd.position;
-                    infoTextMesh.text = string.Format("Is idle: {0}\nIs disable self avatar idle: {1}\nIs in BRB mode: {2}\nIs force to idle: {3}\n{4}", avatarManager.selfAvatar?.avatarController.IsForceToIdle, avatarManager.IsDisableSelfAvatarIdle, LanneVo.IsBRBMode, avatarManager.IsForceSelfAvatarToIdle, VRMeetingUserActivityDetector.instance.DebugInfoString);
+                    infoTextMesh.text = string.Format("Is idle: {0}\nIs disable self avatar idle: {1}\nIs in BRB mode: {2}\nIs force to idle: {3}\n{4}", avatarManager.selfAvatar?.avatarController.IsForceToIdle, avatarManager.IsDisableSelfAvatarIdle, VRMeetingDataManager.instance.UsersData.Me.IsBRBMode, avatarManager.IsForceSelfAvatarToIdle, VRMeetingUserActivityDetector.instance.DebugInfoString);
                 }
             }
             private void CreateInformationText() {

@@ -16,6 +16,8 @@ namespace LanneVo.AvatarCreator
 
         Lod2_3 = (1 << 2) + (1 << 3), //12
 
-        Lod1_2_3 = (1 << 1) + (1 << 2) + (1 << 3) //14
+        Lod1_2_3 = (1 << 1) + (1 << 2) + (1 << 3), //14
+        // Name the VR meeting app uses.
+        Preview = Lod1,
     }
 }

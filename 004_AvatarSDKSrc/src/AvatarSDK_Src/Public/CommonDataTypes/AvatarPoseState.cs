@@ -8,6 +8,9 @@ namespace LanneVo
         SitState = 3,
         SitIdleState = 4,
         Size = 5,
-        Editing = 6
+        Editing = 6,
+        // Names the VR meeting app uses.
+        SittingWithHands = SitState,
+        SittingWithoutHands = SitIdleState,
     }
 }

@@ -17,5 +17,9 @@ namespace LanneVo.AvatarCreator
         CartoonFullBodyVrm=7,
         Preset = 8,
         None = 9,
+        // Kinds of avatar snapshots the VR meeting app keeps.
+        HandMade = 10,
+        Facial = 11,
+        Customized = 12,
     }
 }

@@ -9,5 +9,8 @@ namespace LanneVo
         ThumbsUp = 4,
         Handshake = 5,
         HoldPhone = 6,
+        // Names the VR meeting app uses.
+        Normal = Default,
+        Phone = HoldPhone,
     }
 }

@@ -4,6 +4,10 @@ namespace LanneVo
     {
         Both = 0,
         Right = 1,
-        Left = 2
+        Left = 2,
+        // Names the VR meeting app uses.
+        Default = Both,
+        OnlyRightController = Right,
+        OnlyLeftController = Left,
     }
 }

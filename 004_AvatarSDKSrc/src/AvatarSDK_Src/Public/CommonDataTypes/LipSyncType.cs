@@ -8,5 +8,10 @@ namespace LanneVo
         SalsaLipSyncForVRM = 3,
         SRanipalForVRM = 4,
         None = 5,
+        // Names the VR meeting app uses.
+        SALSA = SalsaLipSync,
+        LipSyncPlugin = SRanipal,
+        Apex = SRanipal,
+        Viseme = SRanipalForVRM,
     }
 }

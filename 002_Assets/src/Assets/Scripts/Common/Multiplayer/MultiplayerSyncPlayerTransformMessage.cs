@@ -60,7 +60,7 @@ namespace CommonComponent.Multiplayer
             BinaryWriter bw = base.StartPack(option);
             try
             {
-                bw.Write((Byte)eSyncPacketKey.Version);
+                bw.Write((Byte)eSyncPacketKey.szPlayerId);
                 bw.Write(msg.playerId);
                 if( msg.cameraRigTransformData != null )
                 {

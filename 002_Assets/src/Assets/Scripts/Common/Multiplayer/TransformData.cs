@@ -11,6 +11,7 @@ namespace CommonComponent
         public Vector3 position;
         public Quaternion rotation = Quaternion.identity;
         public Vector3 scale = Vector3.one;
+        public long timestamp;
 
         public TransformData()
         {

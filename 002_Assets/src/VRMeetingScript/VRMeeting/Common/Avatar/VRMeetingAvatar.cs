@@ -10,7 +10,7 @@ using VRMeeting.AvatarCollider;
 using VRMeeting.HandTracking;
 using VRMeeting.Menu;
 using VRMeeting.NameCard;
-using VRMeeting.Network;
+//using VRMeeting.Network;
 using VRMeeting.SafeZone;
 using VRMeeting.Users;
 using VRMeeting.Events.AvatarEvents;
@@ -679,11 +679,11 @@ namespace VRMeeting {
             TransformData hmdData,
             TransformData leftControllerData,
             TransformData rightControllerData,
-            Vector3? leftElbowPosition,
-            Vector3? rightElbowPosition,
-            AvatarFacialData facialData,
-            AvatarHandPoseData leftHandPoseData,
-            AvatarHandPoseData rightHandPoseData) {
+            Vector3? leftElbowPosition = null,
+            Vector3? rightElbowPosition = null,
+            AvatarFacialData facialData = null,
+            AvatarHandPoseData leftHandPoseData = null,
+            AvatarHandPoseData rightHandPoseData = null) {
 
             if (!this.isAvatarLoaded) {
                 // If Avatar has not been loaded yet

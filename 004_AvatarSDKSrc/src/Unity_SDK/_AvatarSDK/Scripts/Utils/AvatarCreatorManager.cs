@@ -11,5 +11,9 @@ namespace LanneVo.AvatarCreator
         public static RenderingQuality Quality { get; set; }
 
         public AvatarDecorator Decorator => decorator;
+
+        [SerializeField] private AvatarGenerator generator;
+
+        public AvatarGenerator Generator => generator;
     }
 }

@@ -787,7 +787,7 @@ namespace LanneVo.AvatarData
             }
         }
 
-        public void DeleteAvatar(string accessToken, LanneVoData avatarData, Action<string> onSucceededCallback, Action<string> onFailedCallback)
+        public void DeleteAvatar(string accessToken, LanneVoData avatarData, Action<string> onSucceededCallback = null, Action<string> onFailedCallback = null)
         {
             if (avatarData == null || !avatarData.Id.HasValue)
             {

@@ -100,6 +100,7 @@ namespace VRMeeting
         {
             public GameObject chairPrefab;
             public GameObject chairAppearVFXPrefab;
+            public GameObject chairDisappearVFXPrefab;
         }
 
         [Serializable]
