@@ -277,7 +277,7 @@ namespace CommonComponent.Multiplayer
                     eKey = (eSyncPacketKey)m_bwReader.ReadByte();
                     switch (eKey)
                     {
-                        case eSyncPacketKey.Version:
+                        case eSyncPacketKey.PacketBegin:
                             {
                                 byte ver = m_bwReader.ReadByte();
                                 break;
@@ -317,13 +317,13 @@ namespace CommonComponent.Multiplayer
                                 this.Vector3Process(eKey, vec3);
                                 break;
                             }
-                        case eSyncPacketKey.ObjBegin:
+                        case eSyncPacketKey.ObjKV:
                             {
                                 bIsLoop = this.ReadObjectData();
                                 break;
                             }
 
-                        case eSyncPacketKey.PacketBegin:
+                        case eSyncPacketKey.ObjBegin:
                             {
                                 break;
                             }

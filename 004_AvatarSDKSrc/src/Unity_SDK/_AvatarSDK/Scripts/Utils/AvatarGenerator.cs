@@ -29,14 +29,32 @@ namespace LanneVo.AvatarCreator
             AvatarBase avatarBase = Instantiate(avatarBodyPrefab);
             avatarBase.GeneratedLod = generateLod;
             avatarBase.gameObject.SetActive(true);
+            // The controller finds the head bone of the copy (the prefab's references point into the prefab).
+            avatarBase.GetComponent<LanneVoController>().AvatarData.DetectHead(avatarBase.transform);
+            // The parts the data names are put on the body (a preset body wears what its prefab has).
+            LanneVoModelData modelData = avatarData.ModelData.CustomizationData;
             if (decorator != null)
             {
-                LanneVoModelData modelData = avatarData.ModelData.CustomizationData;
-                decorator.SetSkinColor(avatarBase, modelData);
-                decorator.SetHair(avatarBase, modelData);
-                decorator.SetUpperbody(avatarBase, modelData);
-                decorator.SetLowerbody(avatarBase, modelData);
-                decorator.SetFeet(avatarBase, modelData);
+                if (!string.IsNullOrEmpty(modelData.skinColor))
+                {
+                    decorator.SetSkinColor(avatarBase, modelData);
+                }
+                if (!string.IsNullOrEmpty(modelData.hairStyle))
+                {
+                    decorator.SetHair(avatarBase, modelData);
+                }
+                if (!string.IsNullOrEmpty(modelData.upperBodyStyle))
+                {
+                    decorator.SetUpperbody(avatarBase, modelData);
+                }
+                if (!string.IsNullOrEmpty(modelData.lowerBodyStyle))
+                {
+                    decorator.SetLowerbody(avatarBase, modelData);
+                }
+                if (!string.IsNullOrEmpty(modelData.feetStyle))
+                {
+                    decorator.SetFeet(avatarBase, modelData);
+                }
             }
             onSucceeded?.Invoke(avatarBase);
         }

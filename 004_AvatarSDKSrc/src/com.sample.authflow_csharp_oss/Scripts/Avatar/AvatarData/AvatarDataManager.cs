@@ -97,6 +97,7 @@ namespace LanneVo.AvatarData
                     }
                 case AvatarType.HandMadeAvatarHead:
                 case AvatarType.HandMadeAvatarFullBody:
+                case AvatarType.Preset:
                     {
                         return new HandMadeAvatarBinaryDataHelper(avatarData);
                     }
