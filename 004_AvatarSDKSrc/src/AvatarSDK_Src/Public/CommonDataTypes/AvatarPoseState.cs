@@ -9,6 +9,12 @@ namespace LanneVo
         SitIdleState = 4,
         Size = 5,
         Editing = 6,
+        Unknown = -1,
+        Upright = 7,
+        TPose = 8,
+        Walk = 9,
+        Seated = 10,
+        FootCrossed = 11,
         // Names the VR meeting app uses.
         SittingWithHands = SitState,
         SittingWithoutHands = SitIdleState,
