@@ -1,0 +1,106 @@
+#if AVATAR_ROOM
+// Built once VRMeetingAvatarManager, VRMeetingAvatar and VRMeetingMultiplayerAvatarManager compile (they wait for
+// SafeZoneDevice, OnlineRoomStateCanvasController and VRMeeting2DMenuManager): define AVATAR_ROOM then.
+using AvatarService;
+using LanneVo;
+using LanneVo.AvatarCreator;
+using LanneVo.AvatarData;
+using LanneVo.Networking;
+using UnityEngine;
+using VRMeeting.CommonPrefabs;
+using VRMeeting.Menu;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The avatar part of the first scene: the avatar service (the loopback stand-in), the avatar creator with the
+    /// avatar body prefab and the preset avatars, the avatar managers, and the avatar menus of the common prefabs.
+    /// </summary>
+    public static class AvatarServices
+    {
+        private static AvatarServiceHost service;
+
+        public static AvatarServiceHost Service
+        {
+            get { return service; }
+        }
+
+        public static void AddTo(GameObject root)
+        {
+            if (service == null)
+            {
+                service = AvatarServiceHost.Start();
+            }
+            GameObject creatorObj = new GameObject("AvatarCreator");
+            creatorObj.transform.SetParent(root.transform, false);
+            ServerUrlSettingsWithSelection settings = creatorObj.AddComponent<ServerUrlSettingsWithSelection>();
+            settings.urlSettingsProduction = new TextAsset("{\"url_avatar_data_api_base\":\"" + service.ApiBase + "\"}");
+            LanneVo.Networking.WebRequestManager web = creatorObj.AddComponent<LanneVo.Networking.WebRequestManager>();
+            ViveServerAvatarService server = creatorObj.AddComponent<ViveServerAvatarService>();
+            server.serverUrlSettings = settings;
+            server.webRequestManager = web;
+            ViveDownloadService download = creatorObj.AddComponent<ViveDownloadService>();
+            download.webRequestManager = web;
+            AvatarGenerator generator = creatorObj.AddComponent<AvatarGenerator>();
+            VRMeetingStart.Wire(generator, "avatarBodyPrefab", CreateAvatarBody());
+            AvatarCreatorManager creator = creatorObj.AddComponent<AvatarCreatorManager>();
+            VRMeetingStart.Wire(creator, "generator", generator);
+            VRMeetingAvatarCreatorManager vrCreator = creatorObj.AddComponent<VRMeetingAvatarCreatorManager>();
+            VRMeetingStart.Wire(vrCreator, "avatarCreatorManager", creator);
+            VRMeetingStart.Wire(vrCreator, "avatarDataManager", creatorObj.AddComponent<AvatarDataManager>());
+            VRMeetingStart.Wire(vrCreator, "serverAvatarService", server);
+            VRMeetingStart.Wire(vrCreator, "downloadService", download);
+            // The first preset avatar (the default one), a male body.
+            VRMeetingStart.Wire(vrCreator, "presetAvatarDataList", new[] { new TextAsset("{\"gender\":1}") });
+
+            root.AddComponent<VRMeetingUserActivityDetector>();
+            root.AddComponent<Multiplayer.VRMeetingMultiplayerAvatarManager>();
+            // The avatar manager sets the SDK's chair and effect prefabs from the init prefabs when it starts.
+            UnityHost.When(() => VRMeetingPrefabManager.instance != null && VRMeetingPrefabManager.instance.InitPrefab != null,
+                () => root.AddComponent<VRMeetingAvatarManager>());
+
+            CommonPrefabSettings common = Resources.Load<CommonPrefabSettings>("PrefabSettings/CommonPrefabSettings");
+            common.TBDPrefabsCategory.avatarLoadingMenuPrefab.AddComponent<AvatarLoadingBoardMenuController>();
+            common.MenuPrefabsCategory.nameCardPrefab.AddComponent<NameCardController>();
+            GameObject nameCardView = new GameObject("NameCardView");
+            nameCardView.transform.SetParent(common.MenuPrefabsCategory.nameCardPrefab.transform, false);
+            nameCardView.AddComponent<NameCardView>();
+        }
+
+        /// <summary>The avatar body prefab: a humanoid skeleton (bones named as the humanoid bones), its animator,
+        /// AvatarBase and LanneVoController.</summary>
+        private static AvatarBase CreateAvatarBody()
+        {
+            GameObject root = UnityHost.NewPrefab("AvatarBody");
+            Transform hips = Bone("Hips", root.transform, 0f, 1f, 0f);
+            Transform chest = Bone("Chest", Bone("Spine", hips, 0f, 0.1f, 0f), 0f, 0.15f, 0f);
+            Transform head = Bone("Head", Bone("Neck", Bone("UpperChest", chest, 0f, 0.15f, 0f), 0f, 0.1f, 0f), 0f, 0.1f, 0f);
+            Bone("LeftEye", head, -0.03f, 0.1f, 0.08f);
+            Bone("RightEye", head, 0.03f, 0.1f, 0.08f);
+            foreach (string side in new[] { "Left", "Right" })
+            {
+                float x = side == "Left" ? -1f : 1f;
+                Transform foot = Bone(side + "Foot", Bone(side + "LowerLeg", Bone(side + "UpperLeg", hips, 0.1f * x, -0.05f, 0f), 0f, -0.45f, 0f), 0f, -0.42f, 0f);
+                Bone(side + "Toes", foot, 0f, -0.05f, 0.12f);
+                Transform upperArm = Bone(side + "UpperArm", Bone(side + "Shoulder", chest, 0.05f * x, 0.2f, 0f), 0.12f * x, 0f, 0f);
+                Transform hand = Bone(side + "Hand", Bone(side + "LowerArm", upperArm, 0.28f * x, 0f, 0f), 0.25f * x, 0f, 0f);
+                Bone(side + "MiddleProximal", hand, 0.05f * x, 0f, 0f);
+            }
+            root.AddComponent<Animator>();
+            AvatarBase avatarBase = root.AddComponent<AvatarBase>();
+            avatarBase.Type = AvatarType.Stylized;
+            LanneVoController controller = root.AddComponent<LanneVoController>();
+            controller.AvatarData.EyeCenterOffset = new Vector3(0f, 0.1f, 0.08f);
+            return avatarBase;
+        }
+
+        private static Transform Bone(string name, Transform parent, float x, float y, float z)
+        {
+            Transform bone = new GameObject(name).transform;
+            bone.SetParent(parent, false);
+            bone.localPosition = new Vector3(x, y, z);
+            return bone;
+        }
+    }
+}
+#endif
