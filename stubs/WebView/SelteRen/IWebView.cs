@@ -84,6 +84,8 @@ namespace SelteRen
 
         private IEnumerator Load(string newUrl, Action<bool> onLoaded)
         {
+            // The url set is the current one while it loads, whether or not it loads.
+            url = newUrl;
             onLoadProgressChanged.Invoke((int)LoadStatus.Started, 0f);
             yield return null;
             string title = newUrl;
@@ -106,7 +108,6 @@ namespace SelteRen
                     System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
                 title = m.Success ? System.Net.WebUtility.HtmlDecode(m.Groups[1].Value.Trim()) : newUrl;
             }
-            url = newUrl;
             onUrlChanged.Invoke(newUrl, title);
             // The title the page reports once it is parsed (the web view takes a title from an empty-url change).
             onUrlChanged.Invoke(string.Empty, title);

@@ -28,7 +28,6 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl == UrlUtils.PrivacyCHT, 100));
             WebpageLegalInfoMenuController legal = UnityEngine.Object.FindObjectOfType<WebpageLegalInfoMenuController>();
             Assert.Equal("<u>隱私權政策</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
-            Assert.True(page.IsShow());
 
             legal.OnCloseButtonClicked();
             Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));

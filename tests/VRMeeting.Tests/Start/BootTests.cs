@@ -39,11 +39,14 @@ namespace VRMeeting.Tests.Start
                 try
                 {
                     app.GoTo(VRMeetingStateEnum.CheckSSOState, VRMeetingStateEnum.CheckSSOState);
+                    // The bulletin board and version requests answer in wall-clock time.
+                    UnityHost.RealTime = true;
                     Assert.True(UnityHost.RunUntil(() => checks.Count > 0, 2000));
                     UnityHost.Run(100);
                 }
                 finally
                 {
+                    UnityHost.RealTime = false;
                     MeetingServices.Server.LatestClientVersion = "1.0.0";
                     EventBus.StopListeningEvent(onCheck);
                 }
