@@ -1,6 +1,8 @@
+using System.Linq;
 using System.Reflection;
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.Tests.Start;
@@ -10,40 +12,22 @@ namespace VRMeeting.Tests.Viewer
 {
     public class ViewerFlowTests
     {
-        /// <summary>Job 1: in the viewer, the mode selection canvas reports the non-VR choice and hides itself.</summary>
+        /// <summary>Job 1: in the viewer on a PC without a headset, the 2D menu shows the mode canvas when the mode state
+        /// is entered; with no VR device the state takes the non-VR mode and the flow goes on to the avatar setup.</summary>
         [Fact]
-        public void NonVRClickChoosesViewerModeAndHidesTheCanvas()
+        public void ModeStateShowsTheModeCanvasAndWithoutHeadsetGoesOnInNonVRMode()
         {
-            using (new AppRun(new[] { "--ViewerMode" }))
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
-                bool ready = false;
-                bool? nonVR = null;
-                Callback<VRNonVRModeUIReadyEvent> onReady = e => ready = true;
-                Callback<SelectVRNonVRModeEvent> onSelect = e => nonVR = e.isNonVRMode;
-                EventBus.StartListeningEvent(onReady);
-                EventBus.StartListeningEvent(onSelect);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting2DMenuManager>() != null, 600));
+                EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
 
-                GameObject canvas = new GameObject("SelectVRNonVRModeStateCanvas");
-                canvas.SetActive(false);
-                GameObject uiRoot = new GameObject("UIRoot");
-                uiRoot.transform.SetParent(canvas.transform, false);
-                uiRoot.AddComponent<SelectVRNonVRModeStateCanvasView>();
-                var controller = canvas.AddComponent<SelectVRNonVRModeStateCanvasController>();
-                typeof(ViewerModeCanvasController).GetField("uiRootObject", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(controller, uiRoot);
-                canvas.SetActive(true);
-                UnityHost.Run(2);
-
-                controller.OnNonVRClick();
-                EventBus.StopListeningEvent(onReady);
-                EventBus.StopListeningEvent(onSelect);
-
-                Assert.True(ready);
-                Assert.Equal(1, controller.uiId);
-                Assert.True(nonVR);
-                Assert.False(uiRoot.activeSelf);
+                Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectVRNonVRModeState -> SelectAvatarSetupWayState"), 2000));
+                Assert.Contains("[VRMeeting2DMenuManager][LoadCanvasByStatus] nowState: SelectVRNonVRModeState", app.Log);
+                Assert.True(VRSystem.instance.IsNonVRMode);
             }
         }
+
             /// <summary>The host's microphone lock toast replaces the self-mute toast, keeps it away while shown and goes after 5 s.</summary>
         [Fact]
         public void HostMicrophoneLockToastHidesSelfMuteAndTimesOut()
