@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using CommonComponent;
 
 using SmartLocalization;
-using VRMeeting.WebSetting;
+//using VRMeeting.WebSetting;
 
 using VRMeeting;
 using VRMeeting.Menu;

@@ -2,27 +2,27 @@ using CommonComponent;
 using static CommonComponent.EventBus;
 using UnityEngine;
 using UnityEngine.UI;
-using VRMeeting.Audio;
-using VRMeeting.DataStructure;
-using VRMeeting.Events.Device;
+//using VRMeeting.Audio;
+//using VRMeeting.DataStructure;
+//using VRMeeting.Events.Device;
 using VRMeeting.Menu;
 using VRMeeting.Users;
-using VRMeeting.Devices.HTCCMV2NonVRMode;
-using VRMeeting.User;
+//using VRMeeting.Devices.HTCCMV2NonVRMode;
+//using VRMeeting.User;
 using VRMeeting.Events.PDS;
 using VRMeeting.UserRole;
 using SmartLocalization;
-using VRMeeting.Settings;
+//using VRMeeting.Settings;
 using VRMeeting.Events.UI;
 using VRMeeting.Events;
-using VRMeeting.Events.Meeting;
-using VRMeeting.Events.DocShare;
+//using VRMeeting.Events.Meeting;
+//using VRMeeting.Events.DocShare;
 using VRMeeting.Events.ViewerMode;
 using CommonComponent.LogManager;
-using VRMeeting.PagePanel;
-using VRMeeting.PagePanel.Confirm;
+//using VRMeeting.PagePanel;
+//using VRMeeting.PagePanel.Confirm;
 using UnityEngine.EventSystems;
-using VRMeeting.DocShare;
+//using VRMeeting.DocShare;
 
 namespace VRMeeting.NoneVR.UICanvas
 {

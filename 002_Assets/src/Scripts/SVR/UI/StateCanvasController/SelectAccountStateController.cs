@@ -5,10 +5,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRMeeting.Events.UerLoginEvent;
 using VRMeeting.Menu;
-using VRMeeting.DataStructure;
-using VRMeeting.Settings;
+//using VRMeeting.DataStructure;
+//using VRMeeting.Settings;
 using VRMeeting.Events.PDS;
-using VRMeeting.Events.DocShare;
+//using VRMeeting.Events.DocShare;
 using VRMeeting.Events.AppEvents;
 
 namespace VRMeeting.NoneVR.UICanvas

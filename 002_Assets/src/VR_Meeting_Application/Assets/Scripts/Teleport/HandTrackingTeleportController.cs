@@ -6,8 +6,8 @@ using VRMeeting.UI;
 using CommonComponent.HandTracking;
 using TMPro;
 using VRMeeting.Menu;
-using VRMeeting.Utility;
-using CommonComponent.Events.HandTracking;
+//using VRMeeting.Utility;
+//using CommonComponent.Events.HandTracking;
 
 
 namespace VRMeeting.Teleport

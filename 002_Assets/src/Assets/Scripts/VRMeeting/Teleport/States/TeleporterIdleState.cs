@@ -11,9 +11,9 @@ using VRMeeting.Events;
 using VRMeeting.Events.UI;
 using VRMeeting.Events.TeleportEvents;
 using VRMeeting.Events.HostControl;
-using VRMeeting.TransformPose;
-using VRMeeting.Door;
-using HTC.UnityPlugin.Vive;
+//using VRMeeting.TransformPose;
+//using VRMeeting.Door;
+//using HTC.UnityPlugin.Vive;
 
 namespace VRMeeting.Teleport.States
 {

@@ -3,15 +3,15 @@ using System.Linq;
 using UnityEngine;
 using CommonComponent;
 using VRMeeting.Events.PDS.UI;
-using VRMeeting.VRModule.PDS;
-using VRMeeting.PDS.Utility;
+//using VRMeeting.VRModule.PDS;
+//using VRMeeting.PDS.Utility;
 using HTCMoviePlayer;
 using VRMeeting.Menu;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.Events.Whiteboard;
-using VRMeeting.Events.App;
+//using VRMeeting.Events.App;
 using Draw3D;
 namespace VRMeeting.NoneVR.UICanvas
 {

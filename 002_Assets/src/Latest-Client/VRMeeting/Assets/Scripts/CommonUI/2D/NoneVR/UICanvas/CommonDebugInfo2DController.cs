@@ -1,6 +1,6 @@
 using System.IO;
 using UnityEngine;
-using VRMeeting.Utils;
+//using VRMeeting.Utils;
 using VRMeeting.Events.Bulletin;
 using CommonComponent;
 using VRMeeting.Events.UI;
