@@ -16,7 +16,10 @@ namespace VRMeeting.Start
         public static void Fill(string settingsFolder)
         {
             InitPrefabSettings init = Resources.Load<InitPrefabSettings>(settingsFolder + PrefabSourceType.InitPrefab + "Settings");
-            init.MenuPrefabsCategory.desktopViewer2DMenu.AddComponent<DesktopViewer2DMenuController>();
+            GameObject menu2D = init.MenuPrefabsCategory.desktopViewer2DMenu;
+            menu2D.AddComponent<DesktopViewer2DMenuController>();
+            // The version check canvas stays under the 2D menu and opens on a version check.
+            AddCanvas<VersionCheckCavnasView, VersionCheckCavnasController>(menu2D, "VersionCheckCanvas");
 
             RegisterCanvas<SelectVRNonVRModeStateCanvasView, SelectVRNonVRModeStateCanvasController>("SelectVRNonVRModeStateCanvas", "uiRootObject");
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");
@@ -28,11 +31,29 @@ namespace VRMeeting.Start
             where TController : MenuController
         {
             GameObject canvas = UnityHost.NewPrefab(name);
+            Fill<TView, TController>(canvas, uiRootField);
+            Resources.Register("UIPrefab/" + name, canvas);
+        }
+
+        private static void AddCanvas<TView, TController>(GameObject parent, string name)
+            where TView : MenuView
+            where TController : MenuController
+        {
+            GameObject canvas = new GameObject(name);
+            canvas.transform.SetParent(parent.transform, false);
+            Fill<TView, TController>(canvas, "uiRootObject").gameObject.transform.Find("UIRoot").gameObject.SetActive(false);
+        }
+
+        private static TController Fill<TView, TController>(GameObject canvas, string uiRootField)
+            where TView : MenuView
+            where TController : MenuController
+        {
             GameObject uiRoot = new GameObject("UIRoot");
             uiRoot.transform.SetParent(canvas.transform, false);
             uiRoot.AddComponent<TView>();
-            VRMeetingStart.Wire(canvas.AddComponent<TController>(), uiRootField, uiRoot);
-            Resources.Register("UIPrefab/" + name, canvas);
+            TController controller = canvas.AddComponent<TController>();
+            VRMeetingStart.Wire(controller, uiRootField, uiRoot);
+            return controller;
         }
     }
 }

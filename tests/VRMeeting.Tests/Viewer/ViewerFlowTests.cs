@@ -5,6 +5,7 @@ using UnityEngine;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.NoneVR.UICanvas;
+using VRMeeting.Start;
 using VRMeeting.Tests.Start;
 using Xunit;
 
@@ -25,6 +26,32 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectVRNonVRModeState -> SelectAvatarSetupWayState"), 2000));
                 Assert.Contains("[VRMeeting2DMenuManager][LoadCanvasByStatus] nowState: SelectVRNonVRModeState", app.Log);
                 Assert.True(VRSystem.instance.IsNonVRMode);
+            }
+        }
+
+        /// <summary>Job 2: the viewer's update prompt opens when the SSO check finds the client older than the latest.</summary>
+        [Fact]
+        public void OlderClientOpensTheUpdatePromptOfTheViewer()
+        {
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000));
+                VersionCheckCavnasController prompt = Object.FindObjectOfType<VersionCheckCavnasController>();
+                GameObject uiRoot = prompt.transform.Find("UIRoot").gameObject;
+                Assert.False(uiRoot.activeSelf);
+                MeetingServices.Server.LatestClientVersion = "9.0.0";
+                UnityHost.RealTime = true;
+                try
+                {
+                    app.GoTo(VRMeetingStateEnum.CheckSSOState, VRMeetingStateEnum.CheckSSOState);
+                    Assert.True(UnityHost.RunUntil(() => app.Log.Any(l => l.StartsWith("[VersionCheckCavnasController::OnNewLobbyVersionCheckEvent] type:ClientVersion")), 2000));
+                }
+                finally
+                {
+                    UnityHost.RealTime = false;
+                    MeetingServices.Server.LatestClientVersion = "1.0.0";
+                }
+                Assert.True(uiRoot.activeSelf);
             }
         }
 

@@ -9,5 +9,6 @@ namespace VRMeeting
         Landscape,
         Portrait,
         LANDSCAPE = Landscape,
+        Landspace = Landscape,
     }
 }
