@@ -24,6 +24,7 @@ namespace VRMeeting.Start
             RegisterCanvas<SelectVRNonVRModeStateCanvasView, SelectVRNonVRModeStateCanvasController>("SelectVRNonVRModeStateCanvas", "uiRootObject");
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");
             RegisterCanvas<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>("LoadPersonalResourceStateCanvas", "UIRoot");
+            RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
         }
 
         private static void RegisterCanvas<TView, TController>(string name, string uiRootField)

@@ -4,6 +4,7 @@ using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.UI;
+using VRMeeting.Events.ViewerMode;
 using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.Start;
 using VRMeeting.Tests.Start;
@@ -26,6 +27,35 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectVRNonVRModeState -> SelectAvatarSetupWayState"), 2000));
                 Assert.Contains("[VRMeeting2DMenuManager][LoadCanvasByStatus] nowState: SelectVRNonVRModeState", app.Log);
                 Assert.True(VRSystem.instance.IsNonVRMode);
+            }
+        }
+
+        /// <summary>Job 1: in the release-note state the 2D menu shows the release note of the app; displaying the canvas
+        /// opens this version's notes page, and closing the page confirms the release note.</summary>
+        [Fact]
+        public void ReleaseNoteStateShowsTheNoteAndClosingThePageConfirmsIt()
+        {
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting2DMenuManager>() != null, 600));
+                string noteFolder = System.IO.Path.Combine(Application.streamingAssetsPath, "ReleaseNote");
+                System.IO.Directory.CreateDirectory(noteFolder);
+                System.IO.File.WriteAllText(System.IO.Path.Combine(noteFolder, "ReleaseNote_en-US.txt"), "New: viewer mode");
+                EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.ReleaseNoteState));
+                UnityHost.Run(2);
+
+                ReleaseNoteStateCanvasController canvas = Object.FindObjectOfType<ReleaseNoteStateCanvasController>();
+                Assert.Equal("New: viewer mode", canvas.GetComponentInChildren<ReleaseNoteStateCanvasView>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(true)
+                    .Select(t => t.text).First(t => t.StartsWith("New")));
+                ViewerModeCommonWebActiveEvent web = null;
+                bool confirmed = false;
+                EventBus.StartListeningEvent<ViewerModeCommonWebActiveEvent>(e => web = e);
+                EventBus.StartListeningEvent<OnReleaseNoteConfirmedButtonClickedEvent>(e => confirmed = true);
+                EventBus.TriggerEvent(new ViewerModeCanvasDisplayEvent(canvas.uiId));
+                Assert.True(web.isActive);
+                Assert.StartsWith("https://releasenotes.example/release-notes/app-", web.url);
+                web.closeCallback();
+                Assert.True(confirmed);
             }
         }
 
