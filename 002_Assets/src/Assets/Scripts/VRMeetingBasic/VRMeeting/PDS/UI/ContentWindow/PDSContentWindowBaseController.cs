@@ -142,8 +142,10 @@ namespace VRMeeting.PDS.UI.ContentWindow
         public virtual void UnCastToScreen(int inScreenIndex = 0, VrMeetingWebServiceHelper.AccessRoomPrenseterDataRequestCb inCb = null, CallbackDefs.StringDelegate inErrCb = null, bool inImmediately = false, bool inNeedToMoveToHmd = true)
         {
             Debug.Log("[PDSContentWindowBaseController][UnCastToScreen] screen index : " + inScreenIndex);
+            IsUncasting = true;
             ClearPresenterOfScreenIndex(inScreenIndex,
                 (PrenseterAndWebViewOwnerData inData) => {
+                    IsUncasting = false;
                     SetIsCastingToBigScreen(inData.screenIndex, false);
                     if (VRMeetingMultiplayerManager.instance && VRMeetingDataManager.instance)
                     {
@@ -156,6 +158,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
                     }
                 },
                 (string inErr) => {
+                    IsUncasting = false;
                     Debug.LogError("[PDSContentWindowBaseController][UnCastToScreen] Err : " + inErr);
                     if (null != inErrCb)
                     {
@@ -278,6 +281,24 @@ namespace VRMeeting.PDS.UI.ContentWindow
             {
                 statusBar.OnUnPublishBtnClick();
             }
+        }
+
+        /// <summary>
+        /// True while a big screen of this window is being given back (its presenter cleared on the web service)
+        /// </summary>
+        public bool IsUncasting { get; private set; }
+
+        public bool IsCastingToAnyBigScreen()
+        {
+            return GetCastingToBigScreenIndice().Count > 0;
+        }
+
+        /// <summary>
+        /// Now in milliseconds since 1970 (UTC): the time stamp of the window messages sent to the others
+        /// </summary>
+        protected long GetTimeStampInMiliSec()
+        {
+            return (System.DateTime.UtcNow.Ticks - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc).Ticks) / System.TimeSpan.TicksPerMillisecond;
         }
     }
 }
