@@ -35,7 +35,7 @@ namespace VRMeeting.Events.PDS.UI.ContentWindow
 
 	public class PDSClosePptWindowEvent : PDSCloseContentWindowBaseEvent
 	{
-		public PDSClosePptWindowEvent(CommonComponent.Hand inCloseHand, GameObject inTargetGo, object inOtherInfo) : base(inCloseHand, inTargetGo, inOtherInfo)
+		public PDSClosePptWindowEvent(CommonComponent.Hand inCloseHand, GameObject inTargetGo, object inOtherInfo = null) : base(inCloseHand, inTargetGo, inOtherInfo)
 		{
 
 		}
