@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.AppEvents;
+using VRMeeting.Menu;
+using VRMeeting.Tests.Start;
+using Xunit;
+
+namespace VRMeeting.Tests.Avatar
+{
+    public class AvatarSetupTests
+    {
+        private static List<int> EnterSetupWayState(AppRun app)
+        {
+            VRMeetingPrefabManager.instance.LoadCommonPrefab();
+            Assert.True(UnityHost.RunUntil(() => VRMeetingPrefabManager.instance.IsCommonPrefabLoaded, 100));
+            var asked = new List<int>();
+            EventBus.StartListeningEvent<StateToChangeEvent>(e => asked.Add(e.stateToTransit));
+            EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectAvatarSetupWayState));
+            UnityHost.Run(5);
+            return asked;
+        }
+
+        [Fact]
+        public void SetupWay_CustomAvatarInTheHeadsetAsksForTheCode_APcScreenTakesThePresetStraightAway()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                List<int> asked = EnterSetupWayState(app);
+                Assert.Equal(VRMeetingStateEnum.SelectAvatarSetupWayState, app.State);
+                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex = 2;
+                Object.FindObjectOfType<AvatarSetupWayMenuController>().OnCustomAvatarBtnClick();
+                Assert.Equal(-1, VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex);
+                Assert.Contains((int)VRMeetingStateEnum.EnterAvatarCodeState, asked);
+            }
+            using (var app = new AppRun(new string[0]))
+            {
+                List<int> asked = EnterSetupWayState(app);
+                Assert.Null(Object.FindObjectOfType<AvatarSetupWayMenuController>());
+                Assert.Contains((int)VRMeetingStateEnum.CheckCalibrationDataState, asked);
+            }
+        }
+    }
+}
