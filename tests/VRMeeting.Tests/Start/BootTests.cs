@@ -16,6 +16,7 @@ namespace VRMeeting.Tests.Start
         {
             using (var app = new AppRun(new string[0]))
             {
+                UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000);
                 UnityHost.Run(320);
 
                 Assert.Equal(new[] { "(none) -> InitAppState", "InitAppState -> SettingState", "SettingState -> CheckSSOState", "CheckSSOState -> CheckAndWaitViveportState" }, app.StateChanges.ToArray());
@@ -30,7 +31,7 @@ namespace VRMeeting.Tests.Start
         {
             using (var app = new AppRun(new string[0]))
             {
-                UnityHost.Run(320);
+                UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000);
                 var checks = new List<NewLobbyVersionCheckEvent>();
                 Callback<NewLobbyVersionCheckEvent> onCheck = e => checks.Add(e);
                 EventBus.StartListeningEvent(onCheck);

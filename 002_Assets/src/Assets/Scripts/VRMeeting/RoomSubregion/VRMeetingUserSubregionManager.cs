@@ -41,5 +41,14 @@ namespace VRMeeting
 		{
 			return !string.IsNullOrEmpty(regionId) && spatialVoiceRegionIds.Contains(regionId);
 		}
+
+		/// <summary>
+		/// Forgets the subregions of the room that was left.
+		/// </summary>
+		public void Reset()
+		{
+			castScreenRegionIds.Clear();
+			spatialVoiceRegionIds.Clear();
+		}
 	}
 }
