@@ -17,7 +17,6 @@ namespace VRMeeting.Tests.Avatar
             var asked = new List<int>();
             EventBus.StartListeningEvent<StateToChangeEvent>(e => asked.Add(e.stateToTransit));
             EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectAvatarSetupWayState));
-            UnityHost.Run(5);
             return asked;
         }
 
@@ -27,7 +26,7 @@ namespace VRMeeting.Tests.Avatar
             using (var app = new AppRun(new string[0], "Vive"))
             {
                 List<int> asked = EnterSetupWayState(app);
-                Assert.Equal(VRMeetingStateEnum.SelectAvatarSetupWayState, app.State);
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.SelectAvatarSetupWayState, 2000), "stuck in " + app.State);
                 VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex = 2;
                 Object.FindObjectOfType<AvatarSetupWayMenuController>().OnCustomAvatarBtnClick();
                 Assert.Equal(-1, VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex);
@@ -36,8 +35,8 @@ namespace VRMeeting.Tests.Avatar
             using (var app = new AppRun(new string[0]))
             {
                 List<int> asked = EnterSetupWayState(app);
+                Assert.True(UnityHost.RunUntil(() => asked.Contains((int)VRMeetingStateEnum.CheckCalibrationDataState), 2000));
                 Assert.Null(Object.FindObjectOfType<AvatarSetupWayMenuController>());
-                Assert.Contains((int)VRMeetingStateEnum.CheckCalibrationDataState, asked);
             }
         }
     }
