@@ -14,7 +14,8 @@ namespace VRMeeting.Tests.Start
         {
             using (var app = new AppRun(new string[0]))
             {
-                app.GoTo(VRMeetingStateEnum.SelectVRNonVRModeState, VRMeetingStateEnum.SelectAvatarSetupWayState);
+                // In viewer mode the avatar setup way state takes the preset avatar and goes on to the calibration check.
+                app.GoTo(VRMeetingStateEnum.SelectVRNonVRModeState, VRMeetingStateEnum.CheckCalibrationDataState);
                 Assert.True(VRSystem.instance.IsNonVRMode);
                 Assert.True(VRMeetingControllerLaserPointerManager.instance.IsViewerMode);
                 Assert.Equal(0f, VRMeetingAudioMixerManager.instance.GetVolume("Sound2D-2"));
