@@ -7,7 +7,7 @@ using VRMeeting.Menu;
 namespace VRMeeting.Start
 {
     /// <summary>
-    /// What the sign-in, account and legal prefabs hold in the project's prefab sets: the menu scripts (view and
+    /// What the sign-in, account, legal and personal office prefabs hold in the project's prefab sets: the menu scripts (view and
     /// controller) on the blank prefabs VRMeetingStart makes, and the legal web view (a web view holder over a SelteRen
     /// web view with its actions controller).
     /// </summary>
@@ -31,6 +31,10 @@ namespace VRMeeting.Start
             lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuController>();
             lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
             lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
+
+            LobbyPrefabSettings.OfficePrefabs office = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").OfficePrefabsCategory;
+            office.officePreparePrefab.AddComponent<NewLobby.OfficePrepareMenuController>();
+            office.officeRtmGhostHandlerPrefab.AddComponent<UserRole.UserRoleRtmGhostHandler>();
         }
 
         private static void FillConfirmMenu(GameObject prefab)

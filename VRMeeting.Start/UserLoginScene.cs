@@ -8,7 +8,7 @@ namespace VRMeeting.Start
     /// The user login scene: in Unity the app loads it after the common resources (VRMeetingLoadCommonResourceState
     /// loads the lobby and common prefab sets and makes the self user the sign-in fills in), and it holds the legal info
     /// manager and the user login manager. The boot states here go from SettingState straight to CheckSSOState, so this
-    /// script on the app root does the same: it asks for the lobby and common sets, makes the self user if there is none,
+    /// script on the app root does the same: it asks for the lobby set (the common set loads at start), makes the self user if there is none,
     /// and once the init, common and lobby sets are loaded it makes the object with the two managers (kept with the app
     /// root: the lobby signs out through the login manager).
     /// </summary>
@@ -19,7 +19,6 @@ namespace VRMeeting.Start
         private void Start()
         {
             VRMeetingPrefabManager.instance.LoadLobbyPrefab();
-            VRMeetingPrefabManager.instance.LoadCommonPrefab();
         }
 
         private void Update()
