@@ -84,6 +84,12 @@ namespace CommonComponent
             UpdateControllerIndex();
         }
 
+        /// <summary>The laser pointer of this hand's controller (null while the controller has none).</summary>
+        public ILaserPointer Pointer
+        {
+            get { return laserPointer; }
+        }
+
         private ILaserPointer laserPointer;
 
         /// <summary>Shows this hand's laser pointer, starting at offset from the controller, drawn in the given style.</summary>
@@ -110,6 +116,30 @@ namespace CommonComponent
             if (laserPointer != null)
             {
                 laserPointer.gameObject.SetActive(false);
+            }
+        }
+
+        private IControllerCalloutHint calloutHint;
+
+        /// <summary>The call-out hints on this controller (set up by InitControllerCalloutHint).</summary>
+        public IControllerCalloutHint CalloutHint
+        {
+            get { return calloutHint; }
+        }
+
+        /// <summary>Puts call-out hints of the given kind on the controller; with clearShownHints the hints shown so far go.</summary>
+        public void InitControllerCalloutHint<T>(bool clearShownHints) where T : IControllerCalloutHint
+        {
+            if (calloutHint != null && (clearShownHints || !(calloutHint is T)))
+            {
+                Destroy(calloutHint.gameObject);
+                calloutHint = null;
+            }
+            if (calloutHint == null)
+            {
+                GameObject hintObj = new GameObject("ControllerCalloutHint");
+                hintObj.transform.SetParent(controllerObj != null ? controllerObj.transform : transform, false);
+                calloutHint = hintObj.AddComponent<T>();
             }
         }
     }
