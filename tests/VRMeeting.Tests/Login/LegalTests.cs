@@ -24,14 +24,14 @@ namespace VRMeeting.Tests.Login
             LanguageManager.Instance.ChangeLanguage("zh-TW");
 
             login.OnPrivacyBtnClicked();
-            // The legal web view is asked for the Chinese page (the web view stand-in fetches it; there is no network here).
-            Assert.True(UnityHost.RunUntil(() => world.App.Log.Contains("[WebView::SetUrl] url:" + UrlUtils.PrivacyCHT), 100));
+            SelteRen.WebView page = UnityEngine.Object.FindObjectOfType<SelteRen.WebView>();
+            Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl == UrlUtils.PrivacyCHT, 100));
             WebpageLegalInfoMenuController legal = UnityEngine.Object.FindObjectOfType<WebpageLegalInfoMenuController>();
             Assert.Equal("<u>隱私權政策</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
 
             legal.OnCloseButtonClicked();
             Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
-            Assert.False(UnityEngine.Object.FindObjectOfType<SelteRen.WebView>().IsShow());
+            Assert.False(page.IsShow());
             Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
         }
 
