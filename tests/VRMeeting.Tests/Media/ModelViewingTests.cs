@@ -27,7 +27,7 @@ namespace VRMeeting.Tests.Media
 
         public ModelViewingTests()
         {
-            int port = 20000 + Environment.ProcessId % 20000;
+            int port = MeetingWebService.MeetingWebServer.FreePort();
             url = "http://127.0.0.1:" + port + "/models/";
             server.Prefixes.Add(url);
             server.Start();

@@ -21,7 +21,7 @@ namespace VRMeeting.Tests.Media
 
         public WebDialogTests()
         {
-            url = "http://127.0.0.1:" + (21000 + Environment.ProcessId % 20000) + "/";
+            url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
             server.Prefixes.Add(url);
             server.Start();
             new Thread(() =>
