@@ -1,5 +1,6 @@
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Menu;
@@ -11,7 +12,7 @@ namespace VRMeeting.Tests.Media
 {
     public class ScreenCaptureTests
     {
-        // On the PC the trigger is the left mouse button, the app menu button the right one.
+        // On the PC the trigger is the left mouse button.
         private static void Click(int button)
         {
             Input.SetMouseButton(button, true);
@@ -21,10 +22,12 @@ namespace VRMeeting.Tests.Media
         }
 
         [Fact]
-        public void TheCameraToolShootsAtItsSnapshotSettingsAndCloses()
+        public void TheCameraToolShootsAtItsSnapshotSettingsAndClosesWhenTheHostLocksSnapshots()
         {
             using (new AppRun(new string[0]))
             {
+                // No desktop 2D menu holds the controller input (a test before may have left it switched off).
+                IInputManager.DisableInput(false);
                 ScreenCaptureEvent shot = null;
                 EventBus.StartListeningEvent<ScreenCaptureEvent>(e => shot = e);
                 var tool = new GameObject("ScreenCaptureTool");
@@ -42,7 +45,9 @@ namespace VRMeeting.Tests.Media
                 UnityHost.Run(1);
                 Assert.True(controller.IsEnable);
 
-                Click(1);
+                // The host locks snapshots: the tool closes.
+                EventBus.TriggerEvent(new HostControlBeRequestedToLockSnapshotEvent(true));
+                UnityHost.Run(1);
                 Assert.Null(Object.FindObjectOfType<ScreenCaptureController>());
             }
         }
