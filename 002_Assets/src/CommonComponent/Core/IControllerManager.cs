@@ -118,5 +118,28 @@ namespace CommonComponent
                 laserPointer.gameObject.SetActive(false);
             }
         }
+
+        /// <summary>The controller's colliders touch the room's buttons and objects only while enabled (in the meeting room).</summary>
+        public void EnableTouchCollider()
+        {
+            SetTouchColliders(true);
+        }
+
+        public void DisableTouchCollider()
+        {
+            SetTouchColliders(false);
+        }
+
+        private void SetTouchColliders(bool enabled)
+        {
+            if (controllerObj == null)
+            {
+                return;
+            }
+            foreach (Collider collider in controllerObj.GetComponentsInChildren<Collider>(true))
+            {
+                collider.enabled = enabled;
+            }
+        }
     }
 }
