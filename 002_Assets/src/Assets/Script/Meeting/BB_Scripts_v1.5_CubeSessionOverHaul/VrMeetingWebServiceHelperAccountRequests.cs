@@ -106,5 +106,20 @@ namespace VRMeeting
             data.m_ErrorCb = p_errorCb;
             WebRequestManager.Instance.ExecuteImmediately(data);
         }
+
+        /// <summary>Asks whether the user's cloud storage can be reached; the answer's data is true or false.</summary>
+        public void CheckCloudStorageAccessRequest(RetrievePersonalInfoInputData p_data, CheckCloudStorageAccessDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
+        {
+            checkCloudStorageAccessDelegate = p_cb;
+            PostJson(WebRequestManager.Instance.LoginServerUrl, CHECK_CLOUD_STORAGE_ACCESS_WEB_API, p_data, delegate (string inData)
+            {
+                bool canAccess;
+                bool.TryParse(inData, out canAccess);
+                if (checkCloudStorageAccessDelegate != null)
+                {
+                    checkCloudStorageAccessDelegate(canAccess);
+                }
+            }, p_errorCb);
+        }
     }
 }

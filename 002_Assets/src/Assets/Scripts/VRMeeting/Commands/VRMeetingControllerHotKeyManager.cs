@@ -97,5 +97,12 @@ namespace VRMeeting
                     return hand == Hand.RIGHT;
             }
         }
+
+        /// <summary>Forgets every registered button and gesture command (leaving the room).</summary>
+        public void CleanAllButtonsCommand()
+        {
+            appMenuButtonCommands.Clear();
+            handGestureCommands.Clear();
+        }
     }
 }

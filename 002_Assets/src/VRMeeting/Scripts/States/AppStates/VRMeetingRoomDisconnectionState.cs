@@ -4,6 +4,7 @@ using CommonComponent;
 using VRMeeting.Events;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Session;
+using VRMeeting.Multiplayer;
 using System.Collections;
 //using CommonComponent.Accounts;
 using VRMeeting.Events.CloudStorage;
