@@ -14,6 +14,9 @@ namespace LanneVo
         TPose = 8,
         Walk = 9,
         Seated = 10,
-        FootCrossed = 11
+        FootCrossed = 11,
+        // Names the VR meeting app uses.
+        SittingWithHands = SitState,
+        SittingWithoutHands = SitIdleState,
     }
 }

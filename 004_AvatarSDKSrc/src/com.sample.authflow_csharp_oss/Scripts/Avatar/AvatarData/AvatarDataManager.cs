@@ -97,6 +97,7 @@ namespace LanneVo.AvatarData
                     }
                 case AvatarType.HandMadeAvatarHead:
                 case AvatarType.HandMadeAvatarFullBody:
+                case AvatarType.Preset:
                     {
                         return new HandMadeAvatarBinaryDataHelper(avatarData);
                     }
@@ -787,7 +788,7 @@ namespace LanneVo.AvatarData
             }
         }
 
-        public void DeleteAvatar(string accessToken, LanneVoData avatarData, Action<string> onSucceededCallback, Action<string> onFailedCallback)
+        public void DeleteAvatar(string accessToken, LanneVoData avatarData, Action<string> onSucceededCallback = null, Action<string> onFailedCallback = null)
         {
             if (avatarData == null || !avatarData.Id.HasValue)
             {

@@ -1,0 +1,62 @@
+using System;
+using LanneVo.AvatarCreator.Decorator;
+using LanneVo.AvatarData;
+using UnityEngine;
+
+namespace LanneVo.AvatarCreator
+{
+    /// <summary>
+    /// Makes an avatar in the scene from its data: a copy of the avatar body prefab (skeleton, animator, controller),
+    /// dressed by the decorator with the data's skin, hair, upper body, lower body and feet.
+    /// </summary>
+    public class AvatarGenerator : MonoBehaviour
+    {
+        [SerializeField] private AvatarBase avatarBodyPrefab;
+        [SerializeField] private AvatarDecorator decorator;
+
+        public void GenerateAvatar(LanneVoData avatarData, AvatarGenerateLod generateLod, Action<AvatarBase> onSucceeded, Action<string> onFailed)
+        {
+            if (avatarData == null || avatarData.ModelData == null)
+            {
+                onFailed?.Invoke("No avatar data to generate.");
+                return;
+            }
+            if (avatarBodyPrefab == null || avatarBodyPrefab.GetComponent<LanneVoController>() == null)
+            {
+                onFailed?.Invoke("No avatar body prefab.");
+                return;
+            }
+            AvatarBase avatarBase = Instantiate(avatarBodyPrefab);
+            avatarBase.GeneratedLod = generateLod;
+            avatarBase.gameObject.SetActive(true);
+            // The controller finds the head bone of the copy (the prefab's references point into the prefab).
+            avatarBase.GetComponent<LanneVoController>().AvatarData.DetectHead(avatarBase.transform);
+            // The parts the data names are put on the body (a preset body wears what its prefab has).
+            LanneVoModelData modelData = avatarData.ModelData.CustomizationData;
+            if (decorator != null)
+            {
+                if (!string.IsNullOrEmpty(modelData.skinColor))
+                {
+                    decorator.SetSkinColor(avatarBase, modelData);
+                }
+                if (!string.IsNullOrEmpty(modelData.hairStyle))
+                {
+                    decorator.SetHair(avatarBase, modelData);
+                }
+                if (!string.IsNullOrEmpty(modelData.upperBodyStyle))
+                {
+                    decorator.SetUpperbody(avatarBase, modelData);
+                }
+                if (!string.IsNullOrEmpty(modelData.lowerBodyStyle))
+                {
+                    decorator.SetLowerbody(avatarBase, modelData);
+                }
+                if (!string.IsNullOrEmpty(modelData.feetStyle))
+                {
+                    decorator.SetFeet(avatarBase, modelData);
+                }
+            }
+            onSucceeded?.Invoke(avatarBase);
+        }
+    }
+}

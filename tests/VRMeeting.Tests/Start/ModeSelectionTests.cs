@@ -1,0 +1,49 @@
+using CommonComponent;
+using SmartLocalization;
+using UnityEngine;
+using VRMeeting.NewLobby;
+using VRMeeting;
+using Xunit;
+
+namespace VRMeeting.Tests.Start
+{
+    public class ModeSelectionTests
+    {
+        [Fact]
+        public void WithoutAHeadsetTheViewerModeIsTaken_WithTheHeadsetOnTheVRMode()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                app.GoTo(VRMeetingStateEnum.SelectVRNonVRModeState, VRMeetingStateEnum.SelectAvatarSetupWayState);
+                Assert.True(VRSystem.instance.IsNonVRMode);
+                Assert.True(VRMeetingControllerLaserPointerManager.instance.IsViewerMode);
+                Assert.Equal(0f, VRMeetingAudioMixerManager.instance.GetVolume("Sound2D-2"));
+            }
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                app.GoTo(VRMeetingStateEnum.SelectVRNonVRModeState, VRMeetingStateEnum.SelectAvatarSetupWayState);
+                Assert.False(VRSystem.instance.IsNonVRMode);
+                Assert.False(VRMeetingControllerLaserPointerManager.instance.IsViewerMode);
+                Assert.Equal(VRHeadSetDevice.Vive, VRMeetingDataManager.instance.UsersData.Me.HeadSetDevice);
+            }
+        }
+
+        [Fact]
+        public void FirstTimeUserPicksTheLanguageFromTheMenu_ThenTheNewLobbyGoesOn()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000));
+                app.GoTo(VRMeetingStateEnum.LanguageSelectionState, VRMeetingStateEnum.LanguageSelectionState);
+                NewLobbyLanguageSelectionMenuController menu = null;
+                Assert.True(UnityHost.RunUntil(() => (menu = Object.FindObjectOfType<NewLobbyLanguageSelectionMenuController>()) != null, 10));
+
+                menu.OnLanguageButtonClicked("zh-TW");
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyCheckCalibrationDataState, 2000));
+                Assert.Equal("zh-TW", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+                Assert.Equal((int)LanneVo.KeyboardLanguage.TW, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.preferedKeyboardLanguage & (int)LanneVo.KeyboardLanguage.TW);
+                Assert.Null(Object.FindObjectOfType<NewLobbyLanguageSelectionMenuController>());
+            }
+        }
+    }
+}
