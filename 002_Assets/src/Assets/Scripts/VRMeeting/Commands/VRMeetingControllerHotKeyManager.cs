@@ -113,5 +113,12 @@ namespace VRMeeting
                     return hand == Hand.RIGHT;
             }
         }
+
+        /// <summary>Forgets every registered button and gesture command (leaving the room).</summary>
+        public void CleanAllButtonsCommand()
+        {
+            appMenuButtonCommands.Clear();
+            handGestureCommands.Clear();
+        }
     }
 }
