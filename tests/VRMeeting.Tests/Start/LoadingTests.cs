@@ -1,4 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
+using CommonComponent;
+using VRMeeting.Events;
+using VRMeeting.Events.UI;
+using VRMeeting.NoneVR;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using VRMeeting;
@@ -31,6 +36,30 @@ namespace VRMeeting.Tests.Start
                 Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
                 Assert.Equal(new[] { "LoadRoomResourceState -> LoadRoomSceneState", "UnloadRoomResourceState -> LoadLobbySceneState" },
                     app.StateChanges.Where(c => c.EndsWith("-> LoadRoomSceneState") || c.StartsWith("UnloadRoomResourceState")).ToArray());
+            }
+        }
+
+        [Fact]
+        public void RoomSceneDownloads_WithoutBundleInfoFromTheWebService_ShowTheDownloadError()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                AssetBundleShowDownloadErrorEvent shown = null;
+                Callback<AssetBundleShowDownloadErrorEvent> onError = e => shown = e;
+                EventBus.StartListeningEvent(onError);
+                UnityHost.RealTime = true;
+                try
+                {
+                    EventBus.TriggerEvent(new SceneAssetBundleDownloadEvent(new List<AgendaRoomInfo>()));
+                    Assert.True(UnityHost.RunUntil(() => shown != null, 600));
+                }
+                finally
+                {
+                    UnityHost.RealTime = false;
+                    EventBus.StopListeningEvent(onError);
+                }
+                Assert.True(shown.enablePanel);
+                Assert.Equal("STRING_DownloadAssets_Failed", shown.contentKey);
             }
         }
     }
