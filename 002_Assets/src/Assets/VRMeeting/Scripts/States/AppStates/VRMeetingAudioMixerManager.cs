@@ -9,6 +9,7 @@ namespace VRMeeting
     public class VRMeetingAudioMixerManager : MonoBehaviour
     {
         private const string EnvironmentSoundMuteKey = "EnvironmentSoundMute";
+        private const string EnvironmentSoundVolumeKey = "EnvironmentSoundVolume";
 
         #region Singleton
         private static VRMeetingAudioMixerManager audioMixerManager;
@@ -72,6 +73,21 @@ namespace VRMeeting
         {
             float volume;
             return volumes.TryGetValue(parameterName, out volume) ? volume : 1f;
+        }
+
+        /// <summary>Mutes or unmutes the environment sound and keeps it as the user's setting.</summary>
+        public void SetEnvironmentSoundMuteAndSavePlayerPrefs(bool mute)
+        {
+            environmentSoundMute = mute;
+            PlayerPrefs.SetInt(EnvironmentSoundMuteKey, mute ? 1 : 0);
+            PlayerPrefs.Save();
+        }
+
+        /// <summary>Sets the environment sound volume (0-100) and keeps it as the user's setting.</summary>
+        public void SetEnvironmentSoundVolumeAndSavePlayerPrefs(float volume)
+        {
+            PlayerPrefs.SetFloat(EnvironmentSoundVolumeKey, volume);
+            PlayerPrefs.Save();
         }
     }
 }

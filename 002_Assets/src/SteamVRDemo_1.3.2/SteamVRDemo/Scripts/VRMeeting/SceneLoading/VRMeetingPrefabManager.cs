@@ -101,6 +101,7 @@ namespace VRMeeting
         {
             public GameObject chairPrefab;
             public GameObject chairAppearVFXPrefab;
+            public GameObject chairDisappearVFXPrefab;
         }
 
         [Serializable]
