@@ -23,7 +23,7 @@ namespace VRMeeting.Tests.Media
         [Fact]
         public void TheCameraToolShootsAtItsSnapshotSettingsAndCloses()
         {
-            using (new AppRun(new string[0]))
+            using (new AppRun(new string[0], "Vive"))
             {
                 ScreenCaptureEvent shot = null;
                 EventBus.StartListeningEvent<ScreenCaptureEvent>(e => shot = e);

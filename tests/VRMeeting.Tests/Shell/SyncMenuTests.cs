@@ -19,7 +19,7 @@ namespace VRMeeting.Tests.Shell
         [Fact]
         public void TheAppMenuButtonOpensTheSyncMenuBeforeTheUserAndClosesIt()
         {
-            using (new AppRun(new string[0]))
+            using (new AppRun(new string[0], "Vive"))
             {
                 // Created as VRMeetingOnlineRoomState creates it when the room is entered.
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);

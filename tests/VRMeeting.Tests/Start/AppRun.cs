@@ -27,6 +27,8 @@ namespace VRMeeting.Tests.Start
         {
             UnityHost.Reset();
             ExtendArgumentUtils.ClearRoomInfoCache();
+            // The input switch is process-wide: an earlier run's open desktop 2D menu must not keep this run's input off.
+            IInputManager.DisableInput(false);
             Application.logMessageReceived += OnLog;
             VRMeetingStart.Boot(runDir, launchArgs, headset);
             // The meeting web service IpConfig.txt names, not the built-in http://localhost:21283/ (another test run may hold that port).
