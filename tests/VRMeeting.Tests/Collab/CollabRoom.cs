@@ -26,7 +26,8 @@ namespace VRMeeting.Tests.Collab
         public CollabRoom()
         {
             PhotonServerStandIn.Reset();
-            World = new LoginWorld();
+            // The controllers (the mouse stands in for the trigger) work in VR mode: with a headset.
+            World = new LoginWorld("Vive");
             World.Server.AddRoom("510001", "host-7", "guest-7", "ann");
             FileRoomData room = null;
             new VrMeetingWebServiceHelper().JoinFileRoomRequest(new EnterContentRoomData { roomId = "510001", password = "guest-7" }, d => room = d, e => { });

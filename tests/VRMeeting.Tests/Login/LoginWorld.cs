@@ -10,10 +10,11 @@ namespace VRMeeting.Tests.Login
     /// <summary>The program started as VRMeeting.Start starts it, with the meeting web service it names, frames in real time.</summary>
     internal sealed class LoginWorld : IDisposable
     {
-        public readonly AppRun App = new AppRun(new string[0]);
+        public readonly AppRun App;
 
-        public LoginWorld()
+        public LoginWorld(string headset = null)
         {
+            App = new AppRun(new string[0], headset);
             UnityHost.RealTime = true;
             // As VRMeetingLoadCommonResourceState does: the production location, which IpConfig.txt points at this machine.
             Web.SelectLoginServerUrl(WebRequestManager.LoginServerLocation.AwsPrdServer);
