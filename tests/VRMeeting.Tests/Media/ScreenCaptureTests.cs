@@ -24,7 +24,7 @@ namespace VRMeeting.Tests.Media
         [Fact]
         public void TheCameraToolShootsAtItsSnapshotSettingsAndClosesWhenTheHostLocksSnapshots()
         {
-            using (new AppRun(new string[0]))
+            using (new AppRun(new string[0], "Vive"))
             {
                 // No desktop 2D menu holds the controller input (a test before may have left it switched off).
                 IInputManager.DisableInput(false);
