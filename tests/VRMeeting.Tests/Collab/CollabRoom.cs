@@ -6,19 +6,21 @@ using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Multiplayer;
 using VRMeeting.Session;
-using VRMeeting.Tests.Login;
+using VRMeeting.Start;
+using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Collab
 {
     /// <summary>
-    /// The started program in room 510001 of the meeting web service (host code host-7, guest code guest-7), joined with
-    /// the guest code: Ann's client is the program's multiplayer manager, Bob's a second one in the same Photon room.
+    /// The started program (with a Vive headset: the hands' controllers drive the tools) in room 510001 of the meeting web
+    /// service (host code host-7, guest code guest-7), joined with the guest code: Ann's client is the program's
+    /// multiplayer manager, Bob's a second one in the same Photon room.
     /// </summary>
     internal sealed class CollabRoom : IDisposable
     {
-        public readonly LoginWorld World;
+        public readonly AppRun App;
         public readonly VRMeetingMultiplayerManager Ann;
         public readonly VRMeetingMultiplayerManager Bob;
         public readonly List<object> Events = new List<object>();
@@ -26,8 +28,11 @@ namespace VRMeeting.Tests.Collab
         public CollabRoom()
         {
             PhotonServerStandIn.Reset();
-            World = new LoginWorld();
-            World.Server.AddRoom("510001", "host-7", "guest-7", "ann");
+            App = new AppRun(new string[0], "Vive");
+            UnityHost.RealTime = true;
+            // As VRMeetingLoadCommonResourceState does: the production location, which IpConfig.txt points at this machine.
+            ManagerComponent<WebRequestManager>.Instance.SelectLoginServerUrl(WebRequestManager.LoginServerLocation.AwsPrdServer);
+            MeetingServices.Server.AddRoom("510001", "host-7", "guest-7", "ann");
             FileRoomData room = null;
             new VrMeetingWebServiceHelper().JoinFileRoomRequest(new EnterContentRoomData { roomId = "510001", password = "guest-7" }, d => room = d, e => { });
             Assert.True(UnityHost.RunUntil(() => room != null, 600));
@@ -70,7 +75,8 @@ namespace VRMeeting.Tests.Collab
 
         public void Dispose()
         {
-            World.Dispose();
+            UnityHost.RealTime = false;
+            App.Dispose();
             PhotonServerStandIn.Reset();
         }
     }

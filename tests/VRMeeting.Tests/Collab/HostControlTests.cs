@@ -57,7 +57,7 @@ namespace VRMeeting.Tests.Collab
             CollabRoom.SignIn("ann");
             EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeAssignedCoHostEvent("ann", "host-7"));
             EventBus.TriggerEvent(new HostControlUiTriggerMuteAllUsersEvent(true));
-            Assert.True(UnityHost.RunUntil(() => room.World.App.Log.Exists(l => l.Contains("OnSetHostControlStatusDataRoomMuteComplete")), 600));
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("OnSetHostControlStatusDataRoomMuteComplete")), 600));
 
             // Bob's program enters the room with the guest code and makes its host control device.
             CollabRoom.SignIn("bob");

@@ -5,7 +5,7 @@ using VRMeeting;
 namespace Draw3D
 {
     /// <summary>
-    /// A drawing tool in the hand: while draw mode is on, the trigger (pressed down and up on the drawing hand) draws
+    /// A drawing tool in the hand: while draw mode is on, the trigger (from pressed down until let go, on the drawing hand) draws
     /// with the pen nib (a little in front of the controller), or erases the line the nib touches while the eraser is
     /// on. What a stroke becomes (a 3D line, a whiteboard line) is the subclass's; pen state changes go to the others.
     /// </summary>
@@ -205,8 +205,9 @@ namespace Draw3D
             {
                 isTriggerOn = true;
             }
-            else if (VRSystem.instance.Input.GetPressUp(ButtonId.TRIGGER, currentActivedHand))
+            else if (isTriggerOn && !VRSystem.instance.Input.GetPress(ButtonId.TRIGGER, currentActivedHand))
             {
+                // Let go (or the input was taken away)
                 isTriggerOn = false;
             }
         }
