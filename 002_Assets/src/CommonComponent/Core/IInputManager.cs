@@ -50,6 +50,8 @@ namespace CommonComponent
 
         internal void Init(IControllerManager leftControllerManager, IControllerManager rightControllerManager)
         {
+            // A new VR system starts with the input on (a menu switched it off for the one before)
+            isDisableInput = false;
             SetPlatformControllerManagers(leftControllerManager, rightControllerManager);
         }
 
