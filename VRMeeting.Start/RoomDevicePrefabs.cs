@@ -7,7 +7,7 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// What the room's device prefabs hold (the prefabs VRMeetingOnlineRoomState instantiates for a room): the sync menu
-    /// device with its sync menu prefab (controller, view, close animation, mute button) and floating option button
+    /// device with its sync menu prefab (controller, view, close animation, mute and settings buttons) and floating option button
     /// prefab, and the local mic device.
     /// </summary>
     internal static class RoomDevicePrefabs
@@ -31,6 +31,9 @@ namespace VRMeeting.Start
             GameObject muteMic = new GameObject("MuteMicFunction");
             muteMic.transform.SetParent(view.transform, false);
             muteMic.AddComponent<PDSMuteMicFunction>();
+            GameObject settings = new GameObject("SettingsFunction");
+            settings.transform.SetParent(view.transform, false);
+            settings.AddComponent<PDSSettingsFunction>();
 
             GameObject optionButton = UnityHost.NewPrefab("PDSFloatingOptionButton");
             optionButton.AddComponent<PDSFloatingOptionButtonController>();

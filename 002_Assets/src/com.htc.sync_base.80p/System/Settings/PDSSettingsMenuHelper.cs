@@ -1,0 +1,60 @@
+using UnityEngine;
+
+namespace VRMeeting.Menu
+{
+    /// <summary>
+    /// Opens the settings menu (the app's one PDSGlobalSettingsMenuController, made from the Resources prefab
+    /// "PDSGlobalSettingsMenu" the first time) on a page; PreviousOpened keeps the page it showed last.
+    /// </summary>
+    public static class PDSSettingsMenuHelper
+    {
+        public enum SettingsPage
+        {
+            PreviousOpened,
+            Privacy,
+            General,
+            Language,
+            Audio,
+            Help,
+        }
+
+        private const string settingsMenuPrefabPath = "PDSGlobalSettingsMenu";
+
+        private static PDSGlobalSettingsMenuController settingsMenu;
+
+        public static void OpenSettingsMenu(SettingsPage page, LaunchSettingsMenuMethod method)
+        {
+            if (settingsMenu == null)
+            {
+                GameObject prefab = Resources.Load<GameObject>(settingsMenuPrefabPath);
+                if (prefab == null)
+                {
+                    Debug.LogError("[PDSSettingsMenuHelper][OpenSettingsMenu] Settings menu prefab not found: " + settingsMenuPrefabPath);
+                    return;
+                }
+                settingsMenu = Object.Instantiate(prefab).GetComponent<PDSGlobalSettingsMenuController>();
+            }
+
+            settingsMenu.SetLaunchSettingsMenuMethod(method);
+            settingsMenu.Open();
+            switch (page)
+            {
+                case SettingsPage.Privacy:
+                    settingsMenu.OnPrivacySettingPressed();
+                    break;
+                case SettingsPage.General:
+                    settingsMenu.OnGeneralSettingPressed();
+                    break;
+                case SettingsPage.Language:
+                    settingsMenu.OnLanguageSettingPressed();
+                    break;
+                case SettingsPage.Audio:
+                    settingsMenu.OnAudioSettingPressed();
+                    break;
+                case SettingsPage.Help:
+                    settingsMenu.OnHelpSettingPressed();
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+using VRMeeting.Menu;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The settings menu prefab PDSSettingsMenuHelper opens (Resources "PDSGlobalSettingsMenu"): the global settings
+    /// menu following the user, with its privacy (shown first), general, language, audio and help pages.
+    /// </summary>
+    internal static class SettingsMenuPrefab
+    {
+        public static void Register()
+        {
+            GameObject menu = UnityHost.NewPrefab("PDSGlobalSettingsMenu");
+            menu.AddComponent<PDSGlobalSettingsMenuView>();
+            menu.AddComponent<CameraRigTracker>();
+            PDSGlobalSettingsMenuController controller = menu.AddComponent<PDSGlobalSettingsMenuController>();
+
+            VRMeetingStart.Wire(controller, "privacySettingsMenuController", Page<PDSPrivacySettingsMenuController>(menu, "PrivacySettings", null, true));
+            VRMeetingStart.Wire(controller, "generalSettingsMenuController", Page<PDSGeneralSettingsMenuController>(menu, "GeneralSettings", typeof(PDSGeneralSettingsMenuView)));
+            VRMeetingStart.Wire(controller, "languageSettingsMenuController", Page<PDSLanguageSettingsMenuController>(menu, "LanguageSettings", typeof(PDSLanguageSettingsMenuView)));
+            PDSAudioSettingsMenuController audio = Page<PDSAudioSettingsMenuController>(menu, "AudioSettings", typeof(PDSAudioSettingsMenuView));
+            GameObject recordingAnimation = new GameObject("animationStartObj");
+            recordingAnimation.transform.SetParent(audio.transform, false);
+            recordingAnimation.AddComponent<Animator>();
+            VRMeetingStart.Wire(audio.GetComponent<PDSAudioSettingsMenuView>(), "animationStartObj", recordingAnimation);
+            VRMeetingStart.Wire(controller, "audioSettingsMenuController", audio);
+            VRMeetingStart.Wire(controller, "helpSettingsMenuController", Page<PDSHelpSettingsMenuController>(menu, "HelpSettings", typeof(PDSHelpSettingsMenuView)));
+
+            Resources.Register("PDSGlobalSettingsMenu", menu);
+        }
+
+        private static T Page<T>(GameObject menu, string name, System.Type viewType, bool shown = false) where T : MenuController
+        {
+            GameObject page = new GameObject(name);
+            page.transform.SetParent(menu.transform, false);
+            page.SetActive(shown);
+            if (viewType != null)
+            {
+                page.AddComponent(viewType);
+            }
+            return page.AddComponent<T>();
+        }
+    }
+}
