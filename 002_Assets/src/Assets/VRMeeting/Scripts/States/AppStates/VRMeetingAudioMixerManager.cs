@@ -58,6 +58,23 @@ namespace VRMeeting
             environmentSoundMute = mute;
         }
 
+        // Volumes of the mixer's exposed parameters (the mixer groups), as last set.
+        private readonly System.Collections.Generic.Dictionary<string, float> volumes = new System.Collections.Generic.Dictionary<string, float>();
+
+        /// <summary>Sets the volume of the mixer parameter (a mixer group such as "Sound2D-2"); 0 silences it.</summary>
+        public void SetVolume(string parameterName, float volume)
+        {
+            volumes[parameterName] = volume;
+            Debug.Log("[VRMeetingAudioMixerManager] " + parameterName + " volume: " + volume);
+        }
+
+        /// <summary>The volume of the mixer parameter (full volume, 1, until set).</summary>
+        public float GetVolume(string parameterName)
+        {
+            float volume;
+            return volumes.TryGetValue(parameterName, out volume) ? volume : 1f;
+        }
+
         /// <summary>Mutes or unmutes the environment sound and keeps it as the user's setting.</summary>
         public void SetEnvironmentSoundMuteAndSavePlayerPrefs(bool mute)
         {
