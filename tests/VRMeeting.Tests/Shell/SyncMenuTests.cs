@@ -19,9 +19,11 @@ namespace VRMeeting.Tests.Shell
         [Fact]
         public void TheAppMenuButtonOpensTheSyncMenuBeforeTheUserAndClosesIt()
         {
-            using (new AppRun(new string[0]))
+            // With a headset: the controllers' app menu button (on a plain PC screen the 2D sign-in menu takes the input).
+            using (new AppRun(new string[0], "Vive"))
             {
-                // Created as VRMeetingOnlineRoomState creates it when the room is entered.
+                // In a meeting room; the device is created as VRMeetingOnlineRoomState creates it when the room is entered.
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
                 UnityHost.Run(1);
                 PDSSyncMenuController menu = Object.FindObjectOfType<PDSSyncMenuController>(true);
