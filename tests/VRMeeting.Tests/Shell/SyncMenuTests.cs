@@ -23,6 +23,8 @@ namespace VRMeeting.Tests.Shell
             using (new AppRun(new string[0], "Vive"))
             {
                 // In a meeting room; the device is created as VRMeetingOnlineRoomState creates it when the room is entered.
+                // The input switch is process-wide: an earlier run's 2D menu may have left it off.
+                CommonComponent.IInputManager.DisableInput(false);
                 VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
                 UnityHost.Run(1);
