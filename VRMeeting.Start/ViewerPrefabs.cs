@@ -20,6 +20,13 @@ namespace VRMeeting.Start
             menu2D.AddComponent<DesktopViewer2DMenuController>();
             // The version check canvas stays under the 2D menu and opens on a version check.
             AddCanvas<VersionCheckCavnasView, VersionCheckCavnasController>(menu2D, "VersionCheckCanvas");
+            // The resource download panel stays under the 2D menu and shows the common resources' download and its errors.
+            GameObject download = new GameObject("ViewerResourceDownloadCanvas");
+            download.transform.SetParent(menu2D.transform, false);
+            GameObject downloadRoot = new GameObject("UIRoot");
+            downloadRoot.transform.SetParent(download.transform, false);
+            downloadRoot.AddComponent<ViewerResourceDownloadView>();
+            download.AddComponent<ViewerResourceDownloadController>();
 
             RegisterCanvas<SelectVRNonVRModeStateCanvasView, SelectVRNonVRModeStateCanvasController>("SelectVRNonVRModeStateCanvas", "uiRootObject");
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");

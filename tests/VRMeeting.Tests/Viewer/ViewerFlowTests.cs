@@ -5,6 +5,7 @@ using UnityEngine;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Events.ViewerMode;
+using VRMeeting.NoneVR;
 using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.Start;
 using VRMeeting.Tests.Start;
@@ -56,6 +57,25 @@ namespace VRMeeting.Tests.Viewer
                 Assert.StartsWith("https://releasenotes.example/release-notes/app-", web.url);
                 web.closeCallback();
                 Assert.True(confirmed);
+            }
+        }
+
+        /// <summary>Job 1: the viewer's 2D menu shows the common resources' download progress and, on a failed download,
+        /// the error menu with the localized message.</summary>
+        [Fact]
+        public void TwoDMenuShowsTheResourceDownloadAndItsError()
+        {
+            using (new AppRun(new[] { "--ViewerMode" }))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<ViewerResourceDownloadView>() != null, 600));
+                ViewerResourceDownloadView view = Object.FindObjectOfType<ViewerResourceDownloadView>();
+                EventBus.TriggerEvent(new AssetBundleResDownloadProgressEvent(0.42f));
+                EventBus.TriggerEvent(new AssetBundleShowDownloadErrorEvent(true, "STRING_DownloadAssets_Failed"));
+
+                string[] texts = view.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(t => t.text).ToArray();
+                Assert.Contains("42%", texts);
+                Assert.Contains("Download assets failed", texts);
+                Assert.Contains("Download assets retry", texts);
             }
         }
 
