@@ -24,6 +24,7 @@ namespace UnityEngine
         private static float[] s_Source;
         private static int s_SourceFrequency;
         private static bool s_SourceLoaded;
+        private static string s_SourcePath;
 
         public static string[] devices { get { return new[] { DeviceName }; } }
 
@@ -41,13 +42,17 @@ namespace UnityEngine
             s_Source = samples;
             s_SourceFrequency = frequency;
             s_SourceLoaded = true;
+            s_SourcePath = Environment.GetEnvironmentVariable("UNITY_MIC_WAV");
         }
 
         private static void LoadSource()
         {
-            if (s_SourceLoaded) return;
-            s_SourceLoaded = true;
+            // Read again when the run names another file.
             string path = Environment.GetEnvironmentVariable("UNITY_MIC_WAV");
+            if (s_SourceLoaded && path == s_SourcePath) return;
+            s_SourceLoaded = true;
+            s_SourcePath = path;
+            s_Source = null;
             if (string.IsNullOrEmpty(path)) return;
             try
             {
@@ -96,6 +101,12 @@ namespace UnityEngine
             }
             Fill(r);
             r.clip.beforeRead = null;
+        }
+
+        /// <summary>The engine restarts (UnityHost.Reset): no recording goes on.</summary>
+        internal static void EndAll()
+        {
+            lock (s_Recordings) s_Recordings.Clear();
         }
 
         public static bool IsRecording(string deviceName)
