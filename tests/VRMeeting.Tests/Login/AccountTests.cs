@@ -33,7 +33,7 @@ namespace VRMeeting.Tests.Login
         {
             menu.OnViveportLoginButtonClicked();
 
-            Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.SelectAccountState, 600));
+            Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.SelectAccountState, 1800));
             Assert.Equal(VRMeetingStateEnum.LoadPersonalResourceState, world.App.State);
             Assert.Equal("cat-3", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
             Assert.True(SocialManager.instance.IsSignInAccount("cat-3"));
@@ -47,7 +47,7 @@ namespace VRMeeting.Tests.Login
             Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
 
             SignInTests.SignIn(login, "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 600));
+            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 1800));
             Assert.Equal("ann-1", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
         }
     }

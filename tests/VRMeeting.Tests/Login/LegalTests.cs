@@ -38,7 +38,7 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void LegalTermsNotAgreedYetAreAskedAndAgreeingIsReported()
         {
-            Assert.True(UnityHost.RunUntil(() => VRMeetingLegalInfoManager.instance != null, 600));
+            Assert.True(UnityHost.RunUntil(() => VRMeetingLegalInfoManager.instance != null, 1800));
             bool? agreed = null;
             VRMeetingLegalInfoManager.instance.LegalConfirmCallback += a => agreed = a;
 

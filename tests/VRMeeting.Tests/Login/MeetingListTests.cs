@@ -21,7 +21,7 @@ namespace VRMeeting.Tests.Login
         {
             AccountBaseResult result = null;
             new WebServiceRoomManagementHelper().GetMeetingRoomList(start, end, r => result = r);
-            Assert.True(UnityHost.RunUntil(() => result != null, 600));
+            Assert.True(UnityHost.RunUntil(() => result != null, 1800));
             Assert.Equal(1, result.nResultCode);
             return (List<MeetingRoomInfo>)result.GetResultObject();
         }

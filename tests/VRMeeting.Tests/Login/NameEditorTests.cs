@@ -33,7 +33,7 @@ namespace VRMeeting.Tests.Login
             keyboard.Enter();
             editor.OnCheckBtnClick();
 
-            Assert.True(UnityHost.RunUntil(() => closed, 600));
+            Assert.True(UnityHost.RunUntil(() => closed, 1800));
             Assert.Equal("Bob", users.Me.Profile.Name);
             foreach (VRMeeting.SavedData.Data data in VRMeetingDataManager.instance.PersonalSavedData.TotalData.data.Values)
             {

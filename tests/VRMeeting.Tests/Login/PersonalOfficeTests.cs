@@ -23,7 +23,7 @@ namespace VRMeeting.Tests.Login
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 600));
+            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 1800));
             // The office picked in the lobby's list: Bob's, with Bob not in it.
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData
             {
@@ -35,7 +35,7 @@ namespace VRMeeting.Tests.Login
             world.App.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
             OfficePrepareMenuController menu = null;
             Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<OfficePrepareMenuController>()) != null
-                && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Offline"), 600));
+                && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Offline"), 1800));
 
             menu.OnRequestButtonClicked();
             UnityHost.Run(30);

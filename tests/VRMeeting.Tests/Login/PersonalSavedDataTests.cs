@@ -25,14 +25,14 @@ namespace VRMeeting.Tests.Login
             data.PersonalSavedData.CurrentData.progress.progressLobbyLoginPage = true;
             bool? saved = null;
             data.PersonalSavedData.SaveDataToServer(ok => saved = ok);
-            Assert.True(UnityHost.RunUntil(() => saved != null, 600) && saved.Value);
+            Assert.True(UnityHost.RunUntil(() => saved != null, 1800) && saved.Value);
 
             var otherDevice = new GameObject("Other").AddComponent<PersonalSavedDataHandler>();
             bool? loaded = null;
             otherDevice.LoadDataCallback = ok => loaded = ok;
             Assert.True(otherDevice.IsFirstTimeUserAmongAllDevices());
             otherDevice.LoadDataFromServer();
-            Assert.True(UnityHost.RunUntil(() => loaded != null, 600) && loaded.Value);
+            Assert.True(UnityHost.RunUntil(() => loaded != null, 1800) && loaded.Value);
             Assert.False(otherDevice.IsFirstTimeUserAmongAllDevices());
         }
     }

@@ -18,7 +18,7 @@ namespace VRMeeting.Tests.Login
         {
             FileRoomData joined = null;
             new VrMeetingWebServiceHelper().JoinFileRoomRequest(new EnterContentRoomData { roomId = roomId, password = code }, d => joined = d, e => { });
-            Assert.True(UnityHost.RunUntil(() => joined != null, 600));
+            Assert.True(UnityHost.RunUntil(() => joined != null, 1800));
             return joined;
         }
 

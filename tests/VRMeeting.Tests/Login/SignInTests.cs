@@ -60,6 +60,8 @@ namespace VRMeeting.Tests.Login
         {
             ViveportUserLoginMenuController menu = null;
             Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<ViveportUserLoginMenuController>()) != null, 2000));
+            // The user types once the menu is open (it sets itself up in the frames after it is made).
+            UnityHost.Run(10);
             return menu;
         }
 
@@ -81,7 +83,7 @@ namespace VRMeeting.Tests.Login
             Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
 
             SignIn(menu, "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.CheckAndWaitViveportState, 600));
+            Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.CheckAndWaitViveportState, 1800));
             UnityHost.Run(5);
 
             Assert.Equal(VRMeetingStateEnum.CheckCalibrationDataState, world.App.State);

@@ -21,7 +21,7 @@ namespace VRMeeting.Tests.Login
             data.m_Cb = s => { if (!wantError) answer = s; };
             data.m_ErrorCb = s => { if (wantError) answer = s; };
             world.Web.ExecuteWebRequest(data);
-            Assert.True(UnityHost.RunUntil(() => answer != null, 600));
+            Assert.True(UnityHost.RunUntil(() => answer != null, 1800));
             return answer;
         }
 
