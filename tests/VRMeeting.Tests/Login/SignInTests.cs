@@ -53,6 +53,7 @@ namespace VRMeeting.Tests.Login
             {
                 keyboard.OnKeyEnter(c.ToString());
             }
+            Assert.Equal(text, keyboard.CurrentInputString);
             keyboard.OnEnterKeyPressed();
         }
 
