@@ -40,6 +40,8 @@ namespace VRMeeting.Tests.Login
         {
             clickTextBox();
             MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+            // The keyboard keeps the case it was left in: the user types in lower case.
+            keyboard.SwitchToLowerCase();
             int shown = keyboard.CurrentInputString.Length;
             for (int i = 0; i < shown; i++)
             {

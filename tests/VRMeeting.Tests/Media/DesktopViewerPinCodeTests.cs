@@ -28,6 +28,7 @@ namespace VRMeeting.Tests.Media
             UnityHost.Run(2);
             MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
             Assert.True(keyboard.gameObject.activeSelf);
+            keyboard.SwitchToLowerCase();
 
             foreach (char c in "1234") keyboard.OnKeyEnter(c.ToString());
             keyboard.OnEnterKeyPressed();
