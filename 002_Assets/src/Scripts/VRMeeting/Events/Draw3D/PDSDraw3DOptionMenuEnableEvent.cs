@@ -15,13 +15,5 @@ namespace VRMeeting.Events.Draw3D
         {
             this.isEnable = isEnable;
         }
-
-        public PDSDraw3DOptionMenuEnableEvent(bool isEnable, Vector3 spawnPosition, Quaternion spawnRotation)
-        {
-            this.isEnable = isEnable;
-            setSpawnLocation = true;
-            this.spawnPosition = spawnPosition;
-            this.spawnRotation = spawnRotation;
-        }
     }
 }
