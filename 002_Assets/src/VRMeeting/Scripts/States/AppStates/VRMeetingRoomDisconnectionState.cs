@@ -8,7 +8,7 @@ using VRMeeting.Multiplayer;
 using System.Collections;
 //using CommonComponent.Accounts;
 using VRMeeting.Events.CloudStorage;
-//using HTCMoviePlayer;
+using HTCMoviePlayer;
 
 namespace VRMeeting.States.AppStates
 {
