@@ -538,5 +538,12 @@ namespace VRMeeting.Dialog
             }
             return false;
         }
+
+        // The dialog opened by name (the new lobby's calls): requireUserResponse keeps it in front of the user until
+        // it is answered.
+        public void OpenDialog(string name, DialogPriority priority, DialogType type, string title, string message, Action okCallback, Action cancelCallback, bool requireUserResponse)
+        {
+            OpenDialog(name, priority, type, title, message, okCallback, cancelCallback, requireUserResponse, false);
+        }
     }
 }

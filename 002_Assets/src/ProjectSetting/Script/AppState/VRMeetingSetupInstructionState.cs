@@ -3,7 +3,7 @@ using VRMeeting.Menu;
 using VRMeeting.Session;
 using VRMeeting.Events.AppFlow;
 using VRMeeting.Events.TelemetryEvents;
-using VRMeeting.Helper;
+// using VRMeeting.Helper;
 using VRMeeting.Events.AppEvents;
 using CommonComponent;
 

@@ -2,12 +2,12 @@ using System;
 using CommonComponent;
 using Photon.Pun;
 using UnityEngine;
-using VRMeeting.Avatar.Avatars;
-using VRMeeting.Avatar.Enumeration;
+// using VRMeeting.Avatar.Avatars;
+// using VRMeeting.Avatar.Enumeration;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.TelemetryEvents;
 using VRMeeting.Menu;
-using VRMeeting.Multiplayer.Errors;
+// using VRMeeting.Multiplayer.Errors;
 using VRMeeting.Users;
 
 namespace VRMeeting.States.AppStates

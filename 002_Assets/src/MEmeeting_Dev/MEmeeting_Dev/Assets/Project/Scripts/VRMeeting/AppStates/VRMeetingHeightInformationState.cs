@@ -4,7 +4,7 @@ using VRMeeting.Events.AppEvents;
 using VRMeeting.SavedData;
 using VRMeeting.UI;
 using VRMeeting.Menu;
-using VRMeeting.AvatarSystem;
+// using VRMeeting.AvatarSystem;
 using VRMeeting.Events.TelemetryEvents;
 
 namespace VRMeeting.States.AppStates
