@@ -9,7 +9,7 @@ using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
-using VRMeeting.Events.UI.MeetingSettings;
+// using VRMeeting.Events.UI.MeetingSettings;
 
 namespace VRMeeting.NewLobby
 {

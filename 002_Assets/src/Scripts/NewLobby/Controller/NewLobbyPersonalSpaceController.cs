@@ -7,13 +7,13 @@ using VRMeeting.NewLobby.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.Events.UI;
-using VRMeeting.Events.UI.MeetingSettings;
+// using VRMeeting.Events.UI.MeetingSettings;
 using VRMeeting.Dialog;
-using VRMeeting.Dialog.Events;
-using HTC.UnityPlugin.VRModuleManagement;
+// using VRMeeting.Dialog.Events;
+// using HTC.UnityPlugin.VRModuleManagement;
 using VRMeeting.NoneVR.UICanvas;
-using VRMeeting.Utils;
-using VRMeeting.GetDataFromWebService;
+// using VRMeeting.Utils;
+// using VRMeeting.GetDataFromWebService;
 using SmartLocalization;
 using CommonComponent;
 
