@@ -1,0 +1,80 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the room states need the avatar managers (see there).
+using System;
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.Multiplayer;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Multiplayer
+{
+    /// <summary>
+    /// The room as the program's state machine runs it from the lobby: Ann's client is the started program; Bob's
+    /// client is a second multiplayer manager in the process, in the same Photon server stand-in.
+    /// </summary>
+    public class RoomFlowTests : IDisposable
+    {
+        private readonly AppRun app;
+
+        public RoomFlowTests()
+        {
+            PhotonServerStandIn.Reset();
+            app = new AppRun(new string[0]);
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+            app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+            app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+        }
+
+        public void Dispose()
+        {
+            app.Dispose();
+            PhotonServerStandIn.Reset();
+        }
+
+        private static VRMeetingMultiplayerManager JoinBob()
+        {
+            string room = "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation();
+            VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+            VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+            bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+            Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+            bob.JoinRoom(room);
+            // Both clients read the process's own user: Ann's program's user again once Bob's client is in.
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+            return bob;
+        }
+
+        [Fact]
+        public void AnnSeesBobComeAndGoThenLeavesTheRoom()
+        {
+            VRMeetingMultiplayerManager bob = JoinBob();
+
+            bob.DisconnectToServer(true);
+            Assert.True(UnityHost.RunUntil(() => !VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 200), "bob's avatar stays");
+
+            // The leave button's state change: Ann leaves the room, its resources are unloaded, the program waits for the headset.
+            app.GoTo(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.WaitVrState);
+            Assert.Contains("RoomDisconnectionState -> UnloadRoomResourceState", app.StateChanges);
+            Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
+        }
+
+        [Fact]
+        public void EnteringTheOnlineRoomCreatesTheRoomDevicesFromTheDevicePrefabs()
+        {
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<NameCard.NameCardDevice>() != null, 200), "no devices");
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<Clock.ClockDevice>());
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<Menu.LocalMicDevice>());
+        }
+    }
+}
+#endif
