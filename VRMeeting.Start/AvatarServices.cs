@@ -59,6 +59,16 @@ namespace VRMeeting.Start
             UnityHost.When(() => VRMeetingPrefabManager.instance != null && VRMeetingPrefabManager.instance.InitPrefab != null,
                 () => root.AddComponent<VRMeetingAvatarManager>());
 
+            // The avatar setup states' menus (the prefab manager's menu prefabs).
+            VRMeetingPrefabManager.MenuPrefabs menus = root.GetComponent<VRMeetingPrefabManager>().MenuPrefabsCategory;
+            menus.heightInformationMenuPrefab.AddComponent<HeightInformationMenuController>();
+            menus.calibrationMenuPrefab.AddComponent<CalibrationMenuController>();
+            menus.poseSelectionMenuPrefab.AddComponent<PoseSelectionMenuController>();
+            menus.avatarMirrorPrefab.AddComponent<VRMeetingMirror>();
+            GameObject avatarSelect = root.GetComponent<VRMeetingPrefabManager>().NewLobbyMenuPrefabsCategory.avatarSelectPrefab;
+            avatarSelect.AddComponent<RectTransform>();
+            avatarSelect.AddComponent<NewLobby.NewLobbyAvatarCreatorMenuController>();
+
             CommonPrefabSettings common = Resources.Load<CommonPrefabSettings>("PrefabSettings/CommonPrefabSettings");
             common.TBDPrefabsCategory.avatarLoadingMenuPrefab.AddComponent<AvatarLoadingBoardMenuController>();
             common.MenuPrefabsCategory.nameCardPrefab.AddComponent<NameCardController>();

@@ -1,0 +1,50 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the calibration states need the avatar manager (see there).
+using System.Collections.Generic;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.AppEvents;
+using VRMeeting.Menu;
+using VRMeeting.Tests.Start;
+using Xunit;
+
+namespace VRMeeting.Tests.Avatar
+{
+    /// <summary>The avatar setup's height, calibration and pose states as the state machine runs them, in a headset.</summary>
+    public class AvatarCalibrationTests
+    {
+        [Fact]
+        public void TheUserEntersTheHeightCalibratesStandingAndSittingThenPicksTheSittingPose()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                var asked = new List<int>();
+                EventBus.StartListeningEvent<StateToChangeEvent>(e => asked.Add(e.stateToTransit));
+                var saved = VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData;
+
+                app.GoTo(VRMeetingStateEnum.HeightInformationState, VRMeetingStateEnum.HeightInformationState);
+                var height = Object.FindObjectOfType<HeightInformationMenuController>();
+                height.OnHeightEntered(175f);
+                height.OnConfirmBtnClick();
+                Assert.Equal(1.75f, saved.standingHeight, 3);
+
+                // The new lobby's calibration follows: standing, then sitting.
+                LanneVo.LanneVoManager.instance.IsEnableSittingPose = true;
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyCalibrationState, 100), "stuck in " + app.State);
+                var calibration = Object.FindObjectOfType<CalibrationMenuController>();
+                calibration.OnConfirmBtnClick();
+                Assert.InRange(saved.standingHeight, 1.5f, 2.5f);
+                calibration.OnConfirmBtnClick();
+                Assert.Equal(VRMeetingAvatarManager.instance.SitPoseHmdHeight, saved.sittingHeight);
+                Assert.Contains((int)VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, asked);
+
+                app.GoTo(VRMeetingStateEnum.PoseSelectionState, VRMeetingStateEnum.PoseSelectionState);
+                Object.FindObjectOfType<PoseSelectionMenuController>().OnSittingPoseBtnClick();
+                UnityHost.Run(1);
+                Assert.Contains((int)VRMeetingStateEnum.NewLobbyLandingState, asked);
+                Assert.Equal(VRMeetingAvatarManager.instance.UnscaledSitPoseHmdHeight, VRSystem.instance.HmdManager.CameraHeadObj.transform.position.y - VRSystem.instance.CameraRigRoot.transform.position.y, 2);
+            }
+        }
+    }
+}
+#endif
