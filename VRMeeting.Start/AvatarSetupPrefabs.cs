@@ -1,11 +1,13 @@
 using UnityEngine;
 using VRMeeting.CommonPrefabs;
+using VRMeeting.InitPrefabs;
 using VRMeeting.Menu;
 
 namespace VRMeeting.Start
 {
     /// <summary>
-    /// The avatar setup menus of the common prefab set, each holding its menu controller.
+    /// The avatar setup menus of the common prefab set, each holding its menu controller, and the facial tracker's
+    /// result dialogs of the init prefab set.
     /// </summary>
     public static class AvatarSetupPrefabs
     {
@@ -13,6 +15,9 @@ namespace VRMeeting.Start
         {
             CommonPrefabSettings common = Resources.Load<CommonPrefabSettings>("PrefabSettings/CommonPrefabSettings");
             common.TBDPrefabsCategory.avatarSetupWayMenuPrefab.AddComponent<AvatarSetupWayMenuController>();
+            InitPrefabSettings init = Resources.Load<InitPrefabSettings>("PrefabSettings/InitPrefabSettings");
+            init.MenuPrefabsCategory.sranipalConfirmMessageMenuPrefab.AddComponent<SRanipalConfirmMessageMenuController>();
+            init.MenuPrefabsCategory.sranipalConfirmOrCancelMessageMenuPrefab.AddComponent<SRanipalConfirmMessageMenuController>();
         }
     }
 }

@@ -1,0 +1,45 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.NewLobby;
+using VRMeeting.Tests.Start;
+using ViveSR.anipal.Eye;
+using ViveSR.anipal.Lip;
+using Xunit;
+
+namespace VRMeeting.Tests.Avatar
+{
+    public class FacialTrackingCheckTests
+    {
+        // A Vive Pro user who asked for facial tracking agrees to start it; with no tracker attached the result dialog
+        // says it failed, and continuing goes on with the setup.
+        [Fact]
+        public void WithNoTrackerTheCheckReportsTheFailureAndTheUserGoesOn()
+        {
+            SRanipal_Eye_Framework.Status = SRanipal_Eye_Framework.FrameworkStatus.STOP;
+            SRanipal_Lip_Framework.Status = SRanipal_Lip_Framework.FrameworkStatus.STOP;
+            using (var app = new AppRun(new string[0], "VivePro"))
+            try
+            {
+                Assert.True(UnityHost.RunUntil(() => VRMeetingPrefabManager.instance.InitPrefab != null, 100));
+                VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.facialTracking = true;
+
+                app.GoTo(VRMeetingStateEnum.CheckFacialTrackingState, VRMeetingStateEnum.CheckFacialTrackingState);
+                NewLobbyCommonDailogController ask = null;
+                Assert.True(UnityHost.RunUntil(() => (ask = Object.FindObjectOfType<NewLobbyCommonDailogController>()) != null && ask.Title != null, 100), "no question");
+                ask.OnConfirmBtnClicked();
+
+                SRanipalConfirmMessageMenuController result = null;
+                Assert.True(UnityHost.RunUntil(() => (result = Object.FindObjectOfType<SRanipalConfirmMessageMenuController>()) != null, 100), "no result");
+                Assert.Equal(SRanipal_Lip_Framework.FrameworkStatus.ERROR, SRanipal_Lip_Framework.Status);
+                result.OnConfirmButtonClicked();
+                Assert.True(UnityHost.RunUntil(() => app.State != VRMeetingStateEnum.CheckFacialTrackingState, 100), "stuck in the check");
+            }
+            finally
+            {
+                SRanipal_Eye_Framework.Status = SRanipal_Eye_Framework.FrameworkStatus.NOT_SUPPORT;
+                SRanipal_Lip_Framework.Status = SRanipal_Lip_Framework.FrameworkStatus.STOP;
+            }
+        }
+    }
+}
