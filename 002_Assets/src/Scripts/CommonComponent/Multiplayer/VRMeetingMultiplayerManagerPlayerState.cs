@@ -143,6 +143,7 @@ namespace VRMeeting.Multiplayer
         private void OnOtherPlayerIsHostChanged(string playerId, bool isHost)
         {
             VRMeetingDataManager.instance.UsersData.SetOnlineUserIsHost(playerId, isHost);
+            EventBus.TriggerEvent(new VRMeetingMultiplayerUserIsHostChangeEvent(playerId, isHost));
         }
 
         private void OnOtherPlayerIsBRBModeChanged(string playerId, bool isBRBMode)
