@@ -3,17 +3,17 @@ using CommonComponent;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.NORVATECBigScreen;
 using VRMeeting.Events.ScreenCapture;
-using VRMeeting.Events.Sound;
+// using VRMeeting.Events.Sound;
 using VRMeeting.Events.SpeechToText;
-using VRMeeting.Events.Template;
+// using VRMeeting.Events.Template;
 using VRMeeting.Events.UI;
-using VRMeeting.Exceptions;
-using VRMeeting.GoogleMeasureProtocol;
+// using VRMeeting.Exceptions;
+// using VRMeeting.GoogleMeasureProtocol;
 using VRMeeting.Menu;
 using VRMeeting.Multiplayer;
 using VRMeeting.SpeechToText;
 using VRMeeting.Users;
-using VRMeeting.WhoAreYou;
+// using VRMeeting.WhoAreYou;
 
 namespace VRMeeting.NORVATECBigScreen
 {
