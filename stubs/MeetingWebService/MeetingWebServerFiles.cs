@@ -82,6 +82,15 @@ namespace MeetingWebService
                     // No HLS conversion here: the client falls back to the page API.
                     Answer(res, 200, Envelope(null, "HLS not generated"));
                     return true;
+                case "fileoperation/getprivateannotationtxt":
+                    {
+                        // An annotation file is a text file of the storage: its text comes back as {contents}.
+                        StoredFile f;
+                        lock (gate)
+                            f = files.FirstOrDefault(x => x.Name == Str(req, "filename"));
+                        Answer(res, f == null ? 404 : 200, f == null ? Envelope(null, "File not found") : Envelope(new JsonObject { ["contents"] = Encoding.UTF8.GetString(f.Bytes) }));
+                        return true;
+                    }
                 case "fileoperation/setpdfsharestatus":
                     Answer(res, 200, Envelope("ok"));
                     return true;
