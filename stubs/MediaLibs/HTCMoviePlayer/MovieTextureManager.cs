@@ -1,6 +1,8 @@
-// Stand-in for the HTC in-house movie player plugin (HTCMoviePlayer): the manager of the movie players, one per key.
-// Init readies the player for the room's movies. At most MaxShareVideoCount players may be kept from being replaced
-// (shared movies); Created/Destroyed/CanBeReplacedChanged report the changes.
+// Stand-in for the HTC in-house movie player plugin (HTCMoviePlayer): the manager of the movie players, one per key, a
+// component (reached as MovieTextureManager.Instance or as the program's ManagerComponent<MovieTextureManager>.Instance,
+// the same one). Init readies the player for the room's movies, UnInit releases it when the room is left. At most
+// MaxShareVideoCount players may be kept from being replaced (shared movies); Created/Destroyed/CanBeReplacedChanged
+// report the changes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,8 +16,6 @@ namespace HTCMoviePlayer
 
         private readonly Dictionary<string, MovieTexture> textures = new Dictionary<string, MovieTexture>();
 
-        // The one in the scene (a component, as the project's ManagerComponent<MovieTextureManager> reaches it too),
-        // made on its own GameObject when there is none.
         public static MovieTextureManager Instance
         {
             get
@@ -25,7 +25,7 @@ namespace HTCMoviePlayer
                     instance = FindObjectOfType<MovieTextureManager>();
                     if (instance == null)
                     {
-                        instance = new GameObject("MovieTextureManager").AddComponent<MovieTextureManager>();
+                        instance = new GameObject(typeof(MovieTextureManager).Name).AddComponent<MovieTextureManager>();
                     }
                 }
                 return instance;
@@ -39,6 +39,11 @@ namespace HTCMoviePlayer
         public void Init()
         {
             Debug.Log("[MovieTextureManager] Movie player ready");
+        }
+
+        public void UnInit()
+        {
+            Debug.Log("[MovieTextureManager] Movie player released");
         }
 
         public MovieTexture Create(string key, IMediaPlayer.StreamProtocol protocol, bool canBeReplaced)
