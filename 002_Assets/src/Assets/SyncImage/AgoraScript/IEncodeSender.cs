@@ -11,6 +11,7 @@ namespace SyncImage
         protected string room;
         protected string token;
         private float lastPushTime = float.MinValue;
+        private float pushPeriodSec = 0.033f;
 
         public virtual void Setup(string room, string token)
         {
@@ -34,13 +35,31 @@ namespace SyncImage
         /// </summary>
         public virtual bool IsTimeToPush(float nowGetTextureTime)
         {
-            if (Time.realtimeSinceStartup - lastPushTime < nowGetTextureTime)
+            if (Time.realtimeSinceStartup - lastPushTime < Mathf.Max(nowGetTextureTime, pushPeriodSec))
             {
                 return false;
             }
             lastPushTime = Time.realtimeSinceStartup;
             return true;
         }
+
+        /// <summary>
+        /// Turn this sender on or off (only enabled senders get frames)
+        /// </summary>
+        public void SetEnable(bool isEnable)
+        {
+            enabled = isEnable;
+        }
+
+        /// <summary>
+        /// Frames are pushed at most once per periodSec seconds
+        /// </summary>
+        public void SetPushPeriodTimeSec(float periodSec)
+        {
+            pushPeriodSec = periodSec;
+        }
+
+        public float PushPeriodSec { get { return pushPeriodSec; } }
 
         public abstract Task PushFrameData(byte[] rawFrameData, int width, int height);
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using VRMeeting.Events.ScreenCapture;
-using VRMeeting.Events.Hover;
-using VRMeeting.Events.Highlighting;
+// using VRMeeting.Events.Hover;
+// using VRMeeting.Events.Highlighting;
 
 namespace VRMeeting.Menu
 {

@@ -13,13 +13,13 @@ namespace VRMeeting.PDS.UI.ContentWindow
     using Telemetry;
     using VRMeeting.RemoteDesktop;
     using SyncImage;
-    using PDS.UI.ControllerAux;
+    // using PDS.UI.ControllerAux;
     using PDS.UI.Panel;
-    using UnityCommon;
+    // using UnityCommon;
     using VRMeeting.Events.TelemetryEvents;
-    using LccModel;
-    using Avatar2;
-    using temp;
+    // using LccModel;
+    // using Avatar2;
+    // using temp;
     using VRMeeting.Events.UI;
     using VRMeeting.Events.VirtualDesktop;
     using VRMeeting.Multiplayer;

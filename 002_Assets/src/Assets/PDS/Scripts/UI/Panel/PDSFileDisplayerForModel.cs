@@ -7,7 +7,7 @@ using VRMeeting.Events.SyncMenu;
 using VRMeeting.Events.TelemetryEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
-using VRMeeting.PDS.SDK;
+// using VRMeeting.PDS.SDK;
 using SmartLocalization;
 using VRMeeting.Menu.InteractionMenu;
 

@@ -3,10 +3,10 @@ using UnityEngine;
 using VRMeeting.ModelInteraction;
 using VRMeeting.Events.ContextMenu;
 using VRMeeting.Events.ModelInteraction;
-using VRMeeting.Events.Segmentation;
+// using VRMeeting.Events.Segmentation;
 using VRMeeting.Events.UI;
 using VRMeeting.Gizmo3D;
-using VRMeeting.VisiblePlane;
+// using VRMeeting.VisiblePlane;
 
 namespace VRMeeting.Menu.NameCard
 {

@@ -6,10 +6,10 @@ using VRMeeting.Gizmo3D;
 using VRMeeting.Menu.ContextMenu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.ModelInteraction;
-using VRMeeting.PermissionManagement;
+// using VRMeeting.PermissionManagement;
 using VRMeeting.Users;
-using VRMeeting.Segmentation;
-using VRMeeting.SlideShows;
+// using VRMeeting.Segmentation;
+// using VRMeeting.SlideShows;
 
 namespace VRMeeting.Menu.NameCard
 {

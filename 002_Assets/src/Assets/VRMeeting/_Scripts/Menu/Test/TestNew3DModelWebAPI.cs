@@ -3,7 +3,7 @@ using TriLib;
 using VRMeeting.Session;
 using VRMeeting.Multiplayer;
 using Newtonsoft.Json;
-using VRMeeting.Manager;
+// using VRMeeting.Manager;
 
 namespace VRMeeting.Menu
 {

@@ -12,7 +12,7 @@ namespace VRMeeting.PDS.UI.Panel
     using VRMeeting.Events.PDS.UI.ContentWindow;
     using VRMeeting.Events.PDS.UI.FloatingUi;
     using VRMeeting.Multiplayer;
-    using VRMeeting.PDS.Metadata;
+    // using VRMeeting.PDS.Metadata;
     using VRMeeting.PDS.UI;
     using VRMeeting.PDS.UI.ContentWindow;
     using VRMeeting.RemoteDesktop;

@@ -2,12 +2,12 @@ using UnityEngine;
 using SelteRen;
 using VRMeeting.Menu;
 using VRMeeting.Events.WebView;
-using MileWebView;
-using MileWebView.Event;
-using JSKeyboards.Views;
+// using MileWebView;
+// using MileWebView.Event;
+// using JSKeyboards.Views;
 using CommonComponent;
-using CommonComponent.Managers;
-using CommonComponent.Common;
+// using CommonComponent.Managers;
+// using CommonComponent.Common;
 
 namespace VRMeeting.Menu {
     public class WebViewKeyboardSpawnerImpl
