@@ -15,7 +15,10 @@ namespace SyncImage
         private bool isStarted = false;
         private Texture2D readTexture;
 
-        public bool IsStarted { get { return isStarted; } }
+        public bool IsStarted()
+        {
+            return isStarted;
+        }
 
         public void SetGetTextureTime(float time)
         {

@@ -15,7 +15,10 @@ namespace SyncImage
         private bool isStarted = false;
         private bool isCurveScreen = false;
 
-        public bool IsStarted { get { return isStarted; } }
+        public bool IsStarted()
+        {
+            return isStarted;
+        }
 
         public void ResetDecoder(IDecodeReceiver receiver)
         {

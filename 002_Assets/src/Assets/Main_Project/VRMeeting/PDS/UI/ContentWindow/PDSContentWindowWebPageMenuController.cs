@@ -9,7 +9,7 @@ using VRMeeting.Events;
 using SelteRen;
 using SmartLocalization;
 using VRMeeting.PDS.UI.Panel;
-using VRMeeting.PDS.UI.Panel.Parameter;
+// using VRMeeting.PDS.UI.Panel.Parameter;
 using VRMeeting.Menu;
 using VRMeeting.Lofi;
 using VRMeeting.Multiplayer;

@@ -1,0 +1,58 @@
+using System;
+using SelteRen;
+using UnityEngine;
+
+namespace VRMeeting.PDS.UI.ContentWindow
+{
+    /// <summary>
+    /// The search bar of the web page window: what the user typed becomes a url (a search when it is no address) and
+    /// is handed to the window; closing the keyboard closes the bar.
+    /// </summary>
+    public class PDSContentWindowWabpageSearchController : MonoBehaviour
+    {
+        public const string SearchUrlFormat = "https://www.google.com/search?q={0}";
+
+        public event EventHandler<WebViewContentHandler.WebViewData> OnSearchBtnClicked;
+        public event EventHandler OnSearchKeyboardClosed;
+
+        private string inputText = string.Empty;
+
+        public string InputText { get { return inputText; } }
+
+        public void SetInputText(string text)
+        {
+            inputText = text ?? string.Empty;
+        }
+
+        /// <summary>
+        /// The search button (or enter): opens what was typed.
+        /// </summary>
+        public void Search()
+        {
+            string text = inputText.Trim();
+            if (string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+            OnSearchBtnClicked?.Invoke(this, new WebViewContentHandler.WebViewData(ToUrl(text)));
+        }
+
+        public void CloseKeyboard()
+        {
+            OnSearchKeyboardClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        public static string ToUrl(string text)
+        {
+            if (text.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || text.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+            {
+                return text;
+            }
+            if (!text.Contains(" ") && text.Contains("."))
+            {
+                return "https://" + text;
+            }
+            return string.Format(SearchUrlFormat, Uri.EscapeDataString(text));
+        }
+    }
+}

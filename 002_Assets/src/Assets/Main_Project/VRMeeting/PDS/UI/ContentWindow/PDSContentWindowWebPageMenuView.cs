@@ -1,0 +1,320 @@
+using System;
+using System.Collections.Generic;
+using CommonComponent;
+using SelteRen;
+using UnityEngine;
+using VRMeeting.Events.WebView;
+using VRMeeting.Lofi;
+
+namespace VRMeeting.PDS.UI.ContentWindow
+{
+    /// <summary>
+    /// The control bar of a web page window: page buttons (previous/next, mobile/desktop view, bookmark, playlist),
+    /// the bookmark and playlist menus, the video controls (play/pause, play time, duration, volume, mute) and the
+    /// short reminders shown after a bookmark or playlist change.
+    /// </summary>
+    public class PDSContentWindowWebPageMenuView : MonoBehaviour
+    {
+        public enum RemaindType
+        {
+            Bookmark,
+            Music,
+        }
+
+        public enum MessageType
+        {
+            Add,
+            Remove,
+            Alert,
+        }
+
+        [SerializeField] private GameObject normalModeBtnsGo;
+        [SerializeField] private GameObject videoModeBtnsGo;
+        [SerializeField] private GameObject prevPageBtnGo;
+        [SerializeField] private GameObject nextPageBtnGo;
+        [SerializeField] private GameObject mobileViewBtnGo;
+        [SerializeField] private GameObject desktopViewBtnGo;
+        [SerializeField] private GameObject bookmarkBtnGo;
+        [SerializeField] private GameObject bookmarkMenuBtnGo;
+        [SerializeField] private GameObject playlistBtnGo;
+        [SerializeField] private GameObject playlistMenuBtnGo;
+        [SerializeField] private GameObject playBtnGo;
+        [SerializeField] private GameObject pauseBtnGo;
+        [SerializeField] private GameObject notSupportYoutubeChinaGo;
+        [SerializeField] private GameObject playlistBtnHintGo;
+        [SerializeField] private TMPro.TextMeshProUGUI remaindText;
+        [SerializeField] private TMPro.TextMeshProUGUI playTimeText;
+        [SerializeField] private TMPro.TextMeshProUGUI durationText;
+
+        private Action<WebViewContentHandler.WebViewData> onClickBookmark;
+        private Action onShowHideBookmarkMenu;
+        private Action<Music> onClickPlaylist;
+        private Action onShowHidePlaylistMenu;
+
+        private readonly List<WebViewContentHandler.WebViewData> bookmarks = new List<WebViewContentHandler.WebViewData>();
+
+        private bool isVideoMode = false;
+        private bool isPlayBtnShown = true;
+        private bool isMute = false;
+        private bool isBookmarkActive = false;
+        private bool isPlaylistActive = false;
+        private bool isPlaylistMenuEnable = false;
+        private bool canGoPrev = false;
+        private bool canGoNext = false;
+        private int videoPlayTime = 0;
+        private int videoDuration = 0;
+        private float audioVolume = 75f;
+        private string lastRemaind = string.Empty;
+
+        public bool IsVideoMode { get { return isVideoMode; } }
+        public bool IsPlayBtnShown { get { return isPlayBtnShown; } }
+        public bool IsMute { get { return isMute; } }
+        public bool CanGoPrev { get { return canGoPrev; } }
+        public bool CanGoNext { get { return canGoNext; } }
+        public int VideoDuration { get { return videoDuration; } }
+        public string LastRemaind { get { return lastRemaind; } }
+        public List<WebViewContentHandler.WebViewData> Bookmarks { get { return bookmarks; } }
+
+        void OnEnable()
+        {
+            EventBus.StartListeningEvent<WebViewBookmarkDataAddEvent>(OnBookmarkAdded);
+            EventBus.StartListeningEvent<WebViewBookmarkDataRemoveEvent>(OnBookmarkRemoved);
+        }
+
+        void OnDisable()
+        {
+            EventBus.StopListeningEvent<WebViewBookmarkDataAddEvent>(OnBookmarkAdded);
+            EventBus.StopListeningEvent<WebViewBookmarkDataRemoveEvent>(OnBookmarkRemoved);
+        }
+
+        private void OnBookmarkAdded(WebViewBookmarkDataAddEvent theEvent)
+        {
+            bookmarks.RemoveAll(b => b.Url == theEvent.Data.Url);
+            bookmarks.Add(theEvent.Data);
+        }
+
+        private void OnBookmarkRemoved(WebViewBookmarkDataRemoveEvent theEvent)
+        {
+            bookmarks.RemoveAll(b => b.Url == theEvent.Data.Url);
+        }
+
+        public void SetClickBookmarkAction(Action<WebViewContentHandler.WebViewData> action)
+        {
+            onClickBookmark = action;
+        }
+
+        public void SetShowHideBookmarkMenuAction(Action action)
+        {
+            onShowHideBookmarkMenu = action;
+        }
+
+        public void SetClickPlaylistAction(Action<Music> action)
+        {
+            onClickPlaylist = action;
+        }
+
+        public void SetShowHidePlaylistMenuAction(Action action)
+        {
+            onShowHidePlaylistMenu = action;
+        }
+
+        /// <summary>
+        /// A bookmark of the bookmark menu was clicked.
+        /// </summary>
+        public void OnBookmarkItemClick(WebViewContentHandler.WebViewData data)
+        {
+            onClickBookmark?.Invoke(data);
+        }
+
+        /// <summary>
+        /// A song of the playlist menu was clicked.
+        /// </summary>
+        public void OnPlaylistItemClick(Music music)
+        {
+            onClickPlaylist?.Invoke(music);
+        }
+
+        public void OnBookmarkMenuBtnClick()
+        {
+            onShowHideBookmarkMenu?.Invoke();
+        }
+
+        public void OnPlaylistMenuBtnClick()
+        {
+            onShowHidePlaylistMenu?.Invoke();
+        }
+
+        public void ReEnableBookmarkMenu()
+        {
+            SetActive(bookmarkMenuBtnGo, false);
+            SetActive(bookmarkMenuBtnGo, true);
+        }
+
+        public void SetBtnsToNormalMode()
+        {
+            isVideoMode = false;
+            SetActive(normalModeBtnsGo, true);
+            SetActive(videoModeBtnsGo, false);
+        }
+
+        public void SetBtnsToVideoMode()
+        {
+            isVideoMode = true;
+            SetActive(normalModeBtnsGo, false);
+            SetActive(videoModeBtnsGo, true);
+        }
+
+        public void HideAllControlObjs()
+        {
+            SetActive(normalModeBtnsGo, false);
+            SetActive(videoModeBtnsGo, false);
+        }
+
+        public void UpdatePrevNextPageBtnStatusByHistory(int nowHistoryIdx, int historyCount)
+        {
+            canGoPrev = nowHistoryIdx > 0;
+            canGoNext = nowHistoryIdx < historyCount - 1;
+            SetActive(prevPageBtnGo, canGoPrev);
+            SetActive(nextPageBtnGo, canGoNext);
+        }
+
+        public void SetMobileViewButtonShow(bool inShow)
+        {
+            SetActive(mobileViewBtnGo, inShow);
+        }
+
+        public void SetDesktopViewButtonShow(bool inShow)
+        {
+            SetActive(desktopViewBtnGo, inShow);
+        }
+
+        public void UpdateDesktopMobileViewBtnStatus()
+        {
+            SetMobileViewButtonShow(WebView.IsMobileView);
+            SetDesktopViewButtonShow(!WebView.IsMobileView);
+        }
+
+        public void SetBookmarkButtonShow(bool inShow)
+        {
+            SetActive(bookmarkBtnGo, inShow);
+        }
+
+        public void SetBookmarkMenuButtonShow(bool inShow)
+        {
+            SetActive(bookmarkMenuBtnGo, inShow);
+        }
+
+        public void SetBookmarkButtonActive(bool inActive)
+        {
+            isBookmarkActive = inActive;
+        }
+
+        public void SetBookmarkButtonClicked()
+        {
+            isBookmarkActive = true;
+        }
+
+        public void SetPlaylistButtonShow(bool inShow)
+        {
+            SetActive(playlistBtnGo, inShow);
+        }
+
+        public void SetPlaylistMenuButtonShow(bool inShow)
+        {
+            SetActive(playlistMenuBtnGo, inShow);
+        }
+
+        public void SetPlaylistMenuButtonEnable(bool inEnable)
+        {
+            isPlaylistMenuEnable = inEnable;
+        }
+
+        public void SetPlaylistButtonActive(bool inActive)
+        {
+            isPlaylistActive = inActive;
+        }
+
+        public void SetPlaylistButtonClicked()
+        {
+            isPlaylistActive = true;
+        }
+
+        public void ShowPlaylistBtnHint()
+        {
+            SetActive(playlistBtnHintGo, true);
+        }
+
+        public void ShowNotSupportYoutubeChina(bool inShow)
+        {
+            SetActive(notSupportYoutubeChinaGo, inShow);
+        }
+
+        public void ShowRemaind(RemaindType type, MessageType message)
+        {
+            lastRemaind = type + "_" + message;
+            if (null != remaindText)
+            {
+                remaindText.text = lastRemaind;
+            }
+            Debug.Log("[PDSContentWindowWebPageMenuView][ShowRemaind] " + lastRemaind);
+        }
+
+        public void ShowPlayBtn(bool inShow)
+        {
+            isPlayBtnShown = inShow;
+            SetActive(playBtnGo, inShow);
+            SetActive(pauseBtnGo, !inShow);
+        }
+
+        public void SetVideoPlayTime(int seconds)
+        {
+            videoPlayTime = Mathf.Clamp(seconds, 0, Mathf.Max(videoDuration, seconds));
+            if (null != playTimeText)
+            {
+                playTimeText.text = ToTimeText(videoPlayTime);
+            }
+        }
+
+        public float GetVideoPlayTime()
+        {
+            return videoPlayTime;
+        }
+
+        public void SetVideoDuration(int seconds)
+        {
+            videoDuration = seconds;
+            if (null != durationText)
+            {
+                durationText.text = ToTimeText(seconds);
+            }
+        }
+
+        public void SetAudioVolume(float volume)
+        {
+            audioVolume = Mathf.Clamp(volume, 0f, 100f);
+        }
+
+        public float GetAudioVolume()
+        {
+            return audioVolume;
+        }
+
+        public void SetMute(bool inMute)
+        {
+            isMute = inMute;
+        }
+
+        private static string ToTimeText(int seconds)
+        {
+            return string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);
+        }
+
+        private static void SetActive(GameObject go, bool active)
+        {
+            if (null != go)
+            {
+                go.SetActive(active);
+            }
+        }
+    }
+}
