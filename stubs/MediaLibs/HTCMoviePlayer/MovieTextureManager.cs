@@ -1,20 +1,102 @@
-// Stand-in for the HTC in-house movie player plugin (HTCMoviePlayer): the manager of the movie textures; Init
-// readies the player for the room's movies (there is no decoder here, it only logs that it was readied).
+// Stand-in for the HTC in-house movie player plugin (HTCMoviePlayer): the manager of the movie players, one per key.
+// Init readies the player for the room's movies. At most MaxShareVideoCount players may be kept from being replaced
+// (shared movies); Created/Destroyed/CanBeReplacedChanged report the changes.
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 namespace HTCMoviePlayer
 {
     public class MovieTextureManager
     {
+        public const int MaxShareVideoCount = 2;
+
         private static readonly MovieTextureManager instance = new MovieTextureManager();
+
+        private readonly Dictionary<string, MovieTexture> textures = new Dictionary<string, MovieTexture>();
 
         public static MovieTextureManager Instance
         {
             get { return instance; }
         }
 
+        public event Action<string, MovieTexture> Created;
+        public event Action<string, MovieTexture> Destroyed;
+        public event Action<string, bool> CanBeReplacedChanged;
+
         public void Init()
         {
             Debug.Log("[MovieTextureManager] Movie player ready");
+        }
+
+        public MovieTexture Create(string key, IMediaPlayer.StreamProtocol protocol, bool canBeReplaced)
+        {
+            Destory(key);
+            GameObject go = new GameObject("MovieTexture_" + key);
+            MovieTexture texture = go.AddComponent<MovieTexture>();
+            go.AddComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
+            texture.Key = key;
+            texture.Protocol = protocol;
+            texture.CanBeReplaced = canBeReplaced;
+            textures[key] = texture;
+            Created?.Invoke(key, texture);
+            return texture;
+        }
+
+        public MovieTexture Get(string key)
+        {
+            MovieTexture texture;
+            if (key != null && textures.TryGetValue(key, out texture) && texture != null)
+            {
+                return texture;
+            }
+            return null;
+        }
+
+        public void Destory(string key)
+        {
+            MovieTexture texture = Get(key);
+            if (texture == null)
+            {
+                return;
+            }
+            textures.Remove(key);
+            Destroyed?.Invoke(key, texture);
+            UnityEngine.Object.Destroy(texture.gameObject);
+        }
+
+        /// <summary>
+        /// Marks a player as shared (not replaceable) or not; refuses a new shared one past MaxShareVideoCount.
+        /// </summary>
+        public bool SetCanBeReplaced(string key, bool canBeReplaced)
+        {
+            MovieTexture texture = Get(key);
+            if (texture == null)
+            {
+                return false;
+            }
+            if (!canBeReplaced && texture.CanBeReplaced && IsExceedShareVideo())
+            {
+                return false;
+            }
+            if (texture.CanBeReplaced != canBeReplaced)
+            {
+                texture.CanBeReplaced = canBeReplaced;
+                CanBeReplacedChanged?.Invoke(key, canBeReplaced);
+            }
+            return true;
+        }
+
+        public bool IsExceedShareVideo()
+        {
+            int shared = 0;
+            foreach (MovieTexture texture in textures.Values)
+            {
+                if (texture != null && !texture.CanBeReplaced)
+                {
+                    shared++;
+                }
+            }
+            return shared >= MaxShareVideoCount;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace VRMeeting.Tests.Media
             sphere.SetIsPublishShow(true);
             Assert.Equal(1, spawn.childCount);
             spawn.GetChild(0).GetComponent<SyncMenuSharing360VideoHandler>().OnJoinBtnClicked();
-            Assert.True(sphere.IsShow());
+            Assert.True(sphere.IsShow);
             Assert.True(sphere.IsPublished);
 
             sphere.SetIsPublishShow(false);

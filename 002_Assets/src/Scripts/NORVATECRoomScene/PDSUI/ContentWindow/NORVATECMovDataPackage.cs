@@ -1,5 +1,5 @@
 using UnityEngine;
-using VRMeeting.UI.FileOp;
+// using VRMeeting.UI.FileOp;
 using static VRMeeting.Events.UI.FileOpUiEvents;
 
 

@@ -99,6 +99,7 @@ namespace VRMeeting.PDS.UI.Panel
             updateContentWindowCb = inCb;
             updateContentWindowErrCb = inErrCb;
 
+            parentUiStackObj.RecordTransformAndUpdateToPublishedContentWindowData();
             UpdatePublishedContentWindowInputData data = parentUiStackObj.MyPublishedContentWindowData;
             if (data == null)
             {
@@ -121,7 +122,6 @@ namespace VRMeeting.PDS.UI.Panel
             if (publishedFwData != null)
             {
                 parentUiStackObj.SetupPublishedContentWindowData(publishedFwData);
-                parentUiStackObj.IsPublished = true;
             }
             else
             {

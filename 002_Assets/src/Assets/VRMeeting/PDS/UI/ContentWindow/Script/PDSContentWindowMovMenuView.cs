@@ -1,0 +1,141 @@
+using HTCMoviePlayer;
+using UnityEngine;
+
+namespace VRMeeting.PDS.UI.ContentWindow
+{
+    /// <summary>
+    /// The movie window's player: the plane the movie is drawn on, play/pause button, play time bar and duration,
+    /// volume and mute, the loading blocker and the stopped / error panels.
+    /// </summary>
+    public class PDSContentWindowMovMenuView : MonoBehaviour
+    {
+        [SerializeField] private GameObject moviePlane;
+        [SerializeField] private GameObject playBtnGo;
+        [SerializeField] private GameObject pauseBtnGo;
+        [SerializeField] private GameObject blockerGo;
+        [SerializeField] private GameObject videoStoppedGo;
+        [SerializeField] private GameObject videoErrorPanelGo;
+        [SerializeField] private TMPro.TextMeshProUGUI videoErrorTitleText;
+        [SerializeField] private TMPro.TextMeshProUGUI videoErrorInfoText;
+        [SerializeField] private TMPro.TextMeshProUGUI currentTimeText;
+        [SerializeField] private TMPro.TextMeshProUGUI durationText;
+
+        private float currentPlayTime = 0f;
+        private float duration = 0f;
+        private int audioVolume = 75;
+        private bool isMute = false;
+        private bool isPlayPauseEnable = true;
+        private bool isPlaying = false;
+
+        public GameObject MoviePlane { get { return moviePlane; } }
+        public float Duration { get { return duration; } }
+        public int AudioVolume { get { return audioVolume; } }
+        public bool IsMuteShown { get { return isMute; } }
+        public bool IsPlayPauseEnable { get { return isPlayPauseEnable; } }
+        public bool IsPlayingShown { get { return isPlaying; } }
+
+        public float GetCurrentPlayTime()
+        {
+            return currentPlayTime;
+        }
+
+        /// <summary>
+        /// Sets the play time (seconds) the bar stands at; the text follows when isUpdateText.
+        /// </summary>
+        public void SetCurrentPlayTime(float seconds, bool isUpdateText = true)
+        {
+            currentPlayTime = Mathf.Max(0f, seconds);
+            if (isUpdateText && currentTimeText != null)
+            {
+                currentTimeText.text = ToTimeText(currentPlayTime);
+            }
+        }
+
+        public void SetDuration(float seconds)
+        {
+            duration = seconds;
+            if (durationText != null)
+            {
+                durationText.text = ToTimeText(seconds);
+            }
+        }
+
+        public void SetAudioVolume(int volume)
+        {
+            audioVolume = Mathf.Clamp(volume, 0, 100);
+        }
+
+        public void SetMute(bool inMute)
+        {
+            isMute = inMute;
+        }
+
+        public void SetBtnState(MovieTexture.State state)
+        {
+            isPlaying = state == MovieTexture.State.Play;
+            SetActive(playBtnGo, !isPlaying);
+            SetActive(pauseBtnGo, isPlaying);
+        }
+
+        public void SetPlayPauseBtnStateEnable(MovieTexture.State state)
+        {
+            isPlayPauseEnable = true;
+            SetBtnState(state);
+        }
+
+        public void SetPlayPauseBtnStateDisable()
+        {
+            isPlayPauseEnable = false;
+        }
+
+        public void SetBlockerActive(bool inActive)
+        {
+            SetActive(blockerGo, inActive);
+        }
+
+        public void SetBlackTextureToMovieObj()
+        {
+            if (moviePlane == null)
+            {
+                return;
+            }
+            Renderer renderer = moviePlane.GetComponent<Renderer>();
+            if (renderer != null)
+            {
+                renderer.material.mainTexture = Texture2D.blackTexture;
+            }
+        }
+
+        public void ShowVideoStopped(bool inShow)
+        {
+            SetActive(videoStoppedGo, inShow);
+        }
+
+        public void ShowVideoErrorPanel(bool inShow, string title, string info)
+        {
+            SetActive(videoErrorPanelGo, inShow);
+            if (videoErrorTitleText != null)
+            {
+                videoErrorTitleText.text = title;
+            }
+            if (videoErrorInfoText != null)
+            {
+                videoErrorInfoText.text = info;
+            }
+        }
+
+        private static string ToTimeText(float seconds)
+        {
+            int s = (int)seconds;
+            return string.Format("{0:00}:{1:00}:{2:00}", s / 3600, (s / 60) % 60, s % 60);
+        }
+
+        private static void SetActive(GameObject go, bool active)
+        {
+            if (go != null)
+            {
+                go.SetActive(active);
+            }
+        }
+    }
+}

@@ -1,0 +1,143 @@
+using System;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Data;
+using VRMeeting.Multiplayer;
+using VRMeeting.PDS.UI.ContentWindow;
+
+namespace VRMeeting.PDS.UI.Panel
+{
+    /// <summary>
+    /// The status bar of a movie window: publish and unpublish go through the window (its stream and player state),
+    /// the bar sends the window's published data to the web service.
+    /// </summary>
+    public class PDSStatusBarForMovWindowController : PDSStatusBarBaseController
+    {
+        private PDSContentWindowMovMenuController movMenuController;
+
+        private CallbackDefs.VoidDelegate updateContentWindowCb;
+        private CallbackDefs.StringDelegate updateContentWindowErrCb;
+
+        private PDSContentWindowMovMenuController MovMenuController
+        {
+            get
+            {
+                if (null == movMenuController)
+                {
+                    movMenuController = parentUiStackObj as PDSContentWindowMovMenuController;
+                }
+                return movMenuController;
+            }
+        }
+
+        public override void OnPublishBtnClick()
+        {
+            Debug.Log("[PDSStatusBarForMovWindowController][OnPublishBtnClick]");
+            if (null == MovMenuController)
+            {
+                Debug.LogError("[PDSStatusBarForMovWindowController][OnPublishBtnClick] movMenuController is null");
+                return;
+            }
+            MovMenuController.PublishWindow();
+            statusBarView.OnPublishBtnClick();
+        }
+
+        public override void OnUnPublishBtnClick()
+        {
+            Debug.Log("[PDSStatusBarForMovWindowController][OnUnPublishBtnClick]");
+            if (null == MovMenuController)
+            {
+                return;
+            }
+            MovMenuController.UnPublishWindow();
+        }
+
+        public override void OnCloseBtnClick()
+        {
+            base.OnCloseBtnClick();
+            if (null != MovMenuController)
+            {
+                MovMenuController.CloseImp();
+            }
+        }
+
+        /// <summary>
+        /// Whether the window may be cast now (a free account's cast limit refuses it).
+        /// </summary>
+        public bool CastToScreen(int inScreenIndex = 0, VrMeetingWebServiceHelper.AccessRoomPrenseterDataRequestCb inCb = null, CallbackDefs.StringDelegate inErrCb = null)
+        {
+            Debug.Log("PDSStatusBarForMovWindowController::CastToScreen now paidType:" + VRMeetingDataManager.instance.UsersData.Me.UserPaidType.ToString());
+            if (VRMeetingDataManager.instance.UsersData.Me.UserPaidType == ESyncPaidType.XR_Suite
+                && CastDataLimited.Instance.IsReachLimited() == true)
+            {
+                statusBarView.OnCloseCastToBigScreenSubMenuClick();
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Sends the window's published data (as the window set it) to the web service, then tells the others.
+        /// </summary>
+        public void UpdateDataToServer(CallbackDefs.VoidDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            UpdateContentWindowDataToServer(new CallbackDefs.VoidDelegate(() =>
+            {
+                if (null != parentUiStackObj
+                    && parentUiStackObj.MyPublishedContentWindowData != null
+                    && !string.IsNullOrEmpty(parentUiStackObj.MyPublishedContentWindowData.guid))
+                {
+                    VRMeetingMultiplayerManager.instance.SendPublishNewContentWindowMessage(parentUiStackObj.MyPublishedContentWindowData.guid);
+                }
+                inCb?.Invoke();
+            }), inErrCb);
+        }
+
+        protected override void UpdateContentWindowDataToServer(CallbackDefs.VoidDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            base.UpdateContentWindowDataToServer(inCb, inErrCb);
+            updateContentWindowCb = inCb;
+            updateContentWindowErrCb = inErrCb;
+
+            parentUiStackObj.RecordTransformAndUpdateToPublishedContentWindowData();
+            UpdatePublishedContentWindowInputData data = parentUiStackObj.MyPublishedContentWindowData;
+            if (data == null)
+            {
+                OnUpdateContentWindowDataRequestFailed("this window has no published data");
+                return;
+            }
+            data.ownerId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            data.ownerName = VRMeetingDataManager.instance.UsersData.Me.Profile.Name;
+
+            VrMeetingWebServiceHelper vmwsh = new VrMeetingWebServiceHelper();
+            vmwsh.UpdateContentWindowDataRequest(data,
+                new CallbackDefs.StringDelegate(OnUpdateContentWindowDataRequestComplete),
+                new CallbackDefs.StringDelegate(OnUpdateContentWindowDataRequestFailed),
+                false);
+        }
+
+        private void OnUpdateContentWindowDataRequestComplete(string inStr)
+        {
+            PublishedContentWindowData publishedFwData = JsonUtility.FromJson<PublishedContentWindowData>(inStr);
+            if (publishedFwData != null)
+            {
+                parentUiStackObj.SetupPublishedContentWindowData(publishedFwData);
+            }
+            else
+            {
+                Debug.LogError("[PDSStatusBarForMovWindowController][OnUpdateContentWindowDataRequestComplete] parse data error, raw str : " + inStr);
+            }
+            CallbackDefs.VoidDelegate cb = updateContentWindowCb;
+            updateContentWindowCb = null;
+            cb?.Invoke();
+        }
+
+        private void OnUpdateContentWindowDataRequestFailed(string inErr)
+        {
+            Debug.LogError("[PDSStatusBarForMovWindowController][OnUpdateContentWindowDataRequestFailed] Err : " + inErr);
+            CallbackDefs.StringDelegate cb = updateContentWindowErrCb;
+            updateContentWindowErrCb = null;
+            cb?.Invoke(inErr);
+        }
+    }
+}
