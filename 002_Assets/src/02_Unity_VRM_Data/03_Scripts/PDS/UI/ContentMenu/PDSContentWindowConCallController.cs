@@ -1,0 +1,75 @@
+using UnityEngine;
+using VRMeeting.ConferenceCall;
+
+namespace VRMeeting.PDS.UI.ContentWindow
+{
+    /// <summary>
+    /// The conference call part of a virtual desktop window: a conference call window joins the call launched on its
+    /// monitor; any other desktop window offers its image to the call as a virtual webcam. A remote desktop window
+    /// has neither.
+    /// </summary>
+    public class PDSContentWindowConCallController : MonoBehaviour
+    {
+        [SerializeField] private GameObject conCallUiGo;
+
+        private bool isInCall = false;
+        private bool isWebcamAttached = false;
+        private bool isDisabled = false;
+
+        public bool IsInCall { get { return isInCall; } }
+        public bool IsWebcamAttached { get { return isWebcamAttached; } }
+
+        public void JoinConferenceCall()
+        {
+            if (isDisabled)
+            {
+                return;
+            }
+            isInCall = true;
+            if (conCallUiGo != null)
+            {
+                conCallUiGo.SetActive(true);
+            }
+            Debug.Log("[PDSContentWindowConCallController][JoinConferenceCall] " + VRMeetingConferenceCallManager.instance.CurrentConCall);
+        }
+
+        public void LeaveConferenceCall()
+        {
+            if (!isInCall)
+            {
+                return;
+            }
+            isInCall = false;
+            if (conCallUiGo != null)
+            {
+                conCallUiGo.SetActive(false);
+            }
+            VRMeetingConferenceCallManager.instance.LeaveConferenceCall();
+        }
+
+        public void AttachVirtualWebcam()
+        {
+            if (isDisabled)
+            {
+                return;
+            }
+            isWebcamAttached = true;
+        }
+
+        public void DetachVirtualWebcam()
+        {
+            isWebcamAttached = false;
+        }
+
+        public void ForceDisable()
+        {
+            LeaveConferenceCall();
+            DetachVirtualWebcam();
+            isDisabled = true;
+            if (conCallUiGo != null)
+            {
+                conCallUiGo.SetActive(false);
+            }
+        }
+    }
+}
