@@ -23,5 +23,12 @@ namespace VRMeeting.Commands
         /// The button was pressed down by handId.
         /// </summary>
         public abstract void PressDown(Hand handId);
+
+        /// <summary>
+        /// The button was released by handId.
+        /// </summary>
+        public virtual void PressUp(Hand handId)
+        {
+        }
     }
 }

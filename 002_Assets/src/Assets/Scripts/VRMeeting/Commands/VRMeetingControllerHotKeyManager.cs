@@ -120,5 +120,75 @@ namespace VRMeeting
             appMenuButtonCommands.Clear();
             handGestureCommands.Clear();
         }
+
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> handPinchCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPad2WayUpButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPad2WayDownButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+
+        /// <summary>A hand-tracking pinch (no hand tracker here: kept for when one reports a pinch).</summary>
+        public void RegisterHandPinchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            handPinchCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterHandPinchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            handPinchCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        /// <summary>The touch pad pressed on its upper half.</summary>
+        public void RegisterTouchPad2WayUpButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPad2WayUpButtonCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterTouchPad2WayUpButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPad2WayUpButtonCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        /// <summary>The touch pad pressed on its lower half.</summary>
+        public void RegisterTouchPad2WayDownButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPad2WayDownButtonCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterTouchPad2WayDownButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPad2WayDownButtonCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        private void LateUpdate()
+        {
+            if (VRSystem.instance == null || VRSystem.instance.Input == null)
+            {
+                return;
+            }
+            foreach (Hand hand in new[] { Hand.LEFT, Hand.RIGHT })
+            {
+                if (VRSystem.instance.Input.GetPressUp(ButtonId.TRIGGER, hand))
+                {
+                    foreach (var pair in triggerButtonCommands.ToArray())
+                    {
+                        if (IsTriggeredBy(pair.Value, hand))
+                        {
+                            pair.Key.PressUp(hand);
+                        }
+                    }
+                }
+                if (VRSystem.instance.Input.GetPressDown(ButtonId.TOUCH_PAD, hand))
+                {
+                    float y = VRSystem.instance.Input.GetTouchPadAxis(hand).y;
+                    if (y > 0f)
+                    {
+                        Run(touchPad2WayUpButtonCommands, hand);
+                    }
+                    else if (y < 0f)
+                    {
+                        Run(touchPad2WayDownButtonCommands, hand);
+                    }
+                }
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using VRMeeting.Menu;
 using CommonComponent;
 using CommonComponent.HandTracking;
 using UnityEngine;
