@@ -1,13 +1,13 @@
 using CommonComponent;
 using Photon.Pun;
 using VRMeeting.Events.NORVATEC.UI.ContentWindow;
-using VRMeeting.UI.FileOp;
+// using VRMeeting.UI.FileOp;
 using UnityEngine;
-using VRMeeting.VRPhotonManager.PhotonObject;
-using VRMeeting.VRPhotonManager;
+// using VRMeeting.VRPhotonManager.PhotonObject;
+// using VRMeeting.VRPhotonManager;
 using UnityEngine.EventSystems;
-using VRMeeting.UI.EventUIControll;
-using VRMeeting.Events.UI.TimelineEvent;
+// using VRMeeting.UI.EventUIControll;
+// using VRMeeting.Events.UI.TimelineEvent;
 using TMPro;
 
 

@@ -5,8 +5,8 @@ using Photon.Pun;
 using Photon.Realtime;
 
 using VRMeeting.Events.Multiplayer;
-using VRMeeting.Events.Multiplayer.MessageContent;
-using VRMeeting.Events.Multiplayer.MessageContent.Proto;
+// using VRMeeting.Events.Multiplayer.MessageContent;
+// using VRMeeting.Events.Multiplayer.MessageContent.Proto;
 using VRMeeting.Multiplayer;
 using VRMeeting;
 
