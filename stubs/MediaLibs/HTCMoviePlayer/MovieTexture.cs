@@ -22,11 +22,14 @@ namespace HTCMoviePlayer
             Stop,
             Ended,
             Error,
+            Start = Play,
         }
 
         private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
         public EventHandler<bool> OnBufferingChanged;
+        // Raised when a player that had a source is given another one.
+        public EventHandler OnResetVideoUrl;
 
         private event EventHandler<IMediaPlayer.ErrorCode> errorEvent;
         private event Action renderFirstFrameEvent;
@@ -52,6 +55,7 @@ namespace HTCMoviePlayer
 
         public void SetVideoUrl(string url, bool isHls, string assetId)
         {
+            bool isReset = !string.IsNullOrEmpty(this.url);
             this.url = url ?? string.Empty;
             this.assetId = assetId;
             positionMs = 0f;
@@ -60,6 +64,10 @@ namespace HTCMoviePlayer
             state = State.Loading;
             OnBufferingChanged?.Invoke(this, true);
             loading = isHls && this.url.IndexOf(".m3u8", StringComparison.OrdinalIgnoreCase) >= 0 ? LoadHlsDuration(this.url) : Task.FromResult(0f);
+            if (isReset)
+            {
+                OnResetVideoUrl?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         private static async Task<float> LoadHlsDuration(string url)
@@ -199,6 +207,11 @@ namespace HTCMoviePlayer
         public void removeRenderFirstFrameEvent(Action handler)
         {
             renderFirstFrameEvent -= handler;
+        }
+
+        public void RemoveAllRenderFirstFrameEvent()
+        {
+            renderFirstFrameEvent = null;
         }
 
         void Update()

@@ -1,22 +1,35 @@
-// Stand-in for the HTC in-house movie player plugin (HTCMoviePlayer): the manager of the movie players, one per key.
-// Init readies the player for the room's movies. At most MaxShareVideoCount players may be kept from being replaced
-// (shared movies); Created/Destroyed/CanBeReplacedChanged report the changes.
+// Stand-in for the HTC in-house movie player plugin (HTCMoviePlayer): the manager of the movie players, one per key, a
+// component (reached as MovieTextureManager.Instance or as the program's ManagerComponent<MovieTextureManager>.Instance,
+// the same one). Init readies the player for the room's movies, UnInit releases it when the room is left. At most
+// MaxShareVideoCount players may be kept from being replaced (shared movies); Created/Destroyed/CanBeReplacedChanged
+// report the changes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 namespace HTCMoviePlayer
 {
-    public class MovieTextureManager
+    public class MovieTextureManager : MonoBehaviour
     {
         public const int MaxShareVideoCount = 2;
 
-        private static readonly MovieTextureManager instance = new MovieTextureManager();
+        private static MovieTextureManager instance;
 
         private readonly Dictionary<string, MovieTexture> textures = new Dictionary<string, MovieTexture>();
 
         public static MovieTextureManager Instance
         {
-            get { return instance; }
+            get
+            {
+                if (instance == null)
+                {
+                    instance = FindObjectOfType<MovieTextureManager>();
+                    if (instance == null)
+                    {
+                        instance = new GameObject(typeof(MovieTextureManager).Name).AddComponent<MovieTextureManager>();
+                    }
+                }
+                return instance;
+            }
         }
 
         public event Action<string, MovieTexture> Created;
@@ -26,6 +39,11 @@ namespace HTCMoviePlayer
         public void Init()
         {
             Debug.Log("[MovieTextureManager] Movie player ready");
+        }
+
+        public void UnInit()
+        {
+            Debug.Log("[MovieTextureManager] Movie player released");
         }
 
         public MovieTexture Create(string key, IMediaPlayer.StreamProtocol protocol, bool canBeReplaced)

@@ -32,6 +32,26 @@ namespace VRMeeting
 		/// </summary>
 		public List<string> spatialVoiceRegionIds = new List<string>();
 
+		/// <summary>
+		/// The subregion the local user is in (empty outside every subregion).
+		/// </summary>
+		public string CurrentSelfRegion { get; private set; } = string.Empty;
+
+		private void OnEnable()
+		{
+			CommonComponent.EventBus.StartListeningEvent<Events.RoomSubregion.EnterSubregionEvent>(OnEnterSubregion);
+		}
+
+		private void OnDisable()
+		{
+			CommonComponent.EventBus.StopListeningEvent<Events.RoomSubregion.EnterSubregionEvent>(OnEnterSubregion);
+		}
+
+		private void OnEnterSubregion(Events.RoomSubregion.EnterSubregionEvent theEvent)
+		{
+			CurrentSelfRegion = theEvent.regionId ?? string.Empty;
+		}
+
 		public bool IsCastScreenRegion(string regionId)
 		{
 			return !string.IsNullOrEmpty(regionId) && castScreenRegionIds.Contains(regionId);
@@ -49,6 +69,7 @@ namespace VRMeeting
 		{
 			castScreenRegionIds.Clear();
 			spatialVoiceRegionIds.Clear();
+			CurrentSelfRegion = string.Empty;
 		}
 	}
 }

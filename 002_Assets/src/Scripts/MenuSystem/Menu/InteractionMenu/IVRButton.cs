@@ -45,6 +45,12 @@ namespace VRMeeting.Menu
             get { return pressedEvent; }
         }
 
+        // The hand that pressed the button last.
+        public Hand PressHand
+        {
+            get { return pressHand; }
+        }
+
         protected virtual void Start()
         {
             GetTextMeshComponent();

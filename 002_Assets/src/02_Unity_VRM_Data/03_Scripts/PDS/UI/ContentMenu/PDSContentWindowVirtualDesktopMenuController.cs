@@ -2,6 +2,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
 {
     using Events;
     using Events.PDS.UI;
+    using Events.PDS.UI.ContentWindow;
     using Events.RoomSubregion;
     using System;
     using System.Collections;

@@ -9,7 +9,7 @@ using VRMeeting.Data;
 
 namespace VRMeeting.PDS.UI
 {
-    public class PDSUiStackObj : MonoBehaviour
+    public partial class PDSUiStackObj : MonoBehaviour
     {
         [SerializeField] protected PDSStatusBarBaseController statusBar;
         [SerializeField] protected PDSUiStackObjView uiView;

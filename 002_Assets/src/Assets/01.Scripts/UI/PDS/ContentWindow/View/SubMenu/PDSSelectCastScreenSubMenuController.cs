@@ -82,7 +82,7 @@ namespace VRMeeting.PDS.UI
             menuView.SetBtnEnable(inScreenIndex, inEnable);
         }
 
-        public void ForceClickUnCastToScreenBtnAndNoMoveBack(int inIndex, bool inNeedToMoveToHmd)
+        public void ForceClickUnCastToScreenBtnAndNoMoveBack(int inIndex, bool inNeedToMoveToHmd = true)
         {
             menuView.ForceClickUnCastToScreenBtn(inIndex, inNeedToMoveToHmd);
         }

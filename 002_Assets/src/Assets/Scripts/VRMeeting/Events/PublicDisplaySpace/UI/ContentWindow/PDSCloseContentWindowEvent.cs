@@ -43,7 +43,7 @@ namespace VRMeeting.Events.PDS.UI.ContentWindow
 
 	public class PDSCloseVirtualDesktopWindowEvent : PDSCloseContentWindowBaseEvent
 	{
-		public PDSCloseVirtualDesktopWindowEvent(CommonComponent.Hand inCloseHand, GameObject inTargetGo, object inOtherInfo) : base(inCloseHand, inTargetGo, inOtherInfo)
+		public PDSCloseVirtualDesktopWindowEvent(CommonComponent.Hand inCloseHand, GameObject inTargetGo, object inOtherInfo = null) : base(inCloseHand, inTargetGo, inOtherInfo)
 		{
 
 		}
@@ -51,7 +51,7 @@ namespace VRMeeting.Events.PDS.UI.ContentWindow
 
 	public class PDSCloseWebPageWindowEvent : PDSCloseContentWindowBaseEvent
 	{
-		public PDSCloseWebPageWindowEvent(CommonComponent.Hand inCloseHand, GameObject inTargetGo, object inOtherInfo) : base(inCloseHand, inTargetGo, inOtherInfo)
+		public PDSCloseWebPageWindowEvent(CommonComponent.Hand inCloseHand, GameObject inTargetGo, object inOtherInfo = null) : base(inCloseHand, inTargetGo, inOtherInfo)
 		{
 
 		}

@@ -2,7 +2,7 @@ using VRMeeting.Menu;
 using CommonComponent;
 using CommonComponent.HandTracking;
 using UnityEngine;
-using VRMeeting.TransformPose;
+// using VRMeeting.TransformPose;
 
 public class ModelPlacingMenuView : MenuView
 {
