@@ -3,6 +3,7 @@ namespace SelteRen
 {
     public interface INewWebViewUISpawner
     {
-        IWebViewUI GetFirstChildWebView();
+        // The first pop-up window (the project's SelteRen.WebView, typed dynamic here since it lives in the program); none here.
+        dynamic GetFirstChildWebView();
     }
 }

@@ -21,5 +21,34 @@ namespace SelteRen
             this.onAfterChangedToOwnHtmlPlayer = onAfterChangedToOwnHtmlPlayer;
             this.onVideoStatusChanged = onVideoStatusChanged;
         }
+
+        /// <summary>
+        /// The pop-ups open in the whole app (the browser stand-in opens none).
+        /// </summary>
+        public static int PopupCount { get; private set; }
+
+        public EventHandler<string> BeforeNewWebViewUIPopuped;
+        public EventHandler<WebView> NewWebViewUIPopuped;
+        public EventHandler<int> PopupDestoryed;
+
+        /// <summary>
+        /// Set by BeforeNewWebViewUIPopuped's listener: whether the page's new window may open.
+        /// </summary>
+        public bool CanPopup { get; set; } = true;
+
+        private bool isCastMode = false;
+        private VRMeeting.Menu.WebViewKeyBoardSpawner keyboardSpawner;
+
+        public bool IsCastMode { get { return isCastMode; } }
+
+        public void SetCastMode(bool isCastMode)
+        {
+            this.isCastMode = isCastMode;
+        }
+
+        public void SetKeyboardSpawner(VRMeeting.Menu.WebViewKeyBoardSpawner spawner)
+        {
+            keyboardSpawner = spawner;
+        }
     }
 }

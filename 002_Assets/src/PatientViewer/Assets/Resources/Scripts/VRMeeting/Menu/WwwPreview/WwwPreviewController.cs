@@ -370,7 +370,7 @@ namespace VRMeeting.Menu
                         Debug.LogError("ShowPreviewWebViewObj webView is null");
                     }
 
-                    webView.SetUrl(nowShareBookmarkData.Url, callback: OnLoaded);
+                    webView.SetUrl(nowShareBookmarkData.Url, OnLoaded: OnLoaded);
                 };
 
                 webView.Init();
@@ -382,7 +382,7 @@ namespace VRMeeting.Menu
                     return;
                 }
 
-                webView.SetUrl(nowShareBookmarkData.Url, callback: OnLoaded);
+                webView.SetUrl(nowShareBookmarkData.Url, OnLoaded: OnLoaded);
             }
 
             WebViewActionsController cont = webviewObj.GetComponent<WebViewActionsController>();
