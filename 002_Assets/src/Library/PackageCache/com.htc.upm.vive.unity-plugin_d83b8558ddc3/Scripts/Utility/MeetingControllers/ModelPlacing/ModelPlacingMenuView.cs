@@ -1,7 +1,8 @@
+using VRMeeting.Menu;
 using CommonComponent;
 using CommonComponent.HandTracking;
 using UnityEngine;
-using VRMeeting.TransformPose;
+// using VRMeeting.TransformPose;
 
 public class ModelPlacingMenuView : MenuView
 {
