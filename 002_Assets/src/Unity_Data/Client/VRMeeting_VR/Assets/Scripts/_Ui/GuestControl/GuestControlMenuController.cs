@@ -1,6 +1,6 @@
 using UnityEngine;
 using VRMeeting.Events;
-using VRMeeting.GuestControl;
+// using VRMeeting.GuestControl;
 using VRMeeting.HostControl;
 
 namespace VRMeeting.Menu.GuestControl

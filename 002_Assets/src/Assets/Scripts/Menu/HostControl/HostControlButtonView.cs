@@ -1,0 +1,42 @@
+using UnityEngine;
+
+namespace VRMeeting.Menu.HostControl
+{
+    /// <summary>
+    /// A button of the host control menu (mute all, lock all ...): it can be set not to take clicks (its colliders
+    /// are turned off and it is shown greyed) while the host control waits on the server.
+    /// </summary>
+    public class HostControlButtonView : MonoBehaviour
+    {
+        [SerializeField]
+        private Collider[] buttonColliders = default;
+
+        [SerializeField]
+        private GameObject disabledLookGo = default;
+
+        private bool canClick = true;
+
+        public bool CanClick
+        {
+            get { return canClick; }
+            set
+            {
+                canClick = value;
+                if (null != buttonColliders)
+                {
+                    for (int i = 0; i < buttonColliders.Length; i++)
+                    {
+                        if (null != buttonColliders[i])
+                        {
+                            buttonColliders[i].enabled = value;
+                        }
+                    }
+                }
+                if (null != disabledLookGo)
+                {
+                    disabledLookGo.SetActive(!value);
+                }
+            }
+        }
+    }
+}
