@@ -1,5 +1,5 @@
-using HTC.UnityPlugin.Utility;
-using HTC.UnityPlugin.Vive;
+// using HTC.UnityPlugin.Utility;
+// using HTC.UnityPlugin.Vive;
 using UnityEngine;
 using VRMeeting.Avatar;
 using CommonComponent;

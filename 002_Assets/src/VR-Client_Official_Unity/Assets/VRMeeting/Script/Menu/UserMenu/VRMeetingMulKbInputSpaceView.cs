@@ -3,7 +3,7 @@ using ColorNameConverter;
 using CommonComponent.SettingsConfig;
 using CommonComponent;
 using HTC.UnityPlugin.Multimedia;
-using HTC.UnityPlugin.Utility;
+// using HTC.UnityPlugin.Utility;
 using Newtonsoft.Json;
 using Photon.Pun;
 using Photon.Voice.PUN;
