@@ -106,8 +106,8 @@ namespace VRMeeting.PDS.UI.Panel
 
             switch (type)
             {
-                case MultiLanguageKeyboardBaseController.KeyType.Confirm:
-                case MultiLanguageKeyboardBaseController.KeyType.Normal:
+                case MultiLanguageKeyboardBaseController.KeyType.OUTPUT:
+                case MultiLanguageKeyboardBaseController.KeyType.CHAR:
                     dialogView.SetInputText(text);
                     dialogView.ShowErrorMsg(false);
                     break;

@@ -85,5 +85,15 @@ namespace VRMeeting
                 }
             }
         }
+
+        /// <summary>Shows (or takes away) a tool's model on one controller of the user, the right or the left one.</summary>
+        public void SwitchModelModeStatus(bool isRight, ControllerModel.Mode mode, bool on)
+        {
+            ControllerModel model = GetUserControllerModel(!isRight);
+            if (model != null)
+            {
+                model.SetMode(mode, on);
+            }
+        }
     }
 }

@@ -5,11 +5,11 @@ using VRMeeting.Multiplayer;
 using VRMeeting.Menu;
 using VRMeeting.Events;
 using VRMeeting.Events.Note;
-using VRMeeting.Credential;
+// using VRMeeting.Credential;
 using VRMeeting.Events.RoomDataEvents;
 using VRMeeting.GoogleMeasureProtocol;
 using UnityEngine.UI;
-using VRMeeting.Dashboard;
+// using VRMeeting.Dashboard;
 using System;
 using VRMeeting.Events.UI;
 

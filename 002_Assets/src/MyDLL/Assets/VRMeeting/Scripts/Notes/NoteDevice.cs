@@ -1,24 +1,24 @@
 using UnityEngine;
-using VRMeeting.Announcers;
-using VRMeeting.Credential;
+// using VRMeeting.Announcers;
+// using VRMeeting.Credential;
 using VRMeeting.Events;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.RoomDataEvents;
 using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Events.SpeechToText;
-using VRMeeting.ExceptionTracking;
+// using VRMeeting.ExceptionTracking;
 using VRMeeting.Exceptions;
 using VRMeeting.Multiplayer;
 using VRMeeting.Menu;
-using VRMeeting.Events.TextHighlight;
+// using VRMeeting.Events.TextHighlight;
 using CommonComponent;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.UI;
 using UnityEngine.UI;
 using VRMeeting.SpeechToText;
 using VRMeeting.Users;
-using VRMeeting.Wheel;
-using VRMeeting.TeleMenu;
+// using VRMeeting.Wheel;
+// using VRMeeting.TeleMenu;
 
 #if UNITY_EDITOR
 using UnityEditor;
@@ -158,7 +158,7 @@ namespace VRMeeting.Note
             User tr = VRMeetingDataManager.instance.UsersData.GetOnlineUser(inData.senderPlayerId);
             if (tr != null)
             {
-                Users.Profile corProfile = tr.Profile;
+                Users.UserProfile corProfile = tr.Profile;
             }         
         }
 

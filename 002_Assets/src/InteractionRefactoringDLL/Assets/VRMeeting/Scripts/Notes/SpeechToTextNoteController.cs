@@ -1,0 +1,140 @@
+using CommonComponent;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Events.Note;
+using VRMeeting.Events.SpeechToText;
+using VRMeeting.Menu;
+
+namespace VRMeeting.Note
+{
+    /// <summary>
+    /// The text note opened from the genie: what the user dictates while it records is written into it; it is a
+    /// personal note or, made public, the team note; it follows the camera rig (keeps its offset to it) while it
+    /// sits on the genie; saving keeps its text (SpeechToTextNoteSaveEvent).
+    /// </summary>
+    public class SpeechToTextNoteController : MenuController
+    {
+        [SerializeField] private TextMeshProUGUI noteText;
+
+        public Vector3 offsetWithCameraRig;
+        public bool canFollowGenie;
+
+        private string uid;
+        private string ownerId;
+        private bool isPublic;
+        private bool isRecognizing;
+        private string content = string.Empty;
+
+        public string Uid
+        {
+            get { return uid; }
+            set { uid = value; }
+        }
+
+        public string OwnerId
+        {
+            get { return ownerId; }
+            set { ownerId = value; }
+        }
+
+        public bool IsPublic
+        {
+            get { return isPublic; }
+        }
+
+        public bool IsRecognizing
+        {
+            get { return isRecognizing; }
+        }
+
+        public string Content
+        {
+            get { return content; }
+        }
+
+        protected override void SetMenuView(MenuView view)
+        {
+        }
+
+        protected override void CreateMenuModel()
+        {
+        }
+
+        private void OnEnable()
+        {
+            EventBus.StartListeningEvent<LocalSpeechToTextCaptureEvent>(OnSpeechToTextCaptured);
+        }
+
+        private void OnDisable()
+        {
+            EventBus.StopListeningEvent<LocalSpeechToTextCaptureEvent>(OnSpeechToTextCaptured);
+            StopRecognizing();
+        }
+
+        private void LateUpdate()
+        {
+            if (canFollowGenie && null != VRSystem.instance && null != VRSystem.instance.CameraRigRoot)
+            {
+                transform.position = VRSystem.instance.CameraRigRoot.transform.position + offsetWithCameraRig;
+            }
+        }
+
+        /// <summary>
+        /// The note is the user's own (not shared with the room).
+        /// </summary>
+        public void SetAsPrivateSelected()
+        {
+            SetPublic(false);
+        }
+
+        public void SetPublic(bool inPublic)
+        {
+            if (isPublic == inPublic)
+            {
+                return;
+            }
+            isPublic = inPublic;
+            EventBus.TriggerEvent(new UpdatePublicNoteEvent(gameObject, isPublic));
+        }
+
+        public void StartRecognizing()
+        {
+            if (isRecognizing)
+            {
+                return;
+            }
+            isRecognizing = true;
+            EventBus.TriggerEvent(new NoteStartRecordingEvent(gameObject));
+            EventBus.TriggerEvent(new LocalStartSpeechToTextEvent());
+        }
+
+        public void StopRecognizing()
+        {
+            if (!isRecognizing)
+            {
+                return;
+            }
+            isRecognizing = false;
+            EventBus.TriggerEvent(new LocalStopSpeechToTextEvent());
+        }
+
+        public void OnSaveBtnClick()
+        {
+            StopRecognizing();
+            EventBus.TriggerEvent(new SpeechToTextNoteSaveEvent(content));
+        }
+
+        private void OnSpeechToTextCaptured(LocalSpeechToTextCaptureEvent inEvent)
+        {
+            if (!isRecognizing || string.IsNullOrEmpty(inEvent.captureString))
+            {
+                return;
+            }
+            content = string.IsNullOrEmpty(content) ? inEvent.captureString : content + " " + inEvent.captureString;
+            if (null != noteText)
+            {
+                noteText.text = content;
+            }
+        }
+    }
+}
