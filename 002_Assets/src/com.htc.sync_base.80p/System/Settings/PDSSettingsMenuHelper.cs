@@ -56,5 +56,17 @@ namespace VRMeeting.Menu
                     break;
             }
         }
+
+        /// <summary>Closes the settings menu if one is open.</summary>
+        public static void CloseSettingsMenu()
+        {
+            if (settingsMenu == null)
+            {
+                return;
+            }
+            settingsMenu.Close();
+            Object.Destroy(settingsMenu.gameObject);
+            settingsMenu = null;
+        }
     }
 }

@@ -1,4 +1,5 @@
 using CommonComponent.Multiplayer;
+using System.IO;
 using Photon.Pun;
 using UnityEngine;
 
@@ -72,6 +73,36 @@ namespace CommonComponent
                 photonView.ViewID = ++lastViewId;
                 photonView.Owner = PhotonNetwork.LocalPlayer;
             }
+        }
+
+        /// <summary>
+        /// The Photon app id to connect with from now on (the room's, decrypted): written to the app id file the
+        /// multiplayer manager reads when it connects (first column; the voice app id stays).
+        /// </summary>
+        public void ReAssignAppId(string appId)
+        {
+            WriteAppIdFile(appId, 0);
+        }
+
+        /// <summary>The Photon Voice app id to connect with from now on: the second column of the app id file.</summary>
+        public void ReAssignVoiceAppId(string voiceAppId)
+        {
+            WriteAppIdFile(voiceAppId, 1);
+        }
+
+        private void WriteAppIdFile(string appId, int column)
+        {
+            if (string.IsNullOrEmpty(appId))
+            {
+                Debug.LogError("[NetworkManager][ReAssignAppId] empty app id, the app id file is kept");
+                return;
+            }
+            string[] ids = new string[2];
+            PhotonNetworkUtility.ReadAppIdFromFile(out ids[0], out ids[1]);
+            ids[column] = appId;
+            Directory.CreateDirectory(PhotonNetworkUtility.GetUserDataFolder());
+            File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, ids[0] + "," + ids[1]);
+            Debug.Log("[NetworkManager][ReAssignAppId] " + (column == 0 ? "app id" : "voice app id") + " reassigned");
         }
     }
 }

@@ -1,4 +1,8 @@
+using System.Collections;
+using System.IO;
+using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events;
 
 namespace VRMeeting
 {
@@ -8,6 +12,8 @@ namespace VRMeeting
     /// </summary>
     public class LogoManager
     {
+        private const string FloorLogoFile = "FloorLogo.png";
+
         public Texture2D Logo { get; private set; }
 
         public void Reset()
@@ -17,6 +23,32 @@ namespace VRMeeting
                 Object.Destroy(Logo);
             }
             Logo = null;
+        }
+
+        /// <summary>
+        /// Loads the floor logo the install ships (StreamingAssets/FloorLogo.png; none without the file) and tells
+        /// it is ready the next frame.
+        /// </summary>
+        public void LoadLogo()
+        {
+            Reset();
+            string path = Path.Combine(Application.streamingAssetsPath, FloorLogoFile);
+            if (File.Exists(path))
+            {
+                Texture2D logo = new Texture2D(2, 2);
+                if (logo.LoadImage(File.ReadAllBytes(path)))
+                {
+                    Logo = logo;
+                }
+            }
+            Debug.Log("[LogoManager] Floor logo " + (Logo != null ? "loaded" : "none"));
+            VRMeetingSceneManager.instance.StartCoroutine(TellLogoReady());
+        }
+
+        private IEnumerator TellLogoReady()
+        {
+            yield return null;
+            EventBus.TriggerEvent(new FloorLogoReadyEvent());
         }
     }
 }

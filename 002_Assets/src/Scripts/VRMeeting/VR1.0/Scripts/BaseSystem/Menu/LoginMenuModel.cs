@@ -13,7 +13,7 @@ namespace VRMeeting.Menu
         private string userName = "";
         private string roomId = "";
         private string password = string.Empty;
-        private MultiplayerServer currentMultiplayerServer = null;
+        private MultiplayerServer currentMultiplayerServer;
 
         private ScanQrCodeTask scanQrCodeTask = null;
 

@@ -1,6 +1,6 @@
 using System;
 using CommonComponent;
-using VRMeeting.Global;
+// using VRMeeting.Global;
 using VRMeeting.Multiplayer;
 using VRPrototype.VoiceRecognition.Definitions;
 using DG.Tweening;
