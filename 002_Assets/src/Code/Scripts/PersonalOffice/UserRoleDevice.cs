@@ -11,6 +11,7 @@ using VRMeeting.Events.PersonalOffice;
 using VRMeeting.Menu.UserRole;
 using VRMeeting.Multiplayer;
 using VRMeeting.Users;
+using TelemetryEvents = VRMeeting.Events.TelemetryEvents;
 
 namespace VRMeeting.UserRole
 {
@@ -481,7 +482,7 @@ namespace VRMeeting.UserRole
                     else
                     {
                         Debug.Log($"[UserRoleDevice][UserLeftTimeoutHandler] Guest left timeout.");
-                        if (VRMeetingMultiplayerManager.instance.CurrentRoomUserRole == CommonComponent.Multiplayer.MeetingRoomUserRole.Owner)
+                        if (VRMeetingMultiplayerManager.instance.CurrentRoomUserRole == RoomUserRole.Owner)
                         {
                             Debug.Log("[UserRoleDevice][UserLeftTimeoutHandler] Remove user from accepted list.");
                             VRMeetingMultiplayerManager.instance.RemoveAcceptedUser(item.Key);

@@ -1,3 +1,4 @@
+using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.NORVATEC;
 using VRMeeting.Menu.UserRole;
