@@ -31,10 +31,41 @@ namespace VRMeeting.Start
             lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuController>();
             lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
             lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
+            lobby.loginMenuPrefab.AddComponent<LoginMenuController>();
+            lobby.lobbySettingMenuPrefab.AddComponent<LobbySettingMenuController>();
+            lobby.ftueMessageMenuPrefab.AddComponent<FtueMessageMenuController>();
+            Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").NewLobbyMenuPrefabsCategory.meetingPrefab.AddComponent<NewLobby.MeetingsController>();
 
             LobbyPrefabSettings.OfficePrefabs office = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").OfficePrefabsCategory;
             office.officePreparePrefab.AddComponent<NewLobby.OfficePrepareMenuController>();
             office.officeRtmGhostHandlerPrefab.AddComponent<UserRole.UserRoleRtmGhostHandler>();
+        }
+
+        /// <summary>
+        /// The lobby's landing menu (VRMeetingPrefabManager's own prefab): its view and controller, and under it the
+        /// meeting list with a title and a holder for each of the seven days it shows.
+        /// </summary>
+        public static void FillLanding(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject landing = prefabManager.NewLobbyMenuPrefabsCategory.landingPrefab;
+            landing.AddComponent<NewLobby.NewLobbyLandingView>();
+            landing.AddComponent<NewLobby.NewLobbyLandingController>();
+
+            GameObject list = new GameObject("MeetingList");
+            list.transform.SetParent(landing.transform, false);
+            NewLobby.NewLobbyMeetingListController listController = list.AddComponent<NewLobby.NewLobbyMeetingListController>();
+            var titles = new NewLobby.NewLobbyMeetingListController.DayTitles[7];
+            var days = new GameObject[7];
+            for (int i = 0; i < days.Length; i++)
+            {
+                days[i] = new GameObject("Day" + i);
+                days[i].transform.SetParent(list.transform, false);
+                GameObject title = new GameObject("DayTitle");
+                title.transform.SetParent(days[i].transform, false);
+                titles[i] = new NewLobby.NewLobbyMeetingListController.DayTitles { daytitle = title.AddComponent<TMPro.TextMeshProUGUI>() };
+            }
+            VRMeetingStart.Wire(listController, "daysTitles", titles);
+            VRMeetingStart.Wire(listController, "daysObjects", days);
         }
 
         private static void FillConfirmMenu(GameObject prefab)
