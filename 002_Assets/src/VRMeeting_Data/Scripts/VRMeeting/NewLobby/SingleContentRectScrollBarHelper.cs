@@ -19,9 +19,9 @@ namespace VRMeeting.NewLobby
         public void RefreshScrollBar()
         {
             RectTransform content = scrollRect.content;
-            RectTransform view = scrollRect.viewport != null ? scrollRect.viewport : scrollRect.transform as RectTransform;
+            RectTransform view = scrollRect.viewport != null ? scrollRect.viewport : (RectTransform)scrollRect.transform;
             float contentHeight = content != null ? content.rect.height : 0f;
-            float viewHeight = view != null ? view.rect.height : 0f;
+            float viewHeight = view.rect.height;
 
             IsScrollBarEnable = contentHeight > viewHeight;
             scrollRect.vertical = IsScrollBarEnable;
