@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+
+namespace VRMeeting.NoneVR.UICanvas
+{
+    /// <summary>
+    /// The 2D viewer's settings panel: opened by the settings button, closed by its back button or by the canvas;
+    /// tells the canvas when it shows or hides (the view camera stops while it covers the screen).
+    /// </summary>
+    public class ViewerSettingsPanelController : MonoBehaviour
+    {
+        public Action<bool> uiActiveCallback;
+
+        [SerializeField]
+        private GameObject panelRoot;
+
+        public bool IsSettingsUiVisible
+        {
+            get { return panelRoot != null && panelRoot.activeSelf; }
+        }
+
+        public void SetPanelActive(bool value)
+        {
+            if (panelRoot == null || panelRoot.activeSelf == value)
+            {
+                return;
+            }
+            panelRoot.SetActive(value);
+            if (uiActiveCallback != null)
+            {
+                uiActiveCallback(value);
+            }
+        }
+
+        public void OnBackButtonClick()
+        {
+            SetPanelActive(false);
+        }
+    }
+}
