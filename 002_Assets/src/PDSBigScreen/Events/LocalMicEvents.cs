@@ -1,6 +1,6 @@
 namespace VRMeeting.Events.LocalMic
 {
-    public class LocalMicMuteEvent
+    public partial class LocalMicMuteEvent
     {
         public readonly int requester;
 

@@ -127,6 +127,14 @@ namespace CommonComponent.Multiplayer
             return true;
         }
 
+        /// <summary>
+        /// How often (seconds) the local player's pose is sent.
+        /// </summary>
+        public void SetSyncInterval(float interval)
+        {
+            sendInterval = interval;
+        }
+
         private static TransformData Predict(TransformPredictor predictor, long timestamp)
         {
             if (!predictor.PositionPrediction.IsValid())

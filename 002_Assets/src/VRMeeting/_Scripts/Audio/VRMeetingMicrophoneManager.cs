@@ -1,4 +1,6 @@
+using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.MobileNative;
 
 namespace VRMeeting
 {
@@ -22,6 +24,7 @@ namespace VRMeeting
         }
 
         private bool isMicrophoneEnabledInApplication;
+        private bool isBluetoothHeadsetMicrophone;
 
         private void Awake()
         {
@@ -40,6 +43,17 @@ namespace VRMeeting
         {
             isMicrophoneEnabledInApplication = true;
             Debug.Log("[VRMeetingMicrophoneManager] Microphone enabled in the application: " + string.Join(", ", Microphone.devices));
+        }
+
+        /// <summary>
+        /// Takes the voice from the bluetooth headset's microphone (true) or from the device's own (false) and tells
+        /// the listeners which one is active.
+        /// </summary>
+        public void SetMicrophoneDevice(bool isBluetoothHeadset)
+        {
+            isBluetoothHeadsetMicrophone = isBluetoothHeadset;
+            Debug.Log("[VRMeetingMicrophoneManager] Bluetooth headset microphone: " + isBluetoothHeadsetMicrophone);
+            EventBus.TriggerEvent(new BluetoothHeadsetActiveEvent { isActive = isBluetoothHeadsetMicrophone });
         }
     }
 }

@@ -1303,7 +1303,7 @@ namespace VRMeeting.NoneVR.UICanvas
             if (isStanding)
             {
                 VRMeetingAvatarManager.instance.HMDHeightAdjuster.DisableAlwaysSitMode();
-                VRMeetingAvatarManager.instance.SelfAvatar.avatarController.PoseMode = AvatarPoseMode.Standing;
+                VRMeetingAvatarManager.instance.SelfAvatar.avatarController.PoseMode = AvatarPoseMode.Stand;
                 NoneVRPlayerUtils.isSelfAvatarForceIdle = true;
                 UpdateStandSitIcon(false);
 
@@ -1320,7 +1320,7 @@ namespace VRMeeting.NoneVR.UICanvas
                 // Try to sit down if has occupied simple chair.
                 VRMeetingAvatarManager.instance.HMDHeightAdjuster.EnableAlwaysSitMode();
 
-                VRMeetingAvatarManager.instance.SelfAvatar.avatarController.PoseMode = AvatarPoseMode.Sitting;
+                VRMeetingAvatarManager.instance.SelfAvatar.avatarController.PoseMode = AvatarPoseMode.Sit;
                 NoneVRPlayerUtils.isSelfAvatarForceIdle = true;
                 UpdateStandSitIcon(true);
 
