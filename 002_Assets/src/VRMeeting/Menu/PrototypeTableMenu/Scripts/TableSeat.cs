@@ -8,10 +8,19 @@ namespace VRMeeting.Table
     public class TableSeat : MonoBehaviour
     {
         [SerializeField] private bool canNotBeHostControlLocked = false;
+        [SerializeField] private bool canNotBeTeleportedIn = false;
 
         public bool CanNotBeHostControlLocked
         {
             get { return canNotBeHostControlLocked; }
+        }
+
+        /// <summary>
+        /// The user may not teleport onto this seat.
+        /// </summary>
+        public bool CanNotBeTeleportedIn
+        {
+            get { return canNotBeTeleportedIn; }
         }
     }
 }
