@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 namespace Draw3D
 {
@@ -8,5 +9,15 @@ namespace Draw3D
     [Serializable]
     public class WhiteboardLine : Draw3DLine
     {
+        /// <summary>
+        /// Puts the line's renderer on a layer (the 2D viewer draws the board it looks at on its own layer).
+        /// </summary>
+        public void ChangeLineLayer(int layer)
+        {
+            if (lineRenderer != null)
+            {
+                lineRenderer.gameObject.layer = layer;
+            }
+        }
     }
 }

@@ -23,5 +23,19 @@ namespace VRMeeting.Commands
         /// The button was pressed down by handId.
         /// </summary>
         public abstract void PressDown(Hand handId);
+
+        /// <summary>
+        /// The button is held by handId (each frame after PressDown).
+        /// </summary>
+        public virtual void Press(Hand handId)
+        {
+        }
+
+        /// <summary>
+        /// The button was let go by handId.
+        /// </summary>
+        public virtual void PressUp(Hand handId)
+        {
+        }
     }
 }

@@ -73,6 +73,7 @@ namespace VRMeeting
                 {
                     Run(triggerButtonCommands, hand);
                 }
+                UpdateTouchPad(hand);
             }
         }
 
@@ -119,6 +120,64 @@ namespace VRMeeting
         {
             appMenuButtonCommands.Clear();
             handGestureCommands.Clear();
+            touchPadTouchCommands.Clear();
+            touchPadPressCommands.Clear();
+        }
+
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPadTouchCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPadPressCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+
+        /// <summary>The command runs on touching the whole touchpad (joystick controllers: touching the stick).</summary>
+        public void RegisterTouchPadWholeButtonTouchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPadTouchCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterTouchPadWholeButtonTouchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPadTouchCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        /// <summary>The command runs on pressing the whole touchpad.</summary>
+        public void RegisterTouchPadWholeButtonPressCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPadPressCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterTouchPadWholeButtonPressCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPadPressCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        // The touchpad commands: down, held and up of the touch or the press.
+        private void UpdateTouchPad(Hand hand)
+        {
+            IInputManager input = VRSystem.instance.Input;
+            RunPhases(touchPadTouchCommands, hand, input.GetTouchDown(ButtonId.TOUCH_PAD, hand), input.GetTouch(ButtonId.TOUCH_PAD, hand), input.GetTouchUp(ButtonId.TOUCH_PAD, hand));
+            RunPhases(touchPadPressCommands, hand, input.GetPressDown(ButtonId.TOUCH_PAD, hand), input.GetPress(ButtonId.TOUCH_PAD, hand), input.GetPressUp(ButtonId.TOUCH_PAD, hand));
+        }
+
+        private static void RunPhases(List<KeyValuePair<Command, Command.TriggerHand>> commands, Hand hand, bool down, bool held, bool up)
+        {
+            foreach (var pair in commands.ToArray())
+            {
+                if (!IsTriggeredBy(pair.Value, hand))
+                {
+                    continue;
+                }
+                if (down)
+                {
+                    pair.Key.PressDown(hand);
+                }
+                else if (held)
+                {
+                    pair.Key.Press(hand);
+                }
+                if (up)
+                {
+                    pair.Key.PressUp(hand);
+                }
+            }
         }
     }
 }

@@ -5,7 +5,7 @@ namespace VRMeeting.Teleport
     /// <summary>
     /// The scene's teleporter; the start makes one when the scene has none.
     /// </summary>
-    public class Teleporter : MonoBehaviour
+    public partial class Teleporter : MonoBehaviour
     {
     }
 }

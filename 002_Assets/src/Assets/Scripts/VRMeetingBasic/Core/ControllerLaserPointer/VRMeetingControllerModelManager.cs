@@ -85,5 +85,13 @@ namespace VRMeeting
                 }
             }
         }
+
+        /// <summary>The model of the controller in the user's dominant hand.</summary>
+        public VRControllerRenderModelType GetDominantHandControllerRenderType()
+        {
+            IControllerManager left = VRSystem.instance.LeftControllerManager;
+            IControllerManager controller = (left != null && left.isDominantHand) ? left : VRSystem.instance.RightControllerManager;
+            return controller == null ? VRControllerRenderModelType.None : controller.GetRenderModelType();
+        }
     }
 }
