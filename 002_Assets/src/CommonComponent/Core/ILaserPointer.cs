@@ -14,6 +14,12 @@ namespace CommonComponent
         /// <summary>The style the pointer is drawn in.</summary>
         public LaserPointerStyle Style { get; set; }
 
+        /// <summary>The pointer's ray object: it starts at the controller and points where the ray goes.</summary>
+        public GameObject pointer
+        {
+            get { return gameObject; }
+        }
+
         /// <summary>Lets every laser pointer hit (or no longer hit) the named layer.</summary>
         public static void SetLayerMask(string layerName, bool enable)
         {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using CommonComponent;
 using VRMeeting.HandTracking;
+using CommonComponent.HandTracking;
 using UnityEngine;
 using VRMeeting.Commands;
 
@@ -59,6 +60,7 @@ namespace VRMeeting
 
         private void Update()
         {
+            UpdateHandPinch();
             if (VRSystem.instance == null || VRSystem.instance.Input == null)
             {
                 return;
@@ -122,6 +124,7 @@ namespace VRMeeting
             handGestureCommands.Clear();
             touchPadTouchCommands.Clear();
             touchPadPressCommands.Clear();
+            handPinchCommands.Clear();
         }
 
         private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPadTouchCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
@@ -177,6 +180,37 @@ namespace VRMeeting
                 {
                     pair.Key.PressUp(hand);
                 }
+            }
+        }
+
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> handPinchCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+        private readonly Dictionary<Hand, bool> wasPinching = new Dictionary<Hand, bool>();
+
+        /// <summary>The command runs on a tracked hand's pinch (down, held, up).</summary>
+        public void RegisterHandPinchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            handPinchCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterHandPinchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            handPinchCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        private void UpdateHandPinch()
+        {
+            if (HandTrackingSystem.instance == null)
+            {
+                return;
+            }
+            foreach (Hand hand in new[] { Hand.LEFT, Hand.RIGHT })
+            {
+                IHandTrackingHandManager handManager = hand == Hand.LEFT ? HandTrackingSystem.instance.LeftHandManager : HandTrackingSystem.instance.RightHandManager;
+                bool pinching = handManager != null && handManager.IsHandDetected && handManager.IsPinching;
+                bool was;
+                wasPinching.TryGetValue(hand, out was);
+                wasPinching[hand] = pinching;
+                RunPhases(handPinchCommands, hand, pinching && !was, pinching && was, !pinching && was);
             }
         }
     }

@@ -14,6 +14,20 @@ namespace CommonComponent.HandTracking
 
         [SerializeField]
         private GameObject handRayObj;
+        [SerializeField]
+        private GameObject handObj;
+
+        /// <summary>The tracked hand's object (the hand manager's own when no other is set).</summary>
+        public GameObject HandObj
+        {
+            get { return handObj != null ? handObj : gameObject; }
+        }
+
+        /// <summary>Whether the hand pinches (thumb on index finger) now.</summary>
+        public virtual bool IsPinching
+        {
+            get { return false; }
+        }
 
         /// <summary>The hand's laser ray object (the hand laser pointer is on it).</summary>
         public GameObject HandRayObj

@@ -41,7 +41,7 @@ namespace VRMeeting.Altatro.UI
             }
             if(VRHeadSetDevice.Focus == VRSystem.instance.CurrentHeadSetDevice || VRHeadSetDevice.Hubble == VRSystem.instance.CurrentHeadSetDevice)
             {
-                if(firstHandCtrl.TrackingType() == TrackingType.TrackingType_3Dof)
+                if(firstHandCtrl.TrackingType() == ControllerTrackingType.Tracking3Dof)
                 {
                     isHueFocus3Dof = true;
                 }

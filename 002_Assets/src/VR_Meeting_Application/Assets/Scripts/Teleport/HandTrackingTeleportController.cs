@@ -199,7 +199,7 @@ namespace VRMeeting.Teleport
         private void DoRotation(Hand handId, float degree)
         {
             if (canRotate)//可旋轉才能使用此功能 不然此功能也可能在傳送停用模式下使用
-                EventBus.TriggerEvent(new TeleportEvents.StartTeleportingEvent(Vector3.zero, Vector3.zero,false, true, degree));
+                EventBus.TriggerEvent(new Events.TeleportEvents.StartTeleportingEvent(Vector3.zero, Vector3.zero,false, true, degree));
         }
 
         private void UpdateHandHoverStatus()

@@ -1,0 +1,54 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.AppEvents;
+
+namespace VRMeeting.Altatro.UI
+{
+    /// <summary>
+    /// The opened Altatro portal: its preview lights while aimed at, and stepping in (the parabola released on it)
+    /// leaves the room for the portal.
+    /// </summary>
+    public class AltatroPortalTransitionHelper : MonoBehaviour
+    {
+        [SerializeField]
+        private Animation portalAnimation;
+        [SerializeField]
+        private string normalAnimName;
+        [SerializeField]
+        private string hoverAnimName;
+
+        private bool isLeaving;
+
+        /// <summary>The pod spot the portal was opened from (the pod shows there again when it closes).</summary>
+        public AltatroPodPositioner ParentPodPositioner { get; set; }
+
+        public void PlayNormalAnim()
+        {
+            Play(normalAnimName);
+        }
+
+        public void PlayHoverAnim()
+        {
+            Play(hoverAnimName);
+        }
+
+        public void DisconnectAndGotoPortalScene()
+        {
+            if (isLeaving)
+            {
+                return;
+            }
+            isLeaving = true;
+            Debug.Log("[AltatroPortalTransitionHelper] Leave the room for the portal.");
+            EventBus.TriggerEvent(new StateToChangeEvent((int)VRMeetingStateEnum.PortalState));
+        }
+
+        private void Play(string animName)
+        {
+            if (portalAnimation != null && !string.IsNullOrEmpty(animName))
+            {
+                portalAnimation.Play(animName);
+            }
+        }
+    }
+}
