@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using VRMeeting.BridgeAPI;
+// using VRMeeting.BridgeAPI;
 using VRMeeting.Events.UI;
 
 namespace VRMeeting.Menu
