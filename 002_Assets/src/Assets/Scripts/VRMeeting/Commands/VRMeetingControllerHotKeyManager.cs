@@ -214,20 +214,8 @@ namespace VRMeeting
             }
         }
 
-        private readonly List<KeyValuePair<Command, Command.TriggerHand>> handPinchCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
         private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPad2WayUpButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
         private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPad2WayDownButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
-
-        /// <summary>A hand-tracking pinch (no hand tracker here: kept for when one reports a pinch).</summary>
-        public void RegisterHandPinchCommand(Command command, Command.TriggerHand triggerHand)
-        {
-            handPinchCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
-        }
-
-        public void UnregisterHandPinchCommand(Command command, Command.TriggerHand triggerHand)
-        {
-            handPinchCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
-        }
 
         /// <summary>The touch pad pressed on its upper half.</summary>
         public void RegisterTouchPad2WayUpButtonCommand(Command command, Command.TriggerHand triggerHand)
