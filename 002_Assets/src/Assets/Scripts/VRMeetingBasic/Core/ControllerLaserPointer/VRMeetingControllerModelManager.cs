@@ -85,5 +85,23 @@ namespace VRMeeting
                 }
             }
         }
+
+        /// <summary>Shows (or takes away) a tool's model on one controller of the user, the right or the left one.</summary>
+        public void SwitchModelModeStatus(bool isRight, ControllerModel.Mode mode, bool on)
+        {
+            ControllerModel model = GetUserControllerModel(!isRight);
+            if (model != null)
+            {
+                model.SetMode(mode, on);
+            }
+        }
+
+        /// <summary>The model of the controller in the user's dominant hand.</summary>
+        public VRControllerRenderModelType GetDominantHandControllerRenderType()
+        {
+            IControllerManager left = VRSystem.instance.LeftControllerManager;
+            IControllerManager controller = (left != null && left.isDominantHand) ? left : VRSystem.instance.RightControllerManager;
+            return controller == null ? VRControllerRenderModelType.None : controller.GetRenderModelType();
+        }
     }
 }
