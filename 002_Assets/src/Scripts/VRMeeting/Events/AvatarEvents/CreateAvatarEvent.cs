@@ -7,11 +7,11 @@ namespace VRMeeting.Events.AvatarEvents
     {
         public readonly GameObject avatarObj;
         /// <summary>The avatar's LanneVoController.</summary>
-        public readonly MonoBehaviour avatarController;
+        public readonly LanneVo.LanneVoController avatarController;
         public readonly bool isLocal;
         public readonly bool isPlaySpawnSound;
 
-        public CreateAvatarEvent(GameObject avatarObj, MonoBehaviour avatarController, bool isLocal, bool isPlaySpawnSound)
+        public CreateAvatarEvent(GameObject avatarObj, LanneVo.LanneVoController avatarController, bool isLocal, bool isPlaySpawnSound)
         {
             this.avatarObj = avatarObj;
             this.avatarController = avatarController;
