@@ -189,7 +189,7 @@ namespace VRMeeting.Whiteboard
             {
                 return;
             }
-            IControllerManager controllerManager = (touchedHand == Hand.Left ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager);
+            IControllerManager controllerManager = (touchedHand == Hand.LEFT ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager);
             Debug.Log($"[{TAG}::ControllerVibrate] boardId:{boardId} touchedHand:{touchedHand} amplitude:{amplitude}");
             controllerManager.HapticPulse(VibrateDuration, amplitude);
         }

@@ -36,11 +36,21 @@ namespace Draw3D
         protected bool isEraserModeOn = false;
 
         private bool isDrawModeOn = false;
+        private bool isDrawing = false;
         private bool isPauseState = false;
         private bool isDrawToolsDirty = false;
         private PDSDrawLinesHelper linesForErasing;
 
-        public bool IsDrawing { get; protected set; }
+        // Drawing now (the pen in the hand shows it)
+        public bool IsDrawing
+        {
+            get { return isDrawing; }
+            protected set
+            {
+                isDrawing = value;
+                myDrawTool.Pen.isDrawing = value;
+            }
+        }
 
         public bool IsDrawModeOn
         {
@@ -74,6 +84,7 @@ namespace Draw3D
             {
                 DirtyDrawTools();
                 currentColor = value;
+                myDrawTool.Pen.penColor = value;
             }
         }
 

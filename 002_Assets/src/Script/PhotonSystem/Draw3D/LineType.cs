@@ -6,5 +6,6 @@ namespace Draw3D
     public enum LineType
     {
         Draw3D,
+        WhiteboardLine,
     }
 }

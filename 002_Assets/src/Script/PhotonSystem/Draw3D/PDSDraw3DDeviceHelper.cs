@@ -33,5 +33,10 @@ namespace Draw3D
             tool.isEraserOpened = isEraserOpened;
             Debug.Log("[PDSDraw3DDeviceHelper][OnOtherDraw3DToolUpdate] player:" + playerId + " pen:" + isPenOpened + " eraser:" + isEraserOpened);
         }
+
+        public void OnOtherDraw3DToolUpdate(string playerId, Hand activedHand, Color penColor, bool isPenOpened, bool isEraserOpened)
+        {
+            OnOtherDraw3DToolUpdate(playerId, (int)activedHand, penColor, isPenOpened, isEraserOpened);
+        }
     }
 }

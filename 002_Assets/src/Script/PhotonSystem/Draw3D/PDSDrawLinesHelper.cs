@@ -13,6 +13,12 @@ namespace Draw3D
         [SerializeField] private float lineWidth = 0.005f;
         private readonly Dictionary<string, Draw3DLine> lines = new Dictionary<string, Draw3DLine>();
 
+        // The lines kept now
+        protected ICollection<Draw3DLine> Lines
+        {
+            get { return lines.Values; }
+        }
+
         public Draw3DLine Create3DLine(Color color)
         {
             Draw3DLine line = new Draw3DLine();

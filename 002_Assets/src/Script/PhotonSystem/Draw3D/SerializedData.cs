@@ -6,7 +6,7 @@ namespace Draw3D
 {
     /// <summary>
     /// A line as it travels to the others and to the web service (JSON): the whole line, or the points added since
-    /// the last partial update.
+    /// the last partial update (a whiteboard line with its board).
     /// </summary>
     [Serializable]
     public class SerializedData
@@ -16,6 +16,8 @@ namespace Draw3D
         public Color color;
         public Vector3[] points = new Vector3[0];
         public ulong utcTime;
+        // The whiteboard a whiteboard line is on
+        public long boardId = WhiteboardLine.InvalidId;
 
         public SerializedData()
         {
@@ -27,13 +29,18 @@ namespace Draw3D
             type = line.Type;
             color = line.color;
             utcTime = line.utcTime;
+            WhiteboardLine whiteboardLine = line as WhiteboardLine;
+            if (whiteboardLine != null)
+            {
+                boardId = whiteboardLine.boardId;
+            }
             int count = Math.Max(0, line.points.Count - fromPoint);
             points = line.points.GetRange(Math.Min(fromPoint, line.points.Count), count).ToArray();
         }
 
         public Draw3DLine SerializedLine()
         {
-            Draw3DLine line = new Draw3DLine();
+            Draw3DLine line = type == LineType.WhiteboardLine ? new WhiteboardLine { boardId = boardId } : new Draw3DLine();
             line.lineId = lineId;
             line.Type = type;
             line.color = color;

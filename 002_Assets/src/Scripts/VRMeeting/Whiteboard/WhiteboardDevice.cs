@@ -13,7 +13,7 @@ using VRMeeting.Menu;
 using VRMeeting.Multiplayer;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.SyncMenu.Tool;
-using static VRMeeting.PDS.UI.ContentWindow.PDSContentWindowDefs;
+// using static VRMeeting.PDS.UI.ContentWindow.PDSContentWindowDefs;
 
 namespace VRMeeting.Whiteboard
 {
@@ -189,14 +189,14 @@ namespace VRMeeting.Whiteboard
             {
                 if (GUILayout.Button("Uncheck dont-show-again"))
                 {
-                    VRMeetingDialogManager.instance.SaveDontShowAgain(id, false);
+                    VRMeetingDialogManager.instance.SaveDontShowAgain(id, false, "");
                 }
             }
             else
             {
                 if (GUILayout.Button("Checked dont-show-again"))
                 {
-                    VRMeetingDialogManager.instance.SaveDontShowAgain(id, true);
+                    VRMeetingDialogManager.instance.SaveDontShowAgain(id, true, "");
                 }
             }
 
