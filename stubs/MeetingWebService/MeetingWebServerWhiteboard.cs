@@ -1,5 +1,5 @@
 // Stand-in for the meeting web service (continued): the whiteboard routes. Each signed-in user (by the AuthKey the
-// client sends) has their own whiteboards: created, their custom data (slot) updated, listed, removed. A board's
+// client sends) has their own whiteboards: created, their custom data (slot) updated, their snapshot kept (PNG, base64), listed, removed. A board's
 // lines are kept as the client's line JSON under an id the service gives, added and removed in batches; any user
 // may read a board's lines (the others of a published board).
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ namespace MeetingWebService
     {
         readonly Dictionary<string, List<JsonObject>> whiteboardsByAuth = new Dictionary<string, List<JsonObject>>();
         readonly Dictionary<long, SortedDictionary<long, string>> whiteboardLinesById = new Dictionary<long, SortedDictionary<long, string>>();
+        readonly Dictionary<long, string> whiteboardSnapshots = new Dictionary<long, string>();
         long nextWhiteboardId = 1001;
         long nextWhiteboardLineId = 1;
 
@@ -39,6 +40,11 @@ namespace MeetingWebService
                     boards.Remove(board);
                     whiteboardLinesById.Remove(boardId);
                     return (200, Envelope(JsonValue.Create("OK")));
+                case "whiteboard/uploadwhiteboardsnapshotbywhiteboardid":
+                    if (board == null) return (200, Envelope(null, "Whiteboard not found"));
+                    whiteboardSnapshots[boardId] = Str(req, "snapshot");
+                    board["snapshotUrl"] = "whiteboard/snapshot/" + boardId + ".png";
+                    return (200, Envelope(board.DeepClone()));
                 case "whiteboard/getselfwhiteboardlist":
                     return (200, Envelope(new JsonObject { ["whiteboards"] = new JsonArray(boards.Select(b => (JsonNode)b.DeepClone()).ToArray()) }));
                 case "whiteboard/getwhiteboarddatabyid":

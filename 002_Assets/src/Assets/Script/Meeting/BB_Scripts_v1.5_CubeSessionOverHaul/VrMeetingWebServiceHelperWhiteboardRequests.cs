@@ -65,5 +65,12 @@ namespace VRMeeting
             JObject body = new JObject { ["whiteboardId"] = p_boardId, ["lineIds"] = lineIds };
             PostContentRoomRequest(REMOVE_LINES_ON_WHITEBOARD_WEB_API, body.ToString(), p_cb, p_errorCb, false);
         }
+
+        // Keeps the board's snapshot (PNG); answers the updated SingleWhiteboardData
+        public void UploadWhiteboardSnapshotRequest(long p_boardId, byte[] p_png, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
+        {
+            JObject body = new JObject { ["whiteboardId"] = p_boardId, ["snapshot"] = System.Convert.ToBase64String(p_png) };
+            PostContentRoomRequest(UPLOAD_WHITEBOARD_SNAPSHOT_WEB_API, body.ToString(), p_cb, p_errorCb, false);
+        }
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using VRMeeting.DataServer;
+// using VRMeeting.DataServer;
 using VRMeeting.Whiteboard;
 using Draw3D;
 using VRMeeting.PDSBigScreen;
@@ -17,14 +17,14 @@ using VRMeeting.Events.Whiteboard;
 using VRMeeting.Events.PDS;
 using VRMeeting.Events.PDS.UI;
 using VRMeeting.Events.PDS.UI.ContentWindow;
-using VRMeeting.Events.PDS.UI.ContentWindow.Whiteboard;
+// using VRMeeting.Events.PDS.UI.ContentWindow.Whiteboard;
 using VRMeeting.Events.HostControl;
 using CommonComponent.HandTracking;
 using CommonComponent.Events.HandTracking;
 using VRMeeting.Events.TelemetryEvents;
 using VRMeeting.Telemetry;
 using VRMeeting.Events.UI;
-using VRMeeting.Events.PDS.Message;
+// using VRMeeting.Events.PDS.Message;
 
 namespace VRMeeting.PDS.UI.ContentWindow
 {
