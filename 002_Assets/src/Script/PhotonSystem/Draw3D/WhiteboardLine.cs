@@ -67,6 +67,9 @@ namespace Draw3D
             lineRenderer.endWidth = lineWidth * scale;
         }
 
+        /// <summary>
+        /// Puts the line's renderer on a layer (the 2D viewer draws the board it looks at on its own layer).
+        /// </summary>
         public void ChangeLineLayer(int layer)
         {
             if (lineRenderer != null)
