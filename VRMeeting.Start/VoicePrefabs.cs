@@ -1,3 +1,4 @@
+using System;
 using CommonComponent;
 using Photon.Pun;
 using Photon.Voice.Unity;
@@ -8,6 +9,9 @@ namespace VRMeeting.Start
     /// <summary>
     /// The voice object prefab PhotonVoiceChat instantiates for the local player when the voice session starts
     /// (Resources "PhotonVoice"): a network view, the audio source its speaker plays into, and PhotonVoiceHelper.
+    /// The multi-language keyboard prefab the keyboard manager instantiates (Resources "Menu/MultiLanguageKeyboard"):
+    /// the keyboard with voice typing, its key view, and its voice typing input space (view and controller, when
+    /// this build holds them) wired to it.
     /// </summary>
     internal static class VoicePrefabs
     {
@@ -19,6 +23,28 @@ namespace VRMeeting.Start
             voice.AddComponent<Speaker>();
             voice.AddComponent<PhotonVoiceHelper>();
             Resources.Register("PhotonVoice", voice);
+
+            GameObject keyboard = UnityHost.NewPrefab("MultiLanguageKeyboard");
+            GameObject keyView = new GameObject("MultiLanguageKeyboardView");
+            keyView.transform.SetParent(keyboard.transform, false);
+            keyView.AddComponent<VRMeeting.Menu.MultiLanguageKeyboardBaseView>();
+            Component votKeyboard = keyboard.AddComponent<VRMeeting.Menu.MultiLangKeyboard.VOTKeyboardController>();
+            Type spaceViewType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView");
+            Type spaceControllerType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceController");
+            if (spaceViewType != null && spaceControllerType != null)
+            {
+                GameObject inputSpace = new GameObject("MulKbInputSpace");
+                inputSpace.transform.SetParent(keyboard.transform, false);
+                Component spaceView = inputSpace.AddComponent(spaceViewType);
+                VRMeetingStart.Wire(spaceView, "votKeyboardController", votKeyboard);
+                VRMeetingStart.Wire(inputSpace.AddComponent(spaceControllerType), "menuView", spaceView);
+            }
+            Resources.Register("Menu/MultiLanguageKeyboard", keyboard);
+        }
+
+        private static Type FindType(string fullName)
+        {
+            return typeof(VRMeeting.Menu.MultiLanguageKeyboardManager).Assembly.GetType(fullName);
         }
     }
 }

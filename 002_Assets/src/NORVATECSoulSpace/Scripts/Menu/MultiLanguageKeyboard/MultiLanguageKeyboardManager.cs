@@ -11,6 +11,7 @@ namespace VRMeeting.Menu
     public class MultiLanguageKeyboardManager : ManagerComponent<MultiLanguageKeyboardManager>
     {
         private const int KeyboardMaxTextLength = 128;
+        private const string KeyboardPrefabPath = "Menu/MultiLanguageKeyboard";
 
         private MultiLanguageKeyboardBaseController keyboard = null;
         private int keyboardOwnerId = 0;
@@ -137,6 +138,15 @@ namespace VRMeeting.Menu
 
         private MultiLanguageKeyboardBaseController CreateKeyboard()
         {
+            // The keyboard prefab the app ships (with voice typing); a bare keyboard without it.
+            GameObject prefab = Resources.Load<GameObject>(KeyboardPrefabPath);
+            if (prefab != null)
+            {
+                MultiLanguageKeyboardBaseController prefabController = Instantiate(prefab, transform).GetComponent<MultiLanguageKeyboardBaseController>();
+                prefabController.MaxStringLength = KeyboardMaxTextLength;
+                return prefabController;
+            }
+
             GameObject keyboardObj = new GameObject("MultiLanguageKeyboard");
             keyboardObj.transform.SetParent(transform);
             GameObject viewObj = new GameObject("MultiLanguageKeyboardView");
