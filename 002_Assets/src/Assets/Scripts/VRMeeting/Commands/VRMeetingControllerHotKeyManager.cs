@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using CommonComponent;
 using VRMeeting.HandTracking;
+using CommonComponent.HandTracking;
 using UnityEngine;
 using VRMeeting.Commands;
 
@@ -59,6 +60,7 @@ namespace VRMeeting
 
         private void Update()
         {
+            UpdateHandPinch();
             if (VRSystem.instance == null || VRSystem.instance.Input == null)
             {
                 return;
@@ -73,6 +75,7 @@ namespace VRMeeting
                 {
                     Run(triggerButtonCommands, hand);
                 }
+                UpdateTouchPad(hand);
             }
         }
 
@@ -119,6 +122,154 @@ namespace VRMeeting
         {
             appMenuButtonCommands.Clear();
             handGestureCommands.Clear();
+            touchPadTouchCommands.Clear();
+            touchPadPressCommands.Clear();
+            handPinchCommands.Clear();
+        }
+
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPadTouchCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPadPressCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+
+        /// <summary>The command runs on touching the whole touchpad (joystick controllers: touching the stick).</summary>
+        public void RegisterTouchPadWholeButtonTouchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPadTouchCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterTouchPadWholeButtonTouchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPadTouchCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        /// <summary>The command runs on pressing the whole touchpad.</summary>
+        public void RegisterTouchPadWholeButtonPressCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPadPressCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterTouchPadWholeButtonPressCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPadPressCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        // The touchpad commands: down, held and up of the touch or the press.
+        private void UpdateTouchPad(Hand hand)
+        {
+            IInputManager input = VRSystem.instance.Input;
+            RunPhases(touchPadTouchCommands, hand, input.GetTouchDown(ButtonId.TOUCH_PAD, hand), input.GetTouch(ButtonId.TOUCH_PAD, hand), input.GetTouchUp(ButtonId.TOUCH_PAD, hand));
+            RunPhases(touchPadPressCommands, hand, input.GetPressDown(ButtonId.TOUCH_PAD, hand), input.GetPress(ButtonId.TOUCH_PAD, hand), input.GetPressUp(ButtonId.TOUCH_PAD, hand));
+        }
+
+        private static void RunPhases(List<KeyValuePair<Command, Command.TriggerHand>> commands, Hand hand, bool down, bool held, bool up)
+        {
+            foreach (var pair in commands.ToArray())
+            {
+                if (!IsTriggeredBy(pair.Value, hand))
+                {
+                    continue;
+                }
+                if (down)
+                {
+                    pair.Key.PressDown(hand);
+                }
+                else if (held)
+                {
+                    pair.Key.Press(hand);
+                }
+                if (up)
+                {
+                    pair.Key.PressUp(hand);
+                }
+            }
+        }
+
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> handPinchCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+        private readonly Dictionary<Hand, bool> wasPinching = new Dictionary<Hand, bool>();
+
+        /// <summary>The command runs on a tracked hand's pinch (down, held, up).</summary>
+        public void RegisterHandPinchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            handPinchCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterHandPinchCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            handPinchCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        private void UpdateHandPinch()
+        {
+            if (HandTrackingSystem.instance == null)
+            {
+                return;
+            }
+            foreach (Hand hand in new[] { Hand.LEFT, Hand.RIGHT })
+            {
+                IHandTrackingHandManager handManager = hand == Hand.LEFT ? HandTrackingSystem.instance.LeftHandManager : HandTrackingSystem.instance.RightHandManager;
+                bool pinching = handManager != null && handManager.IsHandDetected && handManager.IsPinching;
+                bool was;
+                wasPinching.TryGetValue(hand, out was);
+                wasPinching[hand] = pinching;
+                RunPhases(handPinchCommands, hand, pinching && !was, pinching && was, !pinching && was);
+            }
+        }
+
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPad2WayUpButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPad2WayDownButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+
+        /// <summary>The touch pad pressed on its upper half.</summary>
+        public void RegisterTouchPad2WayUpButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPad2WayUpButtonCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterTouchPad2WayUpButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPad2WayUpButtonCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        /// <summary>The touch pad pressed on its lower half.</summary>
+        public void RegisterTouchPad2WayDownButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPad2WayDownButtonCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterTouchPad2WayDownButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            touchPad2WayDownButtonCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        private void LateUpdate()
+        {
+            if (VRSystem.instance == null || VRSystem.instance.Input == null)
+            {
+                return;
+            }
+            foreach (Hand hand in new[] { Hand.LEFT, Hand.RIGHT })
+            {
+                if (VRSystem.instance.Input.GetPressUp(ButtonId.TRIGGER, hand))
+                {
+                    foreach (var pair in triggerButtonCommands.ToArray())
+                    {
+                        if (IsTriggeredBy(pair.Value, hand))
+                        {
+                            pair.Key.PressUp(hand);
+                        }
+                    }
+                }
+                if (VRSystem.instance.Input.GetPressDown(ButtonId.TOUCH_PAD, hand))
+                {
+                    float y = VRSystem.instance.Input.GetTouchPadAxis(hand).y;
+                    if (y > 0f)
+                    {
+                        Run(touchPad2WayUpButtonCommands, hand);
+                    }
+                    else if (y < 0f)
+                    {
+                        Run(touchPad2WayDownButtonCommands, hand);
+                    }
+                }
+            }
         }
     }
 }
