@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using CommonComponent;
+using CommonComponent.MicrophoneRecording;
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.Menu.MultiLangKeyboard;
+using VRMeeting.SpeechToText;
+using VRMeeting.Tests.Login;
+using Xunit;
+
+namespace VRMeeting.Tests.Voice
+{
+    public class KeyboardVoiceTypingTests
+    {
+        [Fact]
+        public void DictationOnTheSignInKeyboardFillsTheFieldAndTheEngKeyEndsIt()
+        {
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
+            Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "ann");
+            MicrophoneRecordingManager.StopRecording();
+            using (var world = new LoginWorld())
+            {
+                try
+                {
+                    ViveportUserLoginMenuController menu = SignInTests.WaitForLoginMenu();
+                    // the room's speech-to-text device (the online room state instantiates it)
+                    new GameObject("LocalSpeechToTextDevice").AddComponent<LocalSpeechToTextDevice>();
+                    menu.OnViveportIdTextboxClicked();
+                    MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+                    VRMeetingMulKbInputSpaceView space = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceView>();
+                    VRMeetingMulKbInputSpaceController dictation = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceController>();
+
+                    // the keyboard's voice typing button
+                    space.OnStartVotBtnClick();
+                    dictation.OnStartVotBtnClick();
+                    Assert.True(VRMeetingDataManager.instance.UsersData.Me.IsRecording);
+                    Assert.True(UnityHost.RunUntil(() => keyboard.CurrentInputString.Length > 0, 5000));
+                    Assert.Equal("ann", keyboard.CurrentInputString);
+                    Assert.Equal(3u, keyboard.GetCursorPosition());
+
+                    // the stop button: typing on the English keys again
+                    space.OnStopVotBtnClick();
+                    dictation.OnStopVotBtnClick();
+                    Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsRecording);
+                    keyboard.OnKeyEnter("@");
+                    keyboard.OnEnterKeyPressed();
+                    Assert.Equal("ann@", menu.GetLoginModel().ViveportId);
+                }
+                finally
+                {
+                    MicrophoneRecordingManager.StopRecording();
+                    Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", null);
+                }
+            }
+        }
+
+        private static string Here([CallerFilePath] string path = "")
+        {
+            return Path.GetDirectoryName(path);
+        }
+    }
+}
