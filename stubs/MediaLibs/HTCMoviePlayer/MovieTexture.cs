@@ -23,6 +23,7 @@ namespace HTCMoviePlayer
             Ended,
             Error,
             Start = Play,
+            Prepared = Ready,
         }
 
         private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -252,6 +253,24 @@ namespace HTCMoviePlayer
                 positionMs = durationMs;
                 state = State.Ended;
             }
+        }
+
+        /// <summary>Pauses without telling the app (the app went to the background); Resume plays on.</summary>
+        public void PauseInternal()
+        {
+            if (state == State.Play)
+            {
+                state = State.Pause;
+            }
+        }
+
+        /// <summary>Stops at once and forgets the source (after an error).</summary>
+        public void StopImmediatelyAndClear()
+        {
+            StopImmediately();
+            url = string.Empty;
+            durationMs = 0f;
+            state = State.UninitSource;
         }
     }
 }

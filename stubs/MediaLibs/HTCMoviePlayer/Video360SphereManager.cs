@@ -44,7 +44,7 @@ namespace HTCMoviePlayer
             IsPublishBtnInteractable = interactable;
         }
 
-        public void Show(Action<bool> confirmCallback, bool isJoin)
+        public void Show(Action<bool> confirmCallback, bool isJoin = false)
         {
             shown = true;
             confirmCallback?.Invoke(true);

@@ -4,6 +4,7 @@ using VRMeeting.Events;
 using VRMeeting.Events.PDS;
 using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Events.SyncMenu;
+using VRMeeting.Events.UI;
 using VRMeeting.ScreenCapture;
 using VRMeeting.SavedData;
 

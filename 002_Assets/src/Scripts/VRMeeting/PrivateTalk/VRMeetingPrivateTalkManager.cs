@@ -56,5 +56,20 @@ namespace VRMeeting.PrivateTalk
                 privateTalkUserId = null;
             }
         }
+
+        /// <summary>
+        /// Whether a private talk may be started with the user: an online user other than me, while I am in no
+        /// private talk.
+        /// </summary>
+        public static bool IsUserAvailablePrivateTalk(string userId)
+        {
+            if (string.IsNullOrEmpty(userId) || VRMeetingDataManager.instance == null
+                || userId == VRMeetingDataManager.instance.UsersData.Me.Profile.Id
+                || VRMeetingDataManager.instance.UsersData.GetOnlineUser(userId) == null)
+            {
+                return false;
+            }
+            return instance == null || !instance.IsPrivateTalking();
+        }
     }
 }

@@ -18,6 +18,15 @@ namespace VRMeeting.Menu
             Help,
         }
 
+        /// <summary>
+        /// A setting of the general page a feature's "try it now" opens the menu on.
+        /// </summary>
+        public enum SettingsSection
+        {
+            SafeZone,
+            ScreenshotResolution,
+        }
+
         private const string settingsMenuPrefabPath = "PDSGlobalSettingsMenu";
 
         private static PDSGlobalSettingsMenuController settingsMenu;
@@ -55,6 +64,24 @@ namespace VRMeeting.Menu
                     settingsMenu.OnHelpSettingPressed();
                     break;
             }
+        }
+    
+
+        /// <summary>
+        /// Opens the settings menu on the page that holds the section.
+        /// </summary>
+        public static void OpenSettingsMenuSection(SettingsSection section, LaunchSettingsMenuMethod method)
+        {
+            Debug.Log("[PDSSettingsMenuHelper][OpenSettingsMenuSection] section: " + section);
+            OpenSettingsMenu(SettingsPage.General, method);
+        }
+
+        /// <summary>
+        /// True while the settings menu is open.
+        /// </summary>
+        public static bool IsSettingsMenuExist()
+        {
+            return settingsMenu != null && settingsMenu.gameObject.activeInHierarchy;
         }
     }
 }

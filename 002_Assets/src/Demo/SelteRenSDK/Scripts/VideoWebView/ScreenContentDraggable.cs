@@ -3,8 +3,8 @@ using UnityEngine;
 namespace SelteRen
 {
     /// <summary>
-    /// Drags a web page's content with the pointer: a drag of the pointer over the page moves (scrolls) the page by
-    /// the drag times the drag factor, divided by the screen's scale (a page shown larger moves less per pixel).
+    /// Drags a web page's content with the pointer: the factor a pointer drag is multiplied by, and the scale of the
+    /// screen the page is shown on.
     /// </summary>
     public class ScreenContentDraggable : MonoBehaviour
     {
@@ -22,19 +22,6 @@ namespace SelteRen
         public void SetScreenScaleFactor(float scale)
         {
             screenScaleFactor = scale <= 0f ? 1f : scale;
-        }
-
-        /// <summary>
-        /// The pointer dragged by delta (page pixels) over the page.
-        /// </summary>
-        public void Drag(Vector2 delta)
-        {
-            WebView webView = GetComponent<WebView>();
-            if (webView == null)
-            {
-                return;
-            }
-            webView.Move(delta.x * dragFactor.x / screenScaleFactor, delta.y * dragFactor.y / screenScaleFactor);
         }
     }
 }

@@ -76,12 +76,15 @@ namespace SelteRen
             Eval(webView, Video + ".autoplay=true");
         }
 
-        public static void GetWebViewVideoVolume(WebView webView, Action<int> callback)
+        /// <summary>
+        /// The page video's volume (0-100) as text; empty when the page tells none.
+        /// </summary>
+        public static void GetWebViewVideoVolume(WebView webView, Action<string> callback)
         {
             Eval(webView, Video + ".volume", (result) =>
             {
                 float volume;
-                callback?.Invoke(float.TryParse(result, NumberStyles.Float, CultureInfo.InvariantCulture, out volume) ? Mathf.RoundToInt(volume * 100f) : 0);
+                callback?.Invoke(float.TryParse(result, NumberStyles.Float, CultureInfo.InvariantCulture, out volume) ? Mathf.RoundToInt(volume * 100f).ToString(CultureInfo.InvariantCulture) : string.Empty);
             });
         }
 
@@ -90,17 +93,30 @@ namespace SelteRen
             Eval(webView, Video + ".duration", callback);
         }
 
-        public static void GetWebViewCurrentVideoTime(WebView webView, Action<string> callback)
+        /// <summary>
+        /// The page video's play time (seconds) as text; onFail when the page tells none.
+        /// </summary>
+        public static void GetWebViewCurrentVideoTime(WebView webView, Action<string> callback, Action onFail = null)
         {
-            Eval(webView, Video + ".currentTime", callback);
+            Eval(webView, Video + ".currentTime", (result) => Answer(result, callback, onFail));
         }
 
         /// <summary>
         /// The play time as the video site's own player tells it (the page's player object when it has one).
         /// </summary>
-        public static void GetWebViewCurrentVideoTimeByNativeSite(WebView webView, Action<string> callback)
+        public static void GetWebViewCurrentVideoTimeByNativeSite(WebView webView, Action<string> callback, Action onFail = null)
         {
-            Eval(webView, "(window.player && window.player.getCurrentTime) ? window.player.getCurrentTime() : " + Video + ".currentTime", callback);
+            Eval(webView, "(window.player && window.player.getCurrentTime) ? window.player.getCurrentTime() : " + Video + ".currentTime", (result) => Answer(result, callback, onFail));
+        }
+
+        private static void Answer(string result, Action<string> callback, Action onFail)
+        {
+            if (string.IsNullOrEmpty(result) && onFail != null)
+            {
+                onFail();
+                return;
+            }
+            callback?.Invoke(result);
         }
 
         public static void SetWebViewToFreedomMode(WebView webView, bool isFreedomMode)

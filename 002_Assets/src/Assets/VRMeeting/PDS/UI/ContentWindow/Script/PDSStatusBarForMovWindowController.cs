@@ -17,6 +17,7 @@ namespace VRMeeting.PDS.UI.Panel
 
         private CallbackDefs.VoidDelegate updateContentWindowCb;
         private CallbackDefs.StringDelegate updateContentWindowErrCb;
+        private bool isImmediately = false;
 
         private PDSContentWindowMovMenuController MovMenuController
         {
@@ -77,10 +78,12 @@ namespace VRMeeting.PDS.UI.Panel
         }
 
         /// <summary>
-        /// Sends the window's published data (as the window set it) to the web service, then tells the others.
+        /// Sends the window's published data (as the window set it) to the web service (at once when isImmediately,
+        /// else with the next batch of requests), then tells the others.
         /// </summary>
-        public void UpdateDataToServer(CallbackDefs.VoidDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        public void UpdateDataToServer(CallbackDefs.VoidDelegate inCb, CallbackDefs.StringDelegate inErrCb, bool isImmediately = false)
         {
+            this.isImmediately = isImmediately;
             UpdateContentWindowDataToServer(new CallbackDefs.VoidDelegate(() =>
             {
                 if (null != parentUiStackObj
@@ -113,7 +116,8 @@ namespace VRMeeting.PDS.UI.Panel
             vmwsh.UpdateContentWindowDataRequest(data,
                 new CallbackDefs.StringDelegate(OnUpdateContentWindowDataRequestComplete),
                 new CallbackDefs.StringDelegate(OnUpdateContentWindowDataRequestFailed),
-                false);
+                isImmediately);
+            isImmediately = false;
         }
 
         private void OnUpdateContentWindowDataRequestComplete(string inStr)

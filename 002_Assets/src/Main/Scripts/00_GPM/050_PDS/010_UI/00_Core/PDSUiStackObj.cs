@@ -23,7 +23,7 @@ namespace VRMeeting.PDS.UI
         private bool isPublished;
 
 
-        protected PublishedContentWindowData myPublishedContentWindowData;
+        public PublishedContentWindowData myPublishedContentWindowData;
 
         private bool isFocus;
 
