@@ -32,5 +32,21 @@ namespace CommonComponent
                 onHoverExit.Invoke();
             }
         }
+
+        /// <summary>Whether the object is hovered by a pointer ray (Raycast) or touched by a hand (ColliderTrigger).</summary>
+        public UserSelectedControlWay userControlWay = UserSelectedControlWay.Raycast;
+
+        public HoverHandInfo leftInfo = new HoverHandInfo();
+        public HoverHandInfo rightInfo = new HoverHandInfo();
+
+        public HoverEvent everySingleHandHoverEnterEvents = new HoverEvent();
+        public HoverEvent everySingleHandHoverStayEvents = new HoverEvent();
+        public HoverEvent everySingleHandHoverExitEvents = new HoverEvent();
+        public HoverEvent firstHandHoverEnterEvents = new HoverEvent();
+        public HoverEvent lastHandHoverEnterEvents = new HoverEvent();
+        public HoverEvent singleHandHoverStayEvents = new HoverEvent();
+        public BothHoverEvent bothHandHoverStayEvents = new BothHoverEvent();
+        public HoverEvent firstHandHoverExitEvents = new HoverEvent();
+        public HoverEvent lastHandHoverExitEvents = new HoverEvent();
     }
 }

@@ -3,7 +3,7 @@ using VRMeeting.Gizmo3D.Setting;
 namespace VRMeeting.Gizmo3D
 {
     /// <summary>
-    /// The tuning of the 3D model gizmo: the gizmo's bounds, the model's auto-rotate speed and size normalisation.
+    /// The tuning of the 3D model gizmo: the gizmo's bounds, the model's auto-rotate speed and size normalisation, the handles' drag factors.
     /// One set for the app.
     /// </summary>
     public class Gizmo3DParamsSettings
@@ -24,5 +24,6 @@ namespace VRMeeting.Gizmo3D
 
         public GizmoSettings gizmoSettings = new GizmoSettings();
         public ModelControlSettings modelControlSettings = new ModelControlSettings();
+        public GizmoInputSettings inputSettings = new GizmoInputSettings();
     }
 }

@@ -1,0 +1,11 @@
+using UnityEngine.Events;
+
+namespace CommonComponent
+{
+    /// <summary>
+    /// A hover of one hand (its pointer or the hand itself) and the input it came with.
+    /// </summary>
+    public class HoverEvent : UnityEvent<Hand, InputInfo>
+    {
+    }
+}
