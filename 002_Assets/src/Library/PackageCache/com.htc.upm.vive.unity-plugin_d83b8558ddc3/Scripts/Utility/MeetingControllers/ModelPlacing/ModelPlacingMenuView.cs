@@ -1,3 +1,4 @@
+using VRMeeting;
 using VRMeeting.Menu;
 using CommonComponent;
 using CommonComponent.HandTracking;
