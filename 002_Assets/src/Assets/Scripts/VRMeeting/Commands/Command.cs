@@ -25,7 +25,14 @@ namespace VRMeeting.Commands
         public abstract void PressDown(Hand handId);
 
         /// <summary>
-        /// The button was released by handId.
+        /// The button is held by handId (each frame after PressDown).
+        /// </summary>
+        public virtual void Press(Hand handId)
+        {
+        }
+
+        /// <summary>
+        /// The button was let go by handId.
         /// </summary>
         public virtual void PressUp(Hand handId)
         {
