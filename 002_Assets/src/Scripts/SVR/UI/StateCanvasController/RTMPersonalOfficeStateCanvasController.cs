@@ -20,7 +20,7 @@ using VRMeeting.Menu;
 //using VRMeeting.Settings;
 using VRMeeting.UserRole;
 using VRMeeting.Users;
-using static VRMeeting.DataStructure.AudioDeviceInfo;
+// using static VRMeeting.DataStructure.AudioDeviceInfo;
 
 namespace VRMeeting.NoneVR.UICanvas
 {
