@@ -89,5 +89,22 @@ namespace VRMeeting
             PlayerPrefs.SetFloat(EnvironmentSoundVolumeKey, volume);
             PlayerPrefs.Save();
         }
+
+        // The mixer's groups an audio source can be routed to (found by name).
+        [SerializeField]
+        private UnityEngine.Audio.AudioMixerGroup[] mixerGroups = new UnityEngine.Audio.AudioMixerGroup[0];
+
+        /// <summary>The mixer group of the name ("Sound2D", "Audio3D"); null when the mixer has none.</summary>
+        public UnityEngine.Audio.AudioMixerGroup GetMixerGroup(string groupName)
+        {
+            foreach (UnityEngine.Audio.AudioMixerGroup group in mixerGroups)
+            {
+                if (group != null && group.name == groupName)
+                {
+                    return group;
+                }
+            }
+            return null;
+        }
     }
 }
