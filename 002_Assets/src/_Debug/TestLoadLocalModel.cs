@@ -4,7 +4,7 @@ using System.Runtime;
 using System.Threading;
 using TMPro;
 using TriLib;
-using TriLib.AssimpInterop;
+// using TriLib.AssimpInterop;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -14,11 +14,11 @@ using VRMeeting.Events;
 using VRMeeting.Events.Gizmo3D;
 using VRMeeting.Events.PDS;
 using VRMeeting.Events.UI;
-using VRMeeting.Events.UI.FileOp;
-using VRMeeting.Events.UI.Keyboard;
-using VRMeeting.Logger;
+// using VRMeeting.Events.UI.FileOp;
+// using VRMeeting.Events.UI.Keyboard;
+// using VRMeeting.Logger;
 using VRMeeting.Menu;
-using VRMeeting.Utility;
+// using VRMeeting.Utility;
 
 public partial class TestLoadLocalModel : MonoBehaviour
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using CommonComponent;
 using AvatarData = LanneVo.AvatarData;
+using AvatarPoseState = LanneVo.AvatarPoseState;
 
 namespace VRMeeting.Users.Debugging
 {

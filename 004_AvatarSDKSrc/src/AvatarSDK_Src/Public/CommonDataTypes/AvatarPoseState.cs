@@ -18,5 +18,6 @@ namespace LanneVo
         // Names the VR meeting app uses.
         SittingWithHands = SitState,
         SittingWithoutHands = SitIdleState,
+        StandPose = StandIdleState,
     }
 }
