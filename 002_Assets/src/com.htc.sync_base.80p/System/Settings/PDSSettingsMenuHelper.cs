@@ -65,7 +65,18 @@ namespace VRMeeting.Menu
                     break;
             }
         }
-    
+
+        /// <summary>Closes the settings menu if one is open.</summary>
+        public static void CloseSettingsMenu()
+        {
+            if (settingsMenu == null)
+            {
+                return;
+            }
+            settingsMenu.Close();
+            Object.Destroy(settingsMenu.gameObject);
+            settingsMenu = null;
+        }
 
         /// <summary>
         /// Opens the settings menu on the page that holds the section.
