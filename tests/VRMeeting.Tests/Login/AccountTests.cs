@@ -47,7 +47,7 @@ namespace VRMeeting.Tests.Login
             Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
 
             SignInTests.SignIn(login, "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 1800));
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
             Assert.Equal("ann-1", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
         }
     }

@@ -23,7 +23,7 @@ namespace VRMeeting.Tests.Login
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 1800));
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
             // The office picked in the lobby's list: Bob's, with Bob not in it.
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData
             {

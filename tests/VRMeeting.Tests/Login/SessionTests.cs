@@ -31,7 +31,7 @@ namespace VRMeeting.Tests.Login
         private void SignIn()
         {
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), Mail, "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 1800));
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
         }
 
         /// <summary>The open confirm dialog showing the message (localized) and nothing else open with it.</summary>

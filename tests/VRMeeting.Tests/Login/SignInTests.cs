@@ -89,7 +89,7 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.CheckAndWaitViveportState, 1800));
             UnityHost.Run(5);
 
-            Assert.Equal(VRMeetingStateEnum.CheckCalibrationDataState, world.App.State);
+            Assert.True(world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState));
             Assert.False(menu.gameObject.activeSelf);
             Assert.Equal("ann-1", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
             Assert.Equal("Ann ", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);

@@ -58,6 +58,12 @@ namespace VRMeeting.Tests.Start
             get { return Log.Where(l => l.StartsWith(StateChangePrefix)).Select(l => l.Substring(StateChangePrefix.Length)); }
         }
 
+        /// <summary>Whether the state machine has entered the state (it may have gone on from it at once).</summary>
+        public bool Reached(VRMeetingStateEnum state)
+        {
+            return StateChanges.Any(c => c.EndsWith("-> " + state));
+        }
+
         /// <summary>Asks the state machine for a state, as the states do, and runs frames until it settles in until.</summary>
         public void GoTo(VRMeetingStateEnum state, VRMeetingStateEnum until)
         {

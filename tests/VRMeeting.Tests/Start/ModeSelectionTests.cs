@@ -1,6 +1,7 @@
 using CommonComponent;
 using SmartLocalization;
 using UnityEngine;
+using VRMeeting.Events.AppEvents;
 using VRMeeting.NewLobby;
 using VRMeeting;
 using Xunit;
@@ -15,7 +16,8 @@ namespace VRMeeting.Tests.Start
             using (var app = new AppRun(new string[0]))
             {
                 // In viewer mode the avatar setup way state takes the preset avatar and goes on to the calibration check.
-                app.GoTo(VRMeetingStateEnum.SelectVRNonVRModeState, VRMeetingStateEnum.CheckCalibrationDataState);
+                EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 2000), "stuck in " + app.State);
                 Assert.True(VRSystem.instance.IsNonVRMode);
                 Assert.True(VRMeetingControllerLaserPointerManager.instance.IsViewerMode);
                 Assert.Equal(0f, VRMeetingAudioMixerManager.instance.GetVolume("Sound2D-2"));
@@ -40,7 +42,7 @@ namespace VRMeeting.Tests.Start
                 Assert.True(UnityHost.RunUntil(() => (menu = Object.FindObjectOfType<NewLobbyLanguageSelectionMenuController>()) != null, 10));
 
                 menu.OnLanguageButtonClicked("zh-TW");
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyCheckCalibrationDataState, 2000));
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.NewLobbyCheckCalibrationDataState), 2000));
                 Assert.Equal("zh-TW", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
                 Assert.Equal((int)LanneVo.KeyboardLanguage.TW, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.preferedKeyboardLanguage & (int)LanneVo.KeyboardLanguage.TW);
                 Assert.Null(Object.FindObjectOfType<NewLobbyLanguageSelectionMenuController>());
