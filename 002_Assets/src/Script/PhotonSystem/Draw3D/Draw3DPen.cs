@@ -17,6 +17,8 @@ namespace Draw3D
         public bool isToolEnable;
         public Hand hand = Hand.RIGHT;
         public float nibOffset = 0.05f;
+        // Its trigger command is registered with the hot key manager
+        public bool cmdRegistered;
 
         private readonly HashSet<GameObject> refObjects = new HashSet<GameObject>();
 
@@ -36,6 +38,24 @@ namespace Draw3D
             {
                 nibPoint = transform;
             }
+        }
+
+        // The pen of the hand drawing now is shown solid, the other one faded
+        public bool IsSolid { get; private set; }
+
+        public void SetSolid(bool isSolid)
+        {
+            IsSolid = isSolid;
+        }
+
+        public void SetColor(Color color)
+        {
+            penColor = color;
+        }
+
+        public Vector3? GetNibPoint()
+        {
+            return nibPoint != null ? nibPoint.position : (Vector3?)null;
         }
 
         public void AddRefObject(GameObject refObject)

@@ -1,7 +1,7 @@
 // using HTC.UnityPlugin.Utility;
 // using HTC.UnityPlugin.Vive;
 using UnityEngine;
-using VRMeeting.Avatar;
+// using VRMeeting.Avatar;
 using CommonComponent;
 using CommonComponent.HandTracking;
 

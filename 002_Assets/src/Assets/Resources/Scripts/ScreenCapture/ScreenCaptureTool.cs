@@ -1,6 +1,6 @@
 using UnityEngine;
 // using HTC.UnityPlugin.Vive;
-using VRMeeting.Avatar;
+// using VRMeeting.Avatar;
 using CommonComponent;
 using VRMeeting.Commands;
 using DG.Tweening;

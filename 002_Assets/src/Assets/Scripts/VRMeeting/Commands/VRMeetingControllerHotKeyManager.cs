@@ -75,6 +75,10 @@ namespace VRMeeting
                 {
                     Run(triggerButtonCommands, hand);
                 }
+                if (VRSystem.instance.Input.GetPressDown(ButtonId.GRIP, hand))
+                {
+                    Run(gripButtonCommands, hand);
+                }
                 UpdateTouchPad(hand);
             }
         }
@@ -89,6 +93,18 @@ namespace VRMeeting
         public void UnregisterTriggerButtonCommand(Command command, Command.TriggerHand triggerHand)
         {
             triggerButtonCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        private readonly List<KeyValuePair<Command, Command.TriggerHand>> gripButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+
+        public void RegisterGripButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            gripButtonCommands.Add(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void UnregisterGripButtonCommand(Command command, Command.TriggerHand triggerHand)
+        {
+            gripButtonCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
         }
 
         private static void Run(List<KeyValuePair<Command, Command.TriggerHand>> commands, Hand hand)
@@ -125,6 +141,7 @@ namespace VRMeeting
             touchPadTouchCommands.Clear();
             touchPadPressCommands.Clear();
             handPinchCommands.Clear();
+            gripButtonCommands.Clear();
         }
 
         private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPadTouchCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();

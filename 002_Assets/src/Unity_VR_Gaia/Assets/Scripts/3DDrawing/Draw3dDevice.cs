@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using AirTableModel;
+// using AirTableModel;
 using System.Collections.Concurrent;
 using Valve.VR;
 using DG.Tweening;
@@ -11,9 +11,9 @@ using Photon.Pun.OwnershipTransfer;
 using VRMeeting.Multiplayer;
 using VRMeeting.Events.Draw3D;
 using UnityEngine.UI;
-using DigitalRuby.LightningBolt;
+// using DigitalRuby.LightningBolt;
 using VRMeeting.Commands;
-using VRMeeting.AvatarSDK;
+// using VRMeeting.AvatarSDK;
 using ExitGames.UtilityScripts;
 using VRMeeting.Events.UI;
 using VRMeeting.Events.HostControl;
@@ -476,7 +476,7 @@ namespace Draw3D{
 			if (!selfFunctionEnabled) {
 				return;
 			}
-			isPauseState = inEvent.touchState == AvatarCollider.TouchState.TouchStart;
+			isPauseState = inEvent.touchState == VRMeeting.AvatarCollider.TouchState.TouchStart;
 			if (isPauseState && isDrawing) {
 				Stop();
 			}

@@ -7,7 +7,7 @@ using VRMeeting.Events;
 using VRMeeting.Events.Note;
 // using VRMeeting.Credential;
 using VRMeeting.Events.RoomDataEvents;
-using VRMeeting.GoogleMeasureProtocol;
+// using VRMeeting.GoogleMeasureProtocol;
 using UnityEngine.UI;
 // using VRMeeting.Dashboard;
 using System;

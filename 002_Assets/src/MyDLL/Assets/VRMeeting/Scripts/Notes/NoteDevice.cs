@@ -7,7 +7,7 @@ using VRMeeting.Events.RoomDataEvents;
 using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Events.SpeechToText;
 // using VRMeeting.ExceptionTracking;
-using VRMeeting.Exceptions;
+// using VRMeeting.Exceptions;
 using VRMeeting.Multiplayer;
 using VRMeeting.Menu;
 // using VRMeeting.Events.TextHighlight;
