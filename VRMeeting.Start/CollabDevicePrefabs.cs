@@ -1,4 +1,5 @@
 using Draw3D;
+using VRMeeting.Note;
 using UnityEngine;
 
 namespace VRMeeting.Start
@@ -20,6 +21,13 @@ namespace VRMeeting.Start
             GameObject draw3DOptionMenu = UnityHost.NewPrefab("PDSDrawingOptionMenu");
             draw3DOptionMenu.AddComponent<PDSDrawingOptionMenuController>();
             VRMeetingStart.Wire(draw3DDevice, "optionMenuPrefab", draw3DOptionMenu);
+        }
+
+        /// <summary>The notes the note device opens: the text note (dictation) and the image note (a snapshot).</summary>
+        public static void BuildNotes(VRMeetingPrefabManager.NotePrefabs notes)
+        {
+            notes.textNotePrefab.AddComponent<SpeechToTextNoteController>();
+            notes.imgaeNotePrefab.AddComponent<ScreenCaptureNoteController>();
         }
     }
 }

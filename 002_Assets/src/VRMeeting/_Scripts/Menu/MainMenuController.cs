@@ -31,11 +31,5 @@ namespace VRMeeting.Menu
             }
             subMenus[inButtonEvent.buttonId] = inSubMenuGo;
         }
-
-        public GameObject GetSubMenu(string inButtonId)
-        {
-            GameObject subMenu;
-            return subMenus.TryGetValue(inButtonId, out subMenu) ? subMenu : null;
-        }
     }
 }

@@ -42,11 +42,6 @@ namespace VRMeeting.Note
             get { return isPublic; }
         }
 
-        public bool IsRecognizing
-        {
-            get { return isRecognizing; }
-        }
-
         public string Content
         {
             get { return content; }

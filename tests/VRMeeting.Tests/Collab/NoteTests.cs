@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using CommonComponent;
+using CommonComponent.MicrophoneRecording;
+using UnityEngine;
+using VRMeeting.Events.Note;
+using VRMeeting.Events.UI;
+using VRMeeting.Menu;
+using VRMeeting.Note;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Collab
+{
+    public class NoteTests
+    {
+        [Fact]
+        public void ANoteOpenedFromTheGenieWritesWhatAnnDictatesAndKeepsItWhenSaved()
+        {
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "..", "Voice", "speech_then_silence.wav"));
+            Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "ship the release on friday");
+            MicrophoneRecordingManager.StopRecording();
+            SpeechToTextNoteSaveEvent saved = null;
+            using (AppRun app = new AppRun(new string[0], "Vive"))
+            {
+                UnityHost.RealTime = true;
+                try
+                {
+                    VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                    // As VRMeetingOnlineRoomState does when the room is entered.
+                    UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.noteDevicePrefab);
+                    UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.localSpeechToTextDevicePrefab);
+                    EventBus.StartListeningEvent<SpeechToTextNoteSaveEvent>(e => saved = e);
+
+                    // The genie's personal note button opens the note on the genie's main menu.
+                    GameObject genie = new GameObject("Genie");
+                    genie.AddComponent<MainMenuController>();
+                    EventBus.TriggerEvent(new CreateNoteMenuEvent(new GeneiButtonPressEvent("BtnPersonalNote", BtnState.Clicked), genie.transform));
+                    SpeechToTextNoteController note = NoteDevice.Instance.LayoutHandler.NoteController;
+                    Assert.True(note.gameObject.activeSelf);
+                    Assert.Equal(("ann", false), (note.OwnerId, note.IsPublic));
+
+                    // Ann presses the note's record button and speaks; then saves the note.
+                    note.StartRecognizing();
+                    float start = Time.realtimeSinceStartup;
+                    UnityHost.RunUntil(() => note.Content != "" || Time.realtimeSinceStartup - start > 8f, 5000);
+                    note.OnSaveBtnClick();
+                }
+                finally
+                {
+                    MicrophoneRecordingManager.StopRecording();
+                    UnityHost.RealTime = false;
+                    Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", null);
+                }
+            }
+            Assert.Equal("ship the release on friday", saved.text);
+        }
+
+        private static string Here([CallerFilePath] string path = "")
+        {
+            return Path.GetDirectoryName(path);
+        }
+    }
+}
