@@ -305,10 +305,15 @@ namespace MeetingWebService
                             return (200, Envelope(new JsonObject { ["contentWindows"] = new JsonArray(wins) }));
                         }
                     case "publishedcontentwindow/updatecontentwindowdata":
-                        if (Str(req, "guid") == "")
-                            return (200, Envelope(null, "Invalid request"));
-                        contentWindows[Str(req, "guid")] = (JsonObject)req.DeepClone();
-                        return (200, Envelope(JsonValue.Create("OK")));
+                        {
+                            // A window published the first time has no guid yet: the service gives it one. The answer is
+                            // the window's data as kept.
+                            var win = (JsonObject)req.DeepClone();
+                            if (Str(win, "guid") == "")
+                                win["guid"] = Guid.NewGuid().ToString("N");
+                            contentWindows[Str(win, "guid")] = win;
+                            return (200, Envelope(win.DeepClone()));
+                        }
                     case "publishedcontentwindow/deletecontentwindowdata":
                         if (!contentWindows.Remove(Str(req, "guid")))
                             return (200, Envelope(null, "Content window not found"));
