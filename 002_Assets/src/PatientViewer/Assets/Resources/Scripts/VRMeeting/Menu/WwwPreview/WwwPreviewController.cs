@@ -9,7 +9,6 @@ using VRMeeting.Events;
 using VRMeeting.Events.UI;
 using VRMeeting.Events.WebView;
 using VRMeeting.Events.Multiplayer;
-using VRMeeting.Events.AppFlow;
 
 namespace VRMeeting.Menu
 {
