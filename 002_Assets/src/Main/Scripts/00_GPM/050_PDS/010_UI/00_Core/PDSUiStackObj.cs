@@ -23,7 +23,7 @@ namespace VRMeeting.PDS.UI
         private bool isPublished;
 
 
-        public PublishedContentWindowData myPublishedContentWindowData;
+        [System.NonSerialized] public PublishedContentWindowData myPublishedContentWindowData;
 
         private bool isFocus;
 

@@ -1,0 +1,89 @@
+using UnityEngine;
+using VRMeeting.PDS;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// What the prefabs of the content-window system hold: the stack UI device (the online room state instantiates it)
+    /// with its panel and window factories and stack handler, the file browser panel (a file list per category, the
+    /// preview slot with a displayer per file kind, the single file template) and the picture, PDF and PPT windows.
+    /// </summary>
+    internal static class WindowsPrefabs
+    {
+        private static readonly string[] FileCategories = { "picture", "document", "video", "model" };
+
+        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject device = prefabManager.DevicePrefabsCategory.pdsStackUiDevicePrefab;
+            PDSUiObjPanelFactory panelFactory = device.AddComponent<PDSUiObjPanelFactory>();
+            VRMeetingStart.Wire(panelFactory, "panelTemplates", new[] { FileBrowser() });
+            PDSStackUiDevice stackUiDevice = device.AddComponent<PDSStackUiDevice>();
+            VRMeetingStart.Wire(stackUiDevice, "panelFactory", panelFactory);
+            VRMeetingStart.Wire(stackUiDevice, "contentWinFactory", device.AddComponent<PDSUiObjContentWinFactory>());
+            VRMeetingStart.Wire(stackUiDevice, "stackUiHandler", device.AddComponent<PDSUiObjStackHandler>());
+
+            VRMeetingPrefabManager.PDSStackUiPrefabs windows = prefabManager.PDSStackUiPrefabsCategory;
+            StatusBar<PDSStatusBarForPicWindowController, PDSStatusBarForPicWindowView>(windows.pdsStackUiCntWinPicTemplate.AddComponent<PDSContentWindowPicMenuController>());
+            StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
+            StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
+        }
+
+        private static GameObject FileBrowser()
+        {
+            GameObject fileBrowser = UnityHost.NewPrefab("PDSPanelFileBrowser");
+            PDSPanelFileBrowserController controller = fileBrowser.AddComponent<PDSPanelFileBrowserController>();
+            StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
+
+            PDSPanelFileBrowserFileListSlot[] lists = new PDSPanelFileBrowserFileListSlot[FileCategories.Length];
+            for (int i = 0; i < FileCategories.Length; i++)
+            {
+                lists[i] = Child(fileBrowser, "FileList_" + FileCategories[i]).AddComponent<PDSPanelFileBrowserFileListSlot>();
+                VRMeetingStart.Wire(lists[i], "category", FileCategories[i]);
+            }
+            VRMeetingStart.Wire(controller, "filelistSlots", lists);
+
+            GameObject preview = Child(fileBrowser, "PreviewSlot");
+            PDSFileDisplayerBase[] displayers =
+            {
+                Child(preview, "Ppt").AddComponent<PDSFileDisplayerForPpt>(),
+                Child(preview, "Model").AddComponent<PDSFileDisplayerForModel>(),
+                Child(preview, "Mov").AddComponent<PDSFileDisplayerForMov>(),
+                Child(preview, "Pic").AddComponent<PDSFileDisplayerForPic>(),
+                Child(preview, "Pdf").AddComponent<PDSFileDisplayerForPdf>(),
+                Child(preview, "Annotation").AddComponent<PDSFileDisplayerForAnnotation>(),
+            };
+            PDSPanelFileBrowserPreviewSlot previewSlot = preview.AddComponent<PDSPanelFileBrowserPreviewSlot>();
+            VRMeetingStart.Wire(previewSlot, "fileDisplayers", displayers);
+            VRMeetingStart.Wire(controller, "previewSlot", previewSlot);
+
+            GameObject singleFile = UnityHost.NewPrefab("PDSPanelFileBrowserSingleFile");
+            VRMeetingStart.Wire(controller, "singleFileTemplate", singleFile.AddComponent<PDSPanelFileBrowserSingleFileController>());
+            return fileBrowser;
+        }
+
+        // The window's status bar: its controller and view on one object, the controller knowing the window.
+        private static void StatusBar<TController, TView>(PDSUiStackObj window) where TController : PDSStatusBarBaseController where TView : PDSStatusBarBaseView
+        {
+            GameObject bar = Child(window.gameObject, "StatusBar");
+            TView view = bar.AddComponent<TView>();
+            TController controller = bar.AddComponent<TController>();
+            VRMeetingStart.Wire(controller, "parentUiStackObj", window);
+            VRMeetingStart.Wire(controller, "statusBarView", view);
+            // The bar drags the whole window, facing the user.
+            FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
+            VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
+            VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
+            VRMeetingStart.Wire(window, "statusBar", controller);
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System.Linq;
+using UnityEngine;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.Start;
+using Xunit;
+
+namespace VRMeeting.Tests.Windows
+{
+    public class FileBrowserTests
+    {
+        [Fact]
+        public void PressingAFileShowsItsPreviewAndOpenMakesAPictureWindow()
+        {
+            using (var room = new WindowsRoom())
+            {
+                MeetingServices.Server.AddUserFile("ann", "cat.png", WindowsRoom.Png(40, 30));
+                MeetingServices.Server.AddUserFile("ann", "notes.xyz", new byte[] { 1 });
+                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+
+                room.PressFile("cat.png");
+                PDSFileDisplayerForPic pic = browser.GetComponentInChildren<PDSFileDisplayerForPic>(true);
+                Assert.True(pic.gameObject.activeSelf);
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("currentTexture width : 40")), 300));
+
+                // A file of a kind no displayer shows: every preview is hidden.
+                room.PressFile("notes.xyz");
+                Assert.False(pic.gameObject.activeSelf);
+                Assert.Contains(room.App.Log, l => l.Contains("The file format is still not handled: notes.xyz"));
+
+                room.PressFile("cat.png");
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.Contains("currentTexture width : 40")) == 2, 300));
+                pic.OnOpenBtnClick();
+                UnityHost.Run(5);
+                Assert.NotNull(Object.FindObjectOfType<PDSContentWindowPicMenuController>());
+                // Opening a window closes the file browser.
+                Assert.True(UnityHost.RunUntil(() => browser == null, 120));
+            }
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+using Xunit;
+
+namespace VRMeeting.Tests.Windows
+{
+    public class MoveScaleTests
+    {
+        [Fact]
+        public void MovingAndScalingAPublishedWindowReachesBob()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerScaleContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerEndDragContentWindowEvent>();
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                window.StatusBar.OnPublishBtnClick();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+
+                window.StatusBar.On8XBtnClick();
+                room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>(e => e.scaleX == 8f);
+                window.StatusBar.On05XBtnClick();
+                room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>(e => e.scaleX == 0.5f);
+                Assert.Equal(0.5f, window.transform.localScale.x);
+
+                // Ann grabs the bar with the right controller and moves the controller 1 m to the right.
+                var input = new InputInfo();
+                input.RightControl.controlManager = VRSystem.instance.RightControllerManager;
+                Transform controller = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+                FaceHmdDraggable bar = window.StatusBar.GetComponent<FaceHmdDraggable>();
+                Vector3 start = window.transform.position;
+                bar.OnPressDown(Hand.RIGHT, input);
+                controller.position += Vector3.right;
+                UnityHost.Run(2);
+                bar.OnPressUp(Hand.RIGHT, input);
+                var moved = room.WaitFor<VRMeetingMultiplayerEndDragContentWindowEvent>();
+                Assert.Equal(start.x + 1f, moved.posX, 3);
+                Assert.Equal(window.transform.position.x, moved.posX, 3);
+            }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using Xunit;
+
+namespace VRMeeting.Tests.Windows
+{
+    public class PictureZoomTests
+    {
+        [Fact]
+        public void ZoomingAndPanningAPublishedPictureReachesBob()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerPDSContentWindowUpdateImageMoveZoomEvent>();
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                window.StatusBar.OnPublishBtnClick();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+
+                ((PDSStatusBarForPicWindowController)window.StatusBar).OnZoomInBtnClick();
+                Assert.Equal(1.5f, room.WaitFor<VRMeetingMultiplayerPDSContentWindowUpdateImageMoveZoomEvent>().scaleX);
+
+                // Ann drags the picture inside the window with the laser pointer.
+                PDSUiZoomHelper picture = window.GetComponentInChildren<PDSUiZoomHelper>();
+                var drag = new PointerEventData(EventSystem.current) { delta = new Vector2(30f, -10f) };
+                picture.OnBeginDrag(drag);
+                picture.OnDrag(drag);
+                picture.OnEndDrag(drag);
+                var moved = room.WaitFor<VRMeetingMultiplayerPDSContentWindowUpdateImageMoveZoomEvent>();
+                Assert.Equal(30f, moved.x);
+                Assert.Equal(-10f, moved.y);
+                Assert.Equal(1.5f, moved.scaleY);
+            }
+        }
+    }
+}

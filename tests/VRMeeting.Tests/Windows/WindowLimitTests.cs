@@ -1,0 +1,28 @@
+using UnityEngine;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using Xunit;
+
+namespace VRMeeting.Tests.Windows
+{
+    public class WindowLimitTests
+    {
+        [Fact]
+        public void PastTenPrivatePicturesTheOpenButtonIsOffWithTheLimitWarning()
+        {
+            using (var room = new WindowsRoom())
+            {
+                for (int i = 0; i < 10; i++)
+                {
+                    room.OpenPictureWindow("cat.png");
+                }
+                PDSFileDisplayerForPic preview = room.PreviewPicture("cat.png");
+                InteractButton open = preview.transform.Find("openBtn").GetComponent<InteractButton>();
+                Assert.False(open.IsEnable);
+                Assert.Equal("Number limit warning", open.transform.Find("hintTextWhenDisabled").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.Equal(10, Object.FindObjectsOfType<PDSContentWindowPicMenuController>().Length);
+            }
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.Events.PDS.UI.Panel;
+using VRMeeting.Multiplayer;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.Session;
+using VRMeeting.Start;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Windows
+{
+    /// <summary>
+    /// The started program in room 520001 of the meeting web service with Ann's client (the program's multiplayer
+    /// manager) and Bob's in the same Photon room, and the content-window device the online room state creates.
+    /// </summary>
+    internal sealed class WindowsRoom : IDisposable
+    {
+        public readonly AppRun App;
+        public readonly VRMeetingMultiplayerManager Bob;
+        public readonly List<object> Events = new List<object>();
+
+        public WindowsRoom()
+        {
+            PhotonServerStandIn.Reset();
+            App = new AppRun(new string[0], "Vive");
+            UnityHost.RealTime = true;
+            MeetingServices.Server.AddRoom("520001", "host-5", "guest-5", "ann");
+            FileRoomData room = null;
+            new VrMeetingWebServiceHelper().JoinFileRoomRequest(new EnterContentRoomData { roomId = "520001", password = "guest-5" }, d => room = d, e => { });
+            Assert.True(UnityHost.RunUntil(() => room != null, 600));
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(room);
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("520001", "guest-5", MultiplayerServer.OfficialServer);
+            Bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+            Join(Bob, "bob");
+            Join(VRMeetingMultiplayerManager.instance, "ann");
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
+            // As VRMeetingOnlineRoomState.CreatePdsStackUiDevice does when the room is entered.
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
+            UnityHost.Run(2);
+        }
+
+        public static void SignIn(string id)
+        {
+            VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
+        }
+
+        private static void Join(VRMeetingMultiplayerManager client, string id)
+        {
+            SignIn(id);
+            client.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1"));
+            Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
+            client.JoinOrCreateRoom("520001", true, 10, 1);
+            Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), id + " not in room");
+        }
+
+        /// <summary>Opens the file browser, as the sync menu's file button does (a second press would close it).</summary>
+        public PDSPanelFileBrowserController OpenFileBrowser()
+        {
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserController>() == null, 120));
+            EventBus.TriggerEvent(new PDSOpenFileBrowserPanelEvent(Hand.RIGHT, null));
+            UnityHost.Run(2);
+            return UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserController>();
+        }
+
+        /// <summary>The user presses a file of the file browser's list with the controller, once the list shows it.</summary>
+        public void PressFile(string name)
+        {
+            PDSPanelFileBrowserSingleFileController file = null;
+            Assert.True(UnityHost.RunUntil(() => (file = UnityEngine.Object.FindObjectsOfType<PDSPanelFileBrowserSingleFileController>()
+                .FirstOrDefault(f => Array.Exists(f.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == name))) != null, 300), name + " not listed");
+            file.OnPressDown();
+            file.OnPressUp();
+            UnityHost.Run(2);
+        }
+
+        /// <summary>Ann opens the file browser, picks the picture and opens it as a window.</summary>
+        public PDSContentWindowPicMenuController OpenPictureWindow(string name)
+        {
+            MeetingServices.Server.AddUserFile("ann", name, Png(40, 30));
+            var before = UnityEngine.Object.FindObjectsOfType<PDSContentWindowPicMenuController>();
+            PreviewPicture(name).OnOpenBtnClick();
+            UnityHost.Run(2);
+            return UnityEngine.Object.FindObjectsOfType<PDSContentWindowPicMenuController>().Single(w => !before.Contains(w));
+        }
+
+        /// <summary>Ann opens the file browser and presses the picture: its preview is loaded.</summary>
+        public PDSFileDisplayerForPic PreviewPicture(string name)
+        {
+            PDSPanelFileBrowserController browser = OpenFileBrowser();
+            int loaded = App.Log.Count(l => l.Contains("currentTexture width : 40"));
+            PressFile(name);
+            Assert.True(UnityHost.RunUntil(() => App.Log.Count(l => l.Contains("currentTexture width : 40")) > loaded, 300));
+            return browser.GetComponentInChildren<PDSFileDisplayerForPic>();
+        }
+
+        /// <summary>Runs frames until an event of type T (matching, when given) has been recorded, and gives it.</summary>
+        public T WaitFor<T>(Func<T, bool> match = null) where T : class
+        {
+            Func<object, bool> found = e => e is T t && (match == null || match(t));
+            Assert.True(UnityHost.RunUntil(() => Events.Exists(e => found(e)), 600), typeof(T).Name + " never came");
+            T last = (T)Events.FindLast(e => found(e));
+            Events.Clear();
+            return last;
+        }
+
+        /// <summary>A grey PNG of the given size.</summary>
+        public static byte[] Png(int w, int h)
+        {
+            var raw = new byte[(w + 1) * h];
+            var z = new MemoryStream();
+            using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true)) zs.Write(raw, 0, raw.Length);
+            var png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            Chunk(png, "IHDR", new byte[] { 0, 0, (byte)(w >> 8), (byte)w, 0, 0, (byte)(h >> 8), (byte)h, 8, 0, 0, 0, 0 });
+            Chunk(png, "IDAT", z.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        private static void Chunk(Stream s, string type, byte[] data)
+        {
+            byte[] t = Encoding.ASCII.GetBytes(type);
+            s.Write(new[] { (byte)(data.Length >> 24), (byte)(data.Length >> 16), (byte)(data.Length >> 8), (byte)data.Length });
+            s.Write(t);
+            s.Write(data);
+            uint crc = Crc32(t.Concat(data).ToArray());
+            s.Write(new[] { (byte)(crc >> 24), (byte)(crc >> 16), (byte)(crc >> 8), (byte)crc });
+        }
+
+        private static uint Crc32(byte[] bytes)
+        {
+            uint c = 0xFFFFFFFF;
+            foreach (byte b in bytes)
+            {
+                c ^= b;
+                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
+            }
+            return ~c;
+        }
+
+        public void Record<T>()
+        {
+            EventBus.StartListeningEvent<T>(e => Events.Add(e));
+        }
+
+        public void Dispose()
+        {
+            UnityHost.RealTime = false;
+            App.Dispose();
+            PhotonServerStandIn.Reset();
+        }
+    }
+}
