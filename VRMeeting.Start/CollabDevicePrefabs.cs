@@ -1,5 +1,6 @@
 using Draw3D;
 using VRMeeting.Note;
+using VRMeeting.Whiteboard;
 using UnityEngine;
 
 namespace VRMeeting.Start
@@ -21,6 +22,14 @@ namespace VRMeeting.Start
             GameObject draw3DOptionMenu = UnityHost.NewPrefab("PDSDrawingOptionMenu");
             draw3DOptionMenu.AddComponent<PDSDrawingOptionMenuController>();
             VRMeetingStart.Wire(draw3DDevice, "optionMenuPrefab", draw3DOptionMenu);
+
+            GameObject whiteboard = devices.whiteboardDevicePrefab;
+            WhiteboardDevice whiteboardDevice = whiteboard.AddComponent<WhiteboardDevice>();
+            VRMeetingStart.Wire(whiteboardDevice, "linesHelper", whiteboard.AddComponent<WhiteboardDrawLinesHelper>());
+            VRMeetingStart.Wire(whiteboardDevice, "deviceHelper", whiteboard.AddComponent<PDSDraw3DDeviceHelper>());
+            GameObject whiteboardOptionMenu = UnityHost.NewPrefab("PDSWhiteboardOptionMenu");
+            whiteboardOptionMenu.AddComponent<PDSWhiteboardOptionMenuController>();
+            VRMeetingStart.Wire(whiteboardDevice, "optionMenuPrefab", whiteboardOptionMenu);
         }
 
         /// <summary>The notes the note device opens: the text note (dictation) and the image note (a snapshot).</summary>
