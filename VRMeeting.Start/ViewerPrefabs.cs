@@ -32,6 +32,9 @@ namespace VRMeeting.Start
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");
             RegisterCanvas<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>("LoadPersonalResourceStateCanvas", "UIRoot");
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
+#if AVATAR_ROOM
+            RegisterOnlineRoomCanvas();
+#endif
         }
 
         private static void RegisterCanvas<TView, TController>(string name, string uiRootField)
@@ -63,5 +66,52 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, uiRootField, uiRoot);
             return controller;
         }
+#if AVATAR_ROOM
+        /// <summary>
+        /// The in-room canvas (built with the room states, see AvatarServices.cs): its view under it; its panels,
+        /// cursors and camera textures are the blank objects the engine gives its unset fields; the toasts and the
+        /// send-log page get their views, and the mouse-move controller works for this canvas.
+        /// </summary>
+        private static void RegisterOnlineRoomCanvas()
+        {
+            GameObject canvas = UnityHost.NewPrefab("OnlineRoomStateCanvas");
+            GameObject uiRoot = new GameObject("UIRoot");
+            uiRoot.transform.SetParent(canvas.transform, false);
+            uiRoot.AddComponent<OnlineRoomStateCanvasView>();
+            OnlineRoomStateCanvasController controller = canvas.AddComponent<OnlineRoomStateCanvasController>();
+            GameObject moveObject = new GameObject("AvatarMoveController");
+            moveObject.transform.SetParent(canvas.transform, false);
+            NoneLanneVoMoveController move = moveObject.AddComponent<NoneLanneVoMoveController>();
+            VRMeetingStart.Wire(move, "nonVrRoomStateController", controller);
+            VRMeetingStart.Wire(controller, "avatarMoveController", move);
+            GameObject toasts = AddCanvasUnder<ToastNotificationView, ToastNotificationController>(canvas, controller, "toastController");
+            GameObject[] notifyObjects = new GameObject[System.Enum.GetValues(typeof(ToastNotificationController.ToastNotify)).Length];
+            for (int i = 0; i < notifyObjects.Length; i++)
+            {
+                notifyObjects[i] = new GameObject(((ToastNotificationController.ToastNotify)i).ToString());
+                notifyObjects[i].transform.SetParent(toasts.transform, false);
+                notifyObjects[i].SetActive(false);
+            }
+            VRMeetingStart.Wire(toasts.GetComponentInChildren<ToastNotificationView>(true), "notifyObjects", notifyObjects);
+            GameObject sendLog = AddCanvasUnder<SendLogCanvasView, SendLogCanvasController>(canvas, controller, "sendLogController");
+            VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
+            sendLog.SetActive(false);
+            Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
+        }
+
+        // A canvas (controller with its view under it) under the in-room canvas, set as its field.
+        private static GameObject AddCanvasUnder<TView, TController>(GameObject parent, Component holder, string field)
+            where TView : MenuView
+            where TController : MenuController
+        {
+            GameObject canvas = new GameObject(field);
+            canvas.transform.SetParent(parent.transform, false);
+            GameObject view = new GameObject("UIRoot");
+            view.transform.SetParent(canvas.transform, false);
+            view.AddComponent<TView>();
+            VRMeetingStart.Wire(holder, field, canvas.AddComponent<TController>());
+            return canvas;
+        }
+#endif
     }
 }

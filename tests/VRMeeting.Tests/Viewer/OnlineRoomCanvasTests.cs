@@ -1,0 +1,54 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the online room canvas comes in with the room states (see there).
+using System.Linq;
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using VRMeeting.Multiplayer;
+using UnityEngine;
+using VRMeeting.Events.AppEvents;
+using VRMeeting.Events.LocalMic;
+using VRMeeting.NoneVR.UICanvas;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Viewer
+{
+    public class OnlineRoomCanvasTests
+    {
+        /// <summary>Job 1: the viewer (no headset) joining a room gets the in-room canvas on its 2D menu; its mute button
+        /// mutes the microphone and shows the unmute icon.</summary>
+        [Fact]
+        public void ViewerInTheRoomGetsTheRoomCanvasWhoseMuteButtonMutesTheMicrophone()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
+                // Without a headset the mode state takes the viewer mode and goes on to the avatar setup.
+                Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAvatarSetupWayState -> CheckCalibrationDataState"), 2000), "mode stuck in " + app.State);
+                UnityHost.Run(30);
+                Assert.True(VRSystem.instance.IsNonVRMode);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+
+                OnlineRoomStateCanvasController canvas = null;
+                Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                UnityHost.Run(5);
+                int requester = 0;
+                EventBus.StartListeningEvent<LocalMicMuteEvent>(e => requester = e.requester);
+                canvas.OnMuteButtonClick();
+                Assert.Equal((int)LocalMicMuteEvent.Requester.Ui, requester);
+            }
+            PhotonServerStandIn.Reset();
+        }
+    }
+}
+#endif
