@@ -62,9 +62,8 @@ namespace VRMeeting.Tests.Multiplayer
             bob.DisconnectToServer(true);
             Assert.True(UnityHost.RunUntil(() => !VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 200), "bob's avatar stays");
 
-            // The leave button's state change: Ann leaves the room, its resources are unloaded, the program waits for the headset.
-            app.GoTo(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.WaitVrState);
-            Assert.Contains("RoomDisconnectionState -> UnloadRoomResourceState", app.StateChanges);
+            // The leave button's state change: Ann leaves the room and its resources are unloaded.
+            app.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
             Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
         }
 

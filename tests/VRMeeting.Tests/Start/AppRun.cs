@@ -64,6 +64,14 @@ namespace VRMeeting.Tests.Start
             return StateChanges.Any(c => c.EndsWith("-> " + state));
         }
 
+        /// <summary>Asks the state machine for a state and runs frames until it has entered until (it may go on from it).</summary>
+        public void GoThrough(VRMeetingStateEnum state, VRMeetingStateEnum until)
+        {
+            int seen = StateChanges.Count();
+            EventBus.TriggerEvent(new StateToChangeEvent(state));
+            Assert.True(UnityHost.RunUntil(() => StateChanges.Skip(seen).Any(c => c.EndsWith("-> " + until)), 2000), "stuck in " + State);
+        }
+
         /// <summary>Asks the state machine for a state, as the states do, and runs frames until it settles in until.</summary>
         public void GoTo(VRMeetingStateEnum state, VRMeetingStateEnum until)
         {
