@@ -43,8 +43,8 @@ namespace VRMeeting.Tests.Login
             Assert.Equal("office-bob", AppFlowUtils.LastOfficeId);
 
             menu.OnCancelButtonClicked();
-            Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.RtmPersonOfficeState, 100));
-            Assert.Equal(VRMeetingStateEnum.NewLobbyLandingState, world.App.State);
+            // Back to the lobby's landing (which goes on to check Ann's avatar: she has none yet).
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.NewLobbyLandingState), 100));
         }
     }
 }

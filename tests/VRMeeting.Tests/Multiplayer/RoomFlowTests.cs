@@ -62,8 +62,8 @@ namespace VRMeeting.Tests.Multiplayer
             bob.DisconnectToServer(true);
             Assert.True(UnityHost.RunUntil(() => !VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 200), "bob's avatar stays");
 
-            // The leave button's state change: Ann leaves the room, its resources are unloaded, the program waits for the headset.
-            app.GoTo(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.WaitVrState);
+            // The leave button's state change: Ann leaves the room, its resources are unloaded, the headset is ready: the introduction.
+            app.GoTo(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.IntroduceState);
             Assert.Contains("RoomDisconnectionState -> UnloadRoomResourceState", app.StateChanges);
             Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
         }

@@ -21,7 +21,7 @@ namespace VRMeeting.Tests.Start
                 Assert.True(UnityHost.RunUntil(() => VRMeetingPrefabManager.instance.InitPrefab != null, 100));
                 Assert.NotNull(VRMeetingPrefabManager.instance.InitPrefab.DynamicBoardCategory.commonMsgBoard);
 
-                app.GoTo(VRMeetingStateEnum.LoadLogoSceneState, VRMeetingStateEnum.WaitVrState);
+                app.GoTo(VRMeetingStateEnum.LoadLogoSceneState, VRMeetingStateEnum.IntroduceState);
                 Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
                 Assert.True(app.Log.IndexOf("[SceneManager] loaded scene LogoScene (Single)") < app.Log.IndexOf("[ScreenFader] Camera (head) faded out to the fade texture"));
                 UnityHost.Run(200);
@@ -32,7 +32,7 @@ namespace VRMeeting.Tests.Start
                 Assert.Equal("PCRoomScene", SceneManager.GetActiveScene().name);
                 Assert.True(app.Log.IndexOf("[VRMeetingSteamVRCompositorController] Fade out to compositor: 0.5 s") < app.Log.IndexOf("[MovieTextureManager] Movie player ready"));
 
-                app.GoTo(VRMeetingStateEnum.UnloadRoomResourceState, VRMeetingStateEnum.WaitVrState);
+                app.GoTo(VRMeetingStateEnum.UnloadRoomResourceState, VRMeetingStateEnum.IntroduceState);
                 Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
                 Assert.Equal(new[] { "LoadRoomResourceState -> LoadRoomSceneState", "UnloadRoomResourceState -> LoadLobbySceneState" },
                     app.StateChanges.Where(c => c.EndsWith("-> LoadRoomSceneState") || c.StartsWith("UnloadRoomResourceState")).ToArray());
