@@ -37,6 +37,14 @@ namespace VRMeeting.Tests.Login
             Assert.Equal(VRMeetingStateEnum.LoadPersonalResourceState, world.App.State);
             Assert.Equal("cat-3", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
             Assert.True(SocialManager.instance.IsSignInAccount("cat-3"));
+
+            // Her personal resources: paid type, device, saved data (she is new), then the legal terms; she agrees and it goes on.
+            ThirdPartyLegalConfirmMenuController legal = null;
+            Assert.True(UnityHost.RunUntil(() => (legal = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>()) != null, 1800));
+            legal.OnAgreeButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckEmailLoginState), 1800));
+            Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.AgreeLegalInformation);
+            Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.HasLoginedAccount);
         }
 
         [Fact]
