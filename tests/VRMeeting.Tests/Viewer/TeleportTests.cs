@@ -2,8 +2,10 @@
 // Built with VRMeeting.Start/AvatarServices.cs: the teleporter's states come in with the avatar room classes (see there).
 using CommonComponent;
 using UnityEngine;
+using CommonComponent.HandTracking;
 using VRMeeting.Events.HostControl;
 using VRMeeting.Events.TeleportEvents;
+using VRMeeting.Start;
 using VRMeeting.Teleport;
 using VRMeeting.Tests.Start;
 using Xunit;
@@ -35,6 +37,33 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(3f, head.position.x, 2);
                 Assert.Equal(4f, head.position.z, 2);
                 Assert.Equal(90f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 0);
+            }
+        }
+        /// <summary>Job 3: a tracked hand's pinch held for half a second starts aiming the teleport (the arc shows);
+        /// letting go ends the aiming.</summary>
+        [Fact]
+        public void HeldPinchOfATrackedHandAimsTheTeleportAndLettingGoEndsIt()
+        {
+            using (new AppRun(new string[0], "Vive"))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
+                UnityHost.Run(2);
+                bool searching = false;
+                bool stopped = false;
+                EventBus.StartListeningEvent<StartSearchingTeleportingPointEvent>(e => searching = true);
+                EventBus.StartListeningEvent<StopSearchingTeleportingPointEvent>(e => stopped = true);
+                HeadsetHand hand = (HeadsetHand)HandTrackingSystem.instance.RightHandManager;
+                // The hand is seen raised in front of the head (a hand held low does not teleport) and pinches.
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                hand.transform.position = head.position + head.forward * 0.4f - Vector3.up * 0.2f;
+                hand.Detected = true;
+                hand.Pinching = true;
+                UnityHost.Run(10);
+                Assert.False(searching);
+                Assert.True(UnityHost.RunUntil(() => searching, 100), "pinch held, no aiming");
+                hand.Pinching = false;
+                UnityHost.Run(2);
+                Assert.True(stopped);
             }
         }
     }
