@@ -8,6 +8,8 @@ using VRMeeting.Multiplayer;
 using UnityEngine;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.LocalMic;
+using VRMeeting.Events.ViewerMode;
+using VRMeeting.NoneVR;
 using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
@@ -25,20 +27,7 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
-                EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
-                // Without a headset the mode state takes the viewer mode and goes on to the avatar setup.
-                Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAvatarSetupWayState -> CheckCalibrationDataState"), 2000), "mode stuck in " + app.State);
-                UnityHost.Run(30);
-                Assert.True(VRSystem.instance.IsNonVRMode);
-                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
-                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
-
+                EnterTheRoomAsViewer(app);
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 UnityHost.Run(5);
@@ -46,6 +35,47 @@ namespace VRMeeting.Tests.Viewer
                 EventBus.StartListeningEvent<LocalMicMuteEvent>(e => requester = e.requester);
                 canvas.OnMuteButtonClick();
                 Assert.Equal((int)LocalMicMuteEvent.Requester.Ui, requester);
+            }
+            PhotonServerStandIn.Reset();
+        }
+
+        // The viewer (no headset: the mode state takes the viewer mode) joins a meeting room.
+        private static void EnterTheRoomAsViewer(AppRun app)
+        {
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
+            // Without a headset the mode state takes the viewer mode and goes on to the avatar setup.
+            Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAvatarSetupWayState -> CheckCalibrationDataState"), 2000), "mode stuck in " + app.State);
+            UnityHost.Run(30);
+            Assert.True(VRSystem.instance.IsNonVRMode);
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+            app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+            app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+        }
+
+        /// <summary>Job 2: in the room the viewer steps forward with the W key (the view moves ahead).</summary>
+        [Fact]
+        public void ViewerStepsForwardWithTheWKey()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                EnterTheRoomAsViewer(app);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<NoneLanneVoMoveController>() != null, 100), "no move controller");
+                UnityHost.Run(5);
+                bool moved = false;
+                EventBus.StartListeningEvent<ViewerModeAvatarMoveEvent>(e => moved = true);
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 before = head.position;
+                Input.SetKey(KeyCode.W, true);
+                UnityHost.Run(1);
+                Input.SetKey(KeyCode.W, false);
+                Assert.True(moved);
+                Assert.True(Vector3.Dot(head.position - before, head.forward) > 0f, "no step forward");
             }
             PhotonServerStandIn.Reset();
         }
