@@ -38,7 +38,7 @@ namespace VRMeeting.Tests.Login
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.CheckCalibrationDataState, 1800));
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             world.Server.AddRoom("555001", "h-5", "p-5", "bob-2", now - 60, now + 600, "Design review");
 
