@@ -1,6 +1,5 @@
 #if AVATAR_ROOM
-// Built once VRMeetingAvatarManager, VRMeetingAvatar and VRMeetingMultiplayerAvatarManager compile (they wait for
-// SafeZoneDevice, OnlineRoomStateCanvasController and VRMeeting2DMenuManager): define AVATAR_ROOM then.
+// Built while VRMeetingAvatarManager.cs is in the build: VRMeeting.Start.csproj defines AVATAR_ROOM then.
 using AvatarService;
 using LanneVo;
 using LanneVo.AvatarCreator;

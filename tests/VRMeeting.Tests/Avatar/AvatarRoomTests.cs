@@ -1,5 +1,5 @@
 #if AVATAR_ROOM
-// Built with VRMeeting.Start/AvatarServices.cs (see there): define AVATAR_ROOM once the avatar room classes compile.
+// Built with VRMeeting.Start/AvatarServices.cs (AVATAR_ROOM, see the tests csproj).
 using System;
 using CommonComponent;
 using CommonComponent.Multiplayer;
