@@ -36,8 +36,6 @@ namespace VRMeeting.Tests.Multiplayer
 
         public void Dispose()
         {
-            // The speaking detection the room connection started outlives the app (the disconnection state stops it).
-            VRMeetingVoiceChatManager.instance.StopDetectLocalPlayerSpeak();
             app.Dispose();
             PhotonServerStandIn.Reset();
         }

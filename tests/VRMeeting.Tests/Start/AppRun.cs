@@ -86,6 +86,8 @@ namespace VRMeeting.Tests.Start
 
         public void Dispose()
         {
+            // The speaking detection a room connection started outlives the app (the room's disconnection stops it).
+            VRMeetingVoiceChatManager.instance.StopDetectLocalPlayerSpeak();
             UnityHost.Reset();
             Application.logMessageReceived -= OnLog;
             Environment.SetEnvironmentVariable(VRMeetingStart.HeadsetVariable, null);
