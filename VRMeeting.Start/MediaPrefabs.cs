@@ -9,15 +9,27 @@ namespace VRMeeting.Start
     /// <summary>
     /// What the scene's prefabs of the media part hold, given to the blank prefabs of the prefab manager: the model
     /// viewing device (the online room state instantiates it) with its model control helper, the model control
-    /// prefab with its gizmo, the transform sync of the shared models, the model loading board and the card the
+    /// prefab with its gizmo (move, rotate and scale handles), the transform sync of the shared models, the model loading board and the card the
     /// model owner sees when someone asks to control a model.
     /// </summary>
     internal static class MediaPrefabs
     {
+        // A handle of the gizmo: its transform control and the draggable the pointer or hand drags it with.
+        private static void AddHandle<T>(GameObject gizmo, string name) where T : TransformControl
+        {
+            GameObject handle = new GameObject(name);
+            handle.transform.SetParent(gizmo.transform, false);
+            handle.AddComponent<T>();
+            handle.AddComponent<GizmoHandleDraggable>();
+        }
+
         internal static void Equip(VRMeetingPrefabManager prefabManager)
         {
             GameObject gizmo = UnityHost.NewPrefab("Gizmo3D");
             gizmo.AddComponent<GizmoManager>();
+            AddHandle<PositionPoint>(gizmo, "MovePoint");
+            AddHandle<RotatePoint>(gizmo, "RotatePoint");
+            AddHandle<ScalePoint>(gizmo, "ScalePoint");
 
             GameObject modelControl = UnityHost.NewPrefab("ModelControl");
             VRMeetingStart.Wire(modelControl.AddComponent<ModelControl>(), "gizmoPrefab", gizmo);

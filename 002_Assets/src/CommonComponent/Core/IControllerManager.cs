@@ -104,6 +104,12 @@ namespace CommonComponent
                 GameObject pointerObj = new GameObject("LaserPointer");
                 pointerObj.transform.SetParent(controllerObj.transform, false);
                 laserPointer = pointerObj.AddComponent<ILaserPointer>();
+                // The ray it draws: its "LaserPointer" child holding the ray's mesh (as the hand's laser pointer has).
+                GameObject rayObj = new GameObject("LaserPointer");
+                rayObj.transform.SetParent(pointerObj.transform, false);
+                GameObject rayMesh = new GameObject("Ray");
+                rayMesh.transform.SetParent(rayObj.transform, false);
+                rayMesh.AddComponent<MeshRenderer>();
             }
             laserPointer.transform.localPosition = offset;
             laserPointer.Style = style;
