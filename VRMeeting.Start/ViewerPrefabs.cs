@@ -96,6 +96,17 @@ namespace VRMeeting.Start
             GameObject sendLog = AddCanvasUnder<SendLogCanvasView, SendLogCanvasController>(canvas, controller, "sendLogController");
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
+            // The debug panel (a long press in the lower left corner shows it) with its panel root hidden.
+            GameObject debug = new GameObject("CommonDebugInfo2DCanvas");
+            debug.transform.SetParent(canvas.transform, false);
+            GameObject debugUi = new GameObject("UIRoot");
+            debugUi.transform.SetParent(debug.transform, false);
+            CommonDebugInfo2DView debugView = debugUi.AddComponent<CommonDebugInfo2DView>();
+            GameObject debugRoot = new GameObject("DebugRoot");
+            debugRoot.transform.SetParent(debugUi.transform, false);
+            debugRoot.SetActive(false);
+            VRMeetingStart.Wire(debugView, "roots", new[] { debugRoot });
+            debug.AddComponent<CommonDebugInfo2DController>();
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 

@@ -79,6 +79,28 @@ namespace VRMeeting.Tests.Viewer
             }
             PhotonServerStandIn.Reset();
         }
+        /// <summary>Job 2: in the room a long press (over 2 s) in the lower left corner opens the debug panel with the frame rate.</summary>
+        [Fact]
+        public void LongPressInTheCornerOpensTheDebugPanel()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                EnterTheRoomAsViewer(app);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<CommonDebugInfo2DView>() != null, 100), "no debug panel");
+                GameObject panel = Object.FindObjectOfType<CommonDebugInfo2DView>().transform.Find("DebugRoot").gameObject;
+                Input.SetMousePosition(new Vector3(50f, 50f, 0f));
+                Input.SetMouseButton(0, true);
+                UnityHost.Run(30);
+                Assert.False(panel.activeSelf);
+                bool opened = UnityHost.RunUntil(() => panel.activeSelf, 300);
+                Input.SetMouseButton(0, false);
+                Assert.True(opened, "no debug panel after the long press");
+                UnityHost.Run(30);
+                Assert.Contains(Object.FindObjectOfType<CommonDebugInfo2DView>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.StartsWith("FPS: "));
+            }
+            PhotonServerStandIn.Reset();
+        }
     }
 }
 #endif
