@@ -1,0 +1,59 @@
+using UnityEngine;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Whiteboard;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The whiteboard window template of the content-window system (the stack UI device's window factory instantiates
+    /// it when a whiteboard is created or opened): the window controller and view, the board with its line anchor and
+    /// pen cursor, the snapshot helper, the clear-canvas dialog and the status bar that titles and drags the window.
+    /// </summary>
+    internal static class WhiteboardWindowPrefab
+    {
+        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject window = prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinWhiteboardTemplate;
+            PDSContentWindowWhiteboardController controller = window.AddComponent<PDSContentWindowWhiteboardController>();
+
+            GameObject board = Child(window, "Board");
+            GameObject cursor = UnityHost.NewPrefab("WhiteboardCursor");
+            cursor.AddComponent<WhiteboardCursorHelper>();
+            WhiteboardBoardHelper boardHelper = board.AddComponent<WhiteboardBoardHelper>();
+            VRMeetingStart.Wire(boardHelper, "lineAnchorTransform", board.transform);
+            VRMeetingStart.Wire(boardHelper, "pointPrefab", cursor);
+            VRMeetingStart.Wire(controller, "boardHelper", boardHelper);
+
+            PDSContentWindowWhiteboardView view = window.AddComponent<PDSContentWindowWhiteboardView>();
+            VRMeetingStart.Wire(view, "boardObj", board);
+            VRMeetingStart.Wire(view, "canvasBtnRoot", Child(window, "CanvasButtons"));
+            VRMeetingStart.Wire(view, "controlBarRoot", Child(window, "ControlBar"));
+            VRMeetingStart.Wire(controller, "uiView", view);
+
+            VRMeetingStart.Wire(controller, "captureHelper", board.AddComponent<WhiteboardCaptureHelper>());
+            GameObject dialog = Child(window, "ClearCanvasDialog");
+            PDSContentWindowWhiteboardDialogController dialogController = dialog.AddComponent<PDSContentWindowWhiteboardDialogController>();
+            VRMeetingStart.Wire(dialogController, "dialogRoot", dialog);
+            VRMeetingStart.Wire(controller, "dialogController", dialogController);
+
+            // The status bar: titles the window and drags it, facing the user.
+            GameObject bar = Child(window, "StatusBar");
+            PDSStatusBarBaseView barView = bar.AddComponent<PDSStatusBarBaseView>();
+            PDSStatusBarBaseController barController = bar.AddComponent<PDSStatusBarBaseController>();
+            VRMeetingStart.Wire(barController, "parentUiStackObj", controller);
+            VRMeetingStart.Wire(barController, "statusBarView", barView);
+            FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
+            VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
+            VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);
+            VRMeetingStart.Wire(controller, "statusBar", barController);
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}
