@@ -173,6 +173,7 @@ namespace Draw3D
             {
                 isDrawToolsDirty = false;
                 SendPenStateMessage(IsDrawModeOn, IsEraserModeOn);
+                ShowToolModel();
             }
 
             if (!IsDrawModeOn || isHostControlLockDraw)
@@ -204,6 +205,18 @@ namespace Draw3D
             {
                 Stop();
             }
+        }
+
+        // The drawing hand's controller holds the pen, or the eraser, while drawing is on
+        private void ShowToolModel()
+        {
+            if (VRMeetingControllerModelManager.instance == null)
+            {
+                return;
+            }
+            bool isRight = currentActivedHand != Hand.LEFT;
+            VRMeetingControllerModelManager.instance.SwitchModelModeStatus(isRight, ControllerModel.Mode.DrawingPen, IsDrawModeOn && !IsEraserModeOn);
+            VRMeetingControllerModelManager.instance.SwitchModelModeStatus(isRight, ControllerModel.Mode.DrawingEraser, IsDrawModeOn && IsEraserModeOn);
         }
 
         private void ReadTrigger()

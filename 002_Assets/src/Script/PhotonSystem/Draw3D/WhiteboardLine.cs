@@ -22,10 +22,10 @@ namespace Draw3D
             Type = LineType.WhiteboardLine;
         }
 
-        // A line with an id and points, still shown
+        // A line with an id, still shown (a stroke is put on its board before its first point)
         public bool IsValid
         {
-            get { return !string.IsNullOrEmpty(lineId) && points.Count > 0 && lineRenderer != null; }
+            get { return !string.IsNullOrEmpty(lineId) && lineRenderer != null; }
         }
 
         public void SetBoardId(long inBoardId)
