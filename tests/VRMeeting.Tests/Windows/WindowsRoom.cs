@@ -70,6 +70,12 @@ namespace VRMeeting.Tests.Windows
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserController>() == null, 120));
             EventBus.TriggerEvent(new PDSOpenFileBrowserPanelEvent(Hand.RIGHT, null));
             UnityHost.Run(2);
+            if (UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserController>() == null)
+            {
+                // The press closed a browser still closing: press again.
+                EventBus.TriggerEvent(new PDSOpenFileBrowserPanelEvent(Hand.RIGHT, null));
+                UnityHost.Run(2);
+            }
             return UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserController>();
         }
 
