@@ -95,6 +95,7 @@ namespace VRMeeting.Tests.Viewer
                 Assert.False(panel.activeSelf);
                 bool opened = UnityHost.RunUntil(() => panel.activeSelf, 300);
                 Input.SetMouseButton(0, false);
+                Input.SetMousePosition(Vector3.zero);
                 Assert.True(opened, "no debug panel after the long press");
                 UnityHost.Run(30);
                 Assert.Contains(Object.FindObjectOfType<CommonDebugInfo2DView>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.StartsWith("FPS: "));
