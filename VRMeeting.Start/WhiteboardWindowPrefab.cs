@@ -7,8 +7,8 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// The whiteboard window template of the content-window system (the stack UI device's window factory instantiates
-    /// it when a whiteboard is created or opened): the window controller and view, the board with its line anchor and
-    /// pen cursor, the snapshot helper, the clear-canvas dialog and the status bar that titles and drags the window.
+    /// it when a whiteboard is created or opened): the window controller and view, the board with its line anchor,
+    /// pen cursor and snapshot camera, the clear-canvas dialog and the status bar that titles and drags the window.
     /// </summary>
     internal static class WhiteboardWindowPrefab
     {
@@ -31,7 +31,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "controlBarRoot", Child(window, "ControlBar"));
             VRMeetingStart.Wire(controller, "uiView", view);
 
-            VRMeetingStart.Wire(controller, "captureHelper", board.AddComponent<WhiteboardCaptureHelper>());
+            WhiteboardCaptureHelper captureHelper = board.AddComponent<WhiteboardCaptureHelper>();
+            VRMeetingStart.Wire(captureHelper, "snapshotCamera", Child(board, "SnapshotCamera").AddComponent<Camera>());
+            VRMeetingStart.Wire(controller, "captureHelper", captureHelper);
             GameObject dialog = Child(window, "ClearCanvasDialog");
             PDSContentWindowWhiteboardDialogController dialogController = dialog.AddComponent<PDSContentWindowWhiteboardDialogController>();
             VRMeetingStart.Wire(dialogController, "dialogRoot", dialog);

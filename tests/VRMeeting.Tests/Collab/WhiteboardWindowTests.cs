@@ -18,7 +18,7 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
-        public void AnnsLineOnHerNewWhiteboardWindowIsKeptByTheWebService()
+        public void AnnsLineOnHerNewWhiteboardWindowAndItsSnapshotOnClosingAreKeptByTheWebService()
         {
             CollabRoom.SignIn("ann");
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "ann-window-token";
@@ -50,6 +50,12 @@ namespace VRMeeting.Tests.Collab
             Assert.Single(lines);
             // The web service gave the line its id (it keeps it for whoever opens the board).
             Assert.True(UnityHost.RunUntil(() => lines[0].assignedId != WhiteboardLine.InvalidId, 600));
+
+            // The window's close button: her board's snapshot is uploaded, then the window closes.
+            room.Record<WhiteboardUploadSnapshotEvent>();
+            opened.whiteboardController.OnCloseBoardBtnClick();
+            Assert.Equal(opened.boardId, room.WaitFor<WhiteboardUploadSnapshotEvent>().boardId);
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
         }
     }
 }
