@@ -29,6 +29,7 @@ namespace VRMeeting.Start
             StatusBar<PDSStatusBarForPicWindowController, PDSStatusBarForPicWindowView>(windows.pdsStackUiCntWinPicTemplate.AddComponent<PDSContentWindowPicMenuController>());
             StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
             StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
+            MediaWindowPrefabs.Fill(prefabManager);
         }
 
         private static GameObject FileBrowser()

@@ -1,0 +1,83 @@
+using TMPro;
+using UnityEngine;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// What the media windows' templates of the stack UI device hold: the web page window (its menu view, status bar
+    /// with url and search bars, the web view it instantiates under its background, the tab handler showing the url,
+    /// the search bar and the web view keyboard spawner).
+    /// </summary>
+    internal static class MediaWindowPrefabs
+    {
+        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        {
+            WebPageWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinWebPageTemplate);
+        }
+
+        private static void WebPageWindow(GameObject window)
+        {
+            PDSContentWindowWebPageMenuView menuView = window.AddComponent<PDSContentWindowWebPageMenuView>();
+            Parts(menuView, window);
+            PDSContentWindowWebPageActiveWebViewHandler tabs = window.AddComponent<PDSContentWindowWebPageActiveWebViewHandler>();
+            Parts(tabs, window);
+
+            GameObject webViewPrefab = UnityHost.NewPrefab("WebPageWebView");
+            webViewPrefab.AddComponent<SelteRen.WebView>();
+            webViewPrefab.AddComponent<SelteRen.WebViewActionsController>();
+            webViewPrefab.AddComponent<SelteRen.CursorPresenter>();
+            webViewPrefab.AddComponent<SelteRen.ScreenContentDraggable>();
+
+            PDSContentWindowWebPageMenuController controller = window.AddComponent<PDSContentWindowWebPageMenuController>();
+            VRMeetingStart.Wire(controller, "menuView", menuView);
+            VRMeetingStart.Wire(controller, "activeWebViewHandler", tabs);
+            VRMeetingStart.Wire(controller, "webviewPrefab", webViewPrefab);
+            VRMeetingStart.Wire(controller, "bgObj", Child(window, "Bg"));
+            VRMeetingStart.Wire(controller, "webViewController", window.AddComponent<IWebViewController>());
+            VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
+            VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
+            StatusBar<PDSStatusBarForWebPageController, PDSStatusBarForWebPageWindowView>(controller);
+        }
+
+        // The view's buttons and texts: one child object each.
+        private static void Parts(Component view, GameObject window)
+        {
+            foreach (System.Reflection.FieldInfo field in view.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+            {
+                if (field.FieldType == typeof(GameObject) && field.GetValue(view) == null)
+                {
+                    field.SetValue(view, Child(window, field.Name));
+                }
+                else if (field.FieldType == typeof(TextMeshProUGUI) && field.GetValue(view) == null)
+                {
+                    field.SetValue(view, Child(window, field.Name).AddComponent<TextMeshProUGUI>());
+                }
+            }
+        }
+
+        // The window's status bar: its controller and view on one object, the controller knowing the window.
+        private static void StatusBar<TController, TView>(PDSUiStackObj window) where TController : PDSStatusBarBaseController where TView : PDSStatusBarBaseView
+        {
+            GameObject bar = Child(window.gameObject, "StatusBar");
+            TView view = bar.AddComponent<TView>();
+            Parts(view, bar);
+            TController controller = bar.AddComponent<TController>();
+            VRMeetingStart.Wire(controller, "parentUiStackObj", window);
+            VRMeetingStart.Wire(controller, "statusBarView", view);
+            FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
+            VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
+            VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
+            VRMeetingStart.Wire(window, "statusBar", controller);
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// A web page window opened in the room by the stack UI device (as the file browser's hint opens one) loads its url
+    /// from a loopback server in the web view; the page's title is reported and the window's url bar shows the url.
+    /// </summary>
+    public class WebPageWindowTests
+    {
+        [Fact]
+        public void OpeningAUrlLoadsThePageAndShowsItsUrl()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = new HttpListener())
+            using (var room = new WindowsRoom())
+            {
+                server.Prefixes.Add(url);
+                server.Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (server.IsListening)
+                        {
+                            HttpListenerContext c = server.GetContext();
+                            byte[] page = Encoding.UTF8.GetBytes("<html><head><title>Team Agenda</title></head></html>");
+                            c.Response.OutputStream.Write(page, 0, page.Length);
+                            c.Response.Close();
+                        }
+                    }
+                    catch (Exception) { }
+                }) { IsBackground = true }.Start();
+
+                var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
+                    new SelteRen.WebViewContentHandler.WebViewData(url + "agenda"));
+                PDSContentWindowWebPageMenuController window = null;
+                EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => window = w));
+                Assert.NotNull(window);
+
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("titile Team Agenda")), 600));
+                var tabs = window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>();
+                Assert.True(UnityHost.RunUntil(() => tabs.UrlText == url + "agenda", 120));
+            }
+        }
+    }
+}
