@@ -9,13 +9,15 @@ namespace VRMeeting.Start
     /// <summary>
     /// What the media windows' templates of the stack UI device hold: the web page window (its menu view, status bar
     /// with url and search bars, the web view it instantiates under its background, the tab handler showing the url,
-    /// the search bar and the web view keyboard spawner).
+    /// the search bar and the web view keyboard spawner) and the movie window (its menu view with the movie plane, and
+    /// status bar).
     /// </summary>
     internal static class MediaWindowPrefabs
     {
         internal static void Fill(VRMeetingPrefabManager prefabManager)
         {
             WebPageWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinWebPageTemplate);
+            MovieWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinMovTemplate);
         }
 
         private static void WebPageWindow(GameObject window)
@@ -40,6 +42,15 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             StatusBar<PDSStatusBarForWebPageController, PDSStatusBarForWebPageWindowView>(controller);
+        }
+
+        private static void MovieWindow(GameObject window)
+        {
+            PDSContentWindowMovMenuView view = window.AddComponent<PDSContentWindowMovMenuView>();
+            Parts(view, window);
+            PDSContentWindowMovMenuController controller = window.AddComponent<PDSContentWindowMovMenuController>();
+            VRMeetingStart.Wire(controller, "movMenuView", view);
+            StatusBar<PDSStatusBarForMovWindowController, PDSStatusBarForMovWindowView>(controller);
         }
 
         // The view's buttons and texts: one child object each.

@@ -25,6 +25,9 @@ namespace MeetingWebService
 
         readonly List<StoredFile> files = new List<StoredFile>();
 
+        // Where the movies' HLS playlists are served from (a loopback server in the tests).
+        public string MediaServiceUrl = "http://127.0.0.1/";
+
         // A file in the cloud storage of the user with this viveport id (what the user uploaded from the web site).
         public void AddUserFile(string viveportId, string name, byte[] bytes, string underFolder = "")
         {
@@ -77,6 +80,18 @@ namespace MeetingWebService
                         int page = (int)Long(req, "PageIndex");
                         if (f != null && (page < 1 || page > PageCount(f))) f = null;
                         return Raw(res, f, x => BlankPng(100 + page, 100), "image/png");
+                    }
+                case "fileoperation/openmoviefilewithtokenanduid_hls":
+                    {
+                        // The movie's HLS stream: its playlist on the media service (the setting below); the
+                        // duration is not known here (0), the player takes it from the playlist.
+                        StoredFile f = Find(req);
+                        Answer(res, f == null ? 404 : 200, f == null ? Envelope(null, "File not found") : Envelope(new JsonObject
+                        {
+                            ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["mediaServiceURL"] = MediaServiceUrl,
+                            ["hlsFilePath"] = f.Name + ".m3u8", ["assetInfoId"] = f.Name, ["totalVideoDuration"] = 0,
+                        }));
+                        return true;
                     }
                 case "fileoperation/getppthlsdata":
                     // No HLS conversion here: the client falls back to the page API.

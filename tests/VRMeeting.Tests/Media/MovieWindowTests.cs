@@ -1,0 +1,62 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.Start;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// Ann opens a movie from the file browser: the window plays the movie's HLS playlist from the media service (a
+    /// loopback server) and, the web service not knowing the duration, shows the playlist's duration once playing.
+    /// </summary>
+    public class MovieWindowTests
+    {
+        [Fact]
+        public void OpeningAMovieShowsThePlaylistsDuration()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = new HttpListener())
+            using (var room = new WindowsRoom())
+            {
+                server.Prefixes.Add(url);
+                server.Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (server.IsListening)
+                        {
+                            HttpListenerContext c = server.GetContext();
+                            byte[] list = Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXTINF:35.5,\nb.ts\n#EXT-X-ENDLIST\n");
+                            c.Response.StatusCode = c.Request.Url.AbsolutePath == "/talk.mp4.m3u8" ? 200 : 404;
+                            c.Response.OutputStream.Write(list, 0, list.Length);
+                            c.Response.Close();
+                        }
+                    }
+                    catch (Exception) { }
+                }) { IsBackground = true }.Start();
+                MeetingServices.Server.MediaServiceUrl = url;
+                MeetingServices.Server.AddUserFile("ann", "talk.mp4", new byte[] { 0, 0, 0, 24 });
+
+                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+                room.PressFile("talk.mp4");
+                PDSFileDisplayerForMov preview = browser.GetComponentInChildren<PDSFileDisplayerForMov>(true);
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
+                preview.OnOpenBtnClick();
+                PDSContentWindowMovMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null, 120));
+
+                var duration = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText");
+                Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
+                Assert.True(window.IsPlay);
+            }
+        }
+    }
+}
