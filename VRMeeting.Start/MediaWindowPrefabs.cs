@@ -9,8 +9,8 @@ namespace VRMeeting.Start
     /// <summary>
     /// What the media windows' templates of the stack UI device hold: the web page window (its menu view, status bar
     /// with url and search bars, the web view it instantiates under its background, the tab handler showing the url,
-    /// the search bar and the web view keyboard spawner) and the movie window (its menu view with the movie plane, and
-    /// status bar).
+    /// the search bar and the web view keyboard spawner) the movie window (its menu view with the movie plane, and
+    /// status bar) and the virtual desktop window.
     /// </summary>
     internal static class MediaWindowPrefabs
     {
@@ -18,6 +18,8 @@ namespace VRMeeting.Start
         {
             WebPageWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinWebPageTemplate);
             MovieWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinMovTemplate);
+            VirtualDesktopWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinVirtualDesktopTemplate,
+                prefabManager.DevicePrefabsCategory.pdsStackUiDevicePrefab);
         }
 
         private static void WebPageWindow(GameObject window)
@@ -53,6 +55,40 @@ namespace VRMeeting.Start
             StatusBar<PDSStatusBarForMovWindowController, PDSStatusBarForMovWindowView>(controller);
         }
 
+        // The virtual desktop window shows a monitor the room's virtual desktop manager (beside the stack UI device)
+        // captures, driven by the window's mouse and keyboard control; the window brings that manager when it has none.
+        private static void VirtualDesktopWindow(GameObject window, GameObject device)
+        {
+            GameObject managerPrefab = UnityHost.NewPrefab("PDSVirtualDesktopManager");
+            VRMeetingStart.Wire(managerPrefab.AddComponent<PDSVirtualDesktopManager>(), "customUwcWindowTextureManager", managerPrefab.AddComponent<CustomUwcWindowTextureManager>());
+            GameObject manager = Child(device, "PDSVirtualDesktopManager");
+            VRMeetingStart.Wire(manager.AddComponent<PDSVirtualDesktopManager>(), "customUwcWindowTextureManager", manager.AddComponent<CustomUwcWindowTextureManager>());
+
+            PDSContentWindowVirtualDesktopMenuController controller = window.AddComponent<PDSContentWindowVirtualDesktopMenuController>();
+            Parts(controller, window);
+            GameObject screen = Child(window, "Screen");
+            controller.rawImage = screen.AddComponent<UnityEngine.UI.RawImage>();
+            controller.aspectRatioFitter = screen.AddComponent<UnityEngine.UI.AspectRatioFitter>();
+            controller.meshFilter = screen.AddComponent<MeshFilter>();
+            controller.panelText = Child(window, "PanelText").AddComponent<TextMeshProUGUI>();
+            controller.virtualDesktopKeyboardControl = screen.AddComponent<VirtualDesktopKeyboardControl>();
+            controller.virtualDesktopMouseControl = screen.AddComponent<VirtualDesktopMouseControl>();
+            VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "stackObj", controller);
+            VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "virtualDesktopKeyBoardControl", controller.virtualDesktopKeyboardControl);
+            VRMeetingStart.Wire(controller, "conCallController", Child(window, "ConCall").AddComponent<PDSContentWindowConCallController>());
+            controller.pdsVirtualDesktopManager = managerPrefab;
+            StatusBar<PDSStatusBarForVirtualDesktopController, PDSStatusBarForVirtualDesktopView>(controller);
+            VRMeetingStart.Wire(controller.GetComponentInChildren<PDSStatusBarForVirtualDesktopController>(true), "virtualDesktopMenuController", controller);
+            // Blank windows made for fields before they were wired would answer the window events too.
+            foreach (PDSContentWindowVirtualDesktopMenuController blank in window.GetComponentsInChildren<PDSContentWindowVirtualDesktopMenuController>(true))
+            {
+                if (blank != controller)
+                {
+                    Object.DestroyImmediate(blank.gameObject);
+                }
+            }
+        }
+
         // The view's buttons and texts: one child object each.
         private static void Parts(Component view, GameObject window)
         {
@@ -65,6 +101,11 @@ namespace VRMeeting.Start
                 else if (field.FieldType == typeof(TextMeshProUGUI) && field.GetValue(view) == null)
                 {
                     field.SetValue(view, Child(window, field.Name).AddComponent<TextMeshProUGUI>());
+                }
+                else if (typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(view) == null
+                    && (field.IsPublic || field.IsDefined(typeof(SerializeField), true)))
+                {
+                    field.SetValue(view, Child(window, field.Name).AddComponent(field.FieldType));
                 }
             }
         }
