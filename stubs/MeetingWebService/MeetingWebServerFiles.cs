@@ -79,9 +79,18 @@ namespace MeetingWebService
                         return Raw(res, f, x => BlankPng(100 + page, 100), "image/png");
                     }
                 case "fileoperation/getppthlsdata":
-                    // No HLS conversion here: the client falls back to the page API.
-                    Answer(res, 200, Envelope(null, "HLS not generated"));
-                    return true;
+                    {
+                        // The slide show as one HLS stream (SlideSeconds a slide: its transition, then the slide);
+                        // the slides' images stay on the page API (no page url).
+                        StoredFile f = Find(req);
+                        if (f == null) { Answer(res, 404, Envelope(null, "File not found")); return true; }
+                        var pages = new JsonArray();
+                        for (int i = 0; i < PageCount(f); i++)
+                            pages.Add(new JsonObject { ["transitionStartTime"] = i * SlideSeconds, ["pageStartTime"] = i * SlideSeconds + 1, ["url"] = "", ["comments"] = "slide " + (i + 1) });
+                        var hls = new JsonObject { ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["hlsUrl"] = BaseUrl + "hls/" + Uri.EscapeDataString(f.Name) + ".m3u8", ["pageIndex"] = (int)Long(req, "PageIndex"), ["pageInfos"] = pages };
+                        Answer(res, 200, Envelope(new JsonObject { ["data"] = hls.ToJsonString() }));
+                        return true;
+                    }
                 case "fileoperation/getprivateannotationtxt":
                     {
                         // An annotation file is a text file of the storage: its text comes back as {contents}.
@@ -95,9 +104,21 @@ namespace MeetingWebService
                     Answer(res, 200, Envelope("ok"));
                     return true;
                 default:
+                    if (api.StartsWith("hls/") && api.EndsWith(".m3u8"))
+                    {
+                        // The playlist of a slide show's stream: a segment a slide.
+                        string name = Uri.UnescapeDataString(api.Substring(4, api.Length - 9));
+                        StoredFile f;
+                        lock (gate)
+                            f = files.FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
+                        return Raw(res, f, x => Encoding.UTF8.GetBytes("#EXTM3U\n#EXT-X-TARGETDURATION:" + SlideSeconds + "\n"
+                            + string.Concat(Enumerable.Range(1, PageCount(x)).Select(i => "#EXTINF:" + SlideSeconds + ".0,\nslide" + i + ".ts\n")) + "#EXT-X-ENDLIST\n"), "application/vnd.apple.mpegurl");
+                    }
                     return false;
             }
         }
+
+        const int SlideSeconds = 4;
 
         StoredFile Find(JsonObject req)
         {

@@ -1,0 +1,31 @@
+using UnityEngine;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// What the slides window's prefab holds besides its controller and status bar (WindowsPrefabs): the window's
+    /// displayer of the current slide and its view, the slide image or the movie plane the slide show's stream plays on.
+    /// </summary>
+    internal static class PptWindowPrefab
+    {
+        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject window = prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinPptTemplate;
+            PDSContentWindowPptMenuController controller = window.GetComponent<PDSContentWindowPptMenuController>();
+            PDSContentWindowPptMenuView view = window.AddComponent<PDSContentWindowPptMenuView>();
+            VRMeetingStart.Wire(view, "imageRoot", Child(window, "ImageRoot"));
+            VRMeetingStart.Wire(view, "moviePlane", Child(window, "MoviePlane"));
+            VRMeetingStart.Wire(controller, "menuView", view);
+            VRMeetingStart.Wire(controller, "displayer", Child(window, "Displayer").AddComponent<PDSFileDisplayerForPpt>());
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}

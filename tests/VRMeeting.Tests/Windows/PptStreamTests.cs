@@ -1,0 +1,44 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using UnityEngine;
+using VRMeeting.Start;
+using MovieTexture = HTCMoviePlayer.MovieTexture;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using Xunit;
+
+namespace VRMeeting.Tests.Windows
+{
+    public class PptStreamTests
+    {
+        [Fact]
+        public void APublishedSlideShowPlaysTheNextSlideAndHoldsAtTheTransitionAfterIt()
+        {
+            using (var room = new WindowsRoom())
+            {
+                var pptx = new MemoryStream();
+                using (var zip = new ZipArchive(pptx, ZipArchiveMode.Create, true))
+                    for (int i = 1; i <= 3; i++) zip.CreateEntry("ppt/slides/slide" + i + ".xml");
+                MeetingServices.Server.AddUserFile("ann", "deck.pptx", pptx.ToArray());
+                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+                room.PressFile("deck.pptx");
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[OnPptPageIndexImageComplete] File size")), 300));
+                browser.GetComponentInChildren<PDSFileDisplayerForPpt>().OnOpenBtnClick();
+                UnityHost.Run(2);
+                var window = UnityEngine.Object.FindObjectOfType<PDSContentWindowPptMenuController>();
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSContentWindowPptMenuController][OnGetPptHlsComplete]")), 300));
+                window.StatusBar.OnPublishBtnClick();
+                Assert.True(UnityHost.RunUntil(() => window.IsPublished, 600));
+
+                ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
+                MovieTexture player = null;
+                Assert.True(UnityHost.RunUntil(() => (player = UnityEngine.Object.FindObjectsOfType<MovieTexture>().FirstOrDefault(p => p.Url.EndsWith("hls/deck.pptx.m3u8"))) != null, 600));
+                // Slide 2 starts at its transition (4 s in) and the stream holds where slide 3's starts (8 s).
+                Assert.True(UnityHost.RunUntil(() => player.GetState() == MovieTexture.State.Pause, 1200));
+                Assert.Equal(8000f, player.GetCurrentPosition());
+                Assert.Equal(2, window.CurrentPage);
+            }
+        }
+    }
+}
