@@ -1,7 +1,8 @@
 // Stand-in for the meeting web service's cloud file storage and file operations: the user's file list, downloading
 // a file with the room token, and the pages of PDF and PowerPoint files. No page is rendered: the page count is read
 // from the file (PDF page objects, .pptx slide entries) and a page comes back as a blank PNG whose width is
-// 100 + the page number, so the client keeps page number and count as it would with real page images.
+// 100 + the page number, so the client keeps page number and count as it would with real page images. A slide show's
+// HLS stream is a playlist of one 4-second segment a slide (no video data), with each slide's transition and start time.
 using System;
 using System.Collections.Generic;
 using System.IO;
