@@ -14,6 +14,7 @@ using Xunit;
 
 namespace VRMeeting.Tests.Collab
 {
+    [Collection("Microphone")]
     public class NoteTests
     {
         [Fact]

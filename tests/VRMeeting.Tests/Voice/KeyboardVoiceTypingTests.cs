@@ -12,6 +12,7 @@ using Xunit;
 
 namespace VRMeeting.Tests.Voice
 {
+    [Collection("Microphone")]
     public class KeyboardVoiceTypingTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace VRMeeting.Tests.Voice
 {
-    [Collection("UnityHost")]
+    [Collection("Microphone")]
     public class SpeakingDetectionTests
     {
         // speech_then_silence.wav (16 kHz): 2 s of background noise, speech from 2.0 s to about 4.6 s, then noise to 8.2 s

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace VRMeeting.Tests.Voice
 {
-    [Collection("UnityHost")]
+    [Collection("Microphone")]
     public class SpeechToTextTests
     {
         [Fact]

@@ -1,4 +1,5 @@
 using CommonComponent;
+using CommonComponent.MicrophoneRecording;
 using LanneVo;
 using UnityEngine;
 using VRMeeting.Events.VoiceChat;
@@ -49,7 +50,9 @@ namespace VRMeeting
                 micAudioSource.loop = true;
             }
             micAudioSource.Stop();
-            micAudioSource.clip = Microphone.Start(null, true, 1, 16000);
+            // The microphone is one device: share the program's recording instead of starting another over it.
+            MicrophoneRecordingManager.StartRecording();
+            micAudioSource.clip = MicrophoneRecordingManager.GetRecordedClip();
             micAudioSource.Play();
             avatarController.LipSyncAudioSource = micAudioSource;
         }
