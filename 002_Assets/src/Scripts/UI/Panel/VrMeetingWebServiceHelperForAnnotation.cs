@@ -10,22 +10,7 @@ namespace VRMeeting.PDS.UI.Panel
 
         public void GetPrivateAnnotationTxtRequest(GetAnnotationTxtInputData p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
         {
-            var data = new WebRequestData();
-            data.m_Url = WebRequestManager.Instance.LoginServerUrl;
-            data.m_Api = GET_PRIVATE_ANNOTATION_TXT_WEB_API;
-            data.m_Method = WEB_REQUEST_METHOD.Post;
-            data.m_UseJson = true;
-            if (null != VRMeetingDataManager.instance &&
-                null != VRMeetingDataManager.instance.UsersData &&
-                null != VRMeetingDataManager.instance.UsersData.Me &&
-                VRMeetingDataManager.instance.UsersData.Me.Profile != null)
-            {
-                data.m_AuthToken = VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken;
-            }
-            data.m_Data = p_data;
-            data.m_Cb = p_cb;
-            data.m_ErrorCb = p_errorCb;
-            WebRequestManager.Instance.ExecuteWebRequest(data);
+            VrMeetingWebServiceHelper.PostContentRoomRequest(GET_PRIVATE_ANNOTATION_TXT_WEB_API, p_data, p_cb, p_errorCb, false);
         }
     }
 }

@@ -349,7 +349,7 @@ namespace VRMeeting
             PostContentRoomRequest(UPDATE_CONTENT_ROOM_MULTIPLE_MODEL_OWNER_WEB_API, p_data, p_cb, p_errorCb, false);
         }
 
-        private void PostContentRoomRequest(string p_api, object p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately)
+        internal static void PostContentRoomRequest(string p_api, object p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately)
         {
             var data = new WebRequestData();
             data.m_Url = WebRequestManager.Instance.LoginServerUrl;
