@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Net;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
@@ -22,26 +20,9 @@ namespace VRMeeting.Tests.Media
         public void OpeningAMovieShowsThePlaylistsDuration()
         {
             string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            using (var server = new HttpListener())
+            using (var server = LoopbackServer.Start(url, path => path == "/talk.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXTINF:35.5,\nb.ts\n#EXT-X-ENDLIST\n") : null))
             using (var room = new WindowsRoom())
             {
-                server.Prefixes.Add(url);
-                server.Start();
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (server.IsListening)
-                        {
-                            HttpListenerContext c = server.GetContext();
-                            byte[] list = Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXTINF:35.5,\nb.ts\n#EXT-X-ENDLIST\n");
-                            c.Response.StatusCode = c.Request.Url.AbsolutePath == "/talk.mp4.m3u8" ? 200 : 404;
-                            c.Response.OutputStream.Write(list, 0, list.Length);
-                            c.Response.Close();
-                        }
-                    }
-                    catch (Exception) { }
-                }) { IsBackground = true }.Start();
                 MeetingServices.Server.MediaServiceUrl = url;
                 MeetingServices.Server.AddUserFile("ann", "talk.mp4", new byte[] { 0, 0, 0, 24 });
 

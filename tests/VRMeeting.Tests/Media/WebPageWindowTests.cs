@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Net;
 using System.Text;
-using System.Threading;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.PDS.UI.ContentWindow;
@@ -22,26 +20,9 @@ namespace VRMeeting.Tests.Media
         public void OpeningAUrlLoadsThePageAndShowsItsUrl()
         {
             string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            using (var server = new HttpListener())
+            using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Team Agenda</title></head></html>")))
             using (var room = new WindowsRoom())
             {
-                server.Prefixes.Add(url);
-                server.Start();
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (server.IsListening)
-                        {
-                            HttpListenerContext c = server.GetContext();
-                            byte[] page = Encoding.UTF8.GetBytes("<html><head><title>Team Agenda</title></head></html>");
-                            c.Response.OutputStream.Write(page, 0, page.Length);
-                            c.Response.Close();
-                        }
-                    }
-                    catch (Exception) { }
-                }) { IsBackground = true }.Start();
-
                 var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
                     new SelteRen.WebViewContentHandler.WebViewData(url + "agenda"));
                 PDSContentWindowWebPageMenuController window = null;
