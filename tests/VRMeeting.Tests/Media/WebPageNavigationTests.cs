@@ -1,0 +1,61 @@
+using System.Linq;
+using System.Text;
+using CommonComponent;
+using SelteRen;
+using UnityEngine;
+using VRMeeting.Events.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// In a web page window Ann types a second address in the search bar, goes back and forward with the window's
+    /// buttons, bookmarks the page, opens it again from the bookmark menu and removes the bookmark.
+    /// </summary>
+    public class WebPageNavigationTests
+    {
+        [Fact]
+        public void BackForwardAndBookmarks()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Page" + path + "</title></head></html>")))
+            using (var room = new WindowsRoom())
+            {
+                var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
+                    new WebViewContentHandler.WebViewData(url + "a"));
+                PDSContentWindowWebPageMenuController window = null;
+                EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => window = w));
+                WebView page = window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView();
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
+
+                var search = window.GetComponentInChildren<PDSContentWindowWabpageSearchController>(true);
+                search.SetInputText(url + "b");
+                search.Search();
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
+
+                window.OnPrevPageClick();
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
+                Assert.Equal(url + "a", page.GetNowUrl());
+                window.OnNextPageClick();
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
+
+                var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
+                window.OnBookmarkClick();
+                WebViewContentHandler.WebViewData mark = menu.Bookmarks.Single(b => b.Url == url + "b");
+                Assert.True(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(url + "b"));
+
+                window.OnPrevPageClick();
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
+                menu.OnBookmarkMenuBtnClick();
+                menu.OnBookmarkItemClick(mark);
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
+
+                window.OnBookmarkClick();
+                Assert.DoesNotContain(menu.Bookmarks, b => b.Url == url + "b");
+                Assert.False(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(url + "b"));
+            }
+        }
+    }
+}
