@@ -1,0 +1,72 @@
+using System.Linq;
+using System.Text;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Data;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.Start;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// Ann publishes a movie window (publishing pauses it), plays it, drags its time bar to 0:30 and pauses it: each change reaches Bob as a published
+    /// window message, and the window's data Bob's device then fetches from the web service holds the state and time.
+    /// </summary>
+    public class MovieSyncTests
+    {
+        [Fact]
+        public void PlayPauseAndSeekReachBob()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = LoopbackServer.Start(url, path => path == "/talk.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:75.0,\na.ts\n#EXT-X-ENDLIST\n") : null))
+            using (var room = new WindowsRoom())
+            {
+                MeetingServices.Server.MediaServiceUrl = url;
+                MeetingServices.Server.AddUserFile("ann", "talk.mp4", new byte[] { 0, 0, 0, 24 });
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                var browser = room.OpenFileBrowser();
+                room.PressFile("talk.mp4");
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
+                browser.GetComponentInChildren<PDSFileDisplayerForMov>(true).OnOpenBtnClick();
+                PDSContentWindowMovMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null, 600));
+                var duration = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText");
+                Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
+
+                window.StatusBar.OnPublishBtnClick();
+                string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann").guid;
+
+                Assert.False(window.IsPlay);
+                window.OnPlayPauseBtnClicked();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == guid);
+                Assert.True(window.IsPlay);
+                Assert.Equal("play", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
+
+                window.OnPlayTimeBarPressDown(Hand.RIGHT, new InputInfo());
+                window.GetComponent<PDSContentWindowMovMenuView>().SetCurrentPlayTime(30f);
+                window.OnPlayTimeBarPressUp(Hand.RIGHT);
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == guid);
+                Assert.Equal(30000, JsonUtility.FromJson<MovieHlsData>(Fetch(guid).genericData).currentTime);
+
+                window.OnPlayPauseBtnClicked();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == guid);
+                Assert.False(window.IsPlay);
+                Assert.Equal("pause", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
+            }
+        }
+
+        // The room's published windows, as Bob's stack UI device asks the web service for them.
+        private static PublishedContentWindowData Fetch(string guid)
+        {
+            string answer = null;
+            new VrMeetingWebServiceHelper().GetContentWindowDataRequest(new GetContentWindowsInputData { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token },
+                s => answer = s, e => answer = e);
+            Assert.True(UnityHost.RunUntil(() => answer != null, 300));
+            return JsonUtility.FromJson<ContentWindowsInRoom>(answer).contentWindows.Single(w => w.guid == guid);
+        }
+    }
+}
