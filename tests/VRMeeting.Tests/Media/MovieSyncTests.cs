@@ -39,24 +39,34 @@ namespace VRMeeting.Tests.Media
 
                 window.StatusBar.OnPublishBtnClick();
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann").guid;
+                UnityHost.Run(5);
+                room.Events.Clear();
 
                 Assert.False(window.IsPlay);
                 window.OnPlayPauseBtnClicked();
-                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == guid);
+                Reached(room, guid);
                 Assert.True(window.IsPlay);
                 Assert.Equal("play", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
 
                 window.OnPlayTimeBarPressDown(Hand.RIGHT, new InputInfo());
                 window.GetComponent<PDSContentWindowMovMenuView>().SetCurrentPlayTime(30f);
                 window.OnPlayTimeBarPressUp(Hand.RIGHT);
-                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == guid);
+                Reached(room, guid);
                 Assert.Equal(30000, JsonUtility.FromJson<MovieHlsData>(Fetch(guid).genericData).currentTime);
 
                 window.OnPlayPauseBtnClicked();
-                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == guid);
+                Reached(room, guid);
                 Assert.False(window.IsPlay);
                 Assert.Equal("pause", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
             }
+        }
+
+        // Bob got the window's message (sent twice, by the window and by its status bar).
+        private static void Reached(WindowsRoom room, string guid)
+        {
+            room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == guid);
+            UnityHost.Run(5);
+            room.Events.Clear();
         }
 
         // The room's published windows, as Bob's stack UI device asks the web service for them.
