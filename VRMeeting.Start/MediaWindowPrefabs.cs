@@ -61,10 +61,23 @@ namespace VRMeeting.Start
         {
             GameObject managerPrefab = UnityHost.NewPrefab("PDSVirtualDesktopManager");
             VRMeetingStart.Wire(managerPrefab.AddComponent<PDSVirtualDesktopManager>(), "customUwcWindowTextureManager", managerPrefab.AddComponent<CustomUwcWindowTextureManager>());
+            // The room's video stream engine (its app id comes from the web service for the room) the windows stream on.
+            Child(device, "AgoraEngineInstance").AddComponent<SyncImage.AgoraEngineInstance>();
             GameObject manager = Child(device, "PDSVirtualDesktopManager");
             VRMeetingStart.Wire(manager.AddComponent<PDSVirtualDesktopManager>(), "customUwcWindowTextureManager", manager.AddComponent<CustomUwcWindowTextureManager>());
 
             PDSContentWindowVirtualDesktopMenuController controller = window.AddComponent<PDSContentWindowVirtualDesktopMenuController>();
+            // The monitor's image goes out through the senders beside its capture, and an other's comes in through the
+            // receivers beside the renderer.
+            GameObject capture = Child(window, "ImageCapture");
+            VRMeetingStart.Wire(controller, "imageCapture", capture.AddComponent<SyncImage.SyncImageCapture>());
+            VRMeetingStart.Wire(controller, "imageRenderTexture", capture.AddComponent<SyncImage.SyncImageRenderTexture>());
+            capture.AddComponent<SyncImage.AgoraEncodeSender>();
+            capture.AddComponent<SyncImage.GrpcJpgSender>();
+            GameObject renderer = Child(window, "ImageRenderer");
+            VRMeetingStart.Wire(controller, "imageRenderer", renderer.AddComponent<SyncImage.SyncImageRenderer>());
+            renderer.AddComponent<SyncImage.AgoraDecodeReceiver>();
+            renderer.AddComponent<SyncImage.GrpcJpgReceiver>();
             Parts(controller, window);
             GameObject screen = Child(window, "Screen");
             controller.rawImage = screen.AddComponent<UnityEngine.UI.RawImage>();

@@ -355,6 +355,14 @@ namespace MeetingWebService
                         return (200, Envelope(new JsonObject { ["appId"] = "local-rtm-app-id" }));
                     case "agoratoken/getrtmaccesstoken":
                         return (200, Envelope(new JsonObject { ["token"] = "rtm-token-" + Str(req, "uid") }));
+                    case "agoratoken/getaccesstoken":
+                        {
+                            // A stream channel's token for the user's uid, with the channel's encryption key and salt
+                            // (the same for everyone in the channel).
+                            string channel = Str(req, "channelName");
+                            Func<string, string> hash = t => Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(t + "|" + channel))).Substring(0, 32);
+                            return (200, Envelope(new JsonObject { ["token"] = "rtc-token-" + channel + "-" + Long(req, "uid"), ["secretKey"] = hash("key"), ["salt"] = hash("salt") }));
+                        }
                     default:
                         return api.StartsWith("whiteboard/") ? WhiteboardRoute(api, auth, req) : CollabRoute(api, req);
                 }

@@ -1,0 +1,47 @@
+using CommonComponent;
+using UnityEngine;
+using uWindowCapture;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// Ann publishes the window of her PC's monitor with its status bar's publish button: Bob is told of the window,
+    /// the window's published data is a desktop (its monitor's size, sent as a video stream) and the window's
+    /// image sender joins the stream channel named after the window.
+    /// </summary>
+    public class DesktopPublishTests
+    {
+        [Fact]
+        public void PublishingTheMonitorWindowSendsItsImageToTheOthers()
+        {
+            using (var room = new WindowsRoom())
+            {
+                DesktopStandIn.AddMonitor(0, 0, 1600, 900);
+                UnityHost.Run(2);
+                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
+                UnityHost.Run(2);
+                var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+
+                window.StatusBar.OnPublishBtnClick();
+                var published = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
+                Assert.True(window.IsPublished);
+                Assert.Equal(window.MyPublishedContentWindowData.guid, published.guid);
+                Assert.Equal("virtualdesktop", window.MyPublishedContentWindowData.contentType);
+                var data = JsonUtility.FromJson<VirtualDesktopDataPackage>(window.MyPublishedContentWindowData.genericData);
+                Assert.True(data.useAgora);
+                Assert.Equal(PDSVirtualDesktopManager.instance.GetMonitorRenderTexture(0).width, data.textureWidth);
+                var capture = window.GetComponentInChildren<SyncImage.SyncImageCapture>(true);
+                Assert.Equal(published.guid, capture.room);
+                var sender = capture.GetComponent<SyncImage.AgoraEncodeSender>();
+                Assert.True(UnityHost.RunUntil(() => sender.IsReady(), 300));
+                DesktopStandIn.Desktops.Clear();
+            }
+        }
+    }
+}
