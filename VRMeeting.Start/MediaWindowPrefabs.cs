@@ -43,6 +43,14 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "webViewController", window.AddComponent<IWebViewController>());
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
+            // A published page's image goes out through the capture's senders; an other's comes in through the renderer's
+            // receivers, the cursor shown on it.
+            SyncImage.SyncImageCapture capture = ImageCapture(window);
+            VRMeetingStart.Wire(controller, "capture", capture);
+            VRMeetingStart.Wire(controller, "capturedRT", capture.gameObject.AddComponent<SyncImage.WebViewSyncImageRenderTexture>());
+            SyncImage.SyncImageRenderer renderer = ImageRenderer(window);
+            renderer.gameObject.AddComponent<SelteRen.CursorPresenter>();
+            VRMeetingStart.Wire(controller, "webViewRenderer", renderer);
             StatusBar<PDSStatusBarForWebPageController, PDSStatusBarForWebPageWindowView>(controller);
         }
 
@@ -69,15 +77,10 @@ namespace VRMeeting.Start
             PDSContentWindowVirtualDesktopMenuController controller = window.AddComponent<PDSContentWindowVirtualDesktopMenuController>();
             // The monitor's image goes out through the senders beside its capture, and an other's comes in through the
             // receivers beside the renderer.
-            GameObject capture = Child(window, "ImageCapture");
-            VRMeetingStart.Wire(controller, "imageCapture", capture.AddComponent<SyncImage.SyncImageCapture>());
-            VRMeetingStart.Wire(controller, "imageRenderTexture", capture.AddComponent<SyncImage.SyncImageRenderTexture>());
-            capture.AddComponent<SyncImage.AgoraEncodeSender>();
-            capture.AddComponent<SyncImage.GrpcJpgSender>();
-            GameObject renderer = Child(window, "ImageRenderer");
-            VRMeetingStart.Wire(controller, "imageRenderer", renderer.AddComponent<SyncImage.SyncImageRenderer>());
-            renderer.AddComponent<SyncImage.AgoraDecodeReceiver>();
-            renderer.AddComponent<SyncImage.GrpcJpgReceiver>();
+            SyncImage.SyncImageCapture capture = ImageCapture(window);
+            VRMeetingStart.Wire(controller, "imageCapture", capture);
+            VRMeetingStart.Wire(controller, "imageRenderTexture", capture.gameObject.AddComponent<SyncImage.SyncImageRenderTexture>());
+            VRMeetingStart.Wire(controller, "imageRenderer", ImageRenderer(window));
             Parts(controller, window);
             GameObject screen = Child(window, "Screen");
             controller.rawImage = screen.AddComponent<UnityEngine.UI.RawImage>();
@@ -100,6 +103,24 @@ namespace VRMeeting.Start
                     Object.DestroyImmediate(blank.gameObject);
                 }
             }
+        }
+
+        // A window's image capture with its stream senders (Agora stream and jpg) beside it.
+        private static SyncImage.SyncImageCapture ImageCapture(GameObject window)
+        {
+            GameObject capture = Child(window, "ImageCapture");
+            capture.AddComponent<SyncImage.AgoraEncodeSender>();
+            capture.AddComponent<SyncImage.GrpcJpgSender>();
+            return capture.AddComponent<SyncImage.SyncImageCapture>();
+        }
+
+        // A window's renderer of an other's image with its stream receivers beside it.
+        private static SyncImage.SyncImageRenderer ImageRenderer(GameObject window)
+        {
+            GameObject renderer = Child(window, "ImageRenderer");
+            renderer.AddComponent<SyncImage.AgoraDecodeReceiver>();
+            renderer.AddComponent<SyncImage.GrpcJpgReceiver>();
+            return renderer.AddComponent<SyncImage.SyncImageRenderer>();
         }
 
         // The view's buttons and texts: one child object each.
