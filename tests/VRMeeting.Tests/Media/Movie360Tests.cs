@@ -1,0 +1,49 @@
+using System.Linq;
+using System.Text;
+using HTCMoviePlayer;
+using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.Start;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// Ann watches an opened movie in 360 mode with the window's 360 button: the sphere around her shows the window's
+    /// player; publishing the window then tells the others it is a 360 video they can join.
+    /// </summary>
+    public class Movie360Tests
+    {
+        [Fact]
+        public void The360ButtonShowsTheMovieOnTheSphereAndPublishesItAs360()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = LoopbackServer.Start(url, path => path == "/dive.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:20.0,\na.ts\n#EXT-X-ENDLIST\n") : null))
+            using (var room = new WindowsRoom())
+            {
+                MeetingServices.Server.MediaServiceUrl = url;
+                MeetingServices.Server.AddUserFile("ann", "dive.mp4", new byte[] { 0, 0, 0, 24 });
+                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+                room.PressFile("dive.mp4");
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
+                browser.GetComponentInChildren<PDSFileDisplayerForMov>(true).OnOpenBtnClick();
+                PDSContentWindowMovMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null && window.IsPlay, 600));
+
+                window.On360ModeClick();
+                Video360SphereManager sphere = Video360SphereManager.Instance;
+                Assert.True(sphere.IsShow);
+                Assert.Equal("dive.mp4", sphere.FileName);
+                Assert.NotNull(sphere.MovieTexture);
+
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                window.StatusBar.OnPublishBtnClick();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
+                Assert.True(JsonUtility.FromJson<PDSContentWindowMovExtraData>(window.MyPublishedContentWindowData.extraData).is360VideoMode);
+            }
+        }
+    }
+}
