@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text;
+using System.Threading;
 using CommonComponent;
 using SelteRen;
 using UnityEngine;
@@ -12,15 +13,17 @@ namespace VRMeeting.Tests.Media
 {
     /// <summary>
     /// In a web page window Ann types a second address in the search bar, goes back and forward with the window's
-    /// buttons, bookmarks the page, opens it again from the bookmark menu and removes the bookmark.
+    /// buttons, bookmarks the page, opens it again from the bookmark menu, reloads and zooms it
+    /// and removes the bookmark.
     /// </summary>
     public class WebPageNavigationTests
     {
         [Fact]
-        public void BackForwardAndBookmarks()
+        public void BackForwardBookmarksReloadAndZoom()
         {
             string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Page" + path + "</title></head></html>")))
+            int fetched = 0;
+            using (var server = LoopbackServer.Start(url, path => { Interlocked.Increment(ref fetched); return Encoding.UTF8.GetBytes("<html><head><title>Page" + path + "</title></head></html>"); }))
             using (var room = new WindowsRoom())
             {
                 var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
@@ -51,6 +54,12 @@ namespace VRMeeting.Tests.Media
                 menu.OnBookmarkMenuBtnClick();
                 menu.OnBookmarkItemClick(mark);
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
+
+                int before = fetched;
+                window.OnReloadClick();
+                Assert.True(UnityHost.RunUntil(() => fetched > before, 600));
+                window.OnZoomInBtnClicked();
+                Assert.Equal(1.1f, page.GetZoom(), 3);
 
                 window.OnBookmarkClick();
                 Assert.DoesNotContain(menu.Bookmarks, b => b.Url == url + "b");
