@@ -49,6 +49,7 @@ namespace VRMeeting.Start
 
             GameObject requestControl = prefabManager.MenuPrefabsCategory.request3DModelControlUiPrefab;
             VRMeetingStart.Wire(requestControl.AddComponent<Request3DModelControlUiController>(), "menuView", requestControl.AddComponent<Request3DModelControlUiView>());
+            ModelContextMenuPrefab.Fill(prefabManager);
         }
     }
 }

@@ -84,6 +84,27 @@ namespace VRMeeting.Tests.Media
             Assert.NotNull(control.gizmoManager);
         }
 
+        // Clicking a gizmo handle of a shared model opens its context menu: scale 2x, auto-rotate, then reset.
+        [Fact]
+        public void TheModelsContextMenuScalesAutoRotatesAndResetsIt()
+        {
+            file = Obj(3);
+            Share("grid.obj", 43);
+            Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
+            ModelControl control = ModelControl.modelControls[0];
+            float scale = control.CurrentRatio;
+
+            control.gizmoManager.GetComponentInChildren<ModelContextMenuAvailable>(true).OnPointerClick(null);
+            UnityHost.Run(2);
+            var menu = UnityEngine.Object.FindObjectOfType<VRMeeting.Menu.ContextMenu.ModelContextMenuView>();
+            menu.Scale_2_Btn.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+            Assert.Equal(2f, control.CurrentRatio, 3);
+            menu.AutoRotateBtn.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+            Assert.True(control.IsAutoRotating);
+            menu.ResetBtn.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+            Assert.Equal(scale, control.CurrentRatio, 3);
+        }
+
         [Fact]
         public void OnAPhoneAModelPastThePolygonLimitIsRefused()
         {
