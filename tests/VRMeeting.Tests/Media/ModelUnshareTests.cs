@@ -1,4 +1,3 @@
-using System.Text;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
@@ -19,23 +18,16 @@ namespace VRMeeting.Tests.Media
         [Fact]
         public void UnsharingFromTheContextMenuClosesTheModelForEveryone()
         {
-            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            using (var server = LoopbackServer.Start(url, path => Encoding.ASCII.GetBytes("o Quad\nv 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3 4\n")))
             using (var room = new WindowsRoom())
             {
-                // As VRMeetingOnlineRoomState does when the room is entered.
-                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.modelViewingDevicePrefab);
-                UnityHost.Run(2);
-                EventBus.TriggerEvent(new VRMeetingMultiplayerPlay3DModelEvent("ann", "quad.obj", "models", "quad.obj", true, false,
-                    new Vector3(0, 1, 2), Quaternion.identity, Vector3.one, null, null, url + "quad.obj", "", false, 44));
-                Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
+                ModelControl model = RoomModel.ShareAnnsQuad(room);
                 room.Record<VRMeetingMultiplayerClose3DModelEvent>();
 
-                ModelControl.modelControls[0].gizmoManager.GetComponentInChildren<ModelContextMenuAvailable>(true).OnPointerClick(null);
+                model.gizmoManager.GetComponentInChildren<ModelContextMenuAvailable>(true).OnPointerClick(null);
                 UnityHost.Run(2);
                 Object.FindObjectOfType<ModelContextMenuView>().UnloadBtn.GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
 
-                Assert.Equal(44, room.WaitFor<VRMeetingMultiplayerClose3DModelEvent>(e => e.senderPlayerId == "ann").id);
+                Assert.Equal(model.ObjectId, room.WaitFor<VRMeetingMultiplayerClose3DModelEvent>(e => e.senderPlayerId == "ann").id);
                 Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 0, 300));
             }
         }

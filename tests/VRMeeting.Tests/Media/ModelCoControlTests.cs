@@ -1,0 +1,34 @@
+using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Gizmo3D;
+using VRMeeting.ModelInteraction;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// Bob asks to control Ann's shared model: Ann's program shows her the request card, and her accept makes Bob the
+    /// model's co-owner and tells him.
+    /// </summary>
+    public class ModelCoControlTests
+    {
+        [Fact]
+        public void AcceptingBobsRequestMakesHimCoOwner()
+        {
+            using (var room = new WindowsRoom())
+            {
+                ModelControl model = RoomModel.ShareAnnsQuad(room);
+                room.Record<VRMeetingMultiplayerAcceptRequestControl3dModelEvent>();
+
+                room.Bob.Send3DModelRequestControlContentWindowMessage(model.ObjectId, "ann", "bob");
+                Request3DModelControlUiController card = null;
+                Assert.True(UnityHost.RunUntil(() => (card = Object.FindObjectOfType<Request3DModelControlUiController>()) != null, 300));
+                card.OnAcceptBtnClick();
+
+                Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControl3dModelEvent>(e => e.modelId == model.ObjectId).requesterId);
+                Assert.True(model.modelCoOwnerData.HasCoOwnerId("bob"));
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System.Text;
+using UnityEngine;
+using VRMeeting.Events.UI;
+using VRMeeting.Gizmo3D;
+using VRMeeting.Multiplayer;
+using VRMeeting.Start;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// Ann's quad model shared in the room as her model device saves it (her file in her storage, the model's state in
+    /// the room's data); Bob's client asks the room to refresh its models and Ann's model device (instantiated as the
+    /// online room state does) loads it.
+    /// </summary>
+    internal static class RoomModel
+    {
+        public static ModelControl ShareAnnsQuad(WindowsRoom room)
+        {
+            string token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
+            MeetingServices.Server.AddUserFile("ann", "quad.obj", Encoding.ASCII.GetBytes("o Quad\nv 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3 4\n"), token);
+            var blob = new FileOpUiEvents.FileBlobInfoData { blobServiceURL = new FileOpUiEvents.BlobInfo[0] };
+            var state = new VRMeeting3DModelState("ann", "quad.obj", token, "quad.obj", true, blob, new Vector3(0, 1, 2));
+            string saved = null;
+            new VrMeetingWebServiceHelper().AddContentRoomMultipleModelDataRequest(new VRMeeting.Session.UpdateContentRoomData { token = token, data = state.ToJsonString() }, r => saved = r, e => saved = e);
+            Assert.True(UnityHost.RunUntil(() => saved != null, 200));
+            Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.modelViewingDevicePrefab);
+            UnityHost.Run(2);
+            room.Bob.SendAskToRefresh3DModelDataMessage();
+            Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600), "no model");
+            return ModelControl.modelControls[0];
+        }
+    }
+}
