@@ -20,6 +20,7 @@ namespace VRMeeting.Start
             MovieWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinMovTemplate);
             VirtualDesktopWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinVirtualDesktopTemplate,
                 prefabManager.DevicePrefabsCategory.pdsStackUiDevicePrefab);
+            ModelPlacingPrefabs.Fill(prefabManager);
         }
 
         private static void WebPageWindow(GameObject window)

@@ -60,7 +60,7 @@ namespace MeetingWebService
                         lock (gate)
                         {
                             foreach (StoredFile f in files.Where(f => f.Owner == Str(req, "viveportId")))
-                                list.Add(new JsonObject { ["name"] = f.Name, ["underFolder"] = f.UnderFolder, ["size"] = f.Bytes.Length, ["lastWriteTimeStamp"] = f.Time, ["category"] = f.Category });
+                                list.Add(new JsonObject { ["name"] = f.Name, ["underFolder"] = f.UnderFolder, ["size"] = f.Bytes.Length, ["lastWriteTimeStamp"] = f.Time, ["category"] = f.Category, ["blobData"] = new JsonObject { ["blobServiceURL"] = new JsonArray() } });
                         }
                         Answer(res, 200, Envelope(new JsonObject { ["files"] = list }));
                         return true;

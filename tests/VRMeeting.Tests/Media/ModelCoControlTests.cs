@@ -28,6 +28,7 @@ namespace VRMeeting.Tests.Media
 
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControl3dModelEvent>(e => e.modelId == model.ObjectId).requesterId);
                 Assert.True(model.modelCoOwnerData.HasCoOwnerId("bob"));
+                RoomModel.LeaveDevice();
             }
         }
     }

@@ -29,6 +29,7 @@ namespace VRMeeting.Tests.Media
 
                 Assert.Equal(model.ObjectId, room.WaitFor<VRMeetingMultiplayerClose3DModelEvent>(e => e.senderPlayerId == "ann").id);
                 Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 0, 300));
+                RoomModel.LeaveDevice();
             }
         }
     }

@@ -12,7 +12,7 @@ namespace VRMeeting.Tests.Media
     /// <summary>
     /// Ann's quad model shared in the room as her model device saves it (her file in her storage, the model's state in
     /// the room's data); Bob's client asks the room to refresh its models and Ann's model device (instantiated as the
-    /// online room state does) loads it.
+    /// online room state does) loads it. The device goes before the room, as leaving the room takes it.
     /// </summary>
     internal static class RoomModel
     {
@@ -25,11 +25,24 @@ namespace VRMeeting.Tests.Media
             string saved = null;
             new VrMeetingWebServiceHelper().AddContentRoomMultipleModelDataRequest(new VRMeeting.Session.UpdateContentRoomData { token = token, data = state.ToJsonString() }, r => saved = r, e => saved = e);
             Assert.True(UnityHost.RunUntil(() => saved != null, 200));
-            Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.modelViewingDevicePrefab);
-            UnityHost.Run(2);
+            EnterDevice();
             room.Bob.SendAskToRefresh3DModelDataMessage();
             Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600), "no model");
             return ModelControl.modelControls[0];
+        }
+
+        // As VRMeetingOnlineRoomState does when the room is entered.
+        public static void EnterDevice()
+        {
+            Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.modelViewingDevicePrefab);
+            UnityHost.Run(2);
+        }
+
+        // As leaving the room does, while the room's clients are still there (the device unshares its models then).
+        public static void LeaveDevice()
+        {
+            Object.Destroy(Object.FindObjectOfType<VRMeeting.Menu.ModelViewingDevice>().gameObject);
+            UnityHost.Run(1);
         }
     }
 }
