@@ -1,0 +1,28 @@
+using UnityEngine;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The picture window's upsell publish button (the status bar's publishBtnForUpSell, its press handled by the bar
+    /// controller's OnPublishBtnForUpSellClick, which opens the upsell dialog in the window) with the upsell button handler
+    /// on it, knowing the window it belongs to.
+    /// </summary>
+    internal static class UpsellButtonPrefab
+    {
+        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject window = prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinPicTemplate;
+            PDSStatusBarBaseView view = window.GetComponent<PDSContentWindowBaseController>().StatusBar.StatusBarView;
+            GameObject button = new GameObject("PublishBtnForUpSell");
+            button.transform.SetParent(view.transform, false);
+            VRMeetingStart.Wire(view, "publishBtnForUpSell", button.AddComponent<InteractButton>());
+            GameObject hover = new GameObject("UpsellBtnHandler");
+            hover.transform.SetParent(button.transform, false);
+            VRMeetingUpsellBtnHandler handler = hover.AddComponent<VRMeetingUpsellBtnHandler>();
+            VRMeetingStart.Wire(handler, "baseController", window.GetComponent<PDSContentWindowBaseController>());
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Shell
+{
+    public class UpsellTests
+    {
+        [Fact]
+        public void AFreeUsersUpsellPublishButtonShowsItsHintAndItsPressOpensTheUpsellDialogInTheWindow()
+        {
+            using (var room = new WindowsRoom())
+            {
+                // The paid type as the personal resource state asks it: the billing service knows Ann's account as unpaid.
+                SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann");
+                SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", r => { });
+                try
+                {
+                    VRMeetingUserLoginManager.instance.GerUserPaidType();
+                    Assert.Equal(ESyncPaidType.Free, VRMeetingDataManager.instance.UsersData.Me.UserPaidType);
+                    PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                    VRMeetingUpsellBtnHandler upsellButton = window.GetComponentInChildren<VRMeetingUpsellBtnHandler>(true);
+                    GameObject hint = Field<GameObject>(upsellButton, "oriBtnHint");
+                    hint.SetActive(false);
+
+                    // A free user's hover shows the button's own hint (an XR Suite user's would show his sharing quota instead).
+                    upsellButton.OnEverySingleHandHoverEnter(Hand.RIGHT, new InputInfo());
+                    Assert.True(hint.activeSelf);
+
+                    // The press opens the upsell dialog inside the window, once.
+                    window.StatusBar.OnPublishBtnForUpSellClick();
+                    RectTransform panelRoot = Field<RectTransform>(window.StatusBar, "panelRoot");
+                    Assert.Equal(1, panelRoot.childCount);
+                    window.StatusBar.OnPublishBtnForUpSellClick();
+                    Assert.Equal(1, panelRoot.childCount);
+                }
+                finally
+                {
+                    SocialManager.instance.AccountSignOut();
+                }
+            }
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            for (System.Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f != null) return (T)f.GetValue(owner);
+            }
+            return default(T);
+        }
+    }
+}
