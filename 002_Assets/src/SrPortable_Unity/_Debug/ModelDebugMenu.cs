@@ -3,6 +3,7 @@ using UnityEngine;
 using VRMeeting;
 using VRMeeting.Events.UI;
 using VRMeeting.Events.Gizmo3D;
+using VRMeeting.Events.ModelInteraction;
 using VRMeeting.Gizmo3D;
 using VRMeeting.Menu;
 

@@ -169,9 +169,21 @@ namespace VRMeeting
             touchPadPressCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
         }
 
+        private bool isTouchPadDisabled;
+
+        /// <summary>The touch pad's commands stop running (a menu has taken the touch pad).</summary>
+        public void DisableTouchPad()
+        {
+            isTouchPadDisabled = true;
+        }
+
         // The touchpad commands: down, held and up of the touch or the press.
         private void UpdateTouchPad(Hand hand)
         {
+            if (isTouchPadDisabled)
+            {
+                return;
+            }
             IInputManager input = VRSystem.instance.Input;
             RunPhases(touchPadTouchCommands, hand, input.GetTouchDown(ButtonId.TOUCH_PAD, hand), input.GetTouch(ButtonId.TOUCH_PAD, hand), input.GetTouchUp(ButtonId.TOUCH_PAD, hand));
             RunPhases(touchPadPressCommands, hand, input.GetPressDown(ButtonId.TOUCH_PAD, hand), input.GetPress(ButtonId.TOUCH_PAD, hand), input.GetPressUp(ButtonId.TOUCH_PAD, hand));
@@ -274,7 +286,7 @@ namespace VRMeeting
                         }
                     }
                 }
-                if (VRSystem.instance.Input.GetPressDown(ButtonId.TOUCH_PAD, hand))
+                if (!isTouchPadDisabled && VRSystem.instance.Input.GetPressDown(ButtonId.TOUCH_PAD, hand))
                 {
                     float y = VRSystem.instance.Input.GetTouchPadAxis(hand).y;
                     if (y > 0f)
