@@ -46,7 +46,8 @@ namespace VRMeeting.Tests.Start
                 Assert.Equal(new[] { "warning", "info2" }, answers);
 
                 // The SSO check started the error handling: failed web requests are reported one after the other.
-                Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, app.State);
+                // (its bulletin board and version requests go to the web service stand-in over HTTP: wait for their answers)
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 600), "stuck in " + app.State);
                 EventBus.TriggerEvent(new WebRequestTimeoutErrorEvent());
                 EventBus.TriggerEvent(new WebRequestGenericErrorEvent());
                 UnityHost.Run(2);
