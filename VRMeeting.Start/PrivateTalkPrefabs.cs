@@ -1,0 +1,45 @@
+using UnityEngine;
+using VRMeeting.InteractionMenu;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.Menu.PrivateTalk;
+using VRMeeting.PrivateTalk;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The private talk managers of the app root with their menu prefabs: the interaction menu shown when pointing at
+    /// another avatar (its private talk button invites) and the private talk menu (invite, accept or decline, hold, end).
+    /// The private talk menu shows the other user's avatar snapshot, so the snapshot manager is on the root too.
+    /// </summary>
+    internal static class PrivateTalkPrefabs
+    {
+        public static void AddTo(GameObject root)
+        {
+            if (root.GetComponent<VRMeetingAvatarSnapshotManager>() == null)
+            {
+                // The head snapshot of the preset avatar (the start's one preset, a male body).
+                VRMeetingStart.Wire(root.AddComponent<VRMeetingAvatarSnapshotManager>(), "handmadeAvatarSnapshotDatas", new[]
+                {
+                    new VRMeetingAvatarSnapshotManager.HandmadeAvatarSnapshotData { snapshotTex = new Texture2D(64, 64), avatarType = LanneVo.AvatarCreator.AvatarType.Facial, genderIdx = 1, index = 0 },
+                });
+            }
+
+            GameObject interactionMenu = UnityHost.NewPrefab("InteractionMenu");
+            GameObject interactionView = new GameObject("InteractionMenuView");
+            interactionView.transform.SetParent(interactionMenu.transform, false);
+            interactionView.AddComponent<InteractionMenuView>();
+            interactionMenu.AddComponent<InteractionMenuController>();
+            VRMeetingStart.Wire(root.AddComponent<VRMeetingInteractionMenuManager>(), "interactionMenuPrefab", interactionMenu);
+
+            GameObject privateTalkMenu = UnityHost.NewPrefab("PrivateTalkMenu");
+            GameObject view = new GameObject("PrivateTalkMenuView");
+            view.transform.SetParent(privateTalkMenu.transform, false);
+            SpriteRenderer avatarIcon = new GameObject("AvatarIcon").AddComponent<SpriteRenderer>();
+            avatarIcon.transform.SetParent(view.transform, false);
+            avatarIcon.material = new Material(Shader.Find("Unlit/Transparent"));
+            VRMeetingStart.Wire(view.AddComponent<PrivateTalkMenuView>(), "avatarIconRenderer", avatarIcon);
+            privateTalkMenu.AddComponent<PrivateTalkMenuController>();
+            VRMeetingStart.Wire(root.AddComponent<VRMeetingPrivateTalkManager>(), "privateTalkMenuPrefab", privateTalkMenu);
+        }
+    }
+}

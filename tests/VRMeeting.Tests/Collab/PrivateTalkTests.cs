@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using CommonComponent;
+using Photon.Voice.PUN;
+using UnityEngine;
+using VRMeeting.Events;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.Menu.PrivateTalk;
+using VRMeeting.PrivateTalk;
+using Xunit;
+
+namespace VRMeeting.Tests.Collab
+{
+    public class PrivateTalkTests : IDisposable
+    {
+        private readonly CollabRoom room = new CollabRoom();
+
+        public PrivateTalkTests()
+        {
+            // The process has one "me": a private talk message is handled as the user it is sent to (the other one).
+            EventBus.StartListeningEvent<VRMeetingPrivateTalkInviteEvent>(AsReceiver);
+            EventBus.StartListeningEvent<VRMeetingPrivateTalkResponseEvent>(AsReceiver);
+            EventBus.StartListeningEvent<VRMeetingPrivateTalkEstablishEvent>(AsReceiver);
+            EventBus.StartListeningEvent<VRMeetingPrivateTalkStatusEvent>(AsReceiver);
+            // ...before the private talk manager handles it.
+            VRMeetingPrivateTalkManager.instance.enabled = false;
+            VRMeetingPrivateTalkManager.instance.enabled = true;
+            room.Record<PrivateTalkStartEvent>();
+        }
+
+        public void Dispose()
+        {
+            EventBus.StopListeningEvent<VRMeetingPrivateTalkInviteEvent>(AsReceiver);
+            EventBus.StopListeningEvent<VRMeetingPrivateTalkResponseEvent>(AsReceiver);
+            EventBus.StopListeningEvent<VRMeetingPrivateTalkEstablishEvent>(AsReceiver);
+            EventBus.StopListeningEvent<VRMeetingPrivateTalkStatusEvent>(AsReceiver);
+            room.Dispose();
+        }
+
+        private static void AsReceiver(VRMeetingMultiplayerBaseEvent theEvent)
+        {
+            CollabRoom.SignIn(theEvent.senderPlayerId == "ann" ? "bob" : "ann");
+        }
+
+        private static PrivateTalkMenuController Menu(PrivateTalkStatus status)
+        {
+            return UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>().Single(m => m.Status == status);
+        }
+
+        private static byte VoiceGroup
+        {
+            get { return PhotonVoiceNetwork.Instance.PrimaryRecorder.InterestGroup; }
+        }
+
+        // Ann points at Bob's avatar and presses the interaction menu's private talk button.
+        private static void AnnInvitesBob()
+        {
+            CollabRoom.SignIn("ann");
+            EventBus.TriggerEvent(new InteractionMenuEvent("bob", Hand.RIGHT, true));
+            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().ShowPrivateTalkMenu();
+            UnityHost.Run(2);
+        }
+
+        [Fact]
+        public void BobAcceptsAnnsInvitationTheirVoiceGoesToAGroupOfTheirOwnUntilBobEndsTheTalk()
+        {
+            AnnInvitesBob();
+            PrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
+            PrivateTalkMenuController bobMenu = Menu(PrivateTalkStatus.ReceivedInvite);
+
+            CollabRoom.SignIn("bob");
+            bobMenu.OnConfirmButtonClicked();
+            Assert.Equal((PrivateTalkStatus.StartPrivateTalk, PrivateTalkStatus.StartPrivateTalk), (annMenu.Status, bobMenu.Status));
+            Assert.Equal(new[] { "bob", "ann" }, room.Events.OfType<PrivateTalkStartEvent>().Select(e => e.userId));
+            Assert.NotEqual(0, VoiceGroup);
+            Assert.Equal(annMenu.VoiceGroupId, bobMenu.VoiceGroupId);
+
+            CollabRoom.SignIn("bob");
+            bobMenu.OnCancelButtonClicked();
+            Assert.Equal(PrivateTalkStatus.ChannelDisconnected, annMenu.Status);
+            Assert.Equal(0, VoiceGroup);
+            Assert.False(VRMeetingPrivateTalkManager.instance.IsPrivateTalking());
+        }
+
+        [Fact]
+        public void BobDeclinesAndAnnsMenuShowsTheRefusalWithoutATalk()
+        {
+            AnnInvitesBob();
+            PrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
+
+            CollabRoom.SignIn("bob");
+            Menu(PrivateTalkStatus.ReceivedInvite).OnCancelButtonClicked();
+            Assert.Equal(PrivateTalkStatus.RejectedPrivateTalk, annMenu.Status);
+            Assert.Equal(0, VoiceGroup);
+            Assert.Empty(room.Events.OfType<PrivateTalkStartEvent>());
+            // The refusal shows for a while, then the menu closes.
+            Assert.True(UnityHost.RunUntil(() => !annMenu.gameObject.activeSelf, 600));
+        }
+    }
+}
