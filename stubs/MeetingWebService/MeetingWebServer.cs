@@ -356,7 +356,7 @@ namespace MeetingWebService
                     case "agoratoken/getrtmaccesstoken":
                         return (200, Envelope(new JsonObject { ["token"] = "rtm-token-" + Str(req, "uid") }));
                     default:
-                        return api.StartsWith("whiteboard/") ? WhiteboardRoute(api, auth, req) : CollabRoute(api, req);
+                        return api.StartsWith("whiteboard/") ? WhiteboardRoute(api, auth, req) : api.StartsWith("meetingtable/") ? TableRoute(api, req) : CollabRoute(api, req);
                 }
             }
         }

@@ -1,7 +1,7 @@
 // Stand-in for the meeting web service (continued): the collaboration routes of a room, found by its token.
 // Host control: the host code check, the room-wide host control settings (kept as the JSON string the client sends)
 // and each participant's individual locks; setting them needs the room's host code. 3D drawing: each room's
-// finished lines (the client's line JSON, by line id), handed whole to a client joining. Meeting tables: none kept yet.
+// finished lines (the client's line JSON, by line id), handed whole to a client joining.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -91,8 +91,6 @@ namespace MeetingWebService
                             data = new JsonObject { ["serializedData"] = new JsonArray(lines.Values.Select(l => JsonNode.Parse(l)).ToArray()) }.ToJsonString();
                         return (200, Envelope(new JsonObject { ["success"] = true, ["data"] = data, ["utcTime"] = Now() }));
                     }
-                case "meetingtable/gettables":
-                    return room == null ? (200, Envelope(null, "Invalid token")) : (200, Envelope(new JsonArray()));
                 default:
                     return (404, Envelope(null, "Invalid request"));
             }

@@ -1,0 +1,45 @@
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.Table;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The table device prefab (VRMeetingOnlineRoomState instantiates it for a room) with the table it spawns: a round
+    /// table with its seats in a circle, each facing the middle. The table menu (shape, size, preview, share, close) is
+    /// kept under the device, closed: nothing in the project's code opens it.
+    /// </summary>
+    internal static class TablePrefabs
+    {
+        private const int SeatCount = 8;
+        private const float SeatRadius = 1.5f;
+
+        public static void Fill(VRMeetingPrefabManager.DevicePrefabs devicePrefabs)
+        {
+            GameObject table = UnityHost.NewPrefab("MeetingTable");
+            TableSeat[] seats = new TableSeat[SeatCount];
+            for (int i = 0; i < SeatCount; ++i)
+            {
+                GameObject seat = new GameObject("Seat" + (i + 1));
+                seat.transform.SetParent(table.transform, false);
+                float angle = i * 2f * Mathf.PI / SeatCount;
+                seat.transform.localPosition = new Vector3(Mathf.Sin(angle), 0f, Mathf.Cos(angle)) * SeatRadius;
+                seat.transform.LookAt(table.transform.position);
+                seats[i] = seat.AddComponent<TableSeat>();
+            }
+            VRMeetingStart.Wire(table.AddComponent<MeetingTable>(), "seats", seats);
+
+            GameObject device = devicePrefabs.tableDevice;
+            VRMeetingStart.Wire(device.AddComponent<TableDevice>(), "tablePrefab", table);
+
+            GameObject menu = new GameObject("PrototypeTableMenu");
+            menu.SetActive(false);
+            menu.transform.SetParent(device.transform, false);
+            GameObject view = new GameObject("PrototypeTableMenuView");
+            view.transform.SetParent(menu.transform, false);
+            view.AddComponent<PrototypeTableMenuView>();
+            menu.AddComponent<TableFunctions>();
+            menu.AddComponent<PrototypeTableMenuController>();
+        }
+    }
+}

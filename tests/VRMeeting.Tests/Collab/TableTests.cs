@@ -1,0 +1,68 @@
+using System;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.TableEvents;
+using VRMeeting.Menu;
+using VRMeeting.Table;
+using Xunit;
+
+namespace VRMeeting.Tests.Collab
+{
+    public class TableTests : IDisposable
+    {
+        private readonly CollabRoom room = new CollabRoom();
+
+        public void Dispose()
+        {
+            room.Dispose();
+        }
+
+        // As VRMeetingOnlineRoomState.CreateTableDevice does when the room is entered.
+        private static GameObject EnterRoomWithTableDevice()
+        {
+            return UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.tableDevice);
+        }
+
+        [Fact]
+        public void AnnSharesATableTakesASeatIsLockedToItAndReleasesItBobEnteringLaterSeesTheTable()
+        {
+            CollabRoom.SignIn("ann");
+            GameObject device = EnterRoomWithTableDevice();
+            room.Record<ShareTableEvent>();
+            room.Record<RemoteOccupySeatEvent>();
+            room.Record<LockToSeatEvent>();
+            room.Record<RemoteReleaseSeatEvent>();
+            room.Record<RemoteShareTableEvent>();
+
+            // Opening the table menu previews a table; its share button shares it with the room.
+            PrototypeTableMenuController menu = device.GetComponentInChildren<PrototypeTableMenuController>(true);
+            menu.Open(null);
+            Assert.True(TableDevice.IsTableExisting);
+            menu.OnShareTableButtonClicked();
+            Assert.Equal("ann", room.WaitFor<ShareTableEvent>().ownerId);
+            Assert.True(TableDevice.IsTableSharing);
+
+            // Ann teleports onto the third seat: it is hers, and Bob's client is told.
+            Vector3 facing = TableDevice.CurrentTable.Seats[2].transform.forward;
+            EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("ann", 2, facing));
+            Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+            Assert.Equal(2, room.WaitFor<RemoteOccupySeatEvent>().seatIndex);
+
+            // The host locks her to it: where the seat is.
+            EventBus.TriggerEvent(new RequestLockToSeatEvent("ann", 2));
+            Assert.Equal(TableDevice.CurrentTable.Seats[2].transform.position, room.WaitFor<LockToSeatEvent>().seatPosition);
+
+            EventBus.TriggerEvent(new RequestTeleportExitSeatEvent("ann", 2));
+            Assert.Equal("", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+            Assert.Equal("ann", room.WaitFor<RemoteReleaseSeatEvent>().requestUserId);
+
+            // Ann leaves the room; Bob's program enters and gets the room's shared table from the web service.
+            UnityEngine.Object.Destroy(device);
+            UnityHost.Run(1);
+            CollabRoom.SignIn("bob");
+            EnterRoomWithTableDevice();
+            Assert.Equal(TableSize.Small, room.WaitFor<RemoteShareTableEvent>().tableSize);
+            Assert.True(TableDevice.IsTableSharing);
+        }
+    }
+}
