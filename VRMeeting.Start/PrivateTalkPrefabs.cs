@@ -2,6 +2,8 @@ using UnityEngine;
 using VRMeeting.InteractionMenu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.Menu.PrivateTalk;
+using VRMeeting.NoneVR;
+using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.PrivateTalk;
 
 namespace VRMeeting.Start
@@ -10,6 +12,7 @@ namespace VRMeeting.Start
     /// The private talk managers of the app root with their menu prefabs: the interaction menu shown when pointing at
     /// another avatar (its private talk button invites) and the private talk menu (invite, accept or decline, hold, end).
     /// The private talk menu shows the other user's avatar snapshot, so the snapshot manager is on the root too.
+    /// The viewer's in-room canvas hands out its 2D private talk menu in non-VR mode.
     /// </summary>
     internal static class PrivateTalkPrefabs
     {
@@ -40,6 +43,17 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view.AddComponent<PrivateTalkMenuView>(), "avatarIconRenderer", avatarIcon);
             privateTalkMenu.AddComponent<PrivateTalkMenuController>();
             VRMeetingStart.Wire(root.AddComponent<VRMeetingPrivateTalkManager>(), "privateTalkMenuPrefab", privateTalkMenu);
+
+            GameObject canvas = Resources.Load<GameObject>("UIPrefab/OnlineRoomStateCanvas");
+            if (canvas != null)
+            {
+                GameObject viewerMenu = UnityHost.NewPrefab("ViewerPrivateTalkMenu");
+                GameObject viewerView = new GameObject("ViewerPrivateTalkMenuView");
+                viewerView.transform.SetParent(viewerMenu.transform, false);
+                viewerView.AddComponent<ViewerPrivateTalkMenuView>();
+                viewerMenu.AddComponent<ViewerPrivateTalkMenuController>();
+                VRMeetingStart.Wire(canvas.GetComponent<OnlineRoomStateCanvasController>(), "viewerPrivateTalkMenuPrefab", viewerMenu);
+            }
         }
     }
 }

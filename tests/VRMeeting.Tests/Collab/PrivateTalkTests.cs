@@ -38,7 +38,7 @@ namespace VRMeeting.Tests.Collab
             room.Dispose();
         }
 
-        private static void AsReceiver(VRMeetingMultiplayerBaseEvent theEvent)
+        internal static void AsReceiver(VRMeetingMultiplayerBaseEvent theEvent)
         {
             CollabRoom.SignIn(theEvent.senderPlayerId == "ann" ? "bob" : "ann");
         }

@@ -1,0 +1,81 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the viewer's in-room canvas comes in with the room states.
+using System.Linq;
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.Events.AppEvents;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.ViewerMode;
+using VRMeeting.Multiplayer;
+using VRMeeting.NoneVR;
+using VRMeeting.PrivateTalk;
+using VRMeeting.Tests.Start;
+using Xunit;
+
+namespace VRMeeting.Tests.Collab
+{
+    public class ViewerPrivateTalkTests
+    {
+        private static ViewerPrivateTalkMenuController Menu(PrivateTalkStatus status)
+        {
+            return Object.FindObjectsOfType<ViewerPrivateTalkMenuController>().Single(m => m.Status == status);
+        }
+
+        /// <summary>Ann, in the room as a viewer, invites Bob from his user action menu; her 2D private talk menu waits
+        /// until Bob accepts on his, then both talk.</summary>
+        [Fact]
+        public void AViewerInvitesFromTheUserActionMenuAndTalksOnceBobAccepts()
+        {
+            PhotonServerStandIn.Reset();
+            EventBus.StartListeningEvent<VRMeetingPrivateTalkResponseEvent>(PrivateTalkTests.AsReceiver);
+            EventBus.StartListeningEvent<VRMeetingPrivateTalkEstablishEvent>(PrivateTalkTests.AsReceiver);
+            try
+            {
+                using (var app = new AppRun(new[] { "--ViewerMode" }))
+                {
+                    Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                    EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
+                    Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAvatarSetupWayState -> CheckCalibrationDataState"), 2000), "mode stuck in " + app.State);
+                    UnityHost.Run(30);
+                    CollabRoom.SignIn("ann");
+                    VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+                    VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+                    System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+                    VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+                    app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+                    app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+                    // The private talk manager listens after the test's "me" switch (the process has one "me").
+                    VRMeetingPrivateTalkManager.instance.enabled = false;
+                    VRMeetingPrivateTalkManager.instance.enabled = true;
+
+                    VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+                    CollabRoom.SignIn("bob");
+                    bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+                    Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+                    bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
+                    Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+
+                    // Ann clicks Bob: his user action menu; its private talk button invites him.
+                    CollabRoom.SignIn("ann");
+                    EventBus.TriggerEvent(new ViewerModeOpenUserActionMenuEvent("bob", "bob", null));
+                    Object.FindObjectOfType<ViewerUserActionMenuController>().OnPrivateTalkButtonClick();
+                    ViewerPrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
+
+                    CollabRoom.SignIn("bob");
+                    Menu(PrivateTalkStatus.ReceivedInvite).OnConfirmButtonClicked();
+                    Assert.Equal(PrivateTalkStatus.StartPrivateTalk, annMenu.Status);
+                    Assert.True(VRMeetingPrivateTalkManager.instance.IsPrivateTalking());
+                }
+            }
+            finally
+            {
+                EventBus.StopListeningEvent<VRMeetingPrivateTalkResponseEvent>(PrivateTalkTests.AsReceiver);
+                EventBus.StopListeningEvent<VRMeetingPrivateTalkEstablishEvent>(PrivateTalkTests.AsReceiver);
+                PhotonServerStandIn.Reset();
+            }
+        }
+    }
+}
+#endif
