@@ -63,7 +63,7 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
-        public void BobAcceptsAnnsInvitationTheirVoiceGoesToAGroupOfTheirOwnUntilBobEndsTheTalk()
+        public void BobAcceptsAnnsInvitationTheirVoiceGoesToAGroupOfTheirOwnWhileNotHeldUntilBobEndsTheTalk()
         {
             AnnInvitesBob();
             PrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
@@ -75,6 +75,16 @@ namespace VRMeeting.Tests.Collab
             Assert.Equal(new[] { "bob", "ann" }, room.Events.OfType<PrivateTalkStartEvent>().Select(e => e.userId));
             Assert.NotEqual(0, VoiceGroup);
             Assert.Equal(annMenu.VoiceGroupId, bobMenu.VoiceGroupId);
+
+            // Ann holds the talk (both speak to the room again), then resumes it.
+            CollabRoom.SignIn("ann");
+            annMenu.OnConfirmButtonClicked();
+            Assert.Equal((PrivateTalkStatus.HoldPrivateTalk, PrivateTalkStatus.HoldPrivateTalk), (annMenu.Status, bobMenu.Status));
+            Assert.Equal(0, VoiceGroup);
+            CollabRoom.SignIn("ann");
+            annMenu.OnConfirmButtonClicked();
+            Assert.Equal(PrivateTalkStatus.StartPrivateTalk, bobMenu.Status);
+            Assert.Equal(annMenu.VoiceGroupId, VoiceGroup);
 
             CollabRoom.SignIn("bob");
             bobMenu.OnCancelButtonClicked();
