@@ -24,9 +24,9 @@ namespace VRMeeting.Tests.Collab
         }
 
         /// <summary>Ann, in the room as a viewer, invites Bob from his user action menu; her 2D private talk menu waits
-        /// until Bob accepts on his, then both talk.</summary>
+        /// until Bob accepts on his, then both talk until Bob drops out.</summary>
         [Fact]
-        public void AViewerInvitesFromTheUserActionMenuAndTalksOnceBobAccepts()
+        public void AViewerInvitesFromTheUserActionMenuAndTalksOnceBobAcceptsUntilHeLeaves()
         {
             PhotonServerStandIn.Reset();
             EventBus.StartListeningEvent<VRMeetingPrivateTalkResponseEvent>(PrivateTalkTests.AsReceiver);
@@ -67,6 +67,10 @@ namespace VRMeeting.Tests.Collab
                     Menu(PrivateTalkStatus.ReceivedInvite).OnConfirmButtonClicked();
                     Assert.Equal(PrivateTalkStatus.StartPrivateTalk, annMenu.Status);
                     Assert.True(VRMeetingPrivateTalkManager.instance.IsPrivateTalking());
+
+                    // Bob's program drops out of the room: Ann's talk with him ends.
+                    bob.DisconnectToServer(true);
+                    Assert.True(UnityHost.RunUntil(() => annMenu.Status == PrivateTalkStatus.ChannelDisconnected, 200));
                 }
             }
             finally

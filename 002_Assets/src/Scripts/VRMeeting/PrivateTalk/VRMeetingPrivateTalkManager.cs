@@ -55,6 +55,7 @@ namespace VRMeeting.PrivateTalk
             EventBus.StartListeningEvent<VRMeetingPrivateTalkEstablishEvent>(OnEstablish);
             EventBus.StartListeningEvent<VRMeetingPrivateTalkStatusEvent>(OnStatus);
             EventBus.StartListeningEvent<ViewerModeReturnPrivateTalkMenuEvent>(OnViewerModeReturnPrivateTalkMenu);
+            EventBus.StartListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoom);
         }
 
         private void OnDisable()
@@ -67,6 +68,7 @@ namespace VRMeeting.PrivateTalk
             EventBus.StopListeningEvent<VRMeetingPrivateTalkEstablishEvent>(OnEstablish);
             EventBus.StopListeningEvent<VRMeetingPrivateTalkStatusEvent>(OnStatus);
             EventBus.StopListeningEvent<ViewerModeReturnPrivateTalkMenuEvent>(OnViewerModeReturnPrivateTalkMenu);
+            EventBus.StopListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoom);
         }
 
         private void OnPrivateTalkStart(PrivateTalkStartEvent theEvent)
@@ -152,14 +154,29 @@ namespace VRMeeting.PrivateTalk
             }
             if (theEvent.talkingStatus == PrivateTalkStatus.ChannelDisconnected)
             {
-                EndTalk(theEvent.senderPlayerId, menu);
-                menu.SetStatus(PrivateTalkStatus.ChannelDisconnected);
-                StartCoroutine(CloseLater(menu));
+                Disconnect(theEvent.senderPlayerId, menu);
             }
             else if (menu.Status == PrivateTalkStatus.StartPrivateTalk || menu.Status == PrivateTalkStatus.HoldPrivateTalk)
             {
                 Hold(menu, theEvent.talkingStatus == PrivateTalkStatus.HoldPrivateTalk);
             }
+        }
+
+        // The other user left the room: the talk with them is over.
+        private void OnOtherPlayerLeftRoom(OtherPlayerLeftRoomEvent theEvent)
+        {
+            IPrivateTalkMenuController menu;
+            if (menus.TryGetValue(theEvent.user.Profile.Id, out menu))
+            {
+                Disconnect(theEvent.user.Profile.Id, menu);
+            }
+        }
+
+        private void Disconnect(string userId, IPrivateTalkMenuController menu)
+        {
+            EndTalk(userId, menu);
+            menu.SetStatus(PrivateTalkStatus.ChannelDisconnected);
+            StartCoroutine(CloseLater(menu));
         }
 
         // The menu's confirm button while talking: hold (back to the room's voice) or resume.
