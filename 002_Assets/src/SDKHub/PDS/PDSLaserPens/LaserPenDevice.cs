@@ -1,0 +1,193 @@
+using System.Collections.Generic;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.HostControl;
+using VRMeeting.Events.LaserPen;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Multiplayer;
+
+namespace VRMeeting.LaserPen
+{
+    /// <summary>
+    /// The room's laser pen (VRMeetingOnlineRoomState instantiates it from DevicePrefabsCategory.laserPenPrefab): the
+    /// own pen goes into the hand the sync menu's tool button names (that hand's menu pointer gives way), is switched
+    /// on and off, changes colour and goes away when the host locks the laser pens; each change is sent to the
+    /// others. The others' pens are shown at their avatars' hands and their beams' hits are mirrored for the 2D viewer.
+    /// </summary>
+    public class LaserPenDevice : MonoBehaviour
+    {
+        [SerializeField] private Color[] penColors = new Color[] { new Color32(255, 132, 0, 255), Color.red, Color.green, Color.blue };
+        [SerializeField] private float beamLength = 10f;
+
+        private Hand? penHand;
+        private bool isLocked;
+        private int colorIndex;
+
+        // The others' pens by user id.
+        private readonly Dictionary<string, LineRenderer> otherPens = new Dictionary<string, LineRenderer>();
+
+        private void OnEnable()
+        {
+            EventBus.StartListeningEvent<CreateSelfLaserPenEvent>(OnCreateSelfLaserPen);
+            EventBus.StartListeningEvent<DestroySelfLaserPenEvent>(OnDestroySelfLaserPen);
+            EventBus.StartListeningEvent<TriggerSelfLaserPenEvent>(OnTriggerSelfLaserPen);
+            EventBus.StartListeningEvent<ChangeSelfLaserPenColorEvent>(OnChangeSelfLaserPenColor);
+            EventBus.StartListeningEvent<HostControlBeRequestedToLockLaserEvent>(OnHostControlBeRequestedToLockLaser);
+            EventBus.StartListeningEvent<VRMeetingMultiplayerTriggerLaserPenEvent>(OnOtherTriggerLaserPen);
+            EventBus.StartListeningEvent<VRMeetingMultiplayerChangeLaserPenColorEvent>(OnOtherChangeLaserPenColor);
+        }
+
+        private void OnDisable()
+        {
+            EventBus.StopListeningEvent<CreateSelfLaserPenEvent>(OnCreateSelfLaserPen);
+            EventBus.StopListeningEvent<DestroySelfLaserPenEvent>(OnDestroySelfLaserPen);
+            EventBus.StopListeningEvent<TriggerSelfLaserPenEvent>(OnTriggerSelfLaserPen);
+            EventBus.StopListeningEvent<ChangeSelfLaserPenColorEvent>(OnChangeSelfLaserPenColor);
+            EventBus.StopListeningEvent<HostControlBeRequestedToLockLaserEvent>(OnHostControlBeRequestedToLockLaser);
+            EventBus.StopListeningEvent<VRMeetingMultiplayerTriggerLaserPenEvent>(OnOtherTriggerLaserPen);
+            EventBus.StopListeningEvent<VRMeetingMultiplayerChangeLaserPenColorEvent>(OnOtherChangeLaserPenColor);
+        }
+
+        private void OnDestroy()
+        {
+            foreach (KeyValuePair<string, LineRenderer> pen in otherPens)
+            {
+                EventBus.TriggerEvent(new DestroyMirrorCursorEvent(pen.Value.GetInstanceID()));
+                Destroy(pen.Value.gameObject);
+            }
+            otherPens.Clear();
+        }
+
+        private void OnCreateSelfLaserPen(CreateSelfLaserPenEvent theEvent)
+        {
+            if (isLocked)
+            {
+                Debug.Log("[LaserPenDevice][OnCreateSelfLaserPen] the host locked the laser pens");
+                return;
+            }
+            if (penHand.HasValue)
+            {
+                PutDown();
+            }
+            penHand = theEvent.targetHand;
+            EventBus.TriggerEvent(new EnableSelfLaserPenEvent(theEvent.targetHand));
+            SendTrigger(true, theEvent.targetHand);
+        }
+
+        private void OnDestroySelfLaserPen(DestroySelfLaserPenEvent theEvent)
+        {
+            PutDown();
+        }
+
+        private void PutDown()
+        {
+            if (!penHand.HasValue)
+            {
+                return;
+            }
+            Hand hand = penHand.Value;
+            penHand = null;
+            EventBus.TriggerEvent(new DisableSelfLaserPenEvent(hand));
+            SendTrigger(false, hand);
+        }
+
+        private void OnTriggerSelfLaserPen(TriggerSelfLaserPenEvent theEvent)
+        {
+            if (penHand == theEvent.handId)
+            {
+                SendTrigger(theEvent.open, theEvent.handId);
+            }
+        }
+
+        private void OnChangeSelfLaserPenColor(ChangeSelfLaserPenColorEvent theEvent)
+        {
+            colorIndex = theEvent.colorIndex;
+            if (VRMeetingMultiplayerManager.instance != null)
+            {
+                VRMeetingMultiplayerManager.instance.SendChangeLaserPenColorMessage(colorIndex);
+            }
+        }
+
+        private void OnHostControlBeRequestedToLockLaser(HostControlBeRequestedToLockLaserEvent theEvent)
+        {
+            Debug.Log("[LaserPenDevice][OnHostControlBeRequestedToLockLaser] lock : " + theEvent.isLock);
+            isLocked = theEvent.isLock;
+            if (isLocked && penHand.HasValue)
+            {
+                EventBus.TriggerEvent(new DestroySelfLaserPenEvent());
+            }
+        }
+
+        private static void SendTrigger(bool open, Hand hand)
+        {
+            if (VRMeetingMultiplayerManager.instance != null)
+            {
+                VRMeetingMultiplayerManager.instance.SendTriggerLaserPenMessage(open, hand);
+            }
+        }
+
+        private void OnOtherTriggerLaserPen(VRMeetingMultiplayerTriggerLaserPenEvent theEvent)
+        {
+            LineRenderer pen = OtherPen(theEvent.senderPlayerId);
+            VRMeetingAvatar avatar;
+            Transform parent = transform;
+            if (VRMeetingAvatarManager.instance != null
+                && VRMeetingAvatarManager.instance.OtherPlayersAvatars != null
+                && VRMeetingAvatarManager.instance.OtherPlayersAvatars.TryGetValue(theEvent.senderPlayerId, out avatar) && avatar != null)
+            {
+                parent = theEvent.handId == Hand.LEFT ? avatar.leftController : avatar.rightController;
+            }
+            pen.transform.SetParent(parent, false);
+            pen.gameObject.SetActive(theEvent.open);
+            if (!theEvent.open)
+            {
+                EventBus.TriggerEvent(new DestroyMirrorCursorEvent(pen.GetInstanceID()));
+            }
+        }
+
+        private void OnOtherChangeLaserPenColor(VRMeetingMultiplayerChangeLaserPenColorEvent theEvent)
+        {
+            LineRenderer pen = OtherPen(theEvent.senderPlayerId);
+            Color color = penColors[Mathf.Clamp(theEvent.colorIndex, 0, penColors.Length - 1)];
+            pen.startColor = color;
+            pen.endColor = color;
+        }
+
+        private LineRenderer OtherPen(string userId)
+        {
+            LineRenderer pen;
+            if (!otherPens.TryGetValue(userId, out pen))
+            {
+                GameObject penObject = new GameObject("LaserPen_" + userId);
+                penObject.SetActive(false);
+                penObject.transform.SetParent(transform, false);
+                pen = penObject.AddComponent<LineRenderer>();
+                pen.positionCount = 2;
+                pen.startColor = penColors[0];
+                pen.endColor = penColors[0];
+                otherPens[userId] = pen;
+            }
+            return pen;
+        }
+
+        private void Update()
+        {
+            // Each open pen of the others: its beam, and where it hits for the viewer's mirrored cursor.
+            foreach (KeyValuePair<string, LineRenderer> pen in otherPens)
+            {
+                if (!pen.Value.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                Transform penTransform = pen.Value.transform;
+                RaycastHit hit;
+                bool isHit = Physics.Raycast(penTransform.position, penTransform.forward, out hit, beamLength);
+                pen.Value.SetPosition(0, penTransform.position);
+                pen.Value.SetPosition(1, isHit ? hit.point : penTransform.position + penTransform.forward * beamLength);
+                Users.User user = VRMeetingDataManager.instance.UsersData.GetOnlineUser(pen.Key);
+                EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(isHit, isHit ? hit.collider.gameObject : null, hit.textureCoord,
+                    pen.Value.GetInstanceID(), user != null ? user.Profile.Name : pen.Key));
+            }
+        }
+    }
+}
