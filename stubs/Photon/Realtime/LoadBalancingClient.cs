@@ -14,6 +14,7 @@ namespace Photon.Realtime
 
         internal string lastRoomName;
         internal int lastActorNumber;
+        private int rejoinRoundTrips;
         internal readonly HashSet<byte> listeningGroups = new HashSet<byte>();
 
         public event Action<ClientState, ClientState> StateChanged;
@@ -160,14 +161,25 @@ namespace Photon.Realtime
             PhotonServerStandIn.Disconnect(this, DisconnectCause.DisconnectByClientLogic, false);
         }
 
+        /// <summary>Starts reconnecting to the last room; as on a network it takes two round trips (master server, then
+        /// the room), so the rejoin (or its failure) comes on the second Service call after this one.</summary>
         public bool ReconnectAndRejoin()
         {
-            return PhotonServerStandIn.Rejoin(this);
+            if (IsConnected || string.IsNullOrEmpty(lastRoomName))
+            {
+                return false;
+            }
+            rejoinRoundTrips = 2;
+            return true;
         }
 
         /// <summary>Dispatches the callbacks that arrived for this client.</summary>
         public void Service()
         {
+            if (rejoinRoundTrips > 0 && --rejoinRoundTrips == 0)
+            {
+                PhotonServerStandIn.Rejoin(this);
+            }
             PhotonServerStandIn.Flush();
         }
 

@@ -68,6 +68,28 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AfterADropAnnRejoinsWithBobAndWhenTheServerIsGoneTheErrorDialogTakesHerOutOfTheRoom()
+        {
+            // Ann's client is the process's PUN client until Bob's connects.
+            LoadBalancingClient annClient = Photon.Pun.PhotonNetwork.NetworkingClient;
+            JoinBob();
+
+            PhotonServerStandIn.DropConnection(annClient);
+            Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("[OnPlayerReJoinedRoom] User still in the room: bob")), 200), "no rejoin");
+            UnityHost.Run(5);
+            Assert.True(VRMeetingMultiplayerManager.instance.IsInRoom());
+            Assert.True(VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"));
+            Assert.Null(app.OpenDialog);
+            Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
+
+            PhotonServerStandIn.Reachable = false;
+            PhotonServerStandIn.DropConnection(annClient);
+            Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_ErrorHandling_Network_ExceptionOnConnect.")), 200), "no error dialog");
+            app.OpenDialog.OnConfirmButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
+        }
+
+        [Fact]
         public void EnteringTheOnlineRoomCreatesTheRoomDevicesFromTheDevicePrefabs()
         {
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<NameCard.NameCardDevice>() != null, 200), "no devices");
