@@ -30,6 +30,11 @@ namespace VRMeeting.Tests.Multiplayer
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+        }
+
+        // Ann goes from the lobby into the meeting room.
+        private void EnterRoom()
+        {
             app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
             app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
         }
@@ -40,14 +45,24 @@ namespace VRMeeting.Tests.Multiplayer
             PhotonServerStandIn.Reset();
         }
 
-        private static VRMeetingMultiplayerManager JoinBob()
+        private static string Room
         {
-            string room = "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation();
+            get { return "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation(); }
+        }
+
+        private static VRMeetingMultiplayerManager ConnectBob()
+        {
             VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
             VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
             bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
             Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
-            bob.JoinRoom(room);
+            return bob;
+        }
+
+        private static VRMeetingMultiplayerManager JoinBob()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinRoom(Room);
             // Both clients read the process's own user: Ann's program's user again once Bob's client is in.
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
@@ -57,6 +72,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AnnSeesBobComeAndGoThenLeavesTheRoom()
         {
+            EnterRoom();
             VRMeetingMultiplayerManager bob = JoinBob();
 
             bob.DisconnectToServer(true);
@@ -70,6 +86,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AfterADropAnnRejoinsWithBobAndWhenTheServerIsGoneTheErrorDialogTakesHerOutOfTheRoom()
         {
+            EnterRoom();
             // Ann's client is the process's PUN client until Bob's connects.
             LoadBalancingClient annClient = Photon.Pun.PhotonNetwork.NetworkingClient;
             JoinBob();
@@ -90,8 +107,24 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnJoiningLateGetsBobWhoIsAlreadyInTheRoomAsTheHost()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            VRMeetingDataManager.instance.UsersData.Me.IsHost = true;
+            bob.JoinOrCreateRoom(Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+
+            EnterRoom();
+            Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+            Assert.True(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob").IsHost);
+            Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsHost);
+        }
+
+        [Fact]
         public void EnteringTheOnlineRoomCreatesTheRoomDevicesFromTheDevicePrefabs()
         {
+            EnterRoom();
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<NameCard.NameCardDevice>() != null, 200), "no devices");
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<Clock.ClockDevice>());
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<Menu.LocalMicDevice>());
