@@ -1,0 +1,56 @@
+using System;
+using CommonComponent;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.Menu.InteractionMenu;
+using Xunit;
+
+namespace VRMeeting.Tests.Login
+{
+    /// <summary>The room login menu of VRMeetingWaitLoginState: the user types the room id and password and confirms.</summary>
+    public class RoomLoginMenuTests : IDisposable
+    {
+        private readonly LoginWorld world = new LoginWorld();
+
+        public void Dispose()
+        {
+            SocialManager.instance.AccountSignOut();
+            world.Dispose();
+        }
+
+        private static void TypeAndConfirm(LoginMenuController menu, string roomId, string password)
+        {
+            menu.transform.Find("roomIdInputField").GetComponent<TMP_InputField>().text = roomId;
+            menu.transform.Find("passwordInputField").GetComponent<TMP_InputField>().text = password;
+            menu.transform.Find("confirmButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+        }
+
+        [Fact]
+        public void AWrongPasswordIsRefusedInTheMenuAndTheRightOneJoinsTheRoom()
+        {
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+            world.Server.AddRoom("777001", "h-7", "p-7", "bob-2");
+
+            // As the avatar setup state's confirm does: the room login.
+            world.App.GoTo(VRMeetingStateEnum.WaitLoginState, VRMeetingStateEnum.WaitLoginState);
+            LoginMenuController menu = null;
+            Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<LoginMenuController>()) != null, 600), "no login menu");
+            // The user types once the menu is open (the state opens it in the frames after making it).
+            UnityHost.Run(10);
+            TextMeshProUGUI error = menu.transform.Find("errorMessageText").GetComponent<TextMeshProUGUI>();
+
+            TypeAndConfirm(menu, "777001", "nope");
+            Assert.True(UnityHost.RunUntil(() => error.gameObject.activeSelf, 1800), "no error shown");
+            // The service's reason, in the user's language.
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_Web_Request_Error_Invalid_Request"), error.text);
+            Assert.Equal(VRMeetingStateEnum.WaitLoginState, world.App.State);
+
+            TypeAndConfirm(menu, "777001", "p-7");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.WaitVrState), 1800), "stuck in " + world.App.State);
+            Assert.Equal("777001", VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
+        }
+    }
+}
