@@ -4,6 +4,7 @@ using System.Linq;
 using CommonComponent;
 using TMPro;
 using UnityEngine;
+using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NewLobby;
 using VRMeeting.NewLobby.Events.UI;
@@ -11,9 +12,10 @@ using Xunit;
 
 namespace VRMeeting.Tests.Login
 {
+    /// <summary>Ann, in a Focus headset: after the sign-in, her height, the calibration and the avatar check she comes to the lobby landing.</summary>
     public class LobbyMeetingListTests : IDisposable
     {
-        private readonly LoginWorld world = new LoginWorld();
+        private readonly LoginWorld world = new LoginWorld("Focus");
         private readonly List<NewLobbyLandingBtnType> buttons = new List<NewLobbyLandingBtnType>();
 
         public LobbyMeetingListTests()
@@ -38,13 +40,25 @@ namespace VRMeeting.Tests.Login
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             world.Server.AddRoom("555001", "h-5", "p-5", "bob-2", now - 60, now + 600, "Design review");
-
-            // As the lobby landing state does (it waits on the avatar manager, still left out): the landing menu, then its first page.
-            GameObject landing = UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.NewLobbyMenuPrefabsCategory.landingPrefab);
-            EventBus.TriggerEvent(new NewLobbyInitialUIEvent());
+            // Her height, the standing and sitting calibration, then she keeps the avatar the avatar check shows her.
+            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.HeightInformationState, 1800), "stuck in " + world.App.State);
+            UnityHost.Run(5);
+            HeightInformationMenuController height = UnityEngine.Object.FindObjectOfType<HeightInformationMenuController>();
+            height.OnHeightEntered(175f);
+            height.OnConfirmBtnClick();
+            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyCalibrationState, 600), "stuck in " + world.App.State);
+            UnityHost.Run(5);
+            CalibrationMenuController calibration = UnityEngine.Object.FindObjectOfType<CalibrationMenuController>();
+            calibration.OnConfirmBtnClick();
+            calibration.OnConfirmBtnClick();
+            NewLobbyAvatarCreatorMenuController avatar = null;
+            Assert.True(UnityHost.RunUntil(() => (avatar = UnityEngine.Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>()) != null, 600), "stuck in " + world.App.State);
+            avatar.OnConfirmBtnClick();
+            NewLobbyLandingController landing = null;
+            Assert.True(UnityHost.RunUntil(() => (landing = UnityEngine.Object.FindObjectOfType<NewLobbyLandingController>()) != null, 1800), "stuck in " + world.App.State);
+            Assert.Equal(VRMeetingStateEnum.NewLobbyLandingState, world.App.State);
             MeetingsController meeting = null;
             Assert.True(UnityHost.RunUntil(() => (meeting = landing.GetComponentInChildren<MeetingsController>()) != null, 1800));
             Assert.Contains(meeting.GetComponentsInChildren<TextMeshProUGUI>(true), t => t.text == "Design review");
