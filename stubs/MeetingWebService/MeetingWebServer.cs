@@ -325,6 +325,13 @@ namespace MeetingWebService
                             win["ownerId"] = Str(req, "ownerId");
                             return (200, Envelope(JsonValue.Create("OK")));
                         }
+                    case "meetingroom/getcontentroommultiplemodeldata":
+                    case "meetingroom/addcontentroommultiplemodeldata":
+                    case "meetingroom/updatecontentroommultiplemodeldata":
+                    case "meetingroom/updatecontentroommultiplemodelowneriddata":
+                    case "meetingroom/removecontentroommultiplemodeldata":
+                    case "meetingroom/forceremovecontentroommultiplemodeldata":
+                        return ModelRoute(api, req);
                     case "multiplelogincheck/checkvalidlogin":
                         {
                             // The device that signed in last stays valid; an earlier device of the account is told 401.

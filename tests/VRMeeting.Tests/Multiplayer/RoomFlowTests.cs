@@ -122,6 +122,30 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AModelBobSharedInTheRoomIsLoadedForAnnJoiningLate()
+        {
+            // Bob is in the room; his model device saved his shared model to it (his file is in his cloud storage).
+            string token = Guid.NewGuid().ToString("N");
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = token });
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room + token, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeeting.Start.MeetingServices.Server.AddUserFile("bob", "quad.obj", System.Text.Encoding.ASCII.GetBytes("o Quad\nv 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3 4\n"), token);
+            var blob = new VRMeeting.Events.UI.FileOpUiEvents.FileBlobInfoData { blobServiceURL = new VRMeeting.Events.UI.FileOpUiEvents.BlobInfo[0] };
+            var state = new VRMeeting3DModelState("bob", "quad.obj", token, "quad.obj", true, blob, new Vector3(0, 1, 2));
+            string saved = null;
+            new VrMeetingWebServiceHelper().AddContentRoomMultipleModelDataRequest(new VRMeeting.Session.UpdateContentRoomData { token = token, data = state.ToJsonString() }, r => saved = r, e => saved = e);
+            Assert.True(UnityHost.RunUntil(() => saved != null, 200));
+            Assert.Contains("\"success\":true", saved);
+
+            EnterRoom();
+            Assert.True(UnityHost.RunUntil(() => Gizmo3D.ModelControl.modelControls.Count == 1, 600), "no model");
+            Assert.Equal("bob", Gizmo3D.ModelControl.modelControls[0].modelControlOwner);
+            Assert.DoesNotContain(app.Log, l => l.Contains("404"));
+        }
+
+        [Fact]
         public void EnteringTheOnlineRoomCreatesTheRoomDevicesFromTheDevicePrefabs()
         {
             EnterRoom();
