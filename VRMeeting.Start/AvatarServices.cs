@@ -42,6 +42,7 @@ namespace VRMeeting.Start
             download.webRequestManager = web;
             AvatarGenerator generator = creatorObj.AddComponent<AvatarGenerator>();
             VRMeetingStart.Wire(generator, "avatarBodyPrefab", CreateAvatarBody());
+            AvatarCalibrationTables.Register(generator);
             AvatarCreatorManager creator = creatorObj.AddComponent<AvatarCreatorManager>();
             VRMeetingStart.Wire(creator, "generator", generator);
             VRMeetingAvatarCreatorManager vrCreator = creatorObj.AddComponent<VRMeetingAvatarCreatorManager>();
