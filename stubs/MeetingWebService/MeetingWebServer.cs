@@ -274,6 +274,9 @@ namespace MeetingWebService
                             return (200, Envelope(null, "Invalid request"));
                         personalData[Str(req, "viveportId")] = req.DeepClone();
                         return (200, Envelope(JsonValue.Create("OK")));
+                    case "cloudstorage/checkcloudstorageaccess":
+                        // A known user's storage is this service's own file store (AddUserFile): it can be reached.
+                        return Str(req, "viveportId") == "" ? (200, Envelope(null, "Invalid request")) : (200, Envelope(JsonValue.Create(true)));
                     case "contentroom/getpresenterdata":
                         {
                             presenterData.TryGetValue(Str(req, "token"), out JsonNode saved);
