@@ -52,8 +52,8 @@ namespace CommonComponent.Multiplayer
             if (client != null)
             {
                 disconnectedByUserLogic = true;
-                client.Disconnect();
                 client.RemoveCallbackTarget(this);
+                client.Disconnect();
             }
         }
 
