@@ -356,6 +356,9 @@ namespace MeetingWebService
                         return (200, Envelope(JsonValue.Create(ServerVersion)));
                     case "meetingarea/getserverandlatestclientversions":
                         return (200, Envelope(new JsonObject { ["data"] = new JsonObject { ["serverVersion"] = ServerVersion, ["clientLatestVersion"] = LatestClientVersion } }));
+                    case "meetingarea/getsceneassetbundleinfo":
+                        // This service publishes no room scene asset bundles: the info has none of their fields.
+                        return (200, Envelope(new JsonObject { ["data"] = new JsonObject() }));
                     case "bulletinboard/getbulletinboard":
                         {
                             bulletins.TryGetValue(Str(req, "languageCode"), out JsonObject b);
