@@ -274,6 +274,9 @@ namespace MeetingWebService
                             return (200, Envelope(null, "Invalid request"));
                         personalData[Str(req, "viveportId")] = req.DeepClone();
                         return (200, Envelope(JsonValue.Create("OK")));
+                    case "cloudstorage/checkcloudstorageaccess":
+                        // A known user's storage is this service's own file store (AddUserFile): it can be reached.
+                        return Str(req, "viveportId") == "" ? (200, Envelope(null, "Invalid request")) : (200, Envelope(JsonValue.Create(true)));
                     case "contentroom/getpresenterdata":
                         {
                             presenterData.TryGetValue(Str(req, "token"), out JsonNode saved);
@@ -325,6 +328,13 @@ namespace MeetingWebService
                             win["ownerId"] = Str(req, "ownerId");
                             return (200, Envelope(JsonValue.Create("OK")));
                         }
+                    case "meetingroom/getcontentroommultiplemodeldata":
+                    case "meetingroom/addcontentroommultiplemodeldata":
+                    case "meetingroom/updatecontentroommultiplemodeldata":
+                    case "meetingroom/updatecontentroommultiplemodelowneriddata":
+                    case "meetingroom/removecontentroommultiplemodeldata":
+                    case "meetingroom/forceremovecontentroommultiplemodeldata":
+                        return ModelRoute(api, req);
                     case "multiplelogincheck/checkvalidlogin":
                         {
                             // The device that signed in last stays valid; an earlier device of the account is told 401.
@@ -346,6 +356,9 @@ namespace MeetingWebService
                         return (200, Envelope(JsonValue.Create(ServerVersion)));
                     case "meetingarea/getserverandlatestclientversions":
                         return (200, Envelope(new JsonObject { ["data"] = new JsonObject { ["serverVersion"] = ServerVersion, ["clientLatestVersion"] = LatestClientVersion } }));
+                    case "meetingarea/getsceneassetbundleinfo":
+                        // This service publishes no room scene asset bundles: the info has none of their fields.
+                        return (200, Envelope(new JsonObject { ["data"] = new JsonObject() }));
                     case "bulletinboard/getbulletinboard":
                         {
                             bulletins.TryGetValue(Str(req, "languageCode"), out JsonObject b);
