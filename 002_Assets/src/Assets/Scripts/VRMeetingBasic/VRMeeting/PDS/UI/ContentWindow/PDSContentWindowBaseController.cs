@@ -53,6 +53,19 @@ namespace VRMeeting.PDS.UI.ContentWindow
             EventBus.TriggerEvent(new VRMeeting.Events.UI.MenuLeaveFocusEvent(gameObject.name));
         }
 
+        /// <summary>
+        /// The owner gave control to a requester: the window's data with its co-owners goes to the server
+        /// </summary>
+        public override void UpdateRequesterDataToServer(CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            if (null == MyPublishedContentWindowData)
+            {
+                inErrCb?.Invoke("this window has no published data");
+                return;
+            }
+            new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(MyPublishedContentWindowData, inCb, inErrCb, false);
+        }
+
         protected virtual void OnPDSContentWindowNumChangedEvent(PDSContentWindowNumChangedEvent inEvent)
         {
             Debug.Log("[PDSContentWindowBaseController][OnPDSContentWindowNumChangedEvent] source : " + inEvent.sourceGoId);

@@ -1,0 +1,42 @@
+using TMPro;
+using UnityEngine;
+using VRMeeting.InMeetingPrefabs;
+using VRMeeting.PDS.UI;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The request-control panels of the content windows: the one shown to a window's owner when someone asks for
+    /// control (requester's name and avatar icon, accept and reject), and the one the asker waits behind.
+    /// </summary>
+    internal static class RequestControlPrefabs
+    {
+        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject request = prefabManager.MenuPrefabsCategory.requestWindowControlUiPrefab;
+            PDSRequestWindowControlUiView view = request.AddComponent<PDSRequestWindowControlUiView>();
+            VRMeetingStart.Wire(view, "requesterName", Child(request, "RequesterName").AddComponent<TextMeshPro>());
+            VRMeetingStart.Wire(view, "someoneRequestControlText", Child(request, "SomeoneRequestControlText").AddComponent<TextMeshPro>());
+            GameObject avatarIcon = Child(request, "AvatarIcon");
+            SpriteRenderer iconRenderer = avatarIcon.AddComponent<SpriteRenderer>();
+            iconRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent")) { name = "AvatarIconMaterial" };
+            VRMeetingStart.Wire(view, "avatarIcon", iconRenderer);
+            VRMeetingStart.Wire(view, "avatarIconGo", avatarIcon);
+            VRMeetingStart.Wire(view, "defaultAvatarIconGo", Child(request, "DefaultAvatarIcon"));
+            VRMeetingStart.Wire(request.AddComponent<PDSRequestWindowControlUiController>(), "menuView", view);
+
+            InMeetingPrefabSettings inMeeting = Resources.Load<InMeetingPrefabSettings>("PrefabSettings/InMeetingPrefabSettings");
+            GameObject waiting = inMeeting.MenuPrefabsCategory.waitingRequestWindowControlUiPrefab;
+            PDSWaitingRequestWindowControlUiView waitingView = waiting.AddComponent<PDSWaitingRequestWindowControlUiView>();
+            VRMeetingStart.Wire(waitingView, "descText", Child(waiting, "DescText").AddComponent<TextMeshPro>());
+            VRMeetingStart.Wire(waiting.AddComponent<PDSWaitingRequestWindowControlUiController>(), "menuView", waitingView);
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}

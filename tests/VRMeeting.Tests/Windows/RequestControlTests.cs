@@ -1,0 +1,48 @@
+using TMPro;
+using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+using Xunit;
+
+namespace VRMeeting.Tests.Windows
+{
+    public class RequestControlTests
+    {
+        [Fact]
+        public void BobAsksForControlOfAnnsWindow_SheSeesHisNameAndAvatarIcon_DeclinesThenAccepts()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerRejectRequestControlContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>();
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                window.StatusBar.OnPublishBtnClick();
+                string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
+
+                // Bob presses the request-control button of his copy of the window: his client asks the owner.
+                room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
+                PDSRequestWindowControlUiController panel = null;
+                Assert.True(UnityHost.RunUntil(() => (panel = window.GetComponentInChildren<PDSRequestWindowControlUiController>()) != null, 300));
+                Assert.Equal("bob", panel.transform.Find("RequesterName").GetComponent<TextMeshPro>().text);
+                // Bob's head snapshot (his preset avatar's, from the snapshot manager) is on the panel's avatar icon.
+                Transform icon = panel.transform.Find("AvatarIcon");
+                Assert.True(icon.gameObject.activeSelf);
+                Assert.Equal("PresetAvatar0Head", icon.GetComponent<SpriteRenderer>().material.GetTexture("_TiledTex").name);
+
+                panel.OnRejectBtnClick();
+                Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerRejectRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
+                Assert.False(panel.gameObject.activeSelf);
+                Assert.False(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
+
+                room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
+                Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
+                panel.OnAcceptBtnClick();
+                Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
+                Assert.True(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
+                Assert.False(panel.gameObject.activeSelf);
+            }
+        }
+    }
+}
