@@ -97,6 +97,12 @@ namespace VRMeeting.Start
             }
             root.AddComponent<Animator>();
             AvatarBase avatarBase = root.AddComponent<AvatarBase>();
+            // The model: the head model's skinned mesh is the skeleton the decorator binds clothes to.
+            Transform modelRoot = Bone("Model", root.transform, 0f, 0f, 0f);
+            Transform headModel = Bone("HeadModel", modelRoot, 0f, 0f, 0f);
+            Bone("HeadMesh", headModel, 0f, 0f, 0f).gameObject.AddComponent<SkinnedMeshRenderer>();
+            VRMeetingStart.Wire(avatarBase, "modelRoot", modelRoot);
+            VRMeetingStart.Wire(avatarBase, "headModelRoot", headModel);
             avatarBase.Type = AvatarType.Stylized;
             LanneVoController controller = root.AddComponent<LanneVoController>();
             controller.AvatarData.EyeCenterOffset = new Vector3(0f, 0.1f, 0.08f);

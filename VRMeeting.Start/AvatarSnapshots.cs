@@ -12,8 +12,8 @@ namespace VRMeeting.Start
     public static class AvatarSnapshots
     {
         private const int SnapshotSize = 64;
-        // The genders of VRMeetingAvatarCreatorManager's preset avatars (1 male), by avatar index.
-        private static readonly int[] PresetGenders = { 1 };
+        // The genders of the preset avatars (NewLobbyAvatarPrefabs: 1 male, 0 female), by avatar index.
+        private static readonly int[] PresetGenders = { 1, 0 };
 
         public static void AddTo(GameObject root)
         {

@@ -6,10 +6,16 @@ namespace VRMeeting.NewLobby
 {
     /// <summary>
     /// The new lobby's avatar menu: it shows the user's avatar (made in front of the mirror from the user's avatar
-    /// index) and its confirm button ends the selection.
+    /// index), the heads (preset avatars) and outfits to pick from, and its confirm button keeps the picks (the
+    /// avatar goes to the avatar service) and ends the selection.
     /// </summary>
     public class NewLobbyAvatarCreatorMenuController : MenuController
     {
+        [SerializeField]
+        private NewLobbyHeadSelectionMenuController headSelectionMenu = null;
+        [SerializeField]
+        private NewLobbyOutfitSelectionMenuController outfitSelectionMenu = null;
+
         private Action confirmCallback;
         private int avatarIndex;
 
@@ -19,12 +25,35 @@ namespace VRMeeting.NewLobby
 
         protected override void CreateMenuModel()
         {
+            if (headSelectionMenu != null)
+            {
+                headSelectionMenu.AddListener(OnHeadSelected);
+            }
+            if (outfitSelectionMenu != null)
+            {
+                outfitSelectionMenu.AddListener(OnOutfitSelected);
+            }
         }
 
         public void InitAvatarData(Action onConfirm)
         {
             confirmCallback = onConfirm;
             avatarIndex = Mathf.Max(0, VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex);
+            // The clothes the user's avatar was kept in, or the preset's own.
+            LanneVo.AvatarData.LanneVoData current = VRMeetingAvatarCreatorManager.instance.CurrentAvatarData;
+            if (current != null && current.ModelData != null && !string.IsNullOrEmpty(current.ModelData.CustomizationData.upperBodyStyle))
+            {
+                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData = current.ModelData.CustomizationData;
+            }
+            else
+            {
+                UsePresetClothes();
+            }
+            if (headSelectionMenu != null)
+            {
+                headSelectionMenu.SetCurrentAvatar(avatarIndex, false);
+            }
+            ShowCurrentOutfit();
         }
 
         public void GenerateAvatar()
@@ -34,7 +63,75 @@ namespace VRMeeting.NewLobby
 
         public void OnConfirmBtnClick()
         {
-            confirmCallback?.Invoke();
+            LanneVo.AvatarData.LanneVoData avatarData = VRMeetingAvatarCreatorManager.instance.CurrentAvatarData;
+            if (avatarData == null)
+            {
+                confirmCallback?.Invoke();
+                return;
+            }
+            avatarData.ModelData.CustomizationData = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData;
+            VRMeetingAvatarCreatorManager.instance.UploadCurrentAvatarData(saved =>
+            {
+                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = saved.Id.Value.ToString();
+                confirmCallback?.Invoke();
+            }, error =>
+            {
+                Debug.LogError("[NewLobbyAvatarCreatorMenuController::OnConfirmBtnClick] Upload avatar data failed: " + error);
+                confirmCallback?.Invoke();
+            });
+        }
+
+        // A preset head: the preset avatar of that index, in its own clothes.
+        private void OnHeadSelected(int index)
+        {
+            avatarIndex = index;
+            VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex = index;
+            VRMeetingAvatarCreatorManager.instance.UpdateCurrentAvatarDataByAvatarIndex(index);
+            UsePresetClothes();
+            headSelectionMenu.SelectAvatarHead(index, true);
+            ShowCurrentOutfit();
+            GenerateAvatar();
+        }
+
+        // An outfit goes with the pants worn (VRMeetingNewLobbyAvatarOutfitSelectionState picks the ids the same way).
+        private void OnOutfitSelected(AvatarOutfitUtils.OutfitType outfitType, AvatarOutfitUtils.OutfitColor outfitColor)
+        {
+            Users.UserAvatarInfo avatarInfo = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo;
+            string upperBodyId;
+            string lowerBodyId;
+            AvatarOutfitUtils.GetCorrespondingOutfitIds(avatarInfo.CurrentUsedAvatarData.lowerBodyStyle, outfitType, out upperBodyId, out lowerBodyId);
+            if (string.IsNullOrEmpty(upperBodyId) || string.IsNullOrEmpty(lowerBodyId))
+            {
+                Debug.LogError("[NewLobbyAvatarCreatorMenuController::OnOutfitSelected] No outfit " + outfitType + " goes with " + avatarInfo.CurrentUsedAvatarData.lowerBodyStyle);
+                return;
+            }
+            avatarInfo.SetCurrentUsedUpperBodyStyle(upperBodyId);
+            avatarInfo.SetCurrentUsedLowerBodyStyle(lowerBodyId);
+            outfitSelectionMenu.SelectAvatarOutfit(outfitType, outfitColor);
+            if (VRMeetingAvatarManager.instance.SelfAvatar != null)
+            {
+                VRMeetingAvatarCreatorManager.instance.UpdateClothing(avatarInfo.CurrentUsedAvatarData);
+            }
+        }
+
+        private void UsePresetClothes()
+        {
+            LanneVo.AvatarData.LanneVoData preset = VRMeetingAvatarCreatorManager.instance.GeneratePresetAvatarData(avatarIndex);
+            if (preset != null)
+            {
+                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData = preset.ModelData.CustomizationData;
+            }
+        }
+
+        private void ShowCurrentOutfit()
+        {
+            if (outfitSelectionMenu == null)
+            {
+                return;
+            }
+            LanneVo.AvatarData.LanneVoModelData clothes = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData;
+            outfitSelectionMenu.RefreshAvatarOutfitIcon(clothes.gender);
+            outfitSelectionMenu.SelectAvatarOutfit(AvatarOutfitUtils.GetCorrespondingOutfitType(clothes.upperBodyStyle), AvatarOutfitUtils.OutfitColor.None);
         }
     }
 }

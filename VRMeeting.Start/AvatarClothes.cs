@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using LanneVo.AvatarCreator;
+using LanneVo.AvatarCreator.AssetProvider;
+using LanneVo.AvatarCreator.Decorator;
+using UnityEngine;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The avatar creator's decorator (dresses the avatars the generator makes) over the local avatar assets, and
+    /// the assets' id table: the preset clothes ids (upper body 0..8, lower body 0..5 of each gender) are known, their
+    /// models are not in this build (an id without a model path leaves that part undressed, as the table allows).
+    /// </summary>
+    public static class AvatarClothes
+    {
+        public static void Equip(GameObject creatorObj)
+        {
+            AvatarDecorator decorator = creatorObj.AddComponent<AvatarDecorator>();
+            decorator.InitializeAssetProvider(creatorObj.AddComponent<AvatarLocalAssetProvider>(), null, null);
+            decorator.InitAvatarTypeDecorator();
+            VRMeetingStart.Wire(creatorObj.GetComponent<AvatarCreatorManager>(), "decorator", decorator);
+            VRMeetingStart.Wire(creatorObj.GetComponent<AvatarGenerator>(), "decorator", decorator);
+
+            var ids = new List<string>();
+            foreach (string gender in new[] { "male", "female" })
+            {
+                for (int i = 0; i <= 8; i++)
+                {
+                    ids.Add("\"upperbody_" + gender + "_id_" + i + "\":\"\"");
+                }
+                for (int i = 0; i <= 5; i++)
+                {
+                    ids.Add("\"lowerbody_" + gender + "_id_" + i + "\":\"\"");
+                }
+            }
+            Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{" + string.Join(",", ids) + "}"));
+            Resources.Register("AvatarPrefabs/avatar_nft_deco_id_path", new TextAsset("{}"));
+        }
+    }
+}

@@ -1,0 +1,141 @@
+using UnityEngine;
+using UnityEngine.UI;
+using VRMeeting.NewLobby;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The new lobby's avatar selection menu (the avatar select prefab) with its head menu (an icon per preset avatar
+    /// and the custom avatar icon) and its outfit menu (an icon per outfit), and the preset avatars of the scene: a
+    /// man and a woman, each in a shirt and pants of the preset clothes.
+    /// </summary>
+    public static class NewLobbyAvatarPrefabs
+    {
+        private static readonly string[] PresetAvatars =
+        {
+            "{\"gender\":1,\"upperBodyStyle\":\"upperbody_male_id_0\",\"lowerBodyStyle\":\"lowerbody_male_id_1\"}",
+            "{\"gender\":0,\"upperBodyStyle\":\"upperbody_female_id_0\",\"lowerBodyStyle\":\"lowerbody_female_id_0\"}",
+        };
+
+        private static readonly AvatarOutfitUtils.OutfitType[] Outfits =
+        {
+            AvatarOutfitUtils.OutfitType.MaleShirt, AvatarOutfitUtils.OutfitType.MaleBlazerWithoutTie,
+            AvatarOutfitUtils.OutfitType.MaleBlazerWithTie, AvatarOutfitUtils.OutfitType.MaleCasual,
+            AvatarOutfitUtils.OutfitType.FemaleShirt, AvatarOutfitUtils.OutfitType.FemaleBlazerWithoutTie,
+            AvatarOutfitUtils.OutfitType.FemaleBlazerWithTie, AvatarOutfitUtils.OutfitType.FemaleCasual,
+        };
+
+        public static void Fill(GameObject root)
+        {
+            TextAsset[] presets = new TextAsset[PresetAvatars.Length];
+            for (int i = 0; i < presets.Length; i++)
+            {
+                presets[i] = new TextAsset(PresetAvatars[i]);
+            }
+            VRMeetingAvatarCreatorManager avatarCreator = root.GetComponentInChildren<VRMeetingAvatarCreatorManager>(true);
+            VRMeetingStart.Wire(avatarCreator, "presetAvatarDataList", presets);
+            AvatarClothes.Equip(avatarCreator.gameObject);
+
+            GameObject menu = root.GetComponent<VRMeetingPrefabManager>().NewLobbyMenuPrefabsCategory.avatarSelectPrefab;
+            NewLobbyAvatarCreatorMenuController creator = menu.GetComponent<NewLobbyAvatarCreatorMenuController>();
+            GameObject iconItem = IconItem();
+
+            GameObject head = Menu(menu, "HeadSelectionMenu");
+            NewLobbyHeadSelectionMenuView headView = head.AddComponent<NewLobbyHeadSelectionMenuView>();
+            Grid(headView, head);
+            VRMeetingStart.Wire(headView, "menuRoot", head);
+            NewLobbyHeadSelectionMenuController headMenu = head.AddComponent<NewLobbyHeadSelectionMenuController>();
+            Icons(headMenu, head, iconItem);
+            var heads = new NewLobbyHeadSelectionMenuController.AvatarHeadIconData[presets.Length];
+            for (int i = 0; i < heads.Length; i++)
+            {
+                heads[i] = new NewLobbyHeadSelectionMenuController.AvatarHeadIconData { headIcon = Icon("PresetAvatar" + i + "HeadIcon") };
+            }
+            VRMeetingStart.Wire(headMenu, "avatarDataArray", heads);
+            VRMeetingStart.Wire(headMenu, "defaultHeadIcon", Icon("DefaultHeadIcon"));
+            GameObject custom = Object.Instantiate(iconItem, head.transform);
+            custom.name = "CustomAvatarIcon";
+            VRMeetingStart.Wire(headMenu, "customAvatarIconController", custom.GetComponent<AvatarIconController>());
+            VRMeetingStart.Wire(creator, "headSelectionMenu", headMenu);
+
+            GameObject outfit = Menu(menu, "OutfitSelectionMenu");
+            NewLobbyOutfitSelectionMenuView outfitView = outfit.AddComponent<NewLobbyOutfitSelectionMenuView>();
+            Grid(outfitView, outfit);
+            NewLobbyOutfitSelectionMenuController outfitMenu = outfit.AddComponent<NewLobbyOutfitSelectionMenuController>();
+            Icons(outfitMenu, outfit, iconItem);
+            var outfits = new NewLobbyOutfitSelectionMenuController.AvatarOutfitIconData[Outfits.Length];
+            for (int i = 0; i < outfits.Length; i++)
+            {
+                outfits[i] = new NewLobbyOutfitSelectionMenuController.AvatarOutfitIconData
+                {
+                    outfitIcon = Icon(Outfits[i] + "Icon"),
+                    outfitType = Outfits[i],
+                    outfitColor = AvatarOutfitUtils.OutfitColor.None,
+                };
+            }
+            VRMeetingStart.Wire(outfitMenu, "avatarDataArray", outfits);
+            VRMeetingStart.Wire(creator, "outfitSelectionMenu", outfitMenu);
+        }
+
+        private static GameObject Menu(GameObject parent, string name)
+        {
+            GameObject menu = new GameObject(name);
+            menu.transform.SetParent(parent.transform, false);
+            return menu;
+        }
+
+        // The menu's scroll view: the grid of icons is its content.
+        private static void Grid(Component view, GameObject menu)
+        {
+            GameObject content = new GameObject("Content");
+            content.transform.SetParent(menu.transform, false);
+            RectTransform contentRect = content.AddComponent<RectTransform>();
+            GridLayoutGroup grid = content.AddComponent<GridLayoutGroup>();
+            grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+            grid.constraintCount = 3;
+            VRMeetingStart.Wire(view, "iconGrid", grid);
+            VRMeetingStart.Wire(view, "content", contentRect);
+        }
+
+        private static void Icons(AvatarCategoryController controller, GameObject menu, GameObject iconItem)
+        {
+            Transform content = menu.transform.Find("Content");
+            ScrollRect scrollRect = menu.AddComponent<ScrollRect>();
+            scrollRect.content = (RectTransform)content;
+            GameObject bar = new GameObject("ScrollBar");
+            bar.transform.SetParent(menu.transform, false);
+            SingleContentRectScrollBarHelper helper = menu.AddComponent<SingleContentRectScrollBarHelper>();
+            VRMeetingStart.Wire(helper, "scrollRect", scrollRect);
+            VRMeetingStart.Wire(helper, "scrollBar", bar.AddComponent<Scrollbar>());
+            VRMeetingStart.Wire(controller, "iconItemPrefab", iconItem);
+            VRMeetingStart.Wire(controller, "iconItemRoot", content);
+            VRMeetingStart.Wire(controller, "contentRectScrollBarHelper", helper);
+        }
+
+        // An icon of the menus: its picture, the custom avatar's snapshot, the selection frame and the edit mark.
+        private static GameObject IconItem()
+        {
+            GameObject item = UnityHost.NewPrefab("AvatarIconItem");
+            item.AddComponent<RectTransform>();
+            AvatarIconController icon = item.AddComponent<AvatarIconController>();
+            VRMeetingStart.Wire(icon, "iconImage", Part(item, "Icon").AddComponent<Image>());
+            VRMeetingStart.Wire(icon, "customIconImage", Part(item, "CustomIcon").AddComponent<RawImage>());
+            VRMeetingStart.Wire(icon, "selectedFrame", Part(item, "SelectedFrame"));
+            VRMeetingStart.Wire(icon, "editMark", Part(item, "EditMark"));
+            return item;
+        }
+
+        private static GameObject Part(GameObject parent, string name)
+        {
+            GameObject part = new GameObject(name);
+            part.transform.SetParent(parent.transform, false);
+            return part;
+        }
+
+        private static Sprite Icon(string name)
+        {
+            Texture2D texture = new Texture2D(64, 64) { name = name };
+            return Sprite.Create(texture, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
+        }
+    }
+}

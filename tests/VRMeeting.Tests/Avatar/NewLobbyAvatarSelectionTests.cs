@@ -1,0 +1,44 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the new lobby's avatar states need the avatar managers.
+using UnityEngine;
+using VRMeeting.NewLobby;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Avatar
+{
+    public class NewLobbyAvatarSelectionTests
+    {
+        [Fact]
+        public void WithoutAnAvatarTheUserPicksTheWomansHeadAndCasualClothes_ConfirmKeepsThem()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                // Signed in: the avatar service takes the user's token.
+                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "avatar-token";
+                app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
+                var creator = Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>();
+                AvatarIconController[] heads = creator.transform.Find("HeadSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>();
+                AvatarIconController[] outfits = creator.transform.Find("OutfitSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>();
+                Assert.Equal(2, heads.Length);
+
+                heads[1].OnClick();
+                outfits[7].OnClick();
+                creator.OnConfirmBtnClick();
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
+                UserAvatarInfo me = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo;
+                Assert.Equal(1, me.AvatarIndex);
+                Assert.Equal("upperbody_female_id_7", me.CurrentUsedAvatarData.upperBodyStyle);
+                Assert.False(string.IsNullOrEmpty(me.AvatarId));
+
+                // Back in the avatar menu the kept head and clothes are the selected ones.
+                app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
+                Assert.True(heads[1].transform.Find("SelectedFrame").gameObject.activeSelf);
+                Assert.True(outfits[7].transform.Find("SelectedFrame").gameObject.activeSelf);
+                Assert.Equal("upperbody_female_id_7", me.CurrentUsedAvatarData.upperBodyStyle);
+            }
+        }
+    }
+}
+#endif
