@@ -1,0 +1,39 @@
+using TMPro;
+using UnityEngine;
+using VRMeeting.CommonPrefabs;
+using VRMeeting.Menu;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// What the name card over an avatar shows: the user's name and the icon of the user's headset (one per device
+    /// the card knows, in its default state).
+    /// </summary>
+    public static class NameCardPrefab
+    {
+        private static readonly string[] DeviceIcons =
+        {
+            "defaultViveIcon", "defaultViveProIcon", "defaultVivePro2Icon", "defaultFocusIcon", "defaultHubbleIcon",
+            "defaultCosmosIcon", "defaultSunriseIcon", "defaultOculusIcon", "defaultOculusQuestIcon", "defaultIndexIcon",
+            "defaultNotDetermindVrIcon", "defaultPurePcIcon", "defaultPureAndroidIcon", "defaultPureIosIcon", "defaultPureMacIcon",
+        };
+
+        public static void Fill()
+        {
+            CommonPrefabSettings common = Resources.Load<CommonPrefabSettings>("PrefabSettings/CommonPrefabSettings");
+            NameCardView view = common.MenuPrefabsCategory.nameCardPrefab.GetComponentInChildren<NameCardView>(true);
+            VRMeetingStart.Wire(view, "nameText", Child(view.gameObject, "NameText").AddComponent<TextMeshPro>());
+            foreach (string icon in DeviceIcons)
+            {
+                VRMeetingStart.Wire(view, icon, Child(view.gameObject, icon.Substring("default".Length)));
+            }
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}

@@ -1,0 +1,55 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the room states need the avatar managers (see there).
+using System.Linq;
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.Multiplayer;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Avatar
+{
+    public class NameCardTests
+    {
+        [Fact]
+        public void BobsAvatarInAnnsRoomCarriesANameCardWithHisNameAndHeadset()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                // Ann is in the room, as the room states take her there from the lobby.
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+
+                // Bob's client (a Vive headset) joins the room.
+                var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+                VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                // As Bob's mode selection state records his headset.
+                VRMeetingDataManager.instance.UsersData.Me.HeadSetDevice = VRHeadSetDevice.Vive;
+                bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+                Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+                bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+
+                NameCardView card = null;
+                Assert.True(UnityHost.RunUntil(() => (card = Object.FindObjectsOfType<NameCardView>()
+                    .FirstOrDefault(c => c.transform.Find("NameText").GetComponent<TextMeshPro>().text == "bob")) != null, 600), "no name card for bob");
+                Assert.True(card.transform.Find("ViveIcon").gameObject.activeSelf);
+                Assert.False(card.transform.Find("PurePcIcon").gameObject.activeSelf);
+            }
+            PhotonServerStandIn.Reset();
+        }
+    }
+}
+#endif
