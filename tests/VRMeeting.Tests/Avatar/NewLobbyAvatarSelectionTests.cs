@@ -1,7 +1,9 @@
 #if AVATAR_ROOM
 // Built with VRMeeting.Start/AvatarServices.cs: the new lobby's avatar states need the avatar managers.
+using CommonComponent;
 using UnityEngine;
 using VRMeeting.NewLobby;
+using VRMeeting.NewLobby.Events.UI;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -15,6 +17,7 @@ namespace VRMeeting.Tests.Avatar
         {
             using (var app = new AppRun(new string[0], "Vive"))
             {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
                 // Signed in: the avatar service takes the user's token.
                 VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "avatar-token";
                 app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
@@ -32,8 +35,10 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Equal("upperbody_female_id_7", me.CurrentUsedAvatarData.upperBodyStyle);
                 Assert.False(string.IsNullOrEmpty(me.AvatarId));
 
-                // Back in the avatar menu the kept head and clothes are the selected ones.
-                app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
+                // The landing's avatar button: the user's avatar comes back from the avatar service; the kept head and clothes are selected.
+                EventBus.TriggerEvent(new NewLobbyBtnClickedEvent(NewLobbyLandingBtnType.AvatarCreatorBtn));
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyAvatarSelectionState, 600), "stuck in " + app.State);
+                Assert.True(app.Reached(VRMeetingStateEnum.NewLobbyForceUpdateAvatarState));
                 Assert.True(heads[1].transform.Find("SelectedFrame").gameObject.activeSelf);
                 Assert.True(outfits[7].transform.Find("SelectedFrame").gameObject.activeSelf);
                 Assert.Equal("upperbody_female_id_7", me.CurrentUsedAvatarData.upperBodyStyle);

@@ -7,7 +7,7 @@ namespace VRMeeting.NewLobby
     /// <summary>
     /// The new lobby's avatar menu: it shows the user's avatar (made in front of the mirror from the user's avatar
     /// index), the heads (preset avatars) and outfits to pick from, and its confirm button keeps the picks (the
-    /// avatar goes to the avatar service) and ends the selection.
+    /// avatar goes to the avatar service as the user's active avatar) and ends the selection.
     /// </summary>
     public class NewLobbyAvatarCreatorMenuController : MenuController
     {
@@ -39,13 +39,8 @@ namespace VRMeeting.NewLobby
         {
             confirmCallback = onConfirm;
             avatarIndex = Mathf.Max(0, VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex);
-            // The clothes the user's avatar was kept in, or the preset's own.
-            LanneVo.AvatarData.LanneVoData current = VRMeetingAvatarCreatorManager.instance.CurrentAvatarData;
-            if (current != null && current.ModelData != null && !string.IsNullOrEmpty(current.ModelData.CustomizationData.upperBodyStyle))
-            {
-                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData = current.ModelData.CustomizationData;
-            }
-            else
+            // The clothes the user's avatar wears, or the preset's own.
+            if (string.IsNullOrEmpty(VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData.upperBodyStyle))
             {
                 UsePresetClothes();
             }
@@ -70,15 +65,14 @@ namespace VRMeeting.NewLobby
                 return;
             }
             avatarData.ModelData.CustomizationData = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData;
+            Action<string> onFailed = error =>
+            {
+                Debug.LogError("[NewLobbyAvatarCreatorMenuController::OnConfirmBtnClick] Keeping the avatar failed: " + error);
+                confirmCallback?.Invoke();
+            };
+            // The picked avatar is stored and becomes the user's active one.
             VRMeetingAvatarCreatorManager.instance.UploadCurrentAvatarData(saved =>
-            {
-                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = saved.Id.Value.ToString();
-                confirmCallback?.Invoke();
-            }, error =>
-            {
-                Debug.LogError("[NewLobbyAvatarCreatorMenuController::OnConfirmBtnClick] Upload avatar data failed: " + error);
-                confirmCallback?.Invoke();
-            });
+                VRMeetingAvatarCreatorManager.instance.UploadCurrentAvatarAsActivated(() => confirmCallback?.Invoke(), onFailed), onFailed);
         }
 
         // A preset head: the preset avatar of that index, in its own clothes.
