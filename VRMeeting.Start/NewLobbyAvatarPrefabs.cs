@@ -70,6 +70,7 @@ namespace VRMeeting.Start
                 {
                     outfitIcon = Icon(Outfits[i] + "Icon"),
                     outfitType = Outfits[i],
+                    gender = Outfits[i] <= AvatarOutfitUtils.OutfitType.MaleCasual ? Gender.Male : Gender.Female,
                     outfitColor = AvatarOutfitUtils.OutfitColor.None,
                 };
             }

@@ -23,10 +23,13 @@ namespace VRMeeting.Tests.Avatar
                 app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
                 var creator = Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>();
                 AvatarIconController[] heads = creator.transform.Find("HeadSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>();
-                AvatarIconController[] outfits = creator.transform.Find("OutfitSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>();
+                AvatarIconController[] outfits = creator.transform.Find("OutfitSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>(true);
                 Assert.Equal(2, heads.Length);
 
+                // The woman's head: her outfits are offered, the man's are not.
                 heads[1].OnClick();
+                Assert.False(outfits[3].gameObject.activeSelf);
+                Assert.True(outfits[7].gameObject.activeSelf);
                 outfits[7].OnClick();
                 creator.OnConfirmBtnClick();
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
