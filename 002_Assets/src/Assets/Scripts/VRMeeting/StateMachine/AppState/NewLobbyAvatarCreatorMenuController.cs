@@ -78,6 +78,12 @@ namespace VRMeeting.NewLobby
         // A preset head: the preset avatar of that index, in its own clothes.
         private void OnHeadSelected(int index)
         {
+            if (index < 0)
+            {
+                // The custom avatar icon: a custom avatar comes from an avatar code (NewLobbyWaitForEnterAvatarCodeState has no state class in this tree).
+                Debug.LogWarning("[NewLobbyAvatarCreatorMenuController::OnHeadSelected] Custom avatar icon: no avatar code entry, the avatar stays.");
+                return;
+            }
             avatarIndex = index;
             VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex = index;
             VRMeetingAvatarCreatorManager.instance.UpdateCurrentAvatarDataByAvatarIndex(index);
