@@ -30,7 +30,8 @@ namespace VRMeeting.Tests.Windows
         public readonly VRMeetingMultiplayerManager Bob;
         public readonly List<object> Events = new List<object>();
 
-        public WindowsRoom()
+        /// <param name="inRoomScene">The room scene is loaded first, as VRMeetingLoadRoomSceneState loads it (its big screens).</param>
+        public WindowsRoom(bool inRoomScene = false)
         {
             PhotonServerStandIn.Reset();
             App = new AppRun(new string[0], "Vive");
@@ -41,6 +42,11 @@ namespace VRMeeting.Tests.Windows
             Assert.True(UnityHost.RunUntil(() => room != null, 600));
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(room);
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("520001", "guest-5", MultiplayerServer.OfficialServer);
+            if (inRoomScene)
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(VRMeetingSceneManager.instance.GetNameOfScene(VRMeetingScene.RoomScene, null));
+                UnityHost.Run(2);
+            }
             Bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
             Join(Bob, "bob");
             Join(VRMeetingMultiplayerManager.instance, "ann");

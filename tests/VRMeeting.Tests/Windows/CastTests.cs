@@ -1,0 +1,48 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDSBigScreen;
+using Xunit;
+
+namespace VRMeeting.Tests.Windows
+{
+    public class CastTests
+    {
+        [Fact]
+        public void CastingAWindowToBigScreen2ShowsItThereWithItsPresenterAndUncastingFreesTheScreen()
+        {
+            using (var room = new WindowsRoom(true))
+            {
+                room.Record<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>();
+                room.Record<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>();
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                var screens = VRMeetingPDSBigScreenManager.instance;
+                Assert.Equal(2, screens.GetBigScreenNumber());
+
+                // Ann opens the cast sub menu of the window's bar: a button per screen, the screens show their index.
+                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                PDSCastScreenBtn castTo2 = window.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1);
+                Assert.Equal(1, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
+
+                castTo2.OnCastToScreenBtnClick();
+                Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 1).senderPlayerId);
+                UnityHost.Run(2);
+                Assert.True(screens.IsBigScreenSharing(1));
+                Assert.False(screens.IsBigScreenSharing(0));
+                Assert.Equal("ann", screens.GetBigScreenObject(1).GetComponentInChildren<TextMeshPro>().text);
+                Assert.Equal(screens.GetBigScreenSlotTransform(1).position, window.transform.position);
+                Assert.True(window.IsPublished);
+
+                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                window.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnUnCastToScreenBtnClick();
+                room.WaitFor<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 1);
+                UnityHost.Run(2);
+                Assert.False(screens.IsBigScreenSharing(1));
+                Assert.NotEqual(screens.GetBigScreenSlotTransform(1).position, window.transform.position);
+            }
+        }
+    }
+}
