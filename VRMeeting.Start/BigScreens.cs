@@ -1,20 +1,19 @@
-using System;
-using System.IO;
+using CommonComponent;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
+using VRMeeting.Events.AppEvents;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDSBigScreen;
-using VRMeeting.Scenes;
 
 namespace VRMeeting.Start
 {
     /// <summary>
-    /// The big screens a window is cast to. In Unity the room scene holds the big screen device and a controller per
-    /// screen (its presenter name and the index preview animators); this script on the app root builds them when a
-    /// room scene of the scene config is loaded (they go with the scene). FillCastMenus gives the picture, PDF and PPT
-    /// windows' status bars the cast sub menu: a cast and an uncast button per screen.
+    /// The big screens a window is cast to. In Unity the room scene holds a big screen controller per screen (its
+    /// presenter name and the index preview animators), which register with the big screen device the online room state
+    /// creates. The room states here enter the online room without loading a room scene, so this script on the app root
+    /// builds the screens as the online room state is entered and takes them away when it is left. FillCastMenus gives
+    /// the picture, PDF and PPT windows' status bars the cast sub menu: a cast and an uncast button per screen.
     /// </summary>
     public class BigScreens : MonoBehaviour
     {
@@ -45,20 +44,32 @@ namespace VRMeeting.Start
             }
         }
 
+        private GameObject screens;
+
         private void OnEnable()
         {
-            SceneManager.sceneLoaded += OnSceneLoaded;
+            EventBus.StartListeningEvent<GoingToEnterAppStateEvent>(OnGoingToEnterAppState);
+            EventBus.StartListeningEvent<ExitedAppStateEvent>(OnExitedAppState);
         }
 
         private void OnDisable()
         {
-            SceneManager.sceneLoaded -= OnSceneLoaded;
+            EventBus.StopListeningEvent<GoingToEnterAppStateEvent>(OnGoingToEnterAppState);
+            EventBus.StopListeningEvent<ExitedAppStateEvent>(OnExitedAppState);
         }
 
-        private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        private void OnExitedAppState(ExitedAppStateEvent theEvent)
         {
-            RoomSceneInfo[] roomScenes = GetComponent<VRMeetingSceneConfig>().roomScenes;
-            if (!Array.Exists(roomScenes, s => Path.GetFileNameWithoutExtension(s.path) == scene.name))
+            if (theEvent.stateJustExited == (int)VRMeetingStateEnum.OnlineRoomState && screens != null)
+            {
+                Destroy(screens);
+                screens = null;
+            }
+        }
+
+        private void OnGoingToEnterAppState(GoingToEnterAppStateEvent theEvent)
+        {
+            if (theEvent.stateToEnter != (int)VRMeetingStateEnum.OnlineRoomState || screens != null)
             {
                 return;
             }
@@ -81,8 +92,7 @@ namespace VRMeeting.Start
             }
             VRMeetingStart.Wire(previews, "previewAnimators", previewAnimators);
             root.SetActive(true);
-            // The device asks the screens, now listening, to register.
-            root.AddComponent<PDSBigScreenDevice>();
+            screens = root;
         }
 
         private static GameObject Child(GameObject parent, string name)

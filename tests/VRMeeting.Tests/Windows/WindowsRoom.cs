@@ -30,11 +30,14 @@ namespace VRMeeting.Tests.Windows
         public readonly VRMeetingMultiplayerManager Bob;
         public readonly List<object> Events = new List<object>();
 
-        /// <param name="inRoomScene">The room scene is loaded first, as VRMeetingLoadRoomSceneState loads it (its big screens).</param>
-        public WindowsRoom(bool inRoomScene = false)
+        /// <param name="inThroughRoomStates">Ann enters the room through the program's room states, whose online room state
+        /// creates the room's devices (as in RoomFlowTests); otherwise her client joins and the content-window device is
+        /// made as that state makes it.</param>
+        public WindowsRoom(bool inThroughRoomStates = false)
         {
             PhotonServerStandIn.Reset();
             App = new AppRun(new string[0], "Vive");
+            Assert.True(!inThroughRoomStates || UnityHost.RunUntil(() => App.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             UnityHost.RealTime = true;
             MeetingServices.Server.AddRoom("520001", "host-5", "guest-5", "ann");
             FileRoomData room = null;
@@ -42,17 +45,30 @@ namespace VRMeeting.Tests.Windows
             Assert.True(UnityHost.RunUntil(() => room != null, 600));
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(room);
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("520001", "guest-5", MultiplayerServer.OfficialServer);
-            if (inRoomScene)
-            {
-                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(VRMeetingSceneManager.instance.GetNameOfScene(VRMeetingScene.RoomScene, null));
-                UnityHost.Run(2);
-            }
             Bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-            Join(Bob, "bob");
-            Join(VRMeetingMultiplayerManager.instance, "ann");
+            if (inThroughRoomStates)
+            {
+                SignIn("ann");
+                File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+                App.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+                App.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+                // The state creates the room's devices a frame apart: the content-window device comes after the big screen's.
+                Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.PDS.PDSStackUiDevice>() != null, 600));
+                Join(Bob, "bob", "520001_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation() + room.token);
+                SignIn("ann");
+            }
+            else
+            {
+                Join(Bob, "bob");
+                Join(VRMeetingMultiplayerManager.instance, "ann");
+            }
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
-            // As VRMeetingOnlineRoomState.CreatePdsStackUiDevice does when the room is entered.
-            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
+            if (!inThroughRoomStates)
+            {
+                // As VRMeetingOnlineRoomState.CreatePdsStackUiDevice does when the room is entered.
+                UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
+            }
             UnityHost.Run(2);
         }
 
@@ -61,12 +77,12 @@ namespace VRMeeting.Tests.Windows
             VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
         }
 
-        private static void Join(VRMeetingMultiplayerManager client, string id)
+        private static void Join(VRMeetingMultiplayerManager client, string id, string roomName = "520001")
         {
             SignIn(id);
             client.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1"));
             Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
-            client.JoinOrCreateRoom("520001", true, 10, 1);
+            client.JoinOrCreateRoom(roomName, true, 10, 1);
             Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), id + " not in room");
         }
 
