@@ -2,6 +2,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using UnityEngine;
+using VRMeeting.Events.Multiplayer;
 using VRMeeting.Start;
 using MovieTexture = HTCMoviePlayer.MovieTexture;
 using VRMeeting.PDS.UI.ContentWindow;
@@ -17,19 +18,7 @@ namespace VRMeeting.Tests.Windows
         {
             using (var room = new WindowsRoom())
             {
-                var pptx = new MemoryStream();
-                using (var zip = new ZipArchive(pptx, ZipArchiveMode.Create, true))
-                    for (int i = 1; i <= 3; i++) zip.CreateEntry("ppt/slides/slide" + i + ".xml");
-                MeetingServices.Server.AddUserFile("ann", "deck.pptx", pptx.ToArray());
-                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
-                room.PressFile("deck.pptx");
-                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[OnPptPageIndexImageComplete] File size")), 300));
-                browser.GetComponentInChildren<PDSFileDisplayerForPpt>().OnOpenBtnClick();
-                UnityHost.Run(2);
-                var window = UnityEngine.Object.FindObjectOfType<PDSContentWindowPptMenuController>();
-                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSContentWindowPptMenuController][OnGetPptHlsComplete]")), 300));
-                window.StatusBar.OnPublishBtnClick();
-                Assert.True(UnityHost.RunUntil(() => window.IsPublished, 600));
+                PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
 
                 ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
                 MovieTexture player = null;
@@ -39,6 +28,42 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(8000f, player.GetCurrentPosition());
                 Assert.Equal(2, window.CurrentPage);
             }
+        }
+
+        [Fact]
+        public void MutingAPublishedSlideShowReachesBobAndSetsTheWindowsVolumeBar()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>();
+                PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
+                Assert.True(UnityHost.RunUntil(() => !string.IsNullOrEmpty(window.MyPublishedContentWindowData.guid), 600));
+
+                window.OnAudioBtnClicked();
+                var changed = room.WaitFor<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>();
+                Assert.Equal((window.MyPublishedContentWindowData.guid, 0), (changed.guid, changed.volume));
+                UnityHost.Run(2);
+                Assert.Equal(0f, window.GetComponentInChildren<UnityEngine.UI.Slider>(true).value);
+            }
+        }
+
+        /// <summary>Ann opens a three-slide deck from the file browser as a window and publishes it once its stream is there.</summary>
+        private static PDSContentWindowPptMenuController OpenAndPublishDeck(WindowsRoom room)
+        {
+            var pptx = new MemoryStream();
+            using (var zip = new ZipArchive(pptx, ZipArchiveMode.Create, true))
+                for (int i = 1; i <= 3; i++) zip.CreateEntry("ppt/slides/slide" + i + ".xml");
+            MeetingServices.Server.AddUserFile("ann", "deck.pptx", pptx.ToArray());
+            PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+            room.PressFile("deck.pptx");
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[OnPptPageIndexImageComplete] File size")), 300));
+            browser.GetComponentInChildren<PDSFileDisplayerForPpt>().OnOpenBtnClick();
+            UnityHost.Run(2);
+            PDSContentWindowPptMenuController window = UnityEngine.Object.FindObjectOfType<PDSContentWindowPptMenuController>();
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSContentWindowPptMenuController][OnGetPptHlsComplete]")), 300));
+            window.StatusBar.OnPublishBtnClick();
+            Assert.True(UnityHost.RunUntil(() => window.IsPublished, 600));
+            return window;
         }
     }
 }
