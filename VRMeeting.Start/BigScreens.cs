@@ -38,6 +38,9 @@ namespace VRMeeting.Start
                 VRMeetingStart.Wire(castBtn, "subMenuController", controller);
                 PDSUnCastScreenBtn unCastBtn = Child(subMenu, "UnCastScreenBtn").AddComponent<PDSUnCastScreenBtn>();
                 VRMeetingStart.Wire(unCastBtn, "subMenuController", controller);
+                // The templates stay hidden; the sub menu shows their copies.
+                castBtn.gameObject.SetActive(false);
+                unCastBtn.gameObject.SetActive(false);
                 VRMeetingStart.Wire(menuView, "castBtnTemplate", castBtn);
                 VRMeetingStart.Wire(menuView, "unCastBtnTemplate", unCastBtn);
                 VRMeetingStart.Wire(barView, "castToScreenSubMenu", controller);

@@ -24,7 +24,7 @@ namespace VRMeeting.Tests.Windows
 
                 // Ann opens the cast sub menu of the window's bar: a button per screen, the screens show their index.
                 window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                PDSCastScreenBtn castTo2 = window.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1);
+                PDSCastScreenBtn castTo2 = window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1);
                 Assert.Equal(1, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
 
                 castTo2.OnCastToScreenBtnClick();
@@ -37,7 +37,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(window.IsPublished);
 
                 window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                window.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnUnCastToScreenBtnClick();
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnUnCastToScreenBtnClick();
                 room.WaitFor<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 1);
                 UnityHost.Run(2);
                 Assert.False(screens.IsBigScreenSharing(1));

@@ -1,3 +1,5 @@
+using VRMeeting.PDS.UI;
+using System.Linq;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.HostControl;
@@ -30,6 +32,30 @@ namespace VRMeeting.Tests.Windows
                 Transform bar = window.StatusBar.StatusBarView.transform;
                 Assert.False(bar.Find("publishBtn").gameObject.activeSelf);
                 Assert.True(bar.Find("publishBtnLock").gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void LeavingTheRoomStopsAllMySharing()
+        {
+            using (var room = new WindowsRoom(true))
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>();
+                PDSContentWindowPicMenuController cat = room.OpenPictureWindow("cat.png");
+                cat.StatusBar.OnPublishBtnClick();
+                string catGuid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
+                PDSContentWindowPicMenuController dog = room.OpenPictureWindow("dog.png");
+                dog.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                dog.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
+                string dogGuid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
+
+                // The leave button's state change: the room's devices go, the content-window device with them.
+                room.App.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
+                Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerDelContentWindowEvent>().Count() == 2, 300));
+                Assert.Equal(new[] { catGuid, dogGuid }.OrderBy(g => g), room.Events.OfType<VRMeetingMultiplayerDelContentWindowEvent>().Select(e => e.guid).OrderBy(g => g));
+                Assert.Contains(room.Events, e => e is VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent u && u.screenIndex == 0);
             }
         }
     }
