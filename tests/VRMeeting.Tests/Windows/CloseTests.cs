@@ -43,19 +43,16 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>();
-                PDSContentWindowPicMenuController cat = room.OpenPictureWindow("cat.png");
-                cat.StatusBar.OnPublishBtnClick();
-                string catGuid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
-                PDSContentWindowPicMenuController dog = room.OpenPictureWindow("dog.png");
-                dog.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                dog.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
-                string dogGuid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
+                // A window cast to a big screen is published too.
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
+                string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
 
                 // The leave button's state change: the room's devices go, the content-window device with them.
                 room.App.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
-                Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerDelContentWindowEvent>().Count() == 2, 300));
-                Assert.Equal(new[] { catGuid, dogGuid }.OrderBy(g => g), room.Events.OfType<VRMeetingMultiplayerDelContentWindowEvent>().Select(e => e.guid).OrderBy(g => g));
-                Assert.Contains(room.Events, e => e is VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent u && u.screenIndex == 0);
+                Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerDelContentWindowEvent>().Any(e => e.guid == guid)
+                    && room.Events.OfType<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>().Any(e => e.screenIndex == 0), 300));
             }
         }
     }

@@ -38,7 +38,7 @@ namespace VRMeeting.Tests.Windows
             PhotonServerStandIn.Reset();
             App = new AppRun(new string[0], "Vive");
             Assert.True(!inThroughRoomStates || UnityHost.RunUntil(() => App.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
-            UnityHost.RealTime = true;
+            UnityHost.RealTime = !inThroughRoomStates;
             MeetingServices.Server.AddRoom("520001", "host-5", "guest-5", "ann");
             FileRoomData room = null;
             new VrMeetingWebServiceHelper().JoinFileRoomRequest(new EnterContentRoomData { roomId = "520001", password = "guest-5" }, d => room = d, e => { });
@@ -57,6 +57,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.PDS.PDSStackUiDevice>() != null, 600));
                 Join(Bob, "bob", "520001_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation() + room.token);
                 SignIn("ann");
+                UnityHost.RealTime = true;
             }
             else
             {
