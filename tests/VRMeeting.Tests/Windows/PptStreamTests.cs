@@ -37,7 +37,6 @@ namespace VRMeeting.Tests.Windows
             {
                 room.Record<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>();
                 PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
-                Assert.True(UnityHost.RunUntil(() => !string.IsNullOrEmpty(window.MyPublishedContentWindowData.guid), 600));
 
                 window.OnAudioBtnClicked();
                 var changed = room.WaitFor<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>();
@@ -47,7 +46,7 @@ namespace VRMeeting.Tests.Windows
             }
         }
 
-        /// <summary>Ann opens a three-slide deck from the file browser as a window and publishes it once its stream is there.</summary>
+        /// <summary>Ann opens a three-slide deck from the file browser as a window and publishes it once its stream is there; returns once Bob has it.</summary>
         private static PDSContentWindowPptMenuController OpenAndPublishDeck(WindowsRoom room)
         {
             var pptx = new MemoryStream();
@@ -62,7 +61,10 @@ namespace VRMeeting.Tests.Windows
             PDSContentWindowPptMenuController window = UnityEngine.Object.FindObjectOfType<PDSContentWindowPptMenuController>();
             Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSContentWindowPptMenuController][OnGetPptHlsComplete]")), 300));
             window.StatusBar.OnPublishBtnClick();
-            Assert.True(UnityHost.RunUntil(() => window.IsPublished, 600));
+            // As a user, Ann goes on once the publish is answered (its reply gives the guid) and Bob's client has fetched the
+            // window it announced (in this one process that fetch reaches Ann's device too and sets her window's page).
+            Assert.True(UnityHost.RunUntil(() => window.MyPublishedContentWindowData?.guid is string g && g != ""
+                && room.App.Log.Any(l => l.EndsWith("NoOwnerWindow] window : " + g)), 600));
             return window;
         }
     }
