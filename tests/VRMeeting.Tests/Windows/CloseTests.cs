@@ -5,6 +5,7 @@ using UnityEngine;
 using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Session;
 using Xunit;
 
 namespace VRMeeting.Tests.Windows
@@ -41,18 +42,24 @@ namespace VRMeeting.Tests.Windows
             using (var room = new WindowsRoom(true))
             {
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
-                room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
-                room.Record<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>();
                 // A window cast to a big screen is published too.
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
                 window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
                 window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
+                string token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
 
                 // The leave button's state change: the room's devices go, the content-window device with them.
                 room.App.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
-                Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerDelContentWindowEvent>().Any(e => e.guid == guid)
-                    && room.Events.OfType<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>().Any(e => e.screenIndex == 0), 300));
+                // What the others (and late joiners) get from the web service afterwards: no window, no presenter on screen 0.
+                string windows = null;
+                PrenseterAndWebViewOwnerDatas screens = null;
+                var web = new VrMeetingWebServiceHelper();
+                web.GetContentWindowDataRequest(new GetContentWindowsInputData { token = token }, s => windows = s, e => windows = e);
+                web.GetContentRoomPresenterDataScreensRequest(new RetrieveContentRoomDataScreens { roomId = "520001", token = token }, d => screens = d, e => { });
+                Assert.True(UnityHost.RunUntil(() => windows != null && screens != null, 300));
+                Assert.DoesNotContain(guid, windows);
+                Assert.DoesNotContain(screens.screens, d => d.screenIndex == 0 && !string.IsNullOrEmpty(d.presenterId));
             }
         }
     }
