@@ -1,0 +1,108 @@
+using CommonComponent;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Events.AppEvents;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDSBigScreen;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The big screens a window is cast to. In Unity the room scene holds a big screen controller per screen (its
+    /// presenter name and the index preview animators), which register with the big screen device the online room state
+    /// creates. The room states here enter the online room without loading a room scene, so this script on the app root
+    /// builds the screens as the online room state is entered and takes them away when it is left. FillCastMenus gives
+    /// the picture, PDF and PPT windows' status bars the cast sub menu: a cast and an uncast button per screen.
+    /// </summary>
+    public class BigScreens : MonoBehaviour
+    {
+        // Two screens on the room's front wall.
+        private static readonly Vector3[] ScreenPositions = { new Vector3(-2.5f, 2f, 6f), new Vector3(2.5f, 2f, 6f) };
+
+        internal static void FillCastMenus(VRMeetingPrefabManager prefabManager)
+        {
+            VRMeetingPrefabManager.PDSStackUiPrefabs windows = prefabManager.PDSStackUiPrefabsCategory;
+            foreach (GameObject window in new[] { windows.pdsStackUiCntWinPicTemplate, windows.pdsStackUiCntWinPdfTemplate, windows.pdsStackUiCntWinPptTemplate })
+            {
+                PDSContentWindowBaseController windowController = window.GetComponent<PDSContentWindowBaseController>();
+                PDSStatusBarBaseView barView = windowController.StatusBar.StatusBarView;
+                GameObject subMenu = Child(barView.gameObject, "CastToScreenSubMenu");
+                subMenu.SetActive(false);
+                PDSSelectCastScreenSubMenuView menuView = subMenu.AddComponent<PDSSelectCastScreenSubMenuView>();
+                PDSSelectCastScreenSubMenuController controller = subMenu.AddComponent<PDSSelectCastScreenSubMenuController>();
+                VRMeetingStart.Wire(controller, "parentContenWindow", windowController);
+                VRMeetingStart.Wire(controller, "statusBarView", barView);
+                VRMeetingStart.Wire(controller, "menuView", menuView);
+                PDSCastScreenBtn castBtn = Child(subMenu, "CastScreenBtn").AddComponent<PDSCastScreenBtn>();
+                VRMeetingStart.Wire(castBtn, "subMenuController", controller);
+                PDSUnCastScreenBtn unCastBtn = Child(subMenu, "UnCastScreenBtn").AddComponent<PDSUnCastScreenBtn>();
+                VRMeetingStart.Wire(unCastBtn, "subMenuController", controller);
+                // The templates stay hidden; the sub menu shows their copies.
+                castBtn.gameObject.SetActive(false);
+                unCastBtn.gameObject.SetActive(false);
+                VRMeetingStart.Wire(menuView, "castBtnTemplate", castBtn);
+                VRMeetingStart.Wire(menuView, "unCastBtnTemplate", unCastBtn);
+                VRMeetingStart.Wire(barView, "castToScreenSubMenu", controller);
+            }
+        }
+
+        private GameObject screens;
+
+        private void OnEnable()
+        {
+            EventBus.StartListeningEvent<GoingToEnterAppStateEvent>(OnGoingToEnterAppState);
+            EventBus.StartListeningEvent<ExitedAppStateEvent>(OnExitedAppState);
+        }
+
+        private void OnDisable()
+        {
+            EventBus.StopListeningEvent<GoingToEnterAppStateEvent>(OnGoingToEnterAppState);
+            EventBus.StopListeningEvent<ExitedAppStateEvent>(OnExitedAppState);
+        }
+
+        private void OnExitedAppState(ExitedAppStateEvent theEvent)
+        {
+            if (theEvent.stateJustExited == (int)VRMeetingStateEnum.OnlineRoomState && screens != null)
+            {
+                Destroy(screens);
+                screens = null;
+            }
+        }
+
+        private void OnGoingToEnterAppState(GoingToEnterAppStateEvent theEvent)
+        {
+            if (theEvent.stateToEnter != (int)VRMeetingStateEnum.OnlineRoomState || screens != null)
+            {
+                return;
+            }
+
+            GameObject root = new GameObject("BigScreens");
+            root.SetActive(false);
+            PDSBigScreenAnimationHandler previews = root.AddComponent<PDSBigScreenAnimationHandler>();
+            Animator[] previewAnimators = new Animator[ScreenPositions.Length];
+            for (int i = 0; i < ScreenPositions.Length; i++)
+            {
+                GameObject screen = Child(root, "BigScreen" + (i + 1));
+                screen.transform.position = ScreenPositions[i];
+                PDSBigScreenController controller = screen.AddComponent<PDSBigScreenController>();
+                VRMeetingStart.Wire(controller, "screenIndex", i);
+                VRMeetingStart.Wire(controller, "bsAnimationHandler", previews);
+                PDSBigScreenView view = Child(screen, "View").AddComponent<PDSBigScreenView>();
+                VRMeetingStart.Wire(view, "presenterNameText", Child(view.gameObject, "PresenterName").AddComponent<TextMeshPro>());
+                previewAnimators[i] = Child(screen, "IndexPreview").AddComponent<Animator>();
+                previewAnimators[i].runtimeAnimatorController = new RuntimeAnimatorController();
+            }
+            VRMeetingStart.Wire(previews, "previewAnimators", previewAnimators);
+            root.SetActive(true);
+            screens = root;
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}
