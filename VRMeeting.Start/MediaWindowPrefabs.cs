@@ -43,6 +43,14 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "webViewController", window.AddComponent<IWebViewController>());
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
+            // A published page's image goes out through the capture's senders; an other's comes in through the renderer's
+            // receivers, the cursor shown on it.
+            SyncImage.SyncImageCapture capture = ImageCapture(window);
+            VRMeetingStart.Wire(controller, "capture", capture);
+            VRMeetingStart.Wire(controller, "capturedRT", capture.gameObject.AddComponent<SyncImage.WebViewSyncImageRenderTexture>());
+            SyncImage.SyncImageRenderer renderer = ImageRenderer(window);
+            renderer.gameObject.AddComponent<SelteRen.CursorPresenter>();
+            VRMeetingStart.Wire(controller, "webViewRenderer", renderer);
             StatusBar<PDSStatusBarForWebPageController, PDSStatusBarForWebPageWindowView>(controller);
         }
 
@@ -61,10 +69,18 @@ namespace VRMeeting.Start
         {
             GameObject managerPrefab = UnityHost.NewPrefab("PDSVirtualDesktopManager");
             VRMeetingStart.Wire(managerPrefab.AddComponent<PDSVirtualDesktopManager>(), "customUwcWindowTextureManager", managerPrefab.AddComponent<CustomUwcWindowTextureManager>());
+            // The room's video stream engine (its app id comes from the web service for the room) the windows stream on.
+            Child(device, "AgoraEngineInstance").AddComponent<SyncImage.AgoraEngineInstance>();
             GameObject manager = Child(device, "PDSVirtualDesktopManager");
             VRMeetingStart.Wire(manager.AddComponent<PDSVirtualDesktopManager>(), "customUwcWindowTextureManager", manager.AddComponent<CustomUwcWindowTextureManager>());
 
             PDSContentWindowVirtualDesktopMenuController controller = window.AddComponent<PDSContentWindowVirtualDesktopMenuController>();
+            // The monitor's image goes out through the senders beside its capture, and an other's comes in through the
+            // receivers beside the renderer.
+            SyncImage.SyncImageCapture capture = ImageCapture(window);
+            VRMeetingStart.Wire(controller, "imageCapture", capture);
+            VRMeetingStart.Wire(controller, "imageRenderTexture", capture.gameObject.AddComponent<SyncImage.SyncImageRenderTexture>());
+            VRMeetingStart.Wire(controller, "imageRenderer", ImageRenderer(window));
             Parts(controller, window);
             GameObject screen = Child(window, "Screen");
             controller.rawImage = screen.AddComponent<UnityEngine.UI.RawImage>();
@@ -87,6 +103,24 @@ namespace VRMeeting.Start
                     Object.DestroyImmediate(blank.gameObject);
                 }
             }
+        }
+
+        // A window's image capture with its stream senders (Agora stream and jpg) beside it.
+        private static SyncImage.SyncImageCapture ImageCapture(GameObject window)
+        {
+            GameObject capture = Child(window, "ImageCapture");
+            capture.AddComponent<SyncImage.AgoraEncodeSender>();
+            capture.AddComponent<SyncImage.GrpcJpgSender>();
+            return capture.AddComponent<SyncImage.SyncImageCapture>();
+        }
+
+        // A window's renderer of an other's image with its stream receivers beside it.
+        private static SyncImage.SyncImageRenderer ImageRenderer(GameObject window)
+        {
+            GameObject renderer = Child(window, "ImageRenderer");
+            renderer.AddComponent<SyncImage.AgoraDecodeReceiver>();
+            renderer.AddComponent<SyncImage.GrpcJpgReceiver>();
+            return renderer.AddComponent<SyncImage.SyncImageRenderer>();
         }
 
         // The view's buttons and texts: one child object each.
