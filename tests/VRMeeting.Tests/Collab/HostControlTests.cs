@@ -1,4 +1,10 @@
 using System;
+using System.Linq;
+using VRMeeting.Menu.MeetingMinutes;
+using TMPro;
+using VRMeeting.Events.PDS.UI.Panel;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.PDS.UI.Panel.HostControl;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.HostControl;
@@ -25,17 +31,38 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
-        public void AWrongHostCodeIsRefusedTheRightOneMakesAnnCoHostAndHerMuteReachesBob()
+        public void AWrongHostCodeTypedInThePanelsDialogIsRefusedTheRightOneMakesAnnCoHost()
+        {
+            // Ann, an enterprise user who entered with the guest code, opens the panel: no minutes, a host code button.
+            CollabRoom.SignIn("ann");
+            VRMeetingDataManager.instance.UsersData.Me.UserPaidType = ESyncPaidType.Enterprise;
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
+            UnityHost.Run(2);
+            EventBus.TriggerEvent(new PDSOpenHostControlPanelEvent(Hand.RIGHT, null));
+            PDSPanelHostCodeDialogController dialog = null;
+            Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<PDSPanelHostCodeDialogController>()) != null, 60));
+            UnityHost.Run(2);
+            Transform panel = UnityEngine.Object.FindObjectOfType<PDSPanelHostControlController>().transform;
+            Assert.False(panel.GetComponentInChildren<MeetingMinutesMenuController>(true).transform.Find("meetingMinutesBtn").gameObject.activeSelf);
+            Assert.True(panel.GetComponentInChildren<PDSPanelHostControlView>().transform.Find("hostCodeDialogBtn").gameObject.activeSelf);
+
+            dialog.OnOpenHostCodeDialogBtnClick();
+            TMP_InputField code = dialog.GetComponentInChildren<TMP_InputField>(true);
+            code.text = "host-8";
+            dialog.OnConfirmHostCodeBtnClick();
+            Assert.True(UnityHost.RunUntil(() => dialog.transform.Find("dialogView/errorMsgGo").gameObject.activeSelf, 600));
+            code.text = "host-7";
+            dialog.OnConfirmHostCodeBtnClick();
+            Assert.True(UnityHost.RunUntil(() => dialog.transform.Find("dialogView/confirmHostDialogGo").gameObject.activeSelf, 600));
+            dialog.OnConfirmBtnClick();
+            Assert.True(VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.IsHost);
+        }
+
+        [Fact]
+        public void AnnAsCoHostMutesBobAndTheMuteIsKeptForHim()
         {
             CollabRoom.SignIn("ann");
-            EventBus.TriggerEvent(new PDSHostControlCheckHostCodeEvent("host-8"));
-            Assert.False(room.WaitFor<PDSHostControlCheckHostCodeResultEvent>().isValid);
-            EventBus.TriggerEvent(new PDSHostControlCheckHostCodeEvent("host-7"));
-            Assert.True(room.WaitFor<PDSHostControlCheckHostCodeResultEvent>().isValid);
-
-            // The host code dialog's confirm button: Ann becomes co-host with the code.
             EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeAssignedCoHostEvent("ann", "host-7"));
-            Assert.True(VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.IsHost);
 
             // The message reaches Bob's client within the send: from then on this process is Bob's side.
             CollabRoom.SignIn("bob");
@@ -65,6 +92,124 @@ namespace VRMeeting.Tests.Collab
             room.Events.Clear();
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
             Assert.True(room.WaitFor<HostControlBeRequestedToMuteEvent>().isMute);
+        }
+
+        /// <summary>Ann, an enterprise user who entered with the host code, opens the host control panel from the sync menu: its room buttons.</summary>
+        private Transform OpenPanelAsHost()
+        {
+            CollabRoom.SignIn("ann");
+            VRMeetingDataManager.instance.UsersData.Me.UserPaidType = ESyncPaidType.Enterprise;
+            // The process's Photon client is Ann's (the program's) from now on, not the last one connected (Bob's).
+            Photon.Pun.PhotonNetwork.NetworkingClient = (Photon.Realtime.LoadBalancingClient)typeof(CommonComponent.Multiplayer.MultiplayerManager)
+                .GetField("client", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(room.Ann);
+            // As the lobby does for a user who entered with the host code (the co-host message would change the
+            // process's one Photon local player, Bob's, to Ann).
+            MeetingRoomData meeting = VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData;
+            (meeting.IsHost, meeting.AuthenticationCode) = (true, "host-7");
+            VRMeetingDataManager.instance.UsersData.SetMyIsHost(true);
+            // As VRMeetingOnlineRoomState.CreatePdsStackUiDevice does when the room is entered.
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
+            UnityHost.Run(2);
+            EventBus.TriggerEvent(new PDSOpenHostControlPanelEvent(Hand.RIGHT, null));
+            PDSPanelHostControlController panel = null;
+            Assert.True(UnityHost.RunUntil(() => (panel = UnityEngine.Object.FindObjectOfType<PDSPanelHostControlController>()) != null, 60));
+            // The panel is blocked until the room's lock status has come from the web service.
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("OnHostControlUpdateUiRoomScaleBtnStatusEvent")), 600));
+            UnityHost.Run(2);
+            return panel.transform.Find("RoomButtons");
+        }
+
+        /// <summary>Ann presses a lock button (of a user's row or of the room) once the panel is not blocked by a request.</summary>
+        private static void Press(Component buttons, HostControlCommand command)
+        {
+            PDSPanelHostControlLockBtn button = buttons.GetComponentsInChildren<PDSPanelHostControlLockBtn>().First(b => b.TriggerCommand == command);
+            Assert.True(UnityHost.RunUntil(() => button.GetComponentInChildren<Collider>(true).enabled, 600), command + " stays blocked");
+            button.OnPressDown(Hand.RIGHT, new InputInfo());
+            UnityHost.Run(1);
+        }
+
+        private static PDSHostControlHostItem Row(string name)
+        {
+            PDSHostControlHostItem row = null;
+            Assert.True(UnityHost.RunUntil(() => (row = UnityEngine.Object.FindObjectsOfType<PDSHostControlHostItem>()
+                .FirstOrDefault(r => r.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == name))) != null, 120), name + " has no row");
+            return row;
+        }
+
+        private T Received<T>(Func<T, bool> match) where T : class
+        {
+            Assert.True(UnityHost.RunUntil(() => room.Events.Exists(e => e is T t && match(t)), 600), typeof(T).Name + " never came");
+            return (T)room.Events.Find(e => e is T t && match(t));
+        }
+
+        [Fact]
+        public void OnBobsRowLockingHisSeatLocksHisTeleportAndFreeingHisTeleportFreesHisSeat()
+        {
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockToSpecificSeatEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockToSeatEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>();
+            OpenPanelAsHost();
+            PDSHostControlHostItem bob = Row("bob");
+
+            Press(bob, HostControlCommand.LockToSeat);
+            Assert.True(bob.IsLocked(HostControlCommand.LockTeleport));
+            Received<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>(e => e.SlaveUserId == "bob" && e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockToSpecificSeatEvent>(e => e.SlaveUserId == "bob" && e.SeatIndex == -1);
+
+            Press(bob, HostControlCommand.LockTeleport);
+            Assert.False(bob.IsLocked(HostControlCommand.LockToSeat));
+            Received<VRMeetingMultiplayerHostControlBeRequestLockToSeatEvent>(e => e.SlaveUserId == "bob" && !e.Lock);
+
+            Press(bob, HostControlCommand.LockShare);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>(e => e.SlaveUserId == "bob" && e.Lock);
+        }
+
+        [Fact]
+        public void TeleportAndSharingLockedForEveryoneAreLockedOnBobsRow()
+        {
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>();
+            Transform roomButtons = OpenPanelAsHost();
+            PDSHostControlHostItem bob = Row("bob");
+
+            Press(roomButtons, HostControlCommand.LockTeleport);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>(e => e.SlaveUserId == "all" && e.Lock);
+            Press(roomButtons, HostControlCommand.LockShare);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>(e => e.SlaveUserId == "all" && e.Lock);
+            Assert.True(bob.IsLocked(HostControlCommand.LockTeleport) && bob.IsLocked(HostControlCommand.LockShare));
+        }
+
+        [Fact]
+        public void TheRoomsToolsLockedByTheHostAreLockedForBob()
+        {
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>();
+            Transform roomButtons = OpenPanelAsHost();
+            foreach (HostControlCommand tool in new[] { HostControlCommand.LockLaser, HostControlCommand.LockDrawing,
+                HostControlCommand.LockTeamNote, HostControlCommand.LockCamera, HostControlCommand.LockEmoji })
+            {
+                Press(roomButtons, tool);
+            }
+            Assert.True(roomButtons.parent.GetComponentInChildren<MeetingMinutesMenuController>(true).transform.Find("meetingMinutesBtn").gameObject.activeSelf);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>(e => e.Lock);
+        }
+
+        [Fact]
+        public void PressingBobsIconMakesHimCoHostWithAnnsHostCode()
+        {
+            room.Record<VRMeetingMultiplayerHostControlBeAssignedCoHostEvent>();
+            OpenPanelAsHost();
+            room.Events.Clear();
+            Row("bob").OnUserIconClick();
+            Assert.Equal("host-7", Received<VRMeetingMultiplayerHostControlBeAssignedCoHostEvent>(e => e.senderPlayerId == "ann").HostCode);
         }
     }
 }

@@ -1,0 +1,90 @@
+using System;
+using System.Reflection;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.PDS.UI.Panel.HostControl;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The host control panel of the content-window system (the stack UI device's panel factory instantiates it when
+    /// the sync menu's host control button is pressed): the controller and view, the room's lock buttons (room tools,
+    /// and mute, teleport, share and seat for everyone), and the row prefab of a user with the user's own lock buttons.
+    /// </summary>
+    internal static class HostControlPanelPrefab
+    {
+        private static readonly HostControlCommand[] RoomToolLocks =
+        {
+            HostControlCommand.LockLaser, HostControlCommand.LockTeamNote, HostControlCommand.LockDrawing,
+            HostControlCommand.LockCamera, HostControlCommand.LockEmoji,
+        };
+
+        private static readonly HostControlCommand[] UserLocks =
+        {
+            HostControlCommand.LockUseMic, HostControlCommand.LockTeleport, HostControlCommand.LockShare, HostControlCommand.LockToSeat,
+        };
+
+        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject panel = UnityHost.NewPrefab("PDSPanelHostControl");
+            PDSPanelHostControlController controller = panel.AddComponent<PDSPanelHostControlController>();
+            PDSPanelHostControlView view = panel.AddComponent<PDSPanelHostControlView>();
+            VRMeetingStart.Wire(controller, "hostControlView", view);
+            VRMeetingStart.Wire(controller, "uiView", view);
+
+            // The status bar: drags the panel, facing the user.
+            GameObject bar = Child(panel, "StatusBar");
+            PDSStatusBarBaseController barController = bar.AddComponent<PDSStatusBarBaseController>();
+            VRMeetingStart.Wire(barController, "parentUiStackObj", controller);
+            VRMeetingStart.Wire(barController, "statusBarView", bar.AddComponent<PDSStatusBarBaseView>());
+            FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
+            VRMeetingStart.Wire(dragger, "dragTarget", panel.transform);
+            VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);
+            VRMeetingStart.Wire(controller, "statusBar", barController);
+
+            // The room's buttons: lock all, the room tools, and the users' locks for everyone (these show a partial lock).
+            GameObject roomButtons = Child(panel, "RoomButtons");
+            LockButton<PDSPanelHostControlLockAllBtn>(roomButtons, HostControlCommand.LockAll);
+            foreach (HostControlCommand command in RoomToolLocks)
+            {
+                LockButton<PDSPanelHostControlLockBtn>(roomButtons, command);
+            }
+            foreach (HostControlCommand command in UserLocks)
+            {
+                LockButton<PDSPanelHostControlLockAllBtn>(roomButtons, command);
+            }
+            VRMeetingStart.Wire(view, "roomBtnRoot", roomButtons);
+
+            GameObject userRow = UnityHost.NewPrefab("PDSHostControlHostItem");
+            foreach (HostControlCommand command in UserLocks)
+            {
+                LockButton<PDSPanelHostControlLockBtn>(userRow, command);
+            }
+            userRow.AddComponent<PDSHostControlHostItem>();
+            VRMeetingStart.Wire(view, "hostItemPrefab", userRow);
+            VRMeetingStart.Wire(view, "participantItemPrefab", userRow);
+
+            // The panel factory's templates get the host control panel.
+            PDSUiObjPanelFactory factory = prefabManager.DevicePrefabsCategory.pdsStackUiDevicePrefab.GetComponent<PDSUiObjPanelFactory>();
+            FieldInfo templates = typeof(PDSUiObjPanelFactory).GetField("panelTemplates", BindingFlags.Instance | BindingFlags.NonPublic);
+            GameObject[] panels = (GameObject[])templates.GetValue(factory);
+            Array.Resize(ref panels, panels.Length + 1);
+            panels[panels.Length - 1] = panel;
+            templates.SetValue(factory, panels);
+        }
+
+        private static void LockButton<T>(GameObject parent, HostControlCommand command) where T : PDSPanelHostControlLockBtn
+        {
+            VRMeetingStart.Wire(Child(parent, command.ToString()).AddComponent<T>(), "triggerCommand", command);
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}
