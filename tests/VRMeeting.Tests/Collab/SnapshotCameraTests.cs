@@ -1,0 +1,56 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.Note;
+using VRMeeting.Events.ScreenCapture;
+using VRMeeting.Note;
+using VRMeeting.ScreenCapture;
+using VRMeeting.ScreenCapture.NetworkView;
+using Xunit;
+
+namespace VRMeeting.Tests.Collab
+{
+    public class SnapshotCameraTests
+    {
+        [Fact]
+        public void TheCameraInAnnsHandTakesAPhotoKeptAsANoteZoomsTurnsToASelfieAndBobSeesIt()
+        {
+            using (CollabRoom room = new CollabRoom())
+            {
+                CollabRoom.SignIn("ann");
+                // No desktop 2D menu holds the controller input (a test before may have left it switched off).
+                IInputManager.DisableInput(false);
+                // As VRMeetingOnlineRoomState does when the room is entered.
+                new GameObject("ScreenCaptureDevice").AddComponent<ScreenCaptureDevice>();
+                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.noteDevicePrefab);
+                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.screenCaptureNetworkDevice);
+                UnityHost.Run(2);
+                room.Record<ScreenCaptureNoteSaveEvent>();
+
+                // The sync menu's camera button puts the camera in Ann's right hand; Bob's program shows it in her hand.
+                EventBus.TriggerEvent(new CreateScreenCaptureToolEvent(Hand.RIGHT));
+                ScreenCaptureNetworkViewController seen = null;
+                Assert.True(UnityHost.RunUntil(() => (seen = Object.FindObjectOfType<ScreenCaptureNetworkViewController>()) != null, 300));
+                Assert.Equal(("ann", Hand.RIGHT), (seen.TargetUserID, seen.TargetHand));
+                Camera camera = Object.FindObjectOfType<ScreenCaptureTool>().GetComponentInChildren<Camera>();
+                Assert.Equal(60f, camera.fieldOfView);
+
+                // The option menu's zoom and selfie buttons.
+                EventBus.TriggerEvent(new ChangeScreenCaptureFovEvent(30));
+                EventBus.TriggerEvent(new ChangeScreenCaptureModeEvent(ScreenCaptureMode.SelfieMode));
+                Assert.Equal(30f, camera.fieldOfView);
+                Assert.Equal(180f, Quaternion.Angle(Quaternion.identity, camera.transform.localRotation), 1);
+                Assert.Equal(ScreenCaptureMode.SelfieMode, Object.FindObjectOfType<ScreenCaptureDevice>().CurrentScreenCaptureMode);
+
+                // The trigger (on the PC the left mouse button) takes the photo; it pops up as an image note Ann saves.
+                Input.SetMouseButton(0, true);
+                UnityHost.Run(1);
+                Input.SetMouseButton(0, false);
+                ScreenCaptureNoteController note = null;
+                Assert.True(UnityHost.RunUntil(() => (note = Object.FindObjectOfType<ScreenCaptureNoteController>()) != null, 60));
+                Assert.Equal((1920, 1080, ScreenCaptureMode.SelfieMode), (note.Photo.width, note.Photo.height, note.CaptureMode));
+                note.OnSaveBtnClick();
+                Assert.Same(note.Photo, room.WaitFor<ScreenCaptureNoteSaveEvent>().texture2D);
+            }
+        }
+    }
+}
