@@ -45,7 +45,8 @@ namespace MeetingWebService
                     hostControlByToken[token] = Str(req, "data");
                     return (200, Envelope(new JsonObject { ["hostControlData"] = Str(req, "data") }));
                 case "hostcontrol/clearhostcontroldata":
-                    if (!isHost) return (200, Envelope(null, "Invalid host code"));
+                    // Any client of the room clears it (the master client does when no host is left).
+                    if (room == null) return (200, Envelope(null, "Invalid token"));
                     hostControlByToken.Remove(token);
                     individualLocksByToken.Remove(token);
                     return (200, Envelope(null));

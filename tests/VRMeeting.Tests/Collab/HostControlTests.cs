@@ -99,9 +99,7 @@ namespace VRMeeting.Tests.Collab
         {
             CollabRoom.SignIn("ann");
             VRMeetingDataManager.instance.UsersData.Me.UserPaidType = ESyncPaidType.Enterprise;
-            // The process's Photon client is Ann's (the program's) from now on, not the last one connected (Bob's).
-            Photon.Pun.PhotonNetwork.NetworkingClient = (Photon.Realtime.LoadBalancingClient)typeof(CommonComponent.Multiplayer.MultiplayerManager)
-                .GetField("client", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(room.Ann);
+            UseAnnsPhotonClient();
             // As the lobby does for a user who entered with the host code (the co-host message would change the
             // process's one Photon local player, Bob's, to Ann).
             MeetingRoomData meeting = VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData;
@@ -210,6 +208,32 @@ namespace VRMeeting.Tests.Collab
             room.Events.Clear();
             Row("bob").OnUserIconClick();
             Assert.Equal("host-7", Received<VRMeetingMultiplayerHostControlBeAssignedCoHostEvent>(e => e.senderPlayerId == "ann").HostCode);
+        }
+
+        /// <summary>The process's Photon client is Ann's (the program's) from now on, not the last one connected (Bob's).</summary>
+        private void UseAnnsPhotonClient()
+        {
+            Photon.Pun.PhotonNetwork.NetworkingClient = (Photon.Realtime.LoadBalancingClient)typeof(CommonComponent.Multiplayer.MultiplayerManager)
+                .GetField("client", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(room.Ann);
+        }
+
+        [Fact]
+        public void WhenTheLastHostLeavesAnnsProgramAsMasterClientClearsTheRoomsLocks()
+        {
+            room.Record<HostControlBeRequestedToLockTeamNoteEvent>();
+            CollabRoom.SignIn("ann");
+            UseAnnsPhotonClient();
+            Users.User bob = VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob");
+            (bob.IsHost, bob.UserPaidType) = (true, ESyncPaidType.Enterprise);
+            // The device has read the room's (empty) host control data.
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("[HostControlDevice][OnGetHostControlStatusDataComplete]")), 600));
+
+            // Bob, the host, locks the team note; then he leaves.
+            room.Bob.SendHostControlLockTeamNoteRoomMessage(true);
+            Assert.True(room.WaitFor<HostControlBeRequestedToLockTeamNoteEvent>().isLock);
+            room.Bob.DisconnectToServer(true);
+            Assert.False(room.WaitFor<HostControlBeRequestedToLockTeamNoteEvent>().isLock);
+            Assert.Contains(room.App.Log, l => l.Contains("OnClearHostControlStatusDataComplete"));
         }
     }
 }
