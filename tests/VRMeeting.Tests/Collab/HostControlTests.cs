@@ -1,14 +1,14 @@
 using System;
 using System.Linq;
-using VRMeeting.Menu.MeetingMinutes;
-using TMPro;
-using VRMeeting.Events.PDS.UI.Panel;
-using VRMeeting.PDS.UI.Panel;
-using VRMeeting.PDS.UI.Panel.HostControl;
 using CommonComponent;
+using TMPro;
 using UnityEngine;
 using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Multiplayer.HostControl;
+using VRMeeting.Events.PDS.UI.Panel;
+using VRMeeting.Menu.MeetingMinutes;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.PDS.UI.Panel.HostControl;
 using Xunit;
 
 namespace VRMeeting.Tests.Collab
@@ -21,7 +21,6 @@ namespace VRMeeting.Tests.Collab
         {
             // As VRMeetingOnlineRoomState.CreateHostControlDevice does when the room is entered.
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
-            room.Record<PDSHostControlCheckHostCodeResultEvent>();
             room.Record<HostControlBeRequestedToMuteEvent>();
         }
 
