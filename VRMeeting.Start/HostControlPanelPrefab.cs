@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using CommonComponent;
 using UnityEngine;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
