@@ -96,6 +96,7 @@ namespace VRMeeting.Start
             GameObject sendLog = AddCanvasUnder<SendLogCanvasView, SendLogCanvasController>(canvas, controller, "sendLogController");
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
+            AddContentWindowPanel(canvas, controller);
             // The debug panel (a long press in the lower left corner shows it) with its panel root hidden.
             GameObject debug = new GameObject("CommonDebugInfo2DCanvas");
             debug.transform.SetParent(canvas.transform, false);
@@ -108,6 +109,39 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(debugView, "roots", new[] { debugRoot });
             debug.AddComponent<CommonDebugInfo2DController>();
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
+        }
+
+        /// <summary>
+        /// The list of the room's published windows (the content window button opens it): its item prefab (an item
+        /// controller with its view), the root the items go under, and its browser (list) and content views.
+        /// </summary>
+        private static void AddContentWindowPanel(GameObject canvas, OnlineRoomStateCanvasController controller)
+        {
+            GameObject panel = AddCanvasUnder<ViewerContentWindowPanelView, ViewerContentWindowPanelController>(canvas, controller, "contentWindowPanel");
+            ViewerContentWindowPanelController panelController = panel.GetComponent<ViewerContentWindowPanelController>();
+            GameObject item = UnityHost.NewPrefab("ContentWindowItem");
+            GameObject itemView = new GameObject("UIRoot");
+            itemView.transform.SetParent(item.transform, false);
+            // One icon a content type (the view picks the icon by the type's number).
+            string[] types = System.Enum.GetNames(typeof(VRMeeting.ViewerMode.ViewerModeContentsProvider.ContentItemType));
+            Sprite[] icons = new Sprite[types.Length];
+            for (int i = 0; i < icons.Length; i++)
+            {
+                icons[i] = Sprite.Create(new Texture2D(1, 1) { name = types[i] }, new Rect(0, 0, 1, 1), Vector2.zero, 100f, 0, SpriteMeshType.FullRect, Vector4.zero);
+            }
+            VRMeetingStart.Wire(itemView.AddComponent<ViewerContentWindowItemView>(), "contentIconTextures", icons);
+            item.AddComponent<ViewerContentWindowItemController>();
+            VRMeetingStart.Wire(panelController, "contentWindowItemPrefab", item);
+            foreach (string root in new[] { "browserViewRootObject", "contentViewRootObject" })
+            {
+                GameObject rootObject = new GameObject(root);
+                rootObject.transform.SetParent(panel.transform, false);
+                rootObject.SetActive(false);
+                VRMeetingStart.Wire(panelController, root, rootObject);
+            }
+            GameObject itemRoot = new GameObject("itemRootObject");
+            itemRoot.transform.SetParent(panel.transform, false);
+            VRMeetingStart.Wire(panelController, "itemRootObject", itemRoot);
         }
 
         // A canvas (controller with its view under it) under the in-room canvas, set as its field.

@@ -40,7 +40,7 @@ namespace VRMeeting.Tests.Viewer
         }
 
         // The viewer (no headset: the mode state takes the viewer mode) joins a meeting room.
-        private static void EnterTheRoomAsViewer(AppRun app)
+        internal static void EnterTheRoomAsViewer(AppRun app)
         {
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
