@@ -6,7 +6,7 @@ namespace VRMeeting.RoomSubregion
 {
     /// <summary>
     /// A subregion of the room (a stage, a garden): the space of its collider. It registers itself when the room
-    /// is loaded and tells when the local user's head comes into it.
+    /// is loaded and tells when the local user's head comes into it (and when it leaves it for no subregion).
     /// </summary>
     public class SubregionDevice : MonoBehaviour
     {
@@ -33,6 +33,12 @@ namespace VRMeeting.RoomSubregion
             {
                 Debug.Log("[SubregionDevice] Enter subregion " + regionId);
                 EventBus.TriggerEvent(new EnterSubregionEvent(regionId));
+            }
+            else if (!inside && isUserInside && VRMeetingUserSubregionManager.instance != null && VRMeetingUserSubregionManager.instance.CurrentSelfRegion == regionId)
+            {
+                // Out of this subregion into none: the user is back in the room's main space (region id empty).
+                Debug.Log("[SubregionDevice] Leave subregion " + regionId);
+                EventBus.TriggerEvent(new EnterSubregionEvent(string.Empty));
             }
             isUserInside = inside;
         }

@@ -1,0 +1,65 @@
+using System.Reflection;
+using System.Text;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.RoomSubregion;
+using VRMeeting.Start;
+using VRMeeting.Tests.Media;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Viewer
+{
+    public class SubregionTests
+    {
+        /// <summary>Job 4: a movie playing in the room's main space goes silent while the user stands in the garden
+        /// subregion and is heard again once the user walks back out.</summary>
+        [Fact]
+        public void MovieIsSilentWhileTheUserIsInAnotherSubregion()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = LoopbackServer.Start(url, path => path == "/talk.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXT-X-ENDLIST\n") : null))
+            using (var room = new WindowsRoom())
+            {
+                MeetingServices.Server.MediaServiceUrl = url;
+                MeetingServices.Server.AddUserFile("ann", "talk.mp4", new byte[] { 0, 0, 0, 24 });
+                HTCMoviePlayer.MovieTexture movie = null;
+                HTCMoviePlayer.MovieTextureManager.Instance.Created += (key, texture) => movie = texture;
+                room.OpenFileBrowser();
+                room.PressFile("talk.mp4");
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
+                Object.FindObjectOfType<PDSFileDisplayerForMov>().OnOpenBtnClick();
+                PDSContentWindowMovMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null && window.IsPlay, 600));
+                Assert.True(movie.GetVolume() > 0f);
+
+                // The room's garden subregion, 10 m to the side (as the room scene holds it).
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                GameObject garden = new GameObject("Garden");
+                garden.SetActive(false);
+                garden.transform.SetParent(VRMeetingSubregionManager.instance.transform, false);
+                garden.transform.position = head.position + Vector3.right * 10f;
+                BoxCollider area = garden.AddComponent<BoxCollider>();
+                area.size = new Vector3(4f, 4f, 4f);
+                SubregionDevice device = garden.AddComponent<SubregionDevice>();
+                typeof(SubregionDevice).GetField("regionId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(device, "Garden");
+                typeof(SubregionDevice).GetField("regionCollider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(device, area);
+                garden.SetActive(true);
+                UnityHost.Run(2);
+
+                Vector3 start = head.position;
+                head.position = garden.transform.position;
+                UnityHost.Run(2);
+                Assert.Equal("Garden", VRMeetingUserSubregionManager.instance.CurrentSelfRegion);
+                Assert.Equal(0f, movie.GetVolume());
+
+                head.position = start;
+                UnityHost.Run(2);
+                Assert.Equal("", VRMeetingUserSubregionManager.instance.CurrentSelfRegion);
+                Assert.True(movie.GetVolume() > 0f, "still silent");
+            }
+        }
+    }
+}
