@@ -1,0 +1,54 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the portal device comes in with the room states (see there).
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using VRMeeting.Multiplayer;
+using UnityEngine;
+using VRMeeting.Altatro.UI;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Viewer
+{
+    public class AltatroPortalTests
+    {
+        /// <summary>Job 4: in a VR room the portal device shows the Altatro pod in front of the user; pressing it
+        /// closes the pod and opens the portal where the pod stood, at the user's head height.</summary>
+        [Fact]
+        public void PressingThePodInTheRoomOpensThePortalWhereItStood()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+
+                AltatroPodController pod = null;
+                Assert.True(UnityHost.RunUntil(() => (pod = Object.FindObjectOfType<AltatroPodController>()) != null, 200), "no pod");
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 podSpot = pod.transform.position;
+                Assert.Equal(1f, Vector3.Distance(new Vector3(podSpot.x, 0f, podSpot.z), new Vector3(head.position.x, 0f, head.position.z)), 2);
+
+                pod.OnPodPressDown(Hand.RIGHT, null);
+                pod.OnPodPressUp(Hand.RIGHT, null);
+                AltatroPortalTransitionHelper portal = null;
+                Assert.True(UnityHost.RunUntil(() => (portal = Object.FindObjectOfType<AltatroPortalTransitionHelper>()) != null, 200), "no portal");
+                UnityHost.Run(2);
+                Assert.Null(Object.FindObjectOfType<AltatroPodController>());
+                Assert.Equal(podSpot.x, portal.transform.position.x, 2);
+                Assert.Equal(podSpot.z, portal.transform.position.z, 2);
+                Assert.Equal(head.position.y - 0.1f, portal.transform.position.y, 2);
+            }
+            PhotonServerStandIn.Reset();
+        }
+    }
+}
+#endif
