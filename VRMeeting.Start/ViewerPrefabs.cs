@@ -32,6 +32,15 @@ namespace VRMeeting.Start
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");
             RegisterCanvas<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>("LoadPersonalResourceStateCanvas", "UIRoot");
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
+            // The select-account canvas: its view's root (shown when the account has to be chosen again) under the view.
+            GameObject account = UnityHost.NewPrefab("SelectAccountStateCanvas");
+            GameObject accountView = new GameObject("UIRoot");
+            accountView.transform.SetParent(account.transform, false);
+            GameObject accountRoot = new GameObject("AccountRoot");
+            accountRoot.transform.SetParent(accountView.transform, false);
+            VRMeetingStart.Wire(accountView.AddComponent<SelectAccountStateView>(), "uiRoot", accountRoot);
+            account.AddComponent<SelectAccountStateController>();
+            Resources.Register("UIPrefab/SelectAccountStateCanvas", account);
 #if AVATAR_ROOM
             RegisterOnlineRoomCanvas();
 #endif
