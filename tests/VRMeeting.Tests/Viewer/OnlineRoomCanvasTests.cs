@@ -8,9 +8,11 @@ using VRMeeting.Multiplayer;
 using UnityEngine;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.LocalMic;
+using VRMeeting.Events.Log;
 using VRMeeting.Events.ViewerMode;
 using VRMeeting.NoneVR;
 using VRMeeting.NoneVR.UICanvas;
+using VRMeeting.Tests.Media;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -55,6 +57,43 @@ namespace VRMeeting.Tests.Viewer
             VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
             app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
             app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+        }
+
+        /// <summary>Job 1: in the room the viewer's send-log page uploads the log to the log server under the room's
+        /// name and tells the ticket.</summary>
+        [Fact]
+        public void ViewerSendsTheLogFromTheRoomsSendLogPage()
+        {
+            PhotonServerStandIn.Reset();
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            string uploaded = null;
+            using (var server = LoopbackServer.Start(url, path => (uploaded = path) == "/upload" ? new byte[] { 79, 75 } : null))
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                string before = System.Environment.GetEnvironmentVariable("VRMEETING_LOG_SERVER_URL");
+                System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", url);
+                try
+                {
+                    EnterTheRoomAsViewer(app);
+                    OnlineRoomStateCanvasController canvas = null;
+                    Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                    canvas.OnSendLogIconBtnClicked();
+                    SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
+                    Assert.True(page.gameObject.activeInHierarchy);
+                    LogUploadedEvent sent = null;
+                    EventBus.StartListeningEvent<LogUploadedEvent>(e => sent = e);
+                    page.OnSendLogSendBtnClick();
+                    Assert.True(UnityHost.RunUntil(() => sent != null, 600), "log not sent");
+                    Assert.Equal("/upload", uploaded);
+                    Assert.True(sent.ticketNumber > 0);
+                    Assert.StartsWith("meeting", sent.roomId);
+                }
+                finally
+                {
+                    System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", before);
+                }
+            }
+            PhotonServerStandIn.Reset();
         }
 
         /// <summary>Job 2: in the room the viewer steps forward with the W key (the view moves ahead).</summary>
