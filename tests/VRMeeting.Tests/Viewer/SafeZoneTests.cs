@@ -24,15 +24,7 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
-                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
-                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
-                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<SafeZoneDevice>() != null, 200), "no safe zone device");
+                EnterTheRoom(app);
 
                 string room = "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation();
                 VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
@@ -49,6 +41,57 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(1.5f, VRMeetingDataManager.instance.UsersData.Me.SafeZoneInfo.SafeZoneRadius);
                 Assert.True(UnityHost.RunUntil(() => received != null && received.safeZoneRadius == 1.5f, 100), "bob got no safe zone");
                 Assert.True(received.enabledSafeZone);
+            }
+            PhotonServerStandIn.Reset();
+        }
+
+        // Ann enters a meeting room from the lobby; the room state makes the safe zone device.
+        private static void EnterTheRoom(AppRun app)
+        {
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+            app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+            app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+            Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<SafeZoneDevice>() != null, 200), "no safe zone device");
+        }
+
+        /// <summary>Job 4: in a VR room Bob's safe zone, once his client tells it, shows at his radius; it hides when
+        /// he turns it off.</summary>
+        [Fact]
+        public void BobsSafeZoneShowsAtHisRadiusAndHidesWhenHeTurnsItOff()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                EnterTheRoom(app);
+
+                // Bob's client joins; both clients read the process's own user, Bob's while his client sends.
+                string room = "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation();
+                VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+                VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+                Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+                bob.JoinRoom(room);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+                UnityHost.Run(5);
+                VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                bob.SendSafeZoneMessage(true, 1.2f);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+
+                // Bob's zone (among the zones of the users in the room) at his radius.
+                GameObject zone = null;
+                Assert.True(UnityHost.RunUntil(() => (zone = System.Array.Find(Object.FindObjectsOfType<Transform>(), t => t.name == "safeZoneObjectVrModePrefab(Clone)"
+                    && t.gameObject.activeSelf && Mathf.Abs(t.localScale.x - 1.2f) < 0.001f)?.gameObject) != null, 200), "bob's zone not shown");
+
+                VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                bob.SendSafeZoneMessage(false, 1.2f);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                Assert.True(UnityHost.RunUntil(() => !zone.activeSelf, 200), "bob's zone stays");
             }
             PhotonServerStandIn.Reset();
         }
