@@ -5,8 +5,8 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// What the Altatro portal device prefab holds (VRMeetingOnlineRoomState instantiates it for a room): the device with
-    /// its pod prefab (the pod's close animation) and its portal prefab (the portal and its preview the teleport
-    /// parabola aims at, on the UI layer).
+    /// its pod prefab (the pod's close animation) and its portal prefab (the portal, its preview the teleport
+    /// parabola aims at, on the UI layer, and its ring that closes it).
     /// </summary>
     internal static class AltatroPortalPrefabs
     {
@@ -26,6 +26,20 @@ namespace VRMeeting.Start
             preview.layer = LayerMask.NameToLayer("UI");
             preview.AddComponent<BoxCollider>();
             VRMeetingStart.Wire(preview.AddComponent<AltatroParabolaPointer>(), "portal", portalController);
+            // The portal's ring: pulled in toward the middle it closes the portal (its close animation; the ring's hover
+            // helper finds where the pointer meets the portal's plane, centred on the portal).
+            GameObject ring = new GameObject("PortalRing");
+            ring.transform.SetParent(portal.transform, false);
+            AltatroPortalCloseBehaviorHelper ringCloser = ring.AddComponent<AltatroPortalCloseBehaviorHelper>();
+            Animation closeAnimation = ring.AddComponent<Animation>();
+            closeAnimation.AddClip(new AnimationClip { length = 0.3f }, "PortalClose");
+            VRMeetingStart.Wire(ringCloser, "closeAnimation", closeAnimation);
+            VRMeetingStart.Wire(ringCloser, "closeAnimationName", "PortalClose");
+            VRMeetingStart.Wire(ringCloser, "portalController", portalController);
+            VRMeetingStart.Wire(ringCloser, "centerPivot", portal.transform);
+            AltatroPortalRingHoverBehaviorHelper ringHover = ring.AddComponent<AltatroPortalRingHoverBehaviorHelper>();
+            VRMeetingStart.Wire(ringHover, "closeBehaviorHelper", ringCloser);
+            VRMeetingStart.Wire(ringCloser, "ringHoverHelper", ringHover);
 
             AltatroPortalDevice device = devicePrefabs.altatroPortalDevicePrefab.AddComponent<AltatroPortalDevice>();
             VRMeetingStart.Wire(device, "podPrefab", podController);

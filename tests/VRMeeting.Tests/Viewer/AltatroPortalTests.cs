@@ -15,9 +15,10 @@ namespace VRMeeting.Tests.Viewer
     public class AltatroPortalTests
     {
         /// <summary>Job 4: in a VR room the portal device shows the Altatro pod in front of the user; pressing it
-        /// closes the pod and opens the portal where the pod stood, at the user's head height.</summary>
+        /// closes the pod and opens the portal where the pod stood, at the user's head height; pulling the portal's
+        /// ring in closes the portal and brings the pod back.</summary>
         [Fact]
-        public void PressingThePodInTheRoomOpensThePortalWhereItStood()
+        public void PressingThePodOpensThePortalWhereItStoodAndPullingItsRingInClosesIt()
         {
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new string[0], "Vive"))
@@ -46,6 +47,17 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(podSpot.x, portal.transform.position.x, 2);
                 Assert.Equal(podSpot.z, portal.transform.position.z, 2);
                 Assert.Equal(head.position.y - 0.1f, portal.transform.position.y, 2);
+
+                // The user grabs the portal's ring with the right controller's trigger and pulls it in toward the
+                // middle: the portal closes and the pod is back in front of the user.
+                Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+                hand.position = head.position;
+                hand.rotation = Quaternion.LookRotation(portal.transform.position + portal.transform.right - hand.position);
+                UnityHost.Run(1);
+                portal.GetComponentInChildren<AltatroPortalCloseBehaviorHelper>().OnPortalRingPress(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                hand.rotation = Quaternion.LookRotation(portal.transform.position + portal.transform.right * 0.2f - hand.position);
+                Assert.True(UnityHost.RunUntil(() => portal == null && Object.FindObjectOfType<AltatroPodController>() != null, 200), "portal not closed");
             }
             PhotonServerStandIn.Reset();
         }
