@@ -118,6 +118,30 @@ namespace VRMeeting.Tests.Viewer
             }
             PhotonServerStandIn.Reset();
         }
+        /// <summary>Job 2: in the room the viewer turns the view with the mouse: moved right with the right button held,
+        /// the view turns right by the mouse sensitivity; without the button it stays.</summary>
+        [Fact]
+        public void ViewerTurnsTheViewByDraggingWithTheRightMouseButton()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                EnterTheRoomAsViewer(app);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<NoneLanneVoMoveController>() != null, 100), "no move controller");
+                UnityHost.Run(5);
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                float before = head.localEulerAngles.y;
+                Input.SetAxis("Mouse X", 1f);
+                UnityHost.Run(1);
+                Assert.Equal(before, head.localEulerAngles.y, 2);
+                Input.SetMouseButton(1, true);
+                UnityHost.Run(1);
+                Input.SetMouseButton(1, false);
+                Input.SetAxis("Mouse X", 0f);
+                Assert.Equal((before + 15f) % 360f, head.localEulerAngles.y, 2);
+            }
+            PhotonServerStandIn.Reset();
+        }
         /// <summary>Job 2: in the room a long press (over 2 s) in the lower left corner opens the debug panel with the frame rate.</summary>
         [Fact]
         public void LongPressInTheCornerOpensTheDebugPanel()
