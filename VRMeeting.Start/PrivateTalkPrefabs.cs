@@ -11,22 +11,13 @@ namespace VRMeeting.Start
     /// <summary>
     /// The private talk managers of the app root with their menu prefabs: the interaction menu shown when pointing at
     /// another avatar (its private talk button invites) and the private talk menu (invite, accept or decline, hold, end).
-    /// The private talk menu shows the other user's avatar snapshot, so the snapshot manager is on the root too.
+    /// The private talk menu shows the other user's avatar snapshot (the snapshot manager of the root, AvatarSnapshots).
     /// The viewer's in-room canvas hands out its 2D private talk menu in non-VR mode.
     /// </summary>
     internal static class PrivateTalkPrefabs
     {
         public static void AddTo(GameObject root)
         {
-            if (root.GetComponent<VRMeetingAvatarSnapshotManager>() == null)
-            {
-                // The head snapshot of the preset avatar (the start's one preset, a male body).
-                VRMeetingStart.Wire(root.AddComponent<VRMeetingAvatarSnapshotManager>(), "handmadeAvatarSnapshotDatas", new[]
-                {
-                    new VRMeetingAvatarSnapshotManager.HandmadeAvatarSnapshotData { snapshotTex = new Texture2D(64, 64), avatarType = LanneVo.AvatarCreator.AvatarType.Facial, genderIdx = 1, index = 0 },
-                });
-            }
-
             GameObject interactionMenu = UnityHost.NewPrefab("InteractionMenu");
             GameObject interactionView = new GameObject("InteractionMenuView");
             interactionView.transform.SetParent(interactionMenu.transform, false);
