@@ -274,6 +274,9 @@ namespace MeetingWebService
                             return (200, Envelope(null, "Invalid request"));
                         personalData[Str(req, "viveportId")] = req.DeepClone();
                         return (200, Envelope(JsonValue.Create("OK")));
+                    case "cloudstorage/checkcloudstorageaccess":
+                        // A known user's storage is this service's own file store (AddUserFile): it can be reached.
+                        return Str(req, "viveportId") == "" ? (200, Envelope(null, "Invalid request")) : (200, Envelope(JsonValue.Create(true)));
                     case "contentroom/getpresenterdata":
                         {
                             presenterData.TryGetValue(Str(req, "token"), out JsonNode saved);
@@ -353,6 +356,9 @@ namespace MeetingWebService
                         return (200, Envelope(JsonValue.Create(ServerVersion)));
                     case "meetingarea/getserverandlatestclientversions":
                         return (200, Envelope(new JsonObject { ["data"] = new JsonObject { ["serverVersion"] = ServerVersion, ["clientLatestVersion"] = LatestClientVersion } }));
+                    case "meetingarea/getsceneassetbundleinfo":
+                        // This service publishes no room scene asset bundles: the info has none of their fields.
+                        return (200, Envelope(new JsonObject { ["data"] = new JsonObject() }));
                     case "bulletinboard/getbulletinboard":
                         {
                             bulletins.TryGetValue(Str(req, "languageCode"), out JsonObject b);
@@ -371,7 +377,7 @@ namespace MeetingWebService
                             return (200, Envelope(new JsonObject { ["token"] = "rtc-token-" + channel + "-" + Long(req, "uid"), ["secretKey"] = hash("key"), ["salt"] = hash("salt") }));
                         }
                     default:
-                        return api.StartsWith("whiteboard/") ? WhiteboardRoute(api, auth, req) : CollabRoute(api, req);
+                        return api.StartsWith("whiteboard/") ? WhiteboardRoute(api, auth, req) : api.StartsWith("meetingtable/") ? TableRoute(api, req) : CollabRoute(api, req);
                 }
             }
         }

@@ -30,6 +30,11 @@ namespace VRMeeting.Tests.Multiplayer
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+        }
+
+        // Ann goes from the lobby into the meeting room.
+        private void EnterRoom()
+        {
             app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
             app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
         }
@@ -40,14 +45,24 @@ namespace VRMeeting.Tests.Multiplayer
             PhotonServerStandIn.Reset();
         }
 
-        private static VRMeetingMultiplayerManager JoinBob()
+        private static string Room
         {
-            string room = "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation();
+            get { return "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation(); }
+        }
+
+        private static VRMeetingMultiplayerManager ConnectBob()
+        {
             VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
             VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
             bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
             Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
-            bob.JoinRoom(room);
+            return bob;
+        }
+
+        private static VRMeetingMultiplayerManager JoinBob()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinRoom(Room);
             // Both clients read the process's own user: Ann's program's user again once Bob's client is in.
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
@@ -57,6 +72,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AnnSeesBobComeAndGoThenLeavesTheRoom()
         {
+            EnterRoom();
             VRMeetingMultiplayerManager bob = JoinBob();
 
             bob.DisconnectToServer(true);
@@ -68,8 +84,71 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AfterADropAnnRejoinsWithBobAndWhenTheServerIsGoneTheErrorDialogTakesHerOutOfTheRoom()
+        {
+            EnterRoom();
+            // Ann's client is the process's PUN client until Bob's connects.
+            LoadBalancingClient annClient = Photon.Pun.PhotonNetwork.NetworkingClient;
+            JoinBob();
+
+            PhotonServerStandIn.DropConnection(annClient);
+            Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("[OnPlayerReJoinedRoom] User still in the room: bob")), 200), "no rejoin");
+            UnityHost.Run(5);
+            Assert.True(VRMeetingMultiplayerManager.instance.IsInRoom());
+            Assert.True(VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"));
+            Assert.Null(app.OpenDialog);
+            Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
+
+            PhotonServerStandIn.Reachable = false;
+            PhotonServerStandIn.DropConnection(annClient);
+            Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_ErrorHandling_Network_ExceptionOnConnect.")), 200), "no error dialog");
+            app.OpenDialog.OnConfirmButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
+        }
+
+        [Fact]
+        public void AnnJoiningLateGetsBobWhoIsAlreadyInTheRoomAsTheHost()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            VRMeetingDataManager.instance.UsersData.Me.IsHost = true;
+            bob.JoinOrCreateRoom(Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+
+            EnterRoom();
+            Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+            Assert.True(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob").IsHost);
+            Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsHost);
+        }
+
+        [Fact]
+        public void AModelBobSharedInTheRoomIsLoadedForAnnJoiningLate()
+        {
+            // Bob is in the room; his model device saved his shared model to it (his file is in his cloud storage).
+            string token = Guid.NewGuid().ToString("N");
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = token });
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room + token, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeeting.Start.MeetingServices.Server.AddUserFile("bob", "quad.obj", System.Text.Encoding.ASCII.GetBytes("o Quad\nv 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3 4\n"), token);
+            var blob = new VRMeeting.Events.UI.FileOpUiEvents.FileBlobInfoData { blobServiceURL = new VRMeeting.Events.UI.FileOpUiEvents.BlobInfo[0] };
+            var state = new VRMeeting3DModelState("bob", "quad.obj", token, "quad.obj", true, blob, new Vector3(0, 1, 2));
+            string saved = null;
+            new VrMeetingWebServiceHelper().AddContentRoomMultipleModelDataRequest(new VRMeeting.Session.UpdateContentRoomData { token = token, data = state.ToJsonString() }, r => saved = r, e => saved = e);
+            Assert.True(UnityHost.RunUntil(() => saved != null, 200));
+            Assert.Contains("\"success\":true", saved);
+
+            EnterRoom();
+            Assert.True(UnityHost.RunUntil(() => Gizmo3D.ModelControl.modelControls.Count == 1, 600), "no model");
+            Assert.Equal("bob", Gizmo3D.ModelControl.modelControls[0].modelControlOwner);
+            Assert.DoesNotContain(app.Log, l => l.Contains("404"));
+        }
+
+        [Fact]
         public void EnteringTheOnlineRoomCreatesTheRoomDevicesFromTheDevicePrefabs()
         {
+            EnterRoom();
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<NameCard.NameCardDevice>() != null, 200), "no devices");
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<Clock.ClockDevice>());
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<Menu.LocalMicDevice>());

@@ -1,0 +1,50 @@
+using UnityEngine;
+using VRMeeting.InteractionMenu;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.Menu.PrivateTalk;
+using VRMeeting.NoneVR;
+using VRMeeting.NoneVR.UICanvas;
+using VRMeeting.PrivateTalk;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The private talk managers of the app root with their menu prefabs: the interaction menu shown when pointing at
+    /// another avatar (its private talk button invites) and the private talk menu (invite, accept or decline, hold, end).
+    /// The private talk menu shows the other user's avatar snapshot (the snapshot manager of the root, AvatarSnapshots).
+    /// The viewer's in-room canvas hands out its 2D private talk menu in non-VR mode.
+    /// </summary>
+    internal static class PrivateTalkPrefabs
+    {
+        public static void AddTo(GameObject root)
+        {
+            GameObject interactionMenu = UnityHost.NewPrefab("InteractionMenu");
+            GameObject interactionView = new GameObject("InteractionMenuView");
+            interactionView.transform.SetParent(interactionMenu.transform, false);
+            interactionView.AddComponent<InteractionMenuView>();
+            interactionMenu.AddComponent<InteractionMenuController>();
+            VRMeetingStart.Wire(root.AddComponent<VRMeetingInteractionMenuManager>(), "interactionMenuPrefab", interactionMenu);
+
+            GameObject privateTalkMenu = UnityHost.NewPrefab("PrivateTalkMenu");
+            GameObject view = new GameObject("PrivateTalkMenuView");
+            view.transform.SetParent(privateTalkMenu.transform, false);
+            SpriteRenderer avatarIcon = new GameObject("AvatarIcon").AddComponent<SpriteRenderer>();
+            avatarIcon.transform.SetParent(view.transform, false);
+            avatarIcon.material = new Material(Shader.Find("Unlit/Transparent"));
+            VRMeetingStart.Wire(view.AddComponent<PrivateTalkMenuView>(), "avatarIconRenderer", avatarIcon);
+            privateTalkMenu.AddComponent<PrivateTalkMenuController>();
+            VRMeetingStart.Wire(root.AddComponent<VRMeetingPrivateTalkManager>(), "privateTalkMenuPrefab", privateTalkMenu);
+
+            GameObject canvas = Resources.Load<GameObject>("UIPrefab/OnlineRoomStateCanvas");
+            if (canvas != null)
+            {
+                GameObject viewerMenu = UnityHost.NewPrefab("ViewerPrivateTalkMenu");
+                GameObject viewerView = new GameObject("ViewerPrivateTalkMenuView");
+                viewerView.transform.SetParent(viewerMenu.transform, false);
+                viewerView.AddComponent<ViewerPrivateTalkMenuView>();
+                viewerMenu.AddComponent<ViewerPrivateTalkMenuController>();
+                VRMeetingStart.Wire(canvas.GetComponent<OnlineRoomStateCanvasController>(), "viewerPrivateTalkMenuPrefab", viewerMenu);
+            }
+        }
+    }
+}
