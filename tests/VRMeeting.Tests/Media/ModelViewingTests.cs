@@ -53,6 +53,10 @@ namespace VRMeeting.Tests.Media
         {
             UnityHost.Platform = RuntimePlatform.WindowsPlayer;
             server.Stop();
+            // The device goes as leaving a room takes it, reading the room's data (without it, it throws and its
+            // listeners outlive it into the next test's room).
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+            RoomModel.LeaveDevice();
             app.Dispose();
         }
 
