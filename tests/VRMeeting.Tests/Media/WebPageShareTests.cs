@@ -12,7 +12,8 @@ namespace VRMeeting.Tests.Media
 {
     /// <summary>
     /// Ann publishes a web page window with its status bar's publish button: Bob is told of the window, whose
-    /// published data is a web page holding the page's url.
+    /// published data is a web page holding the page's url, and the page's image goes out on the video stream channel
+    /// named after her user id (an id of a real account's length: the sender's log masks the channel name's middle).
     /// </summary>
     public class WebPageShareTests
     {
@@ -23,6 +24,8 @@ namespace VRMeeting.Tests.Media
             using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Plan</title></head></html>")))
             using (var room = new WindowsRoom())
             {
+                const string ann = "ann-7c1e9a4f";
+                VRMeetingDataManager.instance.UsersData.Me.Profile.Id = ann;
                 var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
                     new WebViewContentHandler.WebViewData(url + "plan"));
                 PDSContentWindowWebPageMenuController window = null;
@@ -32,11 +35,13 @@ namespace VRMeeting.Tests.Media
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
                 window.StatusBar.OnPublishBtnClick();
-                var published = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
+                var published = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == ann);
                 Assert.True(window.IsPublished);
                 Assert.Equal(window.MyPublishedContentWindowData.guid, published.guid);
                 Assert.Equal("webpage", window.MyPublishedContentWindowData.contentType);
                 Assert.Equal(url + "plan", JsonUtility.FromJson<WebViewContentHandler.SerialWebPageData>(window.MyPublishedContentWindowData.genericData).url);
+                var sender = window.GetComponentInChildren<SyncImage.AgoraEncodeSender>(true);
+                Assert.True(UnityHost.RunUntil(() => sender.IsReady(), 300));
             }
         }
     }
