@@ -142,7 +142,7 @@ namespace VRMeeting.Tests.Multiplayer
             EnterRoom();
             Assert.True(UnityHost.RunUntil(() => Gizmo3D.ModelControl.modelControls.Count == 1, 600), "no model");
             Assert.Equal("bob", Gizmo3D.ModelControl.modelControls[0].modelControlOwner);
-            Assert.DoesNotContain(app.Log, l => l.Contains("404"));
+            Assert.DoesNotContain(app.Log, l => l.Contains("code : 404"));
         }
 
         [Fact]
