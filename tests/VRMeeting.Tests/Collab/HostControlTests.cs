@@ -1,14 +1,20 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using CommonComponent;
+using Photon.Realtime;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Multiplayer.HostControl;
 using VRMeeting.Events.PDS.UI.Panel;
+using VRMeeting.Events.TableEvents;
+using VRMeeting.Menu;
 using VRMeeting.Menu.MeetingMinutes;
+using VRMeeting.Multiplayer;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.PDS.UI.Panel.HostControl;
+using VRMeeting.Table;
 using Xunit;
 
 namespace VRMeeting.Tests.Collab
@@ -209,11 +215,49 @@ namespace VRMeeting.Tests.Collab
             Assert.Equal("host-7", Received<VRMeetingMultiplayerHostControlBeAssignedCoHostEvent>(e => e.senderPlayerId == "ann").HostCode);
         }
 
+        [Fact]
+        public void LockingEveryoneToTheirSeatsAtTheSharedTableLocksBobToHisSeat()
+        {
+            room.Record<HostControlBeRequestedToLockToSpecificSeatEvent>();
+            // Ann shares a table; Bob teleports onto its third seat.
+            CollabRoom.SignIn("ann");
+            PrototypeTableMenuController menu = UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.tableDevice)
+                .GetComponentInChildren<PrototypeTableMenuController>(true);
+            menu.Open(null);
+            menu.OnShareTableButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 600));
+            EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("bob", 2, Vector3.forward));
+            Transform roomButtons = OpenPanelAsHost();
+
+            // Ann's messages reach Bob's client once her press is handled, as over a network (here they would come
+            // within the send, and the process's one host control device would take them as Bob's amid her press).
+            FieldInfo held = typeof(PhotonServerStandIn).GetField("flushing", BindingFlags.Static | BindingFlags.NonPublic);
+            held.SetValue(null, true);
+            PDSPanelHostControlLockBtn seats = roomButtons.GetComponentsInChildren<PDSPanelHostControlLockBtn>().First(b => b.TriggerCommand == HostControlCommand.LockToSeat);
+            Assert.True(UnityHost.RunUntil(() => seats.GetComponentInChildren<Collider>(true).enabled, 600));
+            seats.OnPressDown(Hand.RIGHT, new InputInfo());
+            // From here this process is Bob's side; his player is his again (both clients took "me" when the device started).
+            CollabRoom.SignIn("bob");
+            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.IsHost = false;
+            held.SetValue(null, false);
+            ClientOf(room.Bob).LocalPlayer.SetCustomProperties(PhotonNetworkUtility.CreatePlayerProperties(room.Bob.GetLocalPlayerInfo()));
+
+            // The table has Bob on a seat: he is told to sit on his own one (no other seat given).
+            HostControlBeRequestedToLockToSpecificSeatEvent sit = room.WaitFor<HostControlBeRequestedToLockToSpecificSeatEvent>();
+            Assert.True(sit.isLock);
+            Assert.Equal(-1, sit.seatIndex);
+        }
+
+        private static LoadBalancingClient ClientOf(VRMeetingMultiplayerManager manager)
+        {
+            return (LoadBalancingClient)typeof(CommonComponent.Multiplayer.MultiplayerManager)
+                .GetField("client", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+        }
+
         /// <summary>The process's Photon client is Ann's (the program's) from now on, not the last one connected (Bob's).</summary>
         private void UseAnnsPhotonClient()
         {
-            Photon.Pun.PhotonNetwork.NetworkingClient = (Photon.Realtime.LoadBalancingClient)typeof(CommonComponent.Multiplayer.MultiplayerManager)
-                .GetField("client", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(room.Ann);
+            Photon.Pun.PhotonNetwork.NetworkingClient = ClientOf(room.Ann);
         }
 
         [Fact]
