@@ -106,6 +106,16 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
             AddContentWindowPanel(canvas, controller);
+            // The request-to-join menu the canvas makes under its root for the office's user role device when a guest knocks.
+            GameObject requestToJoin = UnityHost.NewPrefab("ViewerRequestToJoinMenu");
+            GameObject requestView = new GameObject("UIRoot");
+            requestView.transform.SetParent(requestToJoin.transform, false);
+            requestView.AddComponent<ViewerRequestToJoinMenuView>();
+            requestToJoin.AddComponent<ViewerRequestToJoinMenuController>();
+            GameObject requestRoot = new GameObject("RequestToJoinMenuRoot");
+            requestRoot.transform.SetParent(canvas.transform, false);
+            VRMeetingStart.Wire(controller, "requestToJoinMenuPrefab", requestToJoin);
+            VRMeetingStart.Wire(controller, "requestToJoinMenuRoot", requestRoot.transform);
             // The debug panel (a long press in the lower left corner shows it) with its panel root hidden.
             GameObject debug = new GameObject("CommonDebugInfo2DCanvas");
             debug.transform.SetParent(canvas.transform, false);
@@ -136,7 +146,7 @@ namespace VRMeeting.Start
             Sprite[] icons = new Sprite[types.Length];
             for (int i = 0; i < icons.Length; i++)
             {
-                icons[i] = Sprite.Create(new Texture2D(1, 1) { name = types[i] }, new Rect(0, 0, 1, 1), Vector2.zero, 100f, 0, SpriteMeshType.FullRect, Vector4.zero);
+                icons[i] = Sprite.Create(new Texture2D(1, 1) { name = types[i] }, new Rect(0, 0, 1, 1), Vector2.zero);
             }
             VRMeetingStart.Wire(itemView.AddComponent<ViewerContentWindowItemView>(), "contentIconTextures", icons);
             item.AddComponent<ViewerContentWindowItemController>();

@@ -1,0 +1,77 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the online room canvas comes in with the room states (see there).
+using agora_rtm;
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.Multiplayer;
+using VRMeeting.NoneVR;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Viewer
+{
+    public class RequestToJoinTests
+    {
+        /// <summary>Job 2: Ann, in her office in the viewer, gets Bob's knock on the canvas's request-to-join menu
+        /// with his name; accepting it lets Bob in (his knock is accepted).</summary>
+        [Fact]
+        public void OwnerInTheViewerAcceptsAKnockFromTheRequestToJoinMenu()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            try
+            {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 2000), "mode stuck in " + app.State);
+                UnityHost.Run(30);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
+                // Ann signed in, in her own office, as the lobby landing and the RTM office states set it for its owner.
+                SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann");
+                SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", r => { });
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-ann", "", MultiplayerServer.OfficialServer);
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
+                VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
+                VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
+                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 600), "office channel not joined");
+
+                // Bob knocks on Ann's office from his lobby.
+                bool accepted = false;
+                var bob = new RtmClient("local-rtm-app-id", new RtmClientEventHandler());
+                try
+                {
+                    bob.Login("rtm-token-bob", "bob");
+                    RtmCallManager calls = bob.GetRtmCallManager(new RtmCallEventHandler { OnLocalInvitationAccepted = (i, r) => accepted = true });
+                    LocalInvitation knock = calls.CreateLocalCallInvitation("ann");
+                    knock.SetContent("bob,Bob,bob-guid,0,");
+                    calls.SendLocalInvitation(knock);
+
+                    ViewerRequestToJoinMenuController menu = null;
+                    Assert.True(UnityHost.RunUntil(() => (menu = Object.FindObjectOfType<ViewerRequestToJoinMenuController>()) != null, 300), "no request menu");
+                    Assert.Equal("RequestToJoinMenuRoot", menu.transform.parent.name);
+                    Assert.Contains(menu.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == "Bob");
+                    menu.OnAcceptButtonClicked();
+                    Assert.True(UnityHost.RunUntil(() => accepted, 300), "knock not accepted");
+                }
+                finally
+                {
+                    bob.Dispose();
+                }
+            }
+            finally
+            {
+                SocialManager.instance.AccountSignOut();
+            }
+            PhotonServerStandIn.Reset();
+        }
+    }
+}
+#endif
