@@ -42,6 +42,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(dragger, "dragTarget", panel.transform);
             VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);
             VRMeetingStart.Wire(controller, "statusBar", barController);
+            VRMeetingStart.Wire(barController.CoOwnerIcon, "statusBarController", barController);
 
             // The room's buttons: lock all, the room tools, and the users' locks for everyone (these show a partial lock).
             GameObject roomButtons = Child(panel, "RoomButtons");

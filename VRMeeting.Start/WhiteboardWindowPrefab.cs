@@ -49,6 +49,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
             VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);
             VRMeetingStart.Wire(controller, "statusBar", barController);
+            VRMeetingStart.Wire(barController.CoOwnerIcon, "statusBarController", barController);
         }
 
         private static GameObject Child(GameObject parent, string name)
