@@ -27,6 +27,7 @@ namespace VRMeeting.Start
             {
                 VRMeetingStart.Wire(view, icon, Child(view.gameObject, icon.Substring("default".Length)));
             }
+            VRMeetingStart.Wire(view, "defaultMuteIcon", Child(view.gameObject, "MuteIcon"));
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -6,6 +6,7 @@ using CommonComponent.Multiplayer;
 using Photon.Realtime;
 using TMPro;
 using UnityEngine;
+using VRMeeting.Events.LocalMic;
 using VRMeeting.Menu;
 using VRMeeting.Multiplayer;
 using VRMeeting.Tests.Start;
@@ -47,6 +48,12 @@ namespace VRMeeting.Tests.Avatar
                     .FirstOrDefault(c => c.transform.Find("NameText").GetComponent<TextMeshPro>().text == "bob")) != null, 600), "no name card for bob");
                 Assert.True(card.transform.Find("ViveIcon").gameObject.activeSelf);
                 Assert.False(card.transform.Find("PurePcIcon").gameObject.activeSelf);
+
+                // Bob mutes his microphone (his client is the one whose user is "me" then): his card shows it muted.
+                Assert.False(card.transform.Find("MuteIcon").gameObject.activeSelf);
+                VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
+                Assert.True(UnityHost.RunUntil(() => card.transform.Find("MuteIcon").gameObject.activeSelf, 300), "no mute icon");
             }
             PhotonServerStandIn.Reset();
         }
