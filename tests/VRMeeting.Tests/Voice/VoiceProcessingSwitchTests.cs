@@ -1,0 +1,38 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the online room canvas comes in with the room states (see there).
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.NoneVR.UICanvas;
+using VRMeeting.Tests.Start;
+using VRMeeting.Tests.Viewer;
+using Xunit;
+
+namespace VRMeeting.Tests.Voice
+{
+    public class VoiceProcessingSwitchTests
+    {
+        // The viewer's debug panel on the in-room canvas switches echo cancellation, noise suppression and gain control.
+        [Fact]
+        public void TheRoomCanvasDebugPanelTurnsEchoCancellationNoiseSuppressionAndGainControlOnAndOff()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
+                CommonDebugInfo2DController debug = null;
+                Assert.True(UnityHost.RunUntil(() => (debug = Object.FindObjectOfType<CommonDebugInfo2DController>()) != null, 100), "no debug panel");
+                VRMeetingVoiceChatManager voice = VRMeetingVoiceChatManager.instance;
+                bool aec = voice.IsAECEnabled(), ns = voice.IsNoiseSuppressionEnabled(), agc = voice.IsAGCEnabled();
+
+                debug.ToggleAECButtonClick();
+                debug.ToggleNoiseSuppressionButtonClick();
+                debug.ToggleAGCButtonClick();
+                Assert.Equal((!aec, !ns, !agc), (voice.IsAECEnabled(), voice.IsNoiseSuppressionEnabled(), voice.IsAGCEnabled()));
+                debug.ToggleAECButtonClick();
+                Assert.Equal(aec, voice.IsAECEnabled());
+            }
+            PhotonServerStandIn.Reset();
+        }
+    }
+}
+#endif
