@@ -59,7 +59,9 @@ namespace VRMeeting.Tests.Windows
             browser.GetComponentInChildren<PDSFileDisplayerForPpt>().OnOpenBtnClick();
             UnityHost.Run(2);
             PDSContentWindowPptMenuController window = UnityEngine.Object.FindObjectOfType<PDSContentWindowPptMenuController>();
-            Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSContentWindowPptMenuController][OnGetPptHlsComplete]")), 300));
+            // Ann publishes once the window has its slide show (its first slide's notes show; the browser's preview logs
+            // under the window's OnGetPptHlsComplete tag too, so that line comes before the window's data).
+            Assert.True(UnityHost.RunUntil(() => window.GetCurrentPageComments() == "slide 1", 300));
             window.StatusBar.OnPublishBtnClick();
             // As a user, Ann goes on once the publish is answered (its reply gives the guid) and Bob's client has fetched the
             // window it announced (in this one process that fetch reaches Ann's device too and sets her window's page).
