@@ -1,0 +1,46 @@
+using System.Linq;
+using System.Text;
+using CommonComponent;
+using SelteRen;
+using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDSBigScreen;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// Ann casts a web page window to big screen 1 through its status bar's cast sub menu: the others are told, the
+    /// window is published and moves onto the screen.
+    /// </summary>
+    public class WebPageCastTests
+    {
+        [Fact]
+        public void CastingAWebPageWindowPutsItOnTheBigScreen()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Plan</title></head></html>")))
+            using (var room = new WindowsRoom(true))
+            {
+                var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
+                    new WebViewContentHandler.WebViewData(url + "plan"));
+                PDSContentWindowWebPageMenuController window = null;
+                EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => window = w));
+                Assert.True(UnityHost.RunUntil(() => window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView().CurrentTitle == "Plan", 600));
+                room.Record<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>();
+
+                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
+                Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 0).senderPlayerId);
+                UnityHost.Run(2);
+                Assert.True(VRMeetingPDSBigScreenManager.instance.IsBigScreenSharing(0));
+                Assert.Equal(VRMeetingPDSBigScreenManager.instance.GetBigScreenSlotTransform(0).position, window.transform.position);
+                Assert.True(UnityHost.RunUntil(() => window.IsPublished, 300));
+            }
+        }
+    }
+}
