@@ -13,13 +13,13 @@ using Xunit;
 namespace VRMeeting.Tests.Media
 {
     /// <summary>
-    /// Ann publishes a movie window (publishing pauses it), plays it, drags its time bar to 0:30 and pauses it: each change reaches Bob as a published
+    /// Ann publishes a movie window (publishing pauses it), plays it, drags its time bar to 0:30, sets the volume and pauses it: each change reaches Bob as a published
     /// window message, and the window's data Bob's device then fetches from the web service holds the state and time.
     /// </summary>
     public class MovieSyncTests
     {
         [Fact]
-        public void PlayPauseAndSeekReachBob()
+        public void PlayPauseSeekAndVolumeReachBob()
         {
             string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
             using (var server = LoopbackServer.Start(url, path => path == "/talk.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:75.0,\na.ts\n#EXT-X-ENDLIST\n") : null))
@@ -53,6 +53,12 @@ namespace VRMeeting.Tests.Media
                 window.OnPlayTimeBarPressUp(Hand.RIGHT);
                 Reached(room, guid);
                 Assert.Equal(30000, JsonUtility.FromJson<MovieHlsData>(Fetch(guid).genericData).currentTime);
+
+                // Ann drags the volume bar to 40 and lets go.
+                window.OnVolumeChanged(40f);
+                window.OnVolumeBarPressUp(Hand.RIGHT, new InputInfo());
+                Reached(room, guid);
+                Assert.Equal(40, JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).volume);
 
                 window.OnPlayPauseBtnClicked();
                 Reached(room, guid);
