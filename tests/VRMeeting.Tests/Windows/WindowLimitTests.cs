@@ -1,4 +1,5 @@
 using UnityEngine;
+using VRMeeting.Events.Multiplayer;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
@@ -22,6 +23,25 @@ namespace VRMeeting.Tests.Windows
                 Assert.False(open.IsEnable);
                 Assert.Equal("Number limit warning", open.transform.Find("hintTextWhenDisabled").GetComponent<TMPro.TextMeshProUGUI>().text);
                 Assert.Equal(10, Object.FindObjectsOfType<PDSContentWindowPicMenuController>().Length);
+            }
+        }
+
+        [Fact]
+        public void PastFivePublishedPicturesTheSixthsPublishButtonIsOff()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                for (int i = 0; i < 5; i++)
+                {
+                    PDSContentWindowPicMenuController shared = room.OpenPictureWindow("cat.png");
+                    shared.StatusBar.OnPublishBtnClick();
+                    room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == shared.MyPublishedContentWindowData?.guid);
+                }
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                UnityHost.Run(2);
+                Assert.False(window.StatusBar.StatusBarView.transform.Find("publishBtn").GetComponent<InteractButton>().IsEnable);
+                Assert.False(window.IsPublished);
             }
         }
     }
