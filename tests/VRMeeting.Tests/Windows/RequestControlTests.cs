@@ -10,7 +10,7 @@ namespace VRMeeting.Tests.Windows
     public class RequestControlTests
     {
         [Fact]
-        public void BobAsksForControlOfAnnsWindow_SheSeesHisNameAndAvatarIcon_DeclinesThenAccepts()
+        public void BobAsksForControlOfAnnsWindow_SheSeesHisNameAndAvatarIcon_DeclinesHeCancelsThenSheAccepts()
         {
             using (var room = new WindowsRoom())
             {
@@ -35,6 +35,12 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerRejectRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.False(panel.gameObject.activeSelf);
                 Assert.False(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
+
+                // Bob asks again and cancels his request before she answers: her panel goes.
+                room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
+                Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
+                room.Bob.SendPDSCancelRequestControlContentWindowMessage(guid, "ann", "bob");
+                Assert.True(UnityHost.RunUntil(() => !panel.gameObject.activeSelf, 300));
 
                 room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
                 Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
