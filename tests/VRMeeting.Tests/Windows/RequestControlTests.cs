@@ -10,7 +10,7 @@ namespace VRMeeting.Tests.Windows
     public class RequestControlTests
     {
         [Fact]
-        public void BobAsksForControlOfAnnsWindow_SheSeesHisNameAndAvatarIcon_DeclinesHeCancelsThenSheAccepts()
+        public void BobAsksForControlOfAnnsWindow_SheSeesHisNameAndAvatarIcon_DeclinesHeCancelsSheAcceptsAndRemovesHim()
         {
             using (var room = new WindowsRoom())
             {
@@ -48,6 +48,10 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.True(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
                 Assert.False(panel.gameObject.activeSelf);
+
+                // She takes the control back with the co-owner icon's remove button on her window's bar.
+                window.StatusBar.CoOwnerIcon.OnRemoveCoOwnerBtnClick();
+                Assert.True(UnityHost.RunUntil(() => !window.MyPublishedContentWindowData.HasCoOwnerId("bob"), 300));
             }
         }
     }
