@@ -88,9 +88,9 @@ namespace VRMeeting.Tests.Media
             Assert.NotNull(control.gizmoManager);
         }
 
-        // Clicking a gizmo handle of a shared model opens its context menu: scale 2x, auto-rotate, then reset.
+        // Clicking a gizmo handle of a shared model opens its context menu: scale 2x, auto-rotate, snap to the grid, then reset.
         [Fact]
-        public void TheModelsContextMenuScalesAutoRotatesAndResetsIt()
+        public void TheModelsContextMenuScalesAutoRotatesSnapsAndResetsIt()
         {
             file = Obj(3);
             Share("grid.obj", 43);
@@ -105,6 +105,8 @@ namespace VRMeeting.Tests.Media
             Assert.Equal(2f, control.CurrentRatio, 3);
             menu.AutoRotateBtn.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.True(control.IsAutoRotating);
+            menu.SnapGridBtn.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+            Assert.True(control.gizmoManager.isSpanToGrid);
             menu.ResetBtn.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.Equal(scale, control.CurrentRatio, 3);
         }
