@@ -8,18 +8,27 @@ using Xunit;
 namespace VRMeeting.Tests.Media
 {
     /// <summary>
-    /// Bob asks to control Ann's shared model: Ann's program shows her the request card, and her accept makes Bob the
+    /// Bob asks to control Ann's shared model: Ann's program shows her the request card, her reject keeps him out, and her accept of his next request makes Bob the
     /// model's co-owner and tells him.
     /// </summary>
     public class ModelCoControlTests
     {
         [Fact]
-        public void AcceptingBobsRequestMakesHimCoOwner()
+        public void RejectingBobsRequestKeepsHimOutAndAcceptingItMakesHimCoOwner()
         {
             using (var room = new WindowsRoom())
             {
                 ModelControl model = RoomModel.ShareAnnsQuad(room);
                 room.Record<VRMeetingMultiplayerAcceptRequestControl3dModelEvent>();
+                room.Record<VRMeetingMultiplayerRejectRequestControl3DModelEvent>();
+
+                // Ann first rejects Bob's request: he is told and stays out.
+                room.Bob.Send3DModelRequestControlContentWindowMessage(model.ObjectId, "ann", "bob");
+                Request3DModelControlUiController first = null;
+                Assert.True(UnityHost.RunUntil(() => (first = Object.FindObjectOfType<Request3DModelControlUiController>()) != null, 300));
+                first.OnRejectBtnClick();
+                Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerRejectRequestControl3DModelEvent>(e => e.modelId == model.ObjectId).requesterId);
+                Assert.False(model.modelCoOwnerData.HasCoOwnerId("bob"));
 
                 room.Bob.Send3DModelRequestControlContentWindowMessage(model.ObjectId, "ann", "bob");
                 Request3DModelControlUiController card = null;
