@@ -10,7 +10,7 @@ namespace VRMeeting.Tests.Windows
     public class RequestControlTests
     {
         [Fact]
-        public void BobAsksForControlOfAnnsWindow_SheSeesHisNameAndAvatarIcon_DeclinesThenAccepts()
+        public void BobAsksForControlOfAnnsWindow_SheSeesHisNameAndAvatarIcon_DeclinesHeCancelsSheAcceptsAndRemovesHim()
         {
             using (var room = new WindowsRoom())
             {
@@ -36,12 +36,22 @@ namespace VRMeeting.Tests.Windows
                 Assert.False(panel.gameObject.activeSelf);
                 Assert.False(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
 
+                // Bob asks again and cancels his request before she answers: her panel goes.
+                room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
+                Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
+                room.Bob.SendPDSCancelRequestControlContentWindowMessage(guid, "ann", "bob");
+                Assert.True(UnityHost.RunUntil(() => !panel.gameObject.activeSelf, 300));
+
                 room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
                 Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
                 panel.OnAcceptBtnClick();
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.True(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
                 Assert.False(panel.gameObject.activeSelf);
+
+                // She takes the control back with the co-owner icon's remove button on her window's bar.
+                window.StatusBar.CoOwnerIcon.OnRemoveCoOwnerBtnClick();
+                Assert.True(UnityHost.RunUntil(() => !window.MyPublishedContentWindowData.HasCoOwnerId("bob"), 300));
             }
         }
     }
