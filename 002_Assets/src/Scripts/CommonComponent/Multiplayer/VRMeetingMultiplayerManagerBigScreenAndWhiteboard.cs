@@ -53,5 +53,11 @@ namespace VRMeeting.Multiplayer
             VRMeetingMultiplayerWhiteboardAssignLineIdMessage message = SerializationHelper<VRMeetingMultiplayerWhiteboardAssignLineIdMessage>.DeserializeFromBytes(messageInfo.data);
             EventBus.TriggerEvent(new WhiteboardAssignLineIdEvent(message.assignedIds, message.lineIds));
         }
+
+        private void OnReceiveWhiteboardClearCanvasMessage(MessageInfo messageInfo)
+        {
+            VRMeetingMultiplayerWhiteboardClearCanvasMessage message = SerializationHelper<VRMeetingMultiplayerWhiteboardClearCanvasMessage>.DeserializeFromBytes(messageInfo.data);
+            EventBus.TriggerEvent(new WhiteboardClearCanvasEvent(message.boardId, message.isStart, message.isSucc));
+        }
     }
 }

@@ -61,6 +61,7 @@ namespace VRMeeting.Multiplayer
                 { 1129, OnReceiveWhiteboardPenRequestMessage },
                 { 1130, OnReceiveWhiteboardLineDataMessage },
                 { 1131, OnReceiveWhiteboardDeleteLineMessage },
+                { 1132, OnReceiveWhiteboardClearCanvasMessage },
                 { 1138, OnReceiveSafeZoneMessage },
                 { 1142, OnReceiveRequestSafeZoneMessage },
                 { (int)CommonComponent.Multiplayer.API.MessageType.CloseFileMovie, OnReceiveCloseMovieMessage },
