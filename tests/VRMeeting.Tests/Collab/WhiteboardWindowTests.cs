@@ -31,7 +31,10 @@ namespace VRMeeting.Tests.Collab
             // The whiteboard dashboard's create button opens her new board's window in front of her.
             EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
             WhiteboardWindowOpenEvent opened = room.WaitFor<WhiteboardWindowOpenEvent>();
+            room.Record<WhiteboardSyncLineDataEvent>();
             DrawALine(opened);
+            // Bob's client gets the line as it is drawn.
+            Assert.Contains("\"boardId\":" + opened.boardId, room.WaitFor<WhiteboardSyncLineDataEvent>().lineData);
 
             List<WhiteboardLine> lines = opened.whiteboardController.GetAllLines();
             Assert.Single(lines);
