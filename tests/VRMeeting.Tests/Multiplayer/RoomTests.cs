@@ -4,6 +4,7 @@ using CommonComponent;
 using CommonComponent.Multiplayer;
 using Photon.Realtime;
 using UnityEngine;
+using VRMeeting.AvatarCollider;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.Multiplayer.HostControl;
 using VRMeeting.Multiplayer;
@@ -150,6 +151,42 @@ namespace VRMeeting.Tests.Multiplayer
             UnityHost.Run(5);
             VRMeetingMultiplayerAckEvent ack = events[1] as VRMeetingMultiplayerAckEvent;
             Assert.Equal(("bob", "ann", 1), (ack.senderPlayerId, ack.originalSenderId, ack.originalSerialNum));
+        }
+
+        [Fact]
+        public void ALateJoinersStatusRequestTheOthersAliveAndAHandshakeReachTheOtherClient()
+        {
+            Record<VRMeetingMultiplayerCurrentStatusRequestEvent>();
+            Record<VRMeetingMultiplayerAliveEvent>();
+            Record<VRMeetingMultiplayerHandshakeEvent>();
+            Connect(ann, "ann");
+            JoinRoom(ann);
+            Connect(bob, "bob");
+            JoinRoom(bob);
+
+            SignIn("bob");
+            bob.SendCurrentStatusRequestMessage();
+            SignIn("ann");
+            ann.SendAliveMessage();
+            ann.SendAvatarHandshakeMessage(new VRMeetingAvatarHandshakeController.HandshakeMatchData { otherUserId = "bob", isMaster = true }, TouchState.TouchStart);
+            UnityHost.Run(5);
+
+            Assert.Equal(3, events.Count);
+            Assert.Equal("bob", (events[0] as VRMeetingMultiplayerCurrentStatusRequestEvent).senderPlayerId);
+            Assert.Equal("ann", (events[1] as VRMeetingMultiplayerAliveEvent).senderPlayerId);
+            VRMeetingMultiplayerHandshakeEvent handshake = events[2] as VRMeetingMultiplayerHandshakeEvent;
+            Assert.Equal(("ann", "bob", TouchState.TouchStart), (handshake.senderPlayerId, handshake.otherUserId, handshake.touchState));
+        }
+
+        [Fact]
+        public void QuittingTheProgramTakesItsClientOutOfTheRoom()
+        {
+            Connect(ann, "ann");
+            JoinRoom(ann);
+
+            Application.Quit();
+            Assert.False(ann.IsInRoom());
+            Assert.False(ann.IsConnected());
         }
     }
 }
