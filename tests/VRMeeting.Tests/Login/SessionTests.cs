@@ -117,5 +117,20 @@ namespace VRMeeting.Tests.Login
             WaitForDialog("Upgrade").OnConfirmButtonClicked();
             Assert.Contains(BusinessProfileUtils.PricingPageUrl, Application.OpenedURLs);
         }
+
+        [Fact]
+        public void SignOutFromTheLobbyLandingSignsTheAccountOutAndGoesBackToTheSignIn()
+        {
+            SignIn();
+            world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
+            int seen = world.App.StateChanges.Count();
+
+            // The landing's sign-out button, then the sign-out dialog's confirm.
+            EventBus.TriggerEvent(new VRMeeting.NewLobby.Events.UI.NewLobbyBtnClickedEvent(VRMeeting.NewLobby.Events.UI.NewLobbyLandingBtnType.SignOutBtn));
+            WaitForDialog("Sign out").OnConfirmButtonClicked();
+
+            Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Skip(seen).Any(c => c.EndsWith("-> CheckSSOState")), 600), "stuck in " + world.App.State);
+            Assert.False(SocialManager.instance.IsSignInAccount("ann-1"));
+        }
     }
 }
