@@ -27,7 +27,7 @@ namespace VRMeeting.Tests.Login
         }
 
         [Fact]
-        public void AWrongPasswordIsRefusedInTheMenuAndTheRightOneJoinsTheRoom()
+        public void AnEmptyRoomIdOrAWrongPasswordIsRefusedInTheMenuAndTheRightOneJoinsTheRoom()
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
@@ -41,6 +41,11 @@ namespace VRMeeting.Tests.Login
             // The user types once the menu is open (the state opens it in the frames after making it).
             UnityHost.Run(10);
             TextMeshProUGUI error = menu.transform.Find("errorMessageText").GetComponent<TextMeshProUGUI>();
+
+            // An empty room id is refused by the menu itself.
+            TypeAndConfirm(menu, "", "p-7");
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_LoginMenu_Error_Invalid_RoomId_Password"), error.text);
+            Assert.True(error.gameObject.activeSelf);
 
             TypeAndConfirm(menu, "777001", "nope");
             Assert.True(UnityHost.RunUntil(() => error.gameObject.activeSelf, 1800), "no error shown");
