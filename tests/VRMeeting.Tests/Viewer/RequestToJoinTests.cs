@@ -16,9 +16,11 @@ namespace VRMeeting.Tests.Viewer
     public class RequestToJoinTests
     {
         /// <summary>Job 2: Ann, in her office in the viewer, gets Bob's knock on the canvas's request-to-join menu
-        /// with his name; accepting it lets Bob in (his knock is accepted).</summary>
-        [Fact]
-        public void OwnerInTheViewerAcceptsAKnockFromTheRequestToJoinMenu()
+        /// with his name; accepting it lets Bob in (his knock is accepted), denying it refuses his knock.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void OwnerInTheViewerAcceptsOrDeniesAKnockFromTheRequestToJoinMenu(bool accept)
         {
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new[] { "--ViewerMode" }))
@@ -44,12 +46,12 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 600), "office channel not joined");
 
                 // Bob knocks on Ann's office from his lobby.
-                bool accepted = false;
+                bool? accepted = null;
                 var bob = new RtmClient("local-rtm-app-id", new RtmClientEventHandler());
                 try
                 {
                     bob.Login("rtm-token-bob", "bob");
-                    RtmCallManager calls = bob.GetRtmCallManager(new RtmCallEventHandler { OnLocalInvitationAccepted = (i, r) => accepted = true });
+                    RtmCallManager calls = bob.GetRtmCallManager(new RtmCallEventHandler { OnLocalInvitationAccepted = (i, r) => accepted = true, OnLocalInvitationRefused = (i, r) => accepted = false });
                     LocalInvitation knock = calls.CreateLocalCallInvitation("ann");
                     knock.SetContent("bob,Bob,bob-guid,0,");
                     calls.SendLocalInvitation(knock);
@@ -58,8 +60,8 @@ namespace VRMeeting.Tests.Viewer
                     Assert.True(UnityHost.RunUntil(() => (menu = Object.FindObjectOfType<ViewerRequestToJoinMenuController>()) != null, 300), "no request menu");
                     Assert.Equal("RequestToJoinMenuRoot", menu.transform.parent.name);
                     Assert.Contains(menu.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == "Bob");
-                    menu.OnAcceptButtonClicked();
-                    Assert.True(UnityHost.RunUntil(() => accepted, 300), "knock not accepted");
+                    if (accept) menu.OnAcceptButtonClicked(); else menu.OnDenyButtonClicked();
+                    Assert.True(UnityHost.RunUntil(() => accepted == accept, 300), "knock not answered");
                 }
                 finally
                 {
