@@ -1,0 +1,44 @@
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using VRMeeting.SyncMenu;
+using VRMeeting.SyncMenu.CentralFunction;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The sync menu's room information button and clock on its view (beside the mute and settings functions).
+    /// </summary>
+    internal static class SyncMenuFunctionsPrefab
+    {
+        public static void Fill(VRMeetingPrefabManager.DevicePrefabs devicePrefabs)
+        {
+            PDSSyncMenuPocDevice syncMenuDevice = devicePrefabs.syncMenuDevicePrefab.GetComponent<PDSSyncMenuPocDevice>();
+            GameObject syncMenu = (GameObject)typeof(PDSSyncMenuPocDevice)
+                .GetField("syncMenuPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(syncMenuDevice);
+            Transform view = syncMenu.GetComponentInChildren<PDSSyncMenuView>(true).transform;
+
+            GameObject roomInfo = Child(view, "RoomInfoFunction");
+            PDSRoomInfoFunction roomInfoFunction = roomInfo.AddComponent<PDSRoomInfoFunction>();
+            VRMeetingStart.Wire(roomInfoFunction, "normalStateObject", Child(roomInfo.transform, "normal"));
+            VRMeetingStart.Wire(roomInfoFunction, "colliderObject", Child(roomInfo.transform, "collider"));
+            VRMeetingStart.Wire(roomInfoFunction, "disabledStateObject", Child(roomInfo.transform, "disabled"));
+            VRMeetingStart.Wire(roomInfoFunction, "hintText", Child(roomInfo.transform, "hintText").AddComponent<TextMeshProUGUI>());
+
+            GameObject time = Child(view, "TimeMenu");
+            PDSTimeMenuView timeView = time.AddComponent<PDSTimeMenuView>();
+            foreach (string field in new[] { "timeTextField", "amPmTextField", "dateTextField" })
+            {
+                VRMeetingStart.Wire(timeView, field, Child(time.transform, field).AddComponent<TextMeshPro>());
+            }
+            time.AddComponent<PDSTimeMenuController>();
+        }
+
+        private static GameObject Child(Transform parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+    }
+}
