@@ -20,21 +20,26 @@ namespace VRMeeting.Tests.Shell
             world.Dispose();
         }
 
-        [Fact]
-        public void AGeneralSettingsToggleFromTheSyncMenuIsSavedWithTheUsersDataOnTheServer()
+        // Ann in a meeting room (the sync menu device VRMeetingOnlineRoomState creates there) opens the settings from the sync menu.
+        private static PDSGlobalSettingsMenuController OpenSettingsInTheRoom()
         {
             VRMeetingDataManager data = VRMeetingDataManager.instance;
             data.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
             data.UsersData.Me.Profile.ViveportId = "ann-id";
             data.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-            // Created as VRMeetingOnlineRoomState creates it in the room.
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
             UnityHost.Run(1);
             EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
             UnityHost.Run(30);
             UnityEngine.Object.FindObjectOfType<PDSSettingsFunction>().CreateSettingsMenu();
             UnityHost.Run(30);
-            UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>().OnGeneralSettingPressed();
+            return UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
+        }
+
+        [Fact]
+        public void AGeneralSettingsToggleFromTheSyncMenuIsSavedWithTheUsersDataOnTheServer()
+        {
+            OpenSettingsInTheRoom().OnGeneralSettingPressed();
             PDSGeneralSettingsMenuController general = UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>();
             Assert.True(general.gameObject.activeInHierarchy);
 
@@ -55,6 +60,26 @@ namespace VRMeeting.Tests.Shell
                 otherDevice.LoadDataFromServer();
                 return false;
             }, 1800));
+        }
+
+        [Fact]
+        public void ResetOnTheHelpPagePutsTheSettingsBackAndClosingTheSettingsAsksToRestart()
+        {
+            PDSGlobalSettingsMenuController settings = OpenSettingsInTheRoom();
+            settings.OnGeneralSettingPressed();
+            bool byDefault = PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting();
+            UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>().OnAlwaysAskWhenLeaveMeetingPressed();
+
+            settings.OnHelpSettingPressed();
+            UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnResetPressed();
+            Assert.Equal(byDefault, PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
+            Assert.Null(world.App.OpenDialog);
+
+            settings.OnCloseButtonPressed();
+            Assert.True(UnityHost.RunUntil(() => world.App.OpenDialog != null, 300));
+            Assert.Equal("Apply settings", world.App.OpenDialog.transform.Find("titleText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            world.App.OpenDialog.OnConfirmButtonClicked();
+            Assert.True(UnityHost.QuitRequested);
         }
     }
 }
