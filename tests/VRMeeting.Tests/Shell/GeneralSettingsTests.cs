@@ -23,6 +23,8 @@ namespace VRMeeting.Tests.Shell
         // Ann in a meeting room (the sync menu device VRMeetingOnlineRoomState creates there) opens the settings from the sync menu.
         private static PDSGlobalSettingsMenuController OpenSettingsInTheRoom()
         {
+            // The language is process-wide: an earlier test may have left another one.
+            SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");
             VRMeetingDataManager data = VRMeetingDataManager.instance;
             data.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
             data.UsersData.Me.Profile.ViveportId = "ann-id";
