@@ -1,0 +1,87 @@
+using System;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.Multiplayer;
+using VRMeeting.SavedData;
+using VRMeeting.SyncMenu.CentralFunction;
+using VRMeeting.Tests.Login;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Shell
+{
+    public class GeneralSettingsTests : IDisposable
+    {
+        private readonly LoginWorld world = new LoginWorld();
+
+        public void Dispose()
+        {
+            world.Dispose();
+        }
+
+        // Ann in a meeting room (the sync menu device VRMeetingOnlineRoomState creates there) opens the settings from the sync menu.
+        private static PDSGlobalSettingsMenuController OpenSettingsInTheRoom()
+        {
+            // The language is process-wide: an earlier test may have left another one.
+            SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");
+            VRMeetingDataManager data = VRMeetingDataManager.instance;
+            data.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
+            data.UsersData.Me.Profile.ViveportId = "ann-id";
+            data.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
+            UnityHost.Run(1);
+            EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
+            UnityHost.Run(30);
+            UnityEngine.Object.FindObjectOfType<PDSSettingsFunction>().CreateSettingsMenu();
+            UnityHost.Run(30);
+            return UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
+        }
+
+        [Fact]
+        public void AGeneralSettingsToggleFromTheSyncMenuIsSavedWithTheUsersDataOnTheServer()
+        {
+            OpenSettingsInTheRoom().OnGeneralSettingPressed();
+            PDSGeneralSettingsMenuController general = UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>();
+            Assert.True(general.gameObject.activeInHierarchy);
+
+            bool asked = PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting();
+            general.OnAlwaysAskWhenLeaveMeetingPressed();
+            Assert.Equal(!asked, PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
+
+            // Another device of Ann's loads the setting from the server.
+            var otherDevice = new GameObject("Other").AddComponent<PersonalSavedDataHandler>();
+            bool? loaded = null;
+            otherDevice.LoadDataCallback = ok => loaded = ok;
+            otherDevice.LoadDataFromServer();
+            Assert.True(UnityHost.RunUntil(() =>
+            {
+                if (loaded == null) { return false; }
+                if (loaded.Value && otherDevice.CurrentData.setting.alwaysAskWhenLeaveMeeting == !asked) { return true; }
+                loaded = null;
+                otherDevice.LoadDataFromServer();
+                return false;
+            }, 1800));
+        }
+
+        [Fact]
+        public void ResetOnTheHelpPagePutsTheSettingsBackAndClosingTheSettingsAsksToRestart()
+        {
+            PDSGlobalSettingsMenuController settings = OpenSettingsInTheRoom();
+            settings.OnGeneralSettingPressed();
+            bool byDefault = PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting();
+            UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>().OnAlwaysAskWhenLeaveMeetingPressed();
+
+            settings.OnHelpSettingPressed();
+            UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnResetPressed();
+            Assert.Equal(byDefault, PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
+            Assert.Null(world.App.OpenDialog);
+
+            settings.OnCloseButtonPressed();
+            Assert.True(UnityHost.RunUntil(() => world.App.OpenDialog != null, 300));
+            Assert.Equal("Apply settings", world.App.OpenDialog.transform.Find("titleText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            world.App.OpenDialog.OnConfirmButtonClicked();
+            Assert.True(UnityHost.QuitRequested);
+        }
+    }
+}
