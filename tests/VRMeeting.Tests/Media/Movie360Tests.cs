@@ -24,14 +24,8 @@ namespace VRMeeting.Tests.Media
             using (var server = LoopbackServer.Start(url, path => path == "/dive.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:20.0,\na.ts\n#EXT-X-ENDLIST\n") : null))
             using (var room = new WindowsRoom())
             {
-                MeetingServices.Server.MediaServiceUrl = url;
-                MeetingServices.Server.AddUserFile("ann", "dive.mp4", new byte[] { 0, 0, 0, 24 });
-                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
-                room.PressFile("dive.mp4");
-                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
-                browser.GetComponentInChildren<PDSFileDisplayerForMov>(true).OnOpenBtnClick();
-                PDSContentWindowMovMenuController window = null;
-                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null && window.IsPlay, 600));
+                PDSContentWindowMovMenuController window = MovieWindowTests.OpenMovie(room, url, "dive.mp4");
+                Assert.True(UnityHost.RunUntil(() => window.IsPlay, 600));
 
                 window.On360ModeClick();
                 Video360SphereManager sphere = Video360SphereManager.Instance;

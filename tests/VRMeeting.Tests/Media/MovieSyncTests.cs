@@ -25,15 +25,8 @@ namespace VRMeeting.Tests.Media
             using (var server = LoopbackServer.Start(url, path => path == "/talk.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:75.0,\na.ts\n#EXT-X-ENDLIST\n") : null))
             using (var room = new WindowsRoom())
             {
-                MeetingServices.Server.MediaServiceUrl = url;
-                MeetingServices.Server.AddUserFile("ann", "talk.mp4", new byte[] { 0, 0, 0, 24 });
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
-                var browser = room.OpenFileBrowser();
-                room.PressFile("talk.mp4");
-                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
-                browser.GetComponentInChildren<PDSFileDisplayerForMov>(true).OnOpenBtnClick();
-                PDSContentWindowMovMenuController window = null;
-                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null, 600));
+                PDSContentWindowMovMenuController window = MovieWindowTests.OpenMovie(room, url, "talk.mp4");
                 var duration = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText");
                 Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
 

@@ -23,21 +23,27 @@ namespace VRMeeting.Tests.Media
             using (var server = LoopbackServer.Start(url, path => path == "/talk.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXTINF:35.5,\nb.ts\n#EXT-X-ENDLIST\n") : null))
             using (var room = new WindowsRoom())
             {
-                MeetingServices.Server.MediaServiceUrl = url;
-                MeetingServices.Server.AddUserFile("ann", "talk.mp4", new byte[] { 0, 0, 0, 24 });
-
-                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
-                room.PressFile("talk.mp4");
-                PDSFileDisplayerForMov preview = browser.GetComponentInChildren<PDSFileDisplayerForMov>(true);
-                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
-                preview.OnOpenBtnClick();
-                PDSContentWindowMovMenuController window = null;
-                Assert.True(UnityHost.RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null, 120));
+                PDSContentWindowMovMenuController window = OpenMovie(room, url, "talk.mp4");
 
                 var duration = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText");
                 Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
                 Assert.True(window.IsPlay);
             }
+        }
+
+        /// <summary>Ann opens the movie from the file browser once its preview has its playlist (served from
+        /// <paramref name="mediaUrl"/>); the movie window is returned.</summary>
+        internal static PDSContentWindowMovMenuController OpenMovie(WindowsRoom room, string mediaUrl, string name)
+        {
+            MeetingServices.Server.MediaServiceUrl = mediaUrl;
+            MeetingServices.Server.AddUserFile("ann", name, new byte[] { 0, 0, 0, 24 });
+            PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+            room.PressFile(name);
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
+            browser.GetComponentInChildren<PDSFileDisplayerForMov>(true).OnOpenBtnClick();
+            PDSContentWindowMovMenuController window = null;
+            Assert.True(UnityHost.RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null, 600));
+            return window;
         }
     }
 }
