@@ -40,16 +40,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "dialogController", dialogController);
 
             // The status bar: titles the window and drags it, facing the user.
-            GameObject bar = Child(window, "StatusBar");
-            PDSStatusBarBaseView barView = bar.AddComponent<PDSStatusBarBaseView>();
-            PDSStatusBarBaseController barController = bar.AddComponent<PDSStatusBarBaseController>();
-            VRMeetingStart.Wire(barController, "parentUiStackObj", controller);
-            VRMeetingStart.Wire(barController, "statusBarView", barView);
-            FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
-            VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
-            VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);
-            VRMeetingStart.Wire(controller, "statusBar", barController);
-            VRMeetingStart.Wire(barController.CoOwnerIcon, "statusBarController", barController);
+            WindowsPrefabs.StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
         }
 
         private static GameObject Child(GameObject parent, string name)

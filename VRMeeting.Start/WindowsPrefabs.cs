@@ -66,7 +66,7 @@ namespace VRMeeting.Start
         }
 
         // The window's status bar: its controller and view on one object, the controller knowing the window.
-        private static void StatusBar<TController, TView>(PDSUiStackObj window) where TController : PDSStatusBarBaseController where TView : PDSStatusBarBaseView
+        internal static void StatusBar<TController, TView>(PDSUiStackObj window) where TController : PDSStatusBarBaseController where TView : PDSStatusBarBaseView
         {
             GameObject bar = Child(window.gameObject, "StatusBar");
             TView view = bar.AddComponent<TView>();

@@ -24,14 +24,7 @@ namespace VRMeeting.Tests.Avatar
             using (var app = new AppRun(new string[0], "Vive"))
             {
                 // Ann is in the room, as the room states take her there from the lobby.
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
-                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
-                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+                Viewer.SafeZoneTests.EnterTheRoom(app);
 
                 // Bob's client (a Vive headset) joins the room.
                 var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();

@@ -23,14 +23,7 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
-                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
-                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+                SafeZoneTests.EnterTheRoom(app);
 
                 AltatroPodController pod = null;
                 Assert.True(UnityHost.RunUntil(() => (pod = Object.FindObjectOfType<AltatroPodController>()) != null, 200), "no pod");

@@ -45,8 +45,8 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        // Ann enters a meeting room from the lobby; the room state makes the safe zone device.
-        private static void EnterTheRoom(AppRun app)
+        // Ann enters a meeting room from the lobby (a VR room); the room state makes the safe zone device.
+        internal static void EnterTheRoom(AppRun app)
         {
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
