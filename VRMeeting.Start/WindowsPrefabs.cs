@@ -27,7 +27,7 @@ namespace VRMeeting.Start
 
             VRMeetingPrefabManager.PDSStackUiPrefabs windows = prefabManager.PDSStackUiPrefabsCategory;
             StatusBar<PDSStatusBarForPicWindowController, PDSStatusBarForPicWindowView>(windows.pdsStackUiCntWinPicTemplate.AddComponent<PDSContentWindowPicMenuController>());
-            StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
+            StatusBar<PDSStatusBarForPdfWindowController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
             StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
             MediaWindowPrefabs.Fill(prefabManager);
         }

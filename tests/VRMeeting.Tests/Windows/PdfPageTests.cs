@@ -1,5 +1,12 @@
+using System.Linq;
 using UnityEngine;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.UI;
 using VRMeeting.Menu;
+using VRMeeting.Multiplayer;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.Start;
 using Xunit;
 
 namespace VRMeeting.Tests.Windows
@@ -48,6 +55,69 @@ namespace VRMeeting.Tests.Windows
 
             model.UpdatePageInfo(PdfMenuModel.PageAct.PagePrev);
             Assert.Equal(2, model.CurrentPageIndex);
+        }
+
+        [Fact]
+        public void ThePdfWindowsBarTurnsItsPagesForwardAndBackWithinThePageCount()
+        {
+            using (var room = new WindowsRoom())
+            {
+                MeetingServices.Server.AddUserFile("ann", "deck.pdf", WindowsWorld.Pdf(3));
+                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+                room.PressFile("deck.pdf");
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains(Loaded)), 300));
+                Assert.Equal(101, PageAfter(room, () => browser.GetComponentInChildren<PDSFileDisplayerForPdf>().OnOpenBtnClick()));
+                PDSContentWindowPdfMenuController window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>();
+                var bar = (PDSStatusBarForPdfWindowController)window.StatusBar;
+
+                Assert.Equal(102, PageAfter(room, bar.OnNextPageBtnClick));
+                Assert.Equal(103, PageAfter(room, bar.OnNextPageBtnClick));
+                Assert.Equal(103, PageAfter(room, bar.OnNextPageBtnClick));
+                Assert.Equal(102, PageAfter(room, bar.OnPreviousPageBtnClick));
+            }
+        }
+
+        [Fact]
+        public void TurningAPageOfAPublishedPdfTellsTheOthersAndTheirPageTurnsReachTheWindow()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
+                MeetingServices.Server.AddUserFile("bob", "deck.pdf", WindowsWorld.Pdf(3));
+                // Bob's publish of his PDF window, with Ann as a co-owner: the service keeps it, his client tells the room.
+                string guid = null;
+                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
+                {
+                    ownerId = "bob", coOwnerIds = "ann", contentType = "pdf", scaleX = 1, scaleY = 1, scaleZ = 1,
+                    genericData = JsonUtility.ToJson(new FileOpUiEvents.SingleFileData { name = "deck.pdf", underFolder = "" }),
+                    belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
+                }, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
+                Assert.True(UnityHost.RunUntil(() => guid != null, 300));
+                room.Bob.SendPublishNewContentWindowMessage(guid);
+                PDSContentWindowPdfMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 600));
+                var displayer = window.GetComponentInChildren<PDSFileDisplayerForPdf>(true);
+                Assert.True(UnityHost.RunUntil(() => displayer.GetTexture()?.width == 101, 300));
+
+                ((PDSStatusBarForPdfWindowController)window.StatusBar).OnNextPageBtnClick();
+                var told = room.WaitFor<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
+                Assert.Equal((guid, 2), (told.guid, told.page));
+
+                room.Bob.SendPdfContentWindowChangePageMessage(guid, 3);
+                Assert.True(UnityHost.RunUntil(() => displayer.GetTexture()?.width == 103, 300));
+            }
+        }
+
+        private const string Loaded = "[PDSFileDisplayerForPdf][OnPdfPageIndexImageComplete] currentTexture w : ";
+
+        // The user presses a button; once a page has loaded, the width of the page image the PDF window shows (the
+        // service's page images are 100 + the page number wide).
+        private static int PageAfter(WindowsRoom room, System.Action press)
+        {
+            int loads = room.App.Log.Count(l => l.Contains(Loaded));
+            press();
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.Contains(Loaded)) > loads, 300));
+            return Object.FindObjectOfType<PDSContentWindowPdfMenuController>().GetComponentInChildren<PDSFileDisplayerForPdf>(true).GetTexture().width;
         }
     }
 }

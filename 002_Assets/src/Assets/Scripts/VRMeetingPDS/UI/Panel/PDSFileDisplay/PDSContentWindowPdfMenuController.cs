@@ -1,4 +1,7 @@
 using UnityEngine;
+using VRMeeting.Data;
+using VRMeeting.Events.UI;
+using VRMeeting.Multiplayer;
 using VRMeeting.PDS.UI.Panel;
 
 namespace VRMeeting.PDS.UI.ContentWindow
@@ -27,6 +30,53 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
             statusBar.StatusBarView.SetTitleText(dataPackage.fileData.name);
             ShowPage(1);
+        }
+
+        // A published window's data, from its owner's publish: the file to show.
+        public override void SetupPublishedContentWindowData(PublishedContentWindowData inData)
+        {
+            Debug.Log("[PDSContentWindowPdfMenuController][SetupPublishedContentWindowData]");
+            if (IsDestroyed)
+            {
+                return;
+            }
+
+            base.SetupPublishedContentWindowData(inData);
+            if (null != inData)
+            {
+                transform.position = new Vector3(inData.posX, inData.posY, inData.posZ);
+                transform.rotation = Quaternion.Euler(inData.rotEulerX, inData.rotEulerY, inData.rotEulerZ);
+                transform.localScale = new Vector3(inData.scaleX, inData.scaleY, inData.scaleZ);
+
+                FileOpUiEvents.SingleFileData fileData = JsonUtility.FromJson<FileOpUiEvents.SingleFileData>(inData.genericData);
+                if (null != fileData)
+                {
+                    dataPackage = new PDSPdfDataPackage(fileData);
+                    statusBar.StatusBarView.SetTitleText(fileData.name);
+                    ShowPage(currentPage);
+                }
+            }
+        }
+
+        // The bar's page buttons: within the file's pages; the others are told the page of a published window.
+        public void ShowNextPage()
+        {
+            ShowPageAndTellOthers(null != displayer && currentPage < displayer.TotalPageNum ? currentPage + 1 : currentPage);
+        }
+
+        public void ShowPreviousPage()
+        {
+            ShowPageAndTellOthers(currentPage > 1 ? currentPage - 1 : 1);
+        }
+
+        private void ShowPageAndTellOthers(int inPageIndex)
+        {
+            Debug.Log("[PDSContentWindowPdfMenuController][ShowPageAndTellOthers] page : " + inPageIndex);
+            ShowPage(inPageIndex);
+            if (null != MyPublishedContentWindowData && !string.IsNullOrEmpty(MyPublishedContentWindowData.guid))
+            {
+                VRMeetingMultiplayerManager.instance.SendPdfContentWindowChangePageMessage(MyPublishedContentWindowData.guid, currentPage);
+            }
         }
 
         public void BeRequestToShowSpecificPage(int inPageIndex)

@@ -1,0 +1,54 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.UI;
+using VRMeeting.PDS.UI.ContentWindow;
+
+namespace VRMeeting.PDS.UI.Panel
+{
+    // The PDF window's bar: its page buttons turn the window's pages (the PPT bar's page handlers were made from it and
+    // still log under its name).
+    public class PDSStatusBarForPdfWindowController : PDSStatusBarBaseController
+    {
+        private PDSContentWindowPdfMenuController pdfMenuController;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            pdfMenuController = parentUiStackObj as PDSContentWindowPdfMenuController;
+            if (pdfMenuController == null)
+            {
+                Debug.LogError("[PDSStatusBarForPdfWindowController][Awake] Unable to get pdfMenuController");
+            }
+        }
+
+        public void OnNextPageBtnClick()
+        {
+            Debug.Log("[PDSStatusBarForPdfWindowController][OnNextPageBtnClick]");
+
+            if (pdfMenuController != null)
+            {
+                pdfMenuController.ShowNextPage();
+            }
+
+            //notify others we have clicked (by any hand)
+            EventBus.TriggerEvent(
+                new ClickEvent()
+            );
+        }
+
+        public void OnPreviousPageBtnClick()
+        {
+            Debug.Log("[PDSStatusBarForPdfWindowController][OnPreviousPageBtnClick]");
+
+            if (pdfMenuController != null)
+            {
+                pdfMenuController.ShowPreviousPage();
+            }
+
+            //notify others we have clicked (by any hand)
+            EventBus.TriggerEvent(
+                new ClickEvent()
+            );
+        }
+    }
+}
