@@ -30,6 +30,7 @@ namespace VRMeeting.Start
             GameObject whiteboardOptionMenu = UnityHost.NewPrefab("PDSWhiteboardOptionMenu");
             whiteboardOptionMenu.AddComponent<PDSWhiteboardOptionMenuController>();
             VRMeetingStart.Wire(whiteboardDevice, "optionMenuPrefab", whiteboardOptionMenu);
+            VRMeetingStart.Wire(whiteboardDevice, "whiteboardPenToolButtonMenuController", whiteboard.AddComponent<PDSWhiteboardPenButtonMenuController>());
         }
 
         /// <summary>The notes the note device opens: the text note (dictation) and the image note (a snapshot).</summary>

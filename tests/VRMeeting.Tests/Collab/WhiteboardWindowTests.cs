@@ -5,6 +5,7 @@ using Draw3D;
 using UnityEngine;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Events.Whiteboard;
+using VRMeeting.Whiteboard;
 using Xunit;
 
 namespace VRMeeting.Tests.Collab
@@ -21,16 +22,8 @@ namespace VRMeeting.Tests.Collab
         [Fact]
         public void AnnsLineOnHerNewWhiteboardWindowAndItsSnapshotOnClosingAreKeptByTheWebService()
         {
-            CollabRoom.SignIn("ann");
-            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "ann-window-token";
-            // As VRMeetingOnlineRoomState does when the room is entered: the window system and the whiteboard device.
-            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
-            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.whiteboardDevicePrefab);
-            room.Record<WhiteboardWindowOpenEvent>();
-
             // The whiteboard dashboard's create button opens her new board's window in front of her.
-            EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
-            WhiteboardWindowOpenEvent opened = room.WaitFor<WhiteboardWindowOpenEvent>();
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-window-token");
             room.Record<WhiteboardSyncLineDataEvent>();
             DrawALine(opened);
             // Bob's client gets the line as it is drawn.
@@ -51,13 +44,7 @@ namespace VRMeeting.Tests.Collab
         [Fact]
         public void ClearingAnnsBoardFromTheWindowsDialogTakesItsLinesAwayAtTheWebService()
         {
-            CollabRoom.SignIn("ann");
-            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "ann-clear-token";
-            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
-            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.whiteboardDevicePrefab);
-            room.Record<WhiteboardWindowOpenEvent>();
-            EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
-            WhiteboardWindowOpenEvent opened = room.WaitFor<WhiteboardWindowOpenEvent>();
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-clear-token");
             DrawALine(opened);
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
 
@@ -67,11 +54,61 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
         }
 
-        // The window's pen button, then the right controller's pen put on the board, slid across it and lifted off.
+        [Fact]
+        public void TheWindowsOptionButtonOpensThePenMenuWhoseEraserTakesAnnsLineAwayAlsoForBob()
+        {
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-eraser-token");
+            DrawALine(opened);
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
+
+            // The window's option button opens the pen's menu; its eraser button, then the pen touches the line.
+            opened.whiteboardController.OnOptionMenuBtnClick();
+            PDSWhiteboardOptionMenuController menu = UnityEngine.Object.FindObjectOfType<PDSWhiteboardOptionMenuController>();
+            room.Record<WhiteboardSyncDeleteLineEvent>();
+            menu.OnEraserBtnClick();
+            DrawALine(opened);
+            Assert.Equal(opened.boardId, room.WaitFor<WhiteboardSyncDeleteLineEvent>().boardId);
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
+
+            // The option button again closes the menu.
+            opened.whiteboardController.OnOptionMenuBtnClick();
+            Assert.False(menu.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheColourAnnPicksInThePenMenuIsTheColourOfHerNextLineAlsoForBob()
+        {
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-colour-token");
+            opened.whiteboardController.OnOptionMenuBtnClick();
+            UnityEngine.Object.FindObjectOfType<PDSWhiteboardOptionMenuController>().OnColorSelected(Color.red);
+            room.Record<WhiteboardSyncLineDataEvent>();
+            DrawALine(opened);
+
+            Assert.Equal(Color.red, opened.whiteboardController.GetAllLines()[0].color);
+            string sent = room.WaitFor<WhiteboardSyncLineDataEvent>().lineData;
+            WhiteboardDrawLinesHelper lines = UnityEngine.Object.FindObjectOfType<WhiteboardDrawLinesHelper>();
+            Assert.Equal(Color.red, lines.DeserializeLine(sent).SerializedLine().color);
+        }
+
+        // As VRMeetingOnlineRoomState does when the room is entered, then the whiteboard dashboard's create button.
+        private WhiteboardWindowOpenEvent OpenNewBoard(string token)
+        {
+            CollabRoom.SignIn("ann");
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = token;
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.whiteboardDevicePrefab);
+            room.Record<WhiteboardWindowOpenEvent>();
+            EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
+            WhiteboardWindowOpenEvent opened = room.WaitFor<WhiteboardWindowOpenEvent>();
+            // The window's pen button.
+            opened.whiteboardController.OnDrawingPenBtnClick(Hand.RIGHT, new InputInfo());
+            return opened;
+        }
+
+        // The right controller's pen put on the board, slid across it and lifted off.
         private static void DrawALine(WhiteboardWindowOpenEvent opened)
         {
             Transform board = opened.whiteboardController.BoardObj.transform;
-            EventBus.TriggerEvent(new WhiteboardDrawingEnableEvent(opened.boardId, Hand.RIGHT, true));
             Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
             hand.position = board.position - board.forward * 0.3f;
             UnityHost.Run(2);
