@@ -56,6 +56,7 @@ namespace VRMeeting.Start
                 Child(preview, "Pdf").AddComponent<PDSFileDisplayerForPdf>(),
                 Child(preview, "Annotation").AddComponent<PDSFileDisplayerForAnnotation>(),
             };
+            VRMeetingStart.Wire(displayers[5], "previewText", Child(displayers[5].gameObject, "PreviewText").AddComponent<TMPro.TextMeshProUGUI>());
             PDSPanelFileBrowserPreviewSlot previewSlot = preview.AddComponent<PDSPanelFileBrowserPreviewSlot>();
             VRMeetingStart.Wire(previewSlot, "fileDisplayers", displayers);
             VRMeetingStart.Wire(controller, "previewSlot", previewSlot);

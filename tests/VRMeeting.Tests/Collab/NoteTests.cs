@@ -18,6 +18,20 @@ namespace VRMeeting.Tests.Collab
     public class NoteTests
     {
         [Fact]
+        public void ANoteKeptAsATextFileShowsItsTextInTheFileBrowsersPreview()
+        {
+            using (var room = new VRMeeting.Tests.Windows.WindowsRoom())
+            {
+                VRMeeting.Start.MeetingServices.Server.AddUserFile("ann", "team-note.txt", System.Text.Encoding.UTF8.GetBytes("ship on friday"));
+                room.OpenFileBrowser();
+                room.PressFile("team-note.txt");
+                var note = UnityEngine.Object.FindObjectOfType<VRMeeting.PDS.UI.Panel.PDSFileDisplayerForAnnotation>();
+                TMPro.TextMeshProUGUI text = note.transform.Find("PreviewText").GetComponent<TMPro.TextMeshProUGUI>();
+                Assert.True(UnityHost.RunUntil(() => text.text == "ship on friday", 300));
+            }
+        }
+
+        [Fact]
         public void ANoteOpenedFromTheGenieWritesWhatAnnDictatesAndKeepsItWhenSaved()
         {
             Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "..", "Voice", "speech_then_silence.wav"));
