@@ -47,6 +47,27 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Equal("upperbody_female_id_7", me.CurrentUsedAvatarData.upperBodyStyle);
             }
         }
+
+        [Fact]
+        public void InFrontOfTheMirrorTheOwnAvatarsRightHandFollowsTheGrip()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
+                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.StartsWith("[VRMeetingAvatar::InitAvatarCoroutine] InitAvatarCoroutine finished")), 600), "avatar set-up stopped");
+                Animator hands = VRMeetingAvatarManager.instance.SelfAvatar.avatarController.GetComponent<Animator>();
+
+                // The grip of the right controller (the middle mouse button here) held, then let go.
+                Input.SetMouseButton(2, true);
+                UnityHost.Run(2);
+                Assert.True(hands.GetBool("RightGrip"));
+                Assert.False(hands.GetBool("LeftGrip"));
+                Input.SetMouseButton(2, false);
+                UnityHost.Run(2);
+                Assert.False(hands.GetBool("RightGrip"));
+            }
+        }
     }
 }
 #endif
