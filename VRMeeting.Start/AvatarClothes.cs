@@ -32,6 +32,7 @@ namespace VRMeeting.Start
                 {
                     ids.Add("\"lowerbody_" + gender + "_id_" + i + "\":\"\"");
                 }
+                ids.Add("\"feet_" + gender + "_id_0\":\"\"");
             }
             Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{" + string.Join(",", ids) + "}"));
             Resources.Register("AvatarPrefabs/avatar_nft_deco_id_path", new TextAsset("{}"));

@@ -102,6 +102,8 @@ namespace VRMeeting.Start
             Transform modelRoot = Bone("Model", root.transform, 0f, 0f, 0f);
             Transform headModel = Bone("HeadModel", modelRoot, 0f, 0f, 0f);
             Bone("HeadMesh", headModel, 0f, 0f, 0f).gameObject.AddComponent<SkinnedMeshRenderer>();
+            // The model's LOD group (one level here): the decorator adds the renderers of the parts it puts on.
+            modelRoot.gameObject.AddComponent<LODGroup>().SetLODs(new[] { new LOD(0.5f, new Renderer[0]) });
             VRMeetingStart.Wire(avatarBase, "modelRoot", modelRoot);
             VRMeetingStart.Wire(avatarBase, "headModelRoot", headModel);
             avatarBase.Type = AvatarType.Stylized;

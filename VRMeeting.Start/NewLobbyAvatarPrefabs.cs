@@ -13,8 +13,8 @@ namespace VRMeeting.Start
     {
         private static readonly string[] PresetAvatars =
         {
-            "{\"gender\":1,\"upperBodyStyle\":\"upperbody_male_id_0\",\"lowerBodyStyle\":\"lowerbody_male_id_1\"}",
-            "{\"gender\":0,\"upperBodyStyle\":\"upperbody_female_id_0\",\"lowerBodyStyle\":\"lowerbody_female_id_0\"}",
+            "{\"gender\":1,\"upperBodyStyle\":\"upperbody_male_id_0\",\"lowerBodyStyle\":\"lowerbody_male_id_1\",\"feetStyle\":\"feet_male_id_0\"}",
+            "{\"gender\":0,\"upperBodyStyle\":\"upperbody_female_id_0\",\"lowerBodyStyle\":\"lowerbody_female_id_0\",\"feetStyle\":\"feet_female_id_0\"}",
         };
 
         private static readonly AvatarOutfitUtils.OutfitType[] Outfits =

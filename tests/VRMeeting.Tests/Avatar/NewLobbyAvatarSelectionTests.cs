@@ -49,6 +49,38 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
+        public void PickingTheCasualOutfitPutsItsTopOnTheOwnAvatar()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                // The man's casual top in the local avatar assets (the clothes models are not in this build): its settings and model.
+                Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{\"upperbody_male_id_0\":\"\",\"lowerbody_male_id_1\":\"\",\"feet_male_id_0\":\"\",\"upperbody_male_id_7\":\"AvatarPrefabs/Casual/\"}"));
+                Resources.Register("AvatarPrefabs/Casual/deco_settings", new TextAsset("{\"ModelLod1Path\":\"casual\"}"));
+                GameObject casual = UnityHost.NewPrefab("casual");
+                Transform renderers = new GameObject("CasualRenderers").transform;
+                renderers.SetParent(casual.transform, false);
+                new GameObject("Casual_LOD1").AddComponent<SkinnedMeshRenderer>().transform.SetParent(renderers, false);
+                casual.AddComponent<LanneVo.Model.ModelPrefabStructureMarker>().rendererRoot = renderers;
+                Resources.Register("AvatarPrefabs/Casual/casual", casual);
+
+                app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
+                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.StartsWith("[VRMeetingAvatar::InitAvatarCoroutine] InitAvatarCoroutine finished")), 600), "avatar set-up stopped");
+                var creator = Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>();
+                AvatarIconController[] outfits = creator.transform.Find("OutfitSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>(true);
+                LanneVo.AvatarCreator.AvatarBase body = VRMeetingAvatarManager.instance.SelfAvatar.avatarObj.GetComponent<LanneVo.AvatarCreator.AvatarBase>();
+                Assert.Null(body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.UpperBody));
+
+                outfits[3].OnClick();
+                Assert.Equal("upperbody_male_id_7", VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData.upperBodyStyle);
+                UnityHost.Run(1);
+                Transform top = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.UpperBody);
+                Assert.True(top != null && top.parent == body.ModelRoot, "the top is not worn");
+                Assert.NotNull(top.Find("Casual_LOD1"));
+            }
+        }
+
+        [Fact]
         public void InFrontOfTheMirrorTheOwnAvatarsRightHandFollowsTheGrip()
         {
             using (var app = new AppRun(new string[0], "Vive"))

@@ -37,7 +37,8 @@ namespace LanneVo.AvatarCreator
 
         /// <summary>
         /// Binds every skinned renderer under rendererRoot to the bones of the target skeleton (the bones of
-        /// skeletonSource, found under targetRoot by name), so a part prefab moves with the avatar.
+        /// skeletonSource, found under targetRoot by name), so a part prefab moves with the avatar; the renderers
+        /// go under targetRoot (the loaded part's copy is destroyed after).
         /// </summary>
         public static void RebindBoneToTarget(Transform targetRoot, SkinnedMeshRenderer skeletonSource, Transform rendererRoot)
         {
@@ -69,6 +70,10 @@ namespace LanneVo.AvatarCreator
                 {
                     renderer.rootBone = root;
                 }
+            }
+            if (rendererRoot.parent != targetRoot)
+            {
+                rendererRoot.SetParent(targetRoot, false);
             }
         }
     }
