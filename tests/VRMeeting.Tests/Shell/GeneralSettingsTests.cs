@@ -83,5 +83,42 @@ namespace VRMeeting.Tests.Shell
             world.App.OpenDialog.OnConfirmButtonClicked();
             Assert.True(UnityHost.QuitRequested);
         }
+
+        [Fact]
+        public void TheHelpPagesPrivacyPolicyAndEulaOpenTheirPagesAndClosingThePolicyTakesItsBackdropAway()
+        {
+            OpenSettingsInTheRoom().OnHelpSettingPressed();
+            PDSHelpSettingsMenuController help = UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>();
+
+            help.OnPrivacyPolicyPressed();
+            SelteRen.WebView page = UnityEngine.Object.FindObjectOfType<SelteRen.WebView>();
+            Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl == UrlUtils.PrivacyEN, 100));
+            Assert.True(BackdropUiManager.instance.IsShown);
+            WebpageLegalInfoMenuController legal = UnityEngine.Object.FindObjectOfType<WebpageLegalInfoMenuController>();
+            legal.OnCloseButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
+            Assert.False(BackdropUiManager.instance.IsShown);
+
+            help.OnEulaPressed();
+            Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl.Contains("EULA"), 100));
+            Assert.Equal("<u>EULA</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+        }
+
+        [Fact]
+        public void SendLogOnTheHelpPageOpensTheUploadLogMenuBeforeTheUserAndClosesTheSettings()
+        {
+            PDSGlobalSettingsMenuController settings = OpenSettingsInTheRoom();
+            settings.OnHelpSettingPressed();
+
+            UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnSendLogPressed();
+            UnityHost.Run(2);
+
+            UploadLogMenuController upload = UnityEngine.Object.FindObjectOfType<UploadLogMenuController>();
+            Assert.Equal(new Vector3(0.55f, 0.55f, 0.55f), upload.transform.localScale);
+            Vector3 head = VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
+            Assert.Equal(0.9f, Vector3.Distance(head, upload.transform.position), 1);
+            Assert.False(settings.gameObject.activeInHierarchy);
+            Assert.Null(world.App.OpenDialog);
+        }
     }
 }

@@ -2,7 +2,10 @@ using System.Collections.Generic;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.UI;
+using VRMeeting.Gizmo3D;
+using VRMeeting.Tests.Start;
 using VRMeeting.Tests.Windows;
+using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Shell
@@ -35,6 +38,60 @@ namespace VRMeeting.Tests.Shell
             }
 
             Assert.Equal("chair_windows.ab", Assert.Single(opened).filename);
+        }
+
+        [Fact]
+        public void TheDownloadHarnessLoadsItsModelFileWhereItsItemSaysAndThePolygonCountHarnessCountsItsTriangles()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".obj");
+            System.IO.File.WriteAllText(file, "o Quads\nv 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nv 2 0 0\nv 2 1 0\nf 1 2 3 4\nf 2 5 6 3\n");
+            using (var app = new AppRun(new string[0]))
+            {
+                // The harness's own user (its debug scene's).
+                VRMeetingDataManager.instance.UsersData.AddUser("0bb7a5a7-934a-47c9-8959-ce5624a41565", "Test User", UserStatus.Available, UserRelationship.Myself);
+                Media.RoomModel.EnterDevice();
+                var location = new GameObject("Spot").transform;
+                location.position = new Vector3(1, 1, 3);
+                var harness = new GameObject("TestDownloadModel");
+                harness.SetActive(false);
+                var item = new TestDownloadModel.ModelItem { fileId = "quads.obj", url = new System.Uri(file).AbsoluteUri, location = location };
+                typeof(TestDownloadModel).GetField("modelItems", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .SetValue(harness.AddComponent<TestDownloadModel>(), new[] { item });
+                harness.SetActive(true);
+                UnityHost.Run(1);
+
+                GUI.PressButton("Download quads.obj");
+                Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
+                ModelControl model = ModelControl.modelControls[0];
+                Assert.Equal(location.position, model.transform.position);
+
+                model.gameObject.AddComponent<PolygonCount>();
+                UnityHost.Run(1);
+                Assert.Contains("triangles=4", app.Log);
+                Media.RoomModel.LeaveDevice();
+            }
+            System.IO.File.Delete(file);
+        }
+
+        [Fact]
+        public void TheLanguageHarnessButtonsSwitchTheOpenSettingsMenuBetweenChineseAndEnglish()
+        {
+            using (new AppRun(new string[0]))
+            {
+                SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");
+                VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
+                VRMeeting.Menu.PDSSettingsMenuHelper.OpenSettingsMenu(VRMeeting.Menu.PDSSettingsMenuHelper.SettingsPage.Privacy, VRMeeting.Menu.LaunchSettingsMenuMethod.Manually);
+                Transform title = Object.FindObjectOfType<VRMeeting.Menu.PDSGlobalSettingsMenuController>().transform.Find("titleGlobalSettingsText");
+                new GameObject("TestChangeLanguage").AddComponent<TestChangeLanguage>();
+                UnityHost.Run(1);
+
+                GUI.PressButton("繁體中文");
+                UnityHost.Run(1);
+                Assert.Equal("設定", title.GetComponent<TMPro.TextMeshProUGUI>().text);
+                GUI.PressButton("English");
+                UnityHost.Run(1);
+                Assert.Equal("Settings", title.GetComponent<TMPro.TextMeshProUGUI>().text);
+            }
         }
     }
 }

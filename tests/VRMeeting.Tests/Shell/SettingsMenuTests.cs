@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using VRMeeting.Menu;
 using VRMeeting.SyncMenu.CentralFunction;
+using VRMeeting.SyncUiObj;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -47,6 +48,57 @@ namespace VRMeeting.Tests.Shell
                 Assert.Equal("設定", Text(settings, "titleGlobalSettingsText"));
                 Assert.Equal("設定", Text(settingsButton, "hintText"));
             }
+        }
+
+        [Fact]
+        public void ALanguagePickedInTheLanguageDropDownRetitlesTheSettings()
+        {
+            using (new AppRun(new string[0]))
+            {
+                LanguageManager.Instance.ChangeLanguage("en-US");
+                VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
+                PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.Language, LaunchSettingsMenuMethod.Manually);
+                PDSGlobalSettingsMenuController settings = Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
+                PDSLanguageSettingsMenuController language = Object.FindObjectOfType<PDSLanguageSettingsMenuController>();
+                PDSUGUIDropDownHelper dropDown = language.languageDropDown;
+                Assert.Equal("English", dropDown.dropDown.options[dropDown.dropDown.value].text);
+
+                dropDown.OnDropDownPressed();
+                Assert.True(dropDown.IsExpanded());
+                // The pick, and what the dropdown's value change calls on the prefab: the page and the helper.
+                int pick = dropDown.dropDown.options.FindIndex(o => o.text == "繁體中文");
+                dropDown.dropDown.value = pick;
+                language.OnLanguageDropDownValueChanged(pick);
+                dropDown.OnDropDownValueChanged(pick);
+
+                Assert.Equal("設定", Text(settings, "titleGlobalSettingsText"));
+                Assert.False(dropDown.effectButton.IsForcePressed);
+                settings.OnHelpSettingPressed();
+                Assert.False(dropDown.IsExpanded());
+            }
+        }
+
+        [Fact]
+        public void TheSafeZoneNewFeatureDialogsTryItNowOpensThePrivacyPageAtItsSafeZoneSection()
+        {
+            Photon.Realtime.PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                LanguageManager.Instance.ChangeLanguage("en-US");
+                Viewer.SafeZoneTests.EnterTheRoom(app);
+                // Ann went through the survival guide in an earlier meeting; the safe zone is new to her.
+                VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialPassed = true;
+                Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null && Text(app.OpenDialog, "titleText") == "New feature", 300));
+
+                app.OpenDialog.OnConfirmButtonClicked();
+
+                PDSPrivacySettingsMenuController privacy = Object.FindObjectOfType<PDSPrivacySettingsMenuController>();
+                Assert.True(privacy.gameObject.activeInHierarchy);
+                Assert.Null(Object.FindObjectOfType<PDSGeneralSettingsMenuController>());
+                Assert.Equal(0.4f, privacy.GetComponentInChildren<UnityEngine.UI.ScrollRect>().verticalNormalizedPosition, 3);
+                Assert.True(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone);
+            }
+            Photon.Realtime.PhotonServerStandIn.Reset();
         }
     }
 }

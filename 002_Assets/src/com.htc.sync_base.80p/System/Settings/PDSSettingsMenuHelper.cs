@@ -19,7 +19,7 @@ namespace VRMeeting.Menu
         }
 
         /// <summary>
-        /// A setting of the general page a feature's "try it now" opens the menu on.
+        /// A section of a settings page a feature's "try it now" or shortcut opens the menu at.
         /// </summary>
         public enum SettingsSection
         {
@@ -79,12 +79,25 @@ namespace VRMeeting.Menu
         }
 
         /// <summary>
-        /// Opens the settings menu on the page that holds the section.
+        /// Opens the settings menu at the section (the safe zone on the privacy page, the screenshot resolution on the
+        /// general page).
         /// </summary>
         public static void OpenSettingsMenuSection(SettingsSection section, LaunchSettingsMenuMethod method)
         {
             Debug.Log("[PDSSettingsMenuHelper][OpenSettingsMenuSection] section: " + section);
-            OpenSettingsMenu(SettingsPage.General, method);
+            OpenSettingsMenu(SettingsPage.PreviousOpened, method);
+            if (settingsMenu == null)
+            {
+                return;
+            }
+            if (section == SettingsSection.SafeZone)
+            {
+                settingsMenu.GoToSafeZoneSection();
+            }
+            else
+            {
+                settingsMenu.GoToScreenshotResolutionSection();
+            }
         }
 
         /// <summary>

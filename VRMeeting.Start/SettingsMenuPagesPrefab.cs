@@ -1,0 +1,64 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using VRMeeting.CommonPrefabs;
+using VRMeeting.Menu;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.SyncUiObj;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// What the settings menu's pages hold beyond their scripts: the privacy page's scroll view with its safe zone
+    /// section, the VR dropdowns of the language and general pages (a TMP dropdown and the button that opens it), and
+    /// the upload-log menu the help page's "send log" opens (common prefab set).
+    /// </summary>
+    internal static class SettingsMenuPagesPrefab
+    {
+        public static void Fill(string settingsFolder)
+        {
+            GameObject menu = Resources.Load<GameObject>("PDSGlobalSettingsMenu");
+
+            PDSPrivacySettingsMenuController privacy = menu.transform.Find("PrivacySettings").GetComponent<PDSPrivacySettingsMenuController>();
+            ScrollRect scrollRect = Child(privacy.transform, "Scroll View").AddComponent<ScrollRect>();
+            RectTransform content = Child(scrollRect.transform, "Content").AddComponent<RectTransform>();
+            content.sizeDelta = new Vector2(800f, 2000f);
+            scrollRect.content = content;
+            RectTransform safeZoneSection = Child(content, "SafeZoneSection").AddComponent<RectTransform>();
+            safeZoneSection.anchoredPosition = new Vector2(0f, -1200f);
+            VRMeetingStart.Wire(privacy, "scrollRect", scrollRect);
+            VRMeetingStart.Wire(privacy, "safeZoneSection", safeZoneSection);
+
+            PDSLanguageSettingsMenuController language = menu.transform.Find("LanguageSettings").GetComponent<PDSLanguageSettingsMenuController>();
+            language.languageDropDown = DropDown(language.transform, "LanguageDropDown");
+            language.stickyNoteLanguageDropDown = DropDown(language.transform, "StickyNoteLanguageDropDown");
+
+            PDSGeneralSettingsMenuController general = menu.transform.Find("GeneralSettings").GetComponent<PDSGeneralSettingsMenuController>();
+            general.nameCardDropDown = DropDown(general.transform, "NameCardDropDown");
+            general.visualQualityDropDown = DropDown(general.transform, "VisualQualityDropDown");
+            general.whiteboardSensitivityDropDown = DropDown(general.transform, "WhiteboardSensitivityDropDown");
+            general.screenshotResolutionDropDown = DropDown(general.transform, "ScreenshotResolutionDropDown");
+
+            GameObject uploadLogMenu = Resources.Load<CommonPrefabSettings>(settingsFolder + PrefabSourceType.CommonPrefab + "Settings").MenuPrefabsCategory.uploadLogMenuPrefab;
+            uploadLogMenu.AddComponent<CameraRigTracker>();
+            uploadLogMenu.AddComponent<UploadLogMenuController>();
+        }
+
+        private static PDSUGUIDropDownHelper DropDown(Transform page, string name)
+        {
+            GameObject holder = Child(page, name);
+            PDSUGUIDropDownHelper helper = holder.AddComponent<PDSUGUIDropDownHelper>();
+            helper.refreshTargetRectTransform = holder.AddComponent<RectTransform>();
+            helper.dropDown = Child(holder.transform, "Dropdown").AddComponent<TMP_Dropdown>();
+            helper.effectButton = Child(holder.transform, "Button").AddComponent<InteractButton>();
+            return helper;
+        }
+
+        private static GameObject Child(Transform parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+    }
+}
