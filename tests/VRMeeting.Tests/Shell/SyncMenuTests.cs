@@ -46,5 +46,28 @@ namespace VRMeeting.Tests.Shell
                 Assert.Equal(-10000f, menu.transform.position.y);
             }
         }
+
+        [Fact]
+        public void TheSyncMenusDrawingPenButtonPutsThe3DPenInTheHandAndSelectingItAgainPutsItAway()
+        {
+            using (new Collab.CollabRoom())
+            {
+                // As VRMeetingOnlineRoomState does when the room is entered.
+                var devices = VRMeetingPrefabManager.instance.DevicePrefabsCategory;
+                Draw3D.PDSDraw3DDevice drawing = Object.Instantiate(devices.draw3DDevicePrefab).GetComponent<Draw3D.PDSDraw3DDevice>();
+                Object.Instantiate(devices.syncMenuDevicePrefab);
+                Collab.CollabRoom.SignIn("ann");
+                CommonComponent.EventBus.TriggerEvent(new VRMeeting.Events.SyncMenu.PDSOpenSyncMenuEvent(CommonComponent.Hand.RIGHT));
+                UnityHost.Run(30);
+                VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController pen = Object.FindObjectOfType<PDSSyncMenuView>().DrawingPenToolButtonMenuController;
+
+                pen.SelectOnTool(CommonComponent.Hand.RIGHT);
+                Assert.True(drawing.IsDrawModeOn);
+                Assert.Equal(CommonComponent.Hand.RIGHT, drawing.myDrawTool.activeHand);
+
+                pen.SelectOnTool(CommonComponent.Hand.RIGHT);
+                Assert.False(drawing.IsDrawModeOn);
+            }
+        }
     }
 }
