@@ -24,18 +24,10 @@ namespace VRMeeting.Tests.Viewer
             using (var app = new AppRun(new string[0], "Vive"))
             {
                 SafeZoneTests.EnterTheRoom(app);
-
-                AltatroPodController pod = null;
-                Assert.True(UnityHost.RunUntil(() => (pod = Object.FindObjectOfType<AltatroPodController>()) != null, 200), "no pod");
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
-                Vector3 podSpot = pod.transform.position;
+                Vector3 podSpot;
+                AltatroPortalTransitionHelper portal = OpenThePortal(out podSpot);
                 Assert.Equal(1f, Vector3.Distance(new Vector3(podSpot.x, 0f, podSpot.z), new Vector3(head.position.x, 0f, head.position.z)), 2);
-
-                pod.OnPodPressDown(Hand.RIGHT, null);
-                pod.OnPodPressUp(Hand.RIGHT, null);
-                AltatroPortalTransitionHelper portal = null;
-                Assert.True(UnityHost.RunUntil(() => (portal = Object.FindObjectOfType<AltatroPortalTransitionHelper>()) != null, 200), "no portal");
-                UnityHost.Run(2);
                 Assert.Null(Object.FindObjectOfType<AltatroPodController>());
                 Assert.Equal(podSpot.x, portal.transform.position.x, 2);
                 Assert.Equal(podSpot.z, portal.transform.position.z, 2);
@@ -53,6 +45,44 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(UnityHost.RunUntil(() => portal == null && Object.FindObjectOfType<AltatroPodController>() != null, 200), "portal not closed");
             }
             PhotonServerStandIn.Reset();
+        }
+
+        /// <summary>Job 4: aiming the right controller at the open portal's preview and letting go of the trigger steps
+        /// into the portal: the portal state is entered.</summary>
+        [Fact]
+        public void ReleasingTheTriggerWhileAimingAtThePortalStepsIntoIt()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                SafeZoneTests.EnterTheRoom(app);
+                Vector3 podSpot;
+                AltatroPortalTransitionHelper portal = OpenThePortal(out podSpot);
+                Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+                hand.position = portal.transform.position - portal.transform.forward * 1.5f;
+                hand.rotation = Quaternion.LookRotation(portal.transform.position - hand.position);
+                UnityHost.Run(2);
+                Assert.False(app.Reached(VRMeetingStateEnum.PortalState));
+                Input.SetMouseButton(0, true);
+                UnityHost.Run(1);
+                Input.SetMouseButton(0, false);
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.PortalState), 100), "not in the portal");
+            }
+            PhotonServerStandIn.Reset();
+        }
+
+        // The user presses the pod the portal device shows in front of them: the portal opens where it stood.
+        private static AltatroPortalTransitionHelper OpenThePortal(out Vector3 podSpot)
+        {
+            AltatroPodController pod = null;
+            Assert.True(UnityHost.RunUntil(() => (pod = Object.FindObjectOfType<AltatroPodController>()) != null, 200), "no pod");
+            podSpot = pod.transform.position;
+            pod.OnPodPressDown(Hand.RIGHT, null);
+            pod.OnPodPressUp(Hand.RIGHT, null);
+            AltatroPortalTransitionHelper portal = null;
+            Assert.True(UnityHost.RunUntil(() => (portal = Object.FindObjectOfType<AltatroPortalTransitionHelper>()) != null, 200), "no portal");
+            UnityHost.Run(2);
+            return portal;
         }
     }
 }

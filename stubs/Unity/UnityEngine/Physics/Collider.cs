@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Collider (Unity engine): a collision shape; its world bounds come from the shape and the
-// transform, and Collider.Raycast tests the ray against those bounds (there is no physics scene).
+// transform, and a ray is tested against the shape's box turned and scaled with the transform (Physics queries use it).
 namespace UnityEngine
 {
     public class Collider : Component
@@ -33,11 +33,41 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
-            float distance;
-            if (!enabled || !bounds.IntersectRay(ray, out distance) || distance > maxDistance) return false;
-            hitInfo.point = ray.GetPoint(distance);
-            hitInfo.distance = distance;
-            hitInfo.normal = -ray.direction;
+            return enabled && RaycastShape(ray, maxDistance, out hitInfo);
+        }
+
+        /// <summary>Where the ray enters the shape's box (in the transform's space) within maxDistance, with the normal of
+        /// the face it enters; as in the engine, a ray starting inside the shape does not hit it.</summary>
+        internal bool RaycastShape(Ray ray, float maxDistance, out RaycastHit hitInfo)
+        {
+            hitInfo = new RaycastHit();
+            Bounds local = LocalBounds();
+            Matrix4x4 toLocal = transform.worldToLocalMatrix;
+            // The map is affine, so the local ray o + t * d is at the same t as the world ray (t in world units).
+            Vector3 o = toLocal.MultiplyPoint(ray.origin), d = toLocal.MultiplyVector(ray.direction);
+            Vector3 lo = local.min, hi = local.max;
+            float tEnter = float.NegativeInfinity, tExit = float.PositiveInfinity;
+            int axis = -1;
+            for (int i = 0; i < 3; i++)
+            {
+                if (float.IsNaN(o[i]) || float.IsNaN(d[i])) return false;
+                if (System.Math.Abs(d[i]) < 1e-8f)
+                {
+                    if (o[i] < lo[i] || o[i] > hi[i]) return false;
+                    continue;
+                }
+                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                if (t1 > tEnter) { tEnter = t1; axis = i; }
+                tExit = System.Math.Min(tExit, t2);
+                if (tEnter > tExit) return false;
+            }
+            if (axis < 0 || tEnter < 0f || tEnter > maxDistance) return false;
+            Vector3 normal = Vector3.zero;
+            normal[axis] = d[axis] > 0f ? -1f : 1f;
+            hitInfo.point = ray.GetPoint(tEnter);
+            hitInfo.normal = transform.rotation * normal;
+            hitInfo.distance = tEnter;
             hitInfo.collider = this;
             return true;
         }
