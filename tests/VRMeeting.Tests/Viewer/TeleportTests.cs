@@ -39,6 +39,43 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(90f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 0);
             }
         }
+        /// <summary>Job 3: the arc aimed down at the room's floor (a teleportable object) ends on it; letting go of the
+        /// touchpad puts the user where the arc ended.</summary>
+        [Fact]
+        public void ArcAimedAtTheTeleportableFloorPutsTheUserWhereItEnds()
+        {
+            using (new AppRun(new string[0], "Vive"))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
+                UnityHost.Run(2);
+                TheRoomsFloor();
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+                hand.position = head.position;
+                hand.rotation = Quaternion.LookRotation(Vector3.forward - Vector3.up * 0.3f);
+                Input.SetMouseButton(2, true);
+                UnityHost.Run(3);
+                LineRenderer arc = GameObject.Find("ParabolaArc").GetComponent<LineRenderer>();
+                Vector3 end = arc.GetPosition(arc.positionCount - 1);
+                Assert.Equal(VRSystem.instance.CameraRigRoot.transform.position.y, end.y, 2);
+                Assert.True(end.z - head.position.z > 1f, "the arc does not reach ahead");
+                Input.SetMouseButton(2, false);
+                UnityHost.Run(2);
+                Assert.Equal(end.x, head.position.x, 2);
+                Assert.Equal(end.z, head.position.z, 2);
+            }
+        }
+
+        // The room's floor as the room scene holds it: a teleport area on the teleport layer, its top at the rig's feet.
+        internal static void TheRoomsFloor()
+        {
+            GameObject floor = new GameObject("Floor");
+            floor.layer = LayerMask.NameToLayer("Teleport");
+            floor.transform.position = VRSystem.instance.CameraRigRoot.transform.position - Vector3.up * 0.05f;
+            floor.AddComponent<BoxCollider>().size = new Vector3(40f, 0.1f, 40f);
+            floor.AddComponent<TeleportableObject>().CurrentTeleportingTag = TeleportingTag.Valid;
+        }
+
         /// <summary>Job 3: a tracked hand's pinch held for half a second starts aiming the teleport (the arc shows);
         /// letting go ends the aiming.</summary>
         [Fact]

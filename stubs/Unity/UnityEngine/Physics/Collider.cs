@@ -41,6 +41,8 @@ namespace UnityEngine
         internal bool RaycastShape(Ray ray, float maxDistance, out RaycastHit hitInfo)
         {
             hitInfo = new RaycastHit();
+            // The engine's Collider is abstract: a plain one (the blank for an unwired Collider field) has no shape.
+            if (GetType() == typeof(Collider)) return false;
             Bounds local = LocalBounds();
             Matrix4x4 toLocal = transform.worldToLocalMatrix;
             // The map is affine, so the local ray o + t * d is at the same t as the world ray (t in world units).
