@@ -127,6 +127,11 @@ namespace VRMeeting.Start
             debugRoot.SetActive(false);
             VRMeetingStart.Wire(debugView, "roots", new[] { debugRoot });
             debug.AddComponent<CommonDebugInfo2DController>();
+            // The view's row of function icons (showing and hiding the icons moves the row's layout padding).
+            GameObject iconRow = new GameObject("FunctionIconLayoutRoot");
+            iconRow.transform.SetParent(uiRoot.transform, false);
+            iconRow.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+            VRMeetingStart.Wire(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "functionIconLayoutRoot", iconRow);
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 

@@ -118,6 +118,45 @@ namespace VRMeeting.Tests.Viewer
             }
             PhotonServerStandIn.Reset();
         }
+        /// <summary>Job 2: in the room the viewer double-clicks the floor low in the view: the view turns toward that
+        /// spot and the viewer is moved onto it.</summary>
+        [Fact]
+        public void ViewerDoubleClicksTheFloorAndIsMovedThere()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                EnterTheRoomAsViewer(app);
+                // The height the avatar set-up measured: the view is at the user's eye height.
+                VRMeetingDataManager.instance.UsersData.Me.StandPoseHmdHeight = 1.6f;
+                NoneLanneVoMoveController move = null;
+                Assert.True(UnityHost.RunUntil(() => (move = Object.FindObjectOfType<NoneLanneVoMoveController>()) != null, 100), "no move controller");
+                UnityHost.Run(5);
+                TeleportTests.TheRoomsFloor();
+                // The first-time viewer closes the action tutorial (the view's icons stay hidden while it shows).
+                Object.FindObjectOfType<OnlineRoomStateCanvasController>().OnActionTutorialCancelBtnClicked();
+                bool teleported = false;
+                EventBus.StartListeningEvent<ViewerModeAvatarTeleportEvent>(e => teleported = true);
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 before = head.position;
+                // The view fills the middle of the screen (the blank image the canvas gets): the click is a little
+                // above its bottom edge, right of its middle.
+                Input.SetMousePosition(new Vector3(1000f, 444f, 0f));
+                UnityHost.Run(1);
+                for (int click = 1; click <= 2; click++)
+                {
+                    move.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { clickCount = click, clickTime = Time.unscaledTime, position = Input.mousePosition });
+                }
+                Input.SetMousePosition(Vector3.zero);
+                Assert.True(teleported, "not moved");
+                UnityHost.Run(2);
+                Vector3 step = head.position - before;
+                Assert.True(step.z > 2f && step.x > 0f, "not moved ahead and right: " + step);
+                Assert.Equal(before.y, head.position.y, 2);
+            }
+            PhotonServerStandIn.Reset();
+        }
+
         /// <summary>Job 2: in the room the viewer turns the view with the mouse: moved right with the right button held,
         /// the view turns right by the mouse sensitivity; without the button it stays.</summary>
         [Fact]
