@@ -59,8 +59,8 @@ namespace VRMeeting.Tests.Viewer
             Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<SafeZoneDevice>() != null, 200), "no safe zone device");
         }
 
-        /// <summary>Job 4: in a VR room Bob's safe zone, once his client tells it, shows at his radius; it hides when
-        /// he turns it off.</summary>
+        /// <summary>Job 4: in a VR room Bob's safe zone, once his client tells it, shows at his radius and at the
+        /// height set for the zones; it hides when he turns it off.</summary>
         [Fact]
         public void BobsSafeZoneShowsAtHisRadiusAndHidesWhenHeTurnsItOff()
         {
@@ -87,6 +87,9 @@ namespace VRMeeting.Tests.Viewer
                 GameObject zone = null;
                 Assert.True(UnityHost.RunUntil(() => (zone = System.Array.Find(Object.FindObjectsOfType<Transform>(), t => t.name == "safeZoneObjectVrModePrefab(Clone)"
                     && t.gameObject.activeSelf && Mathf.Abs(t.localScale.x - 1.2f) < 0.001f)?.gameObject) != null, 200), "bob's zone not shown");
+                // The zones are drawn at the height set for them.
+                EventBus.TriggerEvent(new SetSafeZoneHeightEvent(0.5f));
+                Assert.True(UnityHost.RunUntil(() => Mathf.Abs(zone.transform.localScale.y - 0.5f) < 0.001f, 100), "zone height not set");
 
                 VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
                 bob.SendSafeZoneMessage(false, 1.2f);
