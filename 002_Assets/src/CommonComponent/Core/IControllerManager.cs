@@ -45,9 +45,21 @@ namespace CommonComponent
 
         protected abstract bool SetControllerModelVisible(bool visible);
 
+        /// <summary>The controller model the device layer loaded for this hand: the attached headset's own controllers
+        /// (a Vive Pro's are Vive controllers); None while no controller is tracked or without a headset.</summary>
         public virtual VRControllerRenderModelType GetRenderModelType()
         {
-            return VRControllerRenderModelType.None;
+            VRHeadSetDevice headset = VRSystem.instance != null ? VRSystem.instance.CurrentHeadSetDevice : VRHeadSetDevice.NotDefined;
+            if (controllerObj == null)
+            {
+                return VRControllerRenderModelType.None;
+            }
+            if (headset == VRHeadSetDevice.VivePro || headset == VRHeadSetDevice.VivePro2)
+            {
+                return VRControllerRenderModelType.Vive;
+            }
+            VRControllerRenderModelType model;
+            return System.Enum.TryParse(headset.ToString(), out model) ? model : VRControllerRenderModelType.None;
         }
 
         /// <summary>Puts the controller model (the controller object and its children) on the named layer.</summary>

@@ -1,0 +1,76 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the online room state comes in with the room states (see there).
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.Multiplayer;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Login
+{
+    public class PersonalOfficeTutorialTests
+    {
+        /// <summary>Ann enters her own office in VR for the first time: the office tutorial offers itself, she starts it,
+        /// goes on from the first step once its voice-over has played, opens the sync menu as the next step asks, then
+        /// skips the rest; her saved data marks the tutorial passed and the sync menu is free again.</summary>
+        [Fact]
+        public void OwnerStartsTheOfficeTutorialGoesThroughItsFirstStepsAndSkipsTheRest()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new string[0], "Vive"))
+            try
+            {
+                SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann");
+                SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-ann", "", MultiplayerServer.OfficialServer);
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
+                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+
+                CommonConfirmMessageMenuController start = null;
+                Assert.True(UnityHost.RunUntil(() => (start = app.OpenDialog) != null && Texts(start).Contains("personal office welcome"), 900), "no tutorial dialog");
+                start.OnConfirmButtonClicked();
+                Assert.True(PersonalOfficeSurvivalGuideDevice.IsLockSyncMenu());
+                InteractButton next = NextButton("TutorialPersonalOffice");
+                Assert.True(UnityHost.RunUntil(() => next.IsEnable, 300), "first step's next stays off");
+                next.OnPressDown(Hand.RIGHT, null);
+
+                next = NextButton("TutorialSyncButton");
+                Assert.False(next.IsEnable);
+                EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
+                Assert.True(UnityHost.RunUntil(() => next.IsEnable, 300), "opening the sync menu does not let the step go on");
+
+                next.transform.parent.parent.Find("BtLeft/SkipBt").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+                app.OpenDialog.OnConfirmButtonClicked();
+                Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialPassed);
+                Assert.False(PersonalOfficeSurvivalGuideDevice.IsLockSyncMenu());
+            }
+            finally
+            {
+                SocialManager.instance.AccountSignOut();
+                PhotonServerStandIn.Reset();
+            }
+        }
+
+        private static string Texts(Component dialog)
+        {
+            return string.Join("|", System.Array.ConvertAll(dialog.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text));
+        }
+
+        private static InteractButton NextButton(string step)
+        {
+            Transform panel = Object.FindObjectOfType<PersonalOfficeSurvivalGuideDevice>().transform.Find(step);
+            Assert.True(panel.gameObject.activeSelf, step + " not shown");
+            return panel.Find("Dailog/bg/BtRoot/BtRight/NextBt").GetComponent<InteractButton>();
+        }
+    }
+}
+#endif
