@@ -49,11 +49,11 @@ namespace CommonComponent
         /// (a Vive Pro's are Vive controllers); None while no controller is tracked or without a headset.</summary>
         public virtual VRControllerRenderModelType GetRenderModelType()
         {
-            VRHeadSetDevice headset = VRSystem.instance != null ? VRSystem.instance.CurrentHeadSetDevice : VRHeadSetDevice.NotDefined;
-            if (controllerObj == null)
+            if (controllerObj == null || VRSystem.instance == null)
             {
                 return VRControllerRenderModelType.None;
             }
+            VRHeadSetDevice headset = VRSystem.instance.CurrentHeadSetDevice;
             if (headset == VRHeadSetDevice.VivePro || headset == VRHeadSetDevice.VivePro2)
             {
                 return VRControllerRenderModelType.Vive;
