@@ -107,6 +107,24 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnPausingAndResumingInTheRoomGoesThroughTheManagersPauseHandlerAndKeepsHerInTheRoom()
+        {
+            EnterRoom();
+            JoinBob();
+
+            UnityHost.Pause(true);
+            UnityHost.Run(10 * 60);
+            UnityHost.Pause(false);
+            Assert.Contains("[VRMeetingAppLifeCycleManager] Application pause: True", app.Log);
+            Assert.Contains("[VRMeetingAppLifeCycleManager] Application pause: False", app.Log);
+            Assert.Contains(app.Log, l => l.StartsWith("[VRMeetingMultiplayerManager][OnApplicationPauseHandler]"));
+            UnityHost.Run(5);
+            Assert.True(VRMeetingMultiplayerManager.instance.IsInRoom());
+            Assert.True(VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"));
+            Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
+        }
+
+        [Fact]
         public void AnnJoiningLateGetsBobWhoIsAlreadyInTheRoomAsTheHost()
         {
             VRMeetingMultiplayerManager bob = ConnectBob();

@@ -17,8 +17,16 @@ namespace UnityEngine
 
         public static int frameCount { get; private set; }
 
-        /// <summary>Wall-clock seconds when UnityHost.RealTime is set, else the unscaled frame time.</summary>
-        public static float realtimeSinceStartup => UnityHost.RealTime ? UnityHost.WallSeconds : unscaledTime;
+        /// <summary>Wall-clock seconds when UnityHost.RealTime is set, else the unscaled frame time and the time spent paused.</summary>
+        public static float realtimeSinceStartup => UnityHost.RealTime ? UnityHost.WallSeconds : unscaledTime + pausedTime;
+
+        private static float pausedTime;
+
+        /// <summary>A frame's time passing while the app is paused: only the real-time clock goes on.</summary>
+        internal static void PassPaused(float dt)
+        {
+            pausedTime += dt;
+        }
 
         internal static void Advance(float dt)
         {
@@ -33,6 +41,7 @@ namespace UnityEngine
         {
             time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
             frameCount = 0;
+            pausedTime = 0f;
         }
     }
 }
