@@ -41,7 +41,6 @@ namespace VRMeeting.Start
             ModelControlHelper helper = device.AddComponent<ModelControlHelper>();
             helper.modelControlPrefab = modelControl;
             VRMeetingStart.Wire(helper, "laserPointerReticlePrefab", reticle);
-            device.AddComponent<VRMeetingMultiplayerTransformSyncManager>();
             device.AddComponent<ModelViewingDevice>();
 
             GameObject loadingBoard = prefabManager.MenuPrefabsCategory.modelLoadingMenuPrefab;

@@ -1,0 +1,44 @@
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using UnityEngine;
+using VRMeeting.Gizmo3D;
+using VRMeeting.Multiplayer;
+using VRMeeting.Tests.Media;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Multiplayer
+{
+    /// <summary>
+    /// The object sync manager on the program's app root (MultiplayerObjectDataSyncManager under the model transform sync
+    /// manager) starts with the room join: it sends the pose of Ann's shared model to Bob's client when she moves it, and
+    /// puts her copy where Bob's client sends it.
+    /// </summary>
+    public class ObjectSyncTests
+    {
+        [Fact]
+        public void AnnsMovedModelReachesBobsClientAndThePoseHeSendsMovesHerCopy()
+        {
+            using (var room = new WindowsRoom())
+            {
+                ModelControl model = RoomModel.ShareAnnsQuad(room);
+                string id = model.ObjectId.ToString();
+                var received = new MultiplayerSyncObjectTransformAndVelocityMessage();
+                room.Bob.RegisterUnreliableMultiplayerMessageProcessor(m =>
+                {
+                    if (m.messageId == 42) received.UnPackBytesData(m.data);
+                });
+
+                // Ann drags her model (as the gizmo's drag sets it).
+                model.transform.position = new Vector3(2, 1, 3);
+                Assert.True(UnityHost.RunUntil(() => received.objectId == id && received.objectTransformData.position == new Vector3(2, 1, 3), 300), "pose not sent");
+
+                var pose = new TransformData(new Vector3(-1, 1, 4), Quaternion.Euler(0, 90, 0), Vector3.one * 2);
+                room.Bob.SendMessageUnreliable(new MessageInfo(NetworkTargets.OTHERS, 42, new MultiplayerSyncObjectTransformAndVelocityMessage(id, pose, Vector3.zero).PackDataToBytes()));
+                Assert.True(UnityHost.RunUntil(() => model.transform.position == pose.position, 300), "pose not applied");
+                Assert.Equal(Vector3.one * 2, model.transform.localScale);
+                RoomModel.LeaveDevice();
+            }
+        }
+    }
+}
