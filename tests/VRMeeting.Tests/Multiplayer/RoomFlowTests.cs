@@ -140,6 +140,25 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void TheScreenBobPresentsOnIsShownAsHisToAnnJoiningLate()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            // Bob's cast made him the second screen's presenter on the web service (as a window's cast saves it).
+            string saved = null;
+            var presenter = new VRMeeting.Session.UpdateContentRoomPresenterDataScreens { roomId = "meeting", token = "", presenterId = "bob", presenterName = "bob", screenIndex = 1 };
+            new VrMeetingWebServiceHelper().SetContentRoomPresenterDataScreensRequest(presenter, d => saved = d.presenterId, e => saved = e, true);
+            Assert.True(UnityHost.RunUntil(() => saved != null, 200));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+
+            EnterRoom();
+            var screens = VRMeeting.PDSBigScreen.VRMeetingPDSBigScreenManager.instance;
+            Assert.True(UnityHost.RunUntil(() => screens.GetBigScreenNumber() == 2 && screens.GetBigScreenObject(1).GetComponentInChildren<TMPro.TextMeshPro>().text == "bob", 600), "screen 2 not restored");
+            Assert.Equal("", screens.GetBigScreenObject(0).GetComponentInChildren<TMPro.TextMeshPro>().text ?? "");
+        }
+
+        [Fact]
         public void AModelBobSharedInTheRoomIsLoadedForAnnJoiningLate()
         {
             // Bob is in the room; his model device saved his shared model to it (his file is in his cloud storage).
