@@ -328,6 +328,12 @@ namespace MeetingWebService
                             win["ownerId"] = Str(req, "ownerId");
                             return (200, Envelope(JsonValue.Create("OK")));
                         }
+                    case "meetingroom/setcontentroomdata":
+                    case "meetingroom/getcontentroomdata":
+                    case "meetingroom/setcontentroommoviedata":
+                    case "meetingroom/getcontentroommoviedata":
+                    case "contentroom/setpicdata":
+                        return RoomStateRoute(api, req);
                     case "meetingroom/getcontentroommultiplemodeldata":
                     case "meetingroom/addcontentroommultiplemodeldata":
                     case "meetingroom/updatecontentroommultiplemodeldata":

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events;
+using VRMeeting.Events.Multiplayer;
 using VRMeeting.Multiplayer;
 using VRMeeting.Session;
 using VRMeeting.Tests.Start;
@@ -33,6 +34,35 @@ namespace VRMeeting.Tests.Multiplayer
                 Assert.True(UnityHost.RunUntil(() => screens.Count > 0, 2000), "no screens");
                 EventBus.StopListeningEvent(onScreen);
                 Assert.Equal(("ann", 1), (screens.Find(s => s.screenIndex == 0).presenterId, saved.Count));
+            }
+        }
+
+        [Fact]
+        public void ShowingAPptSlideKeepsThePresentationForLaterComersAndCleansTheRoomsMovie()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { roomId = "room1", token = "tok1" });
+                VRMeetingMultiplayerManager manager = VRMeetingMultiplayerManager.instance;
+                var restored = new List<object>();
+                Callback<VRMeetingMultiplayerPlayMovieFileEvent> onMovie = e => restored.Add(e);
+                Callback<VRMeetingMultiplayerPlayPptSlideRtspEvent> onSlide = e => restored.Add(e);
+                EventBus.StartListeningEvent(onMovie);
+                EventBus.StartListeningEvent(onSlide);
+                manager.SaveCurrentMovieFileRtspState("talk.mp4", "videos", "rtsp://127.0.0.1/talk");
+                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.StartsWith("[VRMeetingMultiplayerManager][OnSaveCurrentMovieFileStateResult] success: True")), 2000));
+                manager.GetCurrentMovieState();
+                Assert.True(UnityHost.RunUntil(() => restored.Count == 1, 2000), "movie not kept");
+
+                manager.SendPlayPptSlideRtspMessage("deck.pptx", "docs", "rtsp://127.0.0.1/deck");
+                Assert.True(UnityHost.RunUntil(() => app.Log.FindAll(l => l.StartsWith("[VRMeetingMultiplayerManager][OnSaveCurrentMovieFileStateResult] success: True")).Count == 2 && app.Log.Exists(l => l.StartsWith("[VRMeetingMultiplayerManager][OnSaveCurrentPresentationStateResult] success: True")), 2000), "not saved");
+                manager.GetCurrentPresentationStateRtsp();
+                manager.GetCurrentMovieState();
+                Assert.True(UnityHost.RunUntil(() => app.Log.FindAll(l => l.StartsWith("[VRMeetingMultiplayerManager][OnGetCurrentMovieStateResult]")).Count == 2 && restored.Count > 1, 2000), "not restored");
+                EventBus.StopListeningEvent(onMovie);
+                EventBus.StopListeningEvent(onSlide);
+                var slide = Assert.IsType<VRMeetingMultiplayerPlayPptSlideRtspEvent>(Assert.Single(restored.GetRange(1, restored.Count - 1)));
+                Assert.Equal(("deck.pptx", "rtsp://127.0.0.1/deck"), (slide.fileId, slide.rtspUrl));
             }
         }
     }
