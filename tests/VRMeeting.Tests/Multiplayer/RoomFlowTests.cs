@@ -125,6 +125,26 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AGuestPausedLongerThanAMinuteInAnOfficeIsTakenOutOfTheRoom()
+        {
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
+            VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
+            // Bob, the office's owner, is in his office; Ann comes in as a guest.
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room, true, 4, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            EnterRoom();
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UserRole.UserRoleDevice>() != null, 200), "no user role device");
+
+            UnityHost.Pause(true);
+            UnityHost.Run(61 * 60);
+            UnityHost.Pause(false);
+            Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
+            Assert.Equal(ForceLeaveRoomReason.SuspendTimeout, VRMeetingMultiplayerManager.instance.LastForceLeaveRoomReason);
+        }
+
+        [Fact]
         public void AnnJoiningLateGetsBobWhoIsAlreadyInTheRoomAsTheHost()
         {
             VRMeetingMultiplayerManager bob = ConnectBob();
