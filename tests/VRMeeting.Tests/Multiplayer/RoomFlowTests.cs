@@ -107,6 +107,44 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnPausingAndResumingInTheRoomGoesThroughTheManagersPauseHandlerAndKeepsHerInTheRoom()
+        {
+            EnterRoom();
+            JoinBob();
+
+            UnityHost.Pause(true);
+            UnityHost.Run(10 * 60);
+            UnityHost.Pause(false);
+            Assert.Contains("[VRMeetingAppLifeCycleManager] Application pause: True", app.Log);
+            Assert.Contains("[VRMeetingAppLifeCycleManager] Application pause: False", app.Log);
+            Assert.Contains(app.Log, l => l.StartsWith("[VRMeetingMultiplayerManager][OnApplicationPauseHandler]"));
+            UnityHost.Run(5);
+            Assert.True(VRMeetingMultiplayerManager.instance.IsInRoom());
+            Assert.True(VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"));
+            Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
+        }
+
+        [Fact]
+        public void AGuestPausedLongerThanAMinuteInAnOfficeIsTakenOutOfTheRoom()
+        {
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
+            VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
+            // Bob, the office's owner, is in his office; Ann comes in as a guest.
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room, true, 4, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            EnterRoom();
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UserRole.UserRoleDevice>() != null, 200), "no user role device");
+
+            UnityHost.Pause(true);
+            UnityHost.Run(61 * 60);
+            UnityHost.Pause(false);
+            Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
+            Assert.Equal(ForceLeaveRoomReason.SuspendTimeout, VRMeetingMultiplayerManager.instance.LastForceLeaveRoomReason);
+        }
+
+        [Fact]
         public void AnnJoiningLateGetsBobWhoIsAlreadyInTheRoomAsTheHost()
         {
             VRMeetingMultiplayerManager bob = ConnectBob();
@@ -119,6 +157,25 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
             Assert.True(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob").IsHost);
             Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsHost);
+        }
+
+        [Fact]
+        public void TheScreenBobPresentsOnIsShownAsHisToAnnJoiningLate()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            // Bob's cast made him the second screen's presenter on the web service (as a window's cast saves it).
+            string saved = null;
+            var presenter = new VRMeeting.Session.UpdateContentRoomPresenterDataScreens { roomId = "meeting", token = "", presenterId = "bob", presenterName = "bob", screenIndex = 1 };
+            new VrMeetingWebServiceHelper().SetContentRoomPresenterDataScreensRequest(presenter, d => saved = d.presenterId, e => saved = e, true);
+            Assert.True(UnityHost.RunUntil(() => saved != null, 200));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+
+            EnterRoom();
+            var screens = VRMeeting.PDSBigScreen.VRMeetingPDSBigScreenManager.instance;
+            Assert.True(UnityHost.RunUntil(() => screens.GetBigScreenNumber() == 2 && screens.GetBigScreenObject(1).GetComponentInChildren<TMPro.TextMeshPro>().text == "bob", 600), "screen 2 not restored");
+            Assert.Equal("", screens.GetBigScreenObject(0).GetComponentInChildren<TMPro.TextMeshPro>().text ?? "");
         }
 
         [Fact]
