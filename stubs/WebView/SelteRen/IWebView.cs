@@ -2,7 +2,8 @@
 // CreateInstance under the web view's object). The engine is ready the frame after it is made; a set http(s) url is
 // fetched (load started, then url changed and the page's <title> reported, load finished, the caller told it loaded;
 // an unreachable or failing url reports the load failed), other urls (about:blank) load in the next frame. The page
-// keeps the size, zoom, user agent, layer and shown state it is given; nothing is rendered.
+// keeps the size, zoom, user agent, layer and shown state it is given; nothing is rendered. Text typed into the page goes
+// into its focused field (a backspace takes the last letter off).
 using System;
 using System.Collections;
 using UnityEngine;
@@ -140,12 +141,19 @@ namespace SelteRen
             }
         }
 
+        public string TypedText { get; private set; } = string.Empty;
+
         public void TypeText(string text)
         {
+            TypedText += text;
         }
 
         public void PressKey(KeyCode key)
         {
+            if (key == KeyCode.Backspace && TypedText.Length > 0)
+            {
+                TypedText = TypedText.Substring(0, TypedText.Length - 1);
+            }
         }
 
         public void CursorMove(Vector2 pos)

@@ -5,6 +5,7 @@ using CommonComponent;
 using SelteRen;
 using UnityEngine;
 using VRMeeting.Events.PDS.UI.ContentWindow;
+using VRMeeting.Menu;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Tests.Windows;
 using Xunit;
@@ -64,6 +65,74 @@ namespace VRMeeting.Tests.Media
                 window.OnBookmarkClick();
                 Assert.DoesNotContain(menu.Bookmarks, b => b.Url == url + "b");
                 Assert.False(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(url + "b"));
+            }
+        }
+
+        private static WebView OpenPage(string url, out PDSContentWindowWebPageMenuController window)
+        {
+            var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
+                new WebViewContentHandler.WebViewData(url));
+            PDSContentWindowWebPageMenuController opened = null;
+            EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => opened = w));
+            window = opened;
+            return window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView();
+        }
+
+        /// <summary>
+        /// Once Ann has opened a page from her bookmarks, a text field of the page that takes the focus opens the keyboard,
+        /// and what she types reaches the field when she presses enter.
+        /// </summary>
+        [Fact]
+        public void TypingOnTheKeyboardFillsThePagesFocusedField()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Form</title></head></html>")))
+            using (var room = new WindowsRoom())
+            {
+                WebView page = OpenPage(url + "form", out PDSContentWindowWebPageMenuController window);
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Form", 600));
+                window.OnBookmarkClick();
+                var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
+                menu.OnBookmarkMenuBtnClick();
+                menu.OnBookmarkItemClick(menu.Bookmarks.Single(b => b.Url == url + "form"));
+                IWebView engine = page.GetComponentInChildren<IWebView>(true);
+                engine.onNodeEditableChanged.Invoke("INPUT", true, false);
+                MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+                Assert.True(keyboard.gameObject.activeSelf);
+                keyboard.SwitchToLowerCase();
+                foreach (char c in "hello") keyboard.OnKeyEnter(c.ToString());
+                keyboard.OnEnterKeyPressed();
+                Assert.Equal("hello", engine.TypedText);
+            }
+        }
+
+        /// <summary>
+        /// Words typed in the search bar are no address: the browser's search page is asked for them.
+        /// </summary>
+        [Fact]
+        public void WordsInTheSearchBarAreSearchedFor()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            string asked = null;
+            string search = WebViewSettings.DefaultSearchUrl;
+            WebViewSettings.DefaultSearchUrl = url;
+            try
+            {
+                using (var server = LoopbackServer.Start(url, path => { asked = path; return Encoding.UTF8.GetBytes("<html><head><title>Results</title></head></html>"); }))
+                using (var room = new WindowsRoom())
+                {
+                    WebView page = OpenPage(url + "start", out PDSContentWindowWebPageMenuController window);
+                    Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Results", 600));
+                    var bar = window.GetComponentInChildren<PDSContentWindowWabpageSearchController>(true);
+                    bar.SetInputText("team agenda");
+                    bar.Search();
+                    Assert.True(UnityHost.RunUntil(() => page.GetNowUrl() == url + "search?q=team%20agenda", 600));
+                    Assert.Equal("/search", asked);
+                }
+            }
+            finally
+            {
+                WebViewSettings.DefaultSearchUrl = search;
             }
         }
     }

@@ -6,12 +6,10 @@ namespace VRMeeting.PDS.UI.ContentWindow
 {
     /// <summary>
     /// The search bar of the web page window: what the user typed becomes a url (a search when it is no address) and
-    /// is handed to the window; closing the keyboard closes the bar.
+    /// is handed to the window (a search goes to the browser's search page); closing the keyboard closes the bar.
     /// </summary>
     public class PDSContentWindowWabpageSearchController : MonoBehaviour
     {
-        public const string SearchUrlFormat = "https://www.google.com/search?q={0}";
-
         public event EventHandler<WebViewContentHandler.WebViewData> OnSearchBtnClicked;
         public event EventHandler OnSearchKeyboardClosed;
 
@@ -52,7 +50,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
             {
                 return "https://" + text;
             }
-            return string.Format(SearchUrlFormat, Uri.EscapeDataString(text));
+            return WebViewSettings.GetDefaultSearchUrl().TrimEnd('/') + "/search?q=" + Uri.EscapeDataString(text);
         }
     }
 }
