@@ -8,6 +8,7 @@ using UnityEngine;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.UI;
 using VRMeeting.Gizmo3D;
+using VRMeeting.Menu;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -123,6 +124,21 @@ namespace VRMeeting.Tests.Media
             Assert.True(UnityHost.RunUntil(() => error != null, 600));
             Assert.Equal("STRING_TooManyPolygons", error);
             Assert.Empty(ModelControl.modelControls);
+        }
+
+        // Past the polygon warning (not yet the limit) the phone asks first; the model loads once Ann confirms.
+        [Fact]
+        public void OnAPhoneAModelPastThePolygonWarningLoadsOnceConfirmed()
+        {
+            UnityHost.Platform = RuntimePlatform.Android;
+            file = Obj(60000);
+            Share("dense.obj", 44);
+
+            CommonConfirmMessageMenuController dialog = null;
+            Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<CommonConfirmMessageMenuController>()) != null, 600));
+            Assert.Empty(ModelControl.modelControls);
+            dialog.OnConfirmButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
         }
     }
 }
