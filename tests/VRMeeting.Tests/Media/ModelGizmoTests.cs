@@ -1,0 +1,50 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Gizmo3D;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// Ann points her right controller at her shared model (its gizmo shows), puts the pointer on a handle and drags it
+    /// with the trigger held: the move handle takes the model along, the scale handle grows it.
+    /// </summary>
+    public class ModelGizmoTests
+    {
+        // The pointer's hover on the handle is raised as the pointer's raycaster would (nothing in the tree raises it).
+        private static void Drag<T>(ModelControl model, Transform hand, Vector3 by) where T : TransformControl
+        {
+            var input = new InputInfo();
+            input.RightControl.controlManager = VRSystem.instance.RightControllerManager;
+            model.gizmoManager.GetComponentInChildren<T>().GetComponent<HoverInteractable>().everySingleHandHoverEnterEvents.Invoke(Hand.RIGHT, input);
+            Input.SetMouseButton(0, true);
+            UnityHost.Run(2);
+            hand.position += by;
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, false);
+            UnityHost.Run(2);
+        }
+
+        [Fact]
+        public void DraggingTheMoveAndScaleHandlesMovesAndGrowsTheModel()
+        {
+            using (var room = new WindowsRoom())
+            {
+                ModelControl model = RoomModel.ShareAnnsQuad(room);
+                Vector3 start = model.transform.position;
+                IInputManager.DisableInput(false);
+                Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+                hand.SetPositionAndRotation(new Vector3(0.5f, 1.5f, 0), Quaternion.identity);
+                UnityHost.Run(3);
+                Assert.True(model.GizmoObject.activeSelf);
+
+                Drag<PositionPoint>(model, hand, Vector3.right * 0.5f);
+                Assert.True(model.transform.position.x > start.x + 0.1f);
+                Drag<ScalePoint>(model, hand, Vector3.up * 0.5f);
+                Assert.True(model.transform.localScale.x > 1.1f);
+                RoomModel.LeaveDevice();
+            }
+        }
+    }
+}
