@@ -35,5 +35,32 @@ namespace VRMeeting.Tests.Media
                 DesktopStandIn.Desktops.Clear();
             }
         }
+
+        /// <summary>
+        /// Ann's pointer takes the monitor window's mouse (trigger), rests on a quarter of its width and three quarters of
+        /// its height: the PC's cursor goes there; her grip right-clicks there.
+        /// </summary>
+        [Fact]
+        public void ThePointerOnTheMonitorWindowDrivesThePcsMouse()
+        {
+            using (var room = new WindowsRoom())
+            {
+                DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
+                UnityHost.Run(2);
+                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
+                UnityHost.Run(2);
+                VirtualDesktopMouseControl mouse = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>().virtualDesktopMouseControl;
+
+                var input = new InputInfo();
+                input.RightControl.raycastHit = new RaycastHit { textureCoord = new Vector2(0.25f, 0.75f) };
+                mouse.OnTriggerPressed(Hand.RIGHT, input);
+                mouse.OnLaserPointerStay(Hand.RIGHT, input);
+                Assert.Equal((500, 250), (DesktopStandIn.Cursor.x, DesktopStandIn.Cursor.y));
+                mouse.OnGripPressDown(Hand.RIGHT, input);
+                mouse.OnGripPresseUp(Hand.RIGHT, input);
+                Assert.Equal(new[] { "RightDown 500,250", "RightUp 500,250" }, DesktopStandIn.InputLog.Skip(DesktopStandIn.InputLog.Count - 2));
+                DesktopStandIn.Desktops.Clear();
+            }
+        }
     }
 }
