@@ -3,11 +3,13 @@ using TMPro;
 using UnityEngine;
 using VRMeeting.SyncMenu;
 using VRMeeting.SyncMenu.CentralFunction;
+using VRMeeting.SyncMenu.Tool;
 
 namespace VRMeeting.Start
 {
     /// <summary>
-    /// The sync menu's room information button and clock on its view (beside the mute and settings functions).
+    /// The sync menu's room information button, clock and drawing pen button on its view (beside the mute and settings
+    /// functions).
     /// </summary>
     internal static class SyncMenuFunctionsPrefab
     {
@@ -32,6 +34,8 @@ namespace VRMeeting.Start
                 VRMeetingStart.Wire(timeView, field, Child(time.transform, field).AddComponent<TextMeshPro>());
             }
             time.AddComponent<PDSTimeMenuController>();
+
+            VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "drawingPenToolButtonMenuController", Child(view, "DrawingPenToolButton").AddComponent<PDSDrawingPenToolButtonMenuController>());
         }
 
         private static GameObject Child(Transform parent, string name)
