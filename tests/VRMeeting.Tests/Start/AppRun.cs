@@ -88,6 +88,21 @@ namespace VRMeeting.Tests.Start
         {
             // The speaking detection a room connection started outlives the app (the room's disconnection stops it).
             VRMeetingVoiceChatManager.instance.StopDetectLocalPlayerSpeak();
+#if AVATAR_ROOM
+            // So do the avatar managers' room listeners the room connection state starts (the online room state's exit
+            // stops them): kept on the event bus, they would make the other players' avatars, with their colliders, in a
+            // later run's room (where the rig's ground ray then lands on them).
+            VRMeetingAvatarSpawnLocationManager spawns = UnityEngine.Object.FindObjectOfType<VRMeetingAvatarSpawnLocationManager>();
+            if (spawns != null)
+            {
+                spawns.StopListeningPlayerJoinedRoomEvents();
+            }
+            VRMeetingAvatarManager avatars = UnityEngine.Object.FindObjectOfType<VRMeetingAvatarManager>();
+            if (avatars != null && avatars.OtherPlayersAvatars != null)
+            {
+                avatars.StopSyncAndDestroyOtherPlayersAvatars();
+            }
+#endif
             UnityHost.Reset();
             Application.logMessageReceived -= OnLog;
             Environment.SetEnvironmentVariable(VRMeetingStart.HeadsetVariable, null);
