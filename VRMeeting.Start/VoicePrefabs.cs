@@ -22,6 +22,8 @@ namespace VRMeeting.Start
             voice.AddComponent<AudioSource>();
             voice.AddComponent<Speaker>();
             voice.AddComponent<PhotonVoiceHelper>();
+            voice.AddComponent<Photon.Voice.PUN.PhotonVoiceView>();
+            voice.AddComponent<MultiplayerSpeakerIdentifier>();
             Resources.Register("PhotonVoice", voice);
 
             GameObject keyboard = UnityHost.NewPrefab("MultiLanguageKeyboard");

@@ -31,8 +31,6 @@ namespace CommonComponent
             }
         }
 
-        private int lastViewId = 0;
-
         public bool IsConnected()
         {
             MultiplayerManager multiplayerManager = FindObjectOfType<MultiplayerManager>();
@@ -54,7 +52,8 @@ namespace CommonComponent
         }
 
         /// <summary>
-        /// Instantiate the prefab of this name for the network; the local player owns it.
+        /// Instantiate the prefab of this name for the network; the local player owns it, the other players of the room
+        /// get it as this player's object.
         /// </summary>
         public void InstantiateNetworkObject(string prefabName, out GameObject networkObject)
         {
@@ -66,13 +65,7 @@ namespace CommonComponent
                 return;
             }
 
-            networkObject = Instantiate(prefab);
-            PhotonView photonView = networkObject.GetComponent<PhotonView>();
-            if (photonView != null)
-            {
-                photonView.ViewID = ++lastViewId;
-                photonView.Owner = PhotonNetwork.LocalPlayer;
-            }
+            networkObject = PhotonNetwork.Instantiate(prefabName, Vector3.zero, Quaternion.identity);
         }
 
         /// <summary>

@@ -1,0 +1,76 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the name cards come with the avatar managers of the room.
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using CommonComponent;
+using CommonComponent.Multiplayer;
+using Photon.Realtime;
+using Photon.Voice.PUN;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.Multiplayer;
+using VRMeeting.Tests.Start;
+using VRMeeting.Users;
+using Xunit;
+
+namespace VRMeeting.Tests.Voice
+{
+    public class RemoteSpeakingTests
+    {
+        [Fact]
+        public void BobsNameCardInAnnsRoomShowsSpeakingWhileBobSpeaksAndStopsAfter()
+        {
+            PhotonServerStandIn.Reset();
+            // What the microphone hears (both clients of this process): silence, speech from 2.0 s to 4.6 s, silence.
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
+            try
+            {
+                using (var app = new AppRun(new string[0], "Vive"))
+                {
+                    Viewer.SafeZoneTests.EnterTheRoom(app);
+                    Assert.True(UnityHost.RunUntil(() => PhotonVoiceNetwork.Instance.Client.InRoom, 300), "ann not in the voice room");
+                    var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+                    VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                    bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+                    Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+                    bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
+                    Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+                    VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                    NameCardView card = null;
+                    Assert.True(UnityHost.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<NameCardView>()
+                        .FirstOrDefault(c => c.transform.Find("NameText").GetComponent<TextMeshPro>().text == "bob")) != null, 600), "no name card for bob");
+                    GameObject speaking = card.transform.Find("speakingStateView").gameObject;
+                    Assert.False(speaking.activeSelf);
+
+                    // Bob's voice, as his PhotonVoiceChat starts it: his voice client joins the room's voice room and records,
+                    // and his voice object is instantiated for the network.
+                    var bobVoice = new GameObject("BobVoice").AddComponent<PhotonVoiceNetwork>();
+                    bobVoice.ConnectAndJoinRoom();
+                    bobVoice.PrimaryRecorder.StartRecording();
+                    GameObject bobVoiceObject;
+                    NetworkManager.instance.InstantiateNetworkObject("PhotonVoice", out bobVoiceObject);
+
+                    float heard = Time.unscaledTime;
+                    Assert.True(UnityHost.RunUntil(() => speaking.activeSelf, 600), "bob's card never showed speaking");
+                    Assert.InRange(Time.unscaledTime - heard, 2.0f, 4.6f);
+                    Assert.True(UnityHost.RunUntil(() => !speaking.activeSelf, 600), "bob's card kept showing speaking");
+                    Assert.InRange(Time.unscaledTime - heard, 4.6f, 5.6f);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_MIC_WAV", null);
+                PhotonServerStandIn.Reset();
+            }
+        }
+
+        private static string Here([CallerFilePath] string path = "")
+        {
+            return Path.GetDirectoryName(path);
+        }
+    }
+}
+#endif
