@@ -1,6 +1,7 @@
 // Stand-in for PUN's Photon.Pun.PhotonNetwork: the process-wide PUN client and its room's players, and the objects
 // instantiated for the network: Instantiate makes the prefab here (owned by the local player) and, through the
-// room, on the other clients (owned there by this player); Destroy removes it here and there. Each client the
+// room (its cache keeps it for players who join later), on the other clients (owned there by this player); Destroy
+// removes it here and there. A player's objects go with him when he leaves the room. Each client the
 // process hands over as NetworkingClient gets the handler that makes the other players' objects.
 using System.Linq;
 using ExitGames.Client.Photon;
@@ -47,7 +48,7 @@ namespace Photon.Pun
             if (NetworkingClient.InRoom)
             {
                 Hashtable content = new Hashtable { { "prefab", prefabName }, { "view", viewId }, { "position", position }, { "rotation", rotation } };
-                NetworkingClient.OpRaiseEvent(InstantiateEventCode, content, new RaiseEventOptions(), new SendOptions());
+                NetworkingClient.OpRaiseEvent(InstantiateEventCode, content, new RaiseEventOptions { AddToRoomCache = true }, new SendOptions());
             }
             return instance;
         }
@@ -58,6 +59,7 @@ namespace Photon.Pun
             PhotonView view = targetGo != null ? targetGo.GetComponent<PhotonView>() : null;
             if (view != null && view.IsMine && NetworkingClient.InRoom)
             {
+                PhotonServerStandIn.RemoveFromRoomCache(NetworkingClient, e => e.Code == InstantiateEventCode && (int)((Hashtable)e.CustomData)["view"] == view.ViewID);
                 NetworkingClient.OpRaiseEvent(DestroyEventCode, new Hashtable { { "view", view.ViewID } }, new RaiseEventOptions(), new SendOptions());
             }
             Object.Destroy(targetGo);

@@ -1,6 +1,6 @@
 // Part of the PUN stand-in (Photon.Pun): what PUN does with the instantiate and destroy events one client of the room
 // receives from another: makes the sender's object (the prefab from Resources, its PhotonView owned by the sender as
-// this client sees him) or destroys it.
+// this client sees him) or destroys it; the objects of a player who leaves the room (not only inactive) go with him, and all of them when this client leaves.
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using Photon.Realtime;
@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Photon.Pun
 {
-    internal class PunEventHandler : IOnEventCallback
+    internal class PunEventHandler : IOnEventCallback, IInRoomCallbacks, IMatchmakingCallbacks
     {
         private static readonly Dictionary<LoadBalancingClient, PunEventHandler> handlers = new Dictionary<LoadBalancingClient, PunEventHandler>();
 
@@ -62,15 +62,69 @@ namespace Photon.Pun
             }
             else if (photonEvent.Code == PhotonNetwork.DestroyEventCode)
             {
-                others.RemoveAll(o => o == null);
-                foreach (GameObject other in others.ToArray())
+                DestroyOthers(photonEvent.Sender, viewId);
+            }
+        }
+
+        public void OnPlayerLeftRoom(Player otherPlayer)
+        {
+            if (!otherPlayer.IsInactive)
+            {
+                DestroyOthers(otherPlayer.ActorNumber, null);
+            }
+        }
+
+        public void OnLeftRoom()
+        {
+            foreach (GameObject other in others)
+            {
+                if (other != null)
                 {
-                    PhotonView view = other.GetComponent<PhotonView>();
-                    if (view != null && view.ViewID == viewId && view.Owner != null && view.Owner.ActorNumber == photonEvent.Sender)
-                    {
-                        others.Remove(other);
-                        Object.Destroy(other);
-                    }
+                    Object.Destroy(other);
+                }
+            }
+            others.Clear();
+        }
+
+        public void OnJoinedRoom()
+        {
+        }
+
+        public void OnJoinRoomFailed(short returnCode, string message)
+        {
+        }
+
+        public void OnCreateRoomFailed(short returnCode, string message)
+        {
+        }
+
+        public void OnPlayerEnteredRoom(Player newPlayer)
+        {
+        }
+
+        public void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
+        {
+        }
+
+        public void OnPlayerPropertiesUpdate(Player targetPlayer, Hashtable changedProps)
+        {
+        }
+
+        public void OnMasterClientSwitched(Player newMasterClient)
+        {
+        }
+
+        /// <summary>Destroys the objects of this player here (one view, or all of them).</summary>
+        private void DestroyOthers(int ownerActor, int? viewId)
+        {
+            others.RemoveAll(o => o == null);
+            foreach (GameObject other in others.ToArray())
+            {
+                PhotonView view = other.GetComponent<PhotonView>();
+                if (view != null && view.Owner != null && view.Owner.ActorNumber == ownerActor && (viewId == null || view.ViewID == viewId))
+                {
+                    others.Remove(other);
+                    Object.Destroy(other);
                 }
             }
         }

@@ -1,6 +1,7 @@
 // Stand-in for the Photon server (Photon Cloud or a self-hosted Photon server): an in-process server that every
 // LoadBalancingClient of the process connects to. It keeps the rooms, their players and properties, and passes
-// raised events between the clients. Callbacks are queued per client and dispatched in order after each operation.
+// raised events between the clients; events raised for the room cache are kept and given to players who join later
+// (until their sender leaves or removes them). Callbacks are queued per client and dispatched in order after each operation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -188,6 +189,13 @@ namespace Photon.Realtime
             client.LocalPlayer = view.Players[actor.ActorNumber];
             client.State = ClientState.Joined;
             client.Callback<IMatchmakingCallbacks>(c => c.OnJoinedRoom());
+            foreach (EventData cached in room.Cache)
+            {
+                if (cached.Sender != actor.ActorNumber)
+                {
+                    client.Callback<IOnEventCallback>(c => c.OnEvent(cached));
+                }
+            }
 
             foreach (ServerActor other in room.Actors.Values)
             {
@@ -234,6 +242,7 @@ namespace Photon.Realtime
             else
             {
                 room.Actors.Remove(actor.ActorNumber);
+                room.Cache.RemoveAll(e => e.Sender == actor.ActorNumber);
             }
             bool masterSwitched = false;
             if (room.MasterActor == actor.ActorNumber)
@@ -332,6 +341,10 @@ namespace Photon.Realtime
                 return false;
             }
             int senderActor = sender.LocalPlayer.ActorNumber;
+            if (options.AddToRoomCache)
+            {
+                room.Cache.Add(new EventData { Code = code, CustomData = content, Sender = senderActor });
+            }
             foreach (ServerActor actor in room.Actors.Values)
             {
                 if (actor.Inactive)
@@ -367,6 +380,16 @@ namespace Photon.Realtime
             }
             Flush();
             return true;
+        }
+
+        /// <summary>Removes the sender's cached events that match from the room cache.</summary>
+        internal static void RemoveFromRoomCache(LoadBalancingClient sender, Predicate<EventData> match)
+        {
+            ServerRoom room;
+            if (roomOfClient.TryGetValue(sender, out room))
+            {
+                room.Cache.RemoveAll(e => e.Sender == sender.LocalPlayer.ActorNumber && match(e));
+            }
         }
 
         internal static bool SetPlayerProperties(LoadBalancingClient client, int actorNumber, Hashtable properties)

@@ -1,4 +1,5 @@
-// Stand-in for Photon.Realtime.RaiseEventOptions (receivers of a raised event).
+// Stand-in for Photon.Realtime.RaiseEventOptions (receivers of a raised event, and whether the room keeps it for the
+// players who join later).
 namespace Photon.Realtime
 {
     public class RaiseEventOptions
@@ -6,5 +7,6 @@ namespace Photon.Realtime
         public ReceiverGroup Receivers;
         public int[] TargetActors;
         public byte InterestGroup;
+        internal bool AddToRoomCache;
     }
 }

@@ -1,5 +1,6 @@
 // Part of the Photon server stand-in: a room on the in-process server.
 using System.Collections.Generic;
+using ExitGames.Client.Photon;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace Photon.Realtime
@@ -15,6 +16,8 @@ namespace Photon.Realtime
         public int NextActor = 1;
         public Hashtable Properties = new Hashtable();
         public SortedDictionary<int, ServerActor> Actors = new SortedDictionary<int, ServerActor>();
+        /// <summary>Events kept for the players who join later (the room cache), in the order they were raised.</summary>
+        public List<EventData> Cache = new List<EventData>();
 
         public int ActiveCount
         {

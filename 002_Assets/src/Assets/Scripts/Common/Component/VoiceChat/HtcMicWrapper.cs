@@ -1,21 +1,38 @@
+using CommonComponent.MicrophoneRecording;
 using Photon.Voice;
 using UnityEngine;
 
 namespace CommonComponent
 {
     /// <summary>
-    /// Custom microphone input of the voice recorder: reads the Unity microphone's looping clip frame by frame.
+    /// Custom microphone input of the voice recorder: reads the Unity microphone's looping clip frame by frame, from
+    /// where it is written when the input opens. The microphone is one device: on the program's device the program's
+    /// recording (MicrophoneRecordingManager) is shared instead of starting another over it.
     /// </summary>
     public class HtcMicWrapper : IAudioReader<float>
     {
         private readonly string device;
         private readonly AudioClip micClip;
         private int readPosition = 0;
+        private readonly bool shared;
 
         public HtcMicWrapper(string device, int suggestedFrequency, object logger)
         {
             this.device = device;
-            micClip = Microphone.Start(device, true, 1, suggestedFrequency);
+            if (string.IsNullOrEmpty(device) || device == MicrophoneRecordingManager.MicrophoneDeviceName)
+            {
+                MicrophoneRecordingManager.StartRecording();
+                micClip = MicrophoneRecordingManager.GetRecordedClip();
+                shared = micClip != null;
+            }
+            if (!shared)
+            {
+                micClip = Microphone.Start(device, true, 1, suggestedFrequency);
+            }
+            else
+            {
+                readPosition = MicrophoneRecordingManager.GetWritingPositionInSamples();
+            }
             if (micClip == null)
             {
                 Error = "[HtcMicWrapper] microphone can not start: " + device;
@@ -42,7 +59,7 @@ namespace CommonComponent
                 return false;
             }
 
-            int writePosition = Microphone.GetPosition(device);
+            int writePosition = shared ? MicrophoneRecordingManager.GetWritingPositionInSamples() : Microphone.GetPosition(device);
             int available = writePosition - readPosition;
             if (available < 0)
             {
@@ -60,6 +77,10 @@ namespace CommonComponent
 
         public void Dispose()
         {
+            if (shared)
+            {
+                return;
+            }
             Microphone.End(device);
         }
     }
