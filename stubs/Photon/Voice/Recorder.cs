@@ -42,9 +42,6 @@ namespace Photon.Voice.Unity
         /// <summary>Counts the voice's (re)starts: the others get the voice anew after each.</summary>
         internal int generation;
 
-        /// <summary>Whether the recorder transmits the frames it reads now (voice heard, transmission enabled).</summary>
-        internal bool IsCurrentlyTransmitting { get; private set; }
-
         /// <summary>What the others get with the voice (the voice object's view id, set by PhotonVoiceView).</summary>
         internal object UserData
         {
@@ -131,8 +128,8 @@ namespace Photon.Voice.Unity
                     peak = Math.Max(peak, Math.Abs(sample));
                 }
                 samplesSinceVoice = peak > VoiceDetectionThreshold ? 0 : samplesSinceVoice + frame.Length / input.Channels;
-                IsCurrentlyTransmitting = TransmitEnabled && samplesSinceVoice < (long)input.SamplingRate * ActivityDelayMilliseconds / 1000;
-                if (IsCurrentlyTransmitting)
+                bool voiceHeard = samplesSinceVoice < (long)input.SamplingRate * ActivityDelayMilliseconds / 1000;
+                if (TransmitEnabled && voiceHeard)
                 {
                     connection.SendFrame(frame, input.SamplingRate, input.Channels, InterestGroup);
                 }
@@ -163,7 +160,6 @@ namespace Photon.Voice.Unity
         private void CloseInput()
         {
             inputFailed = false;
-            IsCurrentlyTransmitting = false;
             if (input != null)
             {
                 input.Dispose();
