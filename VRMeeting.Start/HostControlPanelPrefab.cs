@@ -38,6 +38,7 @@ namespace VRMeeting.Start
             PDSStatusBarBaseController barController = bar.AddComponent<PDSStatusBarBaseController>();
             VRMeetingStart.Wire(barController, "parentUiStackObj", controller);
             VRMeetingStart.Wire(barController, "statusBarView", bar.AddComponent<PDSStatusBarBaseView>());
+            UnityHost.LeaveUnassigned(barController.StatusBarView, "castToScreenSubMenu");   // a panel casts nothing
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", panel.transform);
             VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);

@@ -74,6 +74,8 @@ namespace VRMeeting.Start
             TController controller = bar.AddComponent<TController>();
             VRMeetingStart.Wire(controller, "parentUiStackObj", window);
             VRMeetingStart.Wire(controller, "statusBarView", view);
+            // No cast sub menu on the bar: BigScreens.FillCastMenus gives the windows that cast theirs.
+            UnityHost.LeaveUnassigned(view, "castToScreenSubMenu");
             // The bar drags the whole window, facing the user.
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
