@@ -29,6 +29,7 @@ namespace VRMeeting.Tests.Shell
             data.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
             data.UsersData.Me.Profile.ViveportId = "ann-id";
             data.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            data.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
             UnityHost.Run(1);
             EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));

@@ -32,8 +32,10 @@ namespace VRMeeting.Tests.Shell
                     harness.AddComponent<ModelDebugMenu>();
                     GameObject genieMenu = harness.transform.Find("genieMenu").gameObject;
                     genieMenu.AddComponent<FileBrowserGenieButtonController>();
-                    GameObject model = new GameObject("Model");
-                    model.AddComponent<ModelControl>();
+                    // The model as the room's model device makes it (its control prefab), the device in the room.
+                    Media.RoomModel.EnterDevice();
+                    GameObject model = Object.Instantiate(Object.FindObjectOfType<ModelControlHelper>().modelControlPrefab);
+                    model.name = "Model";
                     genieMenu.SetActive(false);
                     UnityHost.Run(2);
 
@@ -45,6 +47,7 @@ namespace VRMeeting.Tests.Shell
                     GUI.PressButton("Scale 2x");
                     GUI.PressButton("Close Model");
                     UnityHost.Run(1);
+                    Media.RoomModel.LeaveDevice();
                 }
                 finally
                 {

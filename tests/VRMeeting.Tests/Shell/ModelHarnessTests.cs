@@ -49,6 +49,9 @@ namespace VRMeeting.Tests.Shell
             {
                 // The harness's own user (its debug scene's).
                 VRMeetingDataManager.instance.UsersData.AddUser("0bb7a5a7-934a-47c9-8959-ce5624a41565", "Test User", UserStatus.Available, UserRelationship.Myself);
+                // In a room, as the harness expects (it starts the in-room error handling).
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
                 Media.RoomModel.EnterDevice();
                 var location = new GameObject("Spot").transform;
                 location.position = new Vector3(1, 1, 3);
