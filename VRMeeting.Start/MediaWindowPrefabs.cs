@@ -151,6 +151,7 @@ namespace VRMeeting.Start
             GameObject bar = Child(window.gameObject, "StatusBar");
             TView view = bar.AddComponent<TView>();
             Parts(view, bar);
+            StatusBarStyle.Fill(view);
             TController controller = bar.AddComponent<TController>();
             VRMeetingStart.Wire(controller, "parentUiStackObj", window);
             VRMeetingStart.Wire(controller, "statusBarView", view);

@@ -76,6 +76,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "statusBarView", view);
             // No cast sub menu on the bar: BigScreens.FillCastMenus gives the windows that cast theirs.
             UnityHost.LeaveUnassigned(view, "castToScreenSubMenu");
+            StatusBarStyle.Fill(view);
             // The bar drags the whole window, facing the user.
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
