@@ -1,0 +1,29 @@
+using TMPro;
+using UnityEngine;
+using VRMeeting.NewLobby;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The new lobby set's version check board (the boot's version check and the settings open it): its dialog
+    /// controller, each text on an element of its own, which the controller hides while the text is empty.
+    /// </summary>
+    internal static class VersionCheckBoardPrefab
+    {
+        private static readonly string[] Texts = { "titleText", "contentText", "linkText", "confirmButtonText", "cancelButtonText", "dontShowAgainText" };
+
+        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject board = prefabManager.NewLobbyMenuPrefabsCategory.versionCheckBoard;
+            NewLobbyVersionCheckDialogController controller = board.AddComponent<NewLobbyVersionCheckDialogController>();
+            foreach (string text in Texts)
+            {
+                GameObject element = new GameObject(text + "Element");
+                element.transform.SetParent(board.transform, false);
+                GameObject label = new GameObject(text);
+                label.transform.SetParent(element.transform, false);
+                VRMeetingStart.Wire(controller, text, label.AddComponent<TextMeshProUGUI>());
+            }
+        }
+    }
+}
