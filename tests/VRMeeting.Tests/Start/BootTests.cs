@@ -54,6 +54,7 @@ namespace VRMeeting.Tests.Start
                 Assert.Equal(VersionCheckOverlayDisplayType.ClientVersion, checks[0].overlayDisplayType);
                 Assert.Equal(VersionCheckOverlayDisplayMethod.Open, checks[0].overlayDisplayMethod);
                 Assert.Equal(VRMeetingStateEnum.CheckSSOState, app.State);
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>());
             }
         }
     }
