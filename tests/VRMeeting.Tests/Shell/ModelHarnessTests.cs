@@ -49,6 +49,10 @@ namespace VRMeeting.Tests.Shell
             {
                 // The harness's own user (its debug scene's).
                 VRMeetingDataManager.instance.UsersData.AddUser("0bb7a5a7-934a-47c9-8959-ce5624a41565", "Test User", UserStatus.Available, UserRelationship.Myself);
+                // The model device lives in a joined room (its leaving reads the room's data): without one its OnDisable
+                // threw before it stopped listening, and the destroyed device went on opening later tests' models.
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { roomId = "520001" });
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("520001", "guest-5", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
                 Media.RoomModel.EnterDevice();
                 var location = new GameObject("Spot").transform;
                 location.position = new Vector3(1, 1, 3);
