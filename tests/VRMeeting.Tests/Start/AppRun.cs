@@ -26,6 +26,7 @@ namespace VRMeeting.Tests.Start
         public AppRun(string[] launchArgs, string headset = null)
         {
             UnityHost.Reset();
+            ClearEventBus();
             ExtendArgumentUtils.ClearRoomInfoCache();
             // The input switch is process-wide: an earlier run's open desktop 2D menu must not keep this run's input off.
             IInputManager.DisableInput(false);
@@ -84,26 +85,19 @@ namespace VRMeeting.Tests.Start
             Log.Add(condition);
         }
 
+        // As a new process: the listeners that objects of a run left on the static event bus (the room's managers stop theirs
+        // only when the room is left, an OnDisable that threw never stopped its own) go with the run.
+        private static void ClearEventBus()
+        {
+            ((System.Collections.IDictionary)typeof(EventBus).GetField("listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+        }
+
         public void Dispose()
         {
             // The speaking detection a room connection started outlives the app (the room's disconnection stops it).
             VRMeetingVoiceChatManager.instance.StopDetectLocalPlayerSpeak();
-#if AVATAR_ROOM
-            // So do the avatar managers' room listeners the room connection state starts (the online room state's exit
-            // stops them): kept on the event bus, they would make the other players' avatars, with their colliders, in a
-            // later run's room (where the rig's ground ray then lands on them).
-            VRMeetingAvatarSpawnLocationManager spawns = UnityEngine.Object.FindObjectOfType<VRMeetingAvatarSpawnLocationManager>();
-            if (spawns != null)
-            {
-                spawns.StopListeningPlayerJoinedRoomEvents();
-            }
-            VRMeetingAvatarManager avatars = UnityEngine.Object.FindObjectOfType<VRMeetingAvatarManager>();
-            if (avatars != null && avatars.OtherPlayersAvatars != null)
-            {
-                avatars.StopSyncAndDestroyOtherPlayersAvatars();
-            }
-#endif
             UnityHost.Reset();
+            ClearEventBus();
             Application.logMessageReceived -= OnLog;
             Environment.SetEnvironmentVariable(VRMeetingStart.HeadsetVariable, null);
             try { Directory.Delete(runDir, true); } catch (IOException) { }
