@@ -40,12 +40,7 @@ namespace VRMeeting.Tests.Collab
                     Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAvatarSetupWayState -> CheckCalibrationDataState"), 2000), "mode stuck in " + app.State);
                     UnityHost.Run(30);
                     CollabRoom.SignIn("ann");
-                    VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-                    VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
-                    System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-                    VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                    app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-                    app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+                    Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
                     // The private talk manager listens after the test's "me" switch (the process has one "me").
                     VRMeetingPrivateTalkManager.instance.enabled = false;
                     VRMeetingPrivateTalkManager.instance.enabled = true;

@@ -51,12 +51,7 @@ namespace VRMeeting.Tests.Viewer
             UnityHost.Run(30);
             Assert.True(VRSystem.instance.IsNonVRMode);
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-            VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-            app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-            app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+            SafeZoneTests.JoinTheMeetingRoom(app);
         }
 
         /// <summary>Job 1: in the room the viewer's send-log page uploads the log to the log server under the room's

@@ -50,13 +50,19 @@ namespace VRMeeting.Tests.Viewer
         {
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            JoinTheMeetingRoom(app);
+            Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<SafeZoneDevice>() != null, 200), "no safe zone device");
+        }
+
+        // The signed-in user joins the meeting room through the lobby (its room data and Photon app id as the login gives them).
+        internal static void JoinTheMeetingRoom(AppRun app)
+        {
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
             app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
             app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
-            Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<SafeZoneDevice>() != null, 200), "no safe zone device");
         }
 
         /// <summary>Job 4: in a VR room Bob's safe zone, once his client tells it, shows at his radius and at the
