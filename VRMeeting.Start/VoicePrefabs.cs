@@ -31,6 +31,8 @@ namespace VRMeeting.Start
             keyView.transform.SetParent(keyboard.transform, false);
             keyView.AddComponent<VRMeeting.Menu.MultiLanguageKeyboardBaseView>();
             Component votKeyboard = keyboard.AddComponent<VRMeeting.Menu.MultiLangKeyboard.VOTKeyboardController>();
+            // The keyboard's own buttons (language, settings, voice, close, clear, show/hide password, esc).
+            keyboard.AddComponent<VRMeeting.Menu.KeyboardControlBtnController>();
             Type spaceViewType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView");
             Type spaceControllerType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceController");
             if (spaceViewType != null && spaceControllerType != null)

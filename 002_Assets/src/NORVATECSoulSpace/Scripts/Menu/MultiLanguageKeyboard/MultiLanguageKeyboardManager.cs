@@ -47,6 +47,7 @@ namespace VRMeeting.Menu
             keyboard.SetKeyPressCallback(keyPressCallback);
             keyboard.SetInputDirtyCallback(inputDirtyCallback);
             keyboard.Open();
+            SetControlBtns(place);
             if (isResetInput)
             {
                 keyboard.ClearInputString();
@@ -89,11 +90,13 @@ namespace VRMeeting.Menu
         public void SetPrivate(bool isPrivate)
         {
             GetKeyboard().SetPrivate(isPrivate);
+            GetControlBtns()?.SetPrivateMode(isPrivate);
         }
 
         public void SetPrivateTextVisible(bool visible)
         {
             GetKeyboard().SetIsShowPrivateText(visible);
+            GetControlBtns()?.SetVisible(visible);
         }
 
         public void SetKeyPressedCallback(Action<MultiLanguageKeyboardBaseController.KeyType, string> keyPressCallback)
@@ -124,6 +127,46 @@ namespace VRMeeting.Menu
         public void SetEnterKeyPressed(bool pressed)
         {
             GetKeyboard().SetKeyboardEnterPressed(pressed);
+        }
+
+        // The keyboard's own buttons (its prefab's KeyboardControlBtnController): those the place allows, and the close
+        // button, which closes the keyboard for its owner.
+        private KeyboardControlBtnController GetControlBtns()
+        {
+            return GetKeyboard().GetComponent<KeyboardControlBtnController>();
+        }
+
+        private void SetControlBtns(CurrentKeyboardPlace place)
+        {
+            KeyboardControlBtnController controlBtns = GetControlBtns();
+            if (controlBtns == null)
+            {
+                return;
+            }
+            switch (place)
+            {
+                case CurrentKeyboardPlace.Lobby:
+                    controlBtns.SetLobbyKeyboardControlBtn();
+                    break;
+                case CurrentKeyboardPlace.CreateMeetingDescription:
+                    controlBtns.SetCreateRoomDescriptionKeyboardControlBtn();
+                    break;
+                case CurrentKeyboardPlace.Room:
+                    controlBtns.SetInRoomKeyboardControlBtn();
+                    break;
+                case CurrentKeyboardPlace.VirtualDesktop:
+                    controlBtns.SetVirtualDesktopKeyboardControlBtn();
+                    break;
+            }
+            controlBtns.ClearOnCloseBtnClickedCallback();
+            controlBtns.AddOnCloseBtnClickedCallback(OnCloseBtnClicked);
+        }
+
+        private void OnCloseBtnClicked()
+        {
+            Action callback = closeKeyboardCallback;
+            CloseKeyboard(keyboardOwnerId);
+            callback?.Invoke();
         }
 
         private MultiLanguageKeyboardBaseController GetKeyboard()

@@ -1,0 +1,42 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Menu;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.Tests.Login;
+using Xunit;
+
+namespace VRMeeting.Tests.Voice
+{
+    public class KeyboardControlBtnTests
+    {
+        [Fact]
+        public void TheSignInKeyboardOffersTheLobbysButtonsShowsThePasswordOnesAndItsCloseButtonEndsTheTyping()
+        {
+            using (var world = new LoginWorld())
+            {
+                ViveportUserLoginMenuController menu = SignInTests.WaitForLoginMenu();
+                menu.OnPasswordTextboxClicked();
+                MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+                KeyboardControlBtnController buttons = keyboard.GetComponent<KeyboardControlBtnController>();
+
+                // In the lobby: no voice typing, language change or settings; a password hides its text.
+                Assert.False(Button(buttons, "voiceBtn").IsEnable);
+                Assert.False(Button(buttons, "changeLanguageBtn").IsEnable);
+                Assert.False(Button(buttons, "settingBtn").IsEnable);
+                Assert.True(buttons.transform.Find("visibleBtnRoot").gameObject.activeSelf);
+                Assert.False(Button(buttons, "clearStringBtn").gameObject.activeSelf);
+                Assert.True(Button(buttons, "inVisibleBtn").gameObject.activeSelf);
+
+                keyboard.OnKeyEnter("x");
+                buttons.OnCloseBtnClicked();
+                Assert.True(UnityHost.RunUntil(() => !keyboard.gameObject.activeSelf, 300));
+                Assert.Equal("", menu.GetLoginModel().Password);
+            }
+        }
+
+        private static InteractButton Button(KeyboardControlBtnController buttons, string name)
+        {
+            return buttons.transform.Find(name).GetComponent<InteractButton>();
+        }
+    }
+}
