@@ -8,6 +8,8 @@ using CommonComponent;
 using CommonComponent.Multiplayer;
 using Photon.Realtime;
 using Photon.Voice.PUN;
+using Photon.Voice.Unity;
+using CommonComponent.VoiceChat;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Menu;
@@ -23,6 +25,46 @@ namespace VRMeeting.Tests.Voice
         [Fact]
         public void BobsNameCardInAnnsRoomShowsSpeakingWhileBobSpeaksAndStopsAfter()
         {
+            WithBobSpeakingInAnnsRoom(speaking =>
+            {
+                float heard = Time.unscaledTime;
+                Assert.True(UnityHost.RunUntil(() => speaking.activeSelf, 600), "bob's card never showed speaking");
+                Assert.InRange(Time.unscaledTime - heard, 2.0f, 4.6f);
+                // His voice plays from his avatar's head (the avatar manager tracks his voice's audio source).
+                var bobSpeaker = UnityEngine.Object.FindObjectsOfType<Speaker>().Single(s => s.IsPlaying && s.Actor.UserId == "bob");
+                Assert.NotNull(bobSpeaker.transform.parent);
+                Assert.NotSame(VRMeetingVoiceChatManager.instance.transform, bobSpeaker.transform.parent);
+                Assert.True(UnityHost.RunUntil(() => !speaking.activeSelf, 600), "bob's card kept showing speaking");
+                Assert.InRange(Time.unscaledTime - heard, 4.6f, 5.6f);
+            });
+        }
+
+        [Fact]
+        public void RecordingAllForVoiceDiagnosticsRecordsBobsDecodedVoiceInAnnsClientUntilSwitchedOff()
+        {
+            WithBobSpeakingInAnnsRoom(speaking =>
+            {
+                Speaker bobSpeaker = null;
+                Assert.True(UnityHost.RunUntil(() => (bobSpeaker = UnityEngine.Object.FindObjectsOfType<Speaker>()
+                    .FirstOrDefault(s => s.PlaybackStarted && s.Actor.UserId == "bob")) != null, 600), "bob's voice never played");
+                UnityHost.Run(5);
+                Assert.False(bobSpeaker.IsRecordingSpeaker());
+                try
+                {
+                    VoiceChatDiagnosticSetting.Recordall = true;
+                    Assert.True(VoiceChatDiagnosticSetting.RecordMicrophoneOutput && VoiceChatDiagnosticSetting.RecordPreprocessorOutput);
+                    Assert.True(UnityHost.RunUntil(() => bobSpeaker.IsRecordingSpeaker(), 5));
+                }
+                finally
+                {
+                    VoiceChatDiagnosticSetting.Recordall = false;
+                }
+                Assert.True(UnityHost.RunUntil(() => !bobSpeaker.IsRecordingSpeaker(), 5));
+            });
+        }
+
+        private static void WithBobSpeakingInAnnsRoom(Action<GameObject> check)
+        {
             PhotonServerStandIn.Reset();
             // What the microphone hears (both clients of this process): silence, speech from 2.0 s to 4.6 s, silence.
             Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
@@ -30,38 +72,7 @@ namespace VRMeeting.Tests.Voice
             {
                 using (var app = new AppRun(new string[0], "Vive"))
                 {
-                    Viewer.SafeZoneTests.EnterTheRoom(app);
-                    Assert.True(UnityHost.RunUntil(() => PhotonVoiceNetwork.Instance.Client.InRoom, 300), "ann not in the voice room");
-                    var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-                    VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
-                    bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
-                    Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
-                    bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
-                    Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
-                    VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                    NameCardView card = null;
-                    Assert.True(UnityHost.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<NameCardView>()
-                        .FirstOrDefault(c => c.transform.Find("NameText").GetComponent<TextMeshPro>().text == "bob")) != null, 600), "no name card for bob");
-                    GameObject speaking = card.transform.Find("speakingStateView").gameObject;
-                    Assert.False(speaking.activeSelf);
-
-                    // Bob's voice, as his PhotonVoiceChat starts it: his voice client joins the room's voice room and records,
-                    // and his voice object is instantiated for the network.
-                    var bobVoice = new GameObject("BobVoice").AddComponent<PhotonVoiceNetwork>();
-                    bobVoice.ConnectAndJoinRoom();
-                    bobVoice.PrimaryRecorder.StartRecording();
-                    GameObject bobVoiceObject;
-                    NetworkManager.instance.InstantiateNetworkObject("PhotonVoice", out bobVoiceObject);
-
-                    float heard = Time.unscaledTime;
-                    Assert.True(UnityHost.RunUntil(() => speaking.activeSelf, 600), "bob's card never showed speaking");
-                    Assert.InRange(Time.unscaledTime - heard, 2.0f, 4.6f);
-                    // His voice plays from his avatar's head (the avatar manager tracks his voice's audio source).
-                    var bobSpeaker = UnityEngine.Object.FindObjectsOfType<Photon.Voice.Unity.Speaker>().Single(s => s.IsPlaying && s.Actor.UserId == "bob");
-                    Assert.NotNull(bobSpeaker.transform.parent);
-                    Assert.NotSame(VRMeetingVoiceChatManager.instance.transform, bobSpeaker.transform.parent);
-                    Assert.True(UnityHost.RunUntil(() => !speaking.activeSelf, 600), "bob's card kept showing speaking");
-                    Assert.InRange(Time.unscaledTime - heard, 4.6f, 5.6f);
+                    check(BobSpeaksInAnnsRoom(app));
                 }
             }
             finally
@@ -69,6 +80,35 @@ namespace VRMeeting.Tests.Voice
                 Environment.SetEnvironmentVariable("UNITY_MIC_WAV", null);
                 PhotonServerStandIn.Reset();
             }
+        }
+
+        // Ann enters the meeting room, Bob joins it (his name card shows) and starts his voice, as his PhotonVoiceChat
+        // does; gives Bob's name card's speaking view.
+        private static GameObject BobSpeaksInAnnsRoom(AppRun app)
+        {
+            Viewer.SafeZoneTests.EnterTheRoom(app);
+            Assert.True(UnityHost.RunUntil(() => PhotonVoiceNetwork.Instance.Client.InRoom, 300), "ann not in the voice room");
+            var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+            VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+            bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+            Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+            bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            NameCardView card = null;
+            Assert.True(UnityHost.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<NameCardView>()
+                .FirstOrDefault(c => c.transform.Find("NameText").GetComponent<TextMeshPro>().text == "bob")) != null, 600), "no name card for bob");
+            GameObject speaking = card.transform.Find("speakingStateView").gameObject;
+            Assert.False(speaking.activeSelf);
+
+            // Bob's voice, as his PhotonVoiceChat starts it: his voice client joins the room's voice room and records,
+            // and his voice object is instantiated for the network.
+            var bobVoice = new GameObject("BobVoice").AddComponent<PhotonVoiceNetwork>();
+            bobVoice.ConnectAndJoinRoom();
+            bobVoice.PrimaryRecorder.StartRecording();
+            GameObject bobVoiceObject;
+            NetworkManager.instance.InstantiateNetworkObject("PhotonVoice", out bobVoiceObject);
+            return speaking;
         }
 
         private static string Here([CallerFilePath] string path = "")
