@@ -115,9 +115,12 @@ namespace MeetingWebService
             try
             {
                 string path = ctx.Request.Url.AbsolutePath.Trim('/');
-                string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                var raw = new MemoryStream();
+                ctx.Request.InputStream.CopyTo(raw);
+                string body = Encoding.UTF8.GetString(raw.ToArray());
                 string auth = ctx.Request.Headers["AuthKey"] ?? "";
                 string device = ctx.Request.Headers["X-VSYNC-DEVICE-ID"] ?? "";
+                if (UploadRoute(path, ctx.Request, raw.ToArray(), ctx.Response)) return;
                 if (FileRoute(path.ToLowerInvariant(), Parse(body), ctx.Response)) return;
                 if (path.StartsWith(UserApi, StringComparison.OrdinalIgnoreCase))
                 {
