@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using CommonComponent;
+using TMPro;
+using VRMeeting.NewLobby;
 using VRMeeting.NewLobby.Events.UI;
 using UnityEngine;
 using VRMeeting.Menu;
@@ -7,7 +10,7 @@ using Xunit;
 
 namespace VRMeeting.Tests.Login
 {
-    /// <summary>The lobby landing's settings and recalibrate buttons, Ann signed in.</summary>
+    /// <summary>The lobby landing's settings and recalibrate buttons and its meeting list's dates, Ann signed in.</summary>
     public class LobbyLandingTests : IDisposable
     {
         private readonly LoginWorld world = new LoginWorld();
@@ -49,6 +52,31 @@ namespace VRMeeting.Tests.Login
             height.OnConfirmBtnClick();
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyCalibrationState, 600), "stuck in " + world.App.State);
             Assert.Equal(1.8f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight, 3);
+        }
+
+        [Fact]
+        public void AChosenDateListsTheMeetingsOfTheWeekFromThatDay()
+        {
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+            // Ten days on: past the week the list shows from today.
+            DateTime later = DateTime.Today.AddDays(10);
+            long at = new DateTimeOffset(later.AddHours(10)).ToUnixTimeSeconds();
+            world.Server.AddRoom("555003", "h-7", "p-7", "bob-2", at, at + 1800, "Quarterly plan");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+            int lists = 0;
+            EventBus.StartListeningEvent<Events.Agenda.AgendaRoomListUpdateEvent>(e => lists++);
+            world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
+            NewLobbyLandingController landing = UnityEngine.Object.FindObjectOfType<NewLobbyLandingController>();
+            Func<MeetingsController> plan = () => landing.GetComponentsInChildren<MeetingsController>().SingleOrDefault(m => m.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Quarterly plan"));
+            Assert.True(UnityHost.RunUntil(() => lists == 1, 1800));
+            Assert.Null(plan());
+
+            // The date the user picks (the landing raises this for today; no date picker is in the tree): its week.
+            EventBus.TriggerEvent(new NewLobbySelectDateEvent(later));
+            Assert.True(UnityHost.RunUntil(() => lists == 2, 1800));
+            Assert.Equal("Day0", plan().transform.parent.name);
+            Assert.Equal(later.ToString("D", new System.Globalization.CultureInfo("en")), plan().transform.parent.GetComponentInChildren<TextMeshProUGUI>().text);
         }
     }
 }
