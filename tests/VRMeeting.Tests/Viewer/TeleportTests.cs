@@ -66,6 +66,32 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
+        /// <summary>Job 3: a finger swiped from left to right across the touchpad turns the user 45 degrees to the
+        /// right, round where he stands.</summary>
+        [Fact]
+        public void SwipeAcrossTheTouchpadTurnsTheUser()
+        {
+            using (new AppRun(new string[0], "Vive"))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
+                UnityHost.Run(2);
+                HeadsetInput pad = (HeadsetInput)VRSystem.instance.Input;
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 standing = head.position;
+                float heading = Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up);
+                foreach (float x in new[] { -0.6f, 0f, 0.6f })
+                {
+                    pad.Touch(Hand.RIGHT, new Vector2(x, 0.1f));
+                    UnityHost.Run(2);
+                }
+                pad.Touch(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                Assert.Equal(heading + 45f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 1);
+                Assert.Equal(standing.x, head.position.x, 2);
+                Assert.Equal(standing.z, head.position.z, 2);
+            }
+        }
+
         // The room's floor as the room scene holds it: a teleport area on the teleport layer, its top at the rig's feet.
         internal static void TheRoomsFloor()
         {
