@@ -103,9 +103,9 @@ namespace VRMeeting.Tests.Viewer
         }
 
         /// <summary>Job 3: a tracked hand's pinch held for half a second starts aiming the teleport (the arc shows);
-        /// letting go ends the aiming.</summary>
+        /// letting go ends the aiming and puts the user where the arc ended on the floor.</summary>
         [Fact]
-        public void HeldPinchOfATrackedHandAimsTheTeleportAndLettingGoEndsIt()
+        public void HeldPinchOfATrackedHandAimsTheTeleportAndLettingGoLandsTheUser()
         {
             using (new AppRun(new string[0], "Vive"))
             {
@@ -119,14 +119,21 @@ namespace VRMeeting.Tests.Viewer
                 // The hand is seen raised in front of the head (a hand held low does not teleport) and pinches.
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
                 hand.transform.position = head.position + head.forward * 0.4f - Vector3.up * 0.2f;
+                hand.transform.rotation = Quaternion.LookRotation(Vector3.forward - Vector3.up * 0.3f);
+                TheRoomsFloor();
                 hand.Detected = true;
                 hand.Pinching = true;
                 UnityHost.Run(10);
                 Assert.False(searching);
                 Assert.True(UnityHost.RunUntil(() => searching, 100), "pinch held, no aiming");
+                UnityHost.Run(2);
+                LineRenderer arc = GameObject.Find("ParabolaArc").GetComponent<LineRenderer>();
+                Vector3 end = arc.GetPosition(arc.positionCount - 1);
                 hand.Pinching = false;
                 UnityHost.Run(2);
                 Assert.True(stopped);
+                Assert.Equal(end.x, head.position.x, 2);
+                Assert.Equal(end.z, head.position.z, 2);
             }
         }
     }
