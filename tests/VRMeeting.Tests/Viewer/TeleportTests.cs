@@ -136,6 +136,34 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(end.z, head.position.z, 2);
             }
         }
+
+        /// <summary>Job 3: aiming with a pinch, the tracked hand dropped down at the user's right side turns him 45
+        /// degrees to the right when the pinch lets go, instead of teleporting.</summary>
+        [Fact]
+        public void PinchLetGoWithTheHandDownAtTheRightTurnsTheUser()
+        {
+            using (new AppRun(new string[0], "Vive"))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
+                UnityHost.Run(2);
+                bool searching = false;
+                EventBus.StartListeningEvent<StartSearchingTeleportingPointEvent>(e => searching = true);
+                HeadsetHand hand = (HeadsetHand)HandTrackingSystem.instance.RightHandManager;
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 standing = head.position;
+                hand.transform.position = head.position + head.forward * 0.4f - Vector3.up * 0.2f;
+                hand.Detected = true;
+                hand.Pinching = true;
+                Assert.True(UnityHost.RunUntil(() => searching, 100), "pinch held, no aiming");
+                hand.transform.position = head.position + head.right * 0.5f - Vector3.up * 0.6f + head.forward * 0.1f;
+                UnityHost.Run(2);
+                hand.Pinching = false;
+                UnityHost.Run(2);
+                Assert.Equal(45f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 1);
+                Assert.Equal(standing.x, head.position.x, 2);
+                Assert.Equal(standing.z, head.position.z, 2);
+            }
+        }
     }
 }
 #endif
