@@ -92,6 +92,25 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
+        /// <summary>Job 3: with joystick controllers (a Valve Index), the stick pushed to the left turns the user 45
+        /// degrees to the left, once until the stick is let go.</summary>
+        [Fact]
+        public void IndexStickPushedLeftTurnsTheUserOnce()
+        {
+            using (new AppRun(new string[0], "Index"))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
+                UnityHost.Run(2);
+                HeadsetInput stick = (HeadsetInput)VRSystem.instance.Input;
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                stick.Touch(Hand.RIGHT, new Vector2(-1f, 0f));
+                UnityHost.Run(10);
+                stick.Touch(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                Assert.Equal(-45f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 1);
+            }
+        }
+
         // The room's floor as the room scene holds it: a teleport area on the teleport layer, its top at the rig's feet.
         internal static void TheRoomsFloor()
         {
