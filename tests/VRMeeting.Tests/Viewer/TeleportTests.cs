@@ -66,6 +66,51 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
+        /// <summary>Job 3: a finger swiped from left to right across the touchpad turns the user 45 degrees to the
+        /// right, round where he stands.</summary>
+        [Fact]
+        public void SwipeAcrossTheTouchpadTurnsTheUser()
+        {
+            using (new AppRun(new string[0], "Vive"))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
+                UnityHost.Run(2);
+                HeadsetInput pad = (HeadsetInput)VRSystem.instance.Input;
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 standing = head.position;
+                float heading = Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up);
+                foreach (float x in new[] { -0.6f, 0f, 0.6f })
+                {
+                    pad.Touch(Hand.RIGHT, new Vector2(x, 0.1f));
+                    UnityHost.Run(2);
+                }
+                pad.Touch(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                Assert.Equal(heading + 45f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 1);
+                Assert.Equal(standing.x, head.position.x, 2);
+                Assert.Equal(standing.z, head.position.z, 2);
+            }
+        }
+
+        /// <summary>Job 3: with joystick controllers (a Valve Index), the stick pushed to the left turns the user 45
+        /// degrees to the left, once until the stick is let go.</summary>
+        [Fact]
+        public void IndexStickPushedLeftTurnsTheUserOnce()
+        {
+            using (new AppRun(new string[0], "Index"))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
+                UnityHost.Run(2);
+                HeadsetInput stick = (HeadsetInput)VRSystem.instance.Input;
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                stick.Touch(Hand.RIGHT, new Vector2(-1f, 0f));
+                UnityHost.Run(10);
+                stick.Touch(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                Assert.Equal(-45f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 1);
+            }
+        }
+
         // The room's floor as the room scene holds it: a teleport area on the teleport layer, its top at the rig's feet.
         internal static void TheRoomsFloor()
         {
@@ -77,9 +122,9 @@ namespace VRMeeting.Tests.Viewer
         }
 
         /// <summary>Job 3: a tracked hand's pinch held for half a second starts aiming the teleport (the arc shows);
-        /// letting go ends the aiming.</summary>
+        /// letting go ends the aiming and puts the user where the arc ended on the floor.</summary>
         [Fact]
-        public void HeldPinchOfATrackedHandAimsTheTeleportAndLettingGoEndsIt()
+        public void HeldPinchOfATrackedHandAimsTheTeleportAndLettingGoLandsTheUser()
         {
             using (new AppRun(new string[0], "Vive"))
             {
@@ -93,14 +138,49 @@ namespace VRMeeting.Tests.Viewer
                 // The hand is seen raised in front of the head (a hand held low does not teleport) and pinches.
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
                 hand.transform.position = head.position + head.forward * 0.4f - Vector3.up * 0.2f;
+                hand.transform.rotation = Quaternion.LookRotation(Vector3.forward - Vector3.up * 0.3f);
+                TheRoomsFloor();
                 hand.Detected = true;
                 hand.Pinching = true;
                 UnityHost.Run(10);
                 Assert.False(searching);
                 Assert.True(UnityHost.RunUntil(() => searching, 100), "pinch held, no aiming");
+                UnityHost.Run(2);
+                LineRenderer arc = GameObject.Find("ParabolaArc").GetComponent<LineRenderer>();
+                Vector3 end = arc.GetPosition(arc.positionCount - 1);
                 hand.Pinching = false;
                 UnityHost.Run(2);
                 Assert.True(stopped);
+                Assert.Equal(end.x, head.position.x, 2);
+                Assert.Equal(end.z, head.position.z, 2);
+            }
+        }
+
+        /// <summary>Job 3: aiming with a pinch, the tracked hand dropped down at the user's right side turns him 45
+        /// degrees to the right when the pinch lets go, instead of teleporting.</summary>
+        [Fact]
+        public void PinchLetGoWithTheHandDownAtTheRightTurnsTheUser()
+        {
+            using (new AppRun(new string[0], "Vive"))
+            {
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
+                UnityHost.Run(2);
+                bool searching = false;
+                EventBus.StartListeningEvent<StartSearchingTeleportingPointEvent>(e => searching = true);
+                HeadsetHand hand = (HeadsetHand)HandTrackingSystem.instance.RightHandManager;
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 standing = head.position;
+                hand.transform.position = head.position + head.forward * 0.4f - Vector3.up * 0.2f;
+                hand.Detected = true;
+                hand.Pinching = true;
+                Assert.True(UnityHost.RunUntil(() => searching, 100), "pinch held, no aiming");
+                hand.transform.position = head.position + head.right * 0.5f - Vector3.up * 0.6f + head.forward * 0.1f;
+                UnityHost.Run(2);
+                hand.Pinching = false;
+                UnityHost.Run(2);
+                Assert.Equal(45f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 1);
+                Assert.Equal(standing.x, head.position.x, 2);
+                Assert.Equal(standing.z, head.position.z, 2);
             }
         }
     }
