@@ -6,10 +6,12 @@ using Photon.Realtime;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Events.HostControl;
+using VRMeeting.Events.MeetingMinutes;
 using VRMeeting.Events.Multiplayer.HostControl;
 using VRMeeting.Events.PDS.UI.Panel;
 using VRMeeting.Events.TableEvents;
 using VRMeeting.Menu;
+using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.Menu.MeetingMinutes;
 using VRMeeting.Multiplayer;
 using VRMeeting.PDS.UI.Panel;
@@ -50,6 +52,8 @@ namespace VRMeeting.Tests.Collab
             Transform panel = UnityEngine.Object.FindObjectOfType<PDSPanelHostControlController>().transform;
             Assert.False(panel.GetComponentInChildren<MeetingMinutesMenuController>(true).transform.Find("meetingMinutesBtn").gameObject.activeSelf);
             Assert.True(panel.GetComponentInChildren<PDSPanelHostControlView>().transform.Find("hostCodeDialogBtn").gameObject.activeSelf);
+            // A guest sees the participant list: Bob's row is in the panel's guest-mode list.
+            Assert.Equal("guestModeParticipantItemRoot", Row("bob").transform.parent.name);
 
             dialog.OnOpenHostCodeDialogBtnClick();
             TMP_InputField code = dialog.GetComponentInChildren<TMP_InputField>(true);
@@ -203,6 +207,19 @@ namespace VRMeeting.Tests.Collab
             Received<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>(e => e.Lock);
             Received<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>(e => e.Lock);
             Received<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>(e => e.Lock);
+        }
+
+        [Fact]
+        public void TheHostsMeetingMinutesButtonTellsBobTheRecordingStartsAndPressedAgainThatItStops()
+        {
+            room.Record<MeetingMinutesBeRequestToStartRecordingEvent>();
+            room.Record<MeetingMinutesBeRequestToStopRecordingEvent>();
+            InteractButton minutes = OpenPanelAsHost().parent.GetComponentInChildren<MeetingMinutesMenuController>(true).transform.Find("meetingMinutesBtn").GetComponent<InteractButton>();
+            Assert.True(UnityHost.RunUntil(() => minutes.IsEnable, 600));
+            minutes.OnPressDown(Hand.RIGHT, new InputInfo());
+            room.WaitFor<MeetingMinutesBeRequestToStartRecordingEvent>();
+            minutes.OnPressDown(Hand.RIGHT, new InputInfo());
+            room.WaitFor<MeetingMinutesBeRequestToStopRecordingEvent>();
         }
 
         [Fact]

@@ -1,15 +1,37 @@
 using UnityEngine;
 using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.Multiplayer;
 
 namespace VRMeeting.Menu.MeetingMinutes
 {
     /// <summary>
     /// The meeting minutes button of the host control panel: shown to the hosts of a meeting room (not a personal
-    /// office), greyed while a pop-up dialog is open, taken away when the user stops being a co-host.
+    /// office), greyed while a pop-up dialog is open, taken away when the user stops being a co-host. Pressing it starts
+    /// recording the meeting minutes, pressing it again stops it; the others in the room are told either way.
     /// </summary>
     public class MeetingMinutesMenuController : MonoBehaviour
     {
         [SerializeField] private InteractButton meetingMinutesBtn;
+
+        private bool isRecording;
+
+        private void Awake()
+        {
+            meetingMinutesBtn.OnPressedEvent.AddListener(OnMeetingMinutesBtnClick);
+        }
+
+        public void OnMeetingMinutesBtnClick()
+        {
+            isRecording = !isRecording;
+            if (isRecording)
+            {
+                VRMeetingMultiplayerManager.instance.SendStartRecordingMeetingMinutesMessage();
+            }
+            else
+            {
+                VRMeetingMultiplayerManager.instance.SendStopRecordingMeetingMinutesMessage();
+            }
+        }
 
         public void Initialize(bool canUse)
         {
