@@ -23,7 +23,7 @@ namespace VRMeeting.Tests.Collab
             return Object.FindObjectsOfType<ViewerPrivateTalkMenuController>().Single(m => m.Status == status);
         }
 
-        /// <summary>Ann, in the room as a viewer, invites Bob from his user action menu; her 2D private talk menu waits
+        /// <summary>Ann, in the room as a viewer, pins Bob and invites him from his user action menu; her 2D private talk menu waits
         /// until Bob accepts on his, then both talk until Bob drops out.</summary>
         [Fact]
         public void AViewerInvitesFromTheUserActionMenuAndTalksOnceBobAcceptsUntilHeLeaves()
@@ -52,8 +52,13 @@ namespace VRMeeting.Tests.Collab
                     bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
                     Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
 
-                    // Ann clicks Bob: his user action menu; its private talk button invites him.
+                    // Ann clicks Bob: his user action menu; its pin button pins him, its private talk button invites him.
                     CollabRoom.SignIn("ann");
+                    ViewerModeUserPinEvent pin = null;
+                    EventBus.StartListeningEvent<ViewerModeUserPinEvent>(e => pin = e);
+                    EventBus.TriggerEvent(new ViewerModeOpenUserActionMenuEvent("bob", "bob", null));
+                    Object.FindObjectOfType<ViewerUserActionMenuController>().OnPinButtonClick();
+                    Assert.True(pin.userId == "bob" && pin.isPinned);
                     EventBus.TriggerEvent(new ViewerModeOpenUserActionMenuEvent("bob", "bob", null));
                     Object.FindObjectOfType<ViewerUserActionMenuController>().OnPrivateTalkButtonClick();
                     ViewerPrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
