@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using CommonComponent;
 using Draw3D;
 using UnityEngine;
 using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Events.Note;
 using VRMeeting.Events.Whiteboard;
 using VRMeeting.Whiteboard;
 using Xunit;
@@ -88,6 +91,21 @@ namespace VRMeeting.Tests.Collab
             string sent = room.WaitFor<WhiteboardSyncLineDataEvent>().lineData;
             WhiteboardDrawLinesHelper lines = UnityEngine.Object.FindObjectOfType<WhiteboardDrawLinesHelper>();
             Assert.Equal(Color.red, lines.DeserializeLine(sent).SerializedLine().color);
+        }
+
+        /// <summary>The window's save button keeps the board's image among Ann's pictures and shows it saved; the save
+        /// event it raises is for the note side, which nothing in the tree listens to.</summary>
+        [Fact]
+        public void TheWindowsSaveButtonKeepsAnnsBoardAsAPictureAndShowsItSaved()
+        {
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-save-token");
+            DrawALine(opened);
+            room.Record<WhiteboardSnapshotSaveEvent>();
+            opened.whiteboardController.OnSaveAsScreenshotBtnClick();
+            WhiteboardSnapshotSaveEvent saved = room.WaitFor<WhiteboardSnapshotSaveEvent>();
+            Assert.Equal(opened.boardId, saved.uid);
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Whiteboard", saved.fileName)));
+            Assert.True(opened.whiteboardController.transform.GetComponentsInChildren<Transform>(true).First(t => t.name == "savedMsg").gameObject.activeSelf);
         }
 
         // As VRMeetingOnlineRoomState does when the room is entered, then the whiteboard dashboard's create button.
