@@ -45,6 +45,8 @@ namespace VRMeeting.Tests.Collab
             PDSDrawLinesHelper annLines = EnterRoomWithDrawingDevice();
             room.Record<MySetCompletedEvent>();
             EventBus.TriggerEvent(new PDSDraw3DDeviceEnableEvent(true, Hand.RIGHT));
+            // The pen's colour (the device's colour event; no menu in the tree raises it).
+            EventBus.TriggerEvent(new PDSSelectDrawingColorEvent(Color.red));
             Stroke(new Vector3(0, 1, 0.5f), new Vector3(0.03f, 0, 0));
             // The web service kept the finished line.
             Assert.Contains("\"points\"", room.WaitFor<MySetCompletedEvent>().inData.data);
@@ -56,6 +58,7 @@ namespace VRMeeting.Tests.Collab
             Draw3DLine annLine = annLines.GetLineNear(new Vector3(0.1f, 1, 0.55f), 0.01f);
             Assert.True(UnityHost.RunUntil(() => bobLines.GetLine(annLine.lineId) != null, 600));
             Assert.Equal(annLine.points, bobLines.GetLine(annLine.lineId).points);
+            Assert.Equal(Color.red, bobLines.GetLine(annLine.lineId).color);
 
             // Ann's eraser touches the line: it goes for Bob too.
             CollabRoom.SignIn("ann");
