@@ -62,6 +62,9 @@ namespace VRMeeting.Tests.Collab
                     EventBus.TriggerEvent(new ViewerModeOpenUserActionMenuEvent("bob", "bob", null));
                     Object.FindObjectOfType<ViewerUserActionMenuController>().OnPrivateTalkButtonClick();
                     ViewerPrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
+                    // Its minimize button keeps the full menu on the PC viewer (it minimizes on phones and tablets only).
+                    annMenu.OnMinimumButtonClick();
+                    Assert.True(annMenu.transform.Find("generalViewRoot").gameObject.activeSelf);
 
                     CollabRoom.SignIn("bob");
                     Menu(PrivateTalkStatus.ReceivedInvite).OnConfirmButtonClicked();
