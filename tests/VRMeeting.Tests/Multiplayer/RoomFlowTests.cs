@@ -1,10 +1,12 @@
 #if AVATAR_ROOM
 // Built with VRMeeting.Start/AvatarServices.cs: the room states need the avatar managers (see there).
 using System;
+using System.Collections.Generic;
 using CommonComponent;
 using CommonComponent.Multiplayer;
 using Photon.Realtime;
 using UnityEngine;
+using VRMeeting.Events.Multiplayer;
 using VRMeeting.Multiplayer;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
@@ -157,6 +159,23 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
             Assert.True(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob").IsHost);
             Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsHost);
+        }
+
+        [Fact]
+        public void AnnJoiningLateAsksBobsClientForTheRoomsCurrentStatus()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            var askedBy = new List<string>();
+            Callback<VRMeetingMultiplayerCurrentStatusRequestEvent> onRequest = e => askedBy.Add(e.senderPlayerId);
+            EventBus.StartListeningEvent(onRequest);
+
+            EnterRoom();
+            Assert.True(UnityHost.RunUntil(() => askedBy.Count > 0, 600), "no status request");
+            EventBus.StopListeningEvent(onRequest);
+            Assert.Equal(new[] { "ann" }, askedBy);
         }
 
         [Fact]

@@ -162,10 +162,9 @@ namespace VRMeeting.Tests.Multiplayer
             Connect(ann, "ann");
             JoinRoom(ann);
             Connect(bob, "bob");
+            // Bob's joining sends his status request to the room.
             JoinRoom(bob);
 
-            SignIn("bob");
-            bob.SendCurrentStatusRequestMessage();
             SignIn("ann");
             ann.SendAliveMessage();
             ann.SendAvatarHandshakeMessage(new VRMeetingAvatarHandshakeController.HandshakeMatchData { otherUserId = "bob", isMaster = true }, TouchState.TouchStart);

@@ -425,6 +425,7 @@ namespace VRMeeting.Multiplayer
             }
 
             GetDraw3DState();
+            SendCurrentStatusRequestMessage();
         }
 
         public override void OnPlayerReJoiningRoom(int retryCount, bool isDeviceResume)
