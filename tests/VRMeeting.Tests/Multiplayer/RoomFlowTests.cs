@@ -71,6 +71,17 @@ namespace VRMeeting.Tests.Multiplayer
             return bob;
         }
 
+        // Bob is in the room before Ann's program enters it (a client joining after her would, in this one process,
+        // be taken for her by her avatar manager: both clients raise their joins on the process's one event bus).
+        private static VRMeetingMultiplayerManager BobInTheRoomFirst()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            return bob;
+        }
+
         [Fact]
         public void AnnSeesBobComeAndGoThenLeavesTheRoom()
         {
@@ -83,6 +94,25 @@ namespace VRMeeting.Tests.Multiplayer
             // The leave button's state change: Ann leaves the room and its resources are unloaded.
             app.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
             Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
+        }
+
+        [Fact]
+        public void BobsAvatarInAnnsRoomGlidesTowardThePoseHisClientSendsInsteadOfJumping()
+        {
+            VRMeetingMultiplayerManager bob = BobInTheRoomFirst();
+            EnterRoom();
+            Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+            // Bob's client sends his head at the origin, then 2 m away (as his avatar manager would): it glides there.
+            Transform head = VRMeetingAvatarManager.instance.OtherPlayersAvatars["bob"].hmd;
+            Vector3 target = new Vector3(2f, 1.6f, 3f);
+            Action<Vector3> send = p => bob.SendMessageUnreliable(new MessageInfo(NetworkTargets.OTHERS, 41,
+                new MultiplayerSyncPlayerTransformMessage("bob", new TransformData(), new TransformData(p, Quaternion.identity, Vector3.one), null, null).PackDataToBytes()));
+            send(Vector3.zero);
+            Assert.True(UnityHost.RunUntil(() => head.position.x == 0f, 100), "first pose not shown");
+            send(target);
+            Assert.True(UnityHost.RunUntil(() => head.position.x > 0f, 100), "head not moved");
+            Assert.True(head.position.x < 1.9f, "jumped " + head.position);
+            Assert.True(UnityHost.RunUntil(() => Vector3.Distance(head.position, target) < 0.01f, 300), "head never arrived");
         }
 
         [Fact]
@@ -164,10 +194,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AnnJoiningLateAsksBobsClientForTheRoomsCurrentStatus()
         {
-            VRMeetingMultiplayerManager bob = ConnectBob();
-            bob.JoinOrCreateRoom(Room, true, 32, 2);
-            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            BobInTheRoomFirst();
             var askedBy = new List<string>();
             Callback<VRMeetingMultiplayerCurrentStatusRequestEvent> onRequest = e => askedBy.Add(e.senderPlayerId);
             EventBus.StartListeningEvent(onRequest);
