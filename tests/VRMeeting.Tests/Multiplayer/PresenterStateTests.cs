@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using CommonComponent;
 using UnityEngine;
@@ -63,6 +64,32 @@ namespace VRMeeting.Tests.Multiplayer
                 EventBus.StopListeningEvent(onSlide);
                 var slide = Assert.IsType<VRMeetingMultiplayerPlayPptSlideRtspEvent>(Assert.Single(restored.GetRange(1, restored.Count - 1)));
                 Assert.Equal(("deck.pptx", "rtsp://127.0.0.1/deck"), (slide.fileId, slide.rtspUrl));
+            }
+        }
+
+        [Fact]
+        public void ACleanedPresentationClosesTheSlidesForLaterComers()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { roomId = "room1", token = "tok1" });
+                VRMeetingMultiplayerManager manager = VRMeetingMultiplayerManager.instance;
+                Func<int> saves = () => app.Log.FindAll(l => l.StartsWith("[VRMeetingMultiplayerManager][OnSaveCurrentPresentationStateResult] success: True")).Count;
+                manager.SaveCurrentPresentationRtspState("deck.pptx", "docs", "rtsp://127.0.0.1/deck");
+                Assert.True(UnityHost.RunUntil(() => saves() == 1, 2000), "not saved");
+                manager.CleanCurrentPresentationState();
+                Assert.True(UnityHost.RunUntil(() => saves() == 2, 2000), "not cleaned");
+
+                var restored = new List<object>();
+                Callback<VRMeetingMultiplayerPlayPptSlideRtspEvent> onSlide = e => restored.Add(e);
+                Callback<VRMeetingMultiplayerClosePptEvent> onClose = e => restored.Add(e);
+                EventBus.StartListeningEvent(onSlide);
+                EventBus.StartListeningEvent(onClose);
+                manager.GetCurrentPresentationStateRtsp();
+                Assert.True(UnityHost.RunUntil(() => restored.Count > 0, 2000), "nothing read back");
+                EventBus.StopListeningEvent(onSlide);
+                EventBus.StopListeningEvent(onClose);
+                Assert.IsType<VRMeetingMultiplayerClosePptEvent>(Assert.Single(restored));
             }
         }
     }
