@@ -283,8 +283,16 @@ namespace MeetingWebService
                             return (200, Envelope(saved?.DeepClone() ?? new JsonObject()));
                         }
                     case "contentroom/setpresenterdata":
-                        presenterData[Str(req, "token")] = req.DeepClone();
-                        return (200, Envelope(JsonValue.Create("OK")));
+                    case "contentroom/setwebownerdata":
+                        {
+                            // The room's presenter and its web view's owner, each set by its own request; answered with both.
+                            string token = Str(req, "token");
+                            JsonObject kept = presenterData.TryGetValue(token, out JsonNode saved) ? saved.AsObject() : new JsonObject { ["token"] = token };
+                            foreach (string field in api == "contentroom/setpresenterdata" ? new[] { "presenterId", "presenterName" } : new[] { "webViewOwnerId", "webViewOwnerName" })
+                                kept[field] = Str(req, field);
+                            presenterData[token] = kept;
+                            return (200, Envelope(kept.DeepClone()));
+                        }
                     case "contentroom/setpresenterdatascreens":
                         {
                             // One presenter a screen: another user's cast to a held screen is refused; an empty presenter frees it.

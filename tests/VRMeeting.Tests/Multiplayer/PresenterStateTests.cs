@@ -4,6 +4,7 @@ using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.WebView;
 using VRMeeting.Multiplayer;
 using VRMeeting.Session;
 using VRMeeting.Tests.Start;
@@ -90,6 +91,38 @@ namespace VRMeeting.Tests.Multiplayer
                 EventBus.StopListeningEvent(onSlide);
                 EventBus.StopListeningEvent(onClose);
                 Assert.IsType<VRMeetingMultiplayerClosePptEvent>(Assert.Single(restored));
+            }
+        }
+
+        [Fact]
+        public void TheRoomsPresenterAndWebViewOwnerAreReadBackByLaterComersUntilTheOwnerIsCleaned()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { roomId = "room2", token = "tok2" });
+                VRMeetingMultiplayerManager manager = VRMeetingMultiplayerManager.instance;
+                var seen = new List<string>();
+                Callback<SaveWebViewPresenterStateEvent> onSaved = e => seen.Add(e.webviewOwnerId);
+                Callback<ClearWebViewPresenterStateEvent> onCleared = e => seen.Add("cleared");
+                Callback<SetBigScreenPresenterEvent> onRead = e => seen.Add(e.data.presenterId + "/" + e.data.webViewOwnerId);
+                EventBus.StartListeningEvent(onSaved);
+                EventBus.StartListeningEvent(onCleared);
+                EventBus.StartListeningEvent(onRead);
+                bool presenterSaved = false;
+                manager.SaveCurrentPresenterState("ann", "Ann", false, () => presenterSaved = true);
+                Assert.True(UnityHost.RunUntil(() => presenterSaved, 2000), "presenter not saved");
+                Action[] steps = { () => manager.SaveCurrentWebViewPresenterState("bob", "Bob"), () => manager.GetCurrentPresenterState(),
+                    () => manager.CleanCurrentWebViewPresenterState(), () => manager.GetCurrentPresenterState() };
+                foreach (Action step in steps)
+                {
+                    int count = seen.Count;
+                    step();
+                    Assert.True(UnityHost.RunUntil(() => seen.Count > count, 2000), "no answer");
+                }
+                EventBus.StopListeningEvent(onSaved);
+                EventBus.StopListeningEvent(onCleared);
+                EventBus.StopListeningEvent(onRead);
+                Assert.Equal(new[] { "bob", "ann/bob", "cleared", "ann/" }, seen);
             }
         }
     }
