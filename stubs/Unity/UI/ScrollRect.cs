@@ -42,7 +42,32 @@ namespace UnityEngine.UI
         public float decelerationRate { get; set; } = 0.135f;
         public float scrollSensitivity { get; set; } = 1f;
         public Scrollbar horizontalScrollbar { get; set; }
-        public Scrollbar verticalScrollbar { get; set; }
+        private Scrollbar m_VerticalScrollbar;
+
+        /// <summary>The vertical scrollbar: while the view is enabled, moving it scrolls the view.</summary>
+        public Scrollbar verticalScrollbar
+        {
+            get { return m_VerticalScrollbar; }
+            set
+            {
+                OnDisable();
+                m_VerticalScrollbar = value;
+                if (isActiveAndEnabled) OnEnable();
+            }
+        }
+
+        private void OnEnable()
+        {
+            OnDisable();
+            if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.AddListener(SetVerticalNormalizedPosition);
+        }
+
+        private void OnDisable()
+        {
+            if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.RemoveListener(SetVerticalNormalizedPosition);
+        }
+
+        private void SetVerticalNormalizedPosition(float value) { verticalNormalizedPosition = value; }
         public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
         public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();

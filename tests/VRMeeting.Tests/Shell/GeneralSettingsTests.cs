@@ -121,5 +121,39 @@ namespace VRMeeting.Tests.Shell
             Assert.False(settings.gameObject.activeInHierarchy);
             Assert.Null(world.App.OpenDialog);
         }
+
+        [Fact]
+        public void TheGeneralPagesScrollBarJumpsWhereThePointerPressesItAndItsHandleFollowsTheDraggingPointer()
+        {
+            OpenSettingsInTheRoom().OnGeneralSettingPressed();
+            UnityHost.Run(2);
+            PDSGeneralSettingsMenuController general = UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>();
+            UnityEngine.UI.Scrollbar bar = general.GetComponentInChildren<UnityEngine.UI.Scrollbar>();
+            RectTransform content = general.GetComponentInChildren<UnityEngine.UI.ScrollRect>().content;
+
+            // The right pointer presses the bar three quarters down: the page scrolls there.
+            bar.GetComponent<SyncUiObj.VRMeetingUGUIScrollBarColliderHandler>().OnPressDown(Hand.RIGHT, PointAt(bar, -450f));
+            Assert.Equal(0.25f, bar.value, 3);
+            Assert.Equal(1050f, content.anchoredPosition.y, 1);
+
+            // Held on the handle, the pointer moves a quarter of the bar up.
+            var handle = bar.GetComponentInChildren<SyncUiObj.VRMeetingUGUIScrollBarHandleColliderHandler>();
+            handle.OnPressDown(Hand.RIGHT, PointAt(bar, -450f));
+            handle.OnPress(Hand.RIGHT, PointAt(bar, -300f));
+            handle.OnPressUp(Hand.RIGHT, new InputInfo());
+            Assert.Equal(0.5f, bar.value, 3);
+            Assert.Equal(700f, content.anchoredPosition.y, 1);
+        }
+
+        // What the right pointer's ray hits aimed at the bar the given distance below its top.
+        private static InputInfo PointAt(Component bar, float y)
+        {
+            Vector3 target = bar.transform.TransformPoint(new Vector3(0f, y, 0f));
+            Assert.True(Physics.Raycast(new Ray(target - bar.transform.forward * 0.5f, bar.transform.forward), out RaycastHit hit));
+            Assert.Same(bar.gameObject, hit.collider.gameObject);
+            var input = new InputInfo();
+            input.RightControl.raycastHit = hit;
+            return input;
+        }
     }
 }

@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.UI;
+using VRMeeting.Menu;
+using VRMeeting.SyncUiObj;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The general settings page's scroll view and its scroll bar (the view's scrollBar and scrollRect) as the pointer
+    /// works it: the bar's box collider sized to the bar, a press on the bar jumps to the pressed place, a press held on
+    /// its handle drags it.
+    /// </summary>
+    internal static class SettingsScrollBarPrefab
+    {
+        public static void Fill()
+        {
+            Transform page = Resources.Load<GameObject>("PDSGlobalSettingsMenu").transform.Find("GeneralSettings");
+            const float height = 600f;
+
+            ScrollRect scrollRect = Child(page, "Scroll View", new Vector2(800f, height)).gameObject.AddComponent<ScrollRect>();
+            scrollRect.content = Child(scrollRect.transform, "Content", new Vector2(800f, 2000f));
+
+            // The bar hangs from its top edge: a press's distance below the top over the bar's height is how far down it scrolls.
+            RectTransform barRect = Child(page, "Scrollbar", new Vector2(20f, height));
+            barRect.pivot = new Vector2(0.5f, 1f);
+            barRect.anchoredPosition = new Vector2(410f, height / 2f);
+            GameObject bar = barRect.gameObject;
+            Scrollbar scrollBar = bar.AddComponent<Scrollbar>();
+            scrollBar.direction = Scrollbar.Direction.BottomToTop;
+            scrollRect.verticalScrollbar = scrollBar;
+            bar.AddComponent<BoxCollider>().center = new Vector3(0f, -height / 2f, 0f);
+            PDSUGUIScrollBarBoxColliderSizeHelper helper = bar.AddComponent<PDSUGUIScrollBarBoxColliderSizeHelper>();
+            VRMeetingUGUIScrollBarColliderHandler track = bar.AddComponent<VRMeetingUGUIScrollBarColliderHandler>();
+            VRMeetingStart.Wire(track, "helper", helper);
+            VRMeetingStart.Wire(track, "targetRectTrans", barRect);
+            VRMeetingStart.Wire(track, "scrollBar", scrollBar);
+
+            RectTransform handle = Child(barRect, "Handle", new Vector2(20f, 100f));
+            scrollBar.handleRect = handle;
+            handle.gameObject.AddComponent<BoxCollider>();
+            VRMeetingUGUIScrollBarHandleColliderHandler drag = handle.gameObject.AddComponent<VRMeetingUGUIScrollBarHandleColliderHandler>();
+            VRMeetingStart.Wire(drag, "helper", helper);
+            VRMeetingStart.Wire(drag, "scrollbarRectTrans", barRect);
+            VRMeetingStart.Wire(drag, "scrollBar", scrollBar);
+
+            PDSGeneralSettingsMenuView view = page.GetComponent<PDSGeneralSettingsMenuView>();
+            VRMeetingStart.Wire(view, "scrollBar", scrollBar);
+            VRMeetingStart.Wire(view, "scrollRect", scrollRect);
+        }
+
+        private static RectTransform Child(Transform parent, string name, Vector2 size)
+        {
+            RectTransform child = new GameObject(name).AddComponent<RectTransform>();
+            child.SetParent(parent, false);
+            child.sizeDelta = size;
+            return child;
+        }
+    }
+}
