@@ -96,5 +96,51 @@ namespace VRMeeting.Tests.Shell
                 Assert.Equal("Settings", title.GetComponent<TMPro.TextMeshProUGUI>().text);
             }
         }
+
+        [Fact]
+        public void TheLocalModelHarnessLoadsACopyOfTheModelFileItIsGiven()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N")) + "/";
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(folder + "quad.obj", "o Quad\nv 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3 4\n");
+            using (new AppRun(new string[0]))
+            {
+                // The harness's file: its folder and model name in place of its D:/Assets/3DModel/Monika.glb.
+                var harness = new GameObject("TestLoadLocalModel");
+                harness.SetActive(false);
+                TestLoadLocalModel loader = harness.AddComponent<TestLoadLocalModel>();
+                typeof(TestLoadLocalModel).GetField("path", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(loader, folder);
+                typeof(TestLoadLocalModel).GetField("modelname", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(loader, "quad.obj");
+                harness.SetActive(true);
+                UnityHost.Run(3);
+
+                Assert.True(System.IO.File.Exists(folder + "temp.obj"));
+                MeshFilter mesh = GameObject.Find("temp").GetComponentInChildren<MeshFilter>();
+                Assert.Equal(6, mesh.sharedMesh.triangles.Length);
+            }
+            System.IO.Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TheAssetBundleHarnessOpensTheBundleFileItIsGivenListsItsObjectsWhenItsObjectIsMissingAndUnloadsIt()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + "_windows.ab");
+            System.IO.File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+            using (var app = new AppRun(new string[0]))
+            {
+                // The bundle file as the harness's scene sets it.
+                var harness = new GameObject("TestLoadAssetBoundle");
+                harness.SetActive(false);
+                TestLoadAssetBoundle loader = harness.AddComponent<TestLoadAssetBoundle>();
+                typeof(TestLoadAssetBoundle).GetField("bundlePath", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(loader, file);
+                harness.SetActive(true);
+                UnityHost.Run(3);
+
+                Assert.Contains("Can not find object by name demomodel2019", app.Log);
+                Assert.Contains("Object names in assetbundle: ", app.Log);
+                Assert.Empty(AssetBundle.GetAllLoadedAssetBundles());
+            }
+            System.IO.File.Delete(file);
+        }
     }
 }
