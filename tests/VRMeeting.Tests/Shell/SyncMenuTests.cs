@@ -52,14 +52,7 @@ namespace VRMeeting.Tests.Shell
         {
             using (new Collab.CollabRoom())
             {
-                // As VRMeetingOnlineRoomState does when the room is entered.
-                var devices = VRMeetingPrefabManager.instance.DevicePrefabsCategory;
-                Draw3D.PDSDraw3DDevice drawing = Object.Instantiate(devices.draw3DDevicePrefab).GetComponent<Draw3D.PDSDraw3DDevice>();
-                Object.Instantiate(devices.syncMenuDevicePrefab);
-                Collab.CollabRoom.SignIn("ann");
-                CommonComponent.EventBus.TriggerEvent(new VRMeeting.Events.SyncMenu.PDSOpenSyncMenuEvent(CommonComponent.Hand.RIGHT));
-                UnityHost.Run(30);
-                VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController pen = Object.FindObjectOfType<PDSSyncMenuView>().DrawingPenToolButtonMenuController;
+                VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController pen = OpenTheSyncMenuBesideThe3DPen(out Draw3D.PDSDraw3DDevice drawing);
 
                 pen.SelectOnTool(CommonComponent.Hand.RIGHT);
                 Assert.True(drawing.IsDrawModeOn);
@@ -67,6 +60,38 @@ namespace VRMeeting.Tests.Shell
 
                 pen.SelectOnTool(CommonComponent.Hand.RIGHT);
                 Assert.False(drawing.IsDrawModeOn);
+            }
+        }
+
+        // In the room, as VRMeetingOnlineRoomState does when the room is entered: the 3D pen and the sync menu devices;
+        // Ann opens the sync menu. Gives its drawing pen button.
+        private static VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController OpenTheSyncMenuBesideThe3DPen(out Draw3D.PDSDraw3DDevice drawing)
+        {
+            var devices = VRMeetingPrefabManager.instance.DevicePrefabsCategory;
+            drawing = Object.Instantiate(devices.draw3DDevicePrefab).GetComponent<Draw3D.PDSDraw3DDevice>();
+            Object.Instantiate(devices.syncMenuDevicePrefab);
+            Collab.CollabRoom.SignIn("ann");
+            CommonComponent.EventBus.TriggerEvent(new VRMeeting.Events.SyncMenu.PDSOpenSyncMenuEvent(CommonComponent.Hand.RIGHT));
+            UnityHost.Run(30);
+            return Object.FindObjectOfType<PDSSyncMenuView>().DrawingPenToolButtonMenuController;
+        }
+
+        [Fact]
+        public void ADoubleClickOfTheAppMenuButtonPutsTheToolInHandAwayAndTheNextOneBringsItBack()
+        {
+            using (new Collab.CollabRoom())
+            {
+                CommonComponent.IInputManager.DisableInput(false);
+                OpenTheSyncMenuBesideThe3DPen(out Draw3D.PDSDraw3DDevice drawing).SelectOnTool(CommonComponent.Hand.RIGHT);
+                Assert.True(drawing.IsDrawModeOn);
+
+                ClickAppMenuButton();
+                ClickAppMenuButton();
+                Assert.False(drawing.IsDrawModeOn);
+
+                ClickAppMenuButton();
+                ClickAppMenuButton();
+                Assert.True(drawing.IsDrawModeOn);
             }
         }
     }
