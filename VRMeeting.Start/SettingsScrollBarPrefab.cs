@@ -36,8 +36,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(track, "scrollBar", scrollBar);
 
             RectTransform handle = Child(barRect, "Handle", new Vector2(20f, 100f));
+            handle.anchoredPosition = new Vector2(0f, -50f);
             scrollBar.handleRect = handle;
-            handle.gameObject.AddComponent<BoxCollider>();
+            handle.gameObject.AddComponent<BoxCollider>().size = new Vector3(20f, 100f, 1f);
             VRMeetingUGUIScrollBarHandleColliderHandler drag = handle.gameObject.AddComponent<VRMeetingUGUIScrollBarHandleColliderHandler>();
             VRMeetingStart.Wire(drag, "helper", helper);
             VRMeetingStart.Wire(drag, "scrollbarRectTrans", barRect);
