@@ -1,40 +1,49 @@
+using CommonComponent;
 using HTCMoviePlayer;
 using UnityEngine;
+using VRMeeting.Data;
+using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.SyncMenu.Sharing360VideoShortCut;
+using VRMeeting.Tests.Windows;
 using Xunit;
 
 namespace VRMeeting.Tests.Media
 {
+    /// <summary>
+    /// Bob shares his movie in 360 mode: Ann's program asks her to enter it; she declines, and later joins it from the
+    /// short cut her sync menu shows while his 360 video is shared.
+    /// </summary>
     public class Video360Tests
     {
         [Fact]
         public void SomeoneElsesShared360VideoGetsAShortCutThatJoinsIt()
         {
-            UnityHost.Reset();
-            var sphere = new GameObject("Video360Sphere").AddComponent<Video360SphereManager>();
-            var prefab = new GameObject("Sharing360VideoShortCut");
-            prefab.AddComponent<SyncMenuSharing360VideoHandler>();
-            var spawn = new GameObject("Spawn").transform;
-            var menu = new GameObject("SyncMenu");
-            menu.SetActive(false);
-            var shortCut = menu.AddComponent<PDSSharing360VideoShortCut>();
-            RemoteDesktopTests.Wire(shortCut, "sharing360VideoShortCutPrefab", prefab);
-            RemoteDesktopTests.Wire(shortCut, "sharing360VideoSpawnTransform", spawn);
-            menu.SetActive(true);
-            Assert.Equal(0, spawn.childCount);
+            using (var room = new WindowsRoom())
+            {
+                // As VRMeetingOnlineRoomState.CreateSyncMenuDevice does when the room is entered.
+                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
+                string guid = null;
+                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
+                {
+                    ownerId = "bob", ownerName = "Bob", contentType = "mov", scaleX = 1, scaleY = 1, scaleZ = 1,
+                    genericData = JsonUtility.ToJson(new MovieHlsData { filename = "dive.mp4", hlsUrl = "http://127.0.0.1:1/dive.m3u8", totalVideoDuration = 20 }),
+                    extraData = JsonUtility.ToJson(new PDSContentWindowMovExtraData { state = "pause", volume = 50, is360VideoMode = true, hdData = new MovieHlsData() }),
+                    belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
+                }, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
+                Assert.True(UnityHost.RunUntil(() => guid != null, 300));
+                room.Bob.SendPublishNewContentWindowMessage(guid);
+                Assert.True(UnityHost.RunUntil(() => room.App.OpenDialog != null, 600), "no enter 360 dialog");
+                room.App.OpenDialog.OnCancelButtonClicked();
+                Video360SphereManager sphere = Video360SphereManager.Instance;
+                Assert.False(sphere.IsShow);
 
-            // Bob publishes his 360 video.
-            sphere.SetOwnerName("Bob");
-            sphere.SetIsPublishShow(true);
-            Assert.Equal(1, spawn.childCount);
-            spawn.GetChild(0).GetComponent<SyncMenuSharing360VideoHandler>().OnJoinBtnClicked();
-            Assert.True(sphere.IsShow);
-            Assert.True(sphere.IsPublished);
-
-            sphere.SetIsPublishShow(false);
-            UnityHost.Run(1);
-            Assert.Equal(0, spawn.childCount);
-            UnityHost.Reset();
+                EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
+                SyncMenuSharing360VideoHandler shortCut = null;
+                Assert.True(UnityHost.RunUntil(() => (shortCut = Object.FindObjectOfType<SyncMenuSharing360VideoHandler>()) != null, 120), "no short cut");
+                shortCut.OnJoinBtnClicked();
+                Assert.True(sphere.IsShow);
+                Assert.Equal("Bob", sphere.OwnerName);
+            }
         }
     }
 }

@@ -1,0 +1,44 @@
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.SyncMenu;
+using VRMeeting.SyncMenu.Sharing360VideoShortCut;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The sync menu's short cut to someone else's shared 360 video (its namespace's menu): the menu shows the short
+    /// cut, with its join button, while another's 360 video is shared (the rejoin hint of the movie window's declined
+    /// 360 dialog points there).
+    /// </summary>
+    internal static class Sharing360VideoShortCutPrefab
+    {
+        public static void Fill(VRMeetingPrefabManager.DevicePrefabs devicePrefabs)
+        {
+            PDSSyncMenuPocDevice syncMenuDevice = devicePrefabs.syncMenuDevicePrefab.GetComponent<PDSSyncMenuPocDevice>();
+            GameObject syncMenu = (GameObject)typeof(PDSSyncMenuPocDevice)
+                .GetField("syncMenuPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(syncMenuDevice);
+            Transform view = syncMenu.GetComponentInChildren<PDSSyncMenuView>(true).transform;
+
+            GameObject shortCutPrefab = UnityHost.NewPrefab("Sharing360VideoShortCut");
+            SyncMenuSharing360VideoView shortCutView = shortCutPrefab.AddComponent<SyncMenuSharing360VideoView>();
+            VRMeetingStart.Wire(shortCutView, "title", Child(shortCutPrefab.transform, "title").AddComponent<TextMeshProUGUI>());
+            GameObject joinBtn = Child(shortCutPrefab.transform, "JoinBtn");
+            VRMeetingStart.Wire(shortCutView, "joinBtnText", Child(joinBtn.transform, "joinBtnText").AddComponent<TextMeshProUGUI>());
+            VRMeetingStart.Wire(shortCutPrefab.AddComponent<SyncMenuSharing360VideoHandler>(), "joinBtn", joinBtn.AddComponent<InteractButton>());
+
+            GameObject shortCut = Child(view, "Sharing360VideoShortCut");
+            PDSSharing360VideoShortCut function = shortCut.AddComponent<PDSSharing360VideoShortCut>();
+            VRMeetingStart.Wire(function, "sharing360VideoShortCutPrefab", shortCutPrefab);
+            VRMeetingStart.Wire(function, "sharing360VideoSpawnTransform", Child(shortCut.transform, "Spawn").transform);
+        }
+
+        private static GameObject Child(Transform parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+    }
+}
