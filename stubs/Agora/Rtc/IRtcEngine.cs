@@ -1,5 +1,6 @@
-// Stand-in for the Agora Video SDK for Unity (agora_gaming_rtc): the engine (a media device: no audio or video is
-// sent). One engine a process, as the SDK; it keeps the settings it is given so callers can read them back.
+// Stand-in for the Agora Video SDK for Unity (agora_gaming_rtc): the engine (a media device: no audio is sent; the
+// frames it is pushed go out on the process's published multi-channel channels, see AgoraChannel). One engine a
+// process, as the SDK; it keeps the settings it is given so callers can read them back.
 namespace agora_gaming_rtc
 {
     public class IRtcEngine
@@ -53,6 +54,7 @@ namespace agora_gaming_rtc
         public static void Destroy()
         {
             engine = null;
+            AgoraChannel.ForgetAll();
         }
 
         public static string GetSdkVersion()
@@ -92,6 +94,7 @@ namespace agora_gaming_rtc
         {
             if (!ExternalVideoSource || frame == null || frame.buffer == null) return -2;
             PushedFrames++;
+            AgoraChannel.Broadcast(frame);
             return 0;
         }
         public int SetParameters(string parameters) { Parameters = parameters; return 0; }

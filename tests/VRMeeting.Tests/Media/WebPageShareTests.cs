@@ -2,6 +2,7 @@ using System.Text;
 using CommonComponent;
 using SelteRen;
 using UnityEngine;
+using VRMeeting.Data;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.ContentWindow;
@@ -11,9 +12,10 @@ using Xunit;
 namespace VRMeeting.Tests.Media
 {
     /// <summary>
-    /// Ann publishes a web page window with its status bar's publish button: Bob is told of the window, whose
-    /// published data is a web page holding the page's url, and the page's image goes out on the video stream channel
-    /// named after her user id (an id of a real account's length: the sender's log masks the channel name's middle).
+    /// Sharing a web page window by video stream. Ann publishes a web page window with its status bar's publish button:
+    /// Bob is told of the window, whose published data is a web page holding the page's url, and the page's image goes
+    /// out on the video stream channel named after her user id (an id of a real account's length: the sender's log masks the channel name's middle).
+    /// Bob publishes his: Ann's program opens the window, whose receiver shows the frames his stream sender sends.
     /// </summary>
     public class WebPageShareTests
     {
@@ -42,6 +44,41 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(url + "plan", JsonUtility.FromJson<WebViewContentHandler.SerialWebPageData>(window.MyPublishedContentWindowData.genericData).url);
                 var sender = window.GetComponentInChildren<SyncImage.AgoraEncodeSender>(true);
                 Assert.True(UnityHost.RunUntil(() => sender.IsReady(), 300));
+            }
+        }
+
+        [Fact]
+        public void AnOthersSharedPageShowsTheFramesOfHisStream()
+        {
+            using (var room = new WindowsRoom())
+            {
+                const string channel = "bob-52e0d17c";
+                string guid = null;
+                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
+                {
+                    ownerId = "bob", ownerName = "Bob", contentType = "webpage", scaleX = 1, scaleY = 1, scaleZ = 1,
+                    genericData = JsonUtility.ToJson(new WebViewContentHandler.SerialWebPageData { url = "http://127.0.0.1:1/plan" }),
+                    extraData = JsonUtility.ToJson(new PDSContentWindowWebPageExtraData { window = channel, useAgora = true }),
+                    belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
+                }, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
+                Assert.True(UnityHost.RunUntil(() => guid != null, 300));
+                room.Bob.SendPublishNewContentWindowMessage(guid);
+                PDSContentWindowWebPageMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowWebPageMenuController>()) != null, 600));
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("AgoraDecodeReceiver onJoinChannelSuccess")), 300));
+
+                // Bob's window's stream sender, as his capture starts it, sends a 4x2 frame.
+                var bobSender = new GameObject("BobStream").AddComponent<SyncImage.AgoraEncodeSender>();
+                bobSender.Setup(channel, guid);
+                Assert.True(UnityHost.RunUntil(() => bobSender.IsReady(), 300));
+                var frame = new byte[4 * 2 * 4];
+                frame[0] = 200;
+                bobSender.PushFrameDataVoid(frame, 4, 2);
+                // The receiver's surface on the window's image renderer.
+                var surface = window.GetComponentInChildren<SyncImage.SyncImageRenderer>(true).syncCameraImageRenderer.GetComponent<agora_gaming_rtc.VideoSurface>();
+                Assert.True(UnityHost.RunUntil(() => surface.Texture != null, 300));
+                Assert.Equal((4, 2), (surface.Texture.width, surface.Texture.height));
+                Assert.Equal(200, ((Color32)surface.Texture.GetPixel(0, 0)).r);
             }
         }
     }
