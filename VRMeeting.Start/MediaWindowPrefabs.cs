@@ -82,6 +82,11 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "imageCapture", capture);
             VRMeetingStart.Wire(controller, "imageRenderTexture", capture.gameObject.AddComponent<SyncImage.SyncImageRenderTexture>());
             VRMeetingStart.Wire(controller, "imageRenderer", ImageRenderer(window));
+            // The renderer's screen: an other's stream is drawn on its material, which the window's image shows.
+            GameObject imageRendererObj = window.transform.Find("ImageRenderer").gameObject;
+            MeshRenderer imageScreen = imageRendererObj.AddComponent<MeshRenderer>();
+            imageScreen.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+            VRMeetingStart.Wire(imageRendererObj.GetComponent<SyncImage.SyncImageRenderer>(), "syncCameraImageRenderer", imageScreen);
             Parts(controller, window);
             GameObject screen = Child(window, "Screen");
             controller.rawImage = screen.AddComponent<UnityEngine.UI.RawImage>();

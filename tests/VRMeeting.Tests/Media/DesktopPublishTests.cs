@@ -1,6 +1,7 @@
 using CommonComponent;
 using UnityEngine;
 using uWindowCapture;
+using VRMeeting.Data;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.ContentWindow;
@@ -12,7 +13,8 @@ namespace VRMeeting.Tests.Media
     /// <summary>
     /// Ann publishes the window of her PC's monitor with its status bar's publish button: Bob is told of the window,
     /// the window's published data is a desktop (its monitor's size, sent as a video stream) and the window's
-    /// image sender joins the stream channel named after the window.
+    /// image sender joins the stream channel named after the window. Bob publishes his: Ann's program opens the window,
+    /// whose image shows the frames his stream sender sends.
     /// </summary>
     public class DesktopPublishTests
     {
@@ -41,6 +43,30 @@ namespace VRMeeting.Tests.Media
                 var sender = capture.GetComponent<SyncImage.AgoraEncodeSender>();
                 Assert.True(UnityHost.RunUntil(() => sender.IsReady(), 300));
                 DesktopStandIn.Desktops.Clear();
+            }
+        }
+
+        [Fact]
+        public void AnOthersPublishedMonitorShowsTheFramesOfHisStream()
+        {
+            using (var room = new WindowsRoom())
+            {
+                string guid = null;
+                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
+                {
+                    ownerId = "bob", ownerName = "Bob", contentType = "virtualdesktop", scaleX = 1, scaleY = 1, scaleZ = 1,
+                    genericData = JsonUtility.ToJson(new VirtualDesktopDataPackage(4, 2, 0, false, true)),
+                    belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
+                }, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
+                Assert.True(UnityHost.RunUntil(() => guid != null, 300));
+                room.Bob.SendPublishNewContentWindowMessage(guid);
+                PDSContentWindowVirtualDesktopMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>()) != null, 600));
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("AgoraDecodeReceiver onJoinChannelSuccess")), 300));
+
+                WebPageShareTests.SendBobsFrame(guid, guid);
+                Assert.True(UnityHost.RunUntil(() => window.rawImage.texture?.width == 4, 300));
+                Assert.Equal(200, ((Color32)((Texture2D)window.rawImage.texture).GetPixel(0, 0)).r);
             }
         }
     }

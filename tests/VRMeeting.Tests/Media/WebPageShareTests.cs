@@ -67,19 +67,25 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowWebPageMenuController>()) != null, 600));
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("AgoraDecodeReceiver onJoinChannelSuccess")), 300));
 
-                // Bob's window's stream sender, as his capture starts it, sends a 4x2 frame.
-                var bobSender = new GameObject("BobStream").AddComponent<SyncImage.AgoraEncodeSender>();
-                bobSender.Setup(channel, guid);
-                Assert.True(UnityHost.RunUntil(() => bobSender.IsReady(), 300));
-                var frame = new byte[4 * 2 * 4];
-                frame[0] = 200;
-                bobSender.PushFrameDataVoid(frame, 4, 2);
+                SendBobsFrame(channel, guid);
                 // The receiver's surface on the window's image renderer.
                 var surface = window.GetComponentInChildren<SyncImage.SyncImageRenderer>(true).syncCameraImageRenderer.GetComponent<agora_gaming_rtc.VideoSurface>();
                 Assert.True(UnityHost.RunUntil(() => surface.Texture != null, 300));
                 Assert.Equal((4, 2), (surface.Texture.width, surface.Texture.height));
                 Assert.Equal(200, ((Color32)surface.Texture.GetPixel(0, 0)).r);
             }
+        }
+
+        /// <summary>Bob's window's stream sender, as his capture starts it, sends a 4x2 frame (its first red 200) on the
+        /// channel once it has joined.</summary>
+        internal static void SendBobsFrame(string channel, string token)
+        {
+            var bobSender = new GameObject("BobStream").AddComponent<SyncImage.AgoraEncodeSender>();
+            bobSender.Setup(channel, token);
+            Assert.True(UnityHost.RunUntil(() => bobSender.IsReady(), 300));
+            var frame = new byte[4 * 2 * 4];
+            frame[0] = 200;
+            bobSender.PushFrameDataVoid(frame, 4, 2);
         }
     }
 }
