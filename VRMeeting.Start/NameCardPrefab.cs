@@ -28,6 +28,10 @@ namespace VRMeeting.Start
                 VRMeetingStart.Wire(view, icon, Child(view.gameObject, icon.Substring("default".Length)));
             }
             VRMeetingStart.Wire(view, "defaultMuteIcon", Child(view.gameObject, "MuteIcon"));
+            // The host icon shows only on a host's card.
+            GameObject hostIcon = Child(view.gameObject, "HostIcon");
+            hostIcon.SetActive(false);
+            VRMeetingStart.Wire(view, "defaultHostIcon", hostIcon);
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -18,7 +18,7 @@ namespace VRMeeting.Tests.Avatar
     public class NameCardTests
     {
         [Fact]
-        public void BobsAvatarInAnnsRoomCarriesANameCardWithHisNameAndHeadset()
+        public void BobsAvatarInAnnsRoomCarriesANameCardWithHisNameHeadsetHostAndMuteState()
         {
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new string[0], "Vive"))
@@ -31,6 +31,8 @@ namespace VRMeeting.Tests.Avatar
                 VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
                 // As Bob's mode selection state records his headset.
                 VRMeetingDataManager.instance.UsersData.Me.HeadSetDevice = VRHeadSetDevice.Vive;
+                // Bob hosts the meeting (as his host control device records it).
+                VRMeetingDataManager.instance.UsersData.SetMyIsHost(true);
                 bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
                 Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
                 bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
@@ -41,12 +43,18 @@ namespace VRMeeting.Tests.Avatar
                     .FirstOrDefault(c => c.transform.Find("NameText").GetComponent<TextMeshPro>().text == "bob")) != null, 600), "no name card for bob");
                 Assert.True(card.transform.Find("ViveIcon").gameObject.activeSelf);
                 Assert.False(card.transform.Find("PurePcIcon").gameObject.activeSelf);
+                Assert.True(card.transform.Find("HostIcon").gameObject.activeSelf);
 
                 // Bob mutes his microphone (his client is the one whose user is "me" then): his card shows it muted.
                 Assert.False(card.transform.Find("MuteIcon").gameObject.activeSelf);
                 VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
                 EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
                 Assert.True(UnityHost.RunUntil(() => card.transform.Find("MuteIcon").gameObject.activeSelf, 300), "no mute icon");
+
+                // Bob is no longer the host: his player info changes, his card loses the host icon.
+                VRMeetingDataManager.instance.UsersData.SetMyIsHost(false);
+                EventBus.TriggerEvent(new VRMeeting.Events.AvatarEvents.SyncLocalAvatarInfoToNetworkEvent());
+                Assert.True(UnityHost.RunUntil(() => !card.transform.Find("HostIcon").gameObject.activeSelf, 300), "still a host icon");
             }
             PhotonServerStandIn.Reset();
         }

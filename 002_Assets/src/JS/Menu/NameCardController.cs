@@ -93,6 +93,23 @@ namespace VRMeeting.Menu
             RefreshState();
         }
 
+        // The host icon (the user's host flag, kept up to date from his player properties).
+        public void SetIsHost(bool isHost)
+        {
+            if (View == null)
+            {
+                return;
+            }
+            if (isHost)
+            {
+                View.SetAsHost();
+            }
+            else
+            {
+                View.SetAsParticipant();
+            }
+        }
+
         public void SetIsPlaying360Video(bool isPlaying360Video)
         {
             this.isPlaying360Video = isPlaying360Video;
@@ -142,6 +159,7 @@ namespace VRMeeting.Menu
             EventBus.StartListeningEvent<VoiceChatOtherPlayerStoppedSpeakingEvent>(OnStoppedSpeaking);
             EventBus.StartListeningEvent<VRMeetingMultiplayerOtherPlayerMuteStateChangedEvent>(OnMuteStateChanged);
             EventBus.StartListeningEvent<OnOtherPlayerBRBModeChangedEvent>(OnBRBModeChanged);
+            EventBus.StartListeningEvent<VRMeetingMultiplayerUserIsHostChangeEvent>(OnIsHostChanged);
             EventBus.StartListeningEvent<ForceShowNameCardEvent>(OnForceShow);
             EventBus.StartListeningEvent<UnforceShowNameCardEvent>(OnUnforceShow);
         }
@@ -152,6 +170,7 @@ namespace VRMeeting.Menu
             EventBus.StopListeningEvent<VoiceChatOtherPlayerStoppedSpeakingEvent>(OnStoppedSpeaking);
             EventBus.StopListeningEvent<VRMeetingMultiplayerOtherPlayerMuteStateChangedEvent>(OnMuteStateChanged);
             EventBus.StopListeningEvent<OnOtherPlayerBRBModeChangedEvent>(OnBRBModeChanged);
+            EventBus.StopListeningEvent<VRMeetingMultiplayerUserIsHostChangeEvent>(OnIsHostChanged);
             EventBus.StopListeningEvent<ForceShowNameCardEvent>(OnForceShow);
             EventBus.StopListeningEvent<UnforceShowNameCardEvent>(OnUnforceShow);
         }
@@ -179,6 +198,11 @@ namespace VRMeeting.Menu
         private void OnBRBModeChanged(OnOtherPlayerBRBModeChangedEvent eventArg)
         {
             if (eventArg.userId == userId) { SetIsBRBMode(eventArg.isBRBMode); }
+        }
+
+        private void OnIsHostChanged(VRMeetingMultiplayerUserIsHostChangeEvent eventArg)
+        {
+            if (eventArg.senderPlayerId == userId) { SetIsHost(eventArg.isHost); }
         }
 
         private void OnForceShow(ForceShowNameCardEvent eventArg)

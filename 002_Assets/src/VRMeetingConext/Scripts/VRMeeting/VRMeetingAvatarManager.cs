@@ -779,6 +779,7 @@ namespace VRMeeting {
             nameCardController.SetAvatarTransform(avatar.avatarObj);
             nameCardController.InitializeMuteStatue();
             nameCardController.SetIsBRBMode(user.IsBRBMode);
+            nameCardController.SetIsHost(user.IsHost);
             nameCardController.SetIsPlaying360Video(user.IsPlaying360Video);
             nameCardController.Open();
             return nameCardController;
