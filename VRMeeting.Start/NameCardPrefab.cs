@@ -32,6 +32,7 @@ namespace VRMeeting.Start
             GameObject hostIcon = Child(view.gameObject, "HostIcon");
             hostIcon.SetActive(false);
             VRMeetingStart.Wire(view, "defaultHostIcon", hostIcon);
+            VRMeetingStart.Wire(view, "brbStateView", Child(view.gameObject, "BrbStateView"));
         }
 
         private static GameObject Child(GameObject parent, string name)

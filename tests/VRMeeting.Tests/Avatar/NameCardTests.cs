@@ -18,7 +18,7 @@ namespace VRMeeting.Tests.Avatar
     public class NameCardTests
     {
         [Fact]
-        public void BobsAvatarInAnnsRoomCarriesANameCardWithHisNameHeadsetHostAndMuteState()
+        public void BobsAvatarInAnnsRoomCarriesANameCardWithHisNameHeadsetHostMuteAndAwayState()
         {
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new string[0], "Vive"))
@@ -55,6 +55,10 @@ namespace VRMeeting.Tests.Avatar
                 VRMeetingDataManager.instance.UsersData.SetMyIsHost(false);
                 EventBus.TriggerEvent(new VRMeeting.Events.AvatarEvents.SyncLocalAvatarInfoToNetworkEvent());
                 Assert.True(UnityHost.RunUntil(() => !card.transform.Find("HostIcon").gameObject.activeSelf, 300), "still a host icon");
+
+                // Bob steps away: his card shows him away.
+                EventBus.TriggerEvent(new VRMeeting.Events.BRB.OnLocalBRBModeChangedEvent(true));
+                Assert.True(UnityHost.RunUntil(() => card.transform.Find("BrbStateView").gameObject.activeSelf, 300), "not shown away");
             }
             PhotonServerStandIn.Reset();
         }

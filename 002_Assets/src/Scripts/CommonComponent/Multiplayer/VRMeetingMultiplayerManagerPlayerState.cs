@@ -149,6 +149,7 @@ namespace VRMeeting.Multiplayer
         private void OnOtherPlayerIsBRBModeChanged(string playerId, bool isBRBMode)
         {
             VRMeetingDataManager.instance.UsersData.SetOnlineUserIsBRBMode(playerId, isBRBMode);
+            EventBus.TriggerEvent(new OnOtherPlayerBRBModeChangedEvent(playerId, isBRBMode));
         }
 
         private void OnOtherPlayerAllowPermissionRequestChanged(string playerId, bool allow)
