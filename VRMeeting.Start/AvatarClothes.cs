@@ -33,6 +33,8 @@ namespace VRMeeting.Start
                     ids.Add("\"lowerbody_" + gender + "_id_" + i + "\":\"\"");
                 }
                 ids.Add("\"feet_" + gender + "_id_0\":\"\"");
+                // The other shoes of the shoes menu (sneakers, boots).
+                ids.Add("\"feet_" + gender + "_id_1\":\"\",\"feet_" + gender + "_id_2\":\"\"");
             }
             Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{" + string.Join(",", ids) + "}"));
             Resources.Register("AvatarPrefabs/avatar_nft_deco_id_path", new TextAsset("{}"));

@@ -6,8 +6,9 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// The new lobby's avatar selection menu (the avatar select prefab) with its head menu (an icon per preset avatar
-    /// and the custom avatar icon) and its outfit menu (an icon per outfit), and the preset avatars of the scene: a
-    /// man and a woman, each in a shirt and pants of the preset clothes.
+    /// and the custom avatar icon) and its dresses menu: the outfit menu (an icon per outfit, the blazers one per
+    /// colour) over the shoes menu (an icon per pair), and the preset avatars of the scene: a man and a woman, each in
+    /// a shirt and pants of the preset clothes.
     /// </summary>
     public static class NewLobbyAvatarPrefabs
     {
@@ -23,6 +24,11 @@ namespace VRMeeting.Start
             AvatarOutfitUtils.OutfitType.MaleBlazerWithTie, AvatarOutfitUtils.OutfitType.MaleCasual,
             AvatarOutfitUtils.OutfitType.FemaleShirt, AvatarOutfitUtils.OutfitType.FemaleBlazerWithoutTie,
             AvatarOutfitUtils.OutfitType.FemaleBlazerWithTie, AvatarOutfitUtils.OutfitType.FemaleCasual,
+        };
+
+        private static readonly AvatarOutfitUtils.OutfitColor[] BlazerColors =
+        {
+            AvatarOutfitUtils.OutfitColor.Blue, AvatarOutfitUtils.OutfitColor.Black, AvatarOutfitUtils.OutfitColor.Grey,
         };
 
         public static void Fill(GameObject root)
@@ -58,24 +64,57 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(headMenu, "customAvatarIconController", custom.GetComponent<AvatarIconController>());
             VRMeetingStart.Wire(creator, "headSelectionMenu", headMenu);
 
-            GameObject outfit = Menu(menu, "OutfitSelectionMenu");
+            GameObject dresses = Menu(menu, "DressesSelectionMenu");
+            dresses.AddComponent<RectTransform>();
+            dresses.AddComponent<NewLobbyDressesSelectionMenuView>();
+            NewLobbyDressesSelectionMenuController dressesMenu = dresses.AddComponent<NewLobbyDressesSelectionMenuController>();
+            GameObject outfit = Menu(dresses, "OutfitSelectionMenu");
             NewLobbyOutfitSelectionMenuView outfitView = outfit.AddComponent<NewLobbyOutfitSelectionMenuView>();
             Grid(outfitView, outfit);
             NewLobbyOutfitSelectionMenuController outfitMenu = outfit.AddComponent<NewLobbyOutfitSelectionMenuController>();
             Icons(outfitMenu, outfit, iconItem);
-            var outfits = new NewLobbyOutfitSelectionMenuController.AvatarOutfitIconData[Outfits.Length];
-            for (int i = 0; i < outfits.Length; i++)
+            // A shirt and a casual top have no colour; a blazer comes in each colour of the pants.
+            var outfits = new System.Collections.Generic.List<NewLobbyOutfitSelectionMenuController.AvatarOutfitIconData>();
+            foreach (AvatarOutfitUtils.OutfitType outfitType in Outfits)
             {
-                outfits[i] = new NewLobbyOutfitSelectionMenuController.AvatarOutfitIconData
+                string name = outfitType.ToString();
+                bool isBlazer = name.Contains("Blazer");
+                foreach (AvatarOutfitUtils.OutfitColor color in isBlazer ? BlazerColors : new[] { AvatarOutfitUtils.OutfitColor.None })
                 {
-                    outfitIcon = Icon(Outfits[i] + "Icon"),
-                    outfitType = Outfits[i],
-                    gender = Outfits[i] <= AvatarOutfitUtils.OutfitType.MaleCasual ? Gender.Male : Gender.Female,
-                    outfitColor = AvatarOutfitUtils.OutfitColor.None,
-                };
+                    outfits.Add(new NewLobbyOutfitSelectionMenuController.AvatarOutfitIconData
+                    {
+                        outfitIcon = Icon(outfitType + (isBlazer ? color.ToString() : "") + "Icon"),
+                        outfitType = outfitType,
+                        gender = outfitType <= AvatarOutfitUtils.OutfitType.MaleCasual ? Gender.Male : Gender.Female,
+                        outfitColor = color,
+                    });
+                }
             }
-            VRMeetingStart.Wire(outfitMenu, "avatarDataArray", outfits);
-            VRMeetingStart.Wire(creator, "outfitSelectionMenu", outfitMenu);
+            VRMeetingStart.Wire(outfitMenu, "avatarDataArray", outfits.ToArray());
+
+            GameObject feet = Menu(dresses, "FeetSelectionMenu");
+            Grid(feet.AddComponent<NewLobbyFeetSelectionMenuView>(), feet);
+            NewLobbyFeetSelectionMenuController feetMenu = feet.AddComponent<NewLobbyFeetSelectionMenuController>();
+            Icons(feetMenu, feet, iconItem);
+            var pairs = new System.Collections.Generic.List<NewLobbyFeetSelectionMenuController.AvatarFeetIconData>();
+            // A pair fits either avatar (the feet style of the avatar's gender).
+            foreach (AvatarOutfitUtils.FeetType feetType in System.Enum.GetValues(typeof(AvatarOutfitUtils.FeetType)))
+            {
+                pairs.Add(new NewLobbyFeetSelectionMenuController.AvatarFeetIconData { feetIcon = Icon(feetType + "Icon"), feetType = feetType, gender = Gender.All });
+            }
+            VRMeetingStart.Wire(feetMenu, "avatarDataArray", pairs.ToArray());
+
+            // The dresses menu scrolls the outfit and shoes grids together.
+            ScrollRect dressesScroll = dresses.AddComponent<ScrollRect>();
+            GameObject dressesBar = Menu(dresses, "ScrollBar");
+            MultipleContentRectScrollBarHelper dressesScrollHelper = dresses.AddComponent<MultipleContentRectScrollBarHelper>();
+            VRMeetingStart.Wire(dressesScrollHelper, "scrollRect", dressesScroll);
+            VRMeetingStart.Wire(dressesScrollHelper, "scrollBar", dressesBar.AddComponent<Scrollbar>());
+            VRMeetingStart.Wire(dressesScrollHelper, "contents", new[] { (RectTransform)outfit.transform.Find("Content"), (RectTransform)feet.transform.Find("Content") });
+            VRMeetingStart.Wire(dressesMenu, "outfitSelectionMenuController", outfitMenu);
+            VRMeetingStart.Wire(dressesMenu, "feetSelectionMenuController", feetMenu);
+            VRMeetingStart.Wire(dressesMenu, "multipleContentRectScrollBarHelper", dressesScrollHelper);
+            VRMeetingStart.Wire(creator, "dressesSelectionMenu", dressesMenu);
         }
 
         private static GameObject Menu(GameObject parent, string name)

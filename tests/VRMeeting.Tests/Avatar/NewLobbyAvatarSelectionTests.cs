@@ -13,7 +13,7 @@ namespace VRMeeting.Tests.Avatar
     public class NewLobbyAvatarSelectionTests
     {
         [Fact]
-        public void WithoutAnAvatarTheUserPicksTheWomansHeadAndCasualClothes_ConfirmKeepsThem()
+        public void WithoutAnAvatarTheUserPicksTheWomansHeadAGreyBlazerAndSneakers_ConfirmKeepsThem()
         {
             using (var app = new AppRun(new string[0], "Vive"))
             {
@@ -23,19 +23,23 @@ namespace VRMeeting.Tests.Avatar
                 app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
                 var creator = Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>();
                 AvatarIconController[] heads = creator.transform.Find("HeadSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>();
-                AvatarIconController[] outfits = creator.transform.Find("OutfitSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>(true);
+                AvatarIconController[] outfits = creator.transform.Find("DressesSelectionMenu/OutfitSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>(true);
+                AvatarIconController[] feet = creator.transform.Find("DressesSelectionMenu/FeetSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>(true);
                 Assert.Equal(2, heads.Length);
 
                 // The woman's head: her outfits are offered, the man's are not.
                 heads[1].OnClick();
-                Assert.False(outfits[3].gameObject.activeSelf);
-                Assert.True(outfits[7].gameObject.activeSelf);
-                outfits[7].OnClick();
+                Assert.False(outfits[7].gameObject.activeSelf);
+                Assert.True(outfits[15].gameObject.activeSelf);
+                // Her blazer with tie in grey (the pants go grey with it), and sneakers.
+                outfits[14].OnClick();
+                feet[1].OnClick();
                 creator.OnConfirmBtnClick();
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
                 UserAvatarInfo me = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo;
                 Assert.Equal(1, me.AvatarIndex);
-                Assert.Equal("upperbody_female_id_7", me.CurrentUsedAvatarData.upperBodyStyle);
+                Assert.Equal(("upperbody_female_id_4", "lowerbody_female_id_2", "feet_female_id_1"),
+                    (me.CurrentUsedAvatarData.upperBodyStyle, me.CurrentUsedAvatarData.lowerBodyStyle, me.CurrentUsedAvatarData.feetStyle));
                 Assert.False(string.IsNullOrEmpty(me.AvatarId));
 
                 // The landing's avatar button: the user's avatar comes back from the avatar service; the kept head and clothes are selected.
@@ -43,8 +47,9 @@ namespace VRMeeting.Tests.Avatar
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyAvatarSelectionState, 600), "stuck in " + app.State);
                 Assert.True(app.Reached(VRMeetingStateEnum.NewLobbyForceUpdateAvatarState));
                 Assert.True(heads[1].transform.Find("SelectedFrame").gameObject.activeSelf);
-                Assert.True(outfits[7].transform.Find("SelectedFrame").gameObject.activeSelf);
-                Assert.Equal("upperbody_female_id_7", me.CurrentUsedAvatarData.upperBodyStyle);
+                Assert.True(outfits[14].transform.Find("SelectedFrame").gameObject.activeSelf);
+                Assert.True(feet[1].transform.Find("SelectedFrame").gameObject.activeSelf);
+                Assert.Equal("upperbody_female_id_4", me.CurrentUsedAvatarData.upperBodyStyle);
             }
         }
 
@@ -67,11 +72,11 @@ namespace VRMeeting.Tests.Avatar
                 app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.StartsWith("[VRMeetingAvatar::InitAvatarCoroutine] InitAvatarCoroutine finished")), 600), "avatar set-up stopped");
                 var creator = Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>();
-                AvatarIconController[] outfits = creator.transform.Find("OutfitSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>(true);
+                AvatarIconController[] outfits = creator.transform.Find("DressesSelectionMenu/OutfitSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>(true);
                 LanneVo.AvatarCreator.AvatarBase body = VRMeetingAvatarManager.instance.SelfAvatar.avatarObj.GetComponent<LanneVo.AvatarCreator.AvatarBase>();
                 Assert.Null(body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.UpperBody));
 
-                outfits[3].OnClick();
+                outfits[7].OnClick();
                 Assert.Equal("upperbody_male_id_7", VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData.upperBodyStyle);
                 UnityHost.Run(1);
                 Transform top = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.UpperBody);

@@ -6,7 +6,7 @@ namespace VRMeeting.NewLobby
 {
     /// <summary>
     /// The new lobby's avatar menu: it shows the user's avatar (made in front of the mirror from the user's avatar
-    /// index), the heads (preset avatars) and outfits to pick from, and its confirm button keeps the picks (the
+    /// index), the heads (preset avatars) and the dresses (outfits in their colours and shoes) to pick from, and its confirm button keeps the picks (the
     /// avatar goes to the avatar service as the user's active avatar) and ends the selection.
     /// </summary>
     public class NewLobbyAvatarCreatorMenuController : MenuController
@@ -14,7 +14,7 @@ namespace VRMeeting.NewLobby
         [SerializeField]
         private NewLobbyHeadSelectionMenuController headSelectionMenu = null;
         [SerializeField]
-        private NewLobbyOutfitSelectionMenuController outfitSelectionMenu = null;
+        private NewLobbyDressesSelectionMenuController dressesSelectionMenu = null;
 
         private Action confirmCallback;
         private int avatarIndex;
@@ -29,9 +29,10 @@ namespace VRMeeting.NewLobby
             {
                 headSelectionMenu.AddListener(OnHeadSelected);
             }
-            if (outfitSelectionMenu != null)
+            if (dressesSelectionMenu != null)
             {
-                outfitSelectionMenu.AddListener(OnOutfitSelected);
+                dressesSelectionMenu.AddOutfitListener(OnOutfitSelected);
+                dressesSelectionMenu.AddFeetListener(OnFeetSelected);
             }
         }
 
@@ -99,7 +100,7 @@ namespace VRMeeting.NewLobby
             Users.UserAvatarInfo avatarInfo = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo;
             string upperBodyId;
             string lowerBodyId;
-            AvatarOutfitUtils.GetCorrespondingOutfitIds(avatarInfo.CurrentUsedAvatarData.lowerBodyStyle, outfitType, out upperBodyId, out lowerBodyId);
+            AvatarOutfitUtils.GetCorrespondingOutfitIds(avatarInfo.CurrentUsedAvatarData.lowerBodyStyle, outfitType, outfitColor, out upperBodyId, out lowerBodyId);
             if (string.IsNullOrEmpty(upperBodyId) || string.IsNullOrEmpty(lowerBodyId))
             {
                 Debug.LogError("[NewLobbyAvatarCreatorMenuController::OnOutfitSelected] No outfit " + outfitType + " goes with " + avatarInfo.CurrentUsedAvatarData.lowerBodyStyle);
@@ -107,10 +108,21 @@ namespace VRMeeting.NewLobby
             }
             avatarInfo.SetCurrentUsedUpperBodyStyle(upperBodyId);
             avatarInfo.SetCurrentUsedLowerBodyStyle(lowerBodyId);
-            outfitSelectionMenu.SelectAvatarOutfit(outfitType, outfitColor);
+            dressesSelectionMenu.SelectAvatarOutfit(outfitType, outfitColor);
             if (VRMeetingAvatarManager.instance.SelfAvatar != null)
             {
                 VRMeetingAvatarCreatorManager.instance.UpdateClothing(avatarInfo.CurrentUsedAvatarData);
+            }
+        }
+
+        private void OnFeetSelected(AvatarOutfitUtils.FeetType feetType)
+        {
+            Users.UserAvatarInfo avatarInfo = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo;
+            avatarInfo.SetCurrentUsedFeetStyle(AvatarOutfitUtils.GetCorrespondingFeetId(avatarInfo.CurrentUsedAvatarData.gender, feetType));
+            dressesSelectionMenu.SelectAvatarFeet(feetType);
+            if (VRMeetingAvatarManager.instance.SelfAvatar != null)
+            {
+                VRMeetingAvatarCreatorManager.instance.UpdateClothing(avatarInfo.CurrentUsedAvatarData, LanneVo.AvatarCreator.AvatarPartsType.Feet);
             }
         }
 
@@ -125,13 +137,15 @@ namespace VRMeeting.NewLobby
 
         private void ShowCurrentOutfit()
         {
-            if (outfitSelectionMenu == null)
+            if (dressesSelectionMenu == null)
             {
                 return;
             }
             LanneVo.AvatarData.LanneVoModelData clothes = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData;
-            outfitSelectionMenu.RefreshAvatarOutfitIcon(clothes.gender);
-            outfitSelectionMenu.SelectAvatarOutfit(AvatarOutfitUtils.GetCorrespondingOutfitType(clothes.upperBodyStyle), AvatarOutfitUtils.OutfitColor.None);
+            dressesSelectionMenu.RefreshAvatarDressesIcon(clothes.gender);
+            dressesSelectionMenu.SelectAvatarOutfit(AvatarOutfitUtils.GetCorrespondingOutfitType(clothes.upperBodyStyle),
+                AvatarOutfitUtils.GetCorrespondingOutfitColor(clothes.upperBodyStyle, clothes.lowerBodyStyle));
+            dressesSelectionMenu.SelectAvatarFeet(AvatarOutfitUtils.GetCorrespondingFeetType(clothes.feetStyle));
         }
     }
 }

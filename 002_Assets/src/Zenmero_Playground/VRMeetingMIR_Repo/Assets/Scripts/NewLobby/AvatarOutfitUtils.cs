@@ -31,6 +31,7 @@ namespace VRMeeting
             Grey,
         }
 
+        // The feet style ids' number (feet_male_id_0: shoes).
         public enum FeetType
         {
             Shoes,
@@ -57,6 +58,46 @@ namespace VRMeeting
             isMale = match.Groups[2].Value == "male";
             id = int.Parse(match.Groups[3].Value);
             return true;
+        }
+
+        // The colour of the outfit worn: a blazer's is the pants colour; a shirt or casual top has none.
+        public static OutfitColor GetCorrespondingOutfitColor(string upperBodyStyle, string lowerBodyStyle)
+        {
+            OutfitType outfitType = GetCorrespondingOutfitType(upperBodyStyle);
+            bool isMale;
+            int pantsId;
+            if (outfitType == OutfitType.None || outfitType == OutfitType.MaleShirt || outfitType == OutfitType.FemaleShirt
+                || outfitType == OutfitType.MaleCasual || outfitType == OutfitType.FemaleCasual
+                || !TryParse(lowerBodyStyle, "lowerbody", out isMale, out pantsId) || pantsId >= PantsColors.Length)
+            {
+                return OutfitColor.None;
+            }
+            return PantsColors[pantsId];
+        }
+
+        // An outfit in a colour: the pants of the same cut in that colour, and the blazer going with them.
+        public static void GetCorrespondingOutfitIds(string currentLowerBodyId, OutfitType outfitType, OutfitColor outfitColor, out string upperBodyId, out string lowerBodyId)
+        {
+            bool isMale;
+            int pantsId;
+            if (outfitColor != OutfitColor.None && TryParse(currentLowerBodyId, "lowerbody", out isMale, out pantsId) && pantsId < PantsColors.Length)
+            {
+                currentLowerBodyId = "lowerbody_" + (isMale ? "male" : "female") + "_id_" + (pantsId / 3 * 3 + (int)outfitColor - 1);
+            }
+            GetCorrespondingOutfitIds(currentLowerBodyId, outfitType, out upperBodyId, out lowerBodyId);
+        }
+
+        // The shoes of a feet style id ("feet_male_id_1": sneakers) and the id of a pair for an avatar's gender (0 female, 1 male).
+        public static FeetType GetCorrespondingFeetType(string feetStyle)
+        {
+            Match match = Regex.Match(feetStyle ?? "", @"^feet_(male|female)_id_(\d+)$");
+            int id = match.Success ? int.Parse(match.Groups[2].Value) : 0;
+            return id <= (int)FeetType.Boots ? (FeetType)id : FeetType.Shoes;
+        }
+
+        public static string GetCorrespondingFeetId(int gender, FeetType feetType)
+        {
+            return "feet_" + (gender == 1 ? "male" : "female") + "_id_" + (int)feetType;
         }
 
         public static OutfitType GetCorrespondingOutfitType(string upperBodyStyle)
