@@ -1,10 +1,9 @@
 using System;
 using System.IO;
-using AvatarService;
 using LanneVo.AvatarCreator;
 using LanneVo.AvatarData;
-using LanneVo.Networking;
 using UnityEngine;
+using VRMeeting.Tests.Start;
 using Xunit;
 
 namespace VRMeeting.Tests.Avatar
@@ -12,29 +11,14 @@ namespace VRMeeting.Tests.Avatar
     public class AvatarDataTests
     {
         [Fact]
-        public void AvatarData_UploadListActivateSnapshotDownloadDelete_AgainstTheLoopbackService()
+        public void AvatarData_UploadListActivateSnapshotDownloadDelete_OnTheProgramsAvatarDataAgainstTheLoopbackService()
         {
-            UnityHost.Reset();
-            string persistent = Path.Combine(Path.GetTempPath(), "vrmeeting-avatar-" + Guid.NewGuid().ToString("N"));
-            UnityHost.SetPaths(persistent, persistent);
-            // The web requests run on real sockets: frames follow the wall clock.
-            UnityHost.RealTime = true;
-            using (var service = AvatarServiceHost.Start())
+            using (var app = new AppRun(new string[0], "Vive"))
             {
-                // The avatar service objects as the scene holds them; the url setting points at the loopback service.
-                var go = new GameObject("AvatarService");
-                go.SetActive(false);
-                var settings = go.AddComponent<ServerUrlSettingsWithSelection>();
-                settings.urlSettingsProduction = new TextAsset("{\"url_avatar_data_api_base\":\"" + service.ApiBase + "\"}");
-                var web = go.AddComponent<LanneVo.Networking.WebRequestManager>();
-                var server = go.AddComponent<ViveServerAvatarService>();
-                server.serverUrlSettings = settings;
-                server.webRequestManager = web;
-                var download = go.AddComponent<ViveDownloadService>();
-                download.webRequestManager = web;
-                var manager = go.AddComponent<AvatarDataManager>();
-                go.SetActive(true);
-                manager.Init(server, download);
+                // The avatar data manager the start put under the avatar creator (its service is the loopback stand-in);
+                // nothing in the program deletes an avatar or sends a snapshot but the creator's debug GUI menu, which no menu draws.
+                var manager = VRMeetingAvatarCreatorManager.instance.GetComponent<AvatarDataManager>();
+                string persistent = Application.persistentDataPath;
                 const string token = "token";
 
                 var model = new LanneVoModelData { gender = 1, hairStyle = "hair_02", faceTexture = "" };
@@ -56,7 +40,8 @@ namespace VRMeeting.Tests.Avatar
                 manager.GetAvatarList(token, (s, m) => listed = s);
                 Assert.True(UnityHost.RunUntil(() => listed != null, 600));
                 Assert.Equal(AvatarDataManager.RequestStatus.Success, listed);
-                Assert.Equal("hair_02", manager.AvatarDataList[0].ModelData.CustomizationData.hairStyle);
+                // (The service keeps the avatars of the test runs before this one too.)
+                Assert.Equal("hair_02", manager.AvatarDataList.Find(d => d.Id == saved.Id).ModelData.CustomizationData.hairStyle);
                 Assert.Equal(3, manager.CurrentAvatarData.ModelData.AvatarIndex);
 
                 bool activated = false;
@@ -75,7 +60,7 @@ namespace VRMeeting.Tests.Avatar
                 string deleted = null;
                 manager.DeleteAvatar(token, saved, m => deleted = m, e => throw new Exception(e));
                 Assert.True(UnityHost.RunUntil(() => deleted != null, 600));
-                Assert.Empty(manager.AvatarDataList);
+                Assert.DoesNotContain(manager.AvatarDataList, d => d.Id == saved.Id);
                 Assert.Null(manager.CurrentAvatarData);
                 AvatarDataManager.RequestStatus? missing = null;
                 string error = null;
@@ -84,8 +69,6 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Equal(AvatarDataManager.RequestStatus.GeneralError, missing);
                 Assert.Contains("does not exist", error);
             }
-            UnityHost.RealTime = false;
-            UnityHost.Reset();
         }
     }
 }
