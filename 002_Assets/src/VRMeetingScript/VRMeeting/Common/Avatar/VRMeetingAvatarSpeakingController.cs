@@ -5,7 +5,8 @@ using VRMeeting.Events.VoiceChat;
 namespace VRMeeting
 {
     /// <summary>
-    /// Follows the voice chat's speaking events of the avatar's owner and starts or stops the avatar's talking.
+    /// Follows the voice chat's speaking events of the avatar's owner and starts or stops the avatar's talking: the
+    /// face's talking and the body's talking pose (of the pose the avatar is in).
     /// </summary>
     public class VRMeetingAvatarSpeakingController
     {
@@ -38,25 +39,52 @@ namespace VRMeeting
 
         private void OnLocalStartedSpeaking(VoiceChatLocalPlayerStartedSpeakingEvent eventArg)
         {
-            avatarController.StartSpeaking();
+            StartTalking();
         }
 
         private void OnLocalStoppedSpeaking(VoiceChatLocalPlayerStoppedSpeakingEvent eventArg)
         {
-            avatarController.StopSpeaking();
+            StopTalking();
         }
 
         private void OnOtherStartedSpeaking(VoiceChatOtherPlayerStartedSpeakingEvent eventArg)
         {
             if (eventArg.playerId == avatarController.UserId) {
-                avatarController.StartSpeaking();
+                StartTalking();
             }
         }
 
         private void OnOtherStoppedSpeaking(VoiceChatOtherPlayerStoppedSpeakingEvent eventArg)
         {
             if (eventArg.playerId == avatarController.UserId) {
-                avatarController.StopSpeaking();
+                StopTalking();
+            }
+        }
+
+        private void StartTalking()
+        {
+            avatarController.StartSpeaking();
+            avatarController.SetTalkingPose(CurrentPose(), TalkingPose.TalkingM);
+        }
+
+        private void StopTalking()
+        {
+            avatarController.StopSpeaking();
+            avatarController.SetTalkingPose(CurrentPose(), TalkingPose.None);
+        }
+
+        // The pose the talking animation is made for: standing or sitting, tracked (default) or idle.
+        private PoseType CurrentPose()
+        {
+            switch (avatarController.AvatarPoseState) {
+                case AvatarPoseState.StandIdleState:
+                    return PoseType.StandIdle;
+                case AvatarPoseState.SitState:
+                    return PoseType.SitDefault;
+                case AvatarPoseState.SitIdleState:
+                    return PoseType.SitIdle;
+                default:
+                    return PoseType.StandDefault;
             }
         }
     }
