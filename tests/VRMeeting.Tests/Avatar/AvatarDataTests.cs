@@ -32,7 +32,7 @@ namespace VRMeeting.Tests.Avatar
                 saved.BinaryData = new byte[] { 1, 2, 3 };
                 LanneVoData withBinary = null;
                 manager.UploadAvatarBinaryData(token, "face.png", saved, d => withBinary = d, e => throw new Exception(e));
-                var snapshot = new Texture2D(2, 2);
+                var snapshot = new Texture2D(128, 128);
                 bool snapshotSent = false;
                 manager.UploadAvatarSnapshot(token, "snapshot.png", saved, snapshot, d => snapshotSent = true, e => throw new Exception(e));
                 AvatarDataManager.RequestStatus? listed = null;
@@ -47,8 +47,11 @@ namespace VRMeeting.Tests.Avatar
                 bool activated = false;
                 Texture2D gotSnapshot = null;
                 manager.UploadCurrentAvatarAsActivated(token, () => activated = true, e => throw new Exception(e));
-                manager.DownloadAvatarSnapshot(token, saved.Id.Value, t => gotSnapshot = t, e => throw new Exception(e));
+                // Another user wearing this custom avatar: the program's snapshot manager fetches its snapshot for the UI.
+                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = token;
+                VRMeetingAvatarSnapshotManager.instance.LoadAvatarSnapshot("bob", -1, saved.Id.Value, (t, gender, isPreset) => gotSnapshot = t, e => throw new Exception(e));
                 Assert.True(UnityHost.RunUntil(() => activated && gotSnapshot != null, 600));
+                Assert.Equal(128, gotSnapshot.width);
 
                 // Downloading with the binary fills the local cache (face.png beside the update time).
                 LanneVoData downloaded = null;
