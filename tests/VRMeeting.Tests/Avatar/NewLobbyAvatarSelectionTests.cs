@@ -86,7 +86,7 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
-        public void InFrontOfTheMirrorTheOwnAvatarsRightHandFollowsTheGrip()
+        public void InFrontOfTheMirrorTheOwnAvatarsRightHandFollowsTheGripAndItTalksWhileTheUserSpeaks()
         {
             using (var app = new AppRun(new string[0], "Vive"))
             {
@@ -103,7 +103,31 @@ namespace VRMeeting.Tests.Avatar
                 Input.SetMouseButton(2, false);
                 UnityHost.Run(2);
                 Assert.False(hands.GetBool("RightGrip"));
+
+                // The user speaks (the microphone hears speech from 2.0 s to 4.6 s): the own avatar talks with its body too.
+                var talking = VRMeetingAvatarManager.instance.SelfAvatar.avatarController.GetComponent<LanneVo.LanneVoPoseModifier>().TalkingAnimationController;
+                System.Environment.SetEnvironmentVariable("UNITY_MIC_WAV", System.IO.Path.Combine(Here(), "..", "Voice", "speech_then_silence.wav"));
+                UnityHost.RealTime = true;
+                try
+                {
+                    CommonComponent.MicrophoneRecording.MicrophoneRecordingManager.StopRecording();
+                    VRMeetingVoiceChatManager.instance.StartDetectLocalPlayerSpeak();
+                    Assert.True(UnityHost.RunUntil(() => talking.TalkingPose != LanneVo.TalkingPose.None, 400), "no talking pose");
+                    Assert.True(UnityHost.RunUntil(() => talking.TalkingPose == LanneVo.TalkingPose.None, 400), "still talking");
+                }
+                finally
+                {
+                    VRMeetingVoiceChatManager.instance.StopDetectLocalPlayerSpeak();
+                    CommonComponent.MicrophoneRecording.MicrophoneRecordingManager.StopRecording();
+                    System.Environment.SetEnvironmentVariable("UNITY_MIC_WAV", null);
+                    UnityHost.RealTime = false;
+                }
             }
+        }
+
+        private static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "")
+        {
+            return System.IO.Path.GetDirectoryName(path);
         }
     }
 }

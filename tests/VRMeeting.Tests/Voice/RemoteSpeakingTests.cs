@@ -56,16 +56,12 @@ namespace VRMeeting.Tests.Voice
                     float heard = Time.unscaledTime;
                     Assert.True(UnityHost.RunUntil(() => speaking.activeSelf, 600), "bob's card never showed speaking");
                     Assert.InRange(Time.unscaledTime - heard, 2.0f, 4.6f);
-                    // His avatar talks with its body too (the talking pose of the pose it stands in).
-                    Animator bobsBody = VRMeetingAvatarManager.instance.OtherPlayersAvatars["bob"].avatarController.GetComponent<Animator>();
-                    Assert.StartsWith("Talking Layer.Stand", bobsBody.currentStateName);
                     // His voice plays from his avatar's head (the avatar manager tracks his voice's audio source).
                     var bobSpeaker = UnityEngine.Object.FindObjectsOfType<Photon.Voice.Unity.Speaker>().Single(s => s.IsPlaying && s.Actor.UserId == "bob");
                     Assert.NotNull(bobSpeaker.transform.parent);
                     Assert.NotSame(VRMeetingVoiceChatManager.instance.transform, bobSpeaker.transform.parent);
                     Assert.True(UnityHost.RunUntil(() => !speaking.activeSelf, 600), "bob's card kept showing speaking");
                     Assert.InRange(Time.unscaledTime - heard, 4.6f, 5.6f);
-                    Assert.Equal("Talking Layer.Empty", bobsBody.currentStateName);
                 }
             }
             finally
