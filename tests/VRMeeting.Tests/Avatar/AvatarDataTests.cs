@@ -11,7 +11,7 @@ namespace VRMeeting.Tests.Avatar
     public class AvatarDataTests
     {
         [Fact]
-        public void AvatarData_UploadListActivateSnapshotDownloadDelete_OnTheProgramsAvatarDataAgainstTheLoopbackService()
+        public void AvatarData_UploadActivateListSnapshotDownloadDelete_OnTheProgramsAvatarDataAgainstTheLoopbackService()
         {
             using (var app = new AppRun(new string[0], "Vive"))
             {
@@ -27,8 +27,11 @@ namespace VRMeeting.Tests.Avatar
                 manager.UploadCurrentAvatarData(token, () => uploaded = true, e => throw new Exception(e));
                 Assert.True(UnityHost.RunUntil(() => uploaded, 600));
                 LanneVoData saved = manager.CurrentAvatarData;
+                bool activated = false;
+                manager.UploadCurrentAvatarAsActivated(token, () => activated = true, e => throw new Exception(e));
 
-                // Binary data (the stylized face) and the snapshot go up; the list comes back with the stored avatar.
+                // Binary data (the stylized face) and the snapshot go up; the list comes back with the stored avatar, the active one.
+                // (The service keeps the avatars of the test runs before this one too.)
                 saved.BinaryData = new byte[] { 1, 2, 3 };
                 LanneVoData withBinary = null;
                 manager.UploadAvatarBinaryData(token, "face.png", saved, d => withBinary = d, e => throw new Exception(e));
@@ -36,21 +39,18 @@ namespace VRMeeting.Tests.Avatar
                 bool snapshotSent = false;
                 manager.UploadAvatarSnapshot(token, "snapshot.png", saved, snapshot, d => snapshotSent = true, e => throw new Exception(e));
                 AvatarDataManager.RequestStatus? listed = null;
-                Assert.True(UnityHost.RunUntil(() => withBinary != null && snapshotSent, 600));
+                Assert.True(UnityHost.RunUntil(() => activated && withBinary != null && snapshotSent, 600));
                 manager.GetAvatarList(token, (s, m) => listed = s);
                 Assert.True(UnityHost.RunUntil(() => listed != null, 600));
                 Assert.Equal(AvatarDataManager.RequestStatus.Success, listed);
-                // (The service keeps the avatars of the test runs before this one too.)
                 Assert.Equal("hair_02", manager.AvatarDataList.Find(d => d.Id == saved.Id).ModelData.CustomizationData.hairStyle);
-                Assert.Equal(3, manager.CurrentAvatarData.ModelData.AvatarIndex);
+                Assert.Equal((saved.Id, 3), (manager.CurrentAvatarData.Id, manager.CurrentAvatarData.ModelData.AvatarIndex));
 
-                bool activated = false;
                 Texture2D gotSnapshot = null;
-                manager.UploadCurrentAvatarAsActivated(token, () => activated = true, e => throw new Exception(e));
                 // Another user wearing this custom avatar: the program's snapshot manager fetches its snapshot for the UI.
                 VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = token;
                 VRMeetingAvatarSnapshotManager.instance.LoadAvatarSnapshot("bob", -1, saved.Id.Value, (t, gender, isPreset) => gotSnapshot = t, e => throw new Exception(e));
-                Assert.True(UnityHost.RunUntil(() => activated && gotSnapshot != null, 600));
+                Assert.True(UnityHost.RunUntil(() => gotSnapshot != null, 600));
                 Assert.Equal(128, gotSnapshot.width);
 
                 // Downloading with the binary fills the local cache (face.png beside the update time).
