@@ -1,10 +1,9 @@
 using System;
 using System.IO;
-using AvatarService;
 using LanneVo.AvatarCreator;
 using LanneVo.AvatarData;
-using LanneVo.Networking;
 using UnityEngine;
+using VRMeeting.Tests.Start;
 using Xunit;
 
 namespace VRMeeting.Tests.Avatar
@@ -12,29 +11,14 @@ namespace VRMeeting.Tests.Avatar
     public class AvatarDataTests
     {
         [Fact]
-        public void AvatarData_UploadListActivateSnapshotDownloadDelete_AgainstTheLoopbackService()
+        public void AvatarData_UploadActivateListSnapshotDownloadDelete_OnTheProgramsAvatarDataAgainstTheLoopbackService()
         {
-            UnityHost.Reset();
-            string persistent = Path.Combine(Path.GetTempPath(), "vrmeeting-avatar-" + Guid.NewGuid().ToString("N"));
-            UnityHost.SetPaths(persistent, persistent);
-            // The web requests run on real sockets: frames follow the wall clock.
-            UnityHost.RealTime = true;
-            using (var service = AvatarServiceHost.Start())
+            using (var app = new AppRun(new string[0], "Vive"))
             {
-                // The avatar service objects as the scene holds them; the url setting points at the loopback service.
-                var go = new GameObject("AvatarService");
-                go.SetActive(false);
-                var settings = go.AddComponent<ServerUrlSettingsWithSelection>();
-                settings.urlSettingsProduction = new TextAsset("{\"url_avatar_data_api_base\":\"" + service.ApiBase + "\"}");
-                var web = go.AddComponent<LanneVo.Networking.WebRequestManager>();
-                var server = go.AddComponent<ViveServerAvatarService>();
-                server.serverUrlSettings = settings;
-                server.webRequestManager = web;
-                var download = go.AddComponent<ViveDownloadService>();
-                download.webRequestManager = web;
-                var manager = go.AddComponent<AvatarDataManager>();
-                go.SetActive(true);
-                manager.Init(server, download);
+                // The avatar data manager the start put under the avatar creator (its service is the loopback stand-in);
+                // nothing in the program deletes an avatar or sends a snapshot but the creator's debug GUI menu, which no menu draws.
+                var manager = VRMeetingAvatarCreatorManager.instance.GetComponent<AvatarDataManager>();
+                string persistent = Application.persistentDataPath;
                 const string token = "token";
 
                 var model = new LanneVoModelData { gender = 1, hairStyle = "hair_02", faceTexture = "" };
@@ -43,27 +27,31 @@ namespace VRMeeting.Tests.Avatar
                 manager.UploadCurrentAvatarData(token, () => uploaded = true, e => throw new Exception(e));
                 Assert.True(UnityHost.RunUntil(() => uploaded, 600));
                 LanneVoData saved = manager.CurrentAvatarData;
+                bool activated = false;
+                manager.UploadCurrentAvatarAsActivated(token, () => activated = true, e => throw new Exception(e));
 
-                // Binary data (the stylized face) and the snapshot go up; the list comes back with the stored avatar.
+                // Binary data (the stylized face) and the snapshot go up; the list comes back with the stored avatar, the active one.
+                // (The service keeps the avatars of the test runs before this one too.)
                 saved.BinaryData = new byte[] { 1, 2, 3 };
                 LanneVoData withBinary = null;
                 manager.UploadAvatarBinaryData(token, "face.png", saved, d => withBinary = d, e => throw new Exception(e));
-                var snapshot = new Texture2D(2, 2);
+                var snapshot = new Texture2D(128, 128);
                 bool snapshotSent = false;
                 manager.UploadAvatarSnapshot(token, "snapshot.png", saved, snapshot, d => snapshotSent = true, e => throw new Exception(e));
                 AvatarDataManager.RequestStatus? listed = null;
-                Assert.True(UnityHost.RunUntil(() => withBinary != null && snapshotSent, 600));
+                Assert.True(UnityHost.RunUntil(() => activated && withBinary != null && snapshotSent, 600));
                 manager.GetAvatarList(token, (s, m) => listed = s);
                 Assert.True(UnityHost.RunUntil(() => listed != null, 600));
                 Assert.Equal(AvatarDataManager.RequestStatus.Success, listed);
-                Assert.Equal("hair_02", manager.AvatarDataList[0].ModelData.CustomizationData.hairStyle);
-                Assert.Equal(3, manager.CurrentAvatarData.ModelData.AvatarIndex);
+                Assert.Equal("hair_02", manager.AvatarDataList.Find(d => d.Id == saved.Id).ModelData.CustomizationData.hairStyle);
+                Assert.Equal((saved.Id, 3), (manager.CurrentAvatarData.Id, manager.CurrentAvatarData.ModelData.AvatarIndex));
 
-                bool activated = false;
                 Texture2D gotSnapshot = null;
-                manager.UploadCurrentAvatarAsActivated(token, () => activated = true, e => throw new Exception(e));
-                manager.DownloadAvatarSnapshot(token, saved.Id.Value, t => gotSnapshot = t, e => throw new Exception(e));
-                Assert.True(UnityHost.RunUntil(() => activated && gotSnapshot != null, 600));
+                // Another user wearing this custom avatar: the program's snapshot manager fetches its snapshot for the UI.
+                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = token;
+                VRMeetingAvatarSnapshotManager.instance.LoadAvatarSnapshot("bob", -1, saved.Id.Value, (t, gender, isPreset) => gotSnapshot = t, e => throw new Exception(e));
+                Assert.True(UnityHost.RunUntil(() => gotSnapshot != null, 600));
+                Assert.Equal(128, gotSnapshot.width);
 
                 // Downloading with the binary fills the local cache (face.png beside the update time).
                 LanneVoData downloaded = null;
@@ -75,7 +63,7 @@ namespace VRMeeting.Tests.Avatar
                 string deleted = null;
                 manager.DeleteAvatar(token, saved, m => deleted = m, e => throw new Exception(e));
                 Assert.True(UnityHost.RunUntil(() => deleted != null, 600));
-                Assert.Empty(manager.AvatarDataList);
+                Assert.DoesNotContain(manager.AvatarDataList, d => d.Id == saved.Id);
                 Assert.Null(manager.CurrentAvatarData);
                 AvatarDataManager.RequestStatus? missing = null;
                 string error = null;
@@ -84,8 +72,6 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Equal(AvatarDataManager.RequestStatus.GeneralError, missing);
                 Assert.Contains("does not exist", error);
             }
-            UnityHost.RealTime = false;
-            UnityHost.Reset();
         }
     }
 }
