@@ -76,7 +76,7 @@ namespace VRMeeting.Tests.Login
             EventBus.TriggerEvent(new NewLobbySelectDateEvent(later));
             Assert.True(UnityHost.RunUntil(() => lists == 2, 1800));
             Assert.Equal("Day0", plan().transform.parent.name);
-            Assert.Equal(later.ToString("D", new System.Globalization.CultureInfo("en")), plan().transform.parent.GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.Equal(later.ToString("D", new System.Globalization.CultureInfo(SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode)), plan().transform.parent.GetComponentInChildren<TextMeshProUGUI>().text);
         }
     }
 }
