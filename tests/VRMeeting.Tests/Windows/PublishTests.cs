@@ -1,5 +1,10 @@
+using System.Linq;
+using UnityEngine;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.Start;
 using Xunit;
 
 namespace VRMeeting.Tests.Windows
@@ -24,6 +29,71 @@ namespace VRMeeting.Tests.Windows
                 window.StatusBar.OnUnPublishBtnClick();
                 Assert.Equal(published.guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
             }
+        }
+
+        [Fact]
+        public void APublishedPdfWindowReachesBobWithItsFileAndUnpublishingTakesItBack()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
+                PDSContentWindowPdfMenuController window = OpenPdfWindow(room);
+
+                window.StatusBar.OnPublishBtnClick();
+                var published = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                Assert.True(window.IsPublished);
+                Assert.Equal(("ann", window.MyPublishedContentWindowData.guid), (published.senderPlayerId, published.guid));
+                // What Bob's window device fetches on that message: the PDF window with its file.
+                PublishedContentWindowData got = RoomWindows().Single();
+                Assert.Equal((published.guid, "pdf", "deck.pdf"), (got.guid, got.contentType, JsonUtility.FromJson<VRMeeting.Events.UI.FileOpUiEvents.SingleFileData>(got.genericData).name));
+                Assert.Single(Object.FindObjectsOfType<PDSContentWindowPdfMenuController>());
+
+                window.StatusBar.OnUnPublishBtnClick();
+                Assert.Equal(published.guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
+                Assert.False(window.IsPublished);
+                Assert.Empty(RoomWindows());
+            }
+        }
+
+        [Fact]
+        public void PastFivePublishedPdfsTheNextPdfWindowsPublishButtonIsOff()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                for (int i = 0; i < 5; i++)
+                {
+                    PDSContentWindowPdfMenuController shared = OpenPdfWindow(room);
+                    shared.StatusBar.OnPublishBtnClick();
+                    room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == shared.MyPublishedContentWindowData?.guid);
+                }
+                PDSContentWindowPdfMenuController window = OpenPdfWindow(room);
+                UnityHost.Run(2);
+                Assert.False(window.StatusBar.StatusBarView.transform.Find("publishBtn").GetComponent<InteractButton>().IsEnable);
+            }
+        }
+
+        // Ann opens the file browser, presses deck.pdf and opens its preview as a window.
+        private static PDSContentWindowPdfMenuController OpenPdfWindow(WindowsRoom room)
+        {
+            MeetingServices.Server.AddUserFile("ann", "deck.pdf", WindowsWorld.Pdf(3));
+            var before = Object.FindObjectsOfType<PDSContentWindowPdfMenuController>();
+            PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+            int loaded = room.App.Log.Count(l => l.Contains("[PDSFileDisplayerForPdf][OnPdfPageIndexImageComplete]"));
+            room.PressFile("deck.pdf");
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.Contains("[PDSFileDisplayerForPdf][OnPdfPageIndexImageComplete]")) > loaded, 300));
+            browser.GetComponentInChildren<PDSFileDisplayerForPdf>().OnOpenBtnClick();
+            UnityHost.Run(2);
+            return Object.FindObjectsOfType<PDSContentWindowPdfMenuController>().Single(w => !before.Contains(w));
+        }
+
+        private static PublishedContentWindowData[] RoomWindows()
+        {
+            string got = null;
+            new VrMeetingWebServiceHelper().GetContentWindowDataRequest(new GetContentWindowsInputData { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token }, s => got = s, e => { });
+            Assert.True(UnityHost.RunUntil(() => got != null, 300));
+            return JsonUtility.FromJson<ContentWindowsInRoom>(got).contentWindows ?? new PublishedContentWindowData[0];
         }
     }
 }

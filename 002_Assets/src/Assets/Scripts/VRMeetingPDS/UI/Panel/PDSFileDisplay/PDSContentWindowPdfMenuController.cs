@@ -1,5 +1,8 @@
+using CommonComponent;
 using UnityEngine;
 using VRMeeting.Data;
+using VRMeeting.Events.PDS.UI;
+using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.Events.UI;
 using VRMeeting.Multiplayer;
 using VRMeeting.PDS.UI.Panel;
@@ -55,6 +58,85 @@ namespace VRMeeting.PDS.UI.ContentWindow
                     statusBar.StatusBarView.SetTitleText(fileData.name);
                     ShowPage(currentPage);
                 }
+            }
+        }
+
+        // The bar's publish button, as the PPT window publishes: the service keeps the window (the file in its generic
+        // data), the others are told its guid and fetch it.
+        public void PublishWindow()
+        {
+            Debug.Log("[PDSContentWindowPdfMenuController][PublishWindow]");
+            if (null == dataPackage)
+            {
+                return;
+            }
+            if (null == myPublishedContentWindowData)
+            {
+                myPublishedContentWindowData = new PublishedContentWindowData();
+            }
+            RecordTransformAndUpdateToPublishedContentWindowData();
+            UpdatePublishedContentWindowInputData tempData = myPublishedContentWindowData;
+            tempData.contentType = "pdf";
+            tempData.genericData = JsonUtility.ToJson(dataPackage.fileData);
+            tempData.ownerId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            tempData.ownerName = VRMeetingDataManager.instance.UsersData.Me.Profile.Name;
+            tempData.version = Version.GetFullVersion();
+            tempData.belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
+
+            SetBlockerActive(true, true);
+            new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(tempData, delegate (string inStr)
+            {
+                SetBlockerActive(false, true);
+                SetupPublishedContentWindowData(JsonUtility.FromJson<PublishedContentWindowData>(inStr));
+                IsPublished = true;
+                Debug.Log("[PDSContentWindowPdfMenuController][PublishWindow] Tell others I published window, guid : " + MyPublishedContentWindowData.guid);
+                VRMeetingMultiplayerManager.instance.SendPublishNewContentWindowMessage(MyPublishedContentWindowData.guid);
+                EventBus.TriggerEvent(new PDSPublishSelfWindowEvent(MyPublishedContentWindowData.guid));
+                EventBus.TriggerEvent(new PDSContentWindowNumChangedEvent(gameObject.GetInstanceID()));
+                SetLaserPenColliderActive(true);
+            }, delegate (string inErr)
+            {
+                Debug.LogError("[PDSContentWindowPdfMenuController][PublishWindow] inErr : " + inErr);
+                SetBlockerActive(false, true);
+            });
+        }
+
+        // The bar's unpublish button: the service drops the window, the others are told to delete it.
+        public void UnPublishWindow()
+        {
+            Debug.Log("[PDSContentWindowPdfMenuController][UnPublishWindow] IsPublished : " + IsPublished);
+            if (!IsPublished || null == myPublishedContentWindowData)
+            {
+                return;
+            }
+            string tempGuid = myPublishedContentWindowData.guid;
+            UpdatePublishedContentWindowInputData tempData = myPublishedContentWindowData;
+            tempData.version = Version.GetFullVersion();
+            tempData.belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
+
+            IsUnPublishing = true;
+            SetBlockerActive(true, true);
+            CallbackDefs.StringDelegate tempDone = delegate (string inStr)
+            {
+                IsUnPublishing = false;
+                SetBlockerActive(false, true);
+                VRMeetingMultiplayerManager.instance.SendDeleteContentWindowMessage(tempGuid, GetTimeStampInMiliSec());
+                EventBus.TriggerEvent(new PDSUnPublishSelfWindowEvent(tempGuid));
+                IsPublished = false;
+                SetupPublishedContentWindowData(null);
+                SetLaserPenColliderActive(false);
+                EventBus.TriggerEvent(new PDSContentWindowNumChangedEvent(gameObject.GetInstanceID()));
+            };
+            new VrMeetingWebServiceHelper().DeleteContentWindowDataRequest(tempData, tempDone, tempDone, true);
+        }
+
+        // A private window is not published past the published PDF limit.
+        protected override void OnPDSContentWindowNumChangedEvent(PDSContentWindowNumChangedEvent inEvent)
+        {
+            base.OnPDSContentWindowNumChangedEvent(inEvent);
+            if (!IsPublished && null != statusBar)
+            {
+                statusBar.StatusBarView.SetPublishBtnEnable(!VRMeetingPDSContentWindowNumManager.Instance.IsOverPublishedPdfNumberLimit());
             }
         }
 

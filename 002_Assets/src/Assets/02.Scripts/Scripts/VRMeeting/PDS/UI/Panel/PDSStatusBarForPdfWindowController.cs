@@ -21,6 +21,31 @@ namespace VRMeeting.PDS.UI.Panel
             }
         }
 
+        public override void OnPublishBtnClick()
+        {
+            Debug.Log("[PDSStatusBarForPdfWindowController][OnPublishBtnClick]");
+            if (pdfMenuController != null)
+            {
+                pdfMenuController.PublishWindow();
+            }
+            EventBus.TriggerEvent(new ClickEvent());
+        }
+
+        public override void OnUnPublishBtnClick()
+        {
+            Debug.Log("[PDSStatusBarForPdfWindowController][OnUnPublishBtnClick]");
+            //check if pdf content is private and over the limit (as the picture and PPT bars do)
+            if (ManagerComponent<VRMeetingPDSContentWindowNumManager>.Instance.IsOverPrivatePdfNumberLimit())
+            {
+                Debug.Log("[PDSStatusBarForPdfWindowController][OnUnPublishBtnClick] Private pdf is over limit, unable to unpublish this pdf window");
+            }
+            else if (pdfMenuController != null)
+            {
+                pdfMenuController.UnPublishWindow();
+            }
+            EventBus.TriggerEvent(new ClickEvent());
+        }
+
         public void OnNextPageBtnClick()
         {
             Debug.Log("[PDSStatusBarForPdfWindowController][OnNextPageBtnClick]");
