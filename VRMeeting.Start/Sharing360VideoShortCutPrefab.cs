@@ -1,8 +1,6 @@
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Menu.InteractionMenu;
-using VRMeeting.SyncMenu;
 using VRMeeting.SyncMenu.Sharing360VideoShortCut;
 
 namespace VRMeeting.Start
@@ -16,10 +14,7 @@ namespace VRMeeting.Start
     {
         public static void Fill(VRMeetingPrefabManager.DevicePrefabs devicePrefabs)
         {
-            PDSSyncMenuPocDevice syncMenuDevice = devicePrefabs.syncMenuDevicePrefab.GetComponent<PDSSyncMenuPocDevice>();
-            GameObject syncMenu = (GameObject)typeof(PDSSyncMenuPocDevice)
-                .GetField("syncMenuPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(syncMenuDevice);
-            Transform view = syncMenu.GetComponentInChildren<PDSSyncMenuView>(true).transform;
+            Transform view = SyncMenuFunctionsPrefab.View(devicePrefabs);
 
             GameObject shortCutPrefab = UnityHost.NewPrefab("Sharing360VideoShortCut");
             SyncMenuSharing360VideoView shortCutView = shortCutPrefab.AddComponent<SyncMenuSharing360VideoView>();

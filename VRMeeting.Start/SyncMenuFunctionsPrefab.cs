@@ -15,10 +15,7 @@ namespace VRMeeting.Start
     {
         public static void Fill(VRMeetingPrefabManager.DevicePrefabs devicePrefabs)
         {
-            PDSSyncMenuPocDevice syncMenuDevice = devicePrefabs.syncMenuDevicePrefab.GetComponent<PDSSyncMenuPocDevice>();
-            GameObject syncMenu = (GameObject)typeof(PDSSyncMenuPocDevice)
-                .GetField("syncMenuPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(syncMenuDevice);
-            Transform view = syncMenu.GetComponentInChildren<PDSSyncMenuView>(true).transform;
+            Transform view = View(devicePrefabs);
 
             GameObject roomInfo = Child(view, "RoomInfoFunction");
             PDSRoomInfoFunction roomInfoFunction = roomInfo.AddComponent<PDSRoomInfoFunction>();
@@ -36,6 +33,15 @@ namespace VRMeeting.Start
             time.AddComponent<PDSTimeMenuController>();
 
             VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "drawingPenToolButtonMenuController", Child(view, "DrawingPenToolButton").AddComponent<PDSDrawingPenToolButtonMenuController>());
+        }
+
+        /// <summary>The sync menu prefab's view, which the sync menu's functions sit on.</summary>
+        internal static Transform View(VRMeetingPrefabManager.DevicePrefabs devicePrefabs)
+        {
+            PDSSyncMenuPocDevice syncMenuDevice = devicePrefabs.syncMenuDevicePrefab.GetComponent<PDSSyncMenuPocDevice>();
+            GameObject syncMenu = (GameObject)typeof(PDSSyncMenuPocDevice)
+                .GetField("syncMenuPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(syncMenuDevice);
+            return syncMenu.GetComponentInChildren<PDSSyncMenuView>(true).transform;
         }
 
         private static GameObject Child(Transform parent, string name)
