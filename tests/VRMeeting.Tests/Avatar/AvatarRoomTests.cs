@@ -14,7 +14,8 @@ namespace VRMeeting.Tests.Avatar
 {
     /// <summary>
     /// Ann's client is the started program (its app root holds the avatar managers); Bob's client is a second
-    /// multiplayer manager in the process. Ann's program makes her own avatar and Bob's, and Bob's follows his poses.
+    /// multiplayer manager in the process. Ann's program, entering the room, makes her own avatar and Bob's, and Bob's
+    /// follows his poses.
     /// </summary>
     public class AvatarRoomTests : IDisposable
     {
@@ -32,32 +33,33 @@ namespace VRMeeting.Tests.Avatar
             PhotonServerStandIn.Reset();
         }
 
-        private static void Join(VRMeetingMultiplayerManager client, string id)
-        {
-            VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
-            client.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1"));
-            Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
-            client.JoinOrCreateRoom("meeting", true, 10, 1);
-            Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), id + " not in room");
-        }
-
         [Fact]
         public void EachUserInTheRoomGetsAnAvatarAndBobsFollowsThePosesHisClientSends()
         {
-            VRMeetingPrefabManager.instance.LoadCommonPrefab();
-            Assert.True(UnityHost.RunUntil(() => VRMeetingPrefabManager.instance.IsCommonPrefabLoaded, 100));
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            // Bob is in the meeting room (his client with the room data and Photon app id the login gives).
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-            Join(bob, "bob");
-            Join(VRMeetingMultiplayerManager.instance, "ann");
+            VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+            bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+            Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+            bob.JoinOrCreateRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation(), true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
 
-            // What the room states do: sync the others, make the own avatar and the avatar of each user in the room.
+            // Ann enters it from the lobby through the program's states: her own avatar is made there (it has the room's
+            // handshake) and follows her head; Bob's is made too.
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
             VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
-            avatars.StartSyncOtherPlayersAvatars();
-            avatars.CreateSelfAvatar(0, Vector3.zero, Quaternion.identity);
-            avatars.AddOtherPlayersAvatar("bob", false, false, Vector3.zero, Quaternion.identity);
             Assert.True(UnityHost.RunUntil(() => avatars.SelfAvatar != null && avatars.OtherPlayersAvatars.ContainsKey("bob"), 600), "avatars not made");
             Assert.Equal("ann", avatars.SelfAvatar.userId);
+            Assert.True(avatars.SelfAvatar.avatarController.IsLocal);
+            Assert.NotNull(avatars.SelfAvatar.avatarObj.GetComponent<VRMeeting.AvatarCollider.VRMeetingAvatarHandshakeController>());
+            Transform annHead = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+            annHead.position += new Vector3(0.5f, 0f, 0.2f);
+            UnityHost.Run(2);
+            Assert.Equal(annHead.position, avatars.SelfAvatar.hmd.position);
 
             // Bob's client sends his pose (as his avatar manager does): his avatar's head glides there.
             var head = new TransformData(new Vector3(2f, 1.6f, 3f), Quaternion.identity, Vector3.one);
@@ -68,6 +70,12 @@ namespace VRMeeting.Tests.Avatar
                 UnityHost.Run(1);
             }
             Assert.Equal(new Vector3(2f, 1.6f, 3f), avatars.OtherPlayersAvatars["bob"].hmd.position);
+
+            // Leaving the room takes her avatar away.
+            GameObject annBody = avatars.SelfAvatar.avatarObj;
+            app.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
+            Assert.Null(avatars.SelfAvatar);
+            Assert.True(annBody == null);
         }
     }
 }

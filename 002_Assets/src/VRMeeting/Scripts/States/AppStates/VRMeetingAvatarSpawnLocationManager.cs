@@ -6,8 +6,8 @@ using VRMeeting.Events.Multiplayer;
 namespace VRMeeting
 {
     /// <summary>
-    /// Where the other players' avatars appear in the meeting room: while the room connection lasts, every other
-    /// player in the room gets a spawn location (the lowest free place of a ring round the room's centre, facing it)
+    /// Where the avatars appear in the meeting room: on our own join our avatar appears where we stand; while the room
+    /// connection lasts, every other player in the room gets a spawn location (the lowest free place of a ring round the room's centre, facing it)
     /// and the avatar manager spawns the player's avatar there; a player leaving frees the place.
     /// </summary>
     public class VRMeetingAvatarSpawnLocationManager : MonoBehaviour
@@ -63,6 +63,13 @@ namespace VRMeeting
 
         private void OnPlayerJoinedRoom(PlayerJoinedRoomEvent eventArg)
         {
+            // Our own avatar, where we stand (it follows our camera rig), unless we have one already.
+            if (VRMeetingAvatarManager.instance.SelfAvatar == null)
+            {
+                Transform rig = VRSystem.instance.CameraRigRoot.transform;
+                VRMeetingAvatarManager.instance.CreateSelfAvatar(VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex, rig.position, rig.rotation);
+            }
+
             // The players already in the room when we come in: their avatars are there, no appear effect.
             string myId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
             foreach (string userId in eventArg.usersId)
