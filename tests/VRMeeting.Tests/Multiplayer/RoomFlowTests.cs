@@ -61,8 +61,13 @@ namespace VRMeeting.Tests.Multiplayer
             return bob;
         }
 
-        private static VRMeetingMultiplayerManager JoinBob()
+        private VRMeetingMultiplayerManager JoinBob()
         {
+            // Both clients raise their events on the process's one event bus and the room's devices send through the
+            // process's one PUN client (Bob's once his connects): Bob's join must find Ann's own avatar made (else it
+            // would be made again as his) and her room's devices made (else their player information goes out as his).
+            Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar != null
+                && app.Log.Contains("[VRMeetingOnlineRoomState][DelaySendStopTransitionIntent][Enter]"), 600), "room not made");
             VRMeetingMultiplayerManager bob = ConnectBob();
             bob.JoinRoom(Room);
             // Both clients read the process's own user: Ann's program's user again once Bob's client is in.
