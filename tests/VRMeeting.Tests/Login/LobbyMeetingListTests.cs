@@ -63,12 +63,21 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => (meeting = landing.GetComponentInChildren<MeetingsController>()) != null, 1800));
             Assert.Contains(meeting.GetComponentsInChildren<TextMeshProUGUI>(true), t => t.text == "Design review");
 
-            // The meeting is on now: the user presses it.
+            // The meeting is on now: the user presses it (the installation ships the Photon app id).
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             meeting.GetComponentInChildren<InteractButton>(true).OnPressDown(Hand.RIGHT, null);
             Assert.True(UnityHost.RunUntil(() => buttons.Contains(NewLobbyLandingBtnType.StartMeetingBtn), 1800));
             Assert.Equal("555001", VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.RoomId);
             Assert.Equal("p-5", VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode);
             Assert.False(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.isHost);
+
+            // On into that meeting's room: the server's lobby, the room's resources and scene, then the room itself.
+            Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.OnlineRoomState, 1800), "stuck in " + world.App.State);
+            Assert.Equal(new[] { "NewLobbyLandingState -> WaitState", "WaitState -> ServerConnectionState", "ServerConnectionState -> LobbyIndoorState",
+                "LobbyIndoorState -> LoadRoomResourceState", "LoadRoomResourceState -> LoadRoomSceneState", "LoadRoomSceneState -> PostLoadRoomSceneState",
+                "PostLoadRoomSceneState -> RoomConnectionState", "RoomConnectionState -> OnlineRoomState" },
+                world.App.StateChanges.SkipWhile(c => !c.StartsWith("NewLobbyLandingState ->")).ToArray());
+            Assert.StartsWith("555001_", Photon.Pun.PhotonNetwork.NetworkingClient.CurrentRoom.Name);
         }
     }
 }
