@@ -32,8 +32,7 @@ namespace VRMeeting.Tests.Login
                 VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
                 System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
                 VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+                app.EnterMeetingRoom();
 
                 CommonConfirmMessageMenuController start = null;
                 Assert.True(UnityHost.RunUntil(() => (start = app.OpenDialog) != null && Texts(start).Contains("personal office welcome"), 900), "no tutorial dialog");

@@ -39,7 +39,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void ServerConnectionJoinsTheLobbyAndGoesOnToTheLobby()
         {
-            app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+            app.GoThrough(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
             Assert.True(VRMeetingMultiplayerManager.instance.IsConnected());
             Assert.Contains("ServerConnectionState -> LobbyIndoorState", app.StateChanges);
         }

@@ -34,13 +34,6 @@ namespace VRMeeting.Tests.Multiplayer
             VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
         }
 
-        // Ann goes from the lobby into the meeting room.
-        private void EnterRoom()
-        {
-            app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-            app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
-        }
-
         public void Dispose()
         {
             app.Dispose();
@@ -55,6 +48,8 @@ namespace VRMeeting.Tests.Multiplayer
         private static VRMeetingMultiplayerManager ConnectBob()
         {
             VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+            // Bob's client is another program: Ann's program loading the room's scene must not take it away.
+            UnityEngine.Object.DontDestroyOnLoad(bob.gameObject);
             VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
             bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
             Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
@@ -90,7 +85,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AnnSeesBobComeAndGoThenLeavesTheRoom()
         {
-            EnterRoom();
+            app.EnterMeetingRoom();
             VRMeetingMultiplayerManager bob = JoinBob();
 
             bob.DisconnectToServer(true);
@@ -105,7 +100,7 @@ namespace VRMeeting.Tests.Multiplayer
         public void BobsAvatarInAnnsRoomGlidesTowardThePoseHisClientSendsInsteadOfJumping()
         {
             VRMeetingMultiplayerManager bob = BobInTheRoomFirst();
-            EnterRoom();
+            app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
             // Bob's client sends his head at the origin, then 2 m away (as his avatar manager would): it glides there.
             Transform head = VRMeetingAvatarManager.instance.OtherPlayersAvatars["bob"].hmd;
@@ -123,7 +118,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AfterADropAnnRejoinsWithBobAndWhenTheServerIsGoneTheErrorDialogTakesHerOutOfTheRoom()
         {
-            EnterRoom();
+            app.EnterMeetingRoom();
             // Ann's client is the process's PUN client until Bob's connects.
             LoadBalancingClient annClient = Photon.Pun.PhotonNetwork.NetworkingClient;
             JoinBob();
@@ -146,7 +141,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AnnPausingAndResumingInTheRoomGoesThroughTheManagersPauseHandlerAndKeepsHerInTheRoom()
         {
-            EnterRoom();
+            app.EnterMeetingRoom();
             JoinBob();
 
             UnityHost.Pause(true);
@@ -171,7 +166,7 @@ namespace VRMeeting.Tests.Multiplayer
             bob.JoinOrCreateRoom(Room, true, 4, 2);
             Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-            EnterRoom();
+            app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UserRole.UserRoleDevice>() != null, 200), "no user role device");
 
             UnityHost.Pause(true);
@@ -190,7 +185,7 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
 
-            EnterRoom();
+            app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
             Assert.True(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob").IsHost);
             Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsHost);
@@ -204,7 +199,7 @@ namespace VRMeeting.Tests.Multiplayer
             Callback<VRMeetingMultiplayerCurrentStatusRequestEvent> onRequest = e => askedBy.Add(e.senderPlayerId);
             EventBus.StartListeningEvent(onRequest);
 
-            EnterRoom();
+            app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => askedBy.Count > 0, 600), "no status request");
             EventBus.StopListeningEvent(onRequest);
             Assert.Equal(new[] { "ann" }, askedBy);
@@ -223,7 +218,7 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => saved != null, 200));
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
 
-            EnterRoom();
+            app.EnterMeetingRoom();
             var screens = VRMeeting.PDSBigScreen.VRMeetingPDSBigScreenManager.instance;
             Assert.True(UnityHost.RunUntil(() => screens.GetBigScreenNumber() == 2 && screens.GetBigScreenObject(1).GetComponentInChildren<TMPro.TextMeshPro>().text == "bob", 600), "screen 2 not restored");
             Assert.Equal("", screens.GetBigScreenObject(0).GetComponentInChildren<TMPro.TextMeshPro>().text ?? "");
@@ -247,7 +242,7 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => saved != null, 200));
             Assert.Contains("\"success\":true", saved);
 
-            EnterRoom();
+            app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => Gizmo3D.ModelControl.modelControls.Count == 1, 600), "no model");
             Assert.Equal("bob", Gizmo3D.ModelControl.modelControls[0].modelControlOwner);
             Assert.DoesNotContain(app.Log, l => l.Contains("code : 404"));
@@ -256,7 +251,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void EnteringTheOnlineRoomCreatesTheRoomDevicesFromTheDevicePrefabs()
         {
-            EnterRoom();
+            app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<NameCard.NameCardDevice>() != null, 200), "no devices");
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<Clock.ClockDevice>());
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<Menu.LocalMicDevice>());

@@ -80,6 +80,13 @@ namespace VRMeeting.Tests.Start
             Assert.True(UnityHost.RunUntil(() => State == until, 2000), "stuck in " + State);
         }
 
+        /// <summary>Into the meeting room the session data names, as the program goes there from the lobby: the server's
+        /// lobby, the room's resources and scene, the room connection, until it settles in the online room.</summary>
+        public void EnterMeetingRoom()
+        {
+            GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.OnlineRoomState);
+        }
+
         private void OnLog(string condition, string stackTrace, LogType type)
         {
             Log.Add(condition);

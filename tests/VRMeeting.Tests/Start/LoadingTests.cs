@@ -28,7 +28,7 @@ namespace VRMeeting.Tests.Start
                 Assert.Contains("[ScreenFader] Camera (head) faded in to the scene", app.Log);
 
                 // Into a room: its resources (behind a fade to the compositor), then its scene; out again: back to the lobby.
-                app.GoTo(VRMeetingStateEnum.LoadRoomResourceState, VRMeetingStateEnum.PostLoadRoomSceneState);
+                app.GoThrough(VRMeetingStateEnum.LoadRoomResourceState, VRMeetingStateEnum.PostLoadRoomSceneState);
                 Assert.Equal("PCRoomScene", SceneManager.GetActiveScene().name);
                 Assert.True(app.Log.IndexOf("[VRMeetingSteamVRCompositorController] Fade out to compositor: 0.5 s") < app.Log.IndexOf("[MovieTextureManager] Movie player ready"));
 

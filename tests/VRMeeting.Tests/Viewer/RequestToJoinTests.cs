@@ -41,8 +41,7 @@ namespace VRMeeting.Tests.Viewer
                 VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
                 System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
                 VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-                app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+                app.EnterMeetingRoom();
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 600), "office channel not joined");
 
                 // Bob knocks on Ann's office from his lobby.

@@ -61,8 +61,7 @@ namespace VRMeeting.Tests.Viewer
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-            app.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-            app.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+            app.EnterMeetingRoom();
         }
 
         /// <summary>Job 4: in a VR room Bob's safe zone, once his client tells it, shows at his radius and at the

@@ -46,13 +46,14 @@ namespace VRMeeting.Tests.Windows
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(room);
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("520001", "guest-5", MultiplayerServer.OfficialServer);
             Bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
+            // Bob's client is another program: Ann's program loading the room's scene must not take it away.
+            UnityEngine.Object.DontDestroyOnLoad(Bob.gameObject);
             if (inThroughRoomStates)
             {
                 SignIn("ann");
                 File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
                 VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                App.GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
-                App.GoTo(VRMeetingStateEnum.RoomConnectionState, VRMeetingStateEnum.OnlineRoomState);
+                App.EnterMeetingRoom();
                 // The state creates the room's devices a frame apart: the content-window device comes after the big screen's.
                 Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.PDS.PDSStackUiDevice>() != null, 600));
                 Join(Bob, "bob", "520001_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation() + room.token);
