@@ -126,6 +126,8 @@ namespace VRMeeting.Tests.Viewer
                 VRMeetingDataManager.instance.UsersData.Me.StandPoseHmdHeight = 1.6f;
                 NoneLanneVoMoveController move = null;
                 Assert.True(UnityHost.RunUntil(() => (move = Object.FindObjectOfType<NoneLanneVoMoveController>()) != null, 100), "no move controller");
+                // The room state's teleporter (the lobby's went with the lobby scene).
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting.Teleport.Teleporter>() != null, 200), "no teleporter");
                 UnityHost.Run(5);
                 TeleportTests.TheRoomsFloor();
                 // The first-time viewer closes the action tutorial (the view's icons stay hidden while it shows).
