@@ -119,12 +119,18 @@ static class WindowDriver
 	{
 		try
 		{
-			return Application.OpenForms.Cast<Form>().Where(f => f != except && f.Visible).ToArray();
+			// Only forms done showing: while Mono creates a form's handle, Invoke runs the call on the calling thread.
+			return Application.OpenForms.Cast<Form>().Where(f => f != except && f.Visible && Shown(f)).ToArray();
 		}
 		catch (InvalidOperationException)
 		{
 			return OtherForms(except);
 		}
+	}
+
+	static bool Shown(Form f)
+	{
+		return (bool)typeof(Form).GetField("shown_raised", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
 	}
 
 	static T OnUi<T>(Func<T> func)
