@@ -51,15 +51,11 @@ namespace VRMeeting.Tests.Media
         {
             using (var room = new WindowsRoom())
             {
-                string guid = null;
-                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
+                string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData
                 {
-                    ownerId = "bob", ownerName = "Bob", contentType = "virtualdesktop", scaleX = 1, scaleY = 1, scaleZ = 1,
+                    ownerName = "Bob", contentType = "virtualdesktop",
                     genericData = JsonUtility.ToJson(new VirtualDesktopDataPackage(4, 2, 0, false, true)),
-                    belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
-                }, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
-                Assert.True(UnityHost.RunUntil(() => guid != null, 300));
-                room.Bob.SendPublishNewContentWindowMessage(guid);
+                });
                 PDSContentWindowVirtualDesktopMenuController window = null;
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>()) != null, 600));
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("AgoraDecodeReceiver onJoinChannelSuccess")), 300));

@@ -22,16 +22,12 @@ namespace VRMeeting.Tests.Media
             {
                 // As VRMeetingOnlineRoomState.CreateSyncMenuDevice does when the room is entered.
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
-                string guid = null;
-                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
+                room.BobPublishes(new UpdatePublishedContentWindowInputData
                 {
-                    ownerId = "bob", ownerName = "Bob", contentType = "mov", scaleX = 1, scaleY = 1, scaleZ = 1,
+                    ownerName = "Bob", contentType = "mov",
                     genericData = JsonUtility.ToJson(new MovieHlsData { filename = "dive.mp4", hlsUrl = "http://127.0.0.1:1/dive.m3u8", totalVideoDuration = 20 }),
                     extraData = JsonUtility.ToJson(new PDSContentWindowMovExtraData { state = "pause", volume = 50, is360VideoMode = true, hdData = new MovieHlsData() }),
-                    belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
-                }, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
-                Assert.True(UnityHost.RunUntil(() => guid != null, 300));
-                room.Bob.SendPublishNewContentWindowMessage(guid);
+                });
                 Assert.True(UnityHost.RunUntil(() => room.App.OpenDialog != null, 600), "no enter 360 dialog");
                 room.App.OpenDialog.OnCancelButtonClicked();
                 Video360SphereManager sphere = Video360SphereManager.Instance;

@@ -53,16 +53,12 @@ namespace VRMeeting.Tests.Media
             using (var room = new WindowsRoom())
             {
                 const string channel = "bob-52e0d17c";
-                string guid = null;
-                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
+                string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData
                 {
-                    ownerId = "bob", ownerName = "Bob", contentType = "webpage", scaleX = 1, scaleY = 1, scaleZ = 1,
+                    ownerName = "Bob", contentType = "webpage",
                     genericData = JsonUtility.ToJson(new WebViewContentHandler.SerialWebPageData { url = "http://127.0.0.1:1/plan" }),
                     extraData = JsonUtility.ToJson(new PDSContentWindowWebPageExtraData { window = channel, useAgora = true }),
-                    belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
-                }, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
-                Assert.True(UnityHost.RunUntil(() => guid != null, 300));
-                room.Bob.SendPublishNewContentWindowMessage(guid);
+                });
                 PDSContentWindowWebPageMenuController window = null;
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowWebPageMenuController>()) != null, 600));
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("AgoraDecodeReceiver onJoinChannelSuccess")), 300));

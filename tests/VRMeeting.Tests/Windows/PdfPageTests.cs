@@ -85,15 +85,11 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
                 MeetingServices.Server.AddUserFile("bob", "deck.pdf", WindowsWorld.Pdf(3));
                 // Bob's publish of his PDF window, with Ann as a co-owner: the service keeps it, his client tells the room.
-                string guid = null;
-                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
+                string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData
                 {
-                    ownerId = "bob", coOwnerIds = "ann", contentType = "pdf", scaleX = 1, scaleY = 1, scaleZ = 1,
+                    coOwnerIds = "ann", contentType = "pdf",
                     genericData = JsonUtility.ToJson(new FileOpUiEvents.SingleFileData { name = "deck.pdf", underFolder = "" }),
-                    belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
-                }, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
-                Assert.True(UnityHost.RunUntil(() => guid != null, 300));
-                room.Bob.SendPublishNewContentWindowMessage(guid);
+                });
                 PDSContentWindowPdfMenuController window = null;
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 600));
                 var displayer = window.GetComponentInChildren<PDSFileDisplayerForPdf>(true);

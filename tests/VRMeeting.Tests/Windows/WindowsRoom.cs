@@ -184,6 +184,19 @@ namespace VRMeeting.Tests.Windows
             EventBus.StartListeningEvent<T>(e => Events.Add(e));
         }
 
+        /// <summary>Bob's publish of a window: the service keeps it, his client tells the room; gives its guid.</summary>
+        public string BobPublishes(UpdatePublishedContentWindowInputData window)
+        {
+            string guid = null;
+            window.ownerId = "bob";
+            window.scaleX = window.scaleY = window.scaleZ = 1;
+            window.belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
+            new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(window, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
+            Assert.True(UnityHost.RunUntil(() => guid != null, 300));
+            Bob.SendPublishNewContentWindowMessage(guid);
+            return guid;
+        }
+
         public void Dispose()
         {
             UnityHost.RealTime = false;
