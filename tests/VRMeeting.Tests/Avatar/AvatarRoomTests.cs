@@ -40,12 +40,7 @@ namespace VRMeeting.Tests.Avatar
             // Bob is in the meeting room (his client with the room data and Photon app id the login gives).
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-            var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-            // Bob's client is another program: Ann's program loading the room's scene must not take it away.
-            UnityEngine.Object.DontDestroyOnLoad(bob.gameObject);
-            VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
-            bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
-            Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+            var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.ConnectBob();
             bob.JoinOrCreateRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation(), true, 32, 2);
             Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
 

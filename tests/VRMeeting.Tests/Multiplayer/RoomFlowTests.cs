@@ -45,7 +45,7 @@ namespace VRMeeting.Tests.Multiplayer
             get { return "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation(); }
         }
 
-        private static VRMeetingMultiplayerManager ConnectBob()
+        internal static VRMeetingMultiplayerManager ConnectBob()
         {
             VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
             // Bob's client is another program: Ann's program loading the room's scene must not take it away.
