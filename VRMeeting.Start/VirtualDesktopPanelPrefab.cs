@@ -1,0 +1,49 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using VRMeeting.PDS.UI;
+using VRMeeting.PDS.UI.Panel;
+
+namespace VRMeeting.Start
+{
+    /// <summary>
+    /// The virtual desktop panel of the content-window system (the stack UI device's panel factory instantiates it when
+    /// the sync menu's virtual desktop button is pressed): the panel with its status bar and its conference call part
+    /// (the Teams and Zoom buttons, the dialog shown when every monitor is published), which knows its panel.
+    /// </summary>
+    internal static class VirtualDesktopPanelPrefab
+    {
+        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        {
+            GameObject panel = UnityHost.NewPrefab("PDSPanelVirtualDesktop");
+            PDSPanelVirtualDesktopController controller = panel.AddComponent<PDSPanelVirtualDesktopController>();
+            WindowsPrefabs.StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
+
+            GameObject conCall = Child(panel, "ConferenceCall");
+            PDSPanelConferenceCallView view = conCall.AddComponent<PDSPanelConferenceCallView>();
+            VRMeetingStart.Wire(view, "teamsBtnGo", Child(conCall, "TeamsBtn"));
+            VRMeetingStart.Wire(view, "zoomBtnGo", Child(conCall, "ZoomBtn"));
+            GameObject dialog = Child(conCall, "WarningDialog");
+            dialog.SetActive(false);
+            VRMeetingStart.Wire(view, "warningDialogGo", dialog);
+            PDSPanelConferenceCallController conCallController = conCall.AddComponent<PDSPanelConferenceCallController>();
+            VRMeetingStart.Wire(conCallController, "panelView", view);
+            VRMeetingStart.Wire(conCallController, "virtualDesktopController", controller);
+
+            // The panel factory's templates get the virtual desktop panel.
+            PDSUiObjPanelFactory factory = prefabManager.DevicePrefabsCategory.pdsStackUiDevicePrefab.GetComponent<PDSUiObjPanelFactory>();
+            FieldInfo templates = typeof(PDSUiObjPanelFactory).GetField("panelTemplates", BindingFlags.Instance | BindingFlags.NonPublic);
+            GameObject[] panels = (GameObject[])templates.GetValue(factory);
+            Array.Resize(ref panels, panels.Length + 1);
+            panels[panels.Length - 1] = panel;
+            templates.SetValue(factory, panels);
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+    }
+}

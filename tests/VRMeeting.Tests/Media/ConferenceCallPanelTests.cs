@@ -1,0 +1,44 @@
+using CommonComponent;
+using UnityEngine;
+using uWindowCapture;
+using VRMeeting.ConferenceCall;
+using VRMeeting.Events.PDS.UI.Panel;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Media
+{
+    /// <summary>
+    /// In the room, Ann opens the virtual desktop panel (the sync menu's button) and presses Teams: Teams is launched on
+    /// her unpublished monitor, a conference call window of that monitor opens and the panel closes; closing the window
+    /// leaves the call.
+    /// </summary>
+    public class ConferenceCallPanelTests
+    {
+        [Fact]
+        public void TeamsFromTheVirtualDesktopPanelOpensACallWindowOfTheMonitor()
+        {
+            using (var room = new WindowsRoom())
+            {
+                DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
+                UnityHost.Run(2);
+                EventBus.TriggerEvent(new PDSOpenVirtualDesktopPanelEvent(Hand.RIGHT, null));
+                UnityHost.Run(2);
+                Object.FindObjectOfType<PDSPanelConferenceCallController>().OnTeamsBtnClick();
+                UnityHost.Run(3);
+
+                Assert.Equal(ConferenceType.Teams, VRMeetingConferenceCallManager.instance.CurrentConCall);
+                var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                Assert.Equal(0, window.MonitorId);
+                Assert.True(window.GetComponentInChildren<PDSContentWindowConCallController>().IsInCall);
+                Assert.Null(Object.FindObjectOfType<PDSPanelVirtualDesktopController>());
+
+                window.CloseImp();
+                Assert.Equal(ConferenceType.None, VRMeetingConferenceCallManager.instance.CurrentConCall);
+                DesktopStandIn.Desktops.Clear();
+            }
+        }
+    }
+}
