@@ -38,11 +38,14 @@ namespace VRMeeting.Tests.Login
             Assert.Equal("cat-3", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
             Assert.True(SocialManager.instance.IsSignInAccount("cat-3"));
 
-            // Her personal resources: paid type, device, saved data (she is new), then the legal terms; she agrees and it goes on.
+            // Her personal resources: paid type, device, saved data (she is new), then the legal terms; she agrees and it goes on
+            // through the sign-in check to the calibration data check.
             ThirdPartyLegalConfirmMenuController legal = null;
             Assert.True(UnityHost.RunUntil(() => (legal = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>()) != null, 1800));
             legal.OnAgreeButtonClicked();
-            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckEmailLoginState), 1800));
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
+            Assert.Contains("LoadPersonalResourceState -> CheckEmailLoginState", world.App.StateChanges);
+            Assert.Contains("CheckEmailLoginState -> CheckCalibrationDataState", world.App.StateChanges);
             Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.AgreeLegalInformation);
             Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.HasLoginedAccount);
         }
