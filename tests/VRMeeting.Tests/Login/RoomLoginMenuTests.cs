@@ -54,7 +54,8 @@ namespace VRMeeting.Tests.Login
             Assert.Equal(VRMeetingStateEnum.WaitLoginState, world.App.State);
 
             TypeAndConfirm(menu, "777001", "p-7");
-            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.WaitVrState), 1800), "stuck in " + world.App.State);
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.WaitState), 1800), "stuck in " + world.App.State);
+            Assert.Contains("IntroduceState -> WaitState", world.App.StateChanges);
             Assert.Equal("777001", VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
         }
     }
