@@ -27,6 +27,7 @@ namespace VRMeeting.Start
             downloadRoot.transform.SetParent(download.transform, false);
             downloadRoot.AddComponent<ViewerResourceDownloadView>();
             download.AddComponent<ViewerResourceDownloadController>();
+            AddMessageDialog(menu2D);
 
             RegisterCanvas<SelectVRNonVRModeStateCanvasView, SelectVRNonVRModeStateCanvasController>("SelectVRNonVRModeStateCanvas", "uiRootObject");
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");
@@ -62,6 +63,30 @@ namespace VRMeeting.Start
             GameObject canvas = new GameObject(name);
             canvas.transform.SetParent(parent.transform, false);
             Fill<TView, TController>(canvas, "uiRootObject").gameObject.transform.Find("UIRoot").gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// The viewer's message dialog (the in-room canvas asks it to confirm leaving the meeting) stays under the 2D
+        /// menu, hidden until asked: title, message and its confirm and cancel buttons under its root.
+        /// </summary>
+        private static void AddMessageDialog(GameObject menu2D)
+        {
+            GameObject dialog = new GameObject("CommonMessageDlgCanvas");
+            dialog.transform.SetParent(menu2D.transform, false);
+            CommonMessageDlgCanvasController controller = Fill<CommonMessageDlgCanvasView, CommonMessageDlgCanvasController>(dialog, "UIRoot");
+            foreach (string text in new[] { "title", "message" })
+            {
+                GameObject label = new GameObject(text);
+                label.transform.SetParent(controller.UIRoot.transform, false);
+                VRMeetingStart.Wire(controller, text, label.AddComponent<TMPro.TextMeshProUGUI>());
+            }
+            foreach (string button in new[] { "confirmBtn", "cancelBtn" })
+            {
+                GameObject buttonObject = new GameObject(button);
+                buttonObject.transform.SetParent(controller.UIRoot.transform, false);
+                VRMeetingStart.Wire(controller, button, buttonObject);
+            }
+            controller.UIRoot.SetActive(false);
         }
 
         private static TController Fill<TView, TController>(GameObject canvas, string uiRootField)

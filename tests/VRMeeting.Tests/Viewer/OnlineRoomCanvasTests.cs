@@ -201,6 +201,30 @@ namespace VRMeeting.Tests.Viewer
             }
             PhotonServerStandIn.Reset();
         }
+        /// <summary>Job 1: the viewer's quit button asks on the message dialog whether to leave; confirming leaves the
+        /// meeting through the detailed room screen state and the room disconnection.</summary>
+        [Fact]
+        public void ViewerConfirmsTheQuitDialogAndLeavesTheMeeting()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                EnterTheRoomAsViewer(app);
+                OnlineRoomStateCanvasController canvas = null;
+                Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                canvas.QuitClicked();
+                CommonMessageDlgCanvasController dialog = Object.FindObjectOfType<CommonMessageDlgCanvasController>();
+                Assert.True(dialog.IsDialogDisplaying);
+                Assert.Equal("Leave meeting", dialog.title.text);
+
+                dialog.OnConfirmClick(false);
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.UnloadRoomResourceState), 2000), "stuck in " + app.State);
+                Assert.Contains("NVDetailedRoomScreenState -> RoomDisconnectionState", app.StateChanges);
+                Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
+                Assert.False(dialog.IsDialogDisplaying);
+            }
+            PhotonServerStandIn.Reset();
+        }
     }
 }
 #endif
