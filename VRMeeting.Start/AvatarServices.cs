@@ -65,6 +65,7 @@ namespace VRMeeting.Start
             menus.calibrationMenuPrefab.AddComponent<CalibrationMenuController>();
             menus.poseSelectionMenuPrefab.AddComponent<PoseSelectionMenuController>();
             menus.avatarMirrorPrefab.AddComponent<VRMeetingMirror>();
+            menus.avatarSelectionMenuPrefab.AddComponent<AvatarSelectionMenuController>();
             GameObject avatarSelect = root.GetComponent<VRMeetingPrefabManager>().NewLobbyMenuPrefabsCategory.avatarSelectPrefab;
             avatarSelect.AddComponent<RectTransform>();
             avatarSelect.AddComponent<NewLobby.NewLobbyAvatarCreatorMenuController>();

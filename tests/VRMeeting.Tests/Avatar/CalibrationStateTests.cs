@@ -35,6 +35,48 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Contains((int)VRMeetingStateEnum.AvatarHeadSelectionState, asked);
             }
         }
+
+        [Fact]
+        public void AfterSignInANewUserPicksAHeadAndColour_BackCalibratesAgain_ConfirmGoesOnToTheRoomLogin()
+        {
+            using (var world = new Login.LoginWorld("Vive"))
+            {
+                try
+                {
+                    SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+                    Login.SignInTests.SignIn(Login.SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+                    LanneVo.LanneVoManager.instance.IsEnableSittingPose = false;
+                    AvatarSelectionMenuController heads = CalibrateStanding();
+                    Assert.Equal(VRMeetingStateEnum.AvatarHeadSelectionState, world.App.State);
+
+                    heads.OnBackBtnClick();
+                    heads = CalibrateStanding();
+                    heads.SelectAvatar(1);
+                    heads.OnColorBtnClick(Color.red);
+                    heads.OnConfirmBtnClick();
+                    Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<LoginMenuController>() != null, 600), "stuck in " + world.App.State);
+                    Assert.Equal(VRMeetingStateEnum.WaitLoginState, world.App.State);
+                    Assert.Equal(1, VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex);
+                    Assert.Equal(Color.red, VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.ClothColor);
+                    Assert.Null(Object.FindObjectOfType<AvatarSelectionMenuController>());
+                }
+                finally
+                {
+                    SocialManager.instance.AccountSignOut();
+                }
+            }
+        }
+
+        // The calibration menu's confirm (standing only), then the head selection menu the calibration goes on to.
+        private static AvatarSelectionMenuController CalibrateStanding()
+        {
+            CalibrationMenuController calibration = null;
+            Assert.True(UnityHost.RunUntil(() => (calibration = Object.FindObjectOfType<CalibrationMenuController>()) != null, 1800));
+            calibration.OnConfirmBtnClick();
+            AvatarSelectionMenuController heads = null;
+            Assert.True(UnityHost.RunUntil(() => (heads = Object.FindObjectOfType<AvatarSelectionMenuController>()) != null, 600));
+            return heads;
+        }
     }
 }
 #endif
