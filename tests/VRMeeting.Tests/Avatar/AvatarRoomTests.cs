@@ -40,13 +40,10 @@ namespace VRMeeting.Tests.Avatar
             // Bob is in the meeting room (his client with the room data and Photon app id the login gives).
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-            var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.ConnectBob();
-            bob.JoinOrCreateRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation(), true, 32, 2);
-            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst();
 
             // Ann enters it from the lobby through the program's states: her own avatar is made there (it has the room's
             // handshake) and follows her head; Bob's is made too.
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
             VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
             Assert.True(UnityHost.RunUntil(() => avatars.SelfAvatar != null && avatars.OtherPlayersAvatars.ContainsKey("bob"), 600), "avatars not made");

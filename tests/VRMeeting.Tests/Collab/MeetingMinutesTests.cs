@@ -26,12 +26,7 @@ namespace VRMeeting.Tests.Collab
                 OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
                 Transform toast = null;
                 Assert.True(UnityHost.RunUntil(() => (toast = Object.FindObjectOfType<OnlineRoomStateCanvasController>()?.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "HostMeetingMinutes")) != null, 100));
-                VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-                CollabRoom.SignIn("bob");
-                bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
-                Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
-                bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
-                Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+                VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false, joinRoom: true);
 
                 bob.SendStartRecordingMeetingMinutesMessage();
                 Assert.True(UnityHost.RunUntil(() => toast.gameObject.activeSelf, 100));

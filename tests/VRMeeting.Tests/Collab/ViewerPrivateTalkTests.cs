@@ -45,12 +45,7 @@ namespace VRMeeting.Tests.Collab
                     VRMeetingPrivateTalkManager.instance.enabled = false;
                     VRMeetingPrivateTalkManager.instance.enabled = true;
 
-                    VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-                    CollabRoom.SignIn("bob");
-                    bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
-                    Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
-                    bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
-                    Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+                    VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false, joinRoom: true);
 
                     // Ann clicks Bob: his user action menu; its pin button pins him, its private talk button invites him.
                     CollabRoom.SignIn("ann");

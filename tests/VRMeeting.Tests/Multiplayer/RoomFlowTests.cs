@@ -45,14 +45,24 @@ namespace VRMeeting.Tests.Multiplayer
             get { return "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation(); }
         }
 
-        internal static VRMeetingMultiplayerManager ConnectBob()
+        // Bob's client, signed in as Bob, connected; kept through Ann's scene loads unless keepOnLoad is false; with
+        // joinRoom, also in the meeting room (JoinRoom).
+        internal static VRMeetingMultiplayerManager ConnectBob(bool keepOnLoad = true, bool joinRoom = false)
         {
             VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
             // Bob's client is another program: Ann's program loading the room's scene must not take it away.
-            UnityEngine.Object.DontDestroyOnLoad(bob.gameObject);
+            if (keepOnLoad)
+            {
+                UnityEngine.Object.DontDestroyOnLoad(bob.gameObject);
+            }
             VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
             bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
             Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+            if (joinRoom)
+            {
+                bob.JoinRoom(Room);
+                Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            }
             return bob;
         }
 
@@ -73,7 +83,7 @@ namespace VRMeeting.Tests.Multiplayer
 
         // Bob is in the room before Ann's program enters it (a client joining after her would, in this one process,
         // be taken for her by her avatar manager: both clients raise their joins on the process's one event bus).
-        private static VRMeetingMultiplayerManager BobInTheRoomFirst()
+        internal static VRMeetingMultiplayerManager BobInTheRoomFirst()
         {
             VRMeetingMultiplayerManager bob = ConnectBob();
             bob.JoinOrCreateRoom(Room, true, 32, 2);

@@ -88,12 +88,7 @@ namespace VRMeeting.Tests.Voice
         {
             Viewer.SafeZoneTests.EnterTheRoom(app);
             Assert.True(UnityHost.RunUntil(() => PhotonVoiceNetwork.Instance.Client.InRoom, 300), "ann not in the voice room");
-            var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-            VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
-            bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
-            Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
-            bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
-            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            var bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false, joinRoom: true);
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             NameCardView card = null;
             Assert.True(UnityHost.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<NameCardView>()
