@@ -21,8 +21,7 @@ namespace VRMeeting.Tests.Viewer
         {
             using (new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
-                UnityHost.Run(2);
+                TeleporterUp();
                 bool searching = false;
                 EventBus.StartListeningEvent<StartSearchingTeleportingPointEvent>(e => searching = true);
                 Input.SetMouseButton(2, true);
@@ -46,8 +45,7 @@ namespace VRMeeting.Tests.Viewer
         {
             using (new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
-                UnityHost.Run(2);
+                TeleporterUp();
                 TheRoomsFloor();
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
                 Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
@@ -73,8 +71,7 @@ namespace VRMeeting.Tests.Viewer
         {
             using (new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
-                UnityHost.Run(2);
+                TeleporterUp();
                 HeadsetInput pad = (HeadsetInput)VRSystem.instance.Input;
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
                 Vector3 standing = head.position;
@@ -99,8 +96,7 @@ namespace VRMeeting.Tests.Viewer
         {
             using (new AppRun(new string[0], "Index"))
             {
-                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
-                UnityHost.Run(2);
+                TeleporterUp();
                 HeadsetInput stick = (HeadsetInput)VRSystem.instance.Input;
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
                 stick.Touch(Hand.RIGHT, new Vector2(-1f, 0f));
@@ -109,6 +105,13 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(2);
                 Assert.Equal(-45f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 1);
             }
+        }
+
+        // The started program's teleporter is made; two frames on.
+        private static void TeleporterUp()
+        {
+            Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
+            UnityHost.Run(2);
         }
 
         // The room's floor as the room scene holds it: a teleport area on the teleport layer, its top at the rig's feet.
@@ -128,8 +131,7 @@ namespace VRMeeting.Tests.Viewer
         {
             using (new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
-                UnityHost.Run(2);
+                TeleporterUp();
                 bool searching = false;
                 bool stopped = false;
                 EventBus.StartListeningEvent<StartSearchingTeleportingPointEvent>(e => searching = true);
@@ -163,8 +165,7 @@ namespace VRMeeting.Tests.Viewer
         {
             using (new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
-                UnityHost.Run(2);
+                TeleporterUp();
                 bool searching = false;
                 EventBus.StartListeningEvent<StartSearchingTeleportingPointEvent>(e => searching = true);
                 HeadsetHand hand = (HeadsetHand)HandTrackingSystem.instance.RightHandManager;
