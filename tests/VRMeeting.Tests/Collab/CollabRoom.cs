@@ -50,12 +50,13 @@ namespace VRMeeting.Tests.Collab
             VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
         }
 
-        private static void Join(VRMeetingMultiplayerManager client, string id)
+        /// <summary>Signs in <paramref name="id"/>, connects the client to the local server and joins it to the room.</summary>
+        internal static void Join(VRMeetingMultiplayerManager client, string id, string room = "510001")
         {
             SignIn(id);
             client.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1"));
             Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
-            client.JoinOrCreateRoom("510001", true, 10, 1);
+            client.JoinOrCreateRoom(room, true, 10, 1);
             Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), id + " not in room");
         }
 

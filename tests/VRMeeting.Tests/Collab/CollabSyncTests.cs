@@ -31,28 +31,14 @@ namespace VRMeeting.Tests.Collab
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             ann = VRMeetingMultiplayerManager.instance;
             bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-            Join(ann, "ann");
-            Join(bob, "bob");
+            CollabRoom.Join(ann, "ann", "meeting");
+            CollabRoom.Join(bob, "bob", "meeting");
         }
 
         public void Dispose()
         {
             app.Dispose();
             PhotonServerStandIn.Reset();
-        }
-
-        private static void SignIn(string id)
-        {
-            VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
-        }
-
-        private static void Join(VRMeetingMultiplayerManager client, string id)
-        {
-            SignIn(id);
-            client.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1"));
-            Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
-            client.JoinOrCreateRoom("meeting", true, 10, 1);
-            Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), id + " not in room");
         }
 
         private void Record<T>()
@@ -64,7 +50,7 @@ namespace VRMeeting.Tests.Collab
         public void AWhiteboardLineDrawnByAnnReachesBobAsANewLine()
         {
             Record<WhiteboardSyncLineDataEvent>();
-            SignIn("ann");
+            CollabRoom.SignIn("ann");
             ann.SendWhiteboardAddLineMessage("{\"boardId\":7}");
             UnityHost.Run(5);
 
@@ -76,7 +62,7 @@ namespace VRMeeting.Tests.Collab
         public void ALaserPenColourChangeIsMirroredToTheOthers()
         {
             Record<VRMeetingMultiplayerChangeLaserPenColorEvent>();
-            SignIn("ann");
+            CollabRoom.SignIn("ann");
             ann.SendChangeLaserPenColorMessage(2);
             UnityHost.Run(5);
 
@@ -89,13 +75,13 @@ namespace VRMeeting.Tests.Collab
         {
             Record<VRMeetingPrivateTalkInviteEvent>();
             Record<VRMeetingPrivateTalkResponseEvent>();
-            SignIn("ann");
+            CollabRoom.SignIn("ann");
             ann.SendPrivateTalkInviteMessage("bob");
             UnityHost.Run(5);
             VRMeetingPrivateTalkInviteEvent invite = Assert.Single(events) as VRMeetingPrivateTalkInviteEvent;
             Assert.Equal("ann", invite.senderPlayerId);
 
-            SignIn("bob");
+            CollabRoom.SignIn("bob");
             bob.SendPrivateTalkResponseMessage(invite.senderPlayerId, false);
             UnityHost.Run(5);
             VRMeetingPrivateTalkResponseEvent answer = events[1] as VRMeetingPrivateTalkResponseEvent;

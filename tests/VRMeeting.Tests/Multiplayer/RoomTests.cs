@@ -8,6 +8,7 @@ using VRMeeting.AvatarCollider;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.Multiplayer.HostControl;
 using VRMeeting.Multiplayer;
+using VRMeeting.Tests.Collab;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -45,23 +46,11 @@ namespace VRMeeting.Tests.Multiplayer
             return new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1");
         }
 
-        // The local user the manager reads when it connects (both clients share the process's data manager).
-        private static void SignIn(string id)
-        {
-            VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
-        }
-
         private void Connect(VRMeetingMultiplayerManager client, string id)
         {
-            SignIn(id);
+            CollabRoom.SignIn(id);
             client.JoinLobby(LocalServer());
             Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
-        }
-
-        private void JoinRoom(VRMeetingMultiplayerManager client)
-        {
-            client.JoinOrCreateRoom("meeting", true, 10, 1);
-            Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), "not in room");
         }
 
         private void Record<T>()
@@ -79,7 +68,7 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.Contains(events, e => e is PlayerJoinedLobbyEvent);
 
             PhotonServerStandIn.Reachable = false;
-            SignIn("bob");
+            CollabRoom.SignIn("bob");
             bob.JoinLobby(LocalServer());
             UnityHost.Run(5);
             Assert.False(bob.IsConnected());
@@ -91,10 +80,8 @@ namespace VRMeeting.Tests.Multiplayer
         {
             Record<OtherPlayerJoinedRoomEvent>();
             Record<OtherPlayerLeftRoomEvent>();
-            Connect(ann, "ann");
-            JoinRoom(ann);
-            Connect(bob, "bob");
-            JoinRoom(bob);
+            CollabRoom.Join(ann, "ann", "meeting");
+            CollabRoom.Join(bob, "bob", "meeting");
             UnityHost.Run(5);
             Assert.Contains(events, e => e is OtherPlayerJoinedRoomEvent j && j.userId == "bob");
             Assert.NotNull(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob"));
@@ -114,12 +101,10 @@ namespace VRMeeting.Tests.Multiplayer
         public void ARoomMessageIsRoutedToTheOtherClientsHandlerOnly()
         {
             Record<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>();
-            Connect(ann, "ann");
-            JoinRoom(ann);
-            Connect(bob, "bob");
-            JoinRoom(bob);
+            CollabRoom.Join(ann, "ann", "meeting");
+            CollabRoom.Join(bob, "bob", "meeting");
 
-            SignIn("ann");
+            CollabRoom.SignIn("ann");
             ann.SendHostControlLockLaserRoomMessage(true);
             UnityHost.Run(5);
 
@@ -134,19 +119,17 @@ namespace VRMeeting.Tests.Multiplayer
             Record<VRMeetingMultiplayerAckEvent>();
             EventBus.StartListeningEvent<OtherPlayerJoinedRoomEvent>(e =>
             {
-                SignIn("ann");
+                CollabRoom.SignIn("ann");
                 ann.SendCurrentStatusResponseMessage(e.userId, "deck.pptx", 3);
             });
-            Connect(ann, "ann");
-            JoinRoom(ann);
-            Connect(bob, "bob");
-            JoinRoom(bob);
+            CollabRoom.Join(ann, "ann", "meeting");
+            CollabRoom.Join(bob, "bob", "meeting");
             UnityHost.Run(5);
 
             VRMeetingMultiplayerCurrentStatusResponseEvent status = Assert.Single(events) as VRMeetingMultiplayerCurrentStatusResponseEvent;
             Assert.Equal(("ann", "deck.pptx", 3), (status.senderPlayerId, status.currentlyOpenedPptFileId, status.currentlyOpenedPptPageIndex));
 
-            SignIn("bob");
+            CollabRoom.SignIn("bob");
             bob.SendAckMessage(status.senderPlayerId, 1);
             UnityHost.Run(5);
             VRMeetingMultiplayerAckEvent ack = events[1] as VRMeetingMultiplayerAckEvent;
@@ -159,13 +142,11 @@ namespace VRMeeting.Tests.Multiplayer
             Record<VRMeetingMultiplayerCurrentStatusRequestEvent>();
             Record<VRMeetingMultiplayerAliveEvent>();
             Record<VRMeetingMultiplayerHandshakeEvent>();
-            Connect(ann, "ann");
-            JoinRoom(ann);
-            Connect(bob, "bob");
+            CollabRoom.Join(ann, "ann", "meeting");
             // Bob's joining sends his status request to the room.
-            JoinRoom(bob);
+            CollabRoom.Join(bob, "bob", "meeting");
 
-            SignIn("ann");
+            CollabRoom.SignIn("ann");
             ann.SendAliveMessage();
             ann.SendAvatarHandshakeMessage(new VRMeetingAvatarHandshakeController.HandshakeMatchData { otherUserId = "bob", isMaster = true }, TouchState.TouchStart);
             UnityHost.Run(5);
@@ -180,8 +161,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void QuittingTheProgramTakesItsClientOutOfTheRoom()
         {
-            Connect(ann, "ann");
-            JoinRoom(ann);
+            CollabRoom.Join(ann, "ann", "meeting");
 
             Application.Quit();
             Assert.False(ann.IsInRoom());
