@@ -19,8 +19,14 @@ namespace VRMeeting.Tests.Multiplayer
 
         public ConnectionStateTests()
         {
+            app = StartSignedIn();
+        }
+
+        /// <summary>The started program with Ann signed in, the meeting room's data and the Photon app id set.</summary>
+        internal static AppRun StartSignedIn()
+        {
             PhotonServerStandIn.Reset();
-            app = new AppRun(new string[0]);
+            AppRun app = new AppRun(new string[0]);
             // The boot waits at the sign-in; the login flow then goes on to the server connection.
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
@@ -28,6 +34,7 @@ namespace VRMeeting.Tests.Multiplayer
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
             // The Photon app id the installation ships.
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            return app;
         }
 
         public void Dispose()

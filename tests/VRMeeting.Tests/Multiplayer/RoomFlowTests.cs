@@ -24,13 +24,7 @@ namespace VRMeeting.Tests.Multiplayer
 
         public RoomFlowTests()
         {
-            PhotonServerStandIn.Reset();
-            app = new AppRun(new string[0]);
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            app = ConnectionStateTests.StartSignedIn();
             VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
         }
 
@@ -40,7 +34,7 @@ namespace VRMeeting.Tests.Multiplayer
             PhotonServerStandIn.Reset();
         }
 
-        private static string Room
+        internal static string Room
         {
             get { return "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation(); }
         }
