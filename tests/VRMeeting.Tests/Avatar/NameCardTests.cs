@@ -35,7 +35,7 @@ namespace VRMeeting.Tests.Avatar
                 VRMeetingDataManager.instance.UsersData.SetMyIsHost(true);
                 bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
                 Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
-                bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
+                bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
 
                 NameCardView card = null;

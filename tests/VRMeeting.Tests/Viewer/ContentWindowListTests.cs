@@ -32,7 +32,7 @@ namespace VRMeeting.Tests.Viewer
 
                 // Bob is in the room, puts his picture window in the room's windows and tells the room.
                 VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false);
-                bob.JoinRoom("meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation());
+                bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob") != null, 600), "bob not online");
                 bool kept = false;

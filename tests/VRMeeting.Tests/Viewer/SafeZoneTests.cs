@@ -26,11 +26,10 @@ namespace VRMeeting.Tests.Viewer
             {
                 EnterTheRoom(app);
 
-                string room = "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation();
                 VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
                 bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
                 Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
-                bob.JoinRoom(room);
+                bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
                 UnityHost.Run(20);
                 VRMeetingMultiplayerSafeZoneEvent received = null;
                 EventBus.StartListeningEvent<VRMeetingMultiplayerSafeZoneEvent>(e => received = e);
@@ -75,9 +74,8 @@ namespace VRMeeting.Tests.Viewer
                 EnterTheRoom(app);
 
                 // Bob's client joins; both clients read the process's own user, Bob's while his client sends.
-                string room = "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation();
                 VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false);
-                bob.JoinRoom(room);
+                bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
                 UnityHost.Run(5);
