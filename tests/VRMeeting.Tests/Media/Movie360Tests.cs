@@ -20,8 +20,7 @@ namespace VRMeeting.Tests.Media
         [Fact]
         public void The360ButtonShowsTheMovieOnTheSphereAndPublishesItAs360()
         {
-            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            using (var server = LoopbackServer.Start(url, path => path == "/dive.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:20.0,\na.ts\n#EXT-X-ENDLIST\n") : null))
+            using (var server = MovieWindowTests.ServePlaylist("dive.mp4", "#EXTM3U\n#EXTINF:20.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
             using (var room = new WindowsRoom())
             {
                 PDSContentWindowMovMenuController window = MovieWindowTests.OpenMovie(room, url, "dive.mp4");

@@ -21,8 +21,7 @@ namespace VRMeeting.Tests.Media
         [Fact]
         public void PlayPauseSeekAndVolumeReachBob()
         {
-            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            using (var server = LoopbackServer.Start(url, path => path == "/talk.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:75.0,\na.ts\n#EXT-X-ENDLIST\n") : null))
+            using (var server = MovieWindowTests.ServePlaylist("talk.mp4", "#EXTM3U\n#EXTINF:75.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
             using (var room = new WindowsRoom())
             {
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();

@@ -19,8 +19,7 @@ namespace VRMeeting.Tests.Media
         [Fact]
         public void OpeningAMovieShowsThePlaylistsDuration()
         {
-            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            using (var server = LoopbackServer.Start(url, path => path == "/talk.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXTINF:35.5,\nb.ts\n#EXT-X-ENDLIST\n") : null))
+            using (var server = ServePlaylist("talk.mp4", "#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXTINF:35.5,\nb.ts\n#EXT-X-ENDLIST\n", out string url))
             using (var room = new WindowsRoom())
             {
                 PDSContentWindowMovMenuController window = OpenMovie(room, url, "talk.mp4");
@@ -29,6 +28,13 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
                 Assert.True(window.IsPlay);
             }
+        }
+
+        /// <summary>The media service: a loopback server (at <paramref name="url"/>) serving the movie's HLS playlist.</summary>
+        internal static System.Net.HttpListener ServePlaylist(string name, string playlist, out string url)
+        {
+            url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            return LoopbackServer.Start(url, path => path == "/" + name + ".m3u8" ? Encoding.UTF8.GetBytes(playlist) : null);
         }
 
         /// <summary>Ann opens the movie from the file browser once its preview has its playlist (served from

@@ -19,20 +19,13 @@ namespace VRMeeting.Tests.Viewer
         [Fact]
         public void MovieIsSilentWhileTheUserIsInAnotherSubregion()
         {
-            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            using (var server = LoopbackServer.Start(url, path => path == "/talk.mp4.m3u8" ? Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXT-X-ENDLIST\n") : null))
+            using (var server = MovieWindowTests.ServePlaylist("talk.mp4", "#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
             using (var room = new WindowsRoom())
             {
-                MeetingServices.Server.MediaServiceUrl = url;
-                MeetingServices.Server.AddUserFile("ann", "talk.mp4", new byte[] { 0, 0, 0, 24 });
                 HTCMoviePlayer.MovieTexture movie = null;
                 HTCMoviePlayer.MovieTextureManager.Instance.Created += (key, texture) => movie = texture;
-                room.OpenFileBrowser();
-                room.PressFile("talk.mp4");
-                Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
-                Object.FindObjectOfType<PDSFileDisplayerForMov>().OnOpenBtnClick();
-                PDSContentWindowMovMenuController window = null;
-                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null && window.IsPlay, 600));
+                PDSContentWindowMovMenuController window = MovieWindowTests.OpenMovie(room, url, "talk.mp4");
+                Assert.True(UnityHost.RunUntil(() => window.IsPlay, 600));
                 Assert.True(movie.GetVolume() > 0f);
 
                 // The room's garden subregion, 10 m to the side (as the room scene holds it).
