@@ -57,6 +57,33 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
+        public void APdfPublishedOnPageTwoReachesTheOthersOnPageTwoAndTheServiceKeepsItsNextPage()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                PDSContentWindowPdfMenuController window = OpenPdfWindow(room);
+                var bar = (PDSStatusBarForPdfWindowController)window.StatusBar;
+                bar.OnNextPageBtnClick();
+                bar.OnPublishBtnClick();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                PublishedContentWindowData kept = RoomWindows().Single();
+
+                // Bob's device opens a window from such data (here Bob's own publish of it): on the page it keeps.
+                MeetingServices.Server.AddUserFile("bob", "deck.pdf", WindowsWorld.Pdf(3));
+                string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData { contentType = "pdf", genericData = kept.genericData, extraData = kept.extraData });
+                PDSContentWindowPdfMenuController bobs = null;
+                Assert.True(UnityHost.RunUntil(() => (bobs = Object.FindObjectsOfType<PDSContentWindowPdfMenuController>().FirstOrDefault(w => w.MyPublishedContentWindowData?.guid == guid)) != null, 600));
+                Assert.True(UnityHost.RunUntil(() => bobs.GetComponentInChildren<PDSFileDisplayerForPdf>(true).GetTexture()?.width == 102, 300));
+
+                bar.OnNextPageBtnClick();
+                for (int i = 0; i < 60 && PageKept(window) != 3; i++)
+                    UnityHost.Run(5);
+                Assert.Equal(3, PageKept(window));
+            }
+        }
+
+        [Fact]
         public void PastFivePublishedPdfsTheNextPdfWindowsPublishButtonIsOff()
         {
             using (var room = new WindowsRoom())
@@ -86,6 +113,11 @@ namespace VRMeeting.Tests.Windows
             browser.GetComponentInChildren<PDSFileDisplayerForPdf>().OnOpenBtnClick();
             UnityHost.Run(2);
             return Object.FindObjectsOfType<PDSContentWindowPdfMenuController>().Single(w => !before.Contains(w));
+        }
+
+        private static int PageKept(PDSContentWindowBaseController window)
+        {
+            return JsonUtility.FromJson<PDSDisplayPdfParam>(RoomWindows().Single(w => w.guid == window.MyPublishedContentWindowData.guid).extraData).pageIndex;
         }
 
         private static PublishedContentWindowData[] RoomWindows()

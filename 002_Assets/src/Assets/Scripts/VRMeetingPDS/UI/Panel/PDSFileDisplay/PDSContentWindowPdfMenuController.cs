@@ -35,7 +35,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
             ShowPage(1);
         }
 
-        // A published window's data, from its owner's publish: the file to show.
+        // A published window's data, from its owner's publish: the file to show, on the page its extra data keeps.
         public override void SetupPublishedContentWindowData(PublishedContentWindowData inData)
         {
             Debug.Log("[PDSContentWindowPdfMenuController][SetupPublishedContentWindowData]");
@@ -52,6 +52,11 @@ namespace VRMeeting.PDS.UI.ContentWindow
                 transform.localScale = new Vector3(inData.scaleX, inData.scaleY, inData.scaleZ);
 
                 FileOpUiEvents.SingleFileData fileData = JsonUtility.FromJson<FileOpUiEvents.SingleFileData>(inData.genericData);
+                PDSDisplayPdfParam pdfParam = JsonUtility.FromJson<PDSDisplayPdfParam>(inData.extraData);
+                if (null != pdfParam && pdfParam.pageIndex > 0)
+                {
+                    currentPage = pdfParam.pageIndex;
+                }
                 if (null != fileData)
                 {
                     dataPackage = new PDSPdfDataPackage(fileData);
@@ -62,7 +67,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
         }
 
         // The bar's publish button, as the PPT window publishes: the service keeps the window (the file in its generic
-        // data), the others are told its guid and fetch it.
+        // data, the page shown in its extra data), the others are told its guid and fetch it.
         public void PublishWindow()
         {
             Debug.Log("[PDSContentWindowPdfMenuController][PublishWindow]");
@@ -78,6 +83,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
             UpdatePublishedContentWindowInputData tempData = myPublishedContentWindowData;
             tempData.contentType = "pdf";
             tempData.genericData = JsonUtility.ToJson(dataPackage.fileData);
+            tempData.extraData = JsonUtility.ToJson(new PDSDisplayPdfParam(currentPage, 0, 0, 1, 1));
             tempData.ownerId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
             tempData.ownerName = VRMeetingDataManager.instance.UsersData.Me.Profile.Name;
             tempData.version = Version.GetFullVersion();
@@ -140,7 +146,8 @@ namespace VRMeeting.PDS.UI.ContentWindow
             }
         }
 
-        // The bar's page buttons: within the file's pages; the others are told the page of a published window.
+        // The bar's page buttons: within the file's pages; the others are told the page of a published window and the
+        // service keeps it (as the picture window keeps its zoom) for those who fetch the window later.
         public void ShowNextPage()
         {
             ShowPageAndTellOthers(null != displayer && currentPage < displayer.TotalPageNum ? currentPage + 1 : currentPage);
@@ -158,6 +165,10 @@ namespace VRMeeting.PDS.UI.ContentWindow
             if (null != MyPublishedContentWindowData && !string.IsNullOrEmpty(MyPublishedContentWindowData.guid))
             {
                 VRMeetingMultiplayerManager.instance.SendPdfContentWindowChangePageMessage(MyPublishedContentWindowData.guid, currentPage);
+                myPublishedContentWindowData.extraData = JsonUtility.ToJson(new PDSDisplayPdfParam(currentPage, 0, 0, 1, 1));
+                UpdatePublishedContentWindowInputData tempData = myPublishedContentWindowData;
+                tempData.belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
+                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(tempData, null, null, false);
             }
         }
 
