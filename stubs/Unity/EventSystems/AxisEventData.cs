@@ -7,7 +7,6 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public Vector2 moveVector { get; set; }
         public MoveDirection moveDir { get; set; }
     }
 }

@@ -7,10 +7,6 @@ namespace UnityEngine.EventSystems
     {
         public abstract Camera eventCamera { get; }
 
-        public virtual int sortOrderPriority { get { return int.MinValue; } }
-
-        public virtual int renderOrderPriority { get { return int.MinValue; } }
-
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
     }
 }

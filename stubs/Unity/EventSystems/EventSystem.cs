@@ -33,9 +33,6 @@ namespace UnityEngine.EventSystems
 
         private void OnDisable() { s_Systems.Remove(this); }
 
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
-        public GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject { get { return m_Selected; } }
         public bool alreadySelecting { get { return m_Selecting; } }
         public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
@@ -81,7 +78,5 @@ namespace UnityEngine.EventSystems
             }
             raycastResults.Sort((a, b) => a.distance.CompareTo(b.distance));
         }
-
-        public void UpdateModules() { }
     }
 }

@@ -3,9 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public class StandaloneInputModule : BaseInputModule
     {
-        public string horizontalAxis { get; set; } = "Horizontal";
-        public string verticalAxis { get; set; } = "Vertical";
-        public string submitButton { get; set; } = "Submit";
         public string cancelButton { get; set; } = "Cancel";
     }
 }
