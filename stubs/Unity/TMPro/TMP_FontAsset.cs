@@ -6,8 +6,5 @@ namespace TMPro
     public class TMP_FontAsset : UnityEngine.Object
     {
         public Material material { get; set; }
-        public Texture2D atlasTexture { get; set; }
-
-        public bool HasCharacter(char character) { return true; }
     }
 }

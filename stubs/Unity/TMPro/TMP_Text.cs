@@ -21,30 +21,17 @@ namespace TMPro
 
         public TMP_FontAsset font { get; set; }
         public Material fontSharedMaterial { get; set; }
-        public Material fontMaterial { get { return fontSharedMaterial; } set { fontSharedMaterial = value; } }
         public float fontSize { get; set; } = 36f;
-        public float fontSizeMin { get; set; } = 18f;
         public float fontSizeMax { get; set; } = 72f;
         public bool enableAutoSizing { get; set; }
         public FontStyles fontStyle { get; set; } = FontStyles.Normal;
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
         public bool enableWordWrapping { get; set; } = true;
-        public TextOverflowModes overflowMode { get; set; } = TextOverflowModes.Overflow;
         public bool richText { get; set; } = true;
-        public bool isRightToLeftText { get; set; }
         public float characterSpacing { get; set; }
-        public float wordSpacing { get; set; }
         public float lineSpacing { get; set; }
-        public float paragraphSpacing { get; set; }
-        public int maxVisibleCharacters { get; set; } = 99999;
-        public int maxVisibleLines { get; set; } = 99999;
         public Vector4 margin { get; set; }
-        public Color32 faceColor { get; set; } = new Color32(255, 255, 255, 255);
-        public Color32 outlineColor { get; set; } = new Color32(0, 0, 0, 255);
-        public float outlineWidth { get; set; }
-        public bool autoSizeTextContainer { get; set; }
         public bool havePropertiesChanged { get; set; }
-        public bool isTextOverflowing { get { return false; } }
 
         public float alpha
         {
@@ -160,8 +147,6 @@ namespace TMPro
         public float minHeight { get { return 0f; } }
         public float flexibleWidth { get { return -1f; } }
         public float flexibleHeight { get { return -1f; } }
-        public float renderedWidth { get { return GetRenderedValues().x; } }
-        public float renderedHeight { get { return GetRenderedValues().y; } }
 
         public Vector2 GetPreferredValues() { return Measure(GetParsedText(), 0f); }
         public Vector2 GetPreferredValues(string text) { return Measure(text, 0f); }
@@ -180,15 +165,11 @@ namespace TMPro
             }
         }
 
-        public Bounds textBounds { get { return bounds; } }
-
         public virtual void ForceMeshUpdate() { ForceMeshUpdate(false, false); }
         public virtual void ForceMeshUpdate(bool ignoreActiveState) { ForceMeshUpdate(ignoreActiveState, false); }
         public virtual void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing) { havePropertiesChanged = false; }
 
         public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
-
-        public virtual void UpdateMeshPadding() { }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine.UI
         private AspectMode m_AspectMode = AspectMode.None;
         private float m_AspectRatio = 1f;
 
-        public AspectMode aspectMode { get { return m_AspectMode; } set { m_AspectMode = value; UpdateRect(); } }
         public float aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; UpdateRect(); } }
 
         public void SetLayoutHorizontal() { }

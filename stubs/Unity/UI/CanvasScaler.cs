@@ -34,13 +34,9 @@ namespace UnityEngine.UI
 
         public ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;
         public float referencePixelsPerUnit { get; set; } = 100f;
-        public float dynamicPixelsPerUnit { get; set; } = 1f;
         public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
         public ScreenMatchMode screenMatchMode { get; set; } = ScreenMatchMode.MatchWidthOrHeight;
         public float matchWidthOrHeight { get; set; }
-        public Unit physicalUnit { get; set; } = Unit.Points;
-        public float fallbackScreenDPI { get; set; } = 96f;
-        public float defaultSpriteDPI { get; set; } = 96f;
 
         public float scaleFactor
         {

@@ -33,8 +33,6 @@ namespace UnityEngine.UI
             set { m_Material = value; }
         }
 
-        public virtual Material materialForRendering { get { return material; } }
-
         public virtual Texture mainTexture { get { return null; } }
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
@@ -43,10 +41,6 @@ namespace UnityEngine.UI
 
         public int depth { get { return -1; } }
 
-        public virtual void SetAllDirty() { }
-        public virtual void SetLayoutDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
         public virtual void SetNativeSize() { }
         public virtual void Rebuild(CanvasUpdate update) { }
 

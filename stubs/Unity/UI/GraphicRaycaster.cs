@@ -17,10 +17,6 @@ namespace UnityEngine.UI
             All = 3
         }
 
-        public bool ignoreReversedGraphics { get; set; } = true;
-        public BlockingObjects blockingObjects { get; set; } = BlockingObjects.None;
-        public LayerMask blockingMask { get; set; } = -1;
-
         private Canvas canvas { get { return GetComponent<Canvas>(); } }
 
         public override Camera eventCamera

@@ -12,8 +12,6 @@ namespace UnityEngine.UI
 
         private int m_ConstraintCount = 2;
 
-        public Corner startCorner { get; set; } = Corner.UpperLeft;
-        public Axis startAxis { get; set; } = Axis.Horizontal;
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
         public Vector2 spacing { get; set; }
         public Constraint constraint { get; set; } = Constraint.Flexible;

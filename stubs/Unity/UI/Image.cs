@@ -27,17 +27,7 @@ namespace UnityEngine.UI
         private Sprite m_OverrideSprite;
 
         public Type type { get; set; } = Type.Simple;
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool fillClockwise { get; set; } = true;
-        public int fillOrigin { get; set; }
-        public bool fillCenter { get; set; } = true;
-        public bool preserveAspect { get; set; }
-        public bool useSpriteMesh { get; set; }
-        public float alphaHitTestMinimumThreshold { get; set; }
-        public float pixelsPerUnitMultiplier { get; set; } = 1f;
-
-        public bool hasBorder { get { return overrideSprite != null && overrideSprite.border.sqrMagnitude > 0f; } }
 
         public override Texture mainTexture
         {

@@ -55,22 +55,13 @@ namespace UnityEngine.UI
         public ContentType contentType { get; set; } = ContentType.Standard;
         public InputType inputType { get; set; } = InputType.Standard;
         public LineType lineType { get; set; } = LineType.SingleLine;
-        public CharacterValidation characterValidation { get; set; } = CharacterValidation.None;
-        public TouchScreenKeyboardType keyboardType { get; set; }
         public bool readOnly { get; set; }
-        public bool multiLine { get { return lineType != LineType.SingleLine; } }
         public char asteriskChar { get; set; } = '*';
-        public float caretBlinkRate { get; set; } = 0.85f;
-        public int caretWidth { get; set; } = 1;
-        public bool shouldHideMobileInput { get; set; }
         public bool wasCanceled { get; private set; }
         public int caretPosition { get; set; }
-        public int selectionAnchorPosition { get; set; }
-        public int selectionFocusPosition { get; set; }
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public OnValidateInput onValidateInput { get; set; }
 
         public bool isFocused { get { return m_Focused; } }
 
@@ -112,8 +103,6 @@ namespace UnityEngine.UI
             if (placeholder != null) placeholder.enabled = m_Text.Length == 0;
         }
 
-        public void ForceLabelUpdate() { UpdateLabel(); }
-
         public void ActivateInputField()
         {
             if (!IsActive() || !IsInteractable()) return;
@@ -127,10 +116,6 @@ namespace UnityEngine.UI
             m_Focused = false;
             onEndEdit.Invoke(m_Text);
         }
-
-        public void MoveTextEnd(bool shift) { caretPosition = m_Text.Length; }
-
-        public void MoveTextStart(bool shift) { caretPosition = 0; }
 
         public virtual void OnSubmit(BaseEventData eventData)
         {

@@ -11,7 +11,6 @@ namespace UnityEngine.UI
         private RectOffset m_Padding = new RectOffset();
 
         public RectOffset padding { get { return m_Padding; } set { m_Padding = value ?? new RectOffset(); } }
-        public TextAnchor childAlignment { get; set; } = TextAnchor.UpperLeft;
 
         protected RectTransform rectTransform { get { return transform as RectTransform; } }
 

@@ -30,8 +30,6 @@ namespace UnityEngine.UI
         public static float GetMinHeight(RectTransform rect) { return Get(rect, e => e.minHeight, 0f); }
         public static float GetPreferredWidth(RectTransform rect) { return Get(rect, e => e.preferredWidth, rect != null ? rect.rect.width : 0f); }
         public static float GetPreferredHeight(RectTransform rect) { return Get(rect, e => e.preferredHeight, rect != null ? rect.rect.height : 0f); }
-        public static float GetFlexibleWidth(RectTransform rect) { return Get(rect, e => e.flexibleWidth, 0f); }
-        public static float GetFlexibleHeight(RectTransform rect) { return Get(rect, e => e.flexibleHeight, 0f); }
 
         public static float GetPreferredSize(RectTransform rect, int axis) { return axis == 0 ? GetPreferredWidth(rect) : GetPreferredHeight(rect); }
         public static float GetMinSize(RectTransform rect, int axis) { return axis == 0 ? GetMinWidth(rect) : GetMinHeight(rect); }

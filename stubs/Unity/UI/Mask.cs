@@ -6,10 +6,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour
     {
-        public bool showMaskGraphic { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public Graphic graphic { get { return GetComponent<Graphic>(); } }
-
-        public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
     }
 }

@@ -3,7 +3,5 @@ namespace UnityEngine.UI
 {
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
-        public bool isMaskingGraphic { get; set; }
     }
 }

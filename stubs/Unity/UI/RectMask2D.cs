@@ -7,8 +7,6 @@ namespace UnityEngine.UI
     public class RectMask2D : UIBehaviour
     {
         public Vector4 padding { get; set; }
-        public Vector2Int softness { get; set; }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Rect canvasRect { get { return rectTransform != null ? rectTransform.rect : new Rect(); } }
     }
 }

@@ -37,9 +37,6 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
-        public float elasticity { get; set; } = 0.1f;
-        public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
         public float scrollSensitivity { get; set; } = 1f;
         public Scrollbar horizontalScrollbar { get; set; }
         private Scrollbar m_VerticalScrollbar;
@@ -68,8 +65,6 @@ namespace UnityEngine.UI
         }
 
         private void SetVerticalNormalizedPosition(float value) { verticalNormalizedPosition = value; }
-        public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
-        public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
         public Vector2 velocity { get; set; }
 
@@ -84,18 +79,6 @@ namespace UnityEngine.UI
                 Vector2 v = ViewRect != null ? ViewRect.rect.size : Vector2.zero;
                 return new Vector2(Mathf.Max(1f, c.x - v.x), Mathf.Max(1f, c.y - v.y));
             }
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get { return m_Normalized; }
-            set { SetNormalized(value, true); }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return m_Normalized.x; }
-            set { SetNormalized(new Vector2(value, m_Normalized.y), true); }
         }
 
         public float verticalNormalizedPosition
@@ -160,8 +143,6 @@ namespace UnityEngine.UI
             if (horizontal && !vertical && Mathf.Abs(delta.y) > Mathf.Abs(delta.x)) delta.x = delta.y;
             MoveBy(-delta * scrollSensitivity);
         }
-
-        public virtual void StopMovement() { velocity = Vector2.zero; }
 
         public virtual void Rebuild(CanvasUpdate executing) { }
     }

@@ -30,8 +30,6 @@ namespace UnityEngine.UI
 
         public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
 
-        public int numberOfSteps { get { return m_NumberOfSteps; } set { m_NumberOfSteps = value; Set(m_Value, true); } }
-
         public float value
         {
             get

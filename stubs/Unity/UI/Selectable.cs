@@ -30,8 +30,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public static int allSelectableCount { get { return allSelectablesArray.Length; } }
-
         protected Selectable()
         {
             s_Selectables.Add(this);
@@ -116,10 +114,5 @@ namespace UnityEngine.UI
         public virtual void OnPointerExit(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
-
-        public Selectable FindSelectableOnUp() { return navigation.selectOnUp; }
-        public Selectable FindSelectableOnDown() { return navigation.selectOnDown; }
-        public Selectable FindSelectableOnLeft() { return navigation.selectOnLeft; }
-        public Selectable FindSelectableOnRight() { return navigation.selectOnRight; }
     }
 }

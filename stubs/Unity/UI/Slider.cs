@@ -25,25 +25,17 @@ namespace UnityEngine.UI
         private bool m_WholeNumbers;
         private float m_Value;
 
-        public RectTransform fillRect { get; set; }
         public RectTransform handleRect { get; set; }
         public Direction direction { get; set; } = Direction.LeftToRight;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 
         public virtual float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value); }
-            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
         }
 
         public virtual void SetValueWithoutNotify(float input) { Set(input, false); }

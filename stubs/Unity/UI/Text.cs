@@ -11,14 +11,7 @@ namespace UnityEngine.UI
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; } = FontStyle.Normal;
         public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public int resizeTextMinSize { get; set; } = 10;
-        public int resizeTextMaxSize { get; set; } = 40;
         public float lineSpacing { get; set; } = 1f;
-        public bool alignByGeometry { get; set; }
-        public HorizontalWrapMode horizontalOverflow { get; set; } = HorizontalWrapMode.Wrap;
-        public VerticalWrapMode verticalOverflow { get; set; } = VerticalWrapMode.Truncate;
 
         public float preferredWidth
         {

@@ -23,7 +23,6 @@ namespace UnityEngine.UI
         private bool m_IsOn;
         private ToggleGroup m_Group;
 
-        public ToggleTransition toggleTransition { get; set; } = ToggleTransition.Fade;
         public Graphic graphic { get; set; }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 

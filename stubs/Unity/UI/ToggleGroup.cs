@@ -32,20 +32,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public void EnsureValidState()
-        {
-            if (!allowSwitchOff && !AnyTogglesOn() && m_Toggles.Count != 0)
-            {
-                m_Toggles[0].isOn = true;
-                NotifyToggleOn(m_Toggles[0]);
-            }
-        }
-
         public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
 
         public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-
-        public Toggle GetFirstActiveToggle() { return ActiveToggles().FirstOrDefault(); }
 
         public void SetAllTogglesOff() { SetAllTogglesOff(true); }
 
