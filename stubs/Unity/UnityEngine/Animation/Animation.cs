@@ -78,8 +78,6 @@ namespace UnityEngine
 
         public void RemoveClip(AnimationClip clip) { m_States = m_States.FindAll(s => s.clip != clip); }
 
-        public int GetClipCount() { return m_States.Count; }
-
         public AnimationClip GetClip(string name)
         {
             AnimationState s = this[name];
@@ -118,13 +116,6 @@ namespace UnityEngine
             AnimationState s = this[name];
             if (s != null) s.Stop();
         }
-
-        public void Rewind()
-        {
-            foreach (AnimationState s in m_States) s.time = 0f;
-        }
-
-        public void Sample() { }
 
         public IEnumerator GetEnumerator() { return new List<AnimationState>(m_States).GetEnumerator(); }
     }

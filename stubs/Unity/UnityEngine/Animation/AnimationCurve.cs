@@ -33,9 +33,6 @@ namespace UnityEngine
 
         public Keyframe this[int index] { get { return m_Keys[index]; } }
 
-        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
-
         public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 
         /// <summary>Adds the key in time order; -1 when a key already has that time.</summary>
@@ -48,41 +45,12 @@ namespace UnityEngine
             return i;
         }
 
-        public int MoveKey(int index, Keyframe key)
-        {
-            RemoveKey(index);
-            return AddKey(key);
-        }
-
         public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-
-        public float Evaluate(float time)
-        {
-            if (m_Keys.Count == 0) return 0f;
-            if (time <= m_Keys[0].time) return m_Keys[0].value;
-            Keyframe last = m_Keys[m_Keys.Count - 1];
-            if (time >= last.time) return last.value;
-            int i = 1;
-            while (m_Keys[i].time < time) i++;
-            Keyframe a = m_Keys[i - 1], b = m_Keys[i];
-            float dt = b.time - a.time;
-            if (dt <= 0f) return b.value;
-            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
-            float t = (time - a.time) / dt;
-            float t2 = t * t, t3 = t2 * t;
-            float h00 = 2f * t3 - 3f * t2 + 1f, h10 = t3 - 2f * t2 + t, h01 = -2f * t3 + 3f * t2, h11 = t3 - t2;
-            return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
-        }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             float tangent = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value)

@@ -15,7 +15,6 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimatorCullingMode cullingMode { get; set; } = AnimatorCullingMode.AlwaysAnimate;
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public bool isHuman { get { return GetBoneTransform(HumanBodyBones.Hips) != null; } }
         public bool isInitialized { get { return true; } }
 
@@ -52,7 +51,6 @@ namespace UnityEngine
         public void Play(int stateNameHash) { currentStateName = stateNameHash.ToString(); }
         public void CrossFade(string stateName, float normalizedTransitionDuration) { currentStateName = stateName; }
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { currentStateName = stateName; }
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) { currentStateName = stateName; }
 
         public void Rebind()
         {
@@ -69,8 +67,5 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { m_Floats = new Dictionary<string, float>(m_Floats) { [name] = value }; }
         public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetTrigger(string name) { SetBool(name, true); }
-        public void ResetTrigger(string name) { SetBool(name, false); }
-
-        public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
     }
 }

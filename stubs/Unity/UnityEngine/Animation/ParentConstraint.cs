@@ -4,9 +4,7 @@ namespace UnityEngine.Animations
 {
     public class ParentConstraint : Behaviour
     {
-        public bool constraintActive { get; set; }
         public float weight { get; set; } = 1f;
         public bool locked { get; set; }
-        public int sourceCount { get { return 0; } }
     }
 }

@@ -52,26 +52,12 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromMemory(byte[] binary) { return FromBytes("memory", binary); }
 
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
-        {
-            var request = new AssetBundleCreateRequest();
-            request.Finish(LoadFromMemory(binary));
-            return request;
-        }
-
         public static AssetBundle[] GetAllLoadedAssetBundles()
         {
             lock (s_Loaded) return s_Loaded.ToArray();
         }
 
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (AssetBundle b in GetAllLoadedAssetBundles()) b.Unload(unloadAllObjects);
-        }
-
         public string[] GetAllAssetNames() { return new string[0]; }
-
-        public string[] GetAllScenePaths() { return new string[0]; }
 
         public bool Contains(string name) { return false; }
 
@@ -91,8 +77,6 @@ namespace UnityEngine
             request.Finish(LoadAsset(name, type));
             return request;
         }
-
-        public Object[] LoadAllAssets() { return new Object[0]; }
 
         public void Unload(bool unloadAllLoadedObjects)
         {

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         public Object asset { get; private set; }
 
-        public Object[] allAssets { get { return asset != null ? new[] { asset } : new Object[0]; } }
-
         internal void Finish(Object loaded)
         {
             asset = loaded;

@@ -10,7 +10,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, byte[]> s_Bytes = new Dictionary<string, byte[]>();
 
         public static bool ready { get { return true; } }
-        public static bool compressionEnabled { get; set; } = true;
 
         internal static void Add(string url, Hash128 hash, byte[] bytes)
         {
@@ -82,25 +81,6 @@ namespace UnityEngine
                 list.RemoveAll(h => h != hash);
                 return true;
             }
-        }
-
-        public static bool ClearCachedVersion(string assetBundleName, Hash128 hash)
-        {
-            lock (s_Versions)
-            {
-                List<Hash128> list;
-                return s_Versions.TryGetValue(BundleName(assetBundleName), out list) && list.Remove(hash);
-            }
-        }
-
-        public static bool ClearCache()
-        {
-            lock (s_Versions)
-            {
-                s_Versions.Clear();
-                s_Bytes.Clear();
-            }
-            return true;
         }
     }
 }

@@ -6,6 +6,5 @@ namespace UnityEngine
         public Mesh mesh { get; set; }
         public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
-        public Vector4 lightmapScaleOffset { get; set; }
     }
 }

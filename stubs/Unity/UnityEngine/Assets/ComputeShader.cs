@@ -17,12 +17,9 @@ namespace UnityEngine
             return m_Kernels.Count - 1;
         }
 
-        public bool HasKernel(string name) { return m_Kernels.Contains(name); }
-
         public void SetFloat(string name, float val) { m_Values[name] = val; }
         public void SetFloats(string name, params float[] values) { m_Values[name] = values; }
         public void SetInt(string name, int val) { m_Values[name] = val; }
-        public void SetInts(string name, params int[] values) { m_Values[name] = values; }
         public void SetBool(string name, bool val) { m_Values[name] = val; }
         public void SetVector(string name, Vector4 val) { m_Values[name] = val; }
         public void SetTexture(int kernelIndex, string name, Texture texture) { m_Values[kernelIndex + ":" + name] = texture; }

@@ -32,12 +32,6 @@ namespace UnityEngine
             return new Hash128(a, b);
         }
 
-        public static Hash128 Compute(string data)
-        {
-            byte[] h = MD5.HashData(Encoding.UTF8.GetBytes(data ?? ""));
-            return new Hash128(BitConverter.ToUInt64(h, 0), BitConverter.ToUInt64(h, 8));
-        }
-
         public override string ToString() { return u64_0.ToString("x16") + u64_1.ToString("x16"); }
 
         public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }

@@ -54,9 +54,6 @@ namespace UnityEngine
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public string[] shaderKeywords { get { return new List<string>(m_Keywords).ToArray(); } set { m_Keywords = new HashSet<string>(value ?? new string[0]); } }
 
         /// <summary>True for a property set on this material or the _Color/_MainTex every built-in shader has.</summary>
         public bool HasProperty(string name)
@@ -81,7 +78,6 @@ namespace UnityEngine
         public Color GetColor(string name) { Color v; return m_Colors.TryGetValue(name, out v) ? v : Color.white; }
         public Color GetColor(int nameID) { return GetColor(Shader.PropertyName(nameID)); }
         public void SetVector(string name, Vector4 value) { Own(); m_Vectors[name] = value; }
-        public Vector4 GetVector(string name) { Vector4 v; return m_Vectors.TryGetValue(name, out v) ? v : Vector4.zero; }
         public void SetTexture(string name, Texture value) { Own(); m_Textures[name] = value; }
         public void SetTexture(int nameID, Texture value) { SetTexture(Shader.PropertyName(nameID), value); }
         public Texture GetTexture(string name) { Texture v; return m_Textures.TryGetValue(name, out v) ? v : null; }

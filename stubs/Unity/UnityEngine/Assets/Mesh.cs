@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); RecalculateBounds(); } }
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
-        public Vector4[] tangents { get { return (Vector4[])m_Tangents.Clone(); } set { m_Tangents = (Vector4[])(value ?? new Vector4[0]).Clone(); } }
         public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = (Vector2[])(value ?? new Vector2[0]).Clone(); } }
         public Vector2[] uv2 { get { return (Vector2[])m_UV2.Clone(); } set { m_UV2 = (Vector2[])(value ?? new Vector2[0]).Clone(); } }
         public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])(value ?? new Color[0]).Clone(); } }
@@ -62,8 +61,6 @@ namespace UnityEngine
 
         public int[] GetTriangles(int submesh) { return (int[])m_SubMeshes[submesh].Clone(); }
 
-        public int[] GetIndices(int submesh) { return GetTriangles(submesh); }
-
         public void SetTriangles(int[] triangles, int submesh)
         {
             if (submesh >= m_SubMeshes.Count) subMeshCount = submesh + 1;
@@ -74,11 +71,6 @@ namespace UnityEngine
 
         public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh); }
 
-        public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-        public void SetNormals(List<Vector3> inNormals) { normals = inNormals.ToArray(); }
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
-        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(m_Vertices); }
-
         public string GetBlendShapeName(int shapeIndex)
         {
             if (shapeIndex < 0 || shapeIndex >= m_BlendShapes.Count) throw new ArgumentOutOfRangeException("shapeIndex");
@@ -87,14 +79,10 @@ namespace UnityEngine
 
         public int GetBlendShapeIndex(string blendShapeName) { return m_BlendShapes.IndexOf(blendShapeName); }
 
-        public int GetBlendShapeFrameCount(int shapeIndex) { return 1; }
-
         public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
         {
             if (!m_BlendShapes.Contains(shapeName)) m_BlendShapes = new List<string>(m_BlendShapes) { shapeName };
         }
-
-        public void ClearBlendShapes() { m_BlendShapes = new List<string>(); }
 
         public void Clear()
         {
@@ -121,28 +109,6 @@ namespace UnityEngine
             foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
             m_Bounds = b;
         }
-
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            foreach (int[] tris in m_SubMeshes)
-            {
-                for (int i = 0; i + 2 < tris.Length; i += 3)
-                {
-                    Vector3 a = m_Vertices[tris[i]], b = m_Vertices[tris[i + 1]], c = m_Vertices[tris[i + 2]];
-                    Vector3 face = Vector3.Cross(b - a, c - a);
-                    n[tris[i]] += face; n[tris[i + 1]] += face; n[tris[i + 2]] += face;
-                }
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
-        }
-
-        public void RecalculateTangents() { }
-
-        public void MarkDynamic() { }
-
-        public void UploadMeshData(bool markNoLongerReadable) { }
 
         public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
 

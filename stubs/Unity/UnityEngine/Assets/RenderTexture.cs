@@ -46,7 +46,6 @@ namespace UnityEngine
         public bool autoGenerateMips { get; set; } = true;
         public int antiAliasing { get; set; } = 1;
         public bool enableRandomWrite { get; set; }
-        public bool IsCreated() { return m_Created; }
 
         public bool Create()
         {
@@ -59,8 +58,6 @@ namespace UnityEngine
             m_Created = false;
             pixels = null;
         }
-
-        public void DiscardContents() { pixels = null; }
 
         public void GenerateMips() { }
 

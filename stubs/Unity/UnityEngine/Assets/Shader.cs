@@ -21,7 +21,6 @@ namespace UnityEngine
         }
 
         public int renderQueue { get; set; } = 2000;
-        public bool isSupported { get { return true; } }
 
         /// <summary>The shader of that name (the stand-in has every shader a project names).</summary>
         public static Shader Find(string name)
@@ -36,20 +35,6 @@ namespace UnityEngine
                     s_Shaders[name] = s;
                 }
                 return s;
-            }
-        }
-
-        public static int PropertyToID(string name)
-        {
-            lock (s_PropertyIds)
-            {
-                int id;
-                if (!s_PropertyIds.TryGetValue(name, out id))
-                {
-                    id = s_PropertyIds.Count + 1;
-                    s_PropertyIds[name] = id;
-                }
-                return id;
             }
         }
 

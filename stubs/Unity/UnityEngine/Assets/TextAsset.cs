@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
         public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
-        public long dataSize { get { return m_Bytes.Length; } }
 
         public override string ToString() { return text; }
     }

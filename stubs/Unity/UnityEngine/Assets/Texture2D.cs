@@ -42,7 +42,6 @@ namespace UnityEngine
         public TextureFormat format { get { return m_Format; } }
         public bool isReadable { get { return true; } }
 
-        public static Texture2D whiteTexture { get { return Filled(Color.white); } }
         public static Texture2D blackTexture { get { return Filled(Color.black); } }
 
         private static Texture2D Filled(Color c)
@@ -58,11 +57,6 @@ namespace UnityEngine
             x = Mathf.Clamp(x, 0, m_Width - 1);
             y = Mathf.Clamp(y, 0, m_Height - 1);
             return Pixels()[y * m_Width + x];
-        }
-
-        public Color GetPixelBilinear(float u, float v)
-        {
-            return GetPixel((int)(u * m_Width), (int)(v * m_Height));
         }
 
         public void SetPixel(int x, int y, Color color)
@@ -108,13 +102,6 @@ namespace UnityEngine
             var result = new Color32[p.Length];
             for (int i = 0; i < p.Length; i++) result[i] = p[i];
             return result;
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            Color[] p = Pixels();
-            for (int i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i];
-            encoded = null;
         }
 
         public byte[] GetRawTextureData()
@@ -171,7 +158,5 @@ namespace UnityEngine
             m_Format = format;
             return Resize(width, height);
         }
-
-        public bool Reinitialize(int width, int height) { return Resize(width, height); }
     }
 }

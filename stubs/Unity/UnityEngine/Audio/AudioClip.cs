@@ -23,12 +23,6 @@ namespace UnityEngine
         public int channels { get { return m_Channels; } }
         public int frequency { get { return m_Frequency; } }
         public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-        public bool loadInBackground { get { return false; } }
-        public bool preloadAudioData { get { return true; } }
-        public AudioDataLoadState loadState { get { return AudioDataLoadState.Loaded; } }
-
-        public bool LoadAudioData() { return true; }
-        public bool UnloadAudioData() { return true; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {

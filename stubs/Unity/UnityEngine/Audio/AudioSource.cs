@@ -27,9 +27,6 @@ namespace UnityEngine
         public int priority { get; set; } = 128;
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
-        public float panStereo { get; set; }
-        public bool bypassEffects { get; set; }
-        public AudioRolloffMode rolloffMode { get; set; } = AudioRolloffMode.Logarithmic;
 
         private float Elapsed { get { return m_Paused ? m_TimeAtStart : m_TimeAtStart + (Time.time - m_StartedAt) * pitch; } }
 
@@ -83,12 +80,6 @@ namespace UnityEngine
 
         public void Play(ulong delay) { Play(); }
 
-        public void PlayDelayed(float delay)
-        {
-            Play();
-            m_TimeAtStart = -delay;
-        }
-
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -111,13 +102,6 @@ namespace UnityEngine
             if (!m_Playing || m_Paused) return;
             m_TimeAtStart = Elapsed;
             m_Paused = true;
-        }
-
-        public void UnPause()
-        {
-            if (!m_Paused) return;
-            m_Paused = false;
-            m_StartedAt = Time.time;
         }
 
         /// <summary>The last samples played (up to the play position) of one channel, times the volume.</summary>

@@ -28,14 +28,6 @@ namespace UnityEngine
 
         public static string[] devices { get { return new[] { DeviceName }; } }
 
-        /// <summary>Uses this WAV file as what the microphone hears (instead of UNITY_MIC_WAV).</summary>
-        public static void SetSourceWav(string path)
-        {
-            int frequency;
-            float[] samples = WavFile.ReadMono(File.ReadAllBytes(path), out frequency);
-            SetSource(samples, frequency);
-        }
-
         /// <summary>Uses these mono samples as what the microphone hears (null: silence).</summary>
         public static void SetSource(float[] samples, int frequency)
         {
@@ -124,12 +116,6 @@ namespace UnityEngine
             Fill(r);
             if (!r.loop && r.written >= r.clip.samples) return 0;
             return (int)(r.written % r.clip.samples);
-        }
-
-        public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq)
-        {
-            minFreq = 0;
-            maxFreq = 0;
         }
 
         /// <summary>Writes the samples heard since the last fill into the clip.</summary>

@@ -69,8 +69,6 @@ namespace UnityEngine
 
         internal static void SetPlatform(RuntimePlatform value) => runtimePlatform = value;
 
-        public static bool isEditor => runtimePlatform == RuntimePlatform.WindowsEditor || runtimePlatform == RuntimePlatform.OSXEditor;
-
         public static bool isMobilePlatform => runtimePlatform == RuntimePlatform.Android || runtimePlatform == RuntimePlatform.IPhonePlayer;
 
         public static bool isPlaying => true;
@@ -84,8 +82,6 @@ namespace UnityEngine
         public static string companyName { get; internal set; } = Environment.GetEnvironmentVariable("UNITY_COMPANY_NAME") ?? "DefaultCompany";
 
         public static string version { get; internal set; } = Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0.0";
-
-        public static string identifier => "com." + companyName + "." + productName;
 
         public static SystemLanguage systemLanguage
         {

@@ -57,8 +57,6 @@ namespace UnityEngine
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
-        public static void Break() { }
-
         private static void Write(LogType type, object message) => Write(type, message?.ToString() ?? "Null", null);
 
         private static void Write(LogType type, string text, string stackTrace)

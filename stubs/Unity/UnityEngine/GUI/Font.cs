@@ -15,10 +15,5 @@ namespace UnityEngine
         public int fontSize { get; set; } = 14;
         public bool dynamic { get { return true; } }
         public Material material { get; set; }
-
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size)
-        {
-            return new Font(fontname) { fontSize = size };
-        }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
         public static int depth { get; set; }
         public static bool enabled { get; set; } = true;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
@@ -30,8 +29,6 @@ namespace UnityEngine
         public static bool Button(Rect position, string text) { return TakeClick(text); }
 
         public static void Label(Rect position, string text) { }
-
-        public static void Box(Rect position, string text) { }
 
         public static string TextField(Rect position, string text) { return text; }
 

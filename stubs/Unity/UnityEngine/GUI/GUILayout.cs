@@ -14,15 +14,9 @@ namespace UnityEngine
 
         public static void Space(float pixels) { }
 
-        public static void FlexibleSpace() { }
-
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
 
         public static void EndHorizontal() { }
-
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-
-        public static void EndVertical() { }
 
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
 

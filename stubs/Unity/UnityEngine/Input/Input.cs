@@ -36,16 +36,6 @@ namespace UnityEngine
 
         public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
 
-        public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
-
-        /// <summary>Releases every key and button, zeroes the axes and removes the touches.</summary>
-        public static void ResetInputAxes()
-        {
-            s_Keys.Clear();
-            s_Axes.Clear();
-            s_Touches = new Touch[0];
-        }
-
         // ---- queries ----
 
         private static bool JustChanged(ButtonState s)
@@ -96,36 +86,10 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return s_MousePosition; } }
 
-        public static Vector2 mouseScrollDelta { get { return new Vector2(0f, GetAxis("Mouse ScrollWheel")); } }
-
-        public static bool mousePresent { get { return true; } }
-
         public static float GetAxis(string axisName)
         {
             float v;
             return s_Axes.TryGetValue(axisName, out v) ? v : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-
-        public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
-
-        public static bool anyKey
-        {
-            get
-            {
-                foreach (ButtonState s in s_Keys.Values) if (s.pressed) return true;
-                return false;
-            }
-        }
-
-        public static bool anyKeyDown
-        {
-            get
-            {
-                foreach (ButtonState s in s_Keys.Values) if (s.pressed && JustChanged(s)) return true;
-                return false;
-            }
         }
 
         public static string inputString { get { return ""; } }
@@ -134,16 +98,10 @@ namespace UnityEngine
 
         public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 
-        public static bool touchSupported { get { return false; } }
-
-        public static bool multiTouchEnabled { get; set; } = true;
-
         public static Touch GetTouch(int index)
         {
             if (index < 0 || index >= s_Touches.Length) throw new System.ArgumentException("Index out of bounds.");
             return s_Touches[index];
         }
-
-        public static Vector3 acceleration { get { return Vector3.zero; } }
     }
 }

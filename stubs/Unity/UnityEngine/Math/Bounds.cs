@@ -57,8 +57,6 @@ namespace UnityEngine
 
         public Vector3 ClosestPoint(Vector3 point) { return Vector3.Min(Vector3.Max(point, min), max); }
 
-        public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
-
         public bool IntersectRay(Ray ray)
         {
             float distance;

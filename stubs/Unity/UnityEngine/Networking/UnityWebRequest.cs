@@ -29,7 +29,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
         private static readonly HttpClient s_Client = new HttpClient(new SocketsHttpHandler
@@ -93,10 +92,6 @@ namespace UnityEngine.Networking
         /// <summary>Seconds before the request is given up (0: no limit).</summary>
         public int timeout { get; set; }
 
-        public int redirectLimit { get; set; } = 32;
-        public bool useHttpContinue { get; set; } = true;
-        public bool chunkedTransfer { get; set; }
-
         public bool isDone { get { return m_Done; } }
         public bool isModifiable { get { return m_Operation == null; } }
 
@@ -120,8 +115,6 @@ namespace UnityEngine.Networking
         }
 
         public float uploadProgress { get { return m_Done ? 1f : (m_Operation == null ? -1f : 0f); } }
-
-        public ulong uploadedBytes { get { return m_Done && uploadHandler != null && uploadHandler.data != null ? (ulong)uploadHandler.data.Length : 0UL; } }
 
         // ---- factories ----
 
@@ -197,12 +190,6 @@ namespace UnityEngine.Networking
             if (value == null) throw new ArgumentException("Cannot set a Request header with a null value");
             if (!isModifiable) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot modify headers");
             m_RequestHeaders[name] = value;
-        }
-
-        public string GetRequestHeader(string name)
-        {
-            string v;
-            return m_RequestHeaders.TryGetValue(name, out v) ? v : "";
         }
 
         public string GetResponseHeader(string name)

@@ -48,7 +48,6 @@ namespace UnityEngine
         public bool isDone { get { return m_Request.isDone; } }
         public float progress { get { return m_Request.isDone ? 1f : Math.Max(0f, m_Request.downloadProgress); } }
         public float uploadProgress { get { return m_Request.uploadProgress; } }
-        public int bytesDownloaded { get { return (int)m_Request.downloadedBytes; } }
 
         public string error
         {
@@ -85,16 +84,6 @@ namespace UnityEngine
             }
         }
 
-        public Dictionary<string, string> responseHeaders
-        {
-            get
-            {
-                var headers = m_Request.GetResponseHeaders() ?? new Dictionary<string, string>();
-                if (m_Request.isDone && m_Request.responseCode > 0) headers["STATUS"] = "HTTP/1.1 " + m_Request.responseCode;
-                return headers;
-            }
-        }
-
         public Texture2D texture
         {
             get
@@ -106,13 +95,6 @@ namespace UnityEngine
                 }
                 return m_Texture;
             }
-        }
-
-        public Texture2D textureNonReadable { get { return texture; } }
-
-        public void LoadImageIntoTexture(Texture2D tex)
-        {
-            if (tex != null && isDone) tex.LoadImage(bytes);
         }
 
         public AssetBundle assetBundle { get { return isDone ? AssetBundle.FromBytes(Caching.BundleName(url), bytes) : null; } }

@@ -75,7 +75,5 @@ namespace UnityEngine
         }
 
         public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
     }
 }

@@ -7,10 +7,7 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Vector2 textureCoord { get; set; }
-        public Vector3 barycentricCoordinate { get; set; }
-        public int triangleIndex { get { return -1; } }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 }

@@ -8,18 +8,12 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public bool detectCollisions { get; set; } = true;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-        public void AddForce(Vector3 force) { if (!isKinematic && mass > 0f) velocity += force / mass * Time.fixedDeltaTime; }
         public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
     }
 }

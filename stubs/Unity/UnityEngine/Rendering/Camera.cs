@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray(); } }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public int cullingMask { get; set; } = -1;
@@ -31,16 +29,10 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public bool allowHDR { get; set; } = true;
-        public bool allowMSAA { get; set; } = true;
-        public bool stereoEnabled { get { return false; } }
-        public DepthTextureMode depthTextureMode { get; set; }
 
         public int pixelWidth { get { return (int)(rect.width * (targetTexture != null ? targetTexture.width : Screen.width)); } }
         public int pixelHeight { get { return (int)(rect.height * (targetTexture != null ? targetTexture.height : Screen.height)); } }
-        public Rect pixelRect { get { return new Rect(rect.x * ScreenW, rect.y * ScreenH, pixelWidth, pixelHeight); } }
 
         public float aspect
         {
@@ -52,8 +44,6 @@ namespace UnityEngine
 
         private float ScreenW { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         private float ScreenH { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-
-        public void ResetAspect() { m_Aspect = 0f; }
 
         public void Render() { }
 
@@ -93,12 +83,6 @@ namespace UnityEngine
             return t.position + t.rotation * (ViewportToCameraDirection(position) * position.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            Vector2 v = ScreenToViewport(position);
-            return ViewportToWorldPoint(new Vector3(v.x, v.y, position.z));
-        }
-
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Transform t = transform;
@@ -110,23 +94,6 @@ namespace UnityEngine
             float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             if (Mathf.Abs(local.z) < 1e-6f) local.z = 1e-6f;
             return new Vector3(local.x / (local.z * h * aspect) * 0.5f + 0.5f, local.y / (local.z * h) * 0.5f + 0.5f, local.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth + rect.x * ScreenW, v.y * pixelHeight + rect.y * ScreenH, v.z);
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            Vector2 v = ScreenToViewport(position);
-            return new Vector3(v.x, v.y, position.z);
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            return new Vector3(position.x * pixelWidth + rect.x * ScreenW, position.y * pixelHeight + rect.y * ScreenH, position.z);
         }
 
         private Vector3 Unscale(Vector3 local)

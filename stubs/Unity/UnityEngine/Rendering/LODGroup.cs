@@ -6,16 +6,12 @@ namespace UnityEngine
         private LOD[] m_LODs = new LOD[0];
 
         public bool enabled { get; set; } = true;
-        public int lodCount { get { return m_LODs.Length; } }
         public float size { get; set; } = 1f;
-        public Vector3 localReferencePoint { get; set; }
 
         public LOD[] GetLODs() { return (LOD[])m_LODs.Clone(); }
 
         public void SetLODs(LOD[] lods) { m_LODs = (LOD[])(lods ?? new LOD[0]).Clone(); }
 
         public void RecalculateBounds() { }
-
-        public void ForceLOD(int index) { }
     }
 }

@@ -11,8 +11,6 @@ namespace UnityEngine
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
         public Transform rootBone { get; set; }
-        public bool updateWhenOffscreen { get; set; }
-        public bool skinnedMotionVectors { get; set; } = true;
         public Bounds localBounds { get; set; }
 
         public float GetBlendShapeWeight(int index)

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
 
         internal override Bounds LocalBounds() { return sprite != null ? sprite.bounds : new Bounds(); }

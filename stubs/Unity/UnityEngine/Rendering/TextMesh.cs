@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
         public TextAlignment alignment { get; set; } = TextAlignment.Left;

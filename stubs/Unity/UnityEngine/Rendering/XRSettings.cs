@@ -5,10 +5,5 @@ namespace UnityEngine.XR
     public static class XRSettings
     {
         public static bool enabled { get; set; }
-        public static bool isDeviceActive { get { return false; } }
-        public static string loadedDeviceName { get { return ""; } }
-        public static string[] supportedDevices { get { return new string[0]; } }
-        public static int eyeTextureWidth { get { return 0; } }
-        public static int eyeTextureHeight { get { return 0; } }
     }
 }
