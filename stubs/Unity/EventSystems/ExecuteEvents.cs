@@ -8,13 +8,6 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static T ValidateEventData<T>(BaseEventData data) where T : class
-        {
-            T t = data as T;
-            if (t == null) throw new System.ArgumentException("Invalid type: " + data.GetType() + " passed to event expecting " + typeof(T));
-            return t;
-        }
-
         public static EventFunction<ISelectHandler> selectHandler { get { return (h, d) => h.OnSelect(d); } }
         public static EventFunction<IDeselectHandler> deselectHandler { get { return (h, d) => h.OnDeselect(d); } }
 

@@ -27,9 +27,6 @@ namespace UnityEngine.EventSystems
             hovered = new List<GameObject>();
         }
 
-        public GameObject lastPress { get; private set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public List<GameObject> hovered;
         public bool eligibleForClick { get; set; }
         public int pointerId { get; set; }
@@ -40,8 +37,6 @@ namespace UnityEngine.EventSystems
         public Vector2 scrollDelta { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-
-        private GameObject m_PointerPress;
 
         public override string ToString()
         {

@@ -20,7 +20,6 @@ namespace TMPro
         }
 
         public TMP_FontAsset font { get; set; }
-        public Material fontSharedMaterial { get; set; }
         public float fontSize { get; set; } = 36f;
         public float fontSizeMax { get; set; } = 72f;
         public bool enableAutoSizing { get; set; }

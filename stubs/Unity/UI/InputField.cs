@@ -54,7 +54,6 @@ namespace UnityEngine.UI
         public Graphic placeholder { get; set; }
         public ContentType contentType { get; set; } = ContentType.Standard;
         public InputType inputType { get; set; } = InputType.Standard;
-        public LineType lineType { get; set; } = LineType.SingleLine;
         public bool readOnly { get; set; }
         public char asteriskChar { get; set; } = '*';
         public bool wasCanceled { get; private set; }

@@ -17,10 +17,6 @@ namespace UnityEngine.UI
         }
 
         public Mode mode { get; set; }
-        public Selectable selectOnUp { get; set; }
-        public Selectable selectOnDown { get; set; }
-        public Selectable selectOnLeft { get; set; }
-        public Selectable selectOnRight { get; set; }
 
         public static Navigation defaultNavigation { get { return new Navigation { mode = Mode.Automatic }; } }
     }

@@ -21,15 +21,6 @@ namespace UnityEngine.UI
         private bool m_Interactable = true;
         private Graphic m_TargetGraphic;
 
-        public static Selectable[] allSelectablesArray
-        {
-            get
-            {
-                s_Selectables.RemoveAll(s => s == null);
-                return s_Selectables.ToArray();
-            }
-        }
-
         protected Selectable()
         {
             s_Selectables.Add(this);

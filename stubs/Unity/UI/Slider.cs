@@ -29,9 +29,6 @@ namespace UnityEngine.UI
         public Direction direction { get; set; } = Direction.LeftToRight;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-
         public virtual float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }

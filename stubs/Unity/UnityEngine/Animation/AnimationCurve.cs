@@ -45,8 +45,6 @@ namespace UnityEngine
             return i;
         }
 
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             float tangent = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;

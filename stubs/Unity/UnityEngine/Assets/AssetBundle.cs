@@ -50,8 +50,6 @@ namespace UnityEngine
 
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return LoadFromFileAsync(path); }
 
-        public static AssetBundle LoadFromMemory(byte[] binary) { return FromBytes("memory", binary); }
-
         public static AssetBundle[] GetAllLoadedAssetBundles()
         {
             lock (s_Loaded) return s_Loaded.ToArray();

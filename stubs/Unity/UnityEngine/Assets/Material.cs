@@ -82,10 +82,6 @@ namespace UnityEngine
         public void SetTexture(int nameID, Texture value) { SetTexture(Shader.PropertyName(nameID), value); }
         public Texture GetTexture(string name) { Texture v; return m_Textures.TryGetValue(name, out v) ? v : null; }
         public Texture GetTexture(int nameID) { return GetTexture(Shader.PropertyName(nameID)); }
-        public void SetTextureScale(string name, Vector2 value) { Own(); m_Scales[name] = value; }
-        public Vector2 GetTextureScale(string name) { Vector2 v; return m_Scales.TryGetValue(name, out v) ? v : Vector2.one; }
-        public void SetTextureOffset(string name, Vector2 value) { Own(); m_Offsets[name] = value; }
-        public Vector2 GetTextureOffset(string name) { Vector2 v; return m_Offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
 
         public void EnableKeyword(string keyword) { Own(); m_Keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { Own(); m_Keywords.Remove(keyword); }

@@ -7,7 +7,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         private static readonly List<RenderTexture> s_Pool = new List<RenderTexture>();
-        private bool m_Created;
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
         {
@@ -49,13 +48,11 @@ namespace UnityEngine
 
         public bool Create()
         {
-            m_Created = true;
             return true;
         }
 
         public void Release()
         {
-            m_Created = false;
             pixels = null;
         }
 

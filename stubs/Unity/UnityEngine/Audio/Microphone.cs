@@ -28,15 +28,6 @@ namespace UnityEngine
 
         public static string[] devices { get { return new[] { DeviceName }; } }
 
-        /// <summary>Uses these mono samples as what the microphone hears (null: silence).</summary>
-        public static void SetSource(float[] samples, int frequency)
-        {
-            s_Source = samples;
-            s_SourceFrequency = frequency;
-            s_SourceLoaded = true;
-            s_SourcePath = Environment.GetEnvironmentVariable("UNITY_MIC_WAV");
-        }
-
         private static void LoadSource()
         {
             // Read again when the run names another file.

@@ -96,8 +96,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return s_Touches.Length; } }
 
-        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
-
         public static Touch GetTouch(int index)
         {
             if (index < 0 || index >= s_Touches.Length) throw new System.ArgumentException("Index out of bounds.");

@@ -201,11 +201,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            lock (m_Lock) return m_ResponseHeaders != null ? new Dictionary<string, string>(m_ResponseHeaders) : null;
-        }
-
         // ---- sending ----
 
         public UnityWebRequestAsyncOperation SendWebRequest()

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
         /// <summary>The shape's box in local space (a point for the base shape).</summary>
         internal virtual Bounds LocalBounds() { return new Bounds(); }

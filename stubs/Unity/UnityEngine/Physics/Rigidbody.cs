@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }

@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public static Camera current { get; internal set; }
 
-        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray(); } }
-
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public int cullingMask { get; set; } = -1;
@@ -71,30 +69,6 @@ namespace UnityEngine
         }
 
         public Ray ScreenPointToRay(Vector3 pos) { return ViewportPointToRay(ScreenToViewport(pos)); }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Transform t = transform;
-            if (orthographic)
-            {
-                Vector3 local = new Vector3((position.x * 2f - 1f) * orthographicSize * aspect, (position.y * 2f - 1f) * orthographicSize, position.z);
-                return t.position + t.rotation * local;
-            }
-            return t.position + t.rotation * (ViewportToCameraDirection(position) * position.z);
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Transform t = transform;
-            Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
-            if (orthographic)
-            {
-                return new Vector3(local.x / (orthographicSize * aspect) * 0.5f + 0.5f, local.y / orthographicSize * 0.5f + 0.5f, local.z);
-            }
-            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            if (Mathf.Abs(local.z) < 1e-6f) local.z = 1e-6f;
-            return new Vector3(local.x / (local.z * h * aspect) * 0.5f + 0.5f, local.y / (local.z * h) * 0.5f + 0.5f, local.z);
-        }
 
         private Vector3 Unscale(Vector3 local)
         {
