@@ -7,7 +7,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         private static readonly List<RenderTexture> s_Pool = new List<RenderTexture>();
-        private bool m_Created;
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
         {
@@ -46,21 +45,16 @@ namespace UnityEngine
         public bool autoGenerateMips { get; set; } = true;
         public int antiAliasing { get; set; } = 1;
         public bool enableRandomWrite { get; set; }
-        public bool IsCreated() { return m_Created; }
 
         public bool Create()
         {
-            m_Created = true;
             return true;
         }
 
         public void Release()
         {
-            m_Created = false;
             pixels = null;
         }
-
-        public void DiscardContents() { pixels = null; }
 
         public void GenerateMips() { }
 

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
         /// <summary>The shape's box in local space (a point for the base shape).</summary>
         internal virtual Bounds LocalBounds() { return new Bounds(); }
@@ -75,7 +74,5 @@ namespace UnityEngine
         }
 
         public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
     }
 }
