@@ -39,7 +39,6 @@ public class JSONObject
 
     public bool IsNull => isNull;
     public bool IsArray => node is JsonArray;
-    public bool IsObject => node is JsonObject;
 
     public List<JSONObject> list
     {

@@ -92,11 +92,6 @@ namespace MeetingWebService
             lock (gate) roomsById[roomId] = NewRoom(roomId, hostCode, partCode, creator, startTime, endTime, description);
         }
 
-        public void SetBulletin(string languageCode, string title, string content)
-        {
-            lock (gate) bulletins[languageCode] = new JsonObject { ["title"] = title, ["content"] = content };
-        }
-
         async Task Loop(CancellationToken token)
         {
             while (!token.IsCancellationRequested)

@@ -54,11 +54,6 @@ namespace CommonComponent
             }
         }
 
-        public void RemoveAccount(string mail)
-        {
-            lock (gate) accounts.Remove(mail);
-        }
-
         public void SuspendAccount(string mail)
         {
             lock (gate) if (accounts.TryGetValue(mail, out Account a)) a.Suspended = true;

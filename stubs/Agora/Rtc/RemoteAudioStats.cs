@@ -4,6 +4,5 @@ namespace agora_gaming_rtc
     public struct RemoteAudioStats
     {
         public uint uid;
-        public int networkTransportDelay;
     }
 }

@@ -10,7 +10,5 @@ namespace agora_rtm
         public RtmChannelAttribute SetValue(string value) { this.value = value; return this; }
         public string GetKey() { return key; }
         public string GetValue() { return value; }
-        public string GetLastUpdateUserId() { return lastUpdateUserId; }
-        internal string lastUpdateUserId = "";
     }
 }

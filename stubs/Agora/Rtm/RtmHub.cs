@@ -89,7 +89,6 @@ namespace agora_rtm
                 foreach (RtmChannelAttribute a in update)
                 {
                     var copy = new RtmChannelAttribute().SetKey(a.GetKey()).SetValue(a.GetValue());
-                    copy.lastUpdateUserId = userId;
                     map[a.GetKey()] = copy;
                 }
             }

@@ -51,8 +51,6 @@ namespace HTCMoviePlayer
         public string Key { get; set; }
         public bool CanBeReplaced { get; set; } = true;
         public string Url { get { return url; } }
-        public string AssetId { get { return assetId; } }
-        public IReadOnlyList<GameObject> VideoTextureObjs { get { return videoTextureObjs; } }
 
         public void SetVideoUrl(string url, bool isHls, string assetId)
         {

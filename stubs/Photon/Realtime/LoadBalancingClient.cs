@@ -102,11 +102,6 @@ namespace Photon.Realtime
             return PhotonServerStandIn.JoinLobby(this);
         }
 
-        public bool OpLeaveLobby()
-        {
-            return PhotonServerStandIn.LeaveLobby(this);
-        }
-
         public bool OpJoinRoom(EnterRoomParams enterRoomParams)
         {
             return PhotonServerStandIn.EnterRoom(this, enterRoomParams, false, true);
@@ -120,11 +115,6 @@ namespace Photon.Realtime
         public bool OpJoinOrCreateRoom(EnterRoomParams enterRoomParams)
         {
             return PhotonServerStandIn.EnterRoom(this, enterRoomParams, true, true);
-        }
-
-        public bool OpLeaveRoom(bool becomeInactive)
-        {
-            return PhotonServerStandIn.LeaveRoom(this, becomeInactive);
         }
 
         public bool OpRaiseEvent(byte eventCode, object customEventContent, RaiseEventOptions raiseEventOptions, SendOptions sendOptions)

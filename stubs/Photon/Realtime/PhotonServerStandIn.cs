@@ -87,18 +87,6 @@ namespace Photon.Realtime
             return true;
         }
 
-        internal static bool LeaveLobby(LoadBalancingClient client)
-        {
-            if (client.State != ClientState.JoinedLobby)
-            {
-                return false;
-            }
-            client.State = ClientState.ConnectedToMasterServer;
-            client.Callback<ILobbyCallbacks>(c => c.OnLeftLobby());
-            Flush();
-            return true;
-        }
-
         internal static bool EnterRoom(LoadBalancingClient client, EnterRoomParams enter, bool mayCreate, bool mayJoin)
         {
             if (client.State != ClientState.ConnectedToMasterServer && client.State != ClientState.JoinedLobby)
@@ -208,22 +196,6 @@ namespace Photon.Realtime
             }
             SendRoomListToLobby();
             Flush();
-        }
-
-        internal static bool LeaveRoom(LoadBalancingClient client, bool becomeInactive)
-        {
-            ServerRoom room;
-            if (!roomOfClient.TryGetValue(client, out room))
-            {
-                return false;
-            }
-            RemoveFromRoom(client, room, becomeInactive && room.PlayerTtl != 0);
-            client.CurrentRoom = null;
-            client.State = ClientState.ConnectedToMasterServer;
-            client.Callback<IMatchmakingCallbacks>(c => c.OnLeftRoom());
-            client.Callback<IConnectionCallbacks>(c => c.OnConnectedToMaster());
-            Flush();
-            return true;
         }
 
         private static void RemoveFromRoom(LoadBalancingClient client, ServerRoom room, bool becomeInactive)

@@ -9,7 +9,6 @@ namespace Photon.Realtime
         public int PlayerCount { get; internal set; }
         public int MaxPlayers { get; internal set; }
         public bool IsOpen { get; internal set; }
-        public bool RemovedFromList { get; internal set; }
         public Hashtable CustomProperties { get; internal set; } = new Hashtable();
     }
 }

@@ -9,7 +9,6 @@ namespace Photon.Realtime
         public bool IsVisible = true;
         public bool IsOpen = true;
         public int PlayerTtl;
-        public int EmptyRoomTtl;
         public bool PublishUserId;
         public Hashtable CustomRoomProperties;
     }

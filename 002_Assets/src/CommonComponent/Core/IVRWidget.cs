@@ -10,11 +10,6 @@ namespace CommonComponent
     {
         private bool hideCursor;
 
-        public bool HideCursor
-        {
-            get { return hideCursor; }
-        }
-
         public void SetHideCursor(bool inHide)
         {
             hideCursor = inHide;

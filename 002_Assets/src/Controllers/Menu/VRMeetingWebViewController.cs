@@ -23,9 +23,6 @@ namespace VRMeeting
         private bool isHostLocked = false;
         private bool isStreamingMode = false;
 
-        public string ShareOwnerId { get { return shareOwnerId; } }
-        public string SharedUrl { get { return sharedUrl; } }
-
         protected override void Awake()
         {
             base.Awake();

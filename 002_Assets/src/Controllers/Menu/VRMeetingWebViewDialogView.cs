@@ -13,11 +13,6 @@ namespace VRMeeting
         [SerializeField]
         private TextMeshPro closeBtnText = null;
 
-        public string TitleText
-        {
-            get { return null != titleText ? titleText.text : string.Empty; }
-        }
-
         public void SetTitleText(string title)
         {
             if (null != titleText)

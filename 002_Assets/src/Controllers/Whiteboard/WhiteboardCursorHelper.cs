@@ -14,11 +14,6 @@ namespace VRMeeting.Whiteboard
         [SerializeField] private float minOutlineScale = 0.2f;
         [SerializeField] private float maxOutlineScale = 1.0f;
 
-        public bool IsCursorActive
-        {
-            get { return (null != cursorRoot ? cursorRoot : gameObject).activeSelf; }
-        }
-
         public Color CursorColor { get; private set; } = Color.white;
 
         public void SetCursorActive(bool isActive)

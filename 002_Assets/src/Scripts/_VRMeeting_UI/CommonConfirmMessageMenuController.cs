@@ -39,11 +39,6 @@ namespace VRMeeting.Menu
         private bool followUser;
         private Vector3 followPosition;
 
-        public bool IsChecked
-        {
-            get { return isChecked; }
-        }
-
         protected override void SetMenuView(MenuView view)
         {
         }

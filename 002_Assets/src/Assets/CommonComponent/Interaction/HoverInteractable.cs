@@ -12,27 +12,6 @@ namespace CommonComponent
         public UnityEvent onHoverEnter = new UnityEvent();
         public UnityEvent onHoverExit = new UnityEvent();
 
-        private int hoveringCount;
-
-        public void HoverEnter()
-        {
-            hoveringCount++;
-            if (hoveringCount == 1) {
-                onHoverEnter.Invoke();
-            }
-        }
-
-        public void HoverExit()
-        {
-            if (hoveringCount == 0) {
-                return;
-            }
-            hoveringCount--;
-            if (hoveringCount == 0) {
-                onHoverExit.Invoke();
-            }
-        }
-
         /// <summary>Whether the object is hovered by a pointer ray (Raycast) or touched by a hand (ColliderTrigger).</summary>
         public UserSelectedControlWay userControlWay = UserSelectedControlWay.Raycast;
 

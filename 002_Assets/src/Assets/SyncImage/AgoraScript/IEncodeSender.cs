@@ -59,8 +59,6 @@ namespace SyncImage
             pushPeriodSec = periodSec;
         }
 
-        public float PushPeriodSec { get { return pushPeriodSec; } }
-
         public abstract Task PushFrameData(byte[] rawFrameData, int width, int height);
 
         public abstract void PushFrameDataVoid(byte[] rawFrameData, int width, int height);

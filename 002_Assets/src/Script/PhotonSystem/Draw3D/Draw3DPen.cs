@@ -68,11 +68,6 @@ namespace Draw3D
             refObjects.Remove(refObject);
         }
 
-        public bool HasRefObject(GameObject refObject)
-        {
-            return refObjects.Contains(refObject);
-        }
-
         // The nib follows the drawing hand's controller
         private void LateUpdate()
         {

@@ -14,11 +14,6 @@ namespace VRMeeting.Whiteboard
         private Color selectedColor = Color.white;
         private bool isEraserOn;
 
-        public Color SelectedColor
-        {
-            get { return selectedColor; }
-        }
-
         public bool IsEraserOn
         {
             get { return isEraserOn; }

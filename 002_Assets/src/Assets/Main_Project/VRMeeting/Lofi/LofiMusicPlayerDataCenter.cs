@@ -47,11 +47,6 @@ namespace VRMeeting.Lofi
             return playlist;
         }
 
-        public List<Music> GetPlaylist()
-        {
-            return new List<Music>(Load().musics);
-        }
-
         public bool IsMusicExist(string url)
         {
             return Load().musics.Exists(m => m.url == url);

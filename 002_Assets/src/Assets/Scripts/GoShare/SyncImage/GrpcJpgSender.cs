@@ -19,8 +19,6 @@ namespace SyncImage
         private int quality = 75;
         private byte[] lastJpg;
 
-        public byte[] LastJpg { get { return lastJpg; } }
-
         public void SetQuality(EncodeQaulityMode mode, int quality)
         {
             qualityMode = mode;

@@ -41,11 +41,5 @@ namespace VRMeeting.HandTracking
             PinchIndicatorType type;
             return shownTypes.TryGetValue(hand, out type) ? type : PinchIndicatorType.None;
         }
-
-        public Color GetIndicatorColor(Hand hand, bool isPinching)
-        {
-            Color[] style;
-            return styles.TryGetValue(hand, out style) ? style[isPinching ? 1 : 0] : Color.white;
-        }
     }
 }

@@ -15,10 +15,6 @@ namespace SelteRen
         private bool isStartSync = false;
         private WebView webView;
 
-        public float CursorSize { get { return cursorSize; } }
-        public string SyncId { get { return syncId; } }
-        public bool IsStartSync { get { return isStartSync; } }
-
         public void SetCursorSize(float size)
         {
             cursorSize = size;

@@ -11,9 +11,6 @@ namespace SelteRen
         private Vector2 dragFactor = Vector2.one;
         private float screenScaleFactor = 1f;
 
-        public Vector2 DragFactor { get { return dragFactor; } }
-        public float ScreenScaleFactor { get { return screenScaleFactor; } }
-
         public void SetDragFactor(Vector2 factor)
         {
             dragFactor = factor;

@@ -39,8 +39,6 @@ namespace SelteRen
         private bool isCastMode = false;
         private VRMeeting.Menu.WebViewKeyBoardSpawner keyboardSpawner;
 
-        public bool IsCastMode { get { return isCastMode; } }
-
         public void SetCastMode(bool isCastMode)
         {
             this.isCastMode = isCastMode;

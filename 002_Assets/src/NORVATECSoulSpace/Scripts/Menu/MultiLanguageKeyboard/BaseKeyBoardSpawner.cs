@@ -16,11 +16,6 @@ namespace VRMeeting.Menu
         private bool isKeyboardEnabled = false;
         private CurrentKeyboardPlace keyboardPlace = CurrentKeyboardPlace.Room;
 
-        public CurrentKeyboardPlace KeyboardPlace
-        {
-            get { return keyboardPlace; }
-        }
-
         public virtual void CreateOrReOpenInRoomKeyboard(Action<MultiLanguageKeyboardBaseController.KeyType, string> keyPressCallback, CurrentKeyboardPlace place)
         {
             keyboardPlace = place;

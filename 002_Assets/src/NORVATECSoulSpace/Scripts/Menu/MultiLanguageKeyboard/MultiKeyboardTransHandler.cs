@@ -2,7 +2,7 @@ namespace VRMeeting.Menu
 {
     /// <summary>
     /// Where an in-room keyboard opens below the menu that asks for it: a menu moves it back to the lowest spot
-    /// (Reset) before opening it; a menu stacking another keyboard raises it.
+    /// (Reset) before opening it.
     /// </summary>
     public static class MultiKeyboardTransHandler
     {
@@ -19,11 +19,6 @@ namespace VRMeeting.Menu
         public static void Reset()
         {
             offset = LowestOffset;
-        }
-
-        public static void Raise(float height)
-        {
-            offset = UnityEngine.Mathf.Max(0f, offset - height);
         }
     }
 }

@@ -31,11 +31,6 @@ namespace VRMeeting.Menu
             get { return currentText != null ? currentText.text : string.Empty; }
         }
 
-        public bool IsUpperCase
-        {
-            get { return isUpperCase; }
-        }
-
         public void SetMaxTextLen(int length)
         {
             maxTextLen = length;

@@ -36,11 +36,6 @@ namespace VRMeeting.Menu
             }
         }
 
-        public bool IsCaptureScreenOpen
-        {
-            get { return null != captureScreen && captureScreen.activeSelf; }
-        }
-
         public void OpenCaptureScreen()
         {
             if (null != captureScreen)

@@ -17,7 +17,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
         private bool isDisabled = false;
 
         public bool IsInCall { get { return isInCall; } }
-        public bool IsWebcamAttached { get { return isWebcamAttached; } }
 
         public void JoinConferenceCall()
         {

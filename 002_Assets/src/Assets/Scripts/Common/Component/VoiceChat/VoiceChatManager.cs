@@ -110,11 +110,6 @@ namespace CommonComponent
             voiceChat.DeactivateVoice();
         }
 
-        public bool IsInVoiceSession()
-        {
-            return isInVoiceSession;
-        }
-
         public void EnableApplicationPauseHandler(bool isEnable)
         {
             isApplicationPauseHandlerEnabled = isEnable;

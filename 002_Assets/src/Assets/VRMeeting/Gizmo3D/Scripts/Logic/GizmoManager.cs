@@ -52,11 +52,6 @@ namespace VRMeeting.Gizmo3D
             }
         }
 
-        public bool IsHandlesFlipped
-        {
-            get { return isHandlesFlipped; }
-        }
-
         public Vector3 ObjectPosition
         {
             get { return objectPosition; }

@@ -15,8 +15,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         private string inputText = string.Empty;
 
-        public string InputText { get { return inputText; } }
-
         public void SetInputText(string text)
         {
             inputText = text ?? string.Empty;

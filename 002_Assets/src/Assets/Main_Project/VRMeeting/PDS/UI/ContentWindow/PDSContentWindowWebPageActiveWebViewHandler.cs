@@ -28,8 +28,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
         private bool isDisableUpdateUrlText = false;
         private Coroutine updateUrlTextCoroutine;
 
-        public bool IsPublish { get { return isPublish; } }
-        public int TabCount { get { return tabs.Count; } }
         public string UrlText { get; private set; } = string.Empty;
 
         public void SetRootWebView(WebView webView)

@@ -67,12 +67,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
         private string lastRemaind = string.Empty;
 
         public bool IsVideoMode { get { return isVideoMode; } }
-        public bool IsPlayBtnShown { get { return isPlayBtnShown; } }
         public bool IsMute { get { return isMute; } }
-        public bool CanGoPrev { get { return canGoPrev; } }
-        public bool CanGoNext { get { return canGoNext; } }
-        public int VideoDuration { get { return videoDuration; } }
-        public string LastRemaind { get { return lastRemaind; } }
         public List<WebViewContentHandler.WebViewData> Bookmarks { get { return bookmarks; } }
 
         void OnEnable()

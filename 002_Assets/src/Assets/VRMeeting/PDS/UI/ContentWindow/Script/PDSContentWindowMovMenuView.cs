@@ -29,10 +29,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public GameObject MoviePlane { get { return moviePlane; } }
         public float Duration { get { return duration; } }
-        public int AudioVolume { get { return audioVolume; } }
-        public bool IsMuteShown { get { return isMute; } }
-        public bool IsPlayPauseEnable { get { return isPlayPauseEnable; } }
-        public bool IsPlayingShown { get { return isPlaying; } }
 
         public float GetCurrentPlayTime()
         {

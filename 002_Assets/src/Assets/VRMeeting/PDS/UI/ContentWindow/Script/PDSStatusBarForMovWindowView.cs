@@ -11,8 +11,6 @@ namespace VRMeeting.PDS.UI
 
         private bool isVideo360 = false;
 
-        public bool IsVideo360 { get { return isVideo360; } }
-
         public void SetVideoIs360(bool is360)
         {
             isVideo360 = is360;

@@ -19,11 +19,6 @@ namespace VRMeeting
         private float alpha;
         private Coroutine fadeCoroutine;
 
-        public float Alpha
-        {
-            get { return alpha; }
-        }
-
         public void BeginFadeFromScreenToTexture()
         {
             StartFade(1f, fadeOutDuration, null);

@@ -19,8 +19,6 @@ namespace VRMeeting.Menu
 
         public float Progress { get { return progress; } }
         public bool IsLoading { get { return isLoading; } }
-        public bool IsValidPosition { get { return isValidPosition; } }
-        public string RequestByName { get { return requestByName; } }
 
         private void Awake()
         {

@@ -82,12 +82,6 @@ namespace VRMeeting.Menu
             }
         }
 
-        public bool IsBtnActive(string name)
-        {
-            Btn btn;
-            return btns.TryGetValue(name, out btn) && btn.active;
-        }
-
         private void SetBtnActive(string name, bool active)
         {
             Btn btn;

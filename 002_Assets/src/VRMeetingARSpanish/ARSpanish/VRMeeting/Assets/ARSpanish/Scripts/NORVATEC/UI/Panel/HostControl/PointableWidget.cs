@@ -11,11 +11,6 @@ namespace VRMeeting.UI
     {
         private int hoveringHandCount;
 
-        public bool IsHovered
-        {
-            get { return hoveringHandCount > 0; }
-        }
-
         public virtual void OnEverySingleHandHoverEnter(Hand inHand, InputInfo inInputInfo)
         {
             hoveringHandCount++;
