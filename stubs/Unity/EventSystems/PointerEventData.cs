@@ -12,14 +12,6 @@ namespace UnityEngine.EventSystems
             Middle = 2
         }
 
-        public enum FramePressState
-        {
-            Pressed = 0,
-            Released = 1,
-            PressedAndReleased = 2,
-            NotChanged = 3
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
             eligibleForClick = false;

@@ -21,15 +21,6 @@ namespace UnityEngine.UI
             Shrink = 2
         }
 
-        public enum Unit
-        {
-            Centimeters = 0,
-            Millimeters = 1,
-            Inches = 2,
-            Points = 3,
-            Picas = 4
-        }
-
         private float m_ScaleFactor = 1f;
 
         public ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;

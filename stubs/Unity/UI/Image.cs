@@ -11,15 +11,6 @@ namespace UnityEngine.UI
             Filled = 3
         }
 
-        public enum FillMethod
-        {
-            Horizontal = 0,
-            Vertical = 1,
-            Radial90 = 2,
-            Radial180 = 3,
-            Radial360 = 4
-        }
-
         private float m_FillAmount = 1f;
 
         public Sprite sprite { get; set; }

@@ -17,13 +17,6 @@ namespace UnityEngine.UI
             Clamped = 2
         }
 
-        public enum ScrollbarVisibility
-        {
-            Permanent = 0,
-            AutoHide = 1,
-            AutoHideAndExpandViewport = 2
-        }
-
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
         {

@@ -9,12 +9,6 @@ namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition
-        {
-            None = 0,
-            Fade = 1
-        }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
