@@ -68,6 +68,12 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "participantItemPrefab", userRow);
 
             // The panel factory's templates get the host control panel.
+            AddPanelTemplate(prefabManager, panel);
+        }
+
+        /// <summary>Adds a panel to the templates of the stack UI device's panel factory.</summary>
+        internal static void AddPanelTemplate(VRMeetingPrefabManager prefabManager, GameObject panel)
+        {
             PDSUiObjPanelFactory factory = prefabManager.DevicePrefabsCategory.pdsStackUiDevicePrefab.GetComponent<PDSUiObjPanelFactory>();
             FieldInfo templates = typeof(PDSUiObjPanelFactory).GetField("panelTemplates", BindingFlags.Instance | BindingFlags.NonPublic);
             GameObject[] panels = (GameObject[])templates.GetValue(factory);

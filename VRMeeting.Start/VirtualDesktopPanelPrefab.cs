@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
@@ -31,12 +29,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(conCallController, "virtualDesktopController", controller);
 
             // The panel factory's templates get the virtual desktop panel.
-            PDSUiObjPanelFactory factory = prefabManager.DevicePrefabsCategory.pdsStackUiDevicePrefab.GetComponent<PDSUiObjPanelFactory>();
-            FieldInfo templates = typeof(PDSUiObjPanelFactory).GetField("panelTemplates", BindingFlags.Instance | BindingFlags.NonPublic);
-            GameObject[] panels = (GameObject[])templates.GetValue(factory);
-            Array.Resize(ref panels, panels.Length + 1);
-            panels[panels.Length - 1] = panel;
-            templates.SetValue(factory, panels);
+            HostControlPanelPrefab.AddPanelTemplate(prefabManager, panel);
         }
 
         private static GameObject Child(GameObject parent, string name)
