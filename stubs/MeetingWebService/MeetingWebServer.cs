@@ -29,7 +29,6 @@ namespace MeetingWebService
         // Published content windows by guid (each names its room by belongRoomToken); big screen presenters by "token|screen"
         readonly Dictionary<string, JsonObject> contentWindows = new Dictionary<string, JsonObject>();
         readonly Dictionary<string, JsonObject> screenPresenters = new Dictionary<string, JsonObject>();
-        readonly Dictionary<string, JsonObject> bulletins = new Dictionary<string, JsonObject>();
         readonly Dictionary<string, List<JsonObject>> devicesByUser = new Dictionary<string, List<JsonObject>>();
         readonly Dictionary<string, string> paidTypeByUser = new Dictionary<string, string>();
         readonly Dictionary<string, string> lastDeviceByUser = new Dictionary<string, string>();
@@ -372,10 +371,8 @@ namespace MeetingWebService
                         // This service publishes no room scene asset bundles: the info has none of their fields.
                         return (200, Envelope(new JsonObject { ["data"] = new JsonObject() }));
                     case "bulletinboard/getbulletinboard":
-                        {
-                            bulletins.TryGetValue(Str(req, "languageCode"), out JsonObject b);
-                            return (200, Envelope(b?.DeepClone() ?? new JsonObject { ["title"] = "", ["content"] = "" }));
-                        }
+                        // No client posts a bulletin: the board is empty in every language.
+                        return (200, Envelope(new JsonObject { ["title"] = "", ["content"] = "" }));
                     case "agoratoken/getappid":
                         return (200, Envelope(new JsonObject { ["appId"] = "local-rtm-app-id" }));
                     case "agoratoken/getrtmaccesstoken":

@@ -10,7 +10,6 @@ namespace UnityEngine.EventSystems
         public int depth;
         public int sortingOrder;
         public Vector3 worldPosition;
-        public Vector2 screenPosition;
 
         public bool isValid { get { return module != null && gameObject != null; } }
 

@@ -1,5 +1,5 @@
 // Stand-in for TMPro.TMP_InputField (TextMesh Pro): an editable text, as UnityEngine.UI.InputField (setting text
-// raises onValueChanged when it changes, SetTextWithoutNotify does not; ending the edit raises onEndEdit).
+// raises onValueChanged when it changes; ending the edit raises onEndEdit).
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -32,13 +32,11 @@ namespace TMPro
         }
 
         private string m_Text = "";
-        private int m_CharacterLimit;
         private bool m_Focused;
 
         public TMP_Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
         public ContentType contentType { get; set; } = ContentType.Standard;
-        public bool readOnly { get; set; }
         public char asteriskChar { get; set; } = '*';
         public int caretPosition { get; set; }
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
@@ -49,34 +47,21 @@ namespace TMPro
 
         public bool isFocused { get { return m_Focused; } }
 
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set
-            {
-                m_CharacterLimit = Math.Max(0, value);
-                SetText(m_Text, true);
-            }
-        }
-
         public string text
         {
             get { return m_Text; }
-            set { SetText(value, true); }
+            set { SetText(value); }
         }
 
-        public void SetTextWithoutNotify(string input) { SetText(input, false); }
-
-        private void SetText(string value, bool sendCallback)
+        private void SetText(string value)
         {
             string v = value ?? "";
-            if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
             if (v == m_Text) return;
             m_Text = v;
             caretPosition = Math.Min(caretPosition, m_Text.Length);
             if (textComponent != null) textComponent.text = contentType == ContentType.Password ? new string(asteriskChar, m_Text.Length) : m_Text;
             if (placeholder != null) placeholder.enabled = m_Text.Length == 0;
-            if (sendCallback) onValueChanged.Invoke(m_Text);
+            onValueChanged.Invoke(m_Text);
         }
 
         public void ActivateInputField()

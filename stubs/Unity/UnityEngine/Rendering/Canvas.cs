@@ -1,10 +1,9 @@
-// Stand-in for UnityEngine.Canvas (Unity engine): a UI root's settings (render mode, sorting, camera); nothing is drawn.
+// Stand-in for UnityEngine.Canvas (Unity engine): a UI root's settings (sorting, camera); nothing is drawn.
 namespace UnityEngine
 {
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
