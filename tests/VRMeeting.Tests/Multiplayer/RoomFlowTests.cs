@@ -196,6 +196,23 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnGoingToARoomAlreadyAtItsUserLimitGetsTheLimitMessageAndIsDisconnectedOnConfirm()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room, true, 1, 1);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+
+            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
+            NewLobby.NewLobbyCommonDailogController board = null;
+            Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu");
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_DisconnectByServerUserLimit"), board.Content);
+            board.OnConfirmBtnClicked();
+            Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
+            Assert.False(app.Reached(VRMeetingStateEnum.LobbyIndoorState));
+        }
+
+        [Fact]
         public void AnnJoiningLateAsksBobsClientForTheRoomsCurrentStatus()
         {
             BobInTheRoomFirst();
