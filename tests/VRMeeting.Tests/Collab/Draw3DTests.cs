@@ -4,6 +4,7 @@ using Draw3D;
 using UnityEngine;
 using VRMeeting.Events.AvatarEvents;
 using VRMeeting.Events.Draw3D;
+using VRMeeting.Events.HostControl;
 using Xunit;
 
 namespace VRMeeting.Tests.Collab
@@ -66,6 +67,28 @@ namespace VRMeeting.Tests.Collab
             Stroke(new Vector3(0.15f, 1, 0.5f), Vector3.zero);
             Assert.True(UnityHost.RunUntil(() => bobLines.GetLine(annLine.lineId) == null, 600));
             Assert.Null(annLines.GetLine(annLine.lineId));
+        }
+
+        [Fact]
+        public void WhileTheHostLocksDrawingAnnsStrokeLeavesNoLineOnceFreedItDraws()
+        {
+            CollabRoom.SignIn("ann");
+            // As VRMeetingOnlineRoomState does when the room is entered.
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
+            PDSDrawLinesHelper annLines = EnterRoomWithDrawingDevice();
+            room.Record<HostControlBeRequestedToLock3dDrawingEvent>();
+            EventBus.TriggerEvent(new PDSDraw3DDeviceEnableEvent(true, Hand.RIGHT));
+
+            // Bob, the host, locks 3D drawing for the room: Ann's pen draws nothing.
+            room.Bob.SendHostControlLock3dDrawRoomMessage(true);
+            Assert.True(room.WaitFor<HostControlBeRequestedToLock3dDrawingEvent>().isLock);
+            Stroke(new Vector3(0, 1, 0.5f), new Vector3(0.03f, 0, 0));
+            Assert.Empty(annLines.GetComponentsInChildren<LineRenderer>());
+
+            room.Bob.SendHostControlLock3dDrawRoomMessage(false);
+            Assert.False(room.WaitFor<HostControlBeRequestedToLock3dDrawingEvent>().isLock);
+            Stroke(new Vector3(0, 1, 0.5f), new Vector3(0.03f, 0, 0));
+            Assert.NotNull(annLines.GetLineNear(new Vector3(0.1f, 1, 0.55f), 0.01f));
         }
 
         [Fact]
