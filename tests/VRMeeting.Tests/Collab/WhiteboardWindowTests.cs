@@ -6,6 +6,7 @@ using CommonComponent;
 using Draw3D;
 using UnityEngine;
 using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.Whiteboard;
 using VRMeeting.Whiteboard;
@@ -76,6 +77,21 @@ namespace VRMeeting.Tests.Collab
             // The option button again closes the menu.
             opened.whiteboardController.OnOptionMenuBtnClick();
             Assert.False(menu.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WhenTheHostLocksAnnsTeleportHerBoardLeavesPenModeAndHerStrokeDrawsNothing()
+        {
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-lock-token");
+            // As VRMeetingOnlineRoomState does when the room is entered.
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
+            room.Record<HostControlBeRequestedToLockTeleportEvent>();
+
+            // Bob, the host, locks Ann's teleport (her client gets his message within the send).
+            room.Bob.SendHostControlLockTeleportSingleUserMessage("ann", true);
+            Assert.True(room.WaitFor<HostControlBeRequestedToLockTeleportEvent>().isLock);
+            DrawALine(opened);
+            Assert.Empty(opened.whiteboardController.GetAllLines());
         }
 
         [Fact]
