@@ -5,6 +5,9 @@ using UnityEngine;
 using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.PDSBigScreen;
+using VRMeeting.Start;
 using VRMeeting.Session;
 using Xunit;
 
@@ -33,6 +36,32 @@ namespace VRMeeting.Tests.Windows
                 Transform bar = window.StatusBar.StatusBarView.transform;
                 Assert.False(bar.Find("publishBtn").gameObject.activeSelf);
                 Assert.True(bar.Find("publishBtnLock").gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void ClosingAPdfWindowCastToAScreenGivesTheScreenBackAndTakesTheWindowFromBob()
+        {
+            using (var room = new WindowsRoom(true))
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
+                MeetingServices.Server.AddUserFile("ann", "deck.pdf", WindowsWorld.Pdf(3));
+                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+                room.PressFile("deck.pdf");
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForPdf][OnPdfPageIndexImageComplete]")), 300));
+                browser.GetComponentInChildren<PDSFileDisplayerForPdf>().OnOpenBtnClick();
+                PDSContentWindowPdfMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 300));
+                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
+                string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
+                Assert.True(VRMeetingPDSBigScreenManager.instance.IsBigScreenSharing(0));
+
+                window.StatusBar.OnCloseBtnClick();
+                Assert.Equal(guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
+                Assert.True(UnityHost.RunUntil(() => window == null, 120));
+                Assert.False(VRMeetingPDSBigScreenManager.instance.IsBigScreenSharing(0));
             }
         }
 

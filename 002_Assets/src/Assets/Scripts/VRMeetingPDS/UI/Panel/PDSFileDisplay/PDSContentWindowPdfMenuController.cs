@@ -107,8 +107,32 @@ namespace VRMeeting.PDS.UI.ContentWindow
             });
         }
 
+        // The bar's close button, as the picture window closes: a screen it is cast to is given back, a published window
+        // is unpublished (the others delete it), then the stack device closes it (PDSClosePdfWindowEvent).
+        public void CloseWindow()
+        {
+            Debug.Log("[PDSContentWindowPdfMenuController][CloseWindow] IsPublished : " + IsPublished);
+            System.Collections.Generic.List<int> tempCasting = GetCastingToBigScreenIndice();
+            if (tempCasting.Count > 0)
+            {
+                UnCastToScreen(tempCasting[0], inData => CloseWindow(), inErr =>
+                {
+                    SetIsCastingToBigScreen(tempCasting[0], false);
+                    CloseWindow();
+                }, true, false);
+            }
+            else if (IsPublished)
+            {
+                UnPublishWindow(CloseWindow);
+            }
+            else
+            {
+                EventBus.TriggerEvent(new PDSClosePdfWindowEvent(Hand.RIGHT, gameObject, null));
+            }
+        }
+
         // The bar's unpublish button: the service drops the window, the others are told to delete it.
-        public void UnPublishWindow()
+        public void UnPublishWindow(CallbackDefs.VoidDelegate inDone = null)
         {
             Debug.Log("[PDSContentWindowPdfMenuController][UnPublishWindow] IsPublished : " + IsPublished);
             if (!IsPublished || null == myPublishedContentWindowData)
@@ -132,6 +156,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
                 SetupPublishedContentWindowData(null);
                 SetLaserPenColliderActive(false);
                 EventBus.TriggerEvent(new PDSContentWindowNumChangedEvent(gameObject.GetInstanceID()));
+                inDone?.Invoke();
             };
             new VrMeetingWebServiceHelper().DeleteContentWindowDataRequest(tempData, tempDone, tempDone, true);
         }

@@ -46,6 +46,16 @@ namespace VRMeeting.PDS.UI.Panel
             EventBus.TriggerEvent(new ClickEvent());
         }
 
+        public override void OnCloseBtnClick()
+        {
+            Debug.Log("[PDSStatusBarForPdfWindowController][OnCloseBtnClick]");
+            base.OnCloseBtnClick();
+            if (pdfMenuController != null)
+            {
+                pdfMenuController.CloseWindow();
+            }
+        }
+
         public void OnNextPageBtnClick()
         {
             Debug.Log("[PDSStatusBarForPdfWindowController][OnNextPageBtnClick]");
