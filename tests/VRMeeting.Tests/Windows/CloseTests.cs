@@ -5,9 +5,7 @@ using UnityEngine;
 using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.PDS.UI.ContentWindow;
-using VRMeeting.PDS.UI.Panel;
 using VRMeeting.PDSBigScreen;
-using VRMeeting.Start;
 using VRMeeting.Session;
 using Xunit;
 
@@ -46,13 +44,7 @@ namespace VRMeeting.Tests.Windows
             {
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
-                MeetingServices.Server.AddUserFile("ann", "deck.pdf", WindowsWorld.Pdf(3));
-                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
-                room.PressFile("deck.pdf");
-                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForPdf][OnPdfPageIndexImageComplete]")), 300));
-                browser.GetComponentInChildren<PDSFileDisplayerForPdf>().OnOpenBtnClick();
-                PDSContentWindowPdfMenuController window = null;
-                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 300));
+                PDSContentWindowPdfMenuController window = PublishTests.OpenPdfWindow(room);
                 window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
                 window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;

@@ -102,7 +102,7 @@ namespace VRMeeting.Tests.Windows
         }
 
         // Ann opens the file browser, presses deck.pdf and opens its preview as a window.
-        private static PDSContentWindowPdfMenuController OpenPdfWindow(WindowsRoom room)
+        internal static PDSContentWindowPdfMenuController OpenPdfWindow(WindowsRoom room)
         {
             MeetingServices.Server.AddUserFile("ann", "deck.pdf", WindowsWorld.Pdf(3));
             var before = Object.FindObjectsOfType<PDSContentWindowPdfMenuController>();
