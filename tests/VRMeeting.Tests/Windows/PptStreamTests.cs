@@ -47,7 +47,7 @@ namespace VRMeeting.Tests.Windows
         }
 
         /// <summary>Ann opens a three-slide deck from the file browser as a window and publishes it once its stream is there; returns once Bob has it.</summary>
-        private static PDSContentWindowPptMenuController OpenAndPublishDeck(WindowsRoom room)
+        internal static PDSContentWindowPptMenuController OpenAndPublishDeck(WindowsRoom room)
         {
             var pptx = new MemoryStream();
             using (var zip = new ZipArchive(pptx, ZipArchiveMode.Create, true))

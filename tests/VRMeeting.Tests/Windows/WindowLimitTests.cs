@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Menu.InteractionMenu;
@@ -42,6 +43,24 @@ namespace VRMeeting.Tests.Windows
                 UnityHost.Run(2);
                 Assert.False(window.StatusBar.StatusBarView.transform.Find("publishBtn").GetComponent<InteractButton>().IsEnable);
                 Assert.False(window.IsPublished);
+            }
+        }
+
+        [Fact]
+        public void WithOneSlideShowPublishedASecondDecksPublishButtonIsOff()
+        {
+            using (var room = new WindowsRoom())
+            {
+                PDSContentWindowPptMenuController shared = PptStreamTests.OpenAndPublishDeck(room);
+                PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+                room.PressFile("deck.pptx");
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.Contains("[OnPptPageIndexImageComplete] File size")) > 1, 300));
+                browser.GetComponentInChildren<PDSFileDisplayerForPpt>().OnOpenBtnClick();
+                PDSContentWindowPptMenuController second = null;
+                Assert.True(UnityHost.RunUntil(() => (second = System.Array.Find(Object.FindObjectsOfType<PDSContentWindowPptMenuController>(), w => w != shared)) != null, 300));
+                UnityHost.Run(2);
+                Assert.False(second.StatusBar.StatusBarView.transform.Find("publishBtn").GetComponent<InteractButton>().IsEnable);
+                Assert.True(shared.IsPublished);
             }
         }
     }
