@@ -86,6 +86,23 @@ namespace VRMeeting.Tests.Shell
         }
 
         [Fact]
+        public void LaterOnTheRestartQuestionKeepsTheAppRunningAndSaysTheSettingsApplyNextTime()
+        {
+            PDSGlobalSettingsMenuController settings = OpenSettingsInTheRoom();
+            settings.OnHelpSettingPressed();
+            UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnResetPressed();
+            settings.OnCloseButtonPressed();
+            Assert.True(UnityHost.RunUntil(() => world.App.OpenDialog != null, 300));
+
+            world.App.OpenDialog.OnCancelButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => world.App.OpenDialog != null
+                && world.App.OpenDialog.transform.Find("titleText").GetComponent<TMPro.TextMeshProUGUI>().text == "Settings saved", 300));
+            world.App.OpenDialog.OnConfirmButtonClicked();
+            UnityHost.Run(30);
+            Assert.False(UnityHost.QuitRequested);
+        }
+
+        [Fact]
         public void TheHelpPagesPrivacyPolicyAndEulaOpenTheirPagesAndClosingThePolicyTakesItsBackdropAway()
         {
             OpenSettingsInTheRoom().OnHelpSettingPressed();

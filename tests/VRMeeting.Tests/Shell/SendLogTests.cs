@@ -4,6 +4,15 @@ using CommonComponent.LogManager;
 using UnityEngine;
 using VRMeeting.Tests.Start;
 using Xunit;
+#if AVATAR_ROOM
+using System.Linq;
+using CommonComponent;
+using Photon.Realtime;
+using VRMeeting.Events.Log;
+using VRMeeting.NoneVR.UICanvas;
+using VRMeeting.Tests.Media;
+using VRMeeting.Tests.Viewer;
+#endif
 
 namespace VRMeeting.Tests.Shell
 {
@@ -31,5 +40,46 @@ namespace VRMeeting.Tests.Shell
                 Assert.Contains("[BootUpScreenMenuController]", File.ReadAllText(args[4]));
             }
         }
+
+#if AVATAR_ROOM
+        [Fact]
+        public void ALogTheServerRefusesShowsTheNetworkErrorOnTheSendLogPageAndNoTicket()
+        {
+            PhotonServerStandIn.Reset();
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            string before = System.Environment.GetEnvironmentVariable("VRMEETING_LOG_SERVER_URL");
+            using (var server = LoopbackServer.Start(url, path => null))
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", url);
+                try
+                {
+                    OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
+                    OnlineRoomStateCanvasController canvas = null;
+                    Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                    canvas.OnSendLogIconBtnClicked();
+                    SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
+                    UnityEngine.UI.Text error = page.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(t => t.name == "errorMsgText");
+                    Assert.False(error.gameObject.activeSelf);
+                    LogUploadedStatusEvent status = null;
+                    bool sent = false;
+                    EventBus.StartListeningEvent<LogUploadedStatusEvent>(e => status = e);
+                    EventBus.StartListeningEvent<LogUploadedEvent>(e => sent = true);
+
+                    page.OnSendLogSendBtnClick();
+                    Assert.True(UnityHost.RunUntil(() => status != null, 600), "no upload status");
+                    Assert.Equal(LogManager.UploadLogErrorCode.NetworkError, status.errorCode);
+                    Assert.True(error.gameObject.activeSelf);
+                    Assert.Equal("Upload log error network error", error.text);
+                    Assert.False(sent);
+                }
+                finally
+                {
+                    System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", before);
+                }
+            }
+            PhotonServerStandIn.Reset();
+        }
+#endif
     }
 }
