@@ -33,10 +33,13 @@ namespace VRMeeting.Tests.Voice
                     VRMeetingMulKbInputSpaceView space = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceView>();
                     VRMeetingMulKbInputSpaceController dictation = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceController>();
 
+                    // the speech (sticky note) language the user's settings hold
+                    PDSSettingsUtils.SaveStickyLanguage("ja_JP", false);
                     // the keyboard's voice typing button
                     space.OnStartVotBtnClick();
                     dictation.OnStartVotBtnClick();
                     Assert.True(VRMeetingDataManager.instance.UsersData.Me.IsRecording);
+                    Assert.Contains("[LocalSpeechToTextDevice][StartRecognizing] language: ja_JP, started: True", world.App.Log);
                     Assert.True(UnityHost.RunUntil(() => keyboard.CurrentInputString.Length > 0, 5000));
                     Assert.Equal("ann", keyboard.CurrentInputString);
                     Assert.Equal(3u, keyboard.GetCursorPosition());
