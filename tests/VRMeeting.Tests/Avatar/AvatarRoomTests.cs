@@ -71,6 +71,26 @@ namespace VRMeeting.Tests.Avatar
             Assert.Null(avatars.SelfAvatar);
             Assert.True(annBody == null);
         }
+
+        [Fact]
+        public void AnAvatarTheServiceDoesNotHoldGivesTheCodesStatusAndThePresetAvatar()
+        {
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            // Bob's client joins wearing a custom avatar the avatar service does not hold.
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.ConnectBob();
+            VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = "987654321";
+            bob.JoinOrCreateRoom(VRMeeting.Tests.Multiplayer.RoomFlowTests.Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "token";
+
+            VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
+            VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
+            Assert.True(UnityHost.RunUntil(() => avatars.OtherPlayersAvatars.ContainsKey("bob") && avatars.OtherPlayersAvatars["bob"].avatarObj != null, 600), "bob's avatar not made");
+            Assert.Contains(app.Log, l => l.Contains("Fallback to generate default avatar") && l.Contains("does not exist"));
+        }
     }
 }
 #endif
