@@ -19,6 +19,26 @@ namespace VRMeeting.Tests.Login
         }
 
         [Fact]
+        public void TheLandingsOfficeButtonJoinsTheUsersOwnOffice()
+        {
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+            world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
+            NewLobbyPersonalOfficeController office = null;
+            Assert.True(UnityHost.RunUntil(() => (office = UnityEngine.Object.FindObjectOfType<NewLobbyPersonalOfficeController>()) != null, 600));
+
+            // Her office (the service makes it the first time it is asked for) is joined by its token; as its owner
+            // she goes on into it.
+            office.OnJoinPersonalOfficeBtnClicked();
+            Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Contains("RtmPersonOfficeState -> WaitState"), 1800), "stuck in " + world.App.State);
+            Assert.Contains("NewLobbyLandingState -> RtmPersonOfficeState", world.App.StateChanges);
+            FileRoomData room = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData;
+            Assert.True(room.isPersonalOffice && room.creator == "ann-1");
+            Assert.Equal(VRMeeting.Multiplayer.RoomUserRole.Owner, VRMeeting.Multiplayer.VRMeetingMultiplayerManager.instance.CurrentRoomUserRole);
+        }
+
+        [Fact]
         public void KnockingOnAnOfficeWhoseOwnerIsOfflineIsRefusedAndCancelGoesBackToTheLobby()
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
