@@ -25,6 +25,7 @@ namespace VRMeeting.Tests.Media
         private readonly HttpListener server = new HttpListener();
         private readonly string url;
         private byte[] file;
+        private long headLength;
 
         public ModelViewingTests()
         {
@@ -39,7 +40,7 @@ namespace VRMeeting.Tests.Media
                     try
                     {
                         HttpListenerContext c = server.GetContext();
-                        c.Response.ContentLength64 = file.Length;
+                        c.Response.ContentLength64 = c.Request.HttpMethod == "HEAD" && headLength > 0 ? headLength : file.Length;
                         if (c.Request.HttpMethod != "HEAD") c.Response.OutputStream.Write(file, 0, file.Length);
                         c.Response.Close();
                     }
@@ -123,6 +124,23 @@ namespace VRMeeting.Tests.Media
 
             Assert.True(UnityHost.RunUntil(() => error != null, 600));
             Assert.Equal("STRING_TooManyPolygons", error);
+            Assert.Empty(ModelControl.modelControls);
+        }
+
+        // The file's size is asked first (a HEAD request); past the size limit the phone refuses it without downloading it.
+        [Fact]
+        public void OnAPhoneAModelFilePastTheSizeLimitIsRefused()
+        {
+            UnityHost.Platform = RuntimePlatform.Android;
+            string error = null;
+            EventBus.StartListeningEvent<FileRequestErrorEvent>(e => error = e.msg);
+            file = Obj(3);
+            headLength = 300L * 1048576;
+            Share("huge.obj", 43);
+
+            Assert.True(UnityHost.RunUntil(() => error != null, 600));
+            Assert.Equal("STRING_MemoryLimit", error);
+            UnityHost.Run(10);
             Assert.Empty(ModelControl.modelControls);
         }
 
