@@ -18,24 +18,59 @@ namespace VRMeeting.Tests.Login
             world.Dispose();
         }
 
-        [Fact]
-        public void KnockingOnAnOfficeWhoseOwnerIsOfflineIsRefusedAndCancelGoesBackToTheLobby()
+        // Ann signed in, with someone's office picked in the lobby's list (as the landing keeps it for Start meeting).
+        private void SignInAndPickOffice(string officeId, string ownerId, string ownerName)
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
-            // The office picked in the lobby's list: Bob's, with Bob not in it.
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData
             {
-                roomId = "office-bob", token = "office-bob-token", creator = "bob-2", ownerName = "Bob", isPersonalOffice = true, maxNumberCanJoin = 4,
+                roomId = officeId, token = officeId + "-token", creator = ownerId, ownerName = ownerName, isPersonalOffice = true, maxNumberCanJoin = 4,
             });
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-bob", "guest-code", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData(officeId, "guest-code", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
+        }
 
-            // As the lobby landing state does on Start meeting for an office.
+        // The owner's client in his office: its owner handler published the office's attributes; calls reach calls.
+        private static agora_rtm.RtmClient OwnerInOffice(string officeId, string ownerId, agora_rtm.RtmCallEventHandler calls)
+        {
+            return OwnerInOffice(officeId, ownerId, calls, out _);
+        }
+
+        private static agora_rtm.RtmClient OwnerInOffice(string officeId, string ownerId, agora_rtm.RtmCallEventHandler calls, out agora_rtm.RtmCallManager callManager)
+        {
+            var owner = new agora_rtm.RtmClient("local-rtm-app-id", new agora_rtm.RtmClientEventHandler());
+            owner.Login("rtm-token-" + ownerId, ownerId);
+            callManager = owner.GetRtmCallManager(calls);
+            long requestId = 0;
+            owner.AddOrUpdateChannelAttributes(officeId, new[]
+            {
+                new agora_rtm.RtmChannelAttribute().SetKey("Owner").SetValue(ownerId),
+                new agora_rtm.RtmChannelAttribute().SetKey("OwnerStatus").SetValue(((int)VRMeeting.UserRole.OwnerStatus.Online).ToString()),
+                new agora_rtm.RtmChannelAttribute().SetKey("MaxUsers").SetValue("4"),
+                new agora_rtm.RtmChannelAttribute().SetKey("CurUsers").SetValue("1"),
+            }, true, ref requestId);
+            return owner;
+        }
+
+        // As the lobby landing state does on Start meeting for an office: the office's prepare menu, showing the owner's status.
+        private OfficePrepareMenuController OpenOfficeMenu(string ownerStatus)
+        {
             world.App.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
             OfficePrepareMenuController menu = null;
             Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<OfficePrepareMenuController>()) != null
-                && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Offline"), 1800));
+                && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == ownerStatus), 1800));
+            return menu;
+        }
+
+        [Fact]
+        public void KnockingOnAnOfficeWhoseOwnerIsOfflineIsRefusedAndCancelGoesBackToTheLobby()
+        {
+            // The office picked in the lobby's list: Bob's, with Bob not in it.
+            SignInAndPickOffice("office-bob", "bob-2", "Bob");
+
+            // As the lobby landing state does on Start meeting for an office.
+            OfficePrepareMenuController menu = OpenOfficeMenu("Offline");
 
             menu.OnRequestButtonClicked();
             UnityHost.Run(30);
@@ -50,34 +85,13 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void AKnockTheOnlineOwnerLeavesUnansweredTimesOutAndIsCancelled()
         {
-            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
-            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
-            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData
-            {
-                roomId = "office-cy", token = "office-cy-token", creator = "cy-3", ownerName = "Cy", isPersonalOffice = true, maxNumberCanJoin = 4,
-            });
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-cy", "guest-code", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
-            // Cy is in his office (his owner handler published its attributes) and does not answer.
+            SignInAndPickOffice("office-cy", "cy-3", "Cy");
+            // Cy is in his office and does not answer.
             bool? cancelled = null;
-            var cy = new agora_rtm.RtmClient("local-rtm-app-id", new agora_rtm.RtmClientEventHandler());
+            var cy = OwnerInOffice("office-cy", "cy-3", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = i => cancelled = false, OnRemoteInvitationCanceled = i => cancelled = true });
             try
             {
-                cy.Login("rtm-token-cy", "cy-3");
-                cy.GetRtmCallManager(new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = i => cancelled = false, OnRemoteInvitationCanceled = i => cancelled = true });
-                long requestId = 0;
-                cy.AddOrUpdateChannelAttributes("office-cy", new[]
-                {
-                    new agora_rtm.RtmChannelAttribute().SetKey("Owner").SetValue("cy-3"),
-                    new agora_rtm.RtmChannelAttribute().SetKey("OwnerStatus").SetValue(((int)VRMeeting.UserRole.OwnerStatus.Online).ToString()),
-                    new agora_rtm.RtmChannelAttribute().SetKey("MaxUsers").SetValue("4"),
-                    new agora_rtm.RtmChannelAttribute().SetKey("CurUsers").SetValue("1"),
-                }, true, ref requestId);
-
-                world.App.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
-                OfficePrepareMenuController menu = null;
-                Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<OfficePrepareMenuController>()) != null
-                    && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Online"), 1800));
+                OfficePrepareMenuController menu = OpenOfficeMenu("Online");
                 menu.OnRequestButtonClicked();
                 Assert.True(UnityHost.RunUntil(() => cancelled == false, 300), "knock not received");
 
@@ -93,6 +107,35 @@ namespace VRMeeting.Tests.Login
             {
                 UnityHost.FrameTime = 1f / 60f;
                 cy.Dispose();
+            }
+        }
+
+        [Fact]
+        public void AKnockTheOwnerDeniesIsToldAndOkLetsTheUserKnockAgain()
+        {
+            SignInAndPickOffice("office-di", "di-4", "Di");
+            var knocks = new System.Collections.Generic.List<agora_rtm.RemoteInvitation>();
+            agora_rtm.RtmCallManager diCalls;
+            using (OwnerInOffice("office-di", "di-4", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = knocks.Add }, out diCalls))
+            {
+                OfficePrepareMenuController menu = OpenOfficeMenu("Online");
+                menu.OnRequestButtonClicked();
+                Assert.True(UnityHost.RunUntil(() => knocks.Count == 1, 300), "knock not received");
+
+                // Di denies it, as her user role device answers from the request-to-join menu's deny button.
+                knocks[0].SetResponse(VRMeeting.UserRole.OwnerResponse.UserRefused.ToString());
+                diCalls.RefuseRemoteInvitation(knocks[0]);
+                string rejected = SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Title_PersonalOffice_RejectRequest");
+                NewLobbyCommonDailogController dialog = null;
+                Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<NewLobbyCommonDailogController>()
+                    .FirstOrDefault(d => d.gameObject.activeInHierarchy && d.Title == rejected)) != null, 60), "no rejection dialog");
+                menu.OnRequestButtonClicked();
+                UnityHost.Run(10);
+                Assert.Single(knocks);
+
+                dialog.OnConfirmBtnClicked();
+                menu.OnRequestButtonClicked();
+                Assert.True(UnityHost.RunUntil(() => knocks.Count == 2, 300), "no second knock");
             }
         }
     }
