@@ -181,6 +181,43 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AGuestInAnOfficeWhoseOwnerIsGoneForAMinuteIsTakenOutOfTheRoom()
+        {
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
+            VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
+            // Bob is in his office as its owner (as the personal office state makes him); Ann comes in as a guest.
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            LoadBalancingClient bobClient = Photon.Pun.PhotonNetwork.NetworkingClient;
+            bob.EnableRoomUserRole = true;
+            bob.CurrentRoomUserRole = RoomUserRole.Owner;
+            bob.JoinOrCreateRoom(Room, true, 4, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            // Bob's client is another program: the local avatar and mute events of Ann's program (the process's one event
+            // bus) must not make his client send her user as his player.
+            typeof(VRMeetingMultiplayerManager).GetMethod("StopListeningVRMeetingEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bob, null);
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            app.EnterMeetingRoom();
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UserRole.UserRoleDevice>() != null, 200), "no user role device");
+            Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob")?.IsRoomOwner == true, 200), "bob not the owner");
+
+            // Bob's program loses its connection and cannot get it back: a minute on, Ann is taken out of his office.
+            PhotonServerStandIn.Reachable = false;
+            PhotonServerStandIn.DropConnection(bobClient);
+            UnityHost.FrameTime = 0.5f;
+            try
+            {
+                UnityHost.Run(100);
+                Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 40), "stuck in " + app.State);
+            }
+            finally
+            {
+                UnityHost.FrameTime = 1f / 60f;
+            }
+            Assert.Equal(ForceLeaveRoomReason.OwnerDisconnectTimeout, VRMeetingMultiplayerManager.instance.LastForceLeaveRoomReason);
+        }
+
+        [Fact]
         public void AnnJoiningLateGetsBobWhoIsAlreadyInTheRoomAsTheHost()
         {
             VRMeetingMultiplayerManager bob = ConnectBob();
