@@ -199,10 +199,13 @@ namespace MeetingWebService
                 {
                     case "meetingarea/joinroom":
                         {
-                            // The host code makes the user the host; the participant code lets a guest in. Anything else
-                            // is answered inside the data: the client shows data.error.
+                            // The host code makes the user the host; the participant code lets a guest in. A room id it
+                            // does not know is the answer's error (the room login names it InvalidMeetingRoomId); a wrong
+                            // code is answered inside the data: the client shows data.error.
                             string id = Str(req, "roomId"), code = Str(req, "password");
-                            if (!roomsById.TryGetValue(id, out JsonObject room) || code == "" || (code != Str(room, "hostCode") && code != Str(room, "partCode")))
+                            if (!roomsById.TryGetValue(id, out JsonObject room))
+                                return (200, Envelope(null, "InvalidMeetingRoomId"));
+                            if (code == "" || (code != Str(room, "hostCode") && code != Str(room, "partCode")))
                                 return (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid request" }));
                             JsonObject joined = (JsonObject)room.DeepClone();
                             joined["isHost"] = code == Str(room, "hostCode");

@@ -27,7 +27,7 @@ namespace VRMeeting.Tests.Login
         }
 
         [Fact]
-        public void AnEmptyRoomIdOrAWrongPasswordIsRefusedInTheMenuAndTheRightOneJoinsTheRoom()
+        public void AnEmptyOrUnknownRoomIdOrAWrongPasswordIsRefusedInTheMenuAndTheRightOneJoinsTheRoom()
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
@@ -46,6 +46,12 @@ namespace VRMeeting.Tests.Login
             TypeAndConfirm(menu, "", "p-7");
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_LoginMenu_Error_Invalid_RoomId_Password"), error.text);
             Assert.True(error.gameObject.activeSelf);
+
+            // A room id the service does not know: its answer's error, as the room login words it.
+            TypeAndConfirm(menu, "777009", "p-7");
+            string language(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+            Assert.True(UnityHost.RunUntil(() => error.text.StartsWith(language("STRING_FTUE_LoginMenuErr_LoginFailed")), 1800), "no error shown");
+            Assert.Equal(language("STRING_FTUE_LoginMenuErr_LoginFailed") + ": " + language("STRING_LoginMenu_Error_Invalid_RoomId_Password"), error.text);
 
             TypeAndConfirm(menu, "777001", "nope");
             Assert.True(UnityHost.RunUntil(() => error.gameObject.activeSelf, 1800), "no error shown");
