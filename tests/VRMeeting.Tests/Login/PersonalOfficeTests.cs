@@ -19,7 +19,7 @@ namespace VRMeeting.Tests.Login
         }
 
         // Ann signed in, with someone's office picked in the lobby's list (as the landing keeps it for Start meeting).
-        private void SignInAndPickOffice(string officeId, string ownerId, string ownerName)
+        private static void SignInAndPickOffice(LoginWorld world, string officeId, string ownerId, string ownerName)
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
@@ -67,7 +67,7 @@ namespace VRMeeting.Tests.Login
         public void KnockingOnAnOfficeWhoseOwnerIsOfflineIsRefusedAndCancelGoesBackToTheLobby()
         {
             // The office picked in the lobby's list: Bob's, with Bob not in it.
-            SignInAndPickOffice("office-bob", "bob-2", "Bob");
+            SignInAndPickOffice(world, "office-bob", "bob-2", "Bob");
 
             // As the lobby landing state does on Start meeting for an office.
             OfficePrepareMenuController menu = OpenOfficeMenu("Offline");
@@ -85,7 +85,7 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void AKnockTheOnlineOwnerLeavesUnansweredTimesOutAndIsCancelled()
         {
-            SignInAndPickOffice("office-cy", "cy-3", "Cy");
+            SignInAndPickOffice(world, "office-cy", "cy-3", "Cy");
             // Cy is in his office and does not answer.
             bool? cancelled = null;
             var cy = OwnerInOffice("office-cy", "cy-3", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = i => cancelled = false, OnRemoteInvitationCanceled = i => cancelled = true });
@@ -113,7 +113,7 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void AKnockTheOwnerDeniesIsToldAndOkLetsTheUserKnockAgain()
         {
-            SignInAndPickOffice("office-di", "di-4", "Di");
+            SignInAndPickOffice(world, "office-di", "di-4", "Di");
             var knocks = new System.Collections.Generic.List<agora_rtm.RemoteInvitation>();
             agora_rtm.RtmCallManager diCalls;
             using (OwnerInOffice("office-di", "di-4", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = knocks.Add }, out diCalls))
@@ -136,6 +136,51 @@ namespace VRMeeting.Tests.Login
                 dialog.OnConfirmBtnClicked();
                 menu.OnRequestButtonClicked();
                 Assert.True(UnityHost.RunUntil(() => knocks.Count == 2, 300), "no second knock");
+            }
+        }
+
+        /// <summary>Ann in a headset (the desktop viewer has its own request menu, see the viewer's tests).</summary>
+        public class InAHeadset : IDisposable
+        {
+            private readonly LoginWorld world = new LoginWorld("Focus");
+
+            public void Dispose()
+            {
+                SocialManager.instance.AccountSignOut();
+                world.Dispose();
+            }
+
+            [Fact]
+            public void TheOwnerInHerOfficeSeesAKnockInFrontOfHerAndDeniesIt()
+            {
+                SignInAndPickOffice(world, "office-ann", "ann-1", "Ann");
+                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+                // The lobby landing: she keeps the avatar the avatar check shows her.
+                world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
+                NewLobbyAvatarCreatorMenuController avatar = null;
+                Assert.True(UnityHost.RunUntil(() => (avatar = UnityEngine.Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>()) != null, 600));
+                avatar.OnConfirmBtnClick();
+                Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyLandingState, 1800), "stuck in " + world.App.State);
+                // Start meeting with her office picked: she is its owner, into the office.
+                EventBus.TriggerEvent(new VRMeeting.NewLobby.Events.UI.NewLobbyBtnClickedEvent(VRMeeting.NewLobby.Events.UI.NewLobbyLandingBtnType.StartMeetingBtn));
+                Assert.True(UnityHost.RunUntil(() => world.App.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 1800), "stuck in " + world.App.State);
+
+                bool? accepted = null;
+                using (var bob = new agora_rtm.RtmClient("local-rtm-app-id", new agora_rtm.RtmClientEventHandler()))
+                {
+                    bob.Login("rtm-token-bob", "bob-2");
+                    agora_rtm.RtmCallManager calls = bob.GetRtmCallManager(new agora_rtm.RtmCallEventHandler { OnLocalInvitationAccepted = (i, r) => accepted = true, OnLocalInvitationRefused = (i, r) => accepted = false });
+                    agora_rtm.LocalInvitation knock = calls.CreateLocalCallInvitation("ann-1");
+                    knock.SetContent("bob-2,Bob,bob-guid,0,");
+                    calls.SendLocalInvitation(knock);
+
+                    VRMeeting.Menu.UserRole.RequestToJoinMenuController menu = null;
+                    Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<VRMeeting.Menu.UserRole.RequestToJoinMenuController>()) != null, 300), "no request menu");
+                    Assert.Contains(menu.GetComponentsInChildren<TextMeshPro>(true), t => t.text == "Bob");
+                    menu.OnDenyButtonClicked();
+                    Assert.True(UnityHost.RunUntil(() => accepted == false, 300), "knock not refused");
+                    Assert.False(menu.gameObject.activeSelf);
+                }
             }
         }
     }
