@@ -18,51 +18,6 @@ namespace VRMeeting.Tests.Login
             world.Dispose();
         }
 
-        // Ann signed in, with someone's office picked in the lobby's list (as the landing keeps it for Start meeting).
-        private static void SignInAndPickOffice(LoginWorld world, string officeId, string ownerId, string ownerName)
-        {
-            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
-            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
-            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData
-            {
-                roomId = officeId, token = officeId + "-token", creator = ownerId, ownerName = ownerName, isPersonalOffice = true, maxNumberCanJoin = 4,
-            });
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData(officeId, "guest-code", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
-        }
-
-        // The owner's client in his office: its owner handler published the office's attributes; calls reach calls.
-        private static agora_rtm.RtmClient OwnerInOffice(string officeId, string ownerId, agora_rtm.RtmCallEventHandler calls)
-        {
-            return OwnerInOffice(officeId, ownerId, calls, out _);
-        }
-
-        private static agora_rtm.RtmClient OwnerInOffice(string officeId, string ownerId, agora_rtm.RtmCallEventHandler calls, out agora_rtm.RtmCallManager callManager)
-        {
-            var owner = new agora_rtm.RtmClient("local-rtm-app-id", new agora_rtm.RtmClientEventHandler());
-            owner.Login("rtm-token-" + ownerId, ownerId);
-            callManager = owner.GetRtmCallManager(calls);
-            long requestId = 0;
-            owner.AddOrUpdateChannelAttributes(officeId, new[]
-            {
-                new agora_rtm.RtmChannelAttribute().SetKey("Owner").SetValue(ownerId),
-                new agora_rtm.RtmChannelAttribute().SetKey("OwnerStatus").SetValue(((int)VRMeeting.UserRole.OwnerStatus.Online).ToString()),
-                new agora_rtm.RtmChannelAttribute().SetKey("MaxUsers").SetValue("4"),
-                new agora_rtm.RtmChannelAttribute().SetKey("CurUsers").SetValue("1"),
-            }, true, ref requestId);
-            return owner;
-        }
-
-        // As the lobby landing state does on Start meeting for an office: the office's prepare menu, showing the owner's status.
-        private OfficePrepareMenuController OpenOfficeMenu(string ownerStatus)
-        {
-            world.App.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
-            OfficePrepareMenuController menu = null;
-            Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<OfficePrepareMenuController>()) != null
-                && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == ownerStatus), 1800));
-            return menu;
-        }
-
         [Fact]
         public void KnockingOnAnOfficeWhoseOwnerIsOfflineIsRefusedAndCancelGoesBackToTheLobby()
         {
@@ -88,7 +43,7 @@ namespace VRMeeting.Tests.Login
             SignInAndPickOffice(world, "office-cy", "cy-3", "Cy");
             // Cy is in his office and does not answer.
             bool? cancelled = null;
-            var cy = OwnerInOffice("office-cy", "cy-3", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = i => cancelled = false, OnRemoteInvitationCanceled = i => cancelled = true });
+            var cy = OwnerInOffice("office-cy", "cy-3", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = i => cancelled = false, OnRemoteInvitationCanceled = i => cancelled = true }, out _);
             try
             {
                 OfficePrepareMenuController menu = OpenOfficeMenu("Online");
@@ -137,6 +92,46 @@ namespace VRMeeting.Tests.Login
                 menu.OnRequestButtonClicked();
                 Assert.True(UnityHost.RunUntil(() => knocks.Count == 2, 300), "no second knock");
             }
+        }
+
+        // Ann signed in, with someone's office picked in the lobby's list (as the landing keeps it for Start meeting).
+        private static void SignInAndPickOffice(LoginWorld world, string officeId, string ownerId, string ownerName)
+        {
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData
+            {
+                roomId = officeId, token = officeId + "-token", creator = ownerId, ownerName = ownerName, isPersonalOffice = true, maxNumberCanJoin = 4,
+            });
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData(officeId, "guest-code", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
+        }
+
+        // The owner's client in his office: its owner handler published the office's attributes; calls reach calls.
+        private static agora_rtm.RtmClient OwnerInOffice(string officeId, string ownerId, agora_rtm.RtmCallEventHandler calls, out agora_rtm.RtmCallManager callManager)
+        {
+            var owner = new agora_rtm.RtmClient("local-rtm-app-id", new agora_rtm.RtmClientEventHandler());
+            owner.Login("rtm-token-" + ownerId, ownerId);
+            callManager = owner.GetRtmCallManager(calls);
+            long requestId = 0;
+            owner.AddOrUpdateChannelAttributes(officeId, new[]
+            {
+                new agora_rtm.RtmChannelAttribute().SetKey("Owner").SetValue(ownerId),
+                new agora_rtm.RtmChannelAttribute().SetKey("OwnerStatus").SetValue(((int)VRMeeting.UserRole.OwnerStatus.Online).ToString()),
+                new agora_rtm.RtmChannelAttribute().SetKey("MaxUsers").SetValue("4"),
+                new agora_rtm.RtmChannelAttribute().SetKey("CurUsers").SetValue("1"),
+            }, true, ref requestId);
+            return owner;
+        }
+
+        // As the lobby landing state does on Start meeting for an office: the office's prepare menu, showing the owner's status.
+        private OfficePrepareMenuController OpenOfficeMenu(string ownerStatus)
+        {
+            world.App.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
+            OfficePrepareMenuController menu = null;
+            Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<OfficePrepareMenuController>()) != null
+                && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == ownerStatus), 1800));
+            return menu;
         }
 
         /// <summary>Ann in a headset (the desktop viewer has its own request menu, see the viewer's tests).</summary>
