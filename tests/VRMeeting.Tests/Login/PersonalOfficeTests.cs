@@ -146,7 +146,7 @@ namespace VRMeeting.Tests.Login
             }
 
             [Fact]
-            public void TheOwnerInHerOfficeSeesAKnockInFrontOfHerAndDeniesIt()
+            public void TheOwnerInHerOfficeSeesAKnockInFrontOfHerDeniesItAndAWithdrawnKnockGoes()
             {
                 SignInAndPickOffice(world, "office-ann", "ann-1", "Ann");
                 System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
@@ -175,6 +175,14 @@ namespace VRMeeting.Tests.Login
                     menu.OnDenyButtonClicked();
                     Assert.True(UnityHost.RunUntil(() => accepted == false, 300), "knock not refused");
                     Assert.False(menu.gameObject.activeSelf);
+
+                    // Bob knocks again and gives up before she answers (his wait ran out): the menu goes.
+                    knock = calls.CreateLocalCallInvitation("ann-1");
+                    knock.SetContent("bob-2,Bob,bob-guid,0,");
+                    calls.SendLocalInvitation(knock);
+                    Assert.True(UnityHost.RunUntil(() => menu.gameObject.activeSelf, 300), "second knock not shown");
+                    calls.CancelLocalInvitation(knock);
+                    Assert.True(UnityHost.RunUntil(() => !menu.gameObject.activeSelf, 300), "menu stays after the knock is withdrawn");
                 }
             }
         }
