@@ -41,21 +41,11 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void KnockingOnAnOfficeWhoseOwnerIsOfflineIsRefusedAndCancelGoesBackToTheLobby()
         {
-            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
-            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
             // The office picked in the lobby's list: Bob's, with Bob not in it.
-            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData
-            {
-                roomId = "office-bob", token = "office-bob-token", creator = "bob-2", ownerName = "Bob", isPersonalOffice = true, maxNumberCanJoin = 4,
-            });
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-bob", "guest-code", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
+            SignInAndPickOffice(world, "office-bob", "bob-2", "Bob");
 
             // As the lobby landing state does on Start meeting for an office.
-            world.App.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
-            OfficePrepareMenuController menu = null;
-            Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<OfficePrepareMenuController>()) != null
-                && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Offline"), 1800));
+            OfficePrepareMenuController menu = OpenOfficeMenu("Offline");
 
             menu.OnRequestButtonClicked();
             UnityHost.Run(30);
@@ -70,34 +60,13 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void AKnockTheOnlineOwnerLeavesUnansweredTimesOutAndIsCancelled()
         {
-            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
-            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
-            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData
-            {
-                roomId = "office-cy", token = "office-cy-token", creator = "cy-3", ownerName = "Cy", isPersonalOffice = true, maxNumberCanJoin = 4,
-            });
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-cy", "guest-code", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
-            // Cy is in his office (his owner handler published its attributes) and does not answer.
+            SignInAndPickOffice(world, "office-cy", "cy-3", "Cy");
+            // Cy is in his office and does not answer.
             bool? cancelled = null;
-            var cy = new agora_rtm.RtmClient("local-rtm-app-id", new agora_rtm.RtmClientEventHandler());
+            var cy = OwnerInOffice("office-cy", "cy-3", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = i => cancelled = false, OnRemoteInvitationCanceled = i => cancelled = true }, out _);
             try
             {
-                cy.Login("rtm-token-cy", "cy-3");
-                cy.GetRtmCallManager(new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = i => cancelled = false, OnRemoteInvitationCanceled = i => cancelled = true });
-                long requestId = 0;
-                cy.AddOrUpdateChannelAttributes("office-cy", new[]
-                {
-                    new agora_rtm.RtmChannelAttribute().SetKey("Owner").SetValue("cy-3"),
-                    new agora_rtm.RtmChannelAttribute().SetKey("OwnerStatus").SetValue(((int)VRMeeting.UserRole.OwnerStatus.Online).ToString()),
-                    new agora_rtm.RtmChannelAttribute().SetKey("MaxUsers").SetValue("4"),
-                    new agora_rtm.RtmChannelAttribute().SetKey("CurUsers").SetValue("1"),
-                }, true, ref requestId);
-
-                world.App.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
-                OfficePrepareMenuController menu = null;
-                Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<OfficePrepareMenuController>()) != null
-                    && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Online"), 1800));
+                OfficePrepareMenuController menu = OpenOfficeMenu("Online");
                 menu.OnRequestButtonClicked();
                 Assert.True(UnityHost.RunUntil(() => cancelled == false, 300), "knock not received");
 
@@ -113,6 +82,128 @@ namespace VRMeeting.Tests.Login
             {
                 UnityHost.FrameTime = 1f / 60f;
                 cy.Dispose();
+            }
+        }
+
+        [Fact]
+        public void AKnockTheOwnerDeniesIsToldAndOkLetsTheUserKnockAgain()
+        {
+            SignInAndPickOffice(world, "office-di", "di-4", "Di");
+            var knocks = new System.Collections.Generic.List<agora_rtm.RemoteInvitation>();
+            agora_rtm.RtmCallManager diCalls;
+            using (OwnerInOffice("office-di", "di-4", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = knocks.Add }, out diCalls))
+            {
+                OfficePrepareMenuController menu = OpenOfficeMenu("Online");
+                menu.OnRequestButtonClicked();
+                Assert.True(UnityHost.RunUntil(() => knocks.Count == 1, 300), "knock not received");
+
+                // Di denies it, as her user role device answers from the request-to-join menu's deny button.
+                knocks[0].SetResponse(VRMeeting.UserRole.OwnerResponse.UserRefused.ToString());
+                diCalls.RefuseRemoteInvitation(knocks[0]);
+                string rejected = SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Title_PersonalOffice_RejectRequest");
+                NewLobbyCommonDailogController dialog = null;
+                Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<NewLobbyCommonDailogController>()
+                    .FirstOrDefault(d => d.gameObject.activeInHierarchy && d.Title == rejected)) != null, 60), "no rejection dialog");
+                menu.OnRequestButtonClicked();
+                UnityHost.Run(10);
+                Assert.Single(knocks);
+
+                dialog.OnConfirmBtnClicked();
+                menu.OnRequestButtonClicked();
+                Assert.True(UnityHost.RunUntil(() => knocks.Count == 2, 300), "no second knock");
+            }
+        }
+
+        // Ann signed in, with someone's office picked in the lobby's list (as the landing keeps it for Start meeting).
+        private static void SignInAndPickOffice(LoginWorld world, string officeId, string ownerId, string ownerName)
+        {
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData
+            {
+                roomId = officeId, token = officeId + "-token", creator = ownerId, ownerName = ownerName, isPersonalOffice = true, maxNumberCanJoin = 4,
+            });
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData(officeId, "guest-code", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
+        }
+
+        // The owner's client in his office: its owner handler published the office's attributes; calls reach calls.
+        private static agora_rtm.RtmClient OwnerInOffice(string officeId, string ownerId, agora_rtm.RtmCallEventHandler calls, out agora_rtm.RtmCallManager callManager)
+        {
+            var owner = new agora_rtm.RtmClient("local-rtm-app-id", new agora_rtm.RtmClientEventHandler());
+            owner.Login("rtm-token-" + ownerId, ownerId);
+            callManager = owner.GetRtmCallManager(calls);
+            long requestId = 0;
+            owner.AddOrUpdateChannelAttributes(officeId, new[]
+            {
+                new agora_rtm.RtmChannelAttribute().SetKey("Owner").SetValue(ownerId),
+                new agora_rtm.RtmChannelAttribute().SetKey("OwnerStatus").SetValue(((int)VRMeeting.UserRole.OwnerStatus.Online).ToString()),
+                new agora_rtm.RtmChannelAttribute().SetKey("MaxUsers").SetValue("4"),
+                new agora_rtm.RtmChannelAttribute().SetKey("CurUsers").SetValue("1"),
+            }, true, ref requestId);
+            return owner;
+        }
+
+        // As the lobby landing state does on Start meeting for an office: the office's prepare menu, showing the owner's status.
+        private OfficePrepareMenuController OpenOfficeMenu(string ownerStatus)
+        {
+            world.App.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
+            OfficePrepareMenuController menu = null;
+            Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<OfficePrepareMenuController>()) != null
+                && menu.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == ownerStatus), 1800));
+            return menu;
+        }
+
+        /// <summary>Ann in a headset (the desktop viewer has its own request menu, see the viewer's tests).</summary>
+        public class InAHeadset : IDisposable
+        {
+            private readonly LoginWorld world = new LoginWorld("Focus");
+
+            public void Dispose()
+            {
+                SocialManager.instance.AccountSignOut();
+                world.Dispose();
+            }
+
+            [Fact]
+            public void TheOwnerInHerOfficeSeesAKnockInFrontOfHerDeniesItAndAWithdrawnKnockGoes()
+            {
+                SignInAndPickOffice(world, "office-ann", "ann-1", "Ann");
+                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+                // The lobby landing: she keeps the avatar the avatar check shows her.
+                world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
+                NewLobbyAvatarCreatorMenuController avatar = null;
+                Assert.True(UnityHost.RunUntil(() => (avatar = UnityEngine.Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>()) != null, 600));
+                avatar.OnConfirmBtnClick();
+                Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyLandingState, 1800), "stuck in " + world.App.State);
+                // Start meeting with her office picked: she is its owner, into the office.
+                EventBus.TriggerEvent(new VRMeeting.NewLobby.Events.UI.NewLobbyBtnClickedEvent(VRMeeting.NewLobby.Events.UI.NewLobbyLandingBtnType.StartMeetingBtn));
+                Assert.True(UnityHost.RunUntil(() => world.App.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 1800), "stuck in " + world.App.State);
+
+                bool? accepted = null;
+                using (var bob = new agora_rtm.RtmClient("local-rtm-app-id", new agora_rtm.RtmClientEventHandler()))
+                {
+                    bob.Login("rtm-token-bob", "bob-2");
+                    agora_rtm.RtmCallManager calls = bob.GetRtmCallManager(new agora_rtm.RtmCallEventHandler { OnLocalInvitationAccepted = (i, r) => accepted = true, OnLocalInvitationRefused = (i, r) => accepted = false });
+                    agora_rtm.LocalInvitation knock = calls.CreateLocalCallInvitation("ann-1");
+                    knock.SetContent("bob-2,Bob,bob-guid,0,");
+                    calls.SendLocalInvitation(knock);
+
+                    VRMeeting.Menu.UserRole.RequestToJoinMenuController menu = null;
+                    Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<VRMeeting.Menu.UserRole.RequestToJoinMenuController>()) != null, 300), "no request menu");
+                    Assert.Contains(menu.GetComponentsInChildren<TextMeshPro>(true), t => t.text == "Bob");
+                    menu.OnDenyButtonClicked();
+                    Assert.True(UnityHost.RunUntil(() => accepted == false, 300), "knock not refused");
+                    Assert.False(menu.gameObject.activeSelf);
+
+                    // Bob knocks again and gives up before she answers (his wait ran out): the menu goes.
+                    knock = calls.CreateLocalCallInvitation("ann-1");
+                    knock.SetContent("bob-2,Bob,bob-guid,0,");
+                    calls.SendLocalInvitation(knock);
+                    Assert.True(UnityHost.RunUntil(() => menu.gameObject.activeSelf, 300), "second knock not shown");
+                    calls.CancelLocalInvitation(knock);
+                    Assert.True(UnityHost.RunUntil(() => !menu.gameObject.activeSelf, 300), "menu stays after the knock is withdrawn");
+                }
             }
         }
     }
