@@ -114,6 +114,27 @@ namespace VRMeeting.Tests.Login
             }
         }
 
+        [Fact]
+        public void AKnockWhoseOwnerLeavesTheOfficesChannelIsWithdrawnAndTheMenuGreyed()
+        {
+            SignInAndPickOffice(world, "office-ed", "ed-5", "Ed");
+            bool? cancelled = null;
+            using (var ed = OwnerInOffice("office-ed", "ed-5", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = i => cancelled = false, OnRemoteInvitationCanceled = i => cancelled = true }, out _))
+            {
+                agora_rtm.RtmChannel channel = ed.CreateChannel("office-ed", new agora_rtm.RtmChannelEventHandler());
+                channel.Join();
+                OfficePrepareMenuController menu = OpenOfficeMenu("Online");
+                menu.OnRequestButtonClicked();
+                Assert.True(UnityHost.RunUntil(() => cancelled == false, 300), "knock not received");
+
+                // Ed leaves his office's channel before answering.
+                channel.Leave();
+                Assert.True(UnityHost.RunUntil(() => cancelled == true, 60), "knock not withdrawn");
+                Assert.Contains("VRMeetingRTMPersonalOfficeState::OnOwnerCanceled OwnerIsLeft", world.App.Log);
+                Assert.Equal(0.5f, menu.GetComponentInChildren<CanvasGroup>(true).alpha);
+            }
+        }
+
         // Ann signed in, with someone's office picked in the lobby's list (as the landing keeps it for Start meeting).
         private static void SignInAndPickOffice(LoginWorld world, string officeId, string ownerId, string ownerName)
         {
