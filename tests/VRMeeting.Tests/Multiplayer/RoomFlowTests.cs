@@ -181,6 +181,39 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnOwnerPausedLongerThanAMinuteInHerOfficeIsAskedAndLeavingTakesHerOut()
+        {
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
+            VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
+            // Ann, signed in, is in her own office as its owner (as the personal office state makes her): her client makes the room.
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "ann", "ann");
+            SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", null);
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeetingDataManager.instance.UsersData.Me.IsRoomOwner = true;
+            VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
+            app.EnterMeetingRoom();
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UserRole.UserRoleDevice>() != null, 200), "no user role device");
+
+            try
+            {
+                Assert.Null(app.OpenDialog);
+                UnityHost.Pause(true);
+                UnityHost.Run(61 * 60);
+                UnityHost.Pause(false);
+                // She is asked whether to leave or stay; she leaves.
+                Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null, 100), "no suspend dialog");
+                Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
+                app.OpenDialog.OnConfirmButtonClicked();
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
+                Assert.Equal(ForceLeaveRoomReason.SuspendTimeout, VRMeetingMultiplayerManager.instance.LastForceLeaveRoomReason);
+            }
+            finally
+            {
+                SocialManager.instance.AccountSignOut();
+            }
+        }
+
+        [Fact]
         public void AGuestInAnOfficeWhoseOwnerIsGoneForAMinuteIsTakenOutOfTheRoom()
         {
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
