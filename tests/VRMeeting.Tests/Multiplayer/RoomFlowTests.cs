@@ -214,6 +214,42 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnOwnerBackFromAShortPauseCountsWhoIsInHerOfficeAndAGuestGoneForAMinuteIsNoLongerCounted()
+        {
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
+            VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "ann", "ann");
+            SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", null);
+            VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
+            try
+            {
+                app.EnterMeetingRoom();
+                VRMeetingMultiplayerManager bob = JoinBob();
+                LoadBalancingClient bobClient = Photon.Pun.PhotonNetwork.NetworkingClient;
+                typeof(VRMeetingMultiplayerManager).GetMethod("StopListeningVRMeetingEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bob, null);
+                VRMeetingDataManager.instance.UsersData.Me.IsRoomOwner = true;
+                UnityHost.FrameTime = 0.5f;
+
+                // Back from a short pause, a minute on, she counts who is in her office.
+                Assert.False(VRMeetingMultiplayerManager.instance.IsUserAccepted("bob"));
+                UnityHost.Pause(true);
+                UnityHost.Run(2);
+                UnityHost.Pause(false);
+                Assert.True(UnityHost.RunUntil(() => VRMeetingMultiplayerManager.instance.IsUserAccepted("bob"), 130), "bob not counted");
+                // Bob's program loses its connection and does not come back within a minute.
+                PhotonServerStandIn.Reachable = false;
+                PhotonServerStandIn.DropConnection(bobClient);
+                Assert.True(UnityHost.RunUntil(() => !VRMeetingMultiplayerManager.instance.IsUserAccepted("bob"), 130), "bob still counted");
+                Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
+            }
+            finally
+            {
+                UnityHost.FrameTime = 1f / 60f;
+                SocialManager.instance.AccountSignOut();
+            }
+        }
+
+        [Fact]
         public void AGuestInAnOfficeWhoseOwnerIsGoneForAMinuteIsTakenOutOfTheRoom()
         {
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
