@@ -40,7 +40,7 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
-        public void ShowingAPptSlideKeepsThePresentationForLaterComersAndCleansTheRoomsMovie()
+        public void ShowingAPptSlideKeepsThePresentationForLaterComersAndCleansTheRoomsMovieAndPicture()
         {
             using (var app = new AppRun(new string[0]))
             {
@@ -57,7 +57,8 @@ namespace VRMeeting.Tests.Multiplayer
                 Assert.True(UnityHost.RunUntil(() => restored.Count == 1, 2000), "movie not kept");
 
                 manager.SendPlayPptSlideRtspMessage("deck.pptx", "docs", "rtsp://127.0.0.1/deck");
-                Assert.True(UnityHost.RunUntil(() => app.Log.FindAll(l => l.StartsWith("[VRMeetingMultiplayerManager][OnSaveCurrentMovieFileStateResult] success: True")).Count == 2 && app.Log.Exists(l => l.StartsWith("[VRMeetingMultiplayerManager][OnSaveCurrentPresentationStateResult] success: True")), 2000), "not saved");
+                Assert.True(UnityHost.RunUntil(() => app.Log.FindAll(l => l.StartsWith("[VRMeetingMultiplayerManager][OnSaveCurrentMovieFileStateResult] success: True")).Count == 2 && app.Log.Exists(l => l.StartsWith("[VRMeetingMultiplayerManager][OnSaveCurrentPresentationStateResult] success: True"))
+                    && app.Log.Contains("[VRMeetingMultiplayerManager][OnSaveCurrentPicStateResult] success: True, Data: , reason: "), 2000), "not saved");
                 manager.GetCurrentPresentationStateRtsp();
                 manager.GetCurrentMovieState();
                 Assert.True(UnityHost.RunUntil(() => app.Log.FindAll(l => l.StartsWith("[VRMeetingMultiplayerManager][OnGetCurrentMovieStateResult]")).Count == 2 && restored.Count > 1, 2000), "not restored");
