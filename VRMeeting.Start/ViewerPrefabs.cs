@@ -33,6 +33,8 @@ namespace VRMeeting.Start
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");
             RegisterCanvas<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>("LoadPersonalResourceStateCanvas", "UIRoot");
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
+            // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).
+            RegisterCanvas<RTMPersonalOfficeStateCanvasView, RTMPersonalOfficeStateCanvasController>("RTMPersonalOfficeStateCanvas", "uiRootObject");
             // The select-account canvas: its view's root (shown when the account has to be chosen again) under the view.
             GameObject account = UnityHost.NewPrefab("SelectAccountStateCanvas");
             GameObject accountView = new GameObject("UIRoot");

@@ -1,5 +1,6 @@
 #if AVATAR_ROOM
 // Built with VRMeeting.Start/AvatarServices.cs: the online room canvas comes in with the room states (see there).
+using System.Linq;
 using agora_rtm;
 using CommonComponent;
 using CommonComponent.Multiplayer;
@@ -7,6 +8,7 @@ using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Multiplayer;
 using VRMeeting.NoneVR;
+using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -72,6 +74,58 @@ namespace VRMeeting.Tests.Viewer
                 SocialManager.instance.AccountSignOut();
             }
             PhotonServerStandIn.Reset();
+        }
+
+        /// <summary>Job 1: Ann in the viewer knocks on Cy's office from the 2D office page (owner online): Cy gets her
+        /// knock; with Cy offline the page's request is refused and its back button returns to the lobby.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ViewerKnocksOnAnOfficeFromTheOfficePage(bool ownerOnline)
+        {
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            using (var cy = new RtmClient("local-rtm-app-id", new RtmClientEventHandler()))
+            try
+            {
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 2000), "mode stuck in " + app.State);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann-1", "Ann", UserStatus.Available, UserRelationship.Myself);
+                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann-1";
+                SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+                SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", r => { });
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { roomId = "office-cy", token = "office-cy-token", creator = "cy-3", ownerName = "Cy", isPersonalOffice = true, maxNumberCanJoin = 4 });
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-cy", "guest-code", MultiplayerServer.OfficialServer);
+                bool? knocked = null;
+                cy.Login("rtm-token-cy", "cy-3");
+                cy.GetRtmCallManager(new RtmCallEventHandler { OnRemoteInvitationReceived = i => knocked = true });
+                long requestId = 0;
+                cy.AddOrUpdateChannelAttributes("office-cy", new[]
+                {
+                    new RtmChannelAttribute().SetKey("Owner").SetValue("cy-3"),
+                    new RtmChannelAttribute().SetKey("OwnerStatus").SetValue(((int)(ownerOnline ? VRMeeting.UserRole.OwnerStatus.Online : VRMeeting.UserRole.OwnerStatus.Offline)).ToString()),
+                    new RtmChannelAttribute().SetKey("MaxUsers").SetValue("4"),
+                    new RtmChannelAttribute().SetKey("CurUsers").SetValue("1"),
+                }, true, ref requestId);
+
+                // As the lobby landing state does on Start meeting for an office.
+                app.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
+                RTMPersonalOfficeStateCanvasController page = null;
+                string status = ownerOnline ? "Available" : "Offline";
+                Assert.True(UnityHost.RunUntil(() => (page = Object.FindObjectOfType<RTMPersonalOfficeStateCanvasController>()) != null
+                    && page.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text == status), 1800), "no office page showing " + status);
+                page.OnRequestButtonClick();
+                Assert.Equal(ownerOnline, UnityHost.RunUntil(() => knocked == true, 300));
+                if (!ownerOnline)
+                {
+                    page.OnBackButtonClick();
+                    Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("RtmPersonOfficeState -> NewLobbyLandingState"), 100), "not back in the lobby");
+                }
+            }
+            finally
+            {
+                SocialManager.instance.AccountSignOut();
+            }
         }
     }
 }

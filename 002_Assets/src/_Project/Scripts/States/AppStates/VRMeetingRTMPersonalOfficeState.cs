@@ -99,6 +99,8 @@ namespace VRMeeting.States.AppStates
 
             EventBus.StartListeningEvent<Events.PersonalOffice.RetrieveOfficeRTMGhostHandlerEvent>(
                 OnRetrieveOfficeRTMGhostHandlerEvent);
+            EventBus.StartListeningEvent<Events.PersonalOffice.PersonalOfficePrepareSendRequestEvent>(OnPersonalOfficePrepareSendRequestEvent);
+            EventBus.StartListeningEvent<Events.PersonalOffice.PersonalOfficePrepareBackEvent>(OnPersonalOfficePrepareBackEvent);
         }
 
         private void StopListenEvent()
@@ -107,6 +109,8 @@ namespace VRMeeting.States.AppStates
             {
                 EventBus.StopListeningEvent<Events.PersonalOffice.RetrieveOfficeRTMGhostHandlerEvent>(
                     OnRetrieveOfficeRTMGhostHandlerEvent);
+                EventBus.StopListeningEvent<Events.PersonalOffice.PersonalOfficePrepareSendRequestEvent>(OnPersonalOfficePrepareSendRequestEvent);
+                EventBus.StopListeningEvent<Events.PersonalOffice.PersonalOfficePrepareBackEvent>(OnPersonalOfficePrepareBackEvent);
             }
         }
 
@@ -171,6 +175,17 @@ namespace VRMeeting.States.AppStates
                 StopCoroutine(timeOutCouroutine);
             }
             timeOutCouroutine = StartCoroutine(RequestTimeoutCouroutine());
+        }
+
+        // The viewer's office page (RTMPersonalOfficeStateCanvasController) raises its request and back buttons.
+        private void OnPersonalOfficePrepareSendRequestEvent(Events.PersonalOffice.PersonalOfficePrepareSendRequestEvent theEvent)
+        {
+            OnRequestButtonClicked();
+        }
+
+        private void OnPersonalOfficePrepareBackEvent(Events.PersonalOffice.PersonalOfficePrepareBackEvent theEvent)
+        {
+            OnCancelButtonClicked();
         }
 
         private void OnCancelButtonClicked()
