@@ -225,6 +225,32 @@ namespace VRMeeting.Tests.Viewer
             }
             PhotonServerStandIn.Reset();
         }
+
+        /// <summary>Job 4: Bob, the host, locks the viewer to her seat: the room canvas sits her avatar down and shows
+        /// the host's lock-to-seat toast.</summary>
+        [Fact]
+        public void HostLocksTheViewerToHerSeat()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                EnterTheRoomAsViewer(app);
+                OnlineRoomStateCanvasController canvas = null;
+                Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null
+                    && Object.FindObjectOfType<VRMeeting.HostControl.HostControlDevice>() != null, 600), "no room canvas or host control");
+                VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false);
+                bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+                // Bob's host control panel locks Ann to her seat (the stand-in server hands the message over at once, to Ann's
+                // program reading the process's one user, Ann).
+                bob.SendHostControlLockToSeatSingleUserMessage("ann", true);
+
+                Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar.avatarController.PoseMode == LanneVo.AvatarPoseMode.Sit, 200), "not seated");
+                Assert.True(canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostLockToSeat").gameObject.activeSelf, "no lock toast");
+            }
+            PhotonServerStandIn.Reset();
+        }
     }
 }
 #endif

@@ -439,6 +439,8 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StartListeningEvent<HostControlBeRequestedToMuteEvent>(OnHostControlBeRequestedToMuteEvent);
             EventBus.StartListeningEvent<HostControlBeRequestedToLockTeleportEvent>(OnHostControlBeRequestedToLockTeleportEvent);
             EventBus.StartListeningEvent<ViewerModeHandleLockToSeatEvent>(OnViewerModeHandleLockToSeatEvent);
+            EventBus.StartListeningEvent<HostControlBeRequestedToLockToSeatEvent>(OnHostControlBeRequestedToLockToSeatEvent);
+            EventBus.StartListeningEvent<HostControlBeRequestedToLockToSpecificSeatEvent>(OnHostControlBeRequestedToLockToSpecificSeatEvent);
             EventBus.StartListeningEvent<SpectatorCameraActiveEvent>(OnSpectatorCameraActiveEvent);
             EventBus.StartListeningEvent<LocalMicSetupEvent>(OnLocalMicSetupEvent);
             EventBus.StartListeningEvent<BluetoothHeadsetActiveEvent>(OnBluetoothHeadsetActiveEvent);
@@ -474,6 +476,8 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StopListeningEvent<HostControlBeRequestedToMuteEvent>(OnHostControlBeRequestedToMuteEvent);
             EventBus.StopListeningEvent<HostControlBeRequestedToLockTeleportEvent>(OnHostControlBeRequestedToLockTeleportEvent);
             EventBus.StopListeningEvent<ViewerModeHandleLockToSeatEvent>(OnViewerModeHandleLockToSeatEvent);
+            EventBus.StopListeningEvent<HostControlBeRequestedToLockToSeatEvent>(OnHostControlBeRequestedToLockToSeatEvent);
+            EventBus.StopListeningEvent<HostControlBeRequestedToLockToSpecificSeatEvent>(OnHostControlBeRequestedToLockToSpecificSeatEvent);
             EventBus.StopListeningEvent<SpectatorCameraActiveEvent>(OnSpectatorCameraActiveEvent);
             EventBus.StopListeningEvent<LocalMicSetupEvent>(OnLocalMicSetupEvent);
             EventBus.StopListeningEvent<BluetoothHeadsetActiveEvent>(OnBluetoothHeadsetActiveEvent);
@@ -644,6 +648,17 @@ namespace VRMeeting.NoneVR.UICanvas
             {
                 toastController.DisplayHostTeleportUnlockNotification();
             }
+        }
+
+        // The host control device's lock to seat (of all, of this user, to a given seat) in the viewer.
+        private void OnHostControlBeRequestedToLockToSeatEvent(HostControlBeRequestedToLockToSeatEvent inEvent)
+        {
+            EventBus.TriggerEvent(new ViewerModeHandleLockToSeatEvent(inEvent.isLock));
+        }
+
+        private void OnHostControlBeRequestedToLockToSpecificSeatEvent(HostControlBeRequestedToLockToSpecificSeatEvent inEvent)
+        {
+            EventBus.TriggerEvent(new ViewerModeHandleLockToSeatEvent(inEvent.isLock, true, inEvent.seatIndex));
         }
 
         private void OnViewerModeHandleLockToSeatEvent(ViewerModeHandleLockToSeatEvent inEvent)
