@@ -91,6 +91,7 @@ namespace VRMeeting
             }
 
             EventBus.StartListeningEvent<RefreshTokenFailedDialogConfirmedEvent>(OnRefreshTokenFailedDialogConfirmed);
+            EventBus.StartListeningEvent<UserExternalViveportLoginEvent>(OnUserExternalViveportLoginEvent);
 
             userDeviceData = new RegisterDeviceData();
             userDeviceData.SN = BusinessProfileUtils.devId;
@@ -274,6 +275,7 @@ namespace VRMeeting
 
             IsDestroy = true;
 
+            EventBus.StopListeningEvent<UserExternalViveportLoginEvent>(OnUserExternalViveportLoginEvent);
             DestroyConfirmMenu();
             DestroyLogoutMenu();
 
@@ -406,6 +408,12 @@ namespace VRMeeting
 
             loginRetryCount = 0;
             ExternalViveportLoginUser();
+        }
+
+        // The viewer's select-account canvas (SelectAccountStateController) raises its Viveport account button.
+        private void OnUserExternalViveportLoginEvent(UserExternalViveportLoginEvent theEvent)
+        {
+            OnViveportLoginButtonClicked();
         }
 
         private void OnChangeLoginAccountClicked()

@@ -34,5 +34,29 @@ namespace VRMeeting.Tests.Viewer
                 ViveMagnetHelper.ClearSignedInUsers();
             }
         }
+
+        /// <summary>Job 1: in the viewer the select-account canvas's Viveport account button signs in the account
+        /// signed in on the machine and goes on to load the user's resources.</summary>
+        [Fact]
+        public void ViewersViveportAccountButtonSignsInThatAccount()
+        {
+            ViveMagnetHelper.AddSignedInUser(new AccountProfile { Mail = "cat@example.com", PublicName = "Cat", PublicId = "cat-3" });
+            try
+            {
+                using (var app = new AppRun(new[] { "--ViewerMode" }))
+                {
+                    SelectAccountStateController canvas = null;
+                    Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<SelectAccountStateController>()) != null, 2000), "no select-account canvas in " + app.State);
+                    UnityHost.Run(2);
+                    canvas.OnViveportAccountClicked();
+                    Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.LoadPersonalResourceState), 600), "stuck in " + app.State);
+                    Assert.Equal("Cat", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
+                }
+            }
+            finally
+            {
+                ViveMagnetHelper.ClearSignedInUsers();
+            }
+        }
     }
 }
