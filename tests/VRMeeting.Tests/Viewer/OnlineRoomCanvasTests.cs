@@ -114,9 +114,11 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
         /// <summary>Job 2: in the room the viewer double-clicks the floor low in the view: the view turns toward that
-        /// spot and the viewer is moved onto it.</summary>
-        [Fact]
-        public void ViewerDoubleClicksTheFloorAndIsMovedThere()
+        /// spot and the viewer is moved onto it; on a floor that is not teleportable he stays.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ViewerDoubleClicksTheFloorAndIsMovedThere(bool teleportable)
         {
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new[] { "--ViewerMode" }))
@@ -129,7 +131,7 @@ namespace VRMeeting.Tests.Viewer
                 // The room state's teleporter (the lobby's went with the lobby scene).
                 Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting.Teleport.Teleporter>() != null, 200), "no teleporter");
                 UnityHost.Run(5);
-                TeleportTests.TheRoomsFloor();
+                TeleportTests.TheRoomsFloor(teleportable ? VRMeeting.Teleport.TeleportingTag.Valid : VRMeeting.Teleport.TeleportingTag.NONE);
                 // The first-time viewer closes the action tutorial (the view's icons stay hidden while it shows).
                 Object.FindObjectOfType<OnlineRoomStateCanvasController>().OnActionTutorialCancelBtnClicked();
                 bool teleported = false;
@@ -145,10 +147,10 @@ namespace VRMeeting.Tests.Viewer
                     move.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { clickCount = click, clickTime = Time.unscaledTime, position = Input.mousePosition });
                 }
                 Input.SetMousePosition(Vector3.zero);
-                Assert.True(teleported, "not moved");
+                Assert.Equal(teleportable, teleported);
                 UnityHost.Run(2);
                 Vector3 step = head.position - before;
-                Assert.True(step.z > 2f && step.x > 0f, "not moved ahead and right: " + step);
+                Assert.True(teleportable ? step.z > 2f && step.x > 0f : step == Vector3.zero, "moved: " + step);
                 Assert.Equal(before.y, head.position.y, 2);
             }
             PhotonServerStandIn.Reset();

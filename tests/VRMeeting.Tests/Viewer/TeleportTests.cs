@@ -108,6 +108,31 @@ namespace VRMeeting.Tests.Viewer
         }
 
         // The started program's teleporter is made; two frames on.
+        /// <summary>Job 3: the arc aimed at a floor that is not teleportable ends on it, but letting go of the touchpad
+        /// leaves the user where he stands.</summary>
+        [Fact]
+        public void ArcAimedAtANonTeleportableFloorLeavesTheUserWhereHeStands()
+        {
+            using (new AppRun(new string[0], "Vive"))
+            {
+                TeleporterUp();
+                TheRoomsFloor(TeleportingTag.NONE);
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+                hand.position = head.position;
+                hand.rotation = Quaternion.LookRotation(Vector3.forward - Vector3.up * 0.3f);
+                Vector3 standing = head.position;
+                Input.SetMouseButton(2, true);
+                UnityHost.Run(3);
+                LineRenderer arc = GameObject.Find("ParabolaArc").GetComponent<LineRenderer>();
+                Assert.Equal(VRSystem.instance.CameraRigRoot.transform.position.y, arc.GetPosition(arc.positionCount - 1).y, 2);
+                Input.SetMouseButton(2, false);
+                UnityHost.Run(2);
+                Assert.Equal(standing.x, head.position.x, 2);
+                Assert.Equal(standing.z, head.position.z, 2);
+            }
+        }
+
         private static void TeleporterUp()
         {
             Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
@@ -115,13 +140,13 @@ namespace VRMeeting.Tests.Viewer
         }
 
         // The room's floor as the room scene holds it: a teleport area on the teleport layer, its top at the rig's feet.
-        internal static void TheRoomsFloor()
+        internal static void TheRoomsFloor(TeleportingTag tag = TeleportingTag.Valid)
         {
             GameObject floor = new GameObject("Floor");
             floor.layer = LayerMask.NameToLayer("Teleport");
             floor.transform.position = VRSystem.instance.CameraRigRoot.transform.position - Vector3.up * 0.05f;
             floor.AddComponent<BoxCollider>().size = new Vector3(40f, 0.1f, 40f);
-            floor.AddComponent<TeleportableObject>().CurrentTeleportingTag = TeleportingTag.Valid;
+            floor.AddComponent<TeleportableObject>().CurrentTeleportingTag = tag;
         }
 
         /// <summary>Job 3: a tracked hand's pinch held for half a second starts aiming the teleport (the arc shows);
