@@ -42,7 +42,7 @@ namespace VRMeeting.Tests.Viewer
         }
 
         // The viewer (no headset: the mode state takes the viewer mode) joins a meeting room.
-        internal static void EnterTheRoomAsViewer(AppRun app)
+        internal static void EnterTheRoomAsViewer(AppRun app, FileRoomData room = null)
         {
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
@@ -51,7 +51,7 @@ namespace VRMeeting.Tests.Viewer
             UnityHost.Run(30);
             Assert.True(VRSystem.instance.IsNonVRMode);
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-            SafeZoneTests.JoinTheMeetingRoom(app);
+            SafeZoneTests.JoinTheMeetingRoom(app, room);
         }
 
         /// <summary>Job 1: in the room the viewer's send-log page uploads the log to the log server under the room's
@@ -250,6 +250,39 @@ namespace VRMeeting.Tests.Viewer
 
                 Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar.avatarController.PoseMode == LanneVo.AvatarPoseMode.Sit, 200), "not seated");
                 Assert.True(canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostLockToSeat").gameObject.activeSelf, "no lock toast");
+            }
+            PhotonServerStandIn.Reset();
+        }
+
+        /// <summary>Job 4: Bob, the host, locks the viewer to the third seat of the room's shared table: she takes it;
+        /// a seat Bob sits on is refused (it stays his).</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void HostLocksTheViewerToASeatOfTheSharedTable(bool seatTaken)
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                // Bob's program shared a table in the room (and sat on its third seat) before Ann came.
+                VRMeeting.Start.MeetingServices.Server.AddRoom("530001", "host-3", "guest-3", "bob");
+                var service = new VrMeetingWebServiceHelper();
+                FileRoomData room = null;
+                service.JoinFileRoomRequest(new Session.EnterContentRoomData { roomId = "530001", password = "guest-3" }, d => room = d, e => { });
+                Assert.True(UnityHost.RunUntil(() => room != null, 600));
+                service.ShareTableRequest(new MeetingTableInputModel { token = room.token, ownerId = "bob", tableShape = Table.TableShape.Universal, tableSize = Table.TableSize.Small, seatCount = 8 }, r => { });
+                if (seatTaken) service.EnterSeatOfTableRequest(new MeetingTableInputModel { token = room.token, userId = "bob", seatIndex = 2 }, r => { });
+                UnityHost.Run(20);
+                EnterTheRoomAsViewer(app, room);
+                Assert.True(UnityHost.RunUntil(() => Table.TableDevice.IsTableSharing
+                    && Object.FindObjectOfType<VRMeeting.HostControl.HostControlDevice>() != null, 600), "no shared table or host control");
+                VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false);
+                bob.JoinRoom(Multiplayer.RoomFlowTests.Room + room.token);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+                bob.SendHostControlLockToSpecificSeatSingleUserMessage("ann", 0, 2);
+                UnityHost.Run(5);
+                Assert.Equal(seatTaken ? "bob" : "ann", Table.TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
             }
             PhotonServerStandIn.Reset();
         }

@@ -54,10 +54,10 @@ namespace VRMeeting.Tests.Viewer
         }
 
         // The signed-in user joins the meeting room through the lobby (its room data and Photon app id as the login gives them).
-        internal static void JoinTheMeetingRoom(AppRun app)
+        internal static void JoinTheMeetingRoom(AppRun app, FileRoomData room = null)
         {
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(room ?? new FileRoomData { area = "us01", token = "" });
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
             app.EnterMeetingRoom();
