@@ -55,6 +55,7 @@ namespace VRMeeting.Tests.Viewer
             }
             finally
             {
+                SocialManager.instance.AccountSignOut();
                 ViveMagnetHelper.ClearSignedInUsers();
             }
         }
