@@ -144,6 +144,23 @@ namespace VRMeeting.Tests.Media
             Assert.Empty(ModelControl.modelControls);
         }
 
+        // Past the file-size warning (not yet the limit) the phone asks before downloading; once Ann confirms, it loads.
+        [Fact]
+        public void OnAPhoneAModelFilePastTheSizeWarningIsDownloadedOnceConfirmed()
+        {
+            UnityHost.Platform = RuntimePlatform.Android;
+            file = Obj(3);
+            headLength = 100L * 1048576;
+            Share("large.obj", 45);
+
+            CommonConfirmMessageMenuController dialog = null;
+            Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<CommonConfirmMessageMenuController>()) != null, 600));
+            UnityHost.Run(10);
+            Assert.Empty(ModelControl.modelControls);
+            dialog.OnConfirmButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
+        }
+
         // Past the polygon warning (not yet the limit) the phone asks first; the model loads once Ann confirms.
         [Fact]
         public void OnAPhoneAModelPastThePolygonWarningLoadsOnceConfirmed()
