@@ -8,7 +8,7 @@ namespace VRMeeting.Tests.Media
 {
     /// <summary>
     /// Ann points her right controller at her shared model (its gizmo shows), puts the pointer on a handle and drags it
-    /// with the trigger held: the move handle takes the model along, the scale handle grows it.
+    /// with the trigger held: the move handle takes the model along, the rotate handle turns it, the scale handle grows it.
     /// </summary>
     public class ModelGizmoTests
     {
@@ -27,7 +27,7 @@ namespace VRMeeting.Tests.Media
         }
 
         [Fact]
-        public void DraggingTheMoveAndScaleHandlesMovesAndGrowsTheModel()
+        public void DraggingTheMoveRotateAndScaleHandlesMovesTurnsAndGrowsTheModel()
         {
             using (var room = new WindowsRoom())
             {
@@ -41,6 +41,9 @@ namespace VRMeeting.Tests.Media
 
                 Drag<PositionPoint>(model, hand, Vector3.right * 0.5f);
                 Assert.True(model.transform.position.x > start.x + 0.1f);
+                Quaternion turned = model.transform.rotation;
+                Drag<RotatePoint>(model, hand, Vector3.right * 0.25f);
+                Assert.True(Quaternion.Angle(turned, model.transform.rotation) > 45f);
                 Drag<ScalePoint>(model, hand, Vector3.up * 0.5f);
                 Assert.True(model.transform.localScale.x > 1.1f);
                 RoomModel.LeaveDevice();
