@@ -9,6 +9,14 @@ namespace VRMeeting.Tests.Viewer
 {
     public class SelectAccountTests
     {
+        private static SelectAccountStateController TheCanvas(AppRun app)
+        {
+            SelectAccountStateController canvas = null;
+            Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<SelectAccountStateController>()) != null, 2000), "no select-account canvas in " + app.State);
+            UnityHost.Run(2);
+            return canvas;
+        }
+
         /// <summary>Job 1: in the viewer with a Viveport account signed in on the machine, the 2D menu's select-account
         /// canvas offers it by name; "another account" goes to the sign-in of another account.</summary>
         [Fact]
@@ -19,9 +27,7 @@ namespace VRMeeting.Tests.Viewer
             {
                 using (var app = new AppRun(new[] { "--ViewerMode" }))
                 {
-                    SelectAccountStateController canvas = null;
-                    Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<SelectAccountStateController>()) != null, 2000), "no select-account canvas in " + app.State);
-                    UnityHost.Run(2);
+                    SelectAccountStateController canvas = TheCanvas(app);
                     Assert.Equal("Cat", canvas.GetComponentInChildren<UnityEngine.UI.Text>(true).text);
                     Assert.True(canvas.transform.Find("UIRoot/AccountRoot").gameObject.activeSelf);
 
@@ -45,9 +51,7 @@ namespace VRMeeting.Tests.Viewer
             {
                 using (var app = new AppRun(new[] { "--ViewerMode" }))
                 {
-                    SelectAccountStateController canvas = null;
-                    Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<SelectAccountStateController>()) != null, 2000), "no select-account canvas in " + app.State);
-                    UnityHost.Run(2);
+                    SelectAccountStateController canvas = TheCanvas(app);
                     canvas.OnViveportAccountClicked();
                     Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.LoadPersonalResourceState), 600), "stuck in " + app.State);
                     Assert.Equal("Cat", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
