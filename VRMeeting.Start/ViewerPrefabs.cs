@@ -136,6 +136,11 @@ namespace VRMeeting.Start
             GameObject requestView = new GameObject("UIRoot");
             requestView.transform.SetParent(requestToJoin.transform, false);
             requestView.AddComponent<ViewerRequestToJoinMenuView>();
+            // The guest's avatar head on the menu (the view draws the snapshot into the icon's material).
+            UnityEngine.UI.Image requestIcon = new GameObject("AvatarIcon").AddComponent<UnityEngine.UI.Image>();
+            requestIcon.transform.SetParent(requestView.transform, false);
+            requestIcon.material = new Material(Shader.Find("UI/Default"));
+            VRMeetingStart.Wire(requestView.GetComponent<ViewerRequestToJoinMenuView>(), "avatarIconImage", requestIcon);
             requestToJoin.AddComponent<ViewerRequestToJoinMenuController>();
             GameObject requestRoot = new GameObject("RequestToJoinMenuRoot");
             requestRoot.transform.SetParent(canvas.transform, false);
