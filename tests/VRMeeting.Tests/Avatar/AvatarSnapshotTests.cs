@@ -27,23 +27,7 @@ namespace VRMeeting.Tests.Avatar
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             try
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
-                // Ann in her office in the viewer (as in the viewer's request-to-join tests).
-                EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
-                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 2000), "mode stuck in " + app.State);
-                UnityHost.Run(30);
-                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
-                SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann");
-                SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", r => { });
-                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-ann", "", MultiplayerServer.OfficialServer);
-                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
-                VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
-                VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
-                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                app.EnterMeetingRoom();
-                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 600), "office channel not joined");
+                Viewer.RequestToJoinTests.AnnInHerOfficeInTheViewer(app);
 
                 // Bob's avatar and its head icon in the avatar service, as his avatar creator uploads them.
                 var avatars = VRMeetingAvatarCreatorManager.instance.GetComponent<AvatarDataManager>();

@@ -17,6 +17,28 @@ namespace VRMeeting.Tests.Viewer
 {
     public class RequestToJoinTests
     {
+        /// <summary>Ann signed in, in her own office in the viewer, as the lobby landing and the RTM office states set it
+        /// for its owner.</summary>
+        internal static void AnnInHerOfficeInTheViewer(AppRun app)
+        {
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
+            Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 2000), "mode stuck in " + app.State);
+            UnityHost.Run(30);
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann");
+            SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", r => { });
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-ann", "", MultiplayerServer.OfficialServer);
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
+            VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
+            VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+            app.EnterMeetingRoom();
+            Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 600), "office channel not joined");
+        }
+
         /// <summary>Job 2: Ann, in her office in the viewer, gets Bob's knock on the canvas's request-to-join menu
         /// with his name; accepting it lets Bob in (his knock is accepted), denying it refuses his knock.</summary>
         [Theory]
@@ -28,23 +50,7 @@ namespace VRMeeting.Tests.Viewer
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             try
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
-                EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
-                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 2000), "mode stuck in " + app.State);
-                UnityHost.Run(30);
-                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
-                // Ann signed in, in her own office, as the lobby landing and the RTM office states set it for its owner.
-                SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann");
-                SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", r => { });
-                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-ann", "", MultiplayerServer.OfficialServer);
-                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
-                VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
-                VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
-                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
-                app.EnterMeetingRoom();
-                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 600), "office channel not joined");
+                AnnInHerOfficeInTheViewer(app);
 
                 // Bob knocks on Ann's office from his lobby.
                 bool? accepted = null;
