@@ -180,17 +180,23 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.Equal(ForceLeaveRoomReason.SuspendTimeout, VRMeetingMultiplayerManager.instance.LastForceLeaveRoomReason);
         }
 
-        [Fact]
-        public void AnOwnerPausedLongerThanAMinuteInHerOfficeIsAskedAndLeavingTakesHerOut()
+        /// <summary>Ann, signed in, is in her own office as its owner (as the personal office state makes her): her
+        /// client makes the room.</summary>
+        private static void AnnSignedInAsHerOfficesOwner()
         {
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
             VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
-            // Ann, signed in, is in her own office as its owner (as the personal office state makes her): her client makes the room.
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "ann", "ann");
             SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", null);
+            VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
+        }
+
+        [Fact]
+        public void AnOwnerPausedLongerThanAMinuteInHerOfficeIsAskedAndLeavingTakesHerOut()
+        {
+            AnnSignedInAsHerOfficesOwner();
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             VRMeetingDataManager.instance.UsersData.Me.IsRoomOwner = true;
-            VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
             app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UserRole.UserRoleDevice>() != null, 200), "no user role device");
 
@@ -216,11 +222,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AnOwnerBackFromAShortPauseCountsWhoIsInHerOfficeAndAGuestGoneForAMinuteIsNoLongerCounted()
         {
-            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
-            VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
-            SocialManager.instance.AddAccount("ann@example.com", "secret1", "ann", "ann");
-            SocialManager.instance.SigninByMailAsync("ann@example.com", "secret1", null);
-            VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
+            AnnSignedInAsHerOfficesOwner();
             try
             {
                 app.EnterMeetingRoom();
