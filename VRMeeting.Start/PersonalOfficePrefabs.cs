@@ -14,13 +14,7 @@ namespace VRMeeting.Start
         public static void Fill(VRMeetingPrefabManager.DevicePrefabs devicePrefabs)
         {
             UserRoleDevice device = devicePrefabs.userRoleDevicePrefab.AddComponent<UserRoleDevice>();
-            GameObject menu = UnityHost.NewPrefab("RequestToJoinMenu");
-            GameObject view = new GameObject("RequestToJoinMenuView");
-            view.transform.SetParent(menu.transform, false);
-            SpriteRenderer avatarIcon = new GameObject("AvatarIcon").AddComponent<SpriteRenderer>();
-            avatarIcon.transform.SetParent(view.transform, false);
-            avatarIcon.material = new Material(Shader.Find("Unlit/Transparent"));
-            VRMeetingStart.Wire(view.AddComponent<RequestToJoinMenuView>(), "avatarIconRenderer", avatarIcon);
+            GameObject menu = PrivateTalkPrefabs.MenuWithAvatarIcon<RequestToJoinMenuView>("RequestToJoinMenu");
             menu.AddComponent<RequestToJoinMenuController>();
             GameObject blank = (GameObject)typeof(UserRoleDevice).GetField("requestToJoinMenuPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(device);
             VRMeetingStart.Wire(device, "requestToJoinMenuPrefab", menu);

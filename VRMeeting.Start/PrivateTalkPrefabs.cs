@@ -25,13 +25,7 @@ namespace VRMeeting.Start
             interactionMenu.AddComponent<InteractionMenuController>();
             VRMeetingStart.Wire(root.AddComponent<VRMeetingInteractionMenuManager>(), "interactionMenuPrefab", interactionMenu);
 
-            GameObject privateTalkMenu = UnityHost.NewPrefab("PrivateTalkMenu");
-            GameObject view = new GameObject("PrivateTalkMenuView");
-            view.transform.SetParent(privateTalkMenu.transform, false);
-            SpriteRenderer avatarIcon = new GameObject("AvatarIcon").AddComponent<SpriteRenderer>();
-            avatarIcon.transform.SetParent(view.transform, false);
-            avatarIcon.material = new Material(Shader.Find("Unlit/Transparent"));
-            VRMeetingStart.Wire(view.AddComponent<PrivateTalkMenuView>(), "avatarIconRenderer", avatarIcon);
+            GameObject privateTalkMenu = MenuWithAvatarIcon<PrivateTalkMenuView>("PrivateTalkMenu");
             privateTalkMenu.AddComponent<PrivateTalkMenuController>();
             VRMeetingStart.Wire(root.AddComponent<VRMeetingPrivateTalkManager>(), "privateTalkMenuPrefab", privateTalkMenu);
 
@@ -45,6 +39,19 @@ namespace VRMeeting.Start
                 viewerMenu.AddComponent<ViewerPrivateTalkMenuController>();
                 VRMeetingStart.Wire(canvas.GetComponent<OnlineRoomStateCanvasController>(), "viewerPrivateTalkMenuPrefab", viewerMenu);
             }
+        }
+
+        /// <summary>A menu prefab whose view shows the other user's avatar icon (a sprite with its material).</summary>
+        internal static GameObject MenuWithAvatarIcon<TView>(string name) where TView : Component
+        {
+            GameObject menu = UnityHost.NewPrefab(name);
+            GameObject view = new GameObject(name + "View");
+            view.transform.SetParent(menu.transform, false);
+            SpriteRenderer avatarIcon = new GameObject("AvatarIcon").AddComponent<SpriteRenderer>();
+            avatarIcon.transform.SetParent(view.transform, false);
+            avatarIcon.material = new Material(Shader.Find("Unlit/Transparent"));
+            VRMeetingStart.Wire(view.AddComponent<TView>(), "avatarIconRenderer", avatarIcon);
+            return menu;
         }
     }
 }
