@@ -34,8 +34,9 @@ namespace VRMeeting.Tests.Avatar
                 var calibration = Object.FindObjectOfType<CalibrationMenuController>();
                 calibration.OnConfirmBtnClick();
                 Assert.InRange(saved.standingHeight, 1.5f, 2.5f);
+                VRSystem.instance.HmdManager.CameraHeadObj.transform.localPosition = new Vector3(0, 1.2f, 0); // the user sits down
                 calibration.OnConfirmBtnClick();
-                Assert.Equal(VRMeetingAvatarManager.instance.SitPoseHmdHeight, saved.sittingHeight);
+                Assert.Equal(1.2f, saved.sittingHeight, 3);
                 Assert.Contains((int)VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, asked);
 
                 app.GoTo(VRMeetingStateEnum.PoseSelectionState, VRMeetingStateEnum.PoseSelectionState);
