@@ -19,6 +19,7 @@ namespace VRMeeting.Tests.Login
             using (var app = new AppRun(new string[0]))
             {
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
                 VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
                 VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
                 System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
