@@ -24,6 +24,8 @@ namespace VRMeeting.Tests.Voice
                     VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
                     app.EnterMeetingRoom();
                     Assert.True(UnityHost.RunUntil(() => PhotonVoiceNetwork.Instance.Client.InRoom, 200), "voice session not joined");
+                    // echo is cancelled against what Ann hears: the head camera's listener
+                    Assert.DoesNotContain(app.Log, l => l.Contains("AudioListener not found"));
                     var tries = new List<int>();
                     bool failed = false;
                     EventBus.StartListeningEvent<VoiceChatLocalPlayerStartRejoiningSessionEvent>(e => tries.Add(e.currentRetryCount));
