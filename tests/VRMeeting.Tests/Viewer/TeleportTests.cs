@@ -133,6 +133,26 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
+        /// <summary>Job 3: in a VR room the rig keeps the user on the floor; Bob's avatar, made where his client has
+        /// not put it yet (at Ann's feet), is not ground: Ann is not lifted onto it (her view would fade while she moves).</summary>
+        [Fact]
+        public void AnotherUsersAvatarAtHerFeetDoesNotLiftTheUserOffTheFloor()
+        {
+            Photon.Realtime.PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                SafeZoneTests.EnterTheRoom(app);
+                TeleporterUp();
+                TheRoomsFloor();
+                float feet = VRSystem.instance.CameraRigRoot.transform.position.y;
+                Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false).JoinRoom(Multiplayer.RoomFlowTests.Room);
+                Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+                UnityHost.Run(10);
+                Assert.Equal(feet, VRSystem.instance.CameraRigRoot.transform.position.y, 3);
+            }
+            Photon.Realtime.PhotonServerStandIn.Reset();
+        }
+
         private static void TeleporterUp()
         {
             Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");

@@ -6,6 +6,7 @@ namespace VRMeeting.Teleport
     /// <summary>
     /// Keeps the camera rig standing on the ground below it: where the floor under the user is higher or lower
     /// (stairs, a stage) the rig moves to it; while it moves the screen fades.
+    /// The ground is what the user can stand on: trigger colliders (another avatar's body and hands) are not.
     /// </summary>
     public class CameraRigPosAdjuster
     {
@@ -30,7 +31,7 @@ namespace VRMeeting.Teleport
             Transform rig = VRSystem.instance.CameraRigRoot.transform;
             Vector3 head = VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
             RaycastHit hit;
-            if (!Physics.Raycast(new Vector3(head.x, rig.position.y + 1f, head.z), Vector3.down, out hit, MaxGroundDistance))
+            if (!Physics.Raycast(new Vector3(head.x, rig.position.y + 1f, head.z), Vector3.down, out hit, MaxGroundDistance, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Ignore))
             {
                 isFallingOrAscending = false;
                 return;
