@@ -83,5 +83,21 @@ namespace VRMeeting.Tests.Windows
                 Assert.DoesNotContain(screens.screens, d => d.screenIndex == 0 && !string.IsNullOrEmpty(d.presenterId));
             }
         }
+
+        [Fact]
+        public void ClosingAPrivateWindowKeepsTheLaserPointerOfTheMenuStillOpen()
+        {
+            using (var room = new WindowsRoom())
+            {
+                // The sign-in menu the app is at holds the laser pointer; a window opened and closed meanwhile leaves it.
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                Transform pointer = VRSystem.instance.RightControllerManager.ControllerObj.transform.Find("LaserPointer");
+                Assert.True(pointer.gameObject.activeSelf);
+                window.StatusBar.OnCloseBtnClick();
+                Assert.True(UnityHost.RunUntil(() => window == null, 60));
+                UnityHost.Run(1);
+                Assert.True(pointer.gameObject.activeSelf);
+            }
+        }
     }
 }

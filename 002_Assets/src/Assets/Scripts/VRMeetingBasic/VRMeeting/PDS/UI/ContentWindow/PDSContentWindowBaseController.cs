@@ -50,7 +50,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
         public virtual void Close()
         {
             Debug.Log("[PDSContentWindowBaseController][Close] window : " + gameObject.name);
-            EventBus.TriggerEvent(new VRMeeting.Events.UI.MenuLeaveFocusEvent(gameObject.name));
         }
 
         /// <summary>
