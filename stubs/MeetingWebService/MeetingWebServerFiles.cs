@@ -85,9 +85,11 @@ namespace MeetingWebService
                 case "fileoperation/openmoviefilewithtokenanduid_hls":
                     {
                         // The movie's HLS stream: its playlist on the media service (the setting below); the
-                        // duration is not known here (0), the player takes it from the playlist.
+                        // duration is not known here (0), the player takes it from the playlist. A file the storage
+                        // does not hold (the window also asks for the movie's "_HD" copy) is the service's handled
+                        // error, as the client reads it ("File not found" in its error table), not an HTTP error it retries.
                         StoredFile f = Find(req);
-                        Answer(res, f == null ? 404 : 200, f == null ? Envelope(null, "File not found") : Envelope(new JsonObject
+                        Answer(res, 200, f == null ? Envelope(null, "File not found") : Envelope(new JsonObject
                         {
                             ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["mediaServiceURL"] = MediaServiceUrl,
                             ["hlsFilePath"] = f.Name + ".m3u8", ["assetInfoId"] = f.Name, ["totalVideoDuration"] = 0,

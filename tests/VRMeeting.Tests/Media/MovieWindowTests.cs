@@ -27,6 +27,9 @@ namespace VRMeeting.Tests.Media
                 var duration = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText");
                 Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
                 Assert.True(window.IsPlay);
+                // The window also asks for the movie's HD copy, which Ann's storage does not hold: told so at once, not retried.
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("not find hd movie data")), 600));
+                Assert.DoesNotContain(room.App.Log, l => l.Contains("Retry web API"));
             }
         }
 
