@@ -25,7 +25,7 @@ namespace VRMeeting.Tests.Media
                 room.BobPublishes(new UpdatePublishedContentWindowInputData
                 {
                     ownerName = "Bob", contentType = "mov",
-                    genericData = JsonUtility.ToJson(new MovieHlsData { filename = "dive.mp4", hlsUrl = "http://127.0.0.1:1/dive.m3u8", totalVideoDuration = 20 }),
+                    genericData = JsonUtility.ToJson(new MovieHlsData { filename = "dive.mp4", hlsUrl = "http://127.0.0.1:1/dive.m3u8", totalVideoDuration = 20, movieStartTime = 1797003288218 }),
                     extraData = JsonUtility.ToJson(new PDSContentWindowMovExtraData { state = "pause", volume = 50, is360VideoMode = true, hdData = new MovieHlsData() }),
                 });
                 Assert.True(UnityHost.RunUntil(() => room.App.OpenDialog != null, 600), "no enter 360 dialog");
