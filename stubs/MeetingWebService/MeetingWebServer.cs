@@ -86,9 +86,9 @@ namespace MeetingWebService
             lock (gate) paidTypeByUser[authKey] = role;
         }
 
-        public void AddRoom(string roomId, string hostCode, string partCode, string creator, long startTime = 0, long endTime = 0, string description = "")
+        public void AddRoom(string roomId, string hostCode, string partCode, string creator, long startTime = 0, long endTime = 0, string description = "", string customScene = "")
         {
-            lock (gate) roomsById[roomId] = NewRoom(roomId, hostCode, partCode, creator, startTime, endTime, description);
+            lock (gate) roomsById[roomId] = NewRoom(roomId, hostCode, partCode, creator, startTime, endTime, description, customScene);
         }
 
         async Task Loop(CancellationToken token)
@@ -161,7 +161,7 @@ namespace MeetingWebService
             return o.ToJsonString();
         }
 
-        JsonObject NewRoom(string roomId, string hostCode, string partCode, string creator, long startTime, long endTime, string description)
+        JsonObject NewRoom(string roomId, string hostCode, string partCode, string creator, long startTime, long endTime, string description, string customScene = "")
         {
             return new JsonObject
             {
@@ -179,7 +179,7 @@ namespace MeetingWebService
                 ["isPersonal"] = false,
                 ["isPersonalOffice"] = false,
                 ["maxNumberCanJoin"] = 16,
-                ["customScene"] = "",
+                ["customScene"] = customScene,
                 ["guestCode"] = partCode,
                 ["area"] = "local",
                 ["areaAddress"] = BaseUrl,

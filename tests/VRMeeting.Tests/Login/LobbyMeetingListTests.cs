@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Login
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            world.Server.AddRoom("555001", "h-5", "p-5", "bob-2", now - 60, now + 600, "Design review");
+            world.Server.AddRoom("555001", "h-5", "p-5", "bob-2", now - 60, now + 600, "Design review", "Auditorium");
             // Her height, the standing and sitting calibration, then she keeps the avatar the avatar check shows her.
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.HeightInformationState, 1800), "stuck in " + world.App.State);
             UnityHost.Run(5);
@@ -78,6 +78,8 @@ namespace VRMeeting.Tests.Login
                 "PostLoadRoomSceneState -> RoomConnectionState", "RoomConnectionState -> OnlineRoomState" },
                 world.App.StateChanges.SkipWhile(c => !c.StartsWith("NewLobbyLandingState ->")).ToArray());
             Assert.StartsWith("555001_", Photon.Pun.PhotonNetwork.NetworkingClient.CurrentRoom.Name);
+            // The meeting names its room scene: that one is loaded, not the default room.
+            Assert.Equal("AuditoriumRoomScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
     }
 }

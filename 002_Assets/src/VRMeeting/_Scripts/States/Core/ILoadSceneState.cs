@@ -7,8 +7,8 @@ using VRMeeting.Events.AppEvents;
 namespace VRMeeting.States.AppStates
 {
     /// <summary>
-    /// A state that loads its target scene (by VRMeetingSceneManager's scene config) and then moves on to its
-    /// next state.
+    /// A state that loads its target scene (by VRMeetingSceneManager's scene config; a room scene by the current
+    /// room's scene key) and then moves on to its next state.
     /// </summary>
     public abstract class ILoadSceneState : IState
     {
@@ -38,7 +38,7 @@ namespace VRMeeting.States.AppStates
 
         private IEnumerator LoadSceneCoroutine()
         {
-            string sceneName = VRMeetingSceneManager.instance.GetNameOfScene(TargetScene, null);
+            string sceneName = VRMeetingSceneManager.instance.GetNameOfScene(TargetScene, VRMeetingDataManager.instance.SessionData.CurrentFileRoomData?.customScene);
             Debug.LogFormat("[{0}] Loading scene {1} ({2})", GetType().Name, sceneName, TargetScene);
             AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
             if (operation != null)
