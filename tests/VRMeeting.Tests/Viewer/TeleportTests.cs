@@ -38,6 +38,7 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(90f, Vector3.SignedAngle(Vector3.forward, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 0);
             }
         }
+
         /// <summary>Job 3: the arc aimed down at the room's floor (a teleportable object) ends on it; letting go of the
         /// touchpad puts the user where the arc ended.</summary>
         [Fact]
@@ -48,12 +49,7 @@ namespace VRMeeting.Tests.Viewer
                 TeleporterUp();
                 TheRoomsFloor();
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
-                Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
-                hand.position = head.position;
-                hand.rotation = Quaternion.LookRotation(Vector3.forward - Vector3.up * 0.3f);
-                Input.SetMouseButton(2, true);
-                UnityHost.Run(3);
-                LineRenderer arc = GameObject.Find("ParabolaArc").GetComponent<LineRenderer>();
+                LineRenderer arc = AimTheArcAhead();
                 Vector3 end = arc.GetPosition(arc.positionCount - 1);
                 Assert.Equal(VRSystem.instance.CameraRigRoot.transform.position.y, end.y, 2);
                 Assert.True(end.z - head.position.z > 1f, "the arc does not reach ahead");
@@ -107,7 +103,6 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
-        // The started program's teleporter is made; two frames on.
         /// <summary>Job 3: the arc aimed at a floor that is not teleportable ends on it, but letting go of the touchpad
         /// leaves the user where he stands.</summary>
         [Fact]
@@ -118,13 +113,8 @@ namespace VRMeeting.Tests.Viewer
                 TeleporterUp();
                 TheRoomsFloor(TeleportingTag.NONE);
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
-                Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
-                hand.position = head.position;
-                hand.rotation = Quaternion.LookRotation(Vector3.forward - Vector3.up * 0.3f);
                 Vector3 standing = head.position;
-                Input.SetMouseButton(2, true);
-                UnityHost.Run(3);
-                LineRenderer arc = GameObject.Find("ParabolaArc").GetComponent<LineRenderer>();
+                LineRenderer arc = AimTheArcAhead();
                 Assert.Equal(VRSystem.instance.CameraRigRoot.transform.position.y, arc.GetPosition(arc.positionCount - 1).y, 2);
                 Input.SetMouseButton(2, false);
                 UnityHost.Run(2);
@@ -153,10 +143,22 @@ namespace VRMeeting.Tests.Viewer
             Photon.Realtime.PhotonServerStandIn.Reset();
         }
 
+        // The started program's teleporter is made; two frames on.
         private static void TeleporterUp()
         {
             Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<Teleporter>() != null, 2000), "no teleporter");
             UnityHost.Run(2);
+        }
+
+        // The right hand at the head, pointed ahead and a little down; the touchpad (middle mouse) held: the arc shows.
+        private static LineRenderer AimTheArcAhead()
+        {
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            hand.position = VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
+            hand.rotation = Quaternion.LookRotation(Vector3.forward - Vector3.up * 0.3f);
+            Input.SetMouseButton(2, true);
+            UnityHost.Run(3);
+            return GameObject.Find("ParabolaArc").GetComponent<LineRenderer>();
         }
 
         // The room's floor as the room scene holds it: a teleport area on the teleport layer, its top at the rig's feet.
