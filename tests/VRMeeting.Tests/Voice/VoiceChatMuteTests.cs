@@ -26,8 +26,8 @@ namespace VRMeeting.Tests.Voice
                 new GameObject("LocalMicDevice").AddComponent<LocalMicDevice>();
                 Recorder recorder = PhotonVoiceNetwork.Instance.PrimaryRecorder;
 
-                EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
                 EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.HostControl));
+                EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
                 Assert.False(recorder.TransmitEnabled);
                 EventBus.TriggerEvent(new LocalMicUnmuteEvent(LocalMicMuteRequester.Self));
                 Assert.False(recorder.TransmitEnabled);
