@@ -214,6 +214,7 @@ namespace VRMeeting.Tests.Viewer
                 EnterTheRoomAsViewer(app);
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                Assert.True(UnityHost.RunUntil(() => Photon.Voice.PUN.PhotonVoiceNetwork.Instance.Client.InRoom, 200), "voice session not joined");
                 canvas.QuitClicked();
                 CommonMessageDlgCanvasController dialog = Object.FindObjectOfType<CommonMessageDlgCanvasController>();
                 Assert.True(dialog.IsDialogDisplaying);
@@ -223,6 +224,8 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.UnloadRoomResourceState), 2000), "stuck in " + app.State);
                 Assert.Contains("NVDetailedRoomScreenState -> RoomDisconnectionState", app.StateChanges);
                 Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
+                // her voice leaves with the room
+                Assert.False(Photon.Voice.PUN.PhotonVoiceNetwork.Instance.Client.InRoom);
                 Assert.False(dialog.IsDialogDisplaying);
             }
             PhotonServerStandIn.Reset();
