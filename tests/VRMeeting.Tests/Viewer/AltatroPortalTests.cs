@@ -1,5 +1,6 @@
 #if AVATAR_ROOM
 // Built with VRMeeting.Start/AvatarServices.cs: the portal device comes in with the room states (see there).
+using System.Linq;
 using CommonComponent;
 using CommonComponent.Multiplayer;
 using Photon.Realtime;
@@ -67,6 +68,8 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(1);
                 Input.SetMouseButton(0, false);
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.PortalState), 100), "not in the portal");
+                // the portal takes the user on through the server connection
+                Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("PortalState -> ServerConnectionState"), 100), "stuck in " + app.State);
             }
             PhotonServerStandIn.Reset();
         }

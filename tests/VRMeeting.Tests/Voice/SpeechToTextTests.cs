@@ -35,6 +35,7 @@ namespace VRMeeting.Tests.Voice
                 float startTime = Time.realtimeSinceStartup;
                 UnityHost.RunUntil(() => results.Count > 0 || Time.realtimeSinceStartup - startTime > 8.0f, 5000);
                 EventBus.TriggerEvent(new LocalStopSpeechToTextEvent());
+                Assert.False(SpeechToTextRecognitionManager.Instance.DefaultRecognition.IsEnable());
             }
             finally
             {
