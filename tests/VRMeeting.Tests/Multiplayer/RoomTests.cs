@@ -92,9 +92,11 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => events.Exists(e => e is PlayerReJoinedRoomEvent), 100), "no rejoin");
             Assert.True(bob.IsInRoom());
 
-            bob.DisconnectToServer(true);
+            // Bob's program closes (its client leaves without its own callbacks, which here share Ann's user list).
+            UnityEngine.Object.Destroy(bob.gameObject);
             UnityHost.Run(5);
             Assert.Contains(events, e => e is OtherPlayerLeftRoomEvent l && l.user.Profile.Id == "bob");
+            Assert.Null(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob"));
         }
 
         [Fact]
