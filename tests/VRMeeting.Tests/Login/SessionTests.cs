@@ -122,6 +122,8 @@ namespace VRMeeting.Tests.Login
         public void SignOutFromTheLobbyLandingSignsTheAccountOutAndGoesBackToTheSignIn()
         {
             SignIn();
+            VRMeetingUserLoginManager.instance.DoDeviceRegister();
+            Assert.True(UnityHost.RunUntil(() => Devices().Count == 1, 100));
             world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
             int seen = world.App.StateChanges.Count();
 
@@ -131,6 +133,9 @@ namespace VRMeeting.Tests.Login
 
             Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Skip(seen).Any(c => c.EndsWith("-> CheckSSOState")), 600), "stuck in " + world.App.State);
             Assert.False(SocialManager.instance.IsSignInAccount("ann-1"));
+            // The device is unregistered: signed in again, the account lists none.
+            SocialManager.instance.SigninByMailAsync(Mail, "secret1", null);
+            Assert.Empty(Devices());
         }
     }
 }
