@@ -42,7 +42,7 @@ namespace VRMeeting.Tests.Avatar
             // Standing: the chair goes, the avatar follows the headset again.
             rig.Controller.AvatarPoseState = AvatarPoseState.FreeState;
             UnityHost.Run(2);
-            Assert.Null(rig.Controller.GetComponent<LanneVoPoseModifier>().ChairContainer.ChairObj);
+            Assert.Null(GameObject.Find("Chair(Clone)"));
             Assert.Equal(2.7f, rig.Controller.FinalHmd.position.y, 3);
 
             // A headset that stops being tracked for 3 s turns the free pose into standing idle.
