@@ -40,6 +40,7 @@ namespace VRMeeting.Tests.Avatar
                 // The eye tracker's weights and gaze reach the eyes; SALSA adds no blink of its own meanwhile.
                 Assert.Equal(50f, rig.BlendShape("Eye_Left_Blink"), 1);
                 Assert.Equal(Vector3.right, rig.Controller.LeftEyeGazeDirection);
+                Assert.Equal(1f, (rig.Controller.Animator.GetBoneTransform(HumanBodyBones.LeftEye).localRotation * Vector3.forward).x, 3);
                 Assert.Equal(0f, rig.BlendShape("FacialExpression.Detect_Blink"));
 
             }
