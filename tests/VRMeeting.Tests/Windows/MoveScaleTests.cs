@@ -40,6 +40,10 @@ namespace VRMeeting.Tests.Windows
                 var moved = room.WaitFor<VRMeetingMultiplayerEndDragContentWindowEvent>();
                 Assert.Equal(start.x + 1f, moved.posX, 3);
                 Assert.Equal(window.transform.position.x, moved.posX, 3);
+
+                // Bob (a co-owner) scales it to 2x: Ann's window follows.
+                room.Bob.SendScaleContentWindowMessage(moved.guid, 2f, 2f, 2f);
+                Assert.True(UnityHost.RunUntil(() => window.transform.localScale.x == 2f, 300));
             }
         }
     }

@@ -33,6 +33,10 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(30f, moved.x);
                 Assert.Equal(-10f, moved.y);
                 Assert.Equal(1.5f, moved.scaleY);
+
+                // Bob (a co-owner) zooms it to 2x: Ann's picture follows.
+                room.Bob.SendPDSContentWindowUpdateImageMoveZoomMessage(moved.guid, 12f, 7f, 2f, 2f);
+                Assert.True(UnityHost.RunUntil(() => window.transform.Find("displayer/displayImg").localScale.x == 2f, 300));
             }
         }
     }

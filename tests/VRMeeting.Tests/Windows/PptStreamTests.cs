@@ -18,15 +18,21 @@ namespace VRMeeting.Tests.Windows
         {
             using (var room = new WindowsRoom())
             {
+                room.Record<VRMeetingMultiplayerPptContentWindowChangePageEvent>();
                 PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
 
                 ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
+                Assert.Equal(2, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangePageEvent>().page);
                 MovieTexture player = null;
                 Assert.True(UnityHost.RunUntil(() => (player = UnityEngine.Object.FindObjectsOfType<MovieTexture>().FirstOrDefault(p => p.Url.EndsWith("hls/deck.pptx.m3u8"))) != null, 600));
                 // Slide 2 starts at its transition (4 s in) and the stream holds where slide 3's starts (8 s).
                 Assert.True(UnityHost.RunUntil(() => player.GetState() == MovieTexture.State.Pause, 1200));
                 Assert.Equal(8000f, player.GetCurrentPosition());
                 Assert.Equal(2, window.CurrentPage);
+
+                // Bob (a co-owner) turns to slide 3: Ann's window follows.
+                room.Bob.SendPptContentWindowChangePageMessage(window.MyPublishedContentWindowData.guid, 3);
+                Assert.True(UnityHost.RunUntil(() => window.CurrentPage == 3, 300));
             }
         }
 

@@ -28,6 +28,7 @@ namespace VRMeeting.Tests.Windows
 
                 window.StatusBar.OnUnPublishBtnClick();
                 Assert.Equal(published.guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
+                Assert.Empty(RoomWindows());
             }
         }
 
@@ -120,7 +121,7 @@ namespace VRMeeting.Tests.Windows
             return JsonUtility.FromJson<PDSDisplayPdfParam>(RoomWindows().Single(w => w.guid == window.MyPublishedContentWindowData.guid).extraData).pageIndex;
         }
 
-        private static PublishedContentWindowData[] RoomWindows()
+        internal static PublishedContentWindowData[] RoomWindows()
         {
             string got = null;
             new VrMeetingWebServiceHelper().GetContentWindowDataRequest(new GetContentWindowsInputData { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token }, s => got = s, e => { });

@@ -1,8 +1,11 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.PDS.UI;
+using VRMeeting.Events.UI;
 using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Start;
 using Xunit;
 
 namespace VRMeeting.Tests.Windows
@@ -47,11 +50,35 @@ namespace VRMeeting.Tests.Windows
                 panel.OnAcceptBtnClick();
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.True(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
+                Assert.Equal("bob", PublishTests.RoomWindows().Single().coOwnerIds);
                 Assert.False(panel.gameObject.activeSelf);
 
                 // She takes the control back with the co-owner icon's remove button on her window's bar.
                 window.StatusBar.CoOwnerIcon.OnRemoveCoOwnerBtnClick();
                 Assert.True(UnityHost.RunUntil(() => !window.MyPublishedContentWindowData.HasCoOwnerId("bob"), 300));
+            }
+        }
+
+        [Fact]
+        public void AnnAsksForControlOfBobsWindowWithItsButtonWaitsAndCancels()
+        {
+            using (var room = new WindowsRoom(true))
+            {
+                room.Record<VRMeetingMultiplayerRequestControlContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerCancelRequestControlContentWindowEvent>();
+                MeetingServices.Server.AddUserFile("bob", "deck.pdf", WindowsWorld.Pdf(3));
+                string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData { contentType = "pdf", genericData = JsonUtility.ToJson(new FileOpUiEvents.SingleFileData { name = "deck.pdf", underFolder = "" }) });
+                PDSContentWindowPdfMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 600));
+
+                window.StatusBar.OnRequestControlBtnClick();
+                Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
+                PDSWaitingRequestWindowControlUiController waiting = window.GetComponentInChildren<PDSWaitingRequestWindowControlUiController>();
+                Assert.True(waiting.gameObject.activeSelf);
+
+                waiting.OnCancelBtnClick();
+                Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCancelRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
+                Assert.False(waiting.gameObject.activeSelf);
             }
         }
     }
