@@ -101,6 +101,10 @@ namespace VRMeeting.Tests.Windows
 
                 room.Bob.SendPdfContentWindowChangePageMessage(guid, 3);
                 Assert.True(UnityHost.RunUntil(() => displayer.GetTexture()?.width == 103, 300));
+
+                // Bob unpublishes it: Ann's copy goes.
+                room.Bob.SendDeleteContentWindowMessage(guid, 0);
+                Assert.True(UnityHost.RunUntil(() => window == null, 300));
             }
         }
 

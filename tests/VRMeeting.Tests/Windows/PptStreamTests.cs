@@ -49,6 +49,10 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal((window.MyPublishedContentWindowData.guid, 0), (changed.guid, changed.volume));
                 UnityHost.Run(2);
                 Assert.Equal(0f, window.GetComponentInChildren<UnityEngine.UI.Slider>(true).value);
+
+                // Bob (a co-owner) sets the volume to 40: Ann's volume bar follows.
+                room.Bob.SendPptContentWindowChangeVolumeMessage(changed.guid, 40);
+                Assert.True(UnityHost.RunUntil(() => window.GetComponentInChildren<UnityEngine.UI.Slider>(true).value == 0.4f, 300));
             }
         }
 
