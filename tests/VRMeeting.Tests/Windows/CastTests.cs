@@ -27,12 +27,15 @@ namespace VRMeeting.Tests.Windows
                 PDSCastScreenBtn castTo2 = window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1);
                 Assert.Equal(1, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
 
+                VRMeetingDataManager.instance.UsersData.Me.Profile.Name = "Ann Lee";
                 castTo2.OnCastToScreenBtnClick();
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 1).senderPlayerId);
                 UnityHost.Run(2);
                 Assert.True(screens.IsBigScreenSharing(1));
                 Assert.False(screens.IsBigScreenSharing(0));
-                Assert.Equal("ann", screens.GetBigScreenObject(1).GetComponentInChildren<TextMeshPro>().text);
+                Assert.Equal("Ann Lee", screens.GetBigScreenObject(1).GetComponentInChildren<TextMeshPro>().text);
+                // The cast closed the sub menu and with it the screens' index preview.
+                Assert.Equal(0, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
                 Assert.Equal(screens.GetBigScreenSlotTransform(1).position, window.transform.position);
                 Assert.True(window.IsPublished);
 

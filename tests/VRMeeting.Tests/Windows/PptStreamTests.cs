@@ -33,6 +33,9 @@ namespace VRMeeting.Tests.Windows
                 // Bob (a co-owner) turns to slide 3: Ann's window follows.
                 room.Bob.SendPptContentWindowChangePageMessage(window.MyPublishedContentWindowData.guid, 3);
                 Assert.True(UnityHost.RunUntil(() => window.CurrentPage == 3, 300));
+                // Slide 3 is the last: the next button keeps it.
+                ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
+                Assert.Equal(3, window.CurrentPage);
             }
         }
 
