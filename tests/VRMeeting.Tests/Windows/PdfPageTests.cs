@@ -94,6 +94,8 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 600));
                 var displayer = window.GetComponentInChildren<PDSFileDisplayerForPdf>(true);
                 Assert.True(UnityHost.RunUntil(() => displayer.GetTexture()?.width == 101, 300));
+                // As a co-owner, Ann gets the window's control bar.
+                Assert.True(window.StatusBar.StatusBarView.transform.Find("controlBarRootGo").gameObject.activeSelf);
 
                 ((PDSStatusBarForPdfWindowController)window.StatusBar).OnNextPageBtnClick();
                 var told = room.WaitFor<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
