@@ -37,6 +37,11 @@ namespace VRMeeting.Tests.Media
 
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControl3dModelEvent>(e => e.modelId == model.ObjectId).requesterId);
                 Assert.True(model.modelCoOwnerData.HasCoOwnerId("bob"));
+                // The room's model data Bob's device fetches on the refresh names him too.
+                string saved = null;
+                new VrMeetingWebServiceHelper().GetContentRoomMultipleModelDataRequest(new VRMeeting.Session.RetrieveContentRoomData { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token }, r => saved = r, e => saved = e);
+                Assert.True(UnityHost.RunUntil(() => saved != null, 200));
+                Assert.Contains("bob", JsonUtility.FromJson<VRMeeting.Events.RoomDataEvents.RequestRoomDataEvent>(saved).data);
                 RoomModel.LeaveDevice();
             }
         }

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text;
 using CommonComponent;
+using HTCMoviePlayer;
 using UnityEngine;
 using VRMeeting.Data;
 using VRMeeting.Events.Multiplayer;
@@ -38,6 +39,7 @@ namespace VRMeeting.Tests.Media
                 window.OnPlayPauseBtnClicked();
                 Reached(room, guid);
                 Assert.True(window.IsPlay);
+                Assert.Equal(MovieTexture.State.Play, Object.FindObjectOfType<MovieTexture>().GetState());
                 Assert.Equal("play", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
 
                 window.OnPlayTimeBarPressDown(Hand.RIGHT, new InputInfo());
@@ -56,6 +58,26 @@ namespace VRMeeting.Tests.Media
                 Reached(room, guid);
                 Assert.False(window.IsPlay);
                 Assert.Equal("pause", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
+            }
+        }
+
+        /// <summary>Bob publishes his movie playing since 30 s ago: Ann's program opens its window, which plays it from there.</summary>
+        [Fact]
+        public void BobsPlayingMoviePlaysInAnnsWindowAtHisTime()
+        {
+            using (var server = MovieWindowTests.ServePlaylist("talk.mp4", "#EXTM3U\n#EXTINF:75.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
+            using (var room = new WindowsRoom())
+            {
+                room.BobPublishes(new UpdatePublishedContentWindowInputData
+                {
+                    ownerName = "Bob", contentType = "mov",
+                    genericData = JsonUtility.ToJson(new MovieHlsData { filename = "talk.mp4", hlsUrl = url + "talk.mp4.m3u8", totalVideoDuration = 75, movieStartTime = System.DateTimeOffset.Now.ToUnixTimeMilliseconds() - 30000 }),
+                    extraData = JsonUtility.ToJson(new PDSContentWindowMovExtraData { state = "play", volume = 50, hdData = new MovieHlsData() }),
+                });
+                MovieTexture player = null;
+                Assert.True(UnityHost.RunUntil(() => (player = Object.FindObjectOfType<MovieTexture>()) != null, 600));
+                Assert.True(UnityHost.RunUntil(() => player.GetState() == MovieTexture.State.Play && player.GetCurrentPosition() >= 30000, 600), player.GetState() + " " + player.GetCurrentPosition());
+                Assert.True(Object.FindObjectOfType<PDSContentWindowMovMenuController>().IsPlay);
             }
         }
 
