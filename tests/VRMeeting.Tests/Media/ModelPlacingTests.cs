@@ -46,6 +46,7 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600), "no model");
                 Assert.Equal("ann", ModelControl.modelControls[0].modelControlOwner);
                 Assert.Equal(target.x, ModelControl.modelControls[0].transform.position.x, 2);
+                Assert.Equal(target.z, ModelControl.modelControls[0].transform.position.z, 2);
                 RoomModel.LeaveDevice();
             }
         }

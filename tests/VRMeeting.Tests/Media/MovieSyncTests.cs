@@ -50,9 +50,11 @@ namespace VRMeeting.Tests.Media
 
                 // Ann drags the volume bar to 40 and lets go.
                 window.OnVolumeChanged(40f);
+                Assert.Equal(40f, Object.FindObjectOfType<MovieTexture>().GetVolume());
                 window.OnVolumeBarPressUp(Hand.RIGHT, new InputInfo());
                 Reached(room, guid);
                 Assert.Equal(40, JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).volume);
+                Assert.Equal(40f, Object.FindObjectOfType<MovieTexture>().GetVolume());
 
                 window.OnPlayPauseBtnClicked();
                 Reached(room, guid);
