@@ -107,6 +107,13 @@ namespace VRMeeting.Tests.Media
             Assert.Equal(2f, control.CurrentRatio, 3);
             menu.AutoRotateBtn.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.True(control.IsAutoRotating);
+            // It turns once Ann's hands leave it (its gizmo hides).
+            VRSystem.instance.RightControllerManager.ControllerObj.transform.SetPositionAndRotation(new Vector3(0, 1, -10), Quaternion.Euler(0, 180, 0));
+            VRSystem.instance.LeftControllerManager.ControllerObj.transform.SetPositionAndRotation(new Vector3(0, 1, -10), Quaternion.Euler(0, 180, 0));
+            UnityHost.Run(2);
+            Quaternion before = control.transform.rotation;
+            UnityHost.Run(10);
+            Assert.True(Quaternion.Angle(before, control.transform.rotation) > 1f);
             menu.SnapGridBtn.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.True(control.gizmoManager.isSpanToGrid);
             menu.ResetBtn.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
