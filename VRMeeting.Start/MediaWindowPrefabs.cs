@@ -32,6 +32,9 @@ namespace VRMeeting.Start
 
             GameObject webViewPrefab = UnityHost.NewPrefab("WebPageWebView");
             webViewPrefab.AddComponent<SelteRen.WebView>();
+            // The page size its prefab holds (read by the capture of a published page): the size the room's streams are encoded at.
+            VRMeetingStart.Wire(webViewPrefab.GetComponent<SelteRen.WebView>(), "width", 1280);
+            VRMeetingStart.Wire(webViewPrefab.GetComponent<SelteRen.WebView>(), "height", 720);
             webViewPrefab.AddComponent<SelteRen.WebViewActionsController>();
             webViewPrefab.AddComponent<SelteRen.CursorPresenter>();
             webViewPrefab.AddComponent<SelteRen.ScreenContentDraggable>();

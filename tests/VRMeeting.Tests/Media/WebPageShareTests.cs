@@ -44,6 +44,11 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(url + "plan", JsonUtility.FromJson<WebViewContentHandler.SerialWebPageData>(window.MyPublishedContentWindowData.genericData).url);
                 var sender = window.GetComponentInChildren<SyncImage.AgoraEncodeSender>(true);
                 Assert.True(UnityHost.RunUntil(() => sender.IsReady(), 300));
+                // Bob's window's receiver, joined as his program joins it, shows the frames of her page.
+                var bobView = new GameObject("BobView");
+                string channel = JsonUtility.FromJson<PDSContentWindowWebPageExtraData>(window.MyPublishedContentWindowData.extraData).window;
+                bobView.AddComponent<SyncImage.AgoraDecodeReceiver>().Setup(channel, published.guid, bobView);
+                Assert.True(UnityHost.RunUntil(() => bobView.GetComponent<agora_gaming_rtc.VideoSurface>()?.Texture != null, 300));
             }
         }
 
