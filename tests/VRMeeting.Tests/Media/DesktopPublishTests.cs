@@ -42,6 +42,10 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(published.guid, capture.room);
                 var sender = capture.GetComponent<SyncImage.AgoraEncodeSender>();
                 Assert.True(UnityHost.RunUntil(() => sender.IsReady(), 300));
+                // Bob's window's receiver, joined as his program joins it, shows the frames of her monitor.
+                var bobView = new GameObject("BobView");
+                bobView.AddComponent<SyncImage.AgoraDecodeReceiver>().Setup(published.guid, published.guid, bobView);
+                Assert.True(UnityHost.RunUntil(() => bobView.GetComponent<agora_gaming_rtc.VideoSurface>()?.Texture != null, 300));
                 DesktopStandIn.Desktops.Clear();
             }
         }
