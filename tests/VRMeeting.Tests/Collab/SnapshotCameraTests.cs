@@ -21,6 +21,7 @@ namespace VRMeeting.Tests.Collab
                 IInputManager.DisableInput(false);
                 // As VRMeetingOnlineRoomState does when the room is entered.
                 new GameObject("ScreenCaptureDevice").AddComponent<ScreenCaptureDevice>();
+                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.noteDevicePrefab);
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.screenCaptureNetworkDevice);
                 UnityHost.Run(2);
@@ -50,6 +51,10 @@ namespace VRMeeting.Tests.Collab
                 Assert.Equal((1920, 1080, ScreenCaptureMode.SelfieMode), (note.Photo.width, note.Photo.height, note.CaptureMode));
                 note.OnSaveBtnClick();
                 Assert.Same(note.Photo, room.WaitFor<ScreenCaptureNoteSaveEvent>().texture2D);
+
+                // The host locks the room's cameras: Ann's goes from her hand and from Bob's view.
+                room.Bob.SendHostControlLockSnapshotRoomMessage(true);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<ScreenCaptureTool>() == null && Object.FindObjectOfType<ScreenCaptureNetworkViewController>() == null, 300));
             }
         }
     }
