@@ -47,6 +47,9 @@ namespace VRMeeting.Tests.Collab
             EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("ann", 2, facing));
             Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
             Assert.Equal(2, room.WaitFor<RemoteOccupySeatEvent>().seatIndex);
+            // Bob teleporting onto her seat does not take it.
+            EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("bob", 2, facing));
+            Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
 
             // The host locks her to it: where the seat is.
             EventBus.TriggerEvent(new RequestLockToSeatEvent("ann", 2));
