@@ -94,6 +94,8 @@ namespace VRMeeting.Tests.Collab
             EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeAssignedCoHostEvent("ann", "host-7"));
             EventBus.TriggerEvent(new HostControlUiTriggerMuteAllUsersEvent(true));
             Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("OnSetHostControlStatusDataRoomMuteComplete")), 600));
+            // Ann, a host herself, is not muted by it.
+            Assert.DoesNotContain(room.Events, e => ((HostControlBeRequestedToMuteEvent)e).isMute);
 
             // Bob's program enters the room with the guest code and makes its host control device.
             CollabRoom.SignIn("bob");
