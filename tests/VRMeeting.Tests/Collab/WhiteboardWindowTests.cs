@@ -51,11 +51,14 @@ namespace VRMeeting.Tests.Collab
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-clear-token");
             DrawALine(opened);
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
+            WhiteboardLine line = opened.whiteboardController.GetAllLines()[0];
 
             // The window's clear button, confirmed in its dialog: the lines go at the web service, then on the board.
             opened.whiteboardController.OnOpenClearCanvasDialogClick();
             opened.whiteboardController.GetComponentInChildren<PDSContentWindowWhiteboardDialogController>(true).OnConfirmBtnClick();
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
+            // Nothing of the line is left drawn.
+            Assert.Null(line.lineRenderer);
         }
 
         [Fact]
