@@ -107,5 +107,20 @@ namespace VRMeeting.Tests.Collab
             // The refusal shows for a while, then the menu closes.
             Assert.True(UnityHost.RunUntil(() => !annMenu.gameObject.activeSelf, 600));
         }
+
+        [Fact]
+        public void CarolsInvitationWhileAnnTalksWithBobIsDeclinedWithoutAMenu()
+        {
+            AnnInvitesBob();
+            CollabRoom.SignIn("bob");
+            Menu(PrivateTalkStatus.ReceivedInvite).OnConfirmButtonClicked();
+            VRMeeting.Multiplayer.VRMeetingMultiplayerManager carol = new GameObject("CarolClient").AddComponent<VRMeeting.Multiplayer.VRMeetingMultiplayerManager>();
+            CollabRoom.Join(carol, "carol");
+            room.Record<VRMeetingPrivateTalkResponseEvent>();
+
+            carol.SendPrivateTalkInviteMessage("ann");
+            Assert.False(room.WaitFor<VRMeetingPrivateTalkResponseEvent>().isAllowed);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.ReceivedInvite);
+        }
     }
 }
