@@ -31,12 +31,16 @@ namespace VRMeeting.Tests.Collab
             room.Record<WhiteboardSyncLineDataEvent>();
             DrawALine(opened);
             // Bob's client gets the line as it is drawn.
-            Assert.Contains("\"boardId\":" + opened.boardId, room.WaitFor<WhiteboardSyncLineDataEvent>().lineData);
+            string sent = room.WaitFor<WhiteboardSyncLineDataEvent>().lineData;
+            Assert.Contains("\"boardId\":" + opened.boardId, sent);
 
             List<WhiteboardLine> lines = opened.whiteboardController.GetAllLines();
             Assert.Single(lines);
             // The web service gave the line its id (it keeps it for whoever opens the board).
             Assert.True(UnityHost.RunUntil(() => lines[0].assignedId != WhiteboardLine.InvalidId, 600));
+            // A line Bob's program draws on her board shows on it.
+            room.Bob.SendWhiteboardAddLineMessage(sent.Replace(lines[0].lineId, "bob-line"));
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 2, 100));
 
             // The window's close button: her board's snapshot is uploaded, then the window closes.
             room.Record<WhiteboardUploadSnapshotEvent>();
