@@ -60,6 +60,9 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => bobLines.GetLine(annLine.lineId) != null, 600));
             Assert.Equal(annLine.points, bobLines.GetLine(annLine.lineId).points);
             Assert.Equal(Color.red, bobLines.GetLine(annLine.lineId).color);
+            // A line Bob's program draws shows for Ann as it is drawn.
+            room.Bob.SendDraw3DMessage(annLines.Serialize(annLine).Replace(annLine.lineId, "bob-line"));
+            Assert.True(UnityHost.RunUntil(() => annLines.GetLine("bob-line") != null, 100));
 
             // Ann's eraser touches the line: it goes for Bob too.
             CollabRoom.SignIn("ann");
