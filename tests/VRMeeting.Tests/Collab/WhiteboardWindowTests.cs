@@ -31,12 +31,16 @@ namespace VRMeeting.Tests.Collab
             room.Record<WhiteboardSyncLineDataEvent>();
             DrawALine(opened);
             // Bob's client gets the line as it is drawn.
-            Assert.Contains("\"boardId\":" + opened.boardId, room.WaitFor<WhiteboardSyncLineDataEvent>().lineData);
+            string sent = room.WaitFor<WhiteboardSyncLineDataEvent>().lineData;
+            Assert.Contains("\"boardId\":" + opened.boardId, sent);
 
             List<WhiteboardLine> lines = opened.whiteboardController.GetAllLines();
             Assert.Single(lines);
             // The web service gave the line its id (it keeps it for whoever opens the board).
             Assert.True(UnityHost.RunUntil(() => lines[0].assignedId != WhiteboardLine.InvalidId, 600));
+            // A line Bob's program draws on her board shows on it.
+            room.Bob.SendWhiteboardAddLineMessage(sent.Replace(lines[0].lineId, "bob-line"));
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 2, 100));
 
             // The window's close button: her board's snapshot is uploaded, then the window closes.
             room.Record<WhiteboardUploadSnapshotEvent>();
@@ -51,11 +55,14 @@ namespace VRMeeting.Tests.Collab
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-clear-token");
             DrawALine(opened);
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
+            WhiteboardLine line = opened.whiteboardController.GetAllLines()[0];
 
             // The window's clear button, confirmed in its dialog: the lines go at the web service, then on the board.
             opened.whiteboardController.OnOpenClearCanvasDialogClick();
             opened.whiteboardController.GetComponentInChildren<PDSContentWindowWhiteboardDialogController>(true).OnConfirmBtnClick();
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
+            // Nothing of the line is left drawn.
+            Assert.Null(line.lineRenderer);
         }
 
         [Fact]
