@@ -13,15 +13,15 @@ namespace VRMeeting.Tests.Shell
         public void AppLifecycleDataPointsReachTheCollector()
         {
             int before = Collector.Received().Count;
-            using (new AppRun(new string[0]))
+            using (AppRun app = Multiplayer.ConnectionStateTests.StartSignedIn())
             {
-                // Signed in, as when the app start is reported.
-                VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
                 // An app end with no app start sent is not reported.
                 VRMeetingBIManager.instance.SendAppEnd();
-                VRMeetingBIManager.instance.SendAppStart();
-                VRMeetingBIManager.instance.SendAppEnd();
+                // Reaching the lobby reports the app start, quitting the app its end.
+                app.GoThrough(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.LobbyIndoorState);
+                UnityEngine.Application.Quit();
             }
+            Photon.Realtime.PhotonServerStandIn.Reset();
 
             var points = Collector.Received().Skip(before).Where(r => r.Kind == "bi").Select(r => r.Fields).ToList();
             Assert.Equal(new[] { "App start", "App end" }, points.Select(p => p["ev"]));
