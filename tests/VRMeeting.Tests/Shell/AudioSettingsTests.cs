@@ -3,6 +3,7 @@ using Photon.Voice.PUN;
 using UnityEngine;
 using VRMeeting.Menu;
 using VRMeeting.Tests.Start;
+using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Shell
@@ -15,23 +16,25 @@ namespace VRMeeting.Tests.Shell
             using (new AppRun(new string[0]))
             {
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.localMicDevicePrefab);
-                var page = new GameObject("AudioSettings");
-                page.AddComponent<PDSAudioSettingsMenuView>();
-                var settings = page.AddComponent<PDSAudioSettingsMenuController>();
-                // The recording animation of the page's prefab.
-                page.transform.Find("animationStartObj").gameObject.AddComponent<Animator>();
+                VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
+                // Ann opens the settings and their audio page.
+                PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.PreviousOpened, LaunchSettingsMenuMethod.Manually);
+                PDSGlobalSettingsMenuController settings = Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
+                settings.OnAudioSettingPressed();
                 UnityHost.Run(1);
+                PDSAudioSettingsMenuController audio = Object.FindObjectOfType<PDSAudioSettingsMenuController>();
 
-                settings.OnTestVoiceQualityButtonPressed();
+                audio.OnTestVoiceQualityButtonPressed();
                 UnityHost.Run(5);
                 Assert.True(LogManager.instance.IsRecordingVoiceLog());
                 Assert.False(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
 
-                page.SetActive(false);
+                // To the help page.
+                settings.OnHelpSettingPressed();
                 Assert.False(LogManager.instance.IsRecordingVoiceLog());
                 Assert.True(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
 
-                settings.OnSliderValueChanged(0);
+                audio.OnSliderValueChanged(0);
                 Assert.True(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
             }
         }
