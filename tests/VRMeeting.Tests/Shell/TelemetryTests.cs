@@ -2,7 +2,6 @@ using System.Linq;
 using TelemetryCollector;
 using VRMeeting.BI;
 using VRMeeting.Tests.Start;
-using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Shell
