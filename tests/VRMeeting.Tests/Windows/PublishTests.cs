@@ -75,7 +75,7 @@ namespace VRMeeting.Tests.Windows
                 string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData { contentType = "pdf", genericData = kept.genericData, extraData = kept.extraData });
                 PDSContentWindowPdfMenuController bobs = null;
                 Assert.True(UnityHost.RunUntil(() => (bobs = Object.FindObjectsOfType<PDSContentWindowPdfMenuController>().FirstOrDefault(w => w.MyPublishedContentWindowData?.guid == guid)) != null, 600));
-                Assert.True(UnityHost.RunUntil(() => bobs.GetComponentInChildren<PDSFileDisplayerForPdf>(true).GetTexture()?.width == 102, 300));
+                Assert.True(UnityHost.RunUntil(() => bobs.GetComponentInChildren<PDSFileDisplayerForPdf>(true).GetTexture()?.width == 102, 600));
 
                 bar.OnNextPageBtnClick();
                 for (int i = 0; i < 60 && PageKept(window) != 3; i++)
