@@ -18,15 +18,24 @@ namespace VRMeeting.Tests.Windows
         {
             using (var room = new WindowsRoom())
             {
+                room.Record<VRMeetingMultiplayerPptContentWindowChangePageEvent>();
                 PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
 
                 ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
+                Assert.Equal(2, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangePageEvent>().page);
                 MovieTexture player = null;
                 Assert.True(UnityHost.RunUntil(() => (player = UnityEngine.Object.FindObjectsOfType<MovieTexture>().FirstOrDefault(p => p.Url.EndsWith("hls/deck.pptx.m3u8"))) != null, 600));
                 // Slide 2 starts at its transition (4 s in) and the stream holds where slide 3's starts (8 s).
                 Assert.True(UnityHost.RunUntil(() => player.GetState() == MovieTexture.State.Pause, 1200));
                 Assert.Equal(8000f, player.GetCurrentPosition());
                 Assert.Equal(2, window.CurrentPage);
+
+                // Bob (a co-owner) turns to slide 3: Ann's window follows.
+                room.Bob.SendPptContentWindowChangePageMessage(window.MyPublishedContentWindowData.guid, 3);
+                Assert.True(UnityHost.RunUntil(() => window.CurrentPage == 3, 300));
+                // Slide 3 is the last: the next button keeps it.
+                ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
+                Assert.Equal(3, window.CurrentPage);
             }
         }
 
@@ -43,6 +52,10 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal((window.MyPublishedContentWindowData.guid, 0), (changed.guid, changed.volume));
                 UnityHost.Run(2);
                 Assert.Equal(0f, window.GetComponentInChildren<UnityEngine.UI.Slider>(true).value);
+
+                // Bob (a co-owner) sets the volume to 40: Ann's volume bar follows.
+                room.Bob.SendPptContentWindowChangeVolumeMessage(changed.guid, 40);
+                Assert.True(UnityHost.RunUntil(() => window.GetComponentInChildren<UnityEngine.UI.Slider>(true).value == 0.4f, 300));
             }
         }
 
