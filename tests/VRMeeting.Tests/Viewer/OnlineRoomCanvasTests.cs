@@ -232,7 +232,7 @@ namespace VRMeeting.Tests.Viewer
         }
 
         /// <summary>Job 4: Bob, the host, locks the viewer to her seat: the room canvas sits her avatar down and shows
-        /// the host's lock-to-seat toast.</summary>
+        /// the host's lock-to-seat toast; his mute shows the microphone lock toast (job 1).</summary>
         [Fact]
         public void HostLocksTheViewerToHerSeat()
         {
@@ -253,6 +253,9 @@ namespace VRMeeting.Tests.Viewer
 
                 Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar.avatarController.PoseMode == LanneVo.AvatarPoseMode.Sit, 200), "not seated");
                 Assert.True(canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostLockToSeat").gameObject.activeSelf, "no lock toast");
+                // his mute locks her microphone with its toast
+                bob.SendHostControlMuteSingleUserMessage("ann", true);
+                Assert.True(UnityHost.RunUntil(() => canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 100), "no microphone lock toast");
             }
             PhotonServerStandIn.Reset();
         }
