@@ -321,6 +321,19 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AGuestGoingToAnOfficeNobodyHasOpenedGetsTheRoomConnectionsErrorMessageAndIsDisconnectedOnConfirm()
+        {
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
+
+            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
+            NewLobby.NewLobbyCommonDailogController board = null;
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.RoomConnectionState && (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu in " + app.State);
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Exception"), board.Content);
+            board.OnConfirmBtnClicked();
+            Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
+        }
+
+        [Fact]
         public void AnnJoiningLateAsksBobsClientForTheRoomsCurrentStatus()
         {
             BobInTheRoomFirst();
