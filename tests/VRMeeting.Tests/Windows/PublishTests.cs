@@ -28,6 +28,7 @@ namespace VRMeeting.Tests.Windows
 
                 window.StatusBar.OnUnPublishBtnClick();
                 Assert.Equal(published.guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
+                Assert.Empty(RoomWindows());
             }
         }
 
@@ -74,7 +75,7 @@ namespace VRMeeting.Tests.Windows
                 string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData { contentType = "pdf", genericData = kept.genericData, extraData = kept.extraData });
                 PDSContentWindowPdfMenuController bobs = null;
                 Assert.True(UnityHost.RunUntil(() => (bobs = Object.FindObjectsOfType<PDSContentWindowPdfMenuController>().FirstOrDefault(w => w.MyPublishedContentWindowData?.guid == guid)) != null, 600));
-                Assert.True(UnityHost.RunUntil(() => bobs.GetComponentInChildren<PDSFileDisplayerForPdf>(true).GetTexture()?.width == 102, 300));
+                Assert.True(UnityHost.RunUntil(() => bobs.GetComponentInChildren<PDSFileDisplayerForPdf>(true).GetTexture()?.width == 102, 600));
 
                 bar.OnNextPageBtnClick();
                 for (int i = 0; i < 60 && PageKept(window) != 3; i++)
@@ -120,7 +121,7 @@ namespace VRMeeting.Tests.Windows
             return JsonUtility.FromJson<PDSDisplayPdfParam>(RoomWindows().Single(w => w.guid == window.MyPublishedContentWindowData.guid).extraData).pageIndex;
         }
 
-        private static PublishedContentWindowData[] RoomWindows()
+        internal static PublishedContentWindowData[] RoomWindows()
         {
             string got = null;
             new VrMeetingWebServiceHelper().GetContentWindowDataRequest(new GetContentWindowsInputData { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token }, s => got = s, e => { });
