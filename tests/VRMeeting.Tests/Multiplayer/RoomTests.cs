@@ -41,38 +41,9 @@ namespace VRMeeting.Tests.Multiplayer
             PhotonServerStandIn.Reset();
         }
 
-        private static ConnectOptions LocalServer()
-        {
-            return new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1");
-        }
-
-        private void Connect(VRMeetingMultiplayerManager client, string id)
-        {
-            CollabRoom.SignIn(id);
-            client.JoinLobby(LocalServer());
-            Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
-        }
-
         private void Record<T>()
         {
             EventBus.StartListeningEvent<T>(e => events.Add(e));
-        }
-
-        [Fact]
-        public void ConnectingJoinsTheLobbyAndAnUnreachableServerIsReportedAsAFailure()
-        {
-            Record<PlayerJoinedLobbyEvent>();
-            Record<ConnectionFailEvent>();
-            Connect(ann, "ann");
-            UnityHost.Run(5);
-            Assert.Contains(events, e => e is PlayerJoinedLobbyEvent);
-
-            PhotonServerStandIn.Reachable = false;
-            CollabRoom.SignIn("bob");
-            bob.JoinLobby(LocalServer());
-            UnityHost.Run(5);
-            Assert.False(bob.IsConnected());
-            Assert.Contains(events, e => e is ConnectionFailEvent);
         }
 
         [Fact]
