@@ -40,6 +40,7 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Contains((int)VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, asked);
 
                 app.GoTo(VRMeetingStateEnum.PoseSelectionState, VRMeetingStateEnum.PoseSelectionState);
+                VRSystem.instance.HmdManager.CameraHeadObj.transform.localPosition = new Vector3(0, 1.8f, 0); // she stands up: the view stays seated
                 Object.FindObjectOfType<PoseSelectionMenuController>().OnSittingPoseBtnClick();
                 UnityHost.Run(1);
                 Assert.Contains((int)VRMeetingStateEnum.NewLobbyLandingState, asked);
