@@ -59,22 +59,18 @@ namespace VRMeeting.Tests.Avatar
             using (var app = new AppRun(new string[0], "Vive"))
             {
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
-                // The man's casual top in the local avatar assets (the clothes models are not in this build): its settings and model.
-                Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{\"upperbody_male_id_0\":\"\",\"lowerbody_male_id_1\":\"\",\"feet_male_id_0\":\"\",\"upperbody_male_id_7\":\"AvatarPrefabs/Casual/\"}"));
-                Resources.Register("AvatarPrefabs/Casual/deco_settings", new TextAsset("{\"ModelLod1Path\":\"casual\"}"));
-                GameObject casual = UnityHost.NewPrefab("casual");
-                Transform renderers = new GameObject("CasualRenderers").transform;
-                renderers.SetParent(casual.transform, false);
-                new GameObject("Casual_LOD1").AddComponent<SkinnedMeshRenderer>().transform.SetParent(renderers, false);
-                casual.AddComponent<LanneVo.Model.ModelPrefabStructureMarker>().rendererRoot = renderers;
-                Resources.Register("AvatarPrefabs/Casual/casual", casual);
+                // The preset's shirt and the man's casual top in the local avatar assets (the clothes models are not in this build).
+                Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{\"upperbody_male_id_0\":\"AvatarPrefabs/Shirt/\",\"lowerbody_male_id_1\":\"\",\"feet_male_id_0\":\"\",\"upperbody_male_id_7\":\"AvatarPrefabs/Casual/\"}"));
+                RegisterTop("Shirt");
+                RegisterTop("Casual");
 
                 app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.StartsWith("[VRMeetingAvatar::InitAvatarCoroutine] InitAvatarCoroutine finished")), 600), "avatar set-up stopped");
                 var creator = Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>();
                 AvatarIconController[] outfits = creator.transform.Find("DressesSelectionMenu/OutfitSelectionMenu/Content").GetComponentsInChildren<AvatarIconController>(true);
                 LanneVo.AvatarCreator.AvatarBase body = VRMeetingAvatarManager.instance.SelfAvatar.avatarObj.GetComponent<LanneVo.AvatarCreator.AvatarBase>();
-                Assert.Null(body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.UpperBody));
+                // The avatar is made wearing the preset's shirt; the casual top takes its place.
+                Assert.NotNull(body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.UpperBody).Find("Shirt_LOD1"));
 
                 outfits[7].OnClick();
                 Assert.Equal("upperbody_male_id_7", VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData.upperBodyStyle);
@@ -82,7 +78,20 @@ namespace VRMeeting.Tests.Avatar
                 Transform top = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.UpperBody);
                 Assert.True(top != null && top.parent == body.ModelRoot, "the top is not worn");
                 Assert.NotNull(top.Find("Casual_LOD1"));
+                Assert.Null(top.Find("Shirt_LOD1"));
             }
+        }
+
+        // A top's settings and model (its renderer named NAME_LOD1) in the local avatar assets.
+        private static void RegisterTop(string name)
+        {
+            Resources.Register("AvatarPrefabs/" + name + "/deco_settings", new TextAsset("{\"ModelLod1Path\":\"" + name + "\"}"));
+            GameObject top = UnityHost.NewPrefab(name);
+            Transform renderers = new GameObject(name + "Renderers").transform;
+            renderers.SetParent(top.transform, false);
+            new GameObject(name + "_LOD1").AddComponent<SkinnedMeshRenderer>().transform.SetParent(renderers, false);
+            top.AddComponent<LanneVo.Model.ModelPrefabStructureMarker>().rendererRoot = renderers;
+            Resources.Register("AvatarPrefabs/" + name + "/" + name, top);
         }
 
         [Fact]
