@@ -50,6 +50,8 @@ namespace VRMeeting.Tests.Login
             menu.OnRequestButtonClicked();
             UnityHost.Run(30);
             Assert.Equal(VRMeetingStateEnum.RtmPersonOfficeState, world.App.State);
+            // No knock is sent: the menu is not greyed for a wait.
+            Assert.Equal(1f, menu.GetComponentInChildren<CanvasGroup>(true).alpha);
             Assert.Equal("office-bob", AppFlowUtils.LastOfficeId);
 
             menu.OnCancelButtonClicked();
@@ -86,7 +88,7 @@ namespace VRMeeting.Tests.Login
         }
 
         [Fact]
-        public void AKnockTheOwnerDeniesIsToldAndOkLetsTheUserKnockAgain()
+        public void AKnockTheOwnerDeniesIsToldAndOkLetsTheUserKnockAgainAndAnAcceptedKnockGoesIn()
         {
             SignInAndPickOffice(world, "office-di", "di-4", "Di");
             var knocks = new System.Collections.Generic.List<agora_rtm.RemoteInvitation>();
@@ -111,6 +113,10 @@ namespace VRMeeting.Tests.Login
                 dialog.OnConfirmBtnClicked();
                 menu.OnRequestButtonClicked();
                 Assert.True(UnityHost.RunUntil(() => knocks.Count == 2, 300), "no second knock");
+
+                // Di accepts this one: the user goes on into her office.
+                diCalls.AcceptRemoteInvitation(knocks[1]);
+                Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Contains("RtmPersonOfficeState -> WaitState"), 300), "stuck in " + world.App.State);
             }
         }
 

@@ -51,6 +51,12 @@ namespace VRMeeting.Tests.Login
                 app.OpenDialog.OnConfirmButtonClicked();
                 Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialPassed);
                 Assert.False(PersonalOfficeSurvivalGuideDevice.IsLockSyncMenu());
+                // Kept on the server: her other devices do not offer it again.
+                var otherDevice = new GameObject("Other").AddComponent<VRMeeting.SavedData.PersonalSavedDataHandler>();
+                bool loaded = false;
+                otherDevice.LoadDataCallback = ok => loaded = ok;
+                otherDevice.LoadDataFromServer();
+                Assert.True(UnityHost.RunUntil(() => loaded, 300) && otherDevice.TotalData.SurvivalGuideTutorialPassed);
             }
             finally
             {
