@@ -94,6 +94,8 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 600));
                 var displayer = window.GetComponentInChildren<PDSFileDisplayerForPdf>(true);
                 Assert.True(UnityHost.RunUntil(() => displayer.GetTexture()?.width == 101, 300));
+                // As a co-owner, Ann gets the window's control bar.
+                Assert.True(window.StatusBar.StatusBarView.transform.Find("controlBarRootGo").gameObject.activeSelf);
 
                 ((PDSStatusBarForPdfWindowController)window.StatusBar).OnNextPageBtnClick();
                 var told = room.WaitFor<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
@@ -101,6 +103,10 @@ namespace VRMeeting.Tests.Windows
 
                 room.Bob.SendPdfContentWindowChangePageMessage(guid, 3);
                 Assert.True(UnityHost.RunUntil(() => displayer.GetTexture()?.width == 103, 300));
+
+                // Bob unpublishes it: Ann's copy goes.
+                room.Bob.SendDeleteContentWindowMessage(guid, 0);
+                Assert.True(UnityHost.RunUntil(() => window == null, 300));
             }
         }
 
