@@ -36,12 +36,16 @@ namespace VRMeeting.Tests.Login
         }
 
         [Fact]
-        public void LegalTermsNotAgreedYetAreAskedAndAgreeingIsReported()
+        public void LegalTermsAgreedBeforeAreNotAskedAgainAndNotAgreedYetAreAskedAndAgreeingIsReported()
         {
             Assert.True(UnityHost.RunUntil(() => VRMeetingLegalInfoManager.instance != null, 1800));
             bool? agreed = null;
             VRMeetingLegalInfoManager.instance.LegalConfirmCallback += a => agreed = a;
 
+            // Agreed on an earlier sign-in (her saved data says so): reported at once, not asked again.
+            VRMeetingLegalInfoManager.instance.CheckLegalMenuAgreed(true);
+            Assert.True(agreed);
+            agreed = null;
             VRMeetingLegalInfoManager.instance.CheckLegalMenuAgreed(false);
             ThirdPartyLegalConfirmMenuController confirm = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>();
             confirm.OnAgreeButtonClicked();
