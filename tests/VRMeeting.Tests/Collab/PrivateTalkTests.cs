@@ -109,7 +109,7 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
-        public void CarolsInvitationWhileAnnTalksWithBobIsDeclinedWithoutAMenu()
+        public void WhileAnnTalksWithBobCarolsInvitationIsDeclinedWithoutAMenuAndAnnCannotInviteCarol()
         {
             AnnInvitesBob();
             CollabRoom.SignIn("bob");
@@ -121,6 +121,11 @@ namespace VRMeeting.Tests.Collab
             carol.SendPrivateTalkInviteMessage("ann");
             Assert.False(room.WaitFor<VRMeetingPrivateTalkResponseEvent>().isAllowed);
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.ReceivedInvite);
+
+            CollabRoom.SignIn("ann");
+            EventBus.TriggerEvent(new InteractionMenuEvent("carol", Hand.RIGHT, true));
+            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().ShowPrivateTalkMenu();
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.WaitingForResponse);
         }
     }
 }
