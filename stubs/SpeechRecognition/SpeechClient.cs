@@ -1,15 +1,13 @@
 // Stand-in for the Google Cloud Speech-to-Text client (Google.Cloud.Speech.V1.SpeechClient, non-streaming
 // "recognize"): it can not hear. For an utterance with audio it answers the transcript the run names in the
 // UNITY_STT_TRANSCRIPT environment variable (no result when unset or when the audio is empty), so that the
-// project's own handling of the answer runs. It keeps the language of the last request (what the service was asked).
+// project's own handling of the answer runs.
 using System;
 
 namespace Google.Cloud.Speech.V1
 {
     public class SpeechClient
     {
-        public static string LastLanguageCode { get; private set; }
-
         public static SpeechClient Create()
         {
             return new SpeechClient();
@@ -22,7 +20,6 @@ namespace Google.Cloud.Speech.V1
                 throw new ArgumentNullException(config == null ? "config" : "audio");
             }
 
-            LastLanguageCode = config.LanguageCode;
             RecognizeResponse response = new RecognizeResponse();
             string transcript = Environment.GetEnvironmentVariable("UNITY_STT_TRANSCRIPT");
             if (string.IsNullOrEmpty(transcript) || audio.Content == null || audio.Content.Length == 0)

@@ -8,6 +8,8 @@ using VRMeeting.Menu;
 using VRMeeting.Menu.MultiLangKeyboard;
 using VRMeeting.SpeechToText;
 using VRMeeting.Tests.Login;
+using VRPrototype.VoiceRecognition.Definitions;
+using VRPrototype.VoiceRecognition.SpeechToTextService;
 using Xunit;
 
 namespace VRMeeting.Tests.Voice
@@ -42,7 +44,7 @@ namespace VRMeeting.Tests.Voice
                     Assert.Contains("[LocalSpeechToTextDevice][StartRecognizing] language: ja_JP, started: True", world.App.Log);
                     Assert.True(UnityHost.RunUntil(() => keyboard.CurrentInputString.Length > 0, 5000));
                     Assert.Equal("ann", keyboard.CurrentInputString);
-                    Assert.Equal("ja-JP", Google.Cloud.Speech.V1.SpeechClient.LastLanguageCode);
+                    Assert.Equal(LanguageCode.ja_JP, SpeechToTextRecognitionManager.Instance.DefaultRecognition.GetCurrentLanguage());
                     Assert.Equal(3u, keyboard.GetCursorPosition());
 
                     // the stop button: typing on the English keys again
