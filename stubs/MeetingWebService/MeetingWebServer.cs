@@ -30,7 +30,6 @@ namespace MeetingWebService
         readonly Dictionary<string, JsonObject> contentWindows = new Dictionary<string, JsonObject>();
         readonly Dictionary<string, JsonObject> screenPresenters = new Dictionary<string, JsonObject>();
         readonly Dictionary<string, List<JsonObject>> devicesByUser = new Dictionary<string, List<JsonObject>>();
-        readonly Dictionary<string, string> paidTypeByUser = new Dictionary<string, string>();
         readonly Dictionary<string, string> lastDeviceByUser = new Dictionary<string, string>();
         readonly HashSet<string> seenDevices = new HashSet<string>();
         HttpListener listener;
@@ -78,12 +77,6 @@ namespace MeetingWebService
             stop?.Cancel();
             try { listener?.Stop(); listener?.Close(); } catch (ObjectDisposedException) { }
             listener = null;
-        }
-
-        // Only a test's own call gives a user another paid type; every user is unpaid ("free") otherwise.
-        public void SetPaidType(string authKey, string role)
-        {
-            lock (gate) paidTypeByUser[authKey] = role;
         }
 
         public void AddRoom(string roomId, string hostCode, string partCode, string creator, long startTime = 0, long endTime = 0, string description = "", string customScene = "")
@@ -404,8 +397,7 @@ namespace MeetingWebService
                     devicesByUser[auth] = devices = new List<JsonObject>();
                 if (rest == "role" && method == "GET")
                 {
-                    string role = paidTypeByUser.TryGetValue(auth, out string r) ? r : "free";
-                    return (200, new JsonObject { ["userId"] = auth, ["role"] = role }.ToJsonString());
+                    return (200, new JsonObject { ["userId"] = auth, ["role"] = "free" }.ToJsonString());
                 }
                 if (rest == "device" && method == "GET")
                     return (200, new JsonArray(devices.Select(d => (JsonNode)d.DeepClone()).ToArray()).ToJsonString());
