@@ -11,7 +11,6 @@ public class JSONObject
 {
     static readonly JsonSerializerOptions printOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
     JsonNode node;
-    bool isNull;
 
     public JSONObject()
     {
@@ -28,16 +27,13 @@ public class JSONObject
         {
             node = null;
         }
-        isNull = node == null;
     }
 
     JSONObject(JsonNode node)
     {
         this.node = node;
-        isNull = node == null;
     }
 
-    public bool IsNull => isNull;
     public bool IsArray => node is JsonArray;
 
     public List<JSONObject> list
@@ -49,8 +45,6 @@ public class JSONObject
             return new List<JSONObject>();
         }
     }
-
-    public List<string> keys => node is JsonObject o ? o.Select(p => p.Key).ToList() : new List<string>();
 
     public bool HasField(string name)
     {
@@ -85,22 +79,6 @@ public class JSONObject
         return true;
     }
 
-    public bool GetField(out long field, string name, long fallback)
-    {
-        field = fallback;
-        if (!TryValue(name, out JsonNode v) || !double.TryParse(Text(v), NumberStyles.Float, CultureInfo.InvariantCulture, out double d)) return false;
-        field = (long)d;
-        return true;
-    }
-
-    public bool GetField(out float field, string name, float fallback)
-    {
-        field = fallback;
-        if (!TryValue(name, out JsonNode v) || !float.TryParse(Text(v), NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) return false;
-        field = f;
-        return true;
-    }
-
     public bool GetField(out bool field, string name, bool fallback)
     {
         field = fallback;
@@ -119,7 +97,6 @@ public class JSONObject
         if (!(node is JsonObject))
         {
             node = new JsonObject();
-            isNull = false;
         }
         return (JsonObject)node;
     }
@@ -131,10 +108,6 @@ public class JSONObject
 
     public void AddField(string name, string val) { Fields()[name] = val; }
     public void AddField(string name, int val) { Fields()[name] = val; }
-    public void AddField(string name, long val) { Fields()[name] = val; }
-    public void AddField(string name, float val) { Fields()[name] = val; }
-    public void AddField(string name, double val) { Fields()[name] = val; }
-    public void AddField(string name, bool val) { Fields()[name] = val; }
 
     public override string ToString()
     {

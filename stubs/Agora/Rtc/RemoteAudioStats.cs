@@ -3,6 +3,5 @@ namespace agora_gaming_rtc
 {
     public struct RemoteAudioStats
     {
-        public uint uid;
     }
 }

@@ -6,7 +6,6 @@ namespace agora_rtm
         readonly string calleeId;
         string channelId = "";
         string content = "";
-        string response = "";
         internal RemoteInvitation remote;
 
         internal LocalInvitation(string calleeId)
@@ -19,7 +18,5 @@ namespace agora_rtm
         public string GetChannelId() { return channelId; }
         public void SetContent(string content) { this.content = content; }
         public string GetContent() { return content; }
-        public string GetResponse() { return response; }
-        internal void SetResponse(string response) { this.response = response; }
     }
 }

@@ -16,7 +16,6 @@ namespace agora_rtm
         }
 
         public string GetCallerId() { return callerId; }
-        public string GetChannelId() { return local.GetChannelId(); }
         public string GetContent() { return local.GetContent(); }
         public void SetResponse(string response) { this.response = response; }
         public string GetResponse() { return response; }

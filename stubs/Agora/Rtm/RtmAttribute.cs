@@ -3,7 +3,5 @@ namespace agora_rtm
 {
     public class RtmAttribute
     {
-        public string key;
-        public string value;
     }
 }

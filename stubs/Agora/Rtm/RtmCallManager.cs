@@ -58,7 +58,6 @@ namespace agora_rtm
                 handler.OnRemoteInvitationFailure?.Invoke(invitation, REMOTE_INVITATION_ERR_CODE.REMOTE_INVITATION_ERR_ACCEPT_FAILURE);
                 return 1;
             }
-            invitation.local.SetResponse(invitation.GetResponse());
             handler.OnRemoteInvitationAccepted?.Invoke(invitation);
             invitation.callerManager.handler.OnLocalInvitationAccepted?.Invoke(invitation.local, invitation.GetResponse());
             return 0;
@@ -67,7 +66,6 @@ namespace agora_rtm
         public int RefuseRemoteInvitation(RemoteInvitation invitation)
         {
             if (!invitation.callerManager.Take(invitation.local)) return 1;
-            invitation.local.SetResponse(invitation.GetResponse());
             handler.OnRemoteInvitationRefused?.Invoke(invitation);
             invitation.callerManager.handler.OnLocalInvitationRefused?.Invoke(invitation.local, invitation.GetResponse());
             return 0;

@@ -10,7 +10,6 @@ namespace RootMotion.FinalIK
 
         public class Arm
         {
-            public float positionWeight = 1f;
             public float rotationWeight = 1f;
             public UnityEngine.Vector3 wristToPalmAxis = UnityEngine.Vector3.right;
         }
