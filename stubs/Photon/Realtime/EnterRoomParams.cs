@@ -5,6 +5,5 @@ namespace Photon.Realtime
     {
         public string RoomName;
         public RoomOptions RoomOptions;
-        public TypedLobby Lobby;
     }
 }

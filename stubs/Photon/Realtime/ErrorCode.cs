@@ -4,7 +4,6 @@ namespace Photon.Realtime
     public static class ErrorCode
     {
         public const short Ok = 0;
-        public const short OperationNotAllowedInCurrentState = -3;
         public const short GameFull = 32765;
         public const short GameClosed = 32764;
         public const short GameIdAlreadyExists = 32766;

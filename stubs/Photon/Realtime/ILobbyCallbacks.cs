@@ -6,7 +6,6 @@ namespace Photon.Realtime
     public interface ILobbyCallbacks
     {
         void OnJoinedLobby();
-        void OnLeftLobby();
         void OnRoomListUpdate(List<RoomInfo> roomList);
     }
 }

@@ -4,7 +4,5 @@ namespace Photon.Realtime
     public class TypedLobby
     {
         public static readonly TypedLobby Default = new TypedLobby();
-
-        public string Name = "";
     }
 }

@@ -477,12 +477,6 @@ namespace CommonComponent.Multiplayer
             OnPlayerJoinedLobby(new PlayerInfo[] { GetLocalPlayerInfo() });
         }
 
-        public void OnLeftLobby()
-        {
-            isInLobbyPhase = false;
-            OnPlayerLeftLobby();
-        }
-
         public void OnRoomListUpdate(List<RoomInfo> roomList)
         {
             OnRoomListUpdate();
