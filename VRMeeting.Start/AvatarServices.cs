@@ -19,11 +19,6 @@ namespace VRMeeting.Start
     {
         private static AvatarServiceHost service;
 
-        public static AvatarServiceHost Service
-        {
-            get { return service; }
-        }
-
         public static void AddTo(GameObject root)
         {
             if (service == null)

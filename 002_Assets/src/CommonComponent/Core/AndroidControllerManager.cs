@@ -7,20 +7,6 @@ namespace CommonComponent
     /// </summary>
     public class AndroidControllerManager : IControllerManager
     {
-        private Hand? hand = null;
-
-        private Hand ControllerHand
-        {
-            get
-            {
-                if (hand == null)
-                {
-                    hand = name == VRSystem.RightControllerManagerObjectName ? Hand.RIGHT : Hand.LEFT;
-                }
-                return hand.Value;
-            }
-        }
-
         #region override function
         public override bool IsReady()
         {
