@@ -48,12 +48,11 @@ namespace VRMeeting.Tests.Avatar
             decorator.InitAvatarTypeDecorator();
             var model = new LanneVoModelData { gender = (int)AvatarGender.Male, glassesStyle = "glasses_01", bodyTypeFatRate = -40f, bodyTypeMuscleRate = 30f };
 
-            // Glasses: the model goes under the model root, its bones on the head at the male offset; the self view culls it.
+            // Glasses: the model goes under the model root, its bones on the head at the male offset.
             decorator.SetGlasses(avatarBase, model);
             Transform worn = modelRoot.Find("Glasses");
             Assert.NotNull(worn);
             Assert.Equal("Glasses_LOD1", worn.GetChild(0).name);
-            Assert.Contains(worn, avatarBase.CullingTransforms);
             Transform bones = headBone.Find("GlassesBone");
             Assert.Equal(new Vector3(1.57f, -0.005f, 0f), bones.localPosition);
 

@@ -42,8 +42,6 @@ namespace LanneVo.AvatarCreator
         public Renderer RightEyeRenderer => rightEyeRenderer;
         /// <summary>Width of the head mesh the part prefabs were made for (hats and glasses are scaled by the ratio).</summary>
         public float OriginalHeadWidth => originalHeadWidth;
-        /// <summary>Transforms the self avatar's camera culls (hair, glasses: what would be inside the headset view).</summary>
-        public IReadOnlyList<Transform> CullingTransforms => cullingTransforms;
 
         public Transform GetAvatarPartsModelRoot(AvatarPartsType partsType)
         {
