@@ -109,7 +109,12 @@ namespace MeetingWebService
                 string device = ctx.Request.Headers["X-VSYNC-DEVICE-ID"] ?? "";
                 if (UploadRoute(path, ctx.Request, raw.ToArray(), ctx.Response)) return;
                 if (FileRoute(path.ToLowerInvariant(), Parse(body), ctx.Response)) return;
-                if (path.StartsWith(UserApi, StringComparison.OrdinalIgnoreCase))
+                if (path == "ipdata")
+                {
+                    // Where the caller is: this service only ever sees callers on this machine, which no address table places.
+                    text = "{\"status\":\"fail\",\"message\":\"private range\",\"query\":\"" + ctx.Request.RemoteEndPoint.Address + "\"}";
+                }
+                else if (path.StartsWith(UserApi, StringComparison.OrdinalIgnoreCase))
                 {
                     (status, text) = UserRoute(ctx.Request.HttpMethod, path.Substring(UserApi.Length), auth, body);
                 }
@@ -214,13 +219,6 @@ namespace MeetingWebService
                         }
                     case "meetingarea/leaveroom":
                         return (200, Envelope(JsonValue.Create("OK")));
-                    case "roommanagement/createmeetingroom":
-                        {
-                            string id = (nextRoomId++).ToString();
-                            JsonObject room = NewRoom(id, NewCode(), NewCode(), Str(req, "creator"), Long(req, "startTime"), Long(req, "endTime"), Str(req, "description"));
-                            roomsById[id] = room;
-                            return (200, Envelope(room.DeepClone()));
-                        }
                     case "roommanagement/getmeetingroomlist":
                         {
                             long st = Long(req, "startTime"), et = Long(req, "endTime");

@@ -34,9 +34,9 @@ namespace VRMeeting
             }
         }
 
-        /// <summary>The web service that answers where this machine is ({"countryCode":..,"city":..}); a setting of the scene.</summary>
+        /// <summary>The web service that answers where this machine is ({"status":..,"countryCode":..,"city":..}); a setting of the scene.</summary>
         [SerializeField]
-        private string ipDataUrl = "http://127.0.0.1:8080/ipdata";
+        private string ipDataUrl = string.Empty;
 
         private UsersDataHandler usersData;
         private PersonalSavedDataHandler personalSavedData;
@@ -99,6 +99,11 @@ namespace VRMeeting
                     yield break;
                 }
                 IPDataResponse response = JsonUtility.FromJson<IPDataResponse>(request.downloadHandler.text);
+                if (response.status != "success")
+                {
+                    Debug.LogWarning("[VRMeetingDataManager::RequestIPData] No location: " + response.message);
+                    yield break;
+                }
                 ipData.CountryCode = response.countryCode;
                 ipData.CityName = response.city;
                 ipData.IsInited = true;
@@ -109,6 +114,8 @@ namespace VRMeeting
         [System.Serializable]
         private class IPDataResponse
         {
+            public string status;
+            public string message;
             public string countryCode;
             public string city;
         }
