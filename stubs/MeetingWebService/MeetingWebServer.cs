@@ -33,6 +33,8 @@ namespace MeetingWebService
         readonly Dictionary<string, string> paidTypeByUser = new Dictionary<string, string>();
         readonly Dictionary<string, string> lastDeviceByUser = new Dictionary<string, string>();
         readonly HashSet<string> seenDevices = new HashSet<string>();
+        // The user (viveportId) each AuthKey named as itself in its room list requests
+        readonly Dictionary<string, string> userByAuth = new Dictionary<string, string>();
         HttpListener listener;
         CancellationTokenSource stop;
         int nextRoomId = 100001;
@@ -214,10 +216,15 @@ namespace MeetingWebService
                         }
                     case "meetingarea/joinroombytoken":
                         {
+                            // The caller (its AuthKey, whose user named itself in its room list request) is the host of the room it created.
                             JsonObject room = roomsById.Values.FirstOrDefault(r => Str(r, "token") == Str(req, "token"));
-                            return room == null
-                                ? (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid token" }))
-                                : (200, Envelope(room.DeepClone()));
+                            if (room == null)
+                                return (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid token" }));
+                            JsonObject joined = (JsonObject)room.DeepClone();
+                            bool host = userByAuth.TryGetValue(auth, out string user) && user == Str(room, "creator");
+                            joined["isHost"] = host;
+                            joined["password"] = host ? Str(room, "hostCode") : Str(room, "partCode");
+                            return (200, Envelope(joined));
                         }
                     case "meetingarea/leaveroom":
                         return (200, Envelope(JsonValue.Create("OK")));
@@ -231,6 +238,7 @@ namespace MeetingWebService
                     case "roommanagement/getmeetingroomlist":
                         {
                             long st = Long(req, "startTime"), et = Long(req, "endTime");
+                            userByAuth[auth] = Str(req, "creator");
                             var list = new JsonArray();
                             foreach (JsonObject r in roomsById.Values.Where(r => !(bool)r["isPersonalOffice"] && Long(r, "endTime") >= st && Long(r, "startTime") <= et).OrderBy(r => Long(r, "startTime")))
                                 list.Add(r.DeepClone());
@@ -239,7 +247,7 @@ namespace MeetingWebService
                     case "roommanagement/getpersonalofficelist":
                         {
                             // Every user has one personal office, made the first time it is asked for.
-                            string owner = Str(req, "creator");
+                            string owner = userByAuth[auth] = Str(req, "creator");
                             JsonObject office = roomsById.Values.FirstOrDefault(r => (bool)r["isPersonalOffice"] && Str(r, "creator") == owner);
                             if (office == null)
                             {

@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Login
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            world.Server.AddRoom("555001", "h-5", "p-5", "bob-2", now - 60, now + 600, "Design review", "Auditorium");
+            world.Server.AddRoom("555001", "h-5", "p-5", "ann-1", now - 60, now + 600, "Design review", "Auditorium");
             // Her height, the standing and sitting calibration, then she keeps the avatar the avatar check shows her.
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.HeightInformationState, 1800), "stuck in " + world.App.State);
             UnityHost.Run(5);
@@ -68,8 +68,7 @@ namespace VRMeeting.Tests.Login
             meeting.GetComponentInChildren<InteractButton>(true).OnPressDown(Hand.RIGHT, null);
             Assert.True(UnityHost.RunUntil(() => buttons.Contains(NewLobbyLandingBtnType.StartMeetingBtn), 1800));
             Assert.Equal("555001", VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.RoomId);
-            Assert.Equal("p-5", VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode);
-            Assert.False(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.isHost);
+            Assert.Equal("h-5", VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode);
 
             // On into that meeting's room: the server's lobby, the room's resources and scene, then the room itself.
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.OnlineRoomState, 1800), "stuck in " + world.App.State);
@@ -78,6 +77,8 @@ namespace VRMeeting.Tests.Login
                 "PostLoadRoomSceneState -> RoomConnectionState", "RoomConnectionState -> OnlineRoomState" },
                 world.App.StateChanges.SkipWhile(c => !c.StartsWith("NewLobbyLandingState ->")).ToArray());
             Assert.StartsWith("555001_", Photon.Pun.PhotonNetwork.NetworkingClient.CurrentRoom.Name);
+            // Her own meeting: she is its host in the room (its host control device makes her so).
+            Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.Me.IsHost, 600));
             // The meeting names its room scene: that one is loaded, not the default room.
             Assert.Equal("AuditoriumRoomScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
