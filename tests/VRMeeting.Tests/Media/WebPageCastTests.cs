@@ -26,6 +26,9 @@ namespace VRMeeting.Tests.Media
             using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Plan</title></head></html>")))
             using (var room = new WindowsRoom(true))
             {
+                // An id of a real account's length (the stream sender's log masks its channel name's middle).
+                const string ann = "ann-7c1e9a4f";
+                VRMeetingDataManager.instance.UsersData.Me.Profile.Id = ann;
                 var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
                     new WebViewContentHandler.WebViewData(url + "plan"));
                 PDSContentWindowWebPageMenuController window = null;
@@ -35,7 +38,7 @@ namespace VRMeeting.Tests.Media
 
                 window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
                 window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
-                Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 0).senderPlayerId);
+                Assert.Equal(ann, room.WaitFor<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 0).senderPlayerId);
                 UnityHost.Run(2);
                 Assert.True(VRMeetingPDSBigScreenManager.instance.IsBigScreenSharing(0));
                 Assert.Equal(VRMeetingPDSBigScreenManager.instance.GetBigScreenSlotTransform(0).position, window.transform.position);
