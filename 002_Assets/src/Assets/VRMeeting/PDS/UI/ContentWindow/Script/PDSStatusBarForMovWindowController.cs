@@ -63,21 +63,6 @@ namespace VRMeeting.PDS.UI.Panel
         }
 
         /// <summary>
-        /// Whether the window may be cast now (a free account's cast limit refuses it).
-        /// </summary>
-        public bool CastToScreen(int inScreenIndex = 0, VrMeetingWebServiceHelper.AccessRoomPrenseterDataRequestCb inCb = null, CallbackDefs.StringDelegate inErrCb = null)
-        {
-            Debug.Log("PDSStatusBarForMovWindowController::CastToScreen now paidType:" + VRMeetingDataManager.instance.UsersData.Me.UserPaidType.ToString());
-            if (VRMeetingDataManager.instance.UsersData.Me.UserPaidType == ESyncPaidType.XR_Suite
-                && CastDataLimited.Instance.IsReachLimited() == true)
-            {
-                statusBarView.OnCloseCastToBigScreenSubMenuClick();
-                return false;
-            }
-            return true;
-        }
-
-        /// <summary>
         /// Sends the window's published data (as the window set it) to the web service (at once when isImmediately,
         /// else with the next batch of requests), then tells the others.
         /// </summary>
