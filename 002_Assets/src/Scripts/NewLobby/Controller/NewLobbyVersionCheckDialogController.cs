@@ -7,7 +7,7 @@ namespace VRMeeting.NewLobby
 {
     /// <summary>
     /// The lobby's version check board: title, content, a link to the website, confirm/cancel buttons and a
-    /// "don't show again" box; an element without text is hidden. The buttons pass on whether the box is ticked.
+    /// "don't show again" box; an element without text is hidden. Confirm passes on whether the box is ticked.
     /// </summary>
     public class NewLobbyVersionCheckDialogController : MonoBehaviour
     {
@@ -27,8 +27,6 @@ namespace VRMeeting.NewLobby
         private Toggle dontShowAgainToggle;
 
         private Action<bool> confirmCallback;
-        private Action<bool> cancelCallback;
-        private Action linkCallback;
 
         public void InitCommonDialog(string title, string content, string link, string confirmText, string cancelText,
             string dontShowAgain, Action<bool> onConfirm, Action<bool> onCancel, Action onLink)
@@ -40,8 +38,6 @@ namespace VRMeeting.NewLobby
             SetText(cancelButtonText, cancelText);
             SetText(dontShowAgainText, dontShowAgain);
             confirmCallback = onConfirm;
-            cancelCallback = onCancel;
-            linkCallback = onLink;
         }
 
         private static void SetText(TextMeshProUGUI label, string text)
@@ -62,16 +58,6 @@ namespace VRMeeting.NewLobby
         public void OnConfirmBtnClicked()
         {
             confirmCallback?.Invoke(DontShowAgain);
-        }
-
-        public void OnCancelBtnClicked()
-        {
-            cancelCallback?.Invoke(DontShowAgain);
-        }
-
-        public void OnLinkClicked()
-        {
-            linkCallback?.Invoke();
         }
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace VRMeeting.PDS.UI.Panel
 {
     /// <summary>
-    /// The buttons of a dialog laid over a window: confirm calls the callback it was given, both close the dialog.
+    /// The confirm button of a dialog laid over a window: it closes the dialog and calls the callback it was given.
     /// </summary>
     public class PSDDailogOverlayController : MonoBehaviour
     {
@@ -21,12 +21,6 @@ namespace VRMeeting.PDS.UI.Panel
             callback = null;
             Destroy(gameObject);
             cb?.Invoke();
-        }
-
-        public void OnCancelBtnClick()
-        {
-            callback = null;
-            Destroy(gameObject);
         }
     }
 }
