@@ -29,7 +29,7 @@ namespace VRMeeting.Start
             GameObject waiting = inMeeting.MenuPrefabsCategory.waitingRequestWindowControlUiPrefab;
             PDSWaitingRequestWindowControlUiView waitingView = waiting.AddComponent<PDSWaitingRequestWindowControlUiView>();
             VRMeetingStart.Wire(waitingView, "descText", Child(waiting, "DescText").AddComponent<TextMeshPro>());
-            VRMeetingStart.Wire(waiting.AddComponent<PDSWaitingRequestWindowControlUiController>(), "menuView", waitingView);
+            waiting.AddComponent<PDSWaitingRequestWindowControlUiController>();
         }
 
         private static GameObject Child(GameObject parent, string name)

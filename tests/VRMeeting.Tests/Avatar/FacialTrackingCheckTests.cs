@@ -26,7 +26,7 @@ namespace VRMeeting.Tests.Avatar
 
                 app.GoTo(VRMeetingStateEnum.CheckFacialTrackingState, VRMeetingStateEnum.CheckFacialTrackingState);
                 NewLobbyCommonDailogController ask = null;
-                Assert.True(UnityHost.RunUntil(() => (ask = Object.FindObjectOfType<NewLobbyCommonDailogController>()) != null && ask.Title != null, 100), "no question");
+                Assert.True(UnityHost.RunUntil(() => (ask = Object.FindObjectOfType<NewLobbyCommonDailogController>()) != null, 100), "no question");
                 ask.OnConfirmBtnClicked();
 
                 SRanipalConfirmMessageMenuController result = null;

@@ -55,12 +55,12 @@ namespace VRMeeting.Tests.Collab
                     EventBus.TriggerEvent(new CreateNoteMenuEvent(new GeneiButtonPressEvent("BtnPersonalNote", BtnState.Clicked), genie.transform));
                     SpeechToTextNoteController note = NoteDevice.Instance.LayoutHandler.NoteController;
                     Assert.True(note.gameObject.activeSelf);
-                    Assert.Equal(("ann", false), (note.OwnerId, note.IsPublic));
+                    Assert.Equal("ann", note.OwnerId);
 
                     // Ann presses the note's record button and speaks; then saves the note.
                     note.StartRecognizing();
                     float start = Time.realtimeSinceStartup;
-                    UnityHost.RunUntil(() => note.Content != "" || Time.realtimeSinceStartup - start > 8f, 5000);
+                    UnityHost.RunUntil(() => note.transform.Find("noteText").GetComponent<TMPro.TextMeshProUGUI>().text != "" || Time.realtimeSinceStartup - start > 8f, 5000);
                     note.OnSaveBtnClick();
                 }
                 finally

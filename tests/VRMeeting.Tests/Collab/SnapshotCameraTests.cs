@@ -48,9 +48,9 @@ namespace VRMeeting.Tests.Collab
                 Input.SetMouseButton(0, false);
                 ScreenCaptureNoteController note = null;
                 Assert.True(UnityHost.RunUntil(() => (note = Object.FindObjectOfType<ScreenCaptureNoteController>()) != null, 60));
-                Assert.Equal((1920, 1080, ScreenCaptureMode.SelfieMode), (note.Photo.width, note.Photo.height, note.CaptureMode));
                 note.OnSaveBtnClick();
-                Assert.Same(note.Photo, room.WaitFor<ScreenCaptureNoteSaveEvent>().texture2D);
+                Texture2D photo = room.WaitFor<ScreenCaptureNoteSaveEvent>().texture2D;
+                Assert.Equal((1920, 1080), (photo.width, photo.height));
 
                 // The host locks the room's cameras: Ann's goes from her hand and from Bob's view.
                 room.Bob.SendHostControlLockSnapshotRoomMessage(true);

@@ -105,7 +105,7 @@ namespace VRMeeting.Tests.Login
                 string rejected = SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Title_PersonalOffice_RejectRequest");
                 NewLobbyCommonDailogController dialog = null;
                 Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<NewLobbyCommonDailogController>()
-                    .FirstOrDefault(d => d.gameObject.activeInHierarchy && d.Title == rejected)) != null, 60), "no rejection dialog");
+                    .FirstOrDefault(d => d.gameObject.activeInHierarchy && d.transform.Find("title/titleText").GetComponent<TextMeshProUGUI>().text == rejected)) != null, 60), "no rejection dialog");
                 menu.OnRequestButtonClicked();
                 UnityHost.Run(10);
                 Assert.Single(knocks);

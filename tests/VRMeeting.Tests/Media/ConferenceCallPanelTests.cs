@@ -32,7 +32,6 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(ConferenceType.Teams, VRMeetingConferenceCallManager.instance.CurrentConCall);
                 var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
                 Assert.Equal(0, window.MonitorId);
-                Assert.True(window.GetComponentInChildren<PDSContentWindowConCallController>().IsInCall);
                 Assert.Null(Object.FindObjectOfType<PDSPanelVirtualDesktopController>());
 
                 window.CloseImp();

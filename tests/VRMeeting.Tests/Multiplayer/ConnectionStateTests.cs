@@ -60,7 +60,7 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobbyCommonDailogController>()) != null, 2000), "no error menu");
             string key = "STRING_ErrorHandling_Network_ExceptionOnConnect";
             string text = SmartLocalization.LanguageManager.Instance.GetTextValue(key);
-            Assert.Equal(string.IsNullOrEmpty(text) ? key : text, board.Content);
+            Assert.Equal(string.IsNullOrEmpty(text) ? key : text, board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Equal(VRMeetingStateEnum.ServerConnectionState, app.State);
         }
     }

@@ -314,7 +314,7 @@ namespace VRMeeting.Tests.Multiplayer
             EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
             NewLobby.NewLobbyCommonDailogController board = null;
             Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu");
-            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_DisconnectByServerUserLimit"), board.Content);
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_DisconnectByServerUserLimit"), board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
             board.OnConfirmBtnClicked();
             Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
             Assert.False(app.Reached(VRMeetingStateEnum.LobbyIndoorState));
@@ -328,7 +328,7 @@ namespace VRMeeting.Tests.Multiplayer
             EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
             NewLobby.NewLobbyCommonDailogController board = null;
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.RoomConnectionState && (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu in " + app.State);
-            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Exception"), board.Content);
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Exception"), board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
             board.OnConfirmBtnClicked();
             Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
         }

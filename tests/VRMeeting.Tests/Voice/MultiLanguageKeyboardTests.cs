@@ -31,7 +31,7 @@ namespace VRMeeting.Tests.Voice
                 manager.SetKeyboardLanguage(KeyboardLanguageType.ChineseZhuyin);
                 keyboard.OnKeyEnter("ㄅ");
                 Assert.Equal("aㄅB", manager.GetText());
-                Assert.Equal("***", keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>().DisplayedText);
+                Assert.Equal("***", keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>().transform.Find("currentText").GetComponent<TMPro.TMP_Text>().text);
 
                 keyboard.OnBackEnter();
                 keyboard.OnEnterKeyPressed();

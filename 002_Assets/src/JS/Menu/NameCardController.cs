@@ -125,10 +125,6 @@ namespace VRMeeting.Menu
             }
         }
 
-        public bool IsMute { get { return isMute; } }
-        public bool IsSpeaking { get { return isSpeaking; } }
-        public bool IsBRBMode { get { return isBRBMode; } }
-
         private void RefreshState()
         {
             if (View == null)

@@ -15,7 +15,6 @@ namespace VRMeeting
             this.size = size;
         }
 
-        public int Count { get { return values.Count; } }
         public bool IsFull { get { return values.Count >= size; } }
 
         public void PushValue(float value)

@@ -21,11 +21,6 @@ namespace VRMeeting.ModelInteraction
         [SerializeField]
         private GameObject defaultAvatarIconGo = null;
 
-        public string RequesterName
-        {
-            get { return null != requesterName ? requesterName.text : string.Empty; }
-        }
-
         // The requester's snapshot is not loaded here: the card shows the default avatar icon for the user.
         public void LoadAndShowAvatarIcon(User inUser)
         {

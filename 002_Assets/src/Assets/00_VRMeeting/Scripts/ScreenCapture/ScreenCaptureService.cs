@@ -36,11 +36,6 @@ namespace VRMeeting.ScreenCapture
             get { return cameraRenderTexture; }
         }
 
-        public ScreenCaptureMode Mode
-        {
-            get { return mode; }
-        }
-
         public void Enable(Transform parent, Vector3 localPosition, Quaternion localRotation, ScreenCaptureMode mode)
         {
             if (null == cameraObj)

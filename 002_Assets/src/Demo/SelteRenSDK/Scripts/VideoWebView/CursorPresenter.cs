@@ -32,8 +32,6 @@ namespace SelteRen
             this.webView = webView;
         }
 
-        public WebView WebView { get { return webView; } }
-
         public void SetSyncId(string id)
         {
             syncId = id ?? string.Empty;

@@ -66,11 +66,6 @@ namespace SelteRen
             Eval(webView, Video + ".volume=" + (Mathf.Clamp(volume, 0, 100) / 100f).ToString(CultureInfo.InvariantCulture));
         }
 
-        public static void SetWebViewVideoVolume(WebView webView, float volume)
-        {
-            SetWebViewVideoVolume(webView, (int)volume);
-        }
-
         public static void SetWebViewVideoAutoPlay(WebView webView)
         {
             Eval(webView, Video + ".autoplay=true");

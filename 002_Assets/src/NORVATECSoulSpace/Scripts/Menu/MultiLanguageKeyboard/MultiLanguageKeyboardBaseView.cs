@@ -26,11 +26,6 @@ namespace VRMeeting.Menu
         private bool isPrivate = false;
         private bool isShowPrivateText = false;
 
-        public string DisplayedText
-        {
-            get { return currentText != null ? currentText.text : string.Empty; }
-        }
-
         public void SetMaxTextLen(int length)
         {
             maxTextLen = length;

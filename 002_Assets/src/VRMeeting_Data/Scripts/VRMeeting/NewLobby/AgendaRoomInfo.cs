@@ -11,7 +11,6 @@ namespace VRMeeting.NoneVR
         public string title;
         public string date;
         public long startTime;
-        public long endTime;
         public string hostCode;
         public string guestCode;
         public string token;

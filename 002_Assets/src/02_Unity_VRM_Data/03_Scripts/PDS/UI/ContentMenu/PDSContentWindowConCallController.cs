@@ -16,8 +16,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
         private bool isWebcamAttached = false;
         private bool isDisabled = false;
 
-        public bool IsInCall { get { return isInCall; } }
-
         public void JoinConferenceCall()
         {
             if (isDisabled)

@@ -8,8 +8,6 @@ namespace VRMeeting.PDS.UI
     /// </summary>
     public class PDSWaitingRequestWindowControlUiController : MonoBehaviour
     {
-        [SerializeField] private PDSWaitingRequestWindowControlUiView menuView = null;
-
         private PDSUiStackObj parentUi;
 
         public void SetParentUiRef(PDSUiStackObj inParentUi)

@@ -15,11 +15,6 @@ namespace VRMeeting.PDS.UI
         [SerializeField] private GameObject avatarIconGo = null;
         [SerializeField] private GameObject defaultAvatarIconGo = null;
 
-        public string UserName
-        {
-            get { return null != userName ? userName.text : string.Empty; }
-        }
-
         public void LoadAndShowAvatarIcon(User inUser)
         {
             if (null == inUser)

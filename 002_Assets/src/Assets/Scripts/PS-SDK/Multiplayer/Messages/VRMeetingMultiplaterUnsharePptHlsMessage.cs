@@ -6,8 +6,6 @@ namespace VRMeeting.Multiplayer
     [System.Serializable]
     public class VRMeetingMultiplaterUnsharePptHlsMessage : VRMeetingMultiplayerBaseMessage
     {
-        public int screenIndex;
-
         public VRMeetingMultiplaterUnsharePptHlsMessage(string senderPlayerId, int serialNum) : base(senderPlayerId, serialNum)
         {
         }

@@ -50,16 +50,6 @@ namespace VRMeeting.NewLobby
             cancelCallback = onCancel;
         }
 
-        public string Title
-        {
-            get { return titleText.text; }
-        }
-
-        public string Content
-        {
-            get { return contentText.text; }
-        }
-
         public void OnConfirmBtnClicked()
         {
             confirmCallback?.Invoke();

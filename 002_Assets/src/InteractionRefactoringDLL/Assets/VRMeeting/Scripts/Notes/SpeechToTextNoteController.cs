@@ -37,16 +37,6 @@ namespace VRMeeting.Note
             set { ownerId = value; }
         }
 
-        public bool IsPublic
-        {
-            get { return isPublic; }
-        }
-
-        public string Content
-        {
-            get { return content; }
-        }
-
         protected override void SetMenuView(MenuView view)
         {
         }

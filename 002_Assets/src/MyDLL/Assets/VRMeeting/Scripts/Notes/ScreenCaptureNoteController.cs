@@ -15,17 +15,6 @@ namespace VRMeeting.Note
         [SerializeField] private RawImage photoImage;
 
         private Texture2D photo;
-        private ScreenCapture.ScreenCaptureMode captureMode;
-
-        public Texture2D Photo
-        {
-            get { return photo; }
-        }
-
-        public ScreenCapture.ScreenCaptureMode CaptureMode
-        {
-            get { return captureMode; }
-        }
 
         protected override void SetMenuView(MenuView view)
         {
@@ -40,7 +29,6 @@ namespace VRMeeting.Note
         /// </summary>
         public void SetTexture(RenderTexture renderTexture, ScreenCapture.ScreenCaptureMode mode)
         {
-            captureMode = mode;
             RenderTexture previous = RenderTexture.active;
             RenderTexture.active = renderTexture;
             photo = new Texture2D(renderTexture.width, renderTexture.height);
@@ -59,11 +47,6 @@ namespace VRMeeting.Note
         public void OnSaveBtnClick()
         {
             EventBus.TriggerEvent(new ScreenCaptureNoteSaveEvent(photo, true, transform.position, transform.rotation));
-            Close(() => Destroy(gameObject));
-        }
-
-        public void OnCloseBtnClick()
-        {
             Close(() => Destroy(gameObject));
         }
     }

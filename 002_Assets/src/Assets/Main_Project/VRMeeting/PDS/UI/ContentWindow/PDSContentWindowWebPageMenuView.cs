@@ -53,7 +53,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         private readonly List<WebViewContentHandler.WebViewData> bookmarks = new List<WebViewContentHandler.WebViewData>();
 
-        private bool isVideoMode = false;
         private bool isPlayBtnShown = true;
         private bool isMute = false;
         private bool isBookmarkActive = false;
@@ -66,8 +65,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
         private float audioVolume = 75f;
         private string lastRemaind = string.Empty;
 
-        public bool IsVideoMode { get { return isVideoMode; } }
-        public bool IsMute { get { return isMute; } }
         public List<WebViewContentHandler.WebViewData> Bookmarks { get { return bookmarks; } }
 
         void OnEnable()
@@ -147,14 +144,12 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void SetBtnsToNormalMode()
         {
-            isVideoMode = false;
             SetActive(normalModeBtnsGo, true);
             SetActive(videoModeBtnsGo, false);
         }
 
         public void SetBtnsToVideoMode()
         {
-            isVideoMode = true;
             SetActive(normalModeBtnsGo, false);
             SetActive(videoModeBtnsGo, true);
         }

@@ -18,7 +18,6 @@ namespace VRMeeting.PDS.UI
         private bool isVideoMode = false;
 
         public bool IsBookmarkMenuEnable { get { return isBookmarkMenuEnable; } }
-        public bool IsVideoMode { get { return isVideoMode; } }
 
         public void SetBookmarkMenuEnable(bool inEnable)
         {

@@ -15,11 +15,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
         private Action onConfirm;
         private Action onCancel;
 
-        public bool IsOpened
-        {
-            get { return onConfirm != null || onCancel != null; }
-        }
-
         public void Open(string dialogId, Action inOnConfirm, Action inOnCancel)
         {
             string option;

@@ -21,14 +21,12 @@ namespace VRMeeting.PDS.UI.ContentWindow
         [SerializeField] private TMPro.TextMeshProUGUI durationText;
 
         private float currentPlayTime = 0f;
-        private float duration = 0f;
         private int audioVolume = 75;
         private bool isMute = false;
         private bool isPlayPauseEnable = true;
         private bool isPlaying = false;
 
         public GameObject MoviePlane { get { return moviePlane; } }
-        public float Duration { get { return duration; } }
 
         public float GetCurrentPlayTime()
         {
@@ -49,7 +47,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void SetDuration(float seconds)
         {
-            duration = seconds;
             if (durationText != null)
             {
                 durationText.text = ToTimeText(seconds);

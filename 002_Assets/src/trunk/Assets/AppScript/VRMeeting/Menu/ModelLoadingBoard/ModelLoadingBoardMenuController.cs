@@ -12,13 +12,8 @@ namespace VRMeeting.Menu
         private ModelLoadingBoardMenuView view = null;
 
         private Transform facingTarget;
-        private float progress;
-        private bool isLoading;
         private bool isValidPosition = true;
         private string requestByName = string.Empty;
-
-        public float Progress { get { return progress; } }
-        public bool IsLoading { get { return isLoading; } }
 
         private void Awake()
         {
@@ -48,7 +43,6 @@ namespace VRMeeting.Menu
 
         public void ChangeProgress(float inProgress)
         {
-            progress = inProgress;
             if (null != view) view.SetProgress(inProgress);
         }
 
@@ -66,13 +60,11 @@ namespace VRMeeting.Menu
 
         public void StartLoadingAnimation()
         {
-            isLoading = true;
             if (null != view) view.ShowLoadingAnimation(true);
         }
 
         public void StopLoadingAnimation()
         {
-            isLoading = false;
             if (null != view) view.ShowLoadingAnimation(false);
         }
 

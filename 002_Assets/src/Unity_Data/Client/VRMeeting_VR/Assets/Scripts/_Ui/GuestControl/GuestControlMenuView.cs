@@ -27,11 +27,6 @@ namespace VRMeeting.Menu.GuestControl
 
         Dictionary<string, GuestControlSingleUserMenuController> userMenuControllers = new Dictionary<string, GuestControlSingleUserMenuController>();
 
-        public Dictionary<string, GuestControlSingleUserMenuController> SingleUserMenuControllers
-        {
-            get { return userMenuControllers; }
-        }
-
         public void DelayScrollToInitPos()
         {
             StartCoroutine(DelayScrollToInitPosCoroutine());
