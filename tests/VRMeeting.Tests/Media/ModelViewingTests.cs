@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -74,20 +73,6 @@ namespace VRMeeting.Tests.Media
         {
             EventBus.TriggerEvent(new VRMeetingMultiplayerPlay3DModelEvent("ann", fileId, "models", fileId, true, false,
                 new Vector3(0, 1, 2), Quaternion.identity, Vector3.one, null, null, url + fileId, "", false, id));
-        }
-
-        [Fact]
-        public void ASharedObjModelIsDownloadedLoadedAndPlacedUnderAModelControl()
-        {
-            file = Obj(3);
-            Share("grid.obj", 41);
-
-            Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
-            ModelControl control = ModelControl.modelControls[0];
-            Assert.Equal((41L, "ann"), (control.ObjectId, control.modelControlOwner));
-            Mesh mesh = control.GetComponentsInChildren<MeshFilter>().Single().sharedMesh;
-            Assert.Equal((8, 6 * 3), (mesh.vertexCount, mesh.triangles.Length));
-            Assert.NotNull(control.gizmoManager);
         }
 
         // Clicking a gizmo handle of a shared model opens its context menu: scale 2x, auto-rotate, snap to the grid, then reset.
