@@ -50,7 +50,7 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
-        public void ClearingAnnsBoardFromTheWindowsDialogTakesItsLinesAwayAtTheWebService()
+        public void ClearingAnnsBoardFromTheWindowsDialogTakesItsLinesAwayAtTheWebServiceAndForBob()
         {
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-clear-token");
             DrawALine(opened);
@@ -58,11 +58,14 @@ namespace VRMeeting.Tests.Collab
             WhiteboardLine line = opened.whiteboardController.GetAllLines()[0];
 
             // The window's clear button, confirmed in its dialog: the lines go at the web service, then on the board.
+            room.Record<WhiteboardClearCanvasEvent>();
             opened.whiteboardController.OnOpenClearCanvasDialogClick();
             opened.whiteboardController.GetComponentInChildren<PDSContentWindowWhiteboardDialogController>(true).OnConfirmBtnClick();
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
             // Nothing of the line is left drawn.
             Assert.Null(line.lineRenderer);
+            // Its end (message 1132) reaches Bob's client as well as hers: each clears the board in its program.
+            Assert.True(UnityHost.RunUntil(() => room.Events.Count(e => e is WhiteboardClearCanvasEvent c && !c.isStart && c.isSucc) == 2, 100));
         }
 
         [Fact]
