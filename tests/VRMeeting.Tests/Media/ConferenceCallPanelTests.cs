@@ -13,12 +13,12 @@ namespace VRMeeting.Tests.Media
     /// <summary>
     /// In the room, Ann opens the virtual desktop panel (the sync menu's button) and presses Teams: Teams is launched on
     /// her unpublished monitor, a conference call window of that monitor opens and the panel closes; closing the window
-    /// leaves the call.
+    /// leaves the call. Zoom, pressed on the panel again, starts its call the same way.
     /// </summary>
     public class ConferenceCallPanelTests
     {
         [Fact]
-        public void TeamsFromTheVirtualDesktopPanelOpensACallWindowOfTheMonitor()
+        public void TeamsOrZoomFromTheVirtualDesktopPanelOpensACallWindowOfTheMonitor()
         {
             using (var room = new WindowsRoom())
             {
@@ -36,6 +36,14 @@ namespace VRMeeting.Tests.Media
 
                 window.CloseImp();
                 Assert.Equal(ConferenceType.None, VRMeetingConferenceCallManager.instance.CurrentConCall);
+
+                // The panel again: its Zoom button.
+                EventBus.TriggerEvent(new PDSOpenVirtualDesktopPanelEvent(Hand.RIGHT, null));
+                UnityHost.Run(2);
+                Object.FindObjectOfType<PDSPanelConferenceCallController>().OnZoomBtnClick();
+                UnityHost.Run(3);
+                Assert.Equal(ConferenceType.Zoom, VRMeetingConferenceCallManager.instance.CurrentConCall);
+                Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>().CloseImp();
                 DesktopStandIn.Desktops.Clear();
             }
         }
