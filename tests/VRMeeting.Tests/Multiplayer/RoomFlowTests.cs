@@ -161,7 +161,7 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
-        public void AGuestPausedLongerThanAMinuteInAnOfficeIsTakenOutOfTheRoom()
+        public void AGuestPausedLongerThanAMinuteInAnOfficeIsTakenOutOfTheRoomBackToTheLobbyLanding()
         {
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
             VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
@@ -178,6 +178,8 @@ namespace VRMeeting.Tests.Multiplayer
             UnityHost.Pause(false);
             Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
             Assert.Equal(ForceLeaveRoomReason.SuspendTimeout, VRMeetingMultiplayerManager.instance.LastForceLeaveRoomReason);
+            // The lobby scene is loaded again and she is back in the lobby landing.
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 2000), "stuck in " + app.State);
         }
 
         /// <summary>Ann, signed in, is in her own office as its owner (as the personal office state makes her): her
