@@ -5,10 +5,6 @@ namespace UnityEngine.EventSystems
     {
         protected bool m_Used;
 
-        public virtual bool used { get { return m_Used; } }
-
         public virtual void Reset() { m_Used = false; }
-
-        public virtual void Use() { m_Used = true; }
     }
 }

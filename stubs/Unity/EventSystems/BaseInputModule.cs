@@ -4,8 +4,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class BaseInputModule : UIBehaviour
     {
-        public virtual void Process() { }
-
         public virtual bool IsPointerOverGameObject(int pointerId) { return false; }
     }
 }

@@ -5,8 +5,5 @@ namespace UnityEngine.EventSystems
 {
     public abstract class BaseRaycaster : UIBehaviour
     {
-        public abstract Camera eventCamera { get; }
-
-        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
     }
 }

@@ -34,9 +34,7 @@ namespace UnityEngine.EventSystems
         private void OnDisable() { s_Systems.Remove(this); }
 
         public GameObject currentSelectedGameObject { get { return m_Selected; } }
-        public bool alreadySelecting { get { return m_Selecting; } }
         public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
-        public bool isFocused { get { return true; } }
 
         public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
 
@@ -59,24 +57,6 @@ namespace UnityEngine.EventSystems
             {
                 m_Selecting = false;
             }
-        }
-
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            BaseInputModule module = currentInputModule;
-            return module != null && module.IsPointerOverGameObject(pointerId);
-        }
-
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            foreach (BaseRaycaster raycaster in FindObjectsOfType<BaseRaycaster>())
-            {
-                if (raycaster.isActiveAndEnabled) raycaster.Raycast(eventData, raycastResults);
-            }
-            raycastResults.Sort((a, b) => a.distance.CompareTo(b.distance));
         }
     }
 }

@@ -3,6 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public interface ICancelHandler : IEventSystemHandler
     {
-        void OnCancel(BaseEventData eventData);
     }
 }

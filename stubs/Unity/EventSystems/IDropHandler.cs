@@ -3,6 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public interface IDropHandler : IEventSystemHandler
     {
-        void OnDrop(PointerEventData eventData);
     }
 }

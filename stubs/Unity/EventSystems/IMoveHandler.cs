@@ -3,6 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public interface IMoveHandler : IEventSystemHandler
     {
-        void OnMove(AxisEventData eventData);
     }
 }

@@ -3,6 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public interface IPointerDownHandler : IEventSystemHandler
     {
-        void OnPointerDown(PointerEventData eventData);
     }
 }

@@ -3,6 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public interface IPointerEnterHandler : IEventSystemHandler
     {
-        void OnPointerEnter(PointerEventData eventData);
     }
 }

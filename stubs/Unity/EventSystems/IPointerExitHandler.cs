@@ -3,6 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public interface IPointerExitHandler : IEventSystemHandler
     {
-        void OnPointerExit(PointerEventData eventData);
     }
 }

@@ -3,6 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public interface IPointerUpHandler : IEventSystemHandler
     {
-        void OnPointerUp(PointerEventData eventData);
     }
 }

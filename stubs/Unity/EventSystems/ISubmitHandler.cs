@@ -3,6 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public interface ISubmitHandler : IEventSystemHandler
     {
-        void OnSubmit(BaseEventData eventData);
     }
 }

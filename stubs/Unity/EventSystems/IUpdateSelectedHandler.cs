@@ -3,6 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public interface IUpdateSelectedHandler : IEventSystemHandler
     {
-        void OnUpdateSelected(BaseEventData eventData);
     }
 }

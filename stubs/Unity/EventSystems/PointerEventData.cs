@@ -27,7 +27,6 @@ namespace UnityEngine.EventSystems
         public float clickTime { get; set; }
         public int clickCount { get; set; }
         public Vector2 scrollDelta { get; set; }
-        public bool dragging { get; set; }
         public InputButton button { get; set; }
 
         public override string ToString()

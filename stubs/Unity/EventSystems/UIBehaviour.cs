@@ -4,7 +4,5 @@ namespace UnityEngine.EventSystems
     public abstract class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() { return isActiveAndEnabled; }
-
-        public bool IsDestroyed() { return this == null; }
     }
 }

@@ -16,8 +16,6 @@ namespace TMPro
         {
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 
             public string text { get; set; }
             public Sprite image { get; set; }
@@ -38,13 +36,9 @@ namespace TMPro
         private int m_Value;
         private bool m_Expanded;
 
-        public RectTransform template { get; set; }
         public TMP_Text captionText { get; set; }
         public Image captionImage { get; set; }
         public Graphic placeholder { get; set; }
-        public TMP_Text itemText { get; set; }
-        public Image itemImage { get; set; }
-        public float alphaFadeSpeed { get; set; } = 0.15f;
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
         public List<OptionData> options
@@ -83,21 +77,9 @@ namespace TMPro
             if (placeholder != null) placeholder.enabled = options.Count == 0;
         }
 
-        public void AddOptions(List<OptionData> options)
-        {
-            this.options.AddRange(options);
-            RefreshShownValue();
-        }
-
         public void AddOptions(List<string> options)
         {
             foreach (string s in options) this.options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (Sprite s in options) this.options.Add(new OptionData(s));
             RefreshShownValue();
         }
 
@@ -117,9 +99,5 @@ namespace TMPro
         public void Hide() { m_Expanded = false; }
 
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
-
-        public virtual void OnSubmit(BaseEventData eventData) { Show(); }
-
-        public virtual void OnCancel(BaseEventData eventData) { Hide(); }
     }
 }

@@ -45,8 +45,6 @@ namespace TMPro
         public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 
-        public bool isFocused { get { return m_Focused; } }
-
         public string text
         {
             get { return m_Text; }
@@ -79,13 +77,6 @@ namespace TMPro
             m_Focused = false;
             onEndEdit.Invoke(m_Text);
             onDeselect.Invoke(m_Text);
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            onSubmit.Invoke(m_Text);
-            DeactivateInputField();
         }
 
         public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }

@@ -11,7 +11,6 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         protected string m_text = "";
-        private Mesh m_Mesh;
 
         public virtual string text
         {
@@ -19,12 +18,9 @@ namespace TMPro
             set { m_text = value ?? ""; }
         }
 
-        public TMP_FontAsset font { get; set; }
         public float fontSize { get; set; } = 36f;
         public float fontSizeMax { get; set; } = 72f;
         public bool enableAutoSizing { get; set; }
-        public FontStyles fontStyle { get; set; } = FontStyles.Normal;
-        public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
         public bool enableWordWrapping { get; set; } = true;
         public bool richText { get; set; } = true;
         public float characterSpacing { get; set; }
@@ -43,51 +39,7 @@ namespace TMPro
             }
         }
 
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_Mesh == null) m_Mesh = new Mesh();
-                return m_Mesh;
-            }
-        }
-
         public virtual void SetText(string sourceText) { text = sourceText; }
-
-        public void SetText(string sourceText, bool syncTextInputBox) { text = sourceText; }
-
-        /// <summary>Formats numbers into the text as TMP does ({0}, {1:2} = two decimals, ...).</summary>
-        public void SetText(string sourceText, float arg0) { text = Format(sourceText, arg0); }
-        public void SetText(string sourceText, float arg0, float arg1) { text = Format(sourceText, arg0, arg1); }
-        public void SetText(string sourceText, float arg0, float arg1, float arg2) { text = Format(sourceText, arg0, arg1, arg2); }
-
-        public void SetText(StringBuilder sourceText) { text = sourceText != null ? sourceText.ToString() : ""; }
-
-        private static string Format(string format, params float[] args)
-        {
-            var sb = new StringBuilder();
-            for (int i = 0; i < format.Length; i++)
-            {
-                int close = format[i] == '{' ? format.IndexOf('}', i) : -1;
-                if (close < 0)
-                {
-                    sb.Append(format[i]);
-                    continue;
-                }
-                string spec = format.Substring(i + 1, close - i - 1);
-                string[] parts = spec.Split(':');
-                int index, decimals = 0;
-                if (!int.TryParse(parts[0], out index) || index < 0 || index >= args.Length)
-                {
-                    sb.Append(format[i]);
-                    continue;
-                }
-                if (parts.Length > 1) int.TryParse(parts[1], out decimals);
-                sb.Append(args[index].ToString("F" + decimals, System.Globalization.CultureInfo.InvariantCulture));
-                i = close;
-            }
-            return sb.ToString();
-        }
 
         /// <summary>The text without rich-text tags.</summary>
         public string GetParsedText()
@@ -144,31 +96,13 @@ namespace TMPro
         public float preferredHeight { get { return Measure(GetParsedText(), WrapWidth).y; } }
         public float minWidth { get { return 0f; } }
         public float minHeight { get { return 0f; } }
-        public float flexibleWidth { get { return -1f; } }
-        public float flexibleHeight { get { return -1f; } }
-
-        public Vector2 GetPreferredValues() { return Measure(GetParsedText(), 0f); }
-        public Vector2 GetPreferredValues(string text) { return Measure(text, 0f); }
-        public Vector2 GetPreferredValues(float width, float height) { return Measure(GetParsedText(), width); }
-        public Vector2 GetPreferredValues(string text, float width, float height) { return Measure(text, width); }
 
         public Vector2 GetRenderedValues() { return Measure(GetParsedText(), WrapWidth); }
-        public Vector2 GetRenderedValues(bool onlyVisibleCharacters) { return GetRenderedValues(); }
-
-        public Bounds bounds
-        {
-            get
-            {
-                Vector2 size = GetRenderedValues();
-                return new Bounds(Vector3.zero, new Vector3(size.x, size.y, 0f));
-            }
-        }
 
         public virtual void ForceMeshUpdate() { ForceMeshUpdate(false, false); }
         public virtual void ForceMeshUpdate(bool ignoreActiveState) { ForceMeshUpdate(ignoreActiveState, false); }
         public virtual void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing) { havePropertiesChanged = false; }
 
-        public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
     }
 }

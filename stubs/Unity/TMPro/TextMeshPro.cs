@@ -5,8 +5,5 @@ namespace TMPro
 {
     public class TextMeshPro : TMP_Text
     {
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
     }
 }

@@ -21,10 +21,6 @@ namespace UnityEngine.UI
 
         public float aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; UpdateRect(); } }
 
-        public void SetLayoutHorizontal() { }
-
-        public void SetLayoutVertical() { }
-
         private void UpdateRect()
         {
             var rt = transform as RectTransform;

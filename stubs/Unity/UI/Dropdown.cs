@@ -14,9 +14,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public OptionData() { }
-            public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 
             public string text { get; set; }
             public Sprite image { get; set; }
@@ -37,12 +34,8 @@ namespace UnityEngine.UI
         private int m_Value;
         private bool m_Expanded;
 
-        public RectTransform template { get; set; }
         public Text captionText { get; set; }
         public Image captionImage { get; set; }
-        public Text itemText { get; set; }
-        public Image itemImage { get; set; }
-        public float alphaFadeSpeed { get; set; } = 0.15f;
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
         public List<OptionData> options
@@ -56,10 +49,6 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set { Set(value, true); }
         }
-
-        public bool IsExpanded { get { return m_Expanded; } }
-
-        public void SetValueWithoutNotify(int input) { Set(input, false); }
 
         private void Set(int input, bool sendCallback)
         {
@@ -80,31 +69,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void AddOptions(List<OptionData> options)
-        {
-            this.options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string s in options) this.options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (Sprite s in options) this.options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
-
-        public void ClearOptions()
-        {
-            options.Clear();
-            m_Value = 0;
-            RefreshShownValue();
-        }
-
         public void Show()
         {
             if (!IsActive() || !IsInteractable()) return;
@@ -114,9 +78,5 @@ namespace UnityEngine.UI
         public void Hide() { m_Expanded = false; }
 
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
-
-        public virtual void OnSubmit(BaseEventData eventData) { Show(); }
-
-        public virtual void OnCancel(BaseEventData eventData) { Hide(); }
     }
 }

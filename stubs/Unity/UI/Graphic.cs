@@ -37,13 +37,6 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-
-        public int depth { get { return -1; } }
-
-        public virtual void SetNativeSize() { }
-        public virtual void Rebuild(CanvasUpdate update) { }
-
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
         {
             Color c = targetColor;
@@ -57,7 +50,5 @@ namespace UnityEngine.UI
             c.a = alpha;
             color = c;
         }
-
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled && raycastTarget; }
     }
 }

@@ -4,8 +4,6 @@ namespace UnityEngine.UI
 {
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-
         public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
 
         private int m_ConstraintCount = 2;

@@ -5,13 +5,10 @@ namespace UnityEngine.UI
     {
         float minWidth { get; }
         float preferredWidth { get; }
-        float flexibleWidth { get; }
         float minHeight { get; }
         float preferredHeight { get; }
-        float flexibleHeight { get; }
         int layoutPriority { get; }
 
-        void CalculateLayoutInputHorizontal();
         void CalculateLayoutInputVertical();
     }
 }

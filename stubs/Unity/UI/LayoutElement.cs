@@ -11,11 +11,8 @@ namespace UnityEngine.UI
         public virtual float minHeight { get; set; } = -1f;
         public virtual float preferredWidth { get; set; } = -1f;
         public virtual float preferredHeight { get; set; } = -1f;
-        public virtual float flexibleWidth { get; set; } = -1f;
-        public virtual float flexibleHeight { get; set; } = -1f;
         public virtual int layoutPriority { get; set; } = 1;
 
-        public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine.UI
 
         public RectOffset padding { get { return m_Padding; } set { m_Padding = value ?? new RectOffset(); } }
 
-        protected RectTransform rectTransform { get { return transform as RectTransform; } }
-
         protected List<RectTransform> rectChildren
         {
             get
@@ -41,15 +39,11 @@ namespace UnityEngine.UI
 
         public virtual float minWidth { get { return padding.horizontal; } }
         public virtual float preferredWidth { get { return PreferredSize(0); } }
-        public virtual float flexibleWidth { get { return 0f; } }
         public virtual float minHeight { get { return padding.vertical; } }
         public virtual float preferredHeight { get { return PreferredSize(1); } }
-        public virtual float flexibleHeight { get { return 0f; } }
         public virtual int layoutPriority { get { return 0; } }
 
-        public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
-        public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
     }
 }

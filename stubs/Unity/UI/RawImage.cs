@@ -14,11 +14,5 @@ namespace UnityEngine.UI
                 return material != null ? material.mainTexture : null;
             }
         }
-
-        public override void SetNativeSize()
-        {
-            if (texture == null || rectTransform == null) return;
-            rectTransform.sizeDelta = new Vector2(texture.width * uvRect.width, texture.height * uvRect.height);
-        }
     }
 }

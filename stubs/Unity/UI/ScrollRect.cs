@@ -136,7 +136,5 @@ namespace UnityEngine.UI
             if (horizontal && !vertical && Mathf.Abs(delta.y) > Mathf.Abs(delta.x)) delta.x = delta.y;
             MoveBy(-delta * scrollSensitivity);
         }
-
-        public virtual void Rebuild(CanvasUpdate executing) { }
     }
 }

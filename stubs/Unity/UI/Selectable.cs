@@ -29,23 +29,6 @@ namespace UnityEngine.UI
         public Transition transition { get; set; } = Transition.ColorTint;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public Navigation navigation { get; set; } = Navigation.defaultNavigation;
-        public Animator animator { get { return GetComponent<Animator>(); } }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set
-            {
-                m_TargetGraphic = value;
-                ShowState();
-            }
-        }
-
-        public Image image
-        {
-            get { return m_TargetGraphic as Image; }
-            set { targetGraphic = value; }
-        }
 
         public bool interactable
         {
@@ -84,25 +67,6 @@ namespace UnityEngine.UI
             m_TargetGraphic.CrossFadeColor(tint, 0f, true, true);
         }
 
-        public virtual void Select()
-        {
-            EventSystem es = EventSystem.current;
-            if (es == null || es.alreadySelecting) return;
-            es.SetSelectedGameObject(gameObject);
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
-            {
-                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            }
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
     }

@@ -7,14 +7,6 @@ namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight = 0,
-            RightToLeft = 1,
-            BottomToTop = 2,
-            TopToBottom = 3
-        }
-
         [Serializable]
         public class SliderEvent : UnityEvent<float>
         {
@@ -25,8 +17,6 @@ namespace UnityEngine.UI
         private bool m_WholeNumbers;
         private float m_Value;
 
-        public RectTransform handleRect { get; set; }
-        public Direction direction { get; set; } = Direction.LeftToRight;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public virtual float value

@@ -20,21 +20,6 @@ namespace UnityEngine.UI
         public Graphic graphic { get; set; }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null)
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn) m_Group.NotifyToggleOn(this);
-                }
-            }
-        }
-
         public bool isOn
         {
             get { return m_IsOn; }
@@ -72,7 +57,5 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             InternalToggle();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
     }
 }

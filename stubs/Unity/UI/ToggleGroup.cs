@@ -17,10 +17,6 @@ namespace UnityEngine.UI
             if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle);
         }
 
-        public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
-
-        public void NotifyToggleOn(Toggle toggle) { NotifyToggleOn(toggle, true); }
-
         public void NotifyToggleOn(Toggle toggle, bool sendCallback)
         {
             if (toggle == null || !m_Toggles.Contains(toggle)) throw new System.ArgumentException(string.Format("Toggle {0} is not part of ToggleGroup {1}", toggle, this));
@@ -33,19 +29,5 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-
-        public void SetAllTogglesOff() { SetAllTogglesOff(true); }
-
-        public void SetAllTogglesOff(bool sendCallback)
-        {
-            bool oldAllowSwitchOff = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle t in m_Toggles.ToArray())
-            {
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-            allowSwitchOff = oldAllowSwitchOff;
-        }
     }
 }

@@ -36,16 +36,6 @@ namespace UnityEngine
             }
         }
 
-        public AnimationClip clip
-        {
-            get { return m_Clip; }
-            set
-            {
-                m_Clip = value;
-                if (value != null && this[value.name] == null) AddClip(value, value.name);
-            }
-        }
-
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
 
@@ -76,8 +66,6 @@ namespace UnityEngine
 
         public void RemoveClip(string clipName) { m_States = m_States.FindAll(s => s.name != clipName); }
 
-        public void RemoveClip(AnimationClip clip) { m_States = m_States.FindAll(s => s.clip != clip); }
-
         public AnimationClip GetClip(string name)
         {
             AnimationState s = this[name];
@@ -85,8 +73,6 @@ namespace UnityEngine
         }
 
         public bool Play() { return m_Clip != null && Play(m_Clip.name); }
-
-        public bool Play(PlayMode mode) { return Play(); }
 
         public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 
@@ -100,21 +86,11 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation); }
-
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-
         public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
 
         public void Stop()
         {
             foreach (AnimationState s in m_States) s.Stop();
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState s = this[name];
-            if (s != null) s.Stop();
         }
 
         public IEnumerator GetEnumerator() { return new List<AnimationState>(m_States).GetEnumerator(); }

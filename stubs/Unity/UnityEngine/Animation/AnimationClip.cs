@@ -8,7 +8,6 @@ namespace UnityEngine
         }
 
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
         public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
     }

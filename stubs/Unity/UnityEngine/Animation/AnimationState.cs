@@ -18,7 +18,6 @@ namespace UnityEngine
         public string name { get; set; }
         public float speed { get; set; } = 1f;
         public float weight { get; set; } = 1f;
-        public bool enabled { get { return playing; } set { if (value) Start(m_TimeAtStart); else Stop(); } }
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
         public float length { get { return clip != null ? clip.length : 0f; } }
 
@@ -32,12 +31,6 @@ namespace UnityEngine
                 m_TimeAtStart = value;
                 m_StartedAt = Time.time;
             }
-        }
-
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
         }
 
         internal bool playing

@@ -16,7 +16,6 @@ namespace UnityEngine
         public AnimatorCullingMode cullingMode { get; set; } = AnimatorCullingMode.AlwaysAnimate;
         public float speed { get; set; } = 1f;
         public bool isHuman { get { return GetBoneTransform(HumanBodyBones.Hips) != null; } }
-        public bool isInitialized { get { return true; } }
 
         /// <summary>Name of the state last given to Play/CrossFade.</summary>
         public string currentStateName { get; private set; } = "";
@@ -46,11 +45,7 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) { currentStateName = stateName; }
-        public void Play(string stateName, int layer) { currentStateName = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime) { currentStateName = stateName; }
-        public void Play(int stateNameHash) { currentStateName = stateNameHash.ToString(); }
         public void CrossFade(string stateName, float normalizedTransitionDuration) { currentStateName = stateName; }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { currentStateName = stateName; }
 
         public void Rebind()
         {
@@ -65,7 +60,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value) { m_Ints = new Dictionary<string, int>(m_Ints) { [name] = value }; }
         public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
         public void SetFloat(string name, float value) { m_Floats = new Dictionary<string, float>(m_Floats) { [name] = value }; }
-        public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetTrigger(string name) { SetBool(name, true); }
     }
 }

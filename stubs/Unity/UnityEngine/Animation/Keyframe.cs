@@ -8,10 +8,6 @@ namespace UnityEngine
         public float inTangent { get; set; }
         public float outTangent { get; set; }
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time;

@@ -4,7 +4,5 @@ namespace UnityEngine.Animations
 {
     public class ParentConstraint : Behaviour
     {
-        public float weight { get; set; } = 1f;
-        public bool locked { get; set; }
     }
 }

@@ -39,16 +39,12 @@ namespace UnityEngine
             return FromBytes(Path.GetFileName(path), File.ReadAllBytes(path));
         }
 
-        public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
-
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
         {
             var request = new AssetBundleCreateRequest();
             request.Finish(LoadFromFile(path));
             return request;
         }
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return LoadFromFileAsync(path); }
 
         public static AssetBundle[] GetAllLoadedAssetBundles()
         {
@@ -57,15 +53,9 @@ namespace UnityEngine
 
         public string[] GetAllAssetNames() { return new string[0]; }
 
-        public bool Contains(string name) { return false; }
-
-        public Object LoadAsset(string name) { return null; }
-
         public Object LoadAsset(string name, System.Type type) { return null; }
 
         public T LoadAsset<T>(string name) where T : Object { return null; }
-
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
 
         public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
 

@@ -20,8 +20,6 @@ namespace UnityEngine
         public void SetFloat(string name, float val) { m_Values[name] = val; }
         public void SetFloats(string name, params float[] values) { m_Values[name] = values; }
         public void SetInt(string name, int val) { m_Values[name] = val; }
-        public void SetBool(string name, bool val) { m_Values[name] = val; }
-        public void SetVector(string name, Vector4 val) { m_Values[name] = val; }
         public void SetTexture(int kernelIndex, string name, Texture texture) { m_Values[kernelIndex + ":" + name] = texture; }
 
         public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ)

@@ -40,7 +40,5 @@ namespace UnityEngine
             if (tex.encoded != null && !tex.encodedIsPng) return (byte[])tex.encoded.Clone();
             return EncodeToPNG(tex);
         }
-
-        public static byte[] EncodeToJPG(this Texture2D tex) { return EncodeToJPG(tex, 75); }
     }
 }

@@ -62,40 +62,17 @@ namespace UnityEngine
                 || m_Colors.ContainsKey(name) || m_Vectors.ContainsKey(name) || m_Textures.ContainsKey(name);
         }
 
-        public bool HasProperty(int nameID) { return HasProperty(Shader.PropertyName(nameID)); }
-
         public void SetFloat(string name, float value) { Own(); m_Floats[name] = value; }
-        public void SetFloat(int nameID, float value) { SetFloat(Shader.PropertyName(nameID), value); }
         public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
-        public float GetFloat(int nameID) { return GetFloat(Shader.PropertyName(nameID)); }
-        public void SetInt(string name, int value) { Own(); m_Ints[name] = value; m_Floats[name] = value; }
-        public void SetInt(int nameID, int value) { SetInt(Shader.PropertyName(nameID), value); }
-        public int GetInt(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : (int)GetFloat(name); }
-        public void SetInteger(string name, int value) { SetInt(name, value); }
-        public int GetInteger(string name) { return GetInt(name); }
         public void SetColor(string name, Color value) { Own(); m_Colors[name] = value; }
-        public void SetColor(int nameID, Color value) { SetColor(Shader.PropertyName(nameID), value); }
         public Color GetColor(string name) { Color v; return m_Colors.TryGetValue(name, out v) ? v : Color.white; }
-        public Color GetColor(int nameID) { return GetColor(Shader.PropertyName(nameID)); }
-        public void SetVector(string name, Vector4 value) { Own(); m_Vectors[name] = value; }
         public void SetTexture(string name, Texture value) { Own(); m_Textures[name] = value; }
-        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.PropertyName(nameID), value); }
         public Texture GetTexture(string name) { Texture v; return m_Textures.TryGetValue(name, out v) ? v : null; }
-        public Texture GetTexture(int nameID) { return GetTexture(Shader.PropertyName(nameID)); }
 
         public void EnableKeyword(string keyword) { Own(); m_Keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { Own(); m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 
         public void SetOverrideTag(string tag, string val) { Own(); m_Tags[tag] = val; }
-
-        public string GetTag(string tag, bool searchFallbacks, string defaultValue)
-        {
-            string v;
-            return m_Tags.TryGetValue(tag, out v) ? v : defaultValue;
-        }
-
-        public string GetTag(string tag, bool searchFallbacks) { return GetTag(tag, searchFallbacks, ""); }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -110,13 +87,6 @@ namespace UnityEngine
             m_Tags = new Dictionary<string, string>(mat.m_Tags);
             m_Keywords = new HashSet<string>(mat.m_Keywords);
             m_RenderQueue = mat.m_RenderQueue;
-        }
-
-        public void Lerp(Material start, Material end, float t)
-        {
-            Own();
-            foreach (var kv in end.m_Floats) m_Floats[kv.Key] = Mathf.Lerp(start.GetFloat(kv.Key), kv.Value, t);
-            foreach (var kv in end.m_Colors) m_Colors[kv.Key] = Color.Lerp(start.GetColor(kv.Key), kv.Value, t);
         }
     }
 }

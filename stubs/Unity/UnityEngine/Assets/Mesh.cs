@@ -23,9 +23,7 @@ namespace UnityEngine
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); RecalculateBounds(); } }
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
         public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = (Vector2[])(value ?? new Vector2[0]).Clone(); } }
-        public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])(value ?? new Color[0]).Clone(); } }
         public int vertexCount { get { return m_Vertices.Length; } }
-        public bool isReadable { get { return true; } }
 
         public int[] triangles
         {
@@ -68,8 +66,6 @@ namespace UnityEngine
             m_SubMeshes = list;
         }
 
-        public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh); }
-
         public string GetBlendShapeName(int shapeIndex)
         {
             if (shapeIndex < 0 || shapeIndex >= m_BlendShapes.Count) throw new ArgumentOutOfRangeException("shapeIndex");
@@ -95,8 +91,6 @@ namespace UnityEngine
             m_Bounds = new Bounds();
         }
 
-        public void Clear(bool keepVertexLayout) { Clear(); }
-
         public void RecalculateBounds()
         {
             if (m_Vertices.Length == 0)
@@ -110,8 +104,6 @@ namespace UnityEngine
         }
 
         public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
 
         /// <summary>Joins the meshes, each moved by its transform matrix (as one submesh or one submesh per instance).</summary>
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)

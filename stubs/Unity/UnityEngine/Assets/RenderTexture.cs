@@ -19,19 +19,8 @@ namespace UnityEngine
             this.format = format;
         }
 
-        public RenderTexture(int width, int height, int depth, GraphicsFormat format)
-        {
-            SetSize(width, height);
-            this.depth = depth;
-            this.format = RenderTextureFormat.ARGB32;
-        }
-
         // A blank placeholder (for references a scene would have wired).
         internal RenderTexture() : this(2, 2, 0, RenderTextureFormat.Default)
-        {
-        }
-
-        public RenderTexture(RenderTexture textureToCopy) : this(textureToCopy.width, textureToCopy.height, textureToCopy.depth, textureToCopy.format)
         {
         }
 
@@ -58,10 +47,6 @@ namespace UnityEngine
 
         public void GenerateMips() { }
 
-        public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
-
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
         {
             lock (s_Pool)
@@ -79,11 +64,6 @@ namespace UnityEngine
             var created = new RenderTexture(width, height, depthBuffer, format);
             created.Create();
             return created;
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite)
-        {
-            return GetTemporary(width, height, depthBuffer, format);
         }
 
         public static void ReleaseTemporary(RenderTexture temp)

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
         private static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
-        private static readonly HashSet<string> s_GlobalKeywords = new HashSet<string>();
 
         private Shader(string name)
         {
@@ -37,18 +36,5 @@ namespace UnityEngine
                 return s;
             }
         }
-
-        internal static string PropertyName(int id)
-        {
-            lock (s_PropertyIds)
-            {
-                foreach (var kv in s_PropertyIds) if (kv.Value == id) return kv.Key;
-            }
-            return "#" + id;
-        }
-
-        public static void EnableKeyword(string keyword) { s_GlobalKeywords.Add(keyword); }
-        public static void DisableKeyword(string keyword) { s_GlobalKeywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) { return s_GlobalKeywords.Contains(keyword); }
     }
 }

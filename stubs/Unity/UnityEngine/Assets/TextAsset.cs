@@ -22,7 +22,6 @@ namespace UnityEngine
         }
 
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
 
         public override string ToString() { return text; }
     }

@@ -26,7 +26,6 @@ namespace UnityEngine
         public int anisoLevel { get; set; } = 1;
         public float mipMapBias { get; set; }
         public int mipmapCount { get; protected set; } = 1;
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
         public virtual GraphicsFormat graphicsFormat { get { return GraphicsFormat.R8G8B8A8_UNorm; } }
 
         internal void SetSize(int newWidth, int newHeight)

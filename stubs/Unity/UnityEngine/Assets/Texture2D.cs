@@ -24,11 +24,6 @@ namespace UnityEngine
             mipmapCount = mipChain ? MipCount(width, height) : 1;
         }
 
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
-            : this(width, height, textureFormat, mipChain)
-        {
-        }
-
         // A blank placeholder (for references a scene would have wired).
         internal Texture2D() : this(2, 2)
         {
@@ -40,7 +35,6 @@ namespace UnityEngine
         }
 
         public TextureFormat format { get { return m_Format; } }
-        public bool isReadable { get { return true; } }
 
         public static Texture2D blackTexture { get { return Filled(Color.black); } }
 
@@ -68,32 +62,12 @@ namespace UnityEngine
 
         public Color[] GetPixels() { return (Color[])Pixels().Clone(); }
 
-        public Color[] GetPixels(int miplevel) { return GetPixels(); }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var result = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    result[j * blockWidth + i] = GetPixel(x + i, y + j);
-            return result;
-        }
-
         public void SetPixels(Color[] colors)
         {
             if (colors == null) throw new ArgumentNullException("colors");
             if (colors.Length < m_Width * m_Height) throw new ArgumentException("Array size must be at least width*height");
             Array.Copy(colors, Pixels(), m_Width * m_Height);
             encoded = null;
-        }
-
-        public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    SetPixel(x + i, y + j, colors[j * blockWidth + i]);
         }
 
         public Color32[] GetPixels32()
@@ -125,8 +99,6 @@ namespace UnityEngine
 
         // The pixels are already where they are read from: nothing to upload.
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         /// <summary>Copies pixels of RenderTexture.active (its held pixels; blank when nothing was drawn into it).</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
@@ -145,18 +117,5 @@ namespace UnityEngine
         }
 
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
-
-        public bool Resize(int width, int height)
-        {
-            SetSize(width, height);
-            encoded = null;
-            return true;
-        }
-
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            m_Format = format;
-            return Resize(width, height);
-        }
     }
 }

@@ -29,11 +29,6 @@ namespace UnityEngine
             return Create(name, lengthSamples, channels, frequency, stream, null, null);
         }
 
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback pcmreadercallback)
-        {
-            return Create(name, lengthSamples, channels, frequency, stream, pcmreadercallback, null);
-        }
-
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream,
             PCMReaderCallback pcmreadercallback, PCMSetPositionCallback pcmsetpositioncallback)
         {

@@ -18,10 +18,5 @@ namespace UnityEngine
                 for (int i = 0; i < samples.Length; i++) samples[i] += buffer[i] * volume;
             }
         }
-
-        public static void GetSpectrumData(float[] samples, int channel, FFTWindow window)
-        {
-            System.Array.Clear(samples, 0, samples.Length);
-        }
     }
 }

@@ -24,9 +24,6 @@ namespace UnityEngine
         public float spatialBlend { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
-        public int priority { get; set; } = 128;
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
 
         private float Elapsed { get { return m_Paused ? m_TimeAtStart : m_TimeAtStart + (Time.time - m_StartedAt) * pitch; } }
 
@@ -78,8 +75,6 @@ namespace UnityEngine
             m_StartedAt = Time.time;
         }
 
-        public void Play(ulong delay) { Play(); }
-
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -95,13 +90,6 @@ namespace UnityEngine
             m_Paused = false;
             m_TimeAtStart = 0f;
             m_OneShot = null;
-        }
-
-        public void Pause()
-        {
-            if (!m_Playing || m_Paused) return;
-            m_TimeAtStart = Elapsed;
-            m_Paused = true;
         }
 
         /// <summary>The last samples played (up to the play position) of one channel, times the volume.</summary>
@@ -127,11 +115,6 @@ namespace UnityEngine
                     if (s >= 0) samples[i] += m_OneShot.MonoSampleAt(s, channel) * volume * m_OneShotVolume;
                 }
             }
-        }
-
-        public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
-        {
-            System.Array.Clear(samples, 0, samples.Length);
         }
     }
 }

@@ -37,9 +37,6 @@ namespace UnityEngine
         public static string persistentDataPath => Folder(ref persistent, "UNITY_PERSISTENT_DATA_PATH",
             () => Path.Combine(Path.GetTempPath(), "unity3d", companyName, productName));
 
-        public static string temporaryCachePath => Folder(ref temporary, "UNITY_TEMPORARY_CACHE_PATH",
-            () => Path.Combine(Path.GetTempPath(), "unity3d-cache", companyName, productName));
-
         public static string absoluteURL => "";
 
         private static string Folder(ref string field, string variable, Func<string> fallback)

@@ -12,8 +12,6 @@ namespace UnityEngine.AddressableAssets
 
         public AssetReference() { }
 
-        public AssetReference(string guid) { m_AssetGUID = guid ?? ""; }
-
         public AsyncOperationHandle<TObject> LoadAssetAsync<TObject>()
         {
             ResourceRequest request = Resources.LoadAsync(m_AssetGUID, typeof(Object));

@@ -16,16 +16,6 @@ namespace UnityEngine
 
         public virtual float progress { get; internal set; }
 
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) value?.Invoke(this);
-                else completedHandlers += value;
-            }
-            remove => completedHandlers -= value;
-        }
-
         /// <summary>Marks the job done and calls the completed handlers.</summary>
         protected internal void Complete()
         {

@@ -141,10 +141,5 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
             => UnityHost.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
-
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-            => UnityHost.FindObjects(type, includeInactive).ToArray();
     }
 }

@@ -48,11 +48,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue)
             => Values.TryGetValue(key, out string v) && v.StartsWith("i:") ? int.Parse(v.Substring(2), CultureInfo.InvariantCulture) : defaultValue;
 
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-
-        public static float GetFloat(string key, float defaultValue)
-            => Values.TryGetValue(key, out string v) && v.StartsWith("f:") ? float.Parse(v.Substring(2), CultureInfo.InvariantCulture) : defaultValue;
-
         public static string GetString(string key) => GetString(key, "");
 
         public static string GetString(string key, string defaultValue)

@@ -13,13 +13,7 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; }
 
-        public string path => name == null ? null : SceneManager.PathOf(name);
-
         public int handle => name == null ? 0 : name.GetHashCode();
-
-        public bool isLoaded => name != null && SceneManager.IsLoaded(name);
-
-        public bool IsValid() => name != null;
 
         internal GameObject[] GetRootGameObjects()
         {

@@ -21,8 +21,6 @@ namespace UnityEngine.SceneManagement
 
         internal static string ActiveSceneName => activeScene;
 
-        internal static bool IsLoaded(string name) => loadedScenes.Contains(name);
-
         private static string Normalize(string nameOrPath)
         {
             if (nameOrPath == null || (!nameOrPath.Contains("/") && !nameOrPath.EndsWith(".unity"))) return nameOrPath;
@@ -31,19 +29,7 @@ namespace UnityEngine.SceneManagement
             return name;
         }
 
-        internal static string PathOf(string name) => paths.TryGetValue(name, out string p) ? p : "Assets/Scenes/" + name + ".unity";
-
         public static Scene GetActiveScene() => new Scene(activeScene);
-
-        public static Scene GetSceneByName(string name)
-        {
-            name = Normalize(name);
-            return name == DontDestroyOnLoadSceneName || loadedScenes.Contains(name) ? new Scene(name) : default;
-        }
-
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Finish(sceneName, mode);
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
@@ -75,28 +61,6 @@ namespace UnityEngine.SceneManagement
             Debug.Log("[SceneManager] loaded scene " + sceneName + " (" + mode + ")");
             sceneLoaded?.Invoke(new Scene(sceneName), mode);
         }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            sceneName = Normalize(sceneName);
-            if (!loadedScenes.Contains(sceneName))
-            {
-                Debug.LogError("Scene to unload is invalid: " + sceneName);
-                return null;
-            }
-            var op = new AsyncOperation();
-            UnityHost.When(() => true, () =>
-            {
-                foreach (GameObject root in new Scene(sceneName).GetRootGameObjects()) UnityHost.DestroyNow(root);
-                loadedScenes.Remove(sceneName);
-                if (activeScene == sceneName && loadedScenes.Count > 0) activeScene = loadedScenes[0];
-                Debug.Log("[SceneManager] unloaded scene " + sceneName);
-                op.Complete();
-            });
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
 
         internal static void ResetScenes()
         {

@@ -20,16 +20,5 @@ namespace UnityEngine
             UnityHost.CallMessage(so, "OnEnable");
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetType(className, false);
-                if (t != null) return CreateInstance(t);
-            }
-            Debug.LogError("Instance of " + className + " couldn't be created: no such type.");
-            return null;
-        }
     }
 }

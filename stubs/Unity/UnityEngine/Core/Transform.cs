@@ -129,45 +129,25 @@ namespace UnityEngine
             return parentTransform == null ? p : parentTransform.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = parentTransform == null ? position : parentTransform.InverseTransformPoint(position);
             return Divide(Quaternion.Inverse(localRot) * (p - localPos), localScl);
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
 
         private static Vector3 Divide(Vector3 v, Vector3 s)
             => new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
 
         // ---- moving ----
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
         public void Translate(Vector3 translation, Space relativeTo)
         {
             if (relativeTo == Space.World) position += translation;
             else position += TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            if (relativeTo != null) position += relativeTo.TransformDirection(translation);
-            else position += translation;
         }
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
@@ -178,8 +158,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRot * q;
             else rotation = q * rotation;
         }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
 
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
             => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
@@ -193,8 +171,6 @@ namespace UnityEngine
         }
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 

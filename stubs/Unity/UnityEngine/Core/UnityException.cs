@@ -8,7 +8,5 @@ namespace UnityEngine
         public UnityException() { }
 
         public UnityException(string message) : base(message) { }
-
-        public UnityException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

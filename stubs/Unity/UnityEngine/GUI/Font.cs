@@ -7,13 +7,6 @@ namespace UnityEngine
         {
         }
 
-        public Font(string name)
-        {
-            this.name = name;
-        }
-
-        public int fontSize { get; set; } = 14;
-        public bool dynamic { get { return true; } }
         public Material material { get; set; }
     }
 }

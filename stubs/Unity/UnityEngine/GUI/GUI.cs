@@ -10,10 +10,7 @@ namespace UnityEngine
         private static readonly HashSet<string> s_Pressed = new HashSet<string>();
 
         public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static int depth { get; set; }
         public static bool enabled { get; set; } = true;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         /// <summary>Makes the next GUI/GUILayout button with this label report a click.</summary>
         public static void PressButton(string text)
@@ -30,13 +27,9 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text) { }
 
-        public static string TextField(Rect position, string text) { return text; }
-
         public static string TextField(Rect position, string text, int maxLength)
         {
             return text != null && text.Length > maxLength ? text.Substring(0, maxLength) : text;
         }
-
-        public static bool Toggle(Rect position, bool value, string text) { return TakeClick(text) ? !value : value; }
     }
 }

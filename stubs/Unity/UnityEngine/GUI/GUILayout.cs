@@ -8,18 +8,8 @@ namespace UnityEngine
 
         public static void Label(string text, params GUILayoutOption[] options) { }
 
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.TakeClick(text) ? !value : value; }
-
-        public static void Space(float pixels) { }
-
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
 
         public static void EndHorizontal() { }
-
-        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-
-        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
     }
 }

@@ -13,14 +13,8 @@ namespace UnityEngine
 
         internal string ClassName { get; private set; }
 
-        public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) { return default(T); }
-        public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-        public T Get<T>(string fieldName) { return default(T); }
-        public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) { return default(T); }
-        public void SetStatic<T>(string fieldName, T val) { }
 
         public void Dispose() { }
     }

@@ -62,24 +62,6 @@ namespace UnityEngine
             return s_Keys.TryGetValue(key, out s) && !s.pressed && JustChanged(s);
         }
 
-        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-
-        private static KeyCode KeyFromName(string name)
-        {
-            KeyCode k;
-            if (name != null && name.Length == 1 && char.IsLetterOrDigit(name[0]))
-            {
-                return char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : (KeyCode)char.ToLowerInvariant(name[0]);
-            }
-            string n = (name ?? "").Replace(" ", "");
-            if (n == "enter") return KeyCode.Return;
-            if (System.Enum.TryParse(n, true, out k)) return k;
-            if (System.Enum.TryParse(n + "Arrow", true, out k)) return k;
-            throw new System.ArgumentException("Input Key named: " + name + " is unknown");
-        }
-
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
@@ -91,8 +73,6 @@ namespace UnityEngine
             float v;
             return s_Axes.TryGetValue(axisName, out v) ? v : 0f;
         }
-
-        public static string inputString { get { return ""; } }
 
         public static int touchCount { get { return s_Touches.Length; } }
 

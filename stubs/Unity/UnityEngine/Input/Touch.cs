@@ -4,8 +4,5 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public TouchPhase phase { get; set; }
     }
 }

@@ -41,8 +41,6 @@ namespace UnityEngine
             extents += new Vector3(amount, amount, amount);
         }
 
-        public void Expand(Vector3 amount) { extents += amount * 0.5f; }
-
         public bool Contains(Vector3 point)
         {
             Vector3 lo = min, hi = max;
@@ -53,14 +51,6 @@ namespace UnityEngine
         {
             return min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y
                 && min.z <= bounds.max.z && max.z >= bounds.min.z;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point) { return Vector3.Min(Vector3.Max(point, min), max); }
-
-        public bool IntersectRay(Ray ray)
-        {
-            float distance;
-            return IntersectRay(ray, out distance);
         }
 
         // Slab test; distance is where the ray enters the box (0 when it starts inside).

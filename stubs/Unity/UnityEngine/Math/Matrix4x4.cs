@@ -74,18 +74,6 @@ namespace UnityEngine
             return r;
         }
 
-        public static Vector4 operator *(Matrix4x4 lhs, Vector4 v)
-        {
-            return new Vector4(
-                lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w,
-                lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
-                lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
-                lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
-        }
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) { return lhs.Equals(rhs); }
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !lhs.Equals(rhs); }
-
         public Vector3 MultiplyPoint(Vector3 point)
         {
             float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
@@ -114,20 +102,6 @@ namespace UnityEngine
                 m00 * vector.x + m01 * vector.y + m02 * vector.z,
                 m10 * vector.x + m11 * vector.y + m12 * vector.z,
                 m20 * vector.x + m21 * vector.y + m22 * vector.z);
-        }
-
-        public static Matrix4x4 Translate(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z;
-            return m;
-        }
-
-        public static Matrix4x4 Scale(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m00 = vector.x; m.m11 = vector.y; m.m22 = vector.z;
-            return m;
         }
 
         public static Matrix4x4 Rotate(Quaternion q)
@@ -159,14 +133,6 @@ namespace UnityEngine
                 Vector3 c2 = new Vector3(m02, m12, m22).normalized;
                 if (Vector3.Dot(Vector3.Cross(c0, c1), c2) < 0f) c0 = -c0;
                 return Quaternion.FromBasis(c0, c1, c2);
-            }
-        }
-
-        public Vector3 lossyScale
-        {
-            get
-            {
-                return new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
             }
         }
 

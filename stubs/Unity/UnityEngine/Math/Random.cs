@@ -7,10 +7,6 @@ namespace UnityEngine
     {
         private static System.Random s_Random = new System.Random();
 
-        public static void InitState(int seed) { s_Random = new System.Random(seed); }
-
-        public static float value { get { return (float)s_Random.NextDouble(); } }
-
         // Float range is inclusive of both ends.
         public static float Range(float minInclusive, float maxInclusive)
         {
@@ -23,7 +19,5 @@ namespace UnityEngine
             if (maxExclusive <= minInclusive) return minInclusive;
             return s_Random.Next(minInclusive, maxExclusive);
         }
-
-        public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
     }
 }

@@ -13,10 +13,6 @@ namespace UnityEngine.Networking
         {
         }
 
-        public DownloadHandlerAssetBundle(string url, uint version, uint crc) : this(url, new Hash128(0, version), crc)
-        {
-        }
-
         public DownloadHandlerAssetBundle(string url, Hash128 hash, uint crc)
         {
             m_Url = url;

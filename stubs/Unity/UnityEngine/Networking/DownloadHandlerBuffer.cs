@@ -11,11 +11,6 @@ namespace UnityEngine.Networking
         {
         }
 
-        public static string GetContent(UnityWebRequest www)
-        {
-            return www.downloadHandler != null ? www.downloadHandler.text : null;
-        }
-
         protected override byte[] GetData()
         {
             lock (m_Buffer) return m_Buffer.ToArray();

@@ -15,24 +15,5 @@ namespace UnityEngine.Networking
         {
             m_Readable = readable;
         }
-
-        public Texture2D texture
-        {
-            get
-            {
-                if (m_Texture == null && isDone && error == null)
-                {
-                    var t = new Texture2D(2, 2);
-                    if (t.LoadImage(GetData(), !m_Readable)) m_Texture = t;
-                }
-                return m_Texture;
-            }
-        }
-
-        public static Texture2D GetContent(UnityWebRequest www)
-        {
-            var handler = www.downloadHandler as DownloadHandlerTexture;
-            return handler != null ? handler.texture : null;
-        }
     }
 }

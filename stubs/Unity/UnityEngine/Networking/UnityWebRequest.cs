@@ -29,7 +29,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbDELETE = "DELETE";
 
         private static readonly HttpClient s_Client = new HttpClient(new SocketsHttpHandler
         {
@@ -66,10 +65,6 @@ namespace UnityEngine.Networking
             this.url = url;
         }
 
-        public UnityWebRequest(Uri uri) : this(uri.AbsoluteUri)
-        {
-        }
-
         public UnityWebRequest(string url, string method) : this(url)
         {
             this.method = method;
@@ -82,7 +77,6 @@ namespace UnityEngine.Networking
         }
 
         public string url { get; set; }
-        public Uri uri { get { return new Uri(url); } set { url = value.AbsoluteUri; } }
         public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
@@ -114,8 +108,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public float uploadProgress { get { return m_Done ? 1f : (m_Operation == null ? -1f : 0f); } }
-
         // ---- factories ----
 
         public static UnityWebRequest Get(string uri)
@@ -123,37 +115,7 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
         }
 
-        public static UnityWebRequest Get(Uri uri) { return Get(uri.AbsoluteUri); }
-
-        public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-
         public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, kHttpVerbHEAD); }
-
-        public static UnityWebRequest Put(string uri, byte[] bodyData)
-        {
-            return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-        }
-
-        public static UnityWebRequest Put(string uri, string bodyData)
-        {
-            return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
-        }
-
-        /// <summary>A POST of the string, URL-encoded, as application/x-www-form-urlencoded (as Unity sends it).</summary>
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            byte[] body = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(EscapeURL(postData));
-            var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(body));
-            request.uploadHandler.contentType = "application/x-www-form-urlencoded";
-            return request;
-        }
-
-        public static UnityWebRequest Post(string uri, string postData, string contentType)
-        {
-            var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")));
-            request.uploadHandler.contentType = contentType;
-            return request;
-        }
 
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
@@ -165,22 +127,6 @@ namespace UnityEngine.Networking
             }
             return request;
         }
-
-        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-        {
-            var form = new WWWForm();
-            foreach (var kv in formFields) form.AddField(kv.Key, kv.Value);
-            return Post(uri, form);
-        }
-
-        [Obsolete("UnityWebRequest.GetAssetBundle is obsolete. Use UnityWebRequestAssetBundle.GetAssetBundle instead")]
-        public static UnityWebRequest GetAssetBundle(string uri) { return UnityWebRequestAssetBundle.GetAssetBundle(uri); }
-
-        [Obsolete("UnityWebRequest.GetAssetBundle is obsolete. Use UnityWebRequestAssetBundle.GetAssetBundle instead")]
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc) { return UnityWebRequestAssetBundle.GetAssetBundle(uri, crc); }
-
-        [Obsolete("UnityWebRequest.GetAssetBundle is obsolete. Use UnityWebRequestAssetBundle.GetAssetBundle instead")]
-        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc) { return UnityWebRequestAssetBundle.GetAssetBundle(uri, hash, crc); }
 
         // ---- headers ----
 
@@ -213,9 +159,6 @@ namespace UnityEngine.Networking
             Task.Run(() => Run(token));
             return m_Operation;
         }
-
-        [Obsolete("Use SendWebRequest. It returns a UnityWebRequestAsyncOperation which contains a reference to the WebRequest object.")]
-        public AsyncOperation Send() { return SendWebRequest(); }
 
         private async Task Run(CancellationToken token)
         {
@@ -403,8 +346,6 @@ namespace UnityEngine.Networking
             }
             return sb.ToString();
         }
-
-        public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
 
         public static string UnEscapeURL(string s, Encoding e)
         {

@@ -11,8 +11,6 @@ namespace UnityEngine.Networking
 
         public string contentType { get; set; }
 
-        public float progress { get; internal set; }
-
         public virtual void Dispose() { }
     }
 }

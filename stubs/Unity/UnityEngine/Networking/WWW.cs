@@ -25,10 +25,6 @@ namespace UnityEngine
             m_Request.SendWebRequest();
         }
 
-        public WWW(string url, byte[] postData) : this(url, postData, null)
-        {
-        }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_Request = postData == null
@@ -44,10 +40,7 @@ namespace UnityEngine
 
         public override bool keepWaiting { get { return !isDone; } }
 
-        public string url { get { return m_Request.url; } }
         public bool isDone { get { return m_Request.isDone; } }
-        public float progress { get { return m_Request.isDone ? 1f : Math.Max(0f, m_Request.downloadProgress); } }
-        public float uploadProgress { get { return m_Request.uploadProgress; } }
 
         public string error
         {
@@ -96,12 +89,6 @@ namespace UnityEngine
                 return m_Texture;
             }
         }
-
-        public AssetBundle assetBundle { get { return isDone ? AssetBundle.FromBytes(Caching.BundleName(url), bytes) : null; } }
-
-        public static string EscapeURL(string s) { return UnityWebRequest.EscapeURL(s); }
-
-        public static string UnEscapeURL(string s) { return UnityWebRequest.UnEscapeURL(s); }
 
         public void Dispose() { m_Request.Dispose(); }
     }

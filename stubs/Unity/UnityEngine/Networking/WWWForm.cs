@@ -32,10 +32,6 @@ namespace UnityEngine
             m_Types.Add("text/plain; charset=\"" + e.WebName + "\"");
         }
 
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-
         public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)

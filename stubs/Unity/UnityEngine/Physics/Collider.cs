@@ -29,12 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            return enabled && RaycastShape(ray, maxDistance, out hitInfo);
-        }
-
         /// <summary>Where the ray enters the shape's box (in the transform's space) within maxDistance, with the normal of
         /// the face it enters; as in the engine, a ray starting inside the shape does not hit it.</summary>
         internal bool RaycastShape(Ray ray, float maxDistance, out RaycastHit hitInfo)
@@ -72,7 +66,5 @@ namespace UnityEngine
             hitInfo.collider = this;
             return true;
         }
-
-        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current { get; internal set; }
-
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public int cullingMask { get; set; } = -1;

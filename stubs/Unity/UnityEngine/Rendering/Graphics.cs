@@ -8,15 +8,7 @@ namespace UnityEngine
 
         public static void Blit(Texture source, RenderTexture dest, Material mat) { Copy(source, dest ?? RenderTexture.active); }
 
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { Copy(source, dest ?? RenderTexture.active); }
-
-        public static void Blit(Texture source, RenderTexture dest, Vector2 scale, Vector2 offset) { Copy(source, dest ?? RenderTexture.active); }
-
-        public static void Blit(Texture source, Material mat) { Copy(source, RenderTexture.active); }
-
         public static void CopyTexture(Texture src, Texture dst) { Copy(src, dst); }
-
-        public static void CopyTexture(Texture src, int srcElement, int srcMip, Texture dst, int dstElement, int dstMip) { Copy(src, dst); }
 
         private static void Copy(Texture src, Texture dst)
         {

@@ -5,13 +5,8 @@ namespace UnityEngine
     {
         private LOD[] m_LODs = new LOD[0];
 
-        public bool enabled { get; set; } = true;
-        public float size { get; set; } = 1f;
-
         public LOD[] GetLODs() { return (LOD[])m_LODs.Clone(); }
 
         public void SetLODs(LOD[] lods) { m_LODs = (LOD[])(lods ?? new LOD[0]).Clone(); }
-
-        public void RecalculateBounds() { }
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
             }
         }
 
-        public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public float widthMultiplier { get; set; } = 1f;

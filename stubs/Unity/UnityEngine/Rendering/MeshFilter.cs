@@ -19,26 +19,5 @@ namespace UnityEngine
             get { return m_Mesh; }
             set { m_Mesh = value; m_Own = false; }
         }
-
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_Mesh == null)
-                {
-                    m_Mesh = new Mesh();
-                    m_Own = true;
-                }
-                else if (!m_Own)
-                {
-                    Mesh copy = (Mesh)Instantiate(m_Mesh);
-                    copy.name = m_Mesh.name + " Instance";
-                    m_Mesh = copy;
-                    m_Own = true;
-                }
-                return m_Mesh;
-            }
-            set { m_Mesh = value; m_Own = true; }
-        }
     }
 }

@@ -15,15 +15,10 @@ namespace UnityEngine
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
-        public bool isVisible { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
-
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;
         public bool allowOcclusionWhenDynamic { get; set; } = true;
         public Transform probeAnchor { get; set; }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
 
         public Material sharedMaterial
         {
@@ -102,8 +97,5 @@ namespace UnityEngine
         }
 
         internal virtual Bounds LocalBounds() { return new Bounds(); }
-
-        public Matrix4x4 localToWorldMatrix { get { return transform != null ? transform.localToWorldMatrix : Matrix4x4.identity; } }
-        public Matrix4x4 worldToLocalMatrix { get { return transform != null ? transform.worldToLocalMatrix : Matrix4x4.identity; } }
     }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine.Rendering
 
         public static void Begin() { isFinished = false; }
 
-        public static void Draw() { }
-
         public static void Stop(StopBehavior stopBehavior) { isFinished = true; }
     }
 }

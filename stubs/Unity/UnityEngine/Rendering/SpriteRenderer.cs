@@ -4,8 +4,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Vector2 size { get; set; } = Vector2.one;
 
         internal override Bounds LocalBounds() { return sprite != null ? sprite.bounds : new Bounds(); }
     }

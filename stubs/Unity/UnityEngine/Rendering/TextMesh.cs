@@ -8,6 +8,5 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
         public TextAlignment alignment { get; set; } = TextAlignment.Left;
-        public float lineSpacing { get; set; } = 1f;
     }
 }

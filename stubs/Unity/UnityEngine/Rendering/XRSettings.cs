@@ -4,6 +4,5 @@ namespace UnityEngine.XR
 {
     public static class XRSettings
     {
-        public static bool enabled { get; set; }
     }
 }
