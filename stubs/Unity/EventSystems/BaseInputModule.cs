@@ -4,6 +4,5 @@ namespace UnityEngine.EventSystems
 {
     public abstract class BaseInputModule : UIBehaviour
     {
-        public virtual bool IsPointerOverGameObject(int pointerId) { return false; }
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine.EventSystems
         private void OnDisable() { s_Systems.Remove(this); }
 
         public GameObject currentSelectedGameObject { get { return m_Selected; } }
-        public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
 
         public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
 

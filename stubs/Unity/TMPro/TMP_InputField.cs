@@ -40,7 +40,6 @@ namespace TMPro
         public char asteriskChar { get; set; } = '*';
         public int caretPosition { get; set; }
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public SelectionEvent onSelect { get; set; } = new SelectionEvent();
         public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();

@@ -75,8 +75,6 @@ namespace UnityEngine.UI
             m_Expanded = true;
         }
 
-        public void Hide() { m_Expanded = false; }
-
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
     }
 }

@@ -28,7 +28,6 @@ namespace UnityEngine.UI
 
         public Transition transition { get; set; } = Transition.ColorTint;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public Navigation navigation { get; set; } = Navigation.defaultNavigation;
 
         public bool interactable
         {

@@ -63,7 +63,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) { Own(); m_Floats[name] = value; }
-        public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetColor(string name, Color value) { Own(); m_Colors[name] = value; }
         public Color GetColor(string name) { Color v; return m_Colors.TryGetValue(name, out v) ? v : Color.white; }
         public void SetTexture(string name, Texture value) { Own(); m_Textures[name] = value; }

@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-        private static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
 
         private Shader(string name)
         {

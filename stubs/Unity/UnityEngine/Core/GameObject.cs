@@ -109,17 +109,9 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive).ToArray();
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
 
         public Component GetComponentInParent(Type type, bool includeInactive) => InParents(type, includeInactive).FirstOrDefault();
 
@@ -146,29 +138,6 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
-            {
-                if (mb.destroyed) continue;
-                MethodInfo one = UnityHost.FindMethod(mb.GetType(), methodName, 1), none = UnityHost.FindMethod(mb.GetType(), methodName, 0);
-                MethodInfo m = value == null ? none ?? one : one ?? none;
-                if (m == null) continue;
-                received = true;
-                object arg = value;
-                if (m.GetParameters().Length == 1)
-                {
-                    Type pt = m.GetParameters()[0].ParameterType;
-                    if (arg == null && pt.IsValueType) arg = Activator.CreateInstance(pt);
-                    if (arg != null && !pt.IsInstanceOfType(arg)) continue;
-                }
-                UnityHost.Call(mb, m, m.GetParameters().Length == 1 ? new[] { arg } : null);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
 
         /// <summary>An object with a mesh filter, a renderer and a collider of the shape (a cube gets a BoxCollider).</summary>
         public static GameObject CreatePrimitive(PrimitiveType type)

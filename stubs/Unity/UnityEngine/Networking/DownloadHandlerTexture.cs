@@ -5,7 +5,6 @@ namespace UnityEngine.Networking
     public class DownloadHandlerTexture : DownloadHandlerBuffer
     {
         private readonly bool m_Readable;
-        private Texture2D m_Texture;
 
         public DownloadHandlerTexture() : this(true)
         {

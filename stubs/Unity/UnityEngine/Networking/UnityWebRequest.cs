@@ -28,7 +28,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
 
         private static readonly HttpClient s_Client = new HttpClient(new SocketsHttpHandler
         {
@@ -345,24 +344,6 @@ namespace UnityEngine.Networking
                 else sb.Append('%').Append(b.ToString("x2"));
             }
             return sb.ToString();
-        }
-
-        public static string UnEscapeURL(string s, Encoding e)
-        {
-            if (s == null) return null;
-            var bytes = new List<byte>();
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c == '+') bytes.Add((byte)' ');
-                else if (c == '%' && i + 2 < s.Length && Uri.IsHexDigit(s[i + 1]) && Uri.IsHexDigit(s[i + 2]))
-                {
-                    bytes.Add(Convert.ToByte(s.Substring(i + 1, 2), 16));
-                    i += 2;
-                }
-                else bytes.AddRange(e.GetBytes(c.ToString()));
-            }
-            return e.GetString(bytes.ToArray());
         }
     }
 }

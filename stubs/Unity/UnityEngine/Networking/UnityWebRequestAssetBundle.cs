@@ -4,11 +4,6 @@ namespace UnityEngine.Networking
 {
     public static class UnityWebRequestAssetBundle
     {
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc)
-        {
-            return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-        }
-
         public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc)
         {
             return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, hash, crc), null);

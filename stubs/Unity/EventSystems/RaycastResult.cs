@@ -1,7 +1,0 @@
-// Stand-in for UnityEngine.EventSystems.RaycastResult (Unity UI): what a UI raycast hit.
-namespace UnityEngine.EventSystems
-{
-    public struct RaycastResult
-    {
-    }
-}
