@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.RenderTexture (Unity engine): a render target as plain data (size, format, held pixels).
 using System.Collections.Generic;
-using UnityEngine.Experimental.Rendering;
 
 namespace UnityEngine
 {

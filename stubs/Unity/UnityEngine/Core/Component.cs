@@ -1,7 +1,4 @@
 // Stand-in for UnityEngine.Component (Unity engine): something attached to a GameObject; the lookups go to its GameObject.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Component : Object

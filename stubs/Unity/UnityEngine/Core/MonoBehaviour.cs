@@ -2,7 +2,6 @@
 // (UnityHost) calls Awake/OnEnable/Start/Update/LateUpdate/OnDisable/OnDestroy by name; coroutines and Invoke run there.
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {

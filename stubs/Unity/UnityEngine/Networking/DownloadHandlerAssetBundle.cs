@@ -9,10 +9,6 @@ namespace UnityEngine.Networking
         private AssetBundle m_Bundle;
         private byte[] m_Cached;
 
-        public DownloadHandlerAssetBundle(string url, uint crc) : this(url, new Hash128(), crc)
-        {
-        }
-
         public DownloadHandlerAssetBundle(string url, Hash128 hash, uint crc)
         {
             m_Url = url;
