@@ -1,10 +1,7 @@
-// Stand-in for UnityEngine.EventSystems.AbstractEventData (Unity UI): an event that can be marked used.
+// Stand-in for UnityEngine.EventSystems.AbstractEventData (Unity UI): the base of the event data.
 namespace UnityEngine.EventSystems
 {
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual void Reset() { m_Used = false; }
     }
 }

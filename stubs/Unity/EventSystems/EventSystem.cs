@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI): holds the selected object (sending select/deselect
-// events) and the input module. With no pointer device, nothing is under the pointer: IsPointerOverGameObject is
-// false and RaycastAll asks the raycasters (which find nothing without a renderer).
+// events).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems

@@ -1,5 +1,5 @@
-// Stand-in for TMPro.TMP_Text (TextMesh Pro): a text's values (text, color, size, style, alignment). There is no
-// font rasterizer: sizes (preferred/rendered values, bounds) are estimated from the text as characters x font size
+// Stand-in for TMPro.TMP_Text (TextMesh Pro): a text's values (text, color, size). There is no
+// font rasterizer: sizes (preferred/rendered values) are estimated from the text as characters x font size
 // (0.5 em wide, 1.2 em a line), wrapping at the rectangle's width when word wrapping is on.
 using System;
 using System.Text;

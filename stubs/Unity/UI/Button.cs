@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Button (Unity UI): a click (pointer click with the left button, or submit) on an
+// Stand-in for UnityEngine.UI.Button (Unity UI): a click (pointer click with the left button) on an
 // active, interactable button invokes onClick.
 using System;
 using UnityEngine.Events;

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.UI.CanvasScaler (Unity UI): the canvas scaling settings; the scale factor it would give
-// (for ScaleWithScreenSize) is worked out from Screen and the reference resolution.
+// Stand-in for UnityEngine.UI.CanvasScaler (Unity UI): the canvas scaling settings.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

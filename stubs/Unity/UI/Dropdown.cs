@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI.Dropdown (Unity UI): a list of options and the chosen index; setting value (clamped to
-// the options) shows the option in the caption and raises onValueChanged when it changes, SetValueWithoutNotify does
-// not. Show/Hide only open/close the list (nothing is drawn).
+// the options) shows the option in the caption and raises onValueChanged when it changes. Show only opens the list
+// (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Image (Unity UI): shows a sprite; holds the sprite, type and fill values.
+// Stand-in for UnityEngine.UI.Image (Unity UI): shows a sprite; holds the sprite and fill values.
 namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI.Toggle (Unity UI): an on/off control. Setting isOn raises onValueChanged (when it
 // changes); SetIsOnWithoutNotify does not. In a group, turning one on turns the others off, and without
-// allowSwitchOff the last one on stays on. A click (or submit) flips it.
+// allowSwitchOff the last one on stays on. A click flips it.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

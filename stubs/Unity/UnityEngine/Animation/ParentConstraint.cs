@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Animations.ParentConstraint (Unity engine): a constraint component (settings only; the
-// stand-in evaluates no constraints).
+// Stand-in for UnityEngine.Animations.ParentConstraint (Unity engine): a constraint component (the stand-in
+// evaluates no constraints).
 namespace UnityEngine.Animations
 {
     public class ParentConstraint : Behaviour

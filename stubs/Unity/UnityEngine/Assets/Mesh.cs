@@ -11,7 +11,6 @@ namespace UnityEngine
         private Vector4[] m_Tangents = new Vector4[0];
         private Vector2[] m_UV = new Vector2[0];
         private Vector2[] m_UV2 = new Vector2[0];
-        private Color[] m_Colors = new Color[0];
         private List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
         private List<string> m_BlendShapes = new List<string>();
         private Bounds m_Bounds;
@@ -86,7 +85,6 @@ namespace UnityEngine
             m_Tangents = new Vector4[0];
             m_UV = new Vector2[0];
             m_UV2 = new Vector2[0];
-            m_Colors = new Color[0];
             m_SubMeshes = new List<int[]> { new int[0] };
             m_Bounds = new Bounds();
         }

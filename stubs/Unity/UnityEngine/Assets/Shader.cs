@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Shader (Unity engine): a named shader (no compilation); Find gives one per name, and the
-// global keywords/properties are held in tables.
+// Stand-in for UnityEngine.Shader (Unity engine): a named shader (no compilation); Find gives one per name.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application (Unity engine): paths to folders the start sets (UnityHost.SetPaths, or the
-// variables UNITY_DATA_PATH, UNITY_PERSISTENT_DATA_PATH, UNITY_STREAMING_ASSETS_PATH, UNITY_TEMPORARY_CACHE_PATH),
+// variables UNITY_DATA_PATH, UNITY_PERSISTENT_DATA_PATH, UNITY_STREAMING_ASSETS_PATH),
 // the platform (WindowsPlayer unless UnityHost.Platform says otherwise), version and product, the log event, and
 // Quit (asks wantsToQuit, raises quitting, calls OnApplicationQuit, and the player loop stops). OpenURL records the URL.
 using System;
@@ -15,7 +15,7 @@ namespace UnityEngine
 
         public delegate void LowMemoryCallback();
 
-        private static string data, persistent, streaming, temporary;
+        private static string data, persistent, streaming;
         private static RuntimePlatform runtimePlatform = RuntimePlatform.WindowsPlayer;
         private static readonly Dictionary<LogType, StackTraceLogType> stackTraceTypes = new Dictionary<LogType, StackTraceLogType>();
         private static readonly List<string> openedUrls = new List<string>();
@@ -50,13 +50,12 @@ namespace UnityEngine
             return field;
         }
 
-        internal static void SetPaths(string dataPath, string persistentDataPath, string streamingAssetsPath, string temporaryCachePath)
+        internal static void SetPaths(string dataPath, string persistentDataPath, string streamingAssetsPath)
         {
             if (dataPath != null) data = Path.GetFullPath(dataPath).Replace('\\', '/');
             if (persistentDataPath != null) persistent = Path.GetFullPath(persistentDataPath).Replace('\\', '/');
             if (streamingAssetsPath != null) streaming = Path.GetFullPath(streamingAssetsPath).Replace('\\', '/');
             else if (dataPath != null) streaming = null;
-            if (temporaryCachePath != null) temporary = Path.GetFullPath(temporaryCachePath).Replace('\\', '/');
             PlayerPrefs.Forget();
         }
 

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator root;
-        internal readonly string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 
         /// <summary>What the coroutine waits for now (null: the next frame).</summary>
@@ -23,11 +22,10 @@ namespace UnityEngine
 
         internal bool finished;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator root)
         {
             this.owner = owner;
             this.root = root;
-            this.methodName = methodName;
             stack.Push(root);
         }
     }

@@ -12,7 +12,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            return UnityHost.StartCoroutine(this, routine, null);
+            return UnityHost.StartCoroutine(this, routine);
         }
 
         public void StopCoroutine(IEnumerator routine) => UnityHost.StopCoroutines(this, c => c.root == routine);

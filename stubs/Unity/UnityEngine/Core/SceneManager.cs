@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.SceneManagement.SceneManager (Unity engine): keeps the names of the loaded scenes and the
 // active one and raises sceneLoaded. A scene has no content here; loading one Single destroys the root objects of the
-// scenes it replaces (not those given to DontDestroyOnLoad), as Unity does. Async loads and unloads finish on the
-// next frame. A scene loaded by path ("Assets/Scenes/X.unity") is named by its file name.
+// scenes it replaces (not those given to DontDestroyOnLoad), as Unity does. Async loads finish on the next
+// frame. A scene loaded by path ("Assets/Scenes/X.unity") is named by its file name.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         private const string FirstSceneName = "Main";
 
         private static readonly List<string> loadedScenes = new List<string> { FirstSceneName };
-        private static readonly Dictionary<string, string> paths = new Dictionary<string, string>();
         private static string activeScene = FirstSceneName;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
@@ -25,7 +24,6 @@ namespace UnityEngine.SceneManagement
         {
             if (nameOrPath == null || (!nameOrPath.Contains("/") && !nameOrPath.EndsWith(".unity"))) return nameOrPath;
             string name = System.IO.Path.GetFileNameWithoutExtension(nameOrPath);
-            paths[name] = nameOrPath;
             return name;
         }
 
@@ -66,7 +64,6 @@ namespace UnityEngine.SceneManagement
         {
             loadedScenes.Clear();
             loadedScenes.Add(FirstSceneName);
-            paths.Clear();
             activeScene = FirstSceneName;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Font (Unity engine): a font asset (its name and size; no glyphs are rasterized).
+// Stand-in for UnityEngine.Font (Unity engine): a font asset (its name and material; no glyphs are rasterized).
 namespace UnityEngine
 {
     public class Font : Object

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Rigidbody (Unity engine): a body's physics settings; there is no simulation, so moves go
-// straight to the transform and forces only add to the held velocity.
+// Stand-in for UnityEngine.Rigidbody (Unity engine): a body's physics settings (there is no simulation).
 namespace UnityEngine
 {
     public class Rigidbody : Component

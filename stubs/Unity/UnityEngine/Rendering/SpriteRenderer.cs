@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SpriteRenderer (Unity engine): holds the sprite and its tint (nothing is drawn).
+// Stand-in for UnityEngine.SpriteRenderer (Unity engine): holds the sprite (nothing is drawn).
 namespace UnityEngine
 {
     public class SpriteRenderer : Renderer
