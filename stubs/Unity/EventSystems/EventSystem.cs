@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI): holds the selected object (sending select/deselect
-// events) and the input module. With no pointer device, nothing is under the pointer: IsPointerOverGameObject is
-// false and RaycastAll asks the raycasters (which find nothing without a renderer).
+// events).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -34,9 +33,6 @@ namespace UnityEngine.EventSystems
         private void OnDisable() { s_Systems.Remove(this); }
 
         public GameObject currentSelectedGameObject { get { return m_Selected; } }
-        public bool alreadySelecting { get { return m_Selecting; } }
-        public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
-        public bool isFocused { get { return true; } }
 
         public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
 
@@ -59,24 +55,6 @@ namespace UnityEngine.EventSystems
             {
                 m_Selecting = false;
             }
-        }
-
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            BaseInputModule module = currentInputModule;
-            return module != null && module.IsPointerOverGameObject(pointerId);
-        }
-
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            foreach (BaseRaycaster raycaster in FindObjectsOfType<BaseRaycaster>())
-            {
-                if (raycaster.isActiveAndEnabled) raycaster.Raycast(eventData, raycastResults);
-            }
-            raycastResults.Sort((a, b) => a.distance.CompareTo(b.distance));
         }
     }
 }

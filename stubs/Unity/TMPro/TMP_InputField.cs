@@ -40,12 +40,9 @@ namespace TMPro
         public char asteriskChar { get; set; } = '*';
         public int caretPosition { get; set; }
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public SelectionEvent onSelect { get; set; } = new SelectionEvent();
         public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-
-        public bool isFocused { get { return m_Focused; } }
 
         public string text
         {
@@ -79,13 +76,6 @@ namespace TMPro
             m_Focused = false;
             onEndEdit.Invoke(m_Text);
             onDeselect.Invoke(m_Text);
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            onSubmit.Invoke(m_Text);
-            DeactivateInputField();
         }
 
         public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Button (Unity UI): a click (pointer click with the left button, or submit) on an
+// Stand-in for UnityEngine.UI.Button (Unity UI): a click (pointer click with the left button) on an
 // active, interactable button invokes onClick.
 using System;
 using UnityEngine.Events;
@@ -32,7 +32,5 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             Press();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
     }
 }

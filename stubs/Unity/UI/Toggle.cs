@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI.Toggle (Unity UI): an on/off control. Setting isOn raises onValueChanged (when it
 // changes); SetIsOnWithoutNotify does not. In a group, turning one on turns the others off, and without
-// allowSwitchOff the last one on stays on. A click (or submit) flips it.
+// allowSwitchOff the last one on stays on. A click flips it.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -19,21 +19,6 @@ namespace UnityEngine.UI
 
         public Graphic graphic { get; set; }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null)
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn) m_Group.NotifyToggleOn(this);
-                }
-            }
-        }
 
         public bool isOn
         {
@@ -72,7 +57,5 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             InternalToggle();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
     }
 }

@@ -1,10 +1,8 @@
-// Stand-in for UnityEngine.Animations.ParentConstraint (Unity engine): a constraint component (settings only; the
-// stand-in evaluates no constraints).
+// Stand-in for UnityEngine.Animations.ParentConstraint (Unity engine): a constraint component (the stand-in
+// evaluates no constraints).
 namespace UnityEngine.Animations
 {
     public class ParentConstraint : Behaviour
     {
-        public float weight { get; set; } = 1f;
-        public bool locked { get; set; }
     }
 }

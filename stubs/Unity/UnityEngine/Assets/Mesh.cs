@@ -11,7 +11,6 @@ namespace UnityEngine
         private Vector4[] m_Tangents = new Vector4[0];
         private Vector2[] m_UV = new Vector2[0];
         private Vector2[] m_UV2 = new Vector2[0];
-        private Color[] m_Colors = new Color[0];
         private List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
         private List<string> m_BlendShapes = new List<string>();
         private Bounds m_Bounds;
@@ -23,9 +22,7 @@ namespace UnityEngine
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); RecalculateBounds(); } }
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
         public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = (Vector2[])(value ?? new Vector2[0]).Clone(); } }
-        public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])(value ?? new Color[0]).Clone(); } }
         public int vertexCount { get { return m_Vertices.Length; } }
-        public bool isReadable { get { return true; } }
 
         public int[] triangles
         {
@@ -68,8 +65,6 @@ namespace UnityEngine
             m_SubMeshes = list;
         }
 
-        public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh); }
-
         public string GetBlendShapeName(int shapeIndex)
         {
             if (shapeIndex < 0 || shapeIndex >= m_BlendShapes.Count) throw new ArgumentOutOfRangeException("shapeIndex");
@@ -90,12 +85,9 @@ namespace UnityEngine
             m_Tangents = new Vector4[0];
             m_UV = new Vector2[0];
             m_UV2 = new Vector2[0];
-            m_Colors = new Color[0];
             m_SubMeshes = new List<int[]> { new int[0] };
             m_Bounds = new Bounds();
         }
-
-        public void Clear(bool keepVertexLayout) { Clear(); }
 
         public void RecalculateBounds()
         {
@@ -110,8 +102,6 @@ namespace UnityEngine
         }
 
         public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
 
         /// <summary>Joins the meshes, each moved by its transform matrix (as one submesh or one submesh per instance).</summary>
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)

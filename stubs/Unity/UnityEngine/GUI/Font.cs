@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Font (Unity engine): a font asset (its name and size; no glyphs are rasterized).
+// Stand-in for UnityEngine.Font (Unity engine): a font asset (its name and material; no glyphs are rasterized).
 namespace UnityEngine
 {
     public class Font : Object
@@ -7,13 +7,6 @@ namespace UnityEngine
         {
         }
 
-        public Font(string name)
-        {
-            this.name = name;
-        }
-
-        public int fontSize { get; set; } = 14;
-        public bool dynamic { get { return true; } }
         public Material material { get; set; }
     }
 }

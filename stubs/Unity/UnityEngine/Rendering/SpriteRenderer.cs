@@ -1,11 +1,9 @@
-// Stand-in for UnityEngine.SpriteRenderer (Unity engine): holds the sprite and its tint (nothing is drawn).
+// Stand-in for UnityEngine.SpriteRenderer (Unity engine): holds the sprite (nothing is drawn).
 namespace UnityEngine
 {
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Vector2 size { get; set; } = Vector2.one;
 
         internal override Bounds LocalBounds() { return sprite != null ? sprite.bounds : new Bounds(); }
     }
