@@ -7,6 +7,6 @@ namespace VRMeeting.Multiplayer
     {
         Guest,
         Owner,
-        RoomOwner
+        RoomOwner = Owner
     }
 }
