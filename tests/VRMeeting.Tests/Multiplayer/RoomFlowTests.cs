@@ -251,14 +251,14 @@ namespace VRMeeting.Tests.Multiplayer
             }
         }
 
-        [Fact]
-        public void AGuestInAnOfficeWhoseOwnerIsGoneForAMinuteIsTakenOutOfTheRoom()
+        /// <summary>Bob is in his office as its owner (as the personal office state makes him); Ann comes in as a
+        /// guest.</summary>
+        private VRMeetingMultiplayerManager AnnAGuestInBobsOffice(out LoadBalancingClient bobClient)
         {
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
             VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
-            // Bob is in his office as its owner (as the personal office state makes him); Ann comes in as a guest.
             VRMeetingMultiplayerManager bob = ConnectBob();
-            LoadBalancingClient bobClient = Photon.Pun.PhotonNetwork.NetworkingClient;
+            bobClient = Photon.Pun.PhotonNetwork.NetworkingClient;
             bob.EnableRoomUserRole = true;
             bob.CurrentRoomUserRole = RoomUserRole.Owner;
             bob.JoinOrCreateRoom(Room, true, 4, 2);
@@ -270,6 +270,14 @@ namespace VRMeeting.Tests.Multiplayer
             app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UserRole.UserRoleDevice>() != null, 200), "no user role device");
             Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob")?.IsRoomOwner == true, 200), "bob not the owner");
+            return bob;
+        }
+
+        [Fact]
+        public void AGuestInAnOfficeWhoseOwnerIsGoneForAMinuteIsTakenOutOfTheRoom()
+        {
+            LoadBalancingClient bobClient;
+            AnnAGuestInBobsOffice(out bobClient);
 
             // Bob's program loses its connection and cannot get it back: a minute on, Ann is taken out of his office.
             PhotonServerStandIn.Reachable = false;
@@ -286,6 +294,19 @@ namespace VRMeeting.Tests.Multiplayer
                 UnityHost.FrameTime = 1f / 60f;
             }
             Assert.Equal(ForceLeaveRoomReason.OwnerDisconnectTimeout, VRMeetingMultiplayerManager.instance.LastForceLeaveRoomReason);
+        }
+
+        [Fact]
+        public void AGuestInAnOfficeWhoseOwnerLeavesItIsTakenOutAndBackToTheLobby()
+        {
+            VRMeetingMultiplayerManager bob = AnnAGuestInBobsOffice(out _);
+
+            // Bob leaves his office (his leave's room disconnection state disconnects him by user logic): he kicks his
+            // guests on his way out, and Ann is taken out of it at once.
+            bob.DisconnectToServer(true);
+            Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 60), "stuck in " + app.State);
+            Assert.Equal(ForceLeaveRoomReason.RoomOwnerLeave, VRMeetingMultiplayerManager.instance.LastForceLeaveRoomReason);
+            Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.NewLobbyLandingState), 2000), "stuck in " + app.State);
         }
 
         [Fact]
