@@ -16,7 +16,7 @@ namespace VRMeeting.Start
         public static void Fill(string settingsFolder)
         {
             InitPrefabSettings init = Resources.Load<InitPrefabSettings>(settingsFolder + PrefabSourceType.InitPrefab + "Settings");
-            FillWebView(init.WebviewPrefabsCategory.legalWebview);
+            FillWebView<IWebViewController>(init.WebviewPrefabsCategory.legalWebview);
 
             CommonPrefabSettings.MenuPrefabs common = Resources.Load<CommonPrefabSettings>(settingsFolder + PrefabSourceType.CommonPrefab + "Settings").MenuPrefabsCategory;
             // The confirm dialogs may already carry their controller (the dialog prefabs of the boot).
@@ -76,13 +76,15 @@ namespace VRMeeting.Start
             }
         }
 
-        private static void FillWebView(GameObject prefab)
+        internal static T FillWebView<T>(GameObject prefab) where T : IWebViewController
         {
             GameObject page = new GameObject("WebView");
             page.transform.SetParent(prefab.transform, false);
             SelteRen.WebView webView = page.AddComponent<SelteRen.WebView>();
             page.AddComponent<SelteRen.WebViewActionsController>();
-            VRMeetingStart.Wire(prefab.AddComponent<IWebViewController>(), "webView", webView);
+            T holder = prefab.AddComponent<T>();
+            VRMeetingStart.Wire(holder, "webView", webView);
+            return holder;
         }
     }
 }

@@ -11,7 +11,8 @@ namespace VRMeeting.Start
     /// <summary>
     /// What the settings menu's pages hold beyond their scripts: the privacy page's scroll view with its safe zone
     /// section, the VR dropdowns of the language and general pages (a TMP dropdown and the button that opens it), and
-    /// the upload-log menu the help page's "send log" opens (common prefab set).
+    /// the upload-log menu the help page's "send log" opens (common prefab set) and the web dialog its FAQ, user guide,
+    /// third party, service agreement and contact us open (its web view made as the legal web view's).
     /// </summary>
     internal static class SettingsMenuPagesPrefab
     {
@@ -42,6 +43,12 @@ namespace VRMeeting.Start
             GameObject uploadLogMenu = Resources.Load<CommonPrefabSettings>(settingsFolder + PrefabSourceType.CommonPrefab + "Settings").MenuPrefabsCategory.uploadLogMenuPrefab;
             uploadLogMenu.AddComponent<CameraRigTracker>();
             uploadLogMenu.AddComponent<UploadLogMenuController>();
+
+            PDSHelpSettingsMenuController help = menu.transform.Find("HelpSettings").GetComponent<PDSHelpSettingsMenuController>();
+            GameObject webBrowse = UnityHost.NewPrefab("WebViewDialog");
+            VRMeetingWebViewDialogController webDialog = LoginPrefabs.FillWebView<VRMeetingWebViewDialogController>(webBrowse);
+            VRMeetingStart.Wire(webDialog, "actionsController", webDialog.GetWebView().GetComponent<SelteRen.WebViewActionsController>());
+            VRMeetingStart.Wire(help, "webBrowsePrefab", webBrowse);
         }
 
         private static PDSUGUIDropDownHelper DropDown(Transform page, string name)

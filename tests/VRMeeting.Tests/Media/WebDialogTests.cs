@@ -1,86 +1,57 @@
 using System;
-using System.Net;
-using System.Text;
-using System.Threading;
 using UnityEngine;
+using VRMeeting.Menu;
 using VRMeeting.Tests.Start;
+using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Media
 {
     /// <summary>
-    /// The web dialog of the help and legal pages, opened as the help menu opens it, loads its page from a loopback
-    /// server through the web view; a page that fails to load is loaded again a second later.
+    /// The web dialog the settings' help page opens for its FAQ (and its other web pages) shows the page's url through
+    /// the web view; a page that fails to load (there is no network here) is loaded again a second later.
     /// </summary>
     public class WebDialogTests : IDisposable
     {
         private readonly AppRun app = new AppRun(new string[0]);
-        private readonly HttpListener server = new HttpListener();
-        private readonly string url;
-        private int requests;
-
-        public WebDialogTests()
-        {
-            url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            server.Prefixes.Add(url);
-            server.Start();
-            new Thread(() =>
-            {
-                while (server.IsListening)
-                {
-                    try
-                    {
-                        HttpListenerContext c = server.GetContext();
-                        Interlocked.Increment(ref requests);
-                        byte[] page = Encoding.UTF8.GetBytes("<html><head><title>VR Meeting Help</title></head><body>help</body></html>");
-                        c.Response.StatusCode = c.Request.Url.AbsolutePath == "/help" ? 200 : 404;
-                        c.Response.OutputStream.Write(page, 0, page.Length);
-                        c.Response.Close();
-                    }
-                    catch (Exception) { }
-                }
-            }) { IsBackground = true }.Start();
-        }
 
         public void Dispose()
         {
-            server.Stop();
             app.Dispose();
         }
 
-        // As the help menu's OpenWebBrowser opens it from its web browse prefab.
-        private static VRMeetingWebViewDialogController Open(string page)
+        // Ann opens the help page of the settings and presses its FAQ.
+        private static VRMeetingWebViewDialogController OpenFaq()
         {
-            GameObject prefab = UnityHost.NewPrefab("WebViewDialog");
-            prefab.AddComponent<VRMeetingWebViewDialogController>();
-            VRMeetingWebViewDialogController controller = UnityEngine.Object.Instantiate(prefab).GetComponent<VRMeetingWebViewDialogController>();
-            controller.SetWebViewSize(new Vector2Int(1180, 1040));
-            controller.SetIsShowKeyboardBtn(false);
-            controller.SetUrl(page);
-            controller.ZoomTo(1f);
-            controller.gameObject.SetActive(false);
-            controller.gameObject.SetActive(true);
-            return controller;
+            VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
+            PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.Help, LaunchSettingsMenuMethod.Manually);
+            UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnFaqPressed();
+            return UnityEngine.Object.FindObjectOfType<VRMeetingWebViewDialogController>();
         }
 
         [Fact]
-        public void TheHelpPageIsFetchedAndItsTitleShown()
+        public void TheHelpPagesFaqOpensTheFaqInTheWebDialog()
         {
-            VRMeetingWebViewDialogController dialog = Open(url + "help");
+            VRMeetingWebViewDialogController dialog = OpenFaq();
 
-            Assert.True(UnityHost.RunUntil(() => dialog.GetWebView().CurrentTitle == "VR Meeting Help", 300));
-            Assert.Equal(url + "help", dialog.GetWebView().CurrentSetUrl);
+            Assert.True(UnityHost.RunUntil(() => dialog.GetWebView().CurrentSetUrl == "https://help.example/sections/faq", 100));
+            Assert.True(dialog.gameObject.activeInHierarchy);
         }
 
         [Fact]
         public void APageThatFailsToLoadIsLoadedAgainASecondLater()
         {
-            Open(url + "missing");
+            int failures = 0, reloads = 0;
+            OpenFaq().GetWebView().loadStatusChanged += (sender, e) =>
+            {
+                reloads += e.status == SelteRen.WebView.ProgressChangeType.Started && failures > 0 ? 1 : 0;
+                failures += e.status == SelteRen.WebView.ProgressChangeType.Failed ? 1 : 0;
+            };
 
-            Assert.True(UnityHost.RunUntil(() => requests >= 1, 300));
+            Assert.True(UnityHost.RunUntil(() => failures >= 1, 3000));
             UnityHost.Run(30);
-            Assert.Equal(1, requests);
-            Assert.True(UnityHost.RunUntil(() => requests >= 2, 300));
+            Assert.Equal(0, reloads);
+            Assert.True(UnityHost.RunUntil(() => reloads >= 1, 300));
         }
     }
 }
