@@ -38,7 +38,7 @@ namespace VRMeeting.Tests.Voice
                     Assert.Equal(new[] { 1, 2, 3 }, tries);
                     Assert.False(PhotonVoiceNetwork.Instance.Client.InRoom);
 
-                    Assert.Contains(app.Log, l => l.Contains("message key: STRING_ErrorHandling_Voice_"));
+                    Assert.Contains(app.Log, l => l.Contains("message key: STRING_ErrorHandling_Voice_TimeoutDisconnect"));
                     app.OpenDialog.OnConfirmButtonClicked();
                     Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
                 }

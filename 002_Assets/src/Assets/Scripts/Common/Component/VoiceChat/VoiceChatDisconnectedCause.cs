@@ -21,6 +21,6 @@ namespace CommonComponent
         DisconnectByClientLogic,
         DisconnectByServerUserLimit,
         DisconnectByServer,
-        TimeoutDisconnect,
+        TimeoutDisconnect = ClientTimeout,
     }
 }
