@@ -29,6 +29,12 @@ namespace Photon.Realtime
         public List<RoomInfo> RoomList { get; } = new List<RoomInfo>();
         public LoadBalancingPeer LoadBalancingPeer { get; } = new LoadBalancingPeer();
 
+        /// <summary>As Photon's client, it has its local player before it connects (its properties are kept locally).</summary>
+        public LoadBalancingClient()
+        {
+            LocalPlayer = new Player(this, -1, true, null);
+        }
+
         public ClientState State
         {
             get

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Menu;
@@ -28,9 +29,15 @@ namespace VRMeeting.Tests.Voice
                 Assert.True(Button(buttons, "inVisibleBtn").gameObject.activeSelf);
 
                 keyboard.OnKeyEnter("x");
+                var errors = new List<string>();
+                Application.LogCallback onLog = (message, stackTrace, type) => { if (type == LogType.Error) errors.Add(message); };
+                Application.logMessageReceived += onLog;
                 buttons.OnCloseBtnClicked();
                 Assert.True(UnityHost.RunUntil(() => !keyboard.gameObject.activeSelf, 300));
+                Application.logMessageReceived -= onLog;
                 Assert.Equal("", menu.GetLoginModel().Password);
+                // Its voice typing stops with it and tells the (not yet connected) local player so, without an error.
+                Assert.Empty(errors);
             }
         }
 
