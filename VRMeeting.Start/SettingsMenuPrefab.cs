@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using VRMeeting.Menu;
 
 namespace VRMeeting.Start
@@ -24,6 +25,11 @@ namespace VRMeeting.Start
             recordingAnimation.transform.SetParent(audio.transform, false);
             recordingAnimation.AddComponent<Animator>();
             VRMeetingStart.Wire(audio.GetComponent<PDSAudioSettingsMenuView>(), "animationStartObj", recordingAnimation);
+            // The environment sound volume slider goes over the volume in percent.
+            Slider volumeSlider = new GameObject("environmentSoundVolumeSlider").AddComponent<Slider>();
+            volumeSlider.transform.SetParent(audio.transform, false);
+            VRMeetingStart.Wire(volumeSlider, "m_MaxValue", 100f);
+            VRMeetingStart.Wire(audio, "environmentSoundVolumeSlider", volumeSlider);
             VRMeetingStart.Wire(controller, "audioSettingsMenuController", audio);
             VRMeetingStart.Wire(controller, "helpSettingsMenuController", Page<PDSHelpSettingsMenuController>(menu, "HelpSettings", typeof(PDSHelpSettingsMenuView)));
 

@@ -36,6 +36,14 @@ namespace VRMeeting.Tests.Shell
 
                 audio.OnSliderValueChanged(0);
                 Assert.True(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
+
+                // Back on the audio page Ann drags the environment sound slider to 40 % and lets it go.
+                settings.OnAudioSettingPressed();
+                UnityEngine.UI.Slider volume = audio.GetComponentInChildren<UnityEngine.UI.Slider>();
+                volume.value = 40;
+                audio.OnSliderValueChanged(volume.value);
+                audio.OnSliderValueStopChange();
+                Assert.Equal(40, PDSSettingsUtils.GetEnvironmentSoundVolume());
             }
         }
     }
