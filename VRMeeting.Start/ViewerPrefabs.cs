@@ -17,6 +17,8 @@ namespace VRMeeting.Start
         {
             InitPrefabSettings init = Resources.Load<InitPrefabSettings>(settingsFolder + PrefabSourceType.InitPrefab + "Settings");
             GameObject menu2D = init.MenuPrefabsCategory.desktopViewer2DMenu;
+            // The menu's own view on its root: opening the 2D menu shows the menu, not the first canvas view under it.
+            menu2D.AddComponent<MenuView>();
             menu2D.AddComponent<DesktopViewer2DMenuController>();
             // The version check canvas stays under the 2D menu and opens on a version check.
             AddCanvas<VersionCheckCavnasView, VersionCheckCavnasController>(menu2D, "VersionCheckCanvas");

@@ -79,7 +79,7 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
-        /// <summary>Job 2: the viewer's update prompt opens when the SSO check finds the client older than the latest.</summary>
+        /// <summary>Job 2: the viewer's update prompt opens when the SSO check finds the client older than the latest (not when the 2D menu opens).</summary>
         [Fact]
         public void OlderClientOpensTheUpdatePromptOfTheViewer()
         {
@@ -88,6 +88,8 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000));
                 VersionCheckCavnasController prompt = Object.FindObjectOfType<VersionCheckCavnasController>();
                 GameObject uiRoot = prompt.transform.Find("UIRoot").gameObject;
+                // The 2D menu opening for the sign-in leaves the prompt closed while the client is up to date.
+                Assert.True(UnityHost.RunUntil(() => app.Log.Contains("[VRMeeting2DMenuManager:Open2DMenu] Open 2D Menu"), 600));
                 Assert.False(uiRoot.activeSelf);
                 MeetingServices.Server.LatestClientVersion = "9.0.0";
                 UnityHost.RealTime = true;
