@@ -9,8 +9,8 @@ namespace VRMeeting.Start
     /// <summary>
     /// What the media windows' templates of the stack UI device hold: the web page window (its menu view, status bar
     /// with url and search bars, the web view it instantiates under its background, the tab handler showing the url,
-    /// the search bar and the web view keyboard spawner) the movie window (its menu view with the movie plane, and
-    /// status bar) and the virtual desktop window.
+    /// the search bar and the web view keyboard spawner) the movie window (its menu view with the movie plane and
+    /// volume bar, and status bar) and the virtual desktop window.
     /// </summary>
     internal static class MediaWindowPrefabs
     {
@@ -64,6 +64,10 @@ namespace VRMeeting.Start
             Parts(view, window);
             PDSContentWindowMovMenuController controller = window.AddComponent<PDSContentWindowMovMenuController>();
             VRMeetingStart.Wire(controller, "movMenuView", view);
+            // The volume bar (0 to 100) sets the window's volume when it moves.
+            UnityEngine.UI.Slider volumeBar = window.transform.Find("volumeBar").GetComponent<UnityEngine.UI.Slider>();
+            volumeBar.maxValue = 100;
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
             StatusBar<PDSStatusBarForMovWindowController, PDSStatusBarForMovWindowView>(controller);
         }
 

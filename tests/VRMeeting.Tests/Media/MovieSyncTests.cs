@@ -14,7 +14,7 @@ using Xunit;
 namespace VRMeeting.Tests.Media
 {
     /// <summary>
-    /// Ann publishes a movie window (publishing pauses it), plays it, drags its time bar to 0:30, sets the volume and pauses it: each change reaches Bob as a published
+    /// Ann publishes a movie window (publishing pauses it), plays it, drags its time bar to 0:30, sets the volume, mutes and pauses it: each change reaches Bob as a published
     /// window message, and the window's data Bob's device then fetches from the web service holds the state and time.
     /// </summary>
     public class MovieSyncTests
@@ -55,6 +55,12 @@ namespace VRMeeting.Tests.Media
                 Reached(room, guid);
                 Assert.Equal(40, JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).volume);
                 Assert.Equal(40f, Object.FindObjectOfType<MovieTexture>().GetVolume());
+
+                // Ann mutes it with the audio button: the volume bar goes to 0, the player and Bob follow.
+                window.OnAudioBtnClicked();
+                Reached(room, guid);
+                Assert.Equal(0f, Object.FindObjectOfType<MovieTexture>().GetVolume());
+                Assert.Equal(0, JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).volume);
 
                 window.OnPlayPauseBtnClicked();
                 Reached(room, guid);

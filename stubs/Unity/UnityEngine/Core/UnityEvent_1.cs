@@ -10,6 +10,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
 
-        public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistentCalls(arg0); foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
     }
 }

@@ -19,9 +19,9 @@ namespace VRMeeting.PDS.UI.ContentWindow
         [SerializeField] private TMPro.TextMeshProUGUI videoErrorInfoText;
         [SerializeField] private TMPro.TextMeshProUGUI currentTimeText;
         [SerializeField] private TMPro.TextMeshProUGUI durationText;
+        [SerializeField] private UnityEngine.UI.Slider volumeBar;
 
         private float currentPlayTime = 0f;
-        private int audioVolume = 75;
         private bool isMute = false;
         private bool isPlayPauseEnable = true;
         private bool isPlaying = false;
@@ -53,9 +53,15 @@ namespace VRMeeting.PDS.UI.ContentWindow
             }
         }
 
+        /// <summary>
+        /// Moves the volume bar, which tells the window (as a drag of it does).
+        /// </summary>
         public void SetAudioVolume(int volume)
         {
-            audioVolume = Mathf.Clamp(volume, 0, 100);
+            if (volumeBar != null)
+            {
+                volumeBar.value = Mathf.Clamp(volume, 0, 100);
+            }
         }
 
         public void SetMute(bool inMute)

@@ -1,0 +1,14 @@
+// Stand-in for UnityEditor.Events.UnityEventTools (Unity editor): wires a prefab's event to a method of an object of
+// the prefab, as its inspector does (the start's prefab fillers are the prefabs).
+using UnityEngine.Events;
+
+namespace UnityEditor.Events
+{
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call)
+        {
+            unityEvent.AddPersistentCall(call);
+        }
+    }
+}
