@@ -82,7 +82,8 @@ namespace VRMeeting.Start
             GameObject manager = Child(device, "PDSVirtualDesktopManager");
             VRMeetingStart.Wire(manager.AddComponent<PDSVirtualDesktopManager>(), "customUwcWindowTextureManager", manager.AddComponent<CustomUwcWindowTextureManager>());
 
-            PDSContentWindowVirtualDesktopMenuController controller = window.AddComponent<PDSContentWindowVirtualDesktopMenuController>();
+            // The room's window (the NORVATEC one), which its keyboard control makes the focused window.
+            PDSContentWindowVirtualDesktopMenuController controller = window.AddComponent<VRMeeting.NORVATEC.UI.ContentWindow.NORVATECContentWindowVirtualDesktopMenuController>();
             // The monitor's image goes out through the senders beside its capture, and an other's comes in through the
             // receivers beside the renderer.
             SyncImage.SyncImageCapture capture = ImageCapture(window);
@@ -104,6 +105,7 @@ namespace VRMeeting.Start
             controller.virtualDesktopMouseControl = screen.AddComponent<VirtualDesktopMouseControl>();
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "stackObj", controller);
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "virtualDesktopKeyBoardControl", controller.virtualDesktopKeyboardControl);
+            VRMeetingStart.Wire(controller.virtualDesktopKeyboardControl, "virtualDesktopMenuController", controller);
             VRMeetingStart.Wire(controller, "conCallController", Child(window, "ConCall").AddComponent<PDSContentWindowConCallController>());
             controller.pdsVirtualDesktopManager = managerPrefab;
             StatusBar<PDSStatusBarForVirtualDesktopController, PDSStatusBarForVirtualDesktopView>(controller);

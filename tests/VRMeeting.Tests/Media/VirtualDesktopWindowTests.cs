@@ -3,6 +3,7 @@ using CommonComponent;
 using UnityEngine;
 using uWindowCapture;
 using VRMeeting.Events.PDS.UI.ContentWindow;
+using VRMeeting.Menu;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Tests.Windows;
 using Xunit;
@@ -59,6 +60,34 @@ namespace VRMeeting.Tests.Media
                 mouse.OnGripPressDown(Hand.RIGHT, input);
                 mouse.OnGripPresseUp(Hand.RIGHT, input);
                 Assert.Equal(new[] { "RightDown 500,250", "RightUp 500,250" }, DesktopStandIn.InputLog.Skip(DesktopStandIn.InputLog.Count - 2));
+                DesktopStandIn.Desktops.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Ann presses the monitor window's keyboard button: the window takes the focus and the keyboard opens; what she
+        /// types reaches the PC.
+        /// </summary>
+        [Fact]
+        public void TheKeyboardButtonFocusesTheWindowAndTypesOnThePc()
+        {
+            using (var room = new WindowsRoom())
+            {
+                DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
+                UnityHost.Run(2);
+                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
+                UnityHost.Run(2);
+                var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                window.IsFocus = false;
+
+                window.virtualDesktopKeyboardControl.OnKeyBoardBtnClicked();
+                Assert.True(window.IsFocus);
+                MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+                Assert.True(keyboard.gameObject.activeSelf);
+                keyboard.SwitchToLowerCase();
+                foreach (char c in "hi") keyboard.OnKeyEnter(c.ToString());
+                keyboard.OnEnterKeyPressed();
+                Assert.Contains("Text hi", DesktopStandIn.InputLog);
                 DesktopStandIn.Desktops.Clear();
             }
         }
