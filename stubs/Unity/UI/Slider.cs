@@ -17,6 +17,12 @@ namespace UnityEngine.UI
         private bool m_WholeNumbers;
         private float m_Value;
 
+        public float maxValue
+        {
+            get { return m_MaxValue; }
+            set { m_MaxValue = value; Set(m_Value, true); }
+        }
+
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public virtual float value

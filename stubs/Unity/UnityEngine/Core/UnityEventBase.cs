@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events.UnityEventBase (Unity engine): the common base of the UnityEvent types.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -18,5 +19,24 @@ namespace UnityEngine.Events
         protected Delegate[] Snapshot() { return listeners == null ? Array.Empty<Delegate>() : listeners.ToArray(); }
 
         public void RemoveAllListeners() { listeners?.Clear(); }
+
+        /// <summary>Listeners the prefab holds (set in the inspector): a copy of the prefab calls them on its copies of the targets.</summary>
+        private List<PersistentCall> persistentCalls;
+
+        [Serializable]
+        private class PersistentCall
+        {
+            public Object target;
+            public MethodInfo method;
+        }
+
+        internal void AddPersistentDelegate(Delegate d) { (persistentCalls ??= new List<PersistentCall>()).Add(new PersistentCall { target = (Object)d.Target, method = d.Method }); }
+
+        /// <summary>The persistent listeners whose targets are there, as delegates of the given type.</summary>
+        protected IEnumerable<Delegate> PersistentDelegates(Type delegateType)
+        {
+            foreach (PersistentCall call in persistentCalls?.ToArray() ?? Array.Empty<PersistentCall>())
+                if (call.target) yield return Delegate.CreateDelegate(delegateType, call.target, call.method);
+        }
     }
 }

@@ -10,6 +10,10 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
 
-        public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate d in PersistentDelegates(typeof(UnityAction<T0>))) ((UnityAction<T0>)d)(arg0);
+            foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0);
+        }
     }
 }
