@@ -1,4 +1,6 @@
+using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
 
@@ -6,7 +8,8 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// What the slides window's prefab holds besides its controller and status bar (WindowsPrefabs): the window's
-    /// displayer of the current slide and its view, the slide image or the movie plane the slide show's stream plays on.
+    /// displayer of the current slide and its view, the slide image or the movie plane the slide show's stream plays on,
+    /// and the volume bar (0 to 100), whose changes set the window's volume.
     /// </summary>
     internal static class PptWindowPrefab
     {
@@ -17,6 +20,10 @@ namespace VRMeeting.Start
             PDSContentWindowPptMenuView view = window.AddComponent<PDSContentWindowPptMenuView>();
             VRMeetingStart.Wire(view, "imageRoot", Child(window, "ImageRoot"));
             VRMeetingStart.Wire(view, "moviePlane", Child(window, "MoviePlane"));
+            Slider volumeBar = Child(window, "VolumeBar").AddComponent<Slider>();
+            volumeBar.maxValue = 100f;
+            UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
+            VRMeetingStart.Wire(view, "volumeSlider", volumeBar);
             VRMeetingStart.Wire(controller, "menuView", view);
             VRMeetingStart.Wire(controller, "displayer", Child(window, "Displayer").AddComponent<PDSFileDisplayerForPpt>());
         }

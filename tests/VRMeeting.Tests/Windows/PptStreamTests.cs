@@ -40,22 +40,33 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
-        public void MutingAPublishedSlideShowReachesBobAndSetsTheWindowsVolumeBar()
+        public void MutingUnmutingAndSettingTheVolumeOfAPublishedSlideShowReachBobAndTheWindowsVolumeBar()
         {
             using (var room = new WindowsRoom())
             {
                 room.Record<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>();
                 PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
+                UnityEngine.UI.Slider volumeBar = window.GetComponentInChildren<UnityEngine.UI.Slider>(true);
 
                 window.OnAudioBtnClicked();
                 var changed = room.WaitFor<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>();
                 Assert.Equal((window.MyPublishedContentWindowData.guid, 0), (changed.guid, changed.volume));
                 UnityHost.Run(2);
-                Assert.Equal(0f, window.GetComponentInChildren<UnityEngine.UI.Slider>(true).value);
+                Assert.Equal(0f, volumeBar.value);
 
-                // Bob (a co-owner) sets the volume to 40: Ann's volume bar follows.
-                room.Bob.SendPptContentWindowChangeVolumeMessage(changed.guid, 40);
-                Assert.True(UnityHost.RunUntil(() => window.GetComponentInChildren<UnityEngine.UI.Slider>(true).value == 0.4f, 300));
+                // Unmuting gives back the volume from before, to the slide show's player too.
+                window.OnAudioBtnClicked();
+                Assert.Equal(75, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>().volume);
+                Assert.Equal(75f, UnityEngine.Object.FindObjectOfType<MovieTexture>().GetVolume());
+
+                // Ann drags the volume bar to 40 and lets it go.
+                volumeBar.value = 40f;
+                window.OnVolumeBarPressUp(CommonComponent.Hand.RIGHT, new CommonComponent.InputInfo());
+                Assert.Equal(40, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>().volume);
+
+                // Bob (a co-owner) sets the volume to 30: Ann's volume bar follows.
+                room.Bob.SendPptContentWindowChangeVolumeMessage(changed.guid, 30);
+                Assert.True(UnityHost.RunUntil(() => volumeBar.value == 30f, 300));
             }
         }
 

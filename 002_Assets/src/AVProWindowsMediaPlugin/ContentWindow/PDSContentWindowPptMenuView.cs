@@ -34,7 +34,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
         public void SetAudioVolume(int inVolume)
         {
             if (null != volumeSlider)
-                volumeSlider.value = Mathf.Clamp(inVolume, 0, 100) / 100f;
+                volumeSlider.value = Mathf.Clamp(inVolume, 0, 100);
         }
 
         public void SetMute(bool inMute)
