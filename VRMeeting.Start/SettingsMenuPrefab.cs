@@ -28,7 +28,7 @@ namespace VRMeeting.Start
             // The environment sound volume slider goes over the volume in percent.
             Slider volumeSlider = new GameObject("environmentSoundVolumeSlider").AddComponent<Slider>();
             volumeSlider.transform.SetParent(audio.transform, false);
-            VRMeetingStart.Wire(volumeSlider, "m_MaxValue", 100f);
+            volumeSlider.maxValue = 100f;
             VRMeetingStart.Wire(audio, "environmentSoundVolumeSlider", volumeSlider);
             VRMeetingStart.Wire(controller, "audioSettingsMenuController", audio);
             VRMeetingStart.Wire(controller, "helpSettingsMenuController", Page<PDSHelpSettingsMenuController>(menu, "HelpSettings", typeof(PDSHelpSettingsMenuView)));
