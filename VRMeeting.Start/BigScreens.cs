@@ -13,7 +13,7 @@ namespace VRMeeting.Start
     /// presenter name and the index preview animators), which register with the big screen device the online room state
     /// creates. The room states here enter the online room without loading a room scene, so this script on the app root
     /// builds the screens as the online room state is entered and takes them away when it is left. FillCastMenus gives
-    /// the picture, PDF, PPT, desktop and web page windows' status bars the cast sub menu: a cast and an uncast button per screen.
+    /// the picture, PDF, PPT, movie, desktop and web page windows' status bars the cast sub menu: a cast and an uncast button per screen.
     /// </summary>
     public class BigScreens : MonoBehaviour
     {
@@ -23,7 +23,7 @@ namespace VRMeeting.Start
         internal static void FillCastMenus(VRMeetingPrefabManager prefabManager)
         {
             VRMeetingPrefabManager.PDSStackUiPrefabs windows = prefabManager.PDSStackUiPrefabsCategory;
-            foreach (GameObject window in new[] { windows.pdsStackUiCntWinPicTemplate, windows.pdsStackUiCntWinPdfTemplate, windows.pdsStackUiCntWinPptTemplate, windows.pdsStackUiCntWinVirtualDesktopTemplate, windows.pdsStackUiCntWinWebPageTemplate })
+            foreach (GameObject window in new[] { windows.pdsStackUiCntWinPicTemplate, windows.pdsStackUiCntWinPdfTemplate, windows.pdsStackUiCntWinPptTemplate, windows.pdsStackUiCntWinMovTemplate, windows.pdsStackUiCntWinVirtualDesktopTemplate, windows.pdsStackUiCntWinWebPageTemplate })
             {
                 PDSContentWindowBaseController windowController = window.GetComponent<PDSContentWindowBaseController>();
                 PDSStatusBarBaseView barView = windowController.StatusBar.StatusBarView;
