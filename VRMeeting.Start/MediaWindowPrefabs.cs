@@ -173,6 +173,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
             VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
             VRMeetingStart.Wire(window, "statusBar", controller);
+            // The co-owner icon on the bar is the bar's own.
+            VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);
         }
 
         private static GameObject Child(GameObject parent, string name)
