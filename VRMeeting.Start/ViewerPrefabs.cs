@@ -166,6 +166,12 @@ namespace VRMeeting.Start
             iconRow.transform.SetParent(uiRoot.transform, false);
             iconRow.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
             VRMeetingStart.Wire(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "functionIconLayoutRoot", iconRow);
+            // The wave behind the viewer's own icon while the viewer speaks: an image whose material the view fades in.
+            UnityEngine.UI.RawImage speakingWave = new GameObject("SelfSpeakingBackground").AddComponent<UnityEngine.UI.RawImage>();
+            speakingWave.transform.SetParent(uiRoot.transform, false);
+            speakingWave.material = new Material(Shader.Find("UI/Default"));
+            speakingWave.gameObject.SetActive(false);
+            VRMeetingStart.Wire(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "selfSpeakingBackground", speakingWave.gameObject);
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 

@@ -10,6 +10,7 @@ using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.LocalMic;
 using VRMeeting.Events.Log;
 using VRMeeting.Events.ViewerMode;
+using VRMeeting.Events.VoiceChat;
 using VRMeeting.NoneVR;
 using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.Tests.Media;
@@ -33,10 +34,17 @@ namespace VRMeeting.Tests.Viewer
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 UnityHost.Run(5);
+                // The viewer speaks: the wave behind the viewer's icon shows.
+                GameObject speakingWave = canvas.transform.Find("UIRoot/SelfSpeakingBackground").gameObject;
+                EventBus.TriggerEvent(new VoiceChatLocalPlayerStartedSpeakingEvent());
+                UnityHost.Run(40);
+                Assert.True(speakingWave.activeSelf);
                 int requester = 0;
                 EventBus.StartListeningEvent<LocalMicMuteEvent>(e => requester = e.requester);
                 canvas.OnMuteButtonClick();
                 Assert.Equal((int)LocalMicMuteEvent.Requester.Ui, requester);
+                UnityHost.Run(5);
+                Assert.False(speakingWave.activeSelf);
             }
             PhotonServerStandIn.Reset();
         }
