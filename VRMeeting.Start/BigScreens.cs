@@ -2,6 +2,7 @@ using CommonComponent;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Events.AppEvents;
+using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDSBigScreen;
@@ -35,6 +36,8 @@ namespace VRMeeting.Start
                 VRMeetingStart.Wire(controller, "statusBarView", barView);
                 VRMeetingStart.Wire(controller, "menuView", menuView);
                 PDSCastScreenBtn castBtn = Child(subMenu, "CastScreenBtn").AddComponent<PDSCastScreenBtn>();
+                // The button part the cast button enables and disables (a screen another window is cast to).
+                castBtn.gameObject.AddComponent<InteractButton>();
                 VRMeetingStart.Wire(castBtn, "subMenuController", controller);
                 PDSUnCastScreenBtn unCastBtn = Child(subMenu, "UnCastScreenBtn").AddComponent<PDSUnCastScreenBtn>();
                 VRMeetingStart.Wire(unCastBtn, "subMenuController", controller);

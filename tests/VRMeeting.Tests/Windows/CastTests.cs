@@ -2,6 +2,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDSBigScreen;
@@ -38,6 +39,12 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(0, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
                 Assert.Equal(screens.GetBigScreenSlotTransform(1).position, window.transform.position);
                 Assert.True(window.IsPublished);
+                // Another window's cast sub menu: the taken screen's button is disabled, the free one's is not.
+                PDSStatusBarBaseView otherBar = room.OpenPictureWindow("dog.png").StatusBar.StatusBarView;
+                otherBar.OnOpenCastToBigScreenSubMenuClick();
+                PDSCastScreenBtn[] otherCastBtns = otherBar.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>();
+                Assert.False(otherCastBtns.Single(b => b.ScreenIndex == 1).GetComponent<InteractButton>().IsEnable);
+                Assert.True(otherCastBtns.Single(b => b.ScreenIndex == 0).GetComponent<InteractButton>().IsEnable);
 
                 window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
                 window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnUnCastToScreenBtnClick();
