@@ -25,10 +25,11 @@ namespace VRMeeting.Start
             recordingAnimation.transform.SetParent(audio.transform, false);
             recordingAnimation.AddComponent<Animator>();
             VRMeetingStart.Wire(audio.GetComponent<PDSAudioSettingsMenuView>(), "animationStartObj", recordingAnimation);
-            // The environment sound volume slider goes over the volume in percent.
+            // The environment sound volume slider goes over the volume in percent and sets it when it moves.
             Slider volumeSlider = new GameObject("environmentSoundVolumeSlider").AddComponent<Slider>();
             volumeSlider.transform.SetParent(audio.transform, false);
             volumeSlider.maxValue = 100f;
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeSlider.onValueChanged, audio.OnSliderValueChanged);
             VRMeetingStart.Wire(audio, "environmentSoundVolumeSlider", volumeSlider);
             VRMeetingStart.Wire(controller, "audioSettingsMenuController", audio);
             VRMeetingStart.Wire(controller, "helpSettingsMenuController", Page<PDSHelpSettingsMenuController>(menu, "HelpSettings", typeof(PDSHelpSettingsMenuView)));

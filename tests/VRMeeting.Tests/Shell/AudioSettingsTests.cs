@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Shell
                 settings.OnAudioSettingPressed();
                 UnityEngine.UI.Slider volume = audio.GetComponentInChildren<UnityEngine.UI.Slider>();
                 volume.value = 40;
-                audio.OnSliderValueChanged(volume.value);
+                Assert.False(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
                 audio.OnSliderValueStopChange();
                 Assert.Equal(40, PDSSettingsUtils.GetEnvironmentSoundVolume());
             }
