@@ -1,5 +1,7 @@
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using VRMeeting.CommonPrefabs;
 using VRMeeting.Menu;
@@ -31,14 +33,14 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(privacy, "safeZoneSection", safeZoneSection);
 
             PDSLanguageSettingsMenuController language = menu.transform.Find("LanguageSettings").GetComponent<PDSLanguageSettingsMenuController>();
-            language.languageDropDown = DropDown(language.transform, "LanguageDropDown");
-            language.stickyNoteLanguageDropDown = DropDown(language.transform, "StickyNoteLanguageDropDown");
+            language.languageDropDown = DropDown(language.transform, "LanguageDropDown", language.OnLanguageDropDownValueChanged);
+            language.stickyNoteLanguageDropDown = DropDown(language.transform, "StickyNoteLanguageDropDown", language.OnStickyNoteLanguageDropDownValueChanged);
 
             PDSGeneralSettingsMenuController general = menu.transform.Find("GeneralSettings").GetComponent<PDSGeneralSettingsMenuController>();
-            general.nameCardDropDown = DropDown(general.transform, "NameCardDropDown");
-            general.visualQualityDropDown = DropDown(general.transform, "VisualQualityDropDown");
-            general.whiteboardSensitivityDropDown = DropDown(general.transform, "WhiteboardSensitivityDropDown");
-            general.screenshotResolutionDropDown = DropDown(general.transform, "ScreenshotResolutionDropDown");
+            general.nameCardDropDown = DropDown(general.transform, "NameCardDropDown", general.OnNameplateCardSettingChanged);
+            general.visualQualityDropDown = DropDown(general.transform, "VisualQualityDropDown", general.OnVisualQualityChanged);
+            general.whiteboardSensitivityDropDown = DropDown(general.transform, "WhiteboardSensitivityDropDown", general.OnWhiteboardSensitivityChanged);
+            general.screenshotResolutionDropDown = DropDown(general.transform, "ScreenshotResolutionDropDown", general.OnScreenshotResolutionChanged);
 
             GameObject uploadLogMenu = Resources.Load<CommonPrefabSettings>(settingsFolder + PrefabSourceType.CommonPrefab + "Settings").MenuPrefabsCategory.uploadLogMenuPrefab;
             uploadLogMenu.AddComponent<CameraRigTracker>();
@@ -51,13 +53,16 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(help, "webBrowsePrefab", webBrowse);
         }
 
-        private static PDSUGUIDropDownHelper DropDown(Transform page, string name)
+        // A pick in the dropdown goes to the page's handler of that setting and lets the helper's button up.
+        private static PDSUGUIDropDownHelper DropDown(Transform page, string name, UnityAction<int> onPick)
         {
             GameObject holder = Child(page, name);
             PDSUGUIDropDownHelper helper = holder.AddComponent<PDSUGUIDropDownHelper>();
             helper.refreshTargetRectTransform = holder.AddComponent<RectTransform>();
             helper.dropDown = Child(holder.transform, "Dropdown").AddComponent<TMP_Dropdown>();
             helper.effectButton = Child(holder.transform, "Button").AddComponent<InteractButton>();
+            UnityEventTools.AddPersistentListener(helper.dropDown.onValueChanged, onPick);
+            UnityEventTools.AddPersistentListener(helper.dropDown.onValueChanged, helper.OnDropDownValueChanged);
             return helper;
         }
 

@@ -65,11 +65,8 @@ namespace VRMeeting.Tests.Shell
 
                 dropDown.OnDropDownPressed();
                 Assert.True(dropDown.IsExpanded());
-                // The pick, and what the dropdown's value change calls on the prefab: the page and the helper.
-                int pick = dropDown.dropDown.options.FindIndex(o => o.text == "繁體中文");
-                dropDown.dropDown.value = pick;
-                language.OnLanguageDropDownValueChanged(pick);
-                dropDown.OnDropDownValueChanged(pick);
+                // The pick (the dropdown's value change calls the page and the helper).
+                dropDown.dropDown.value = dropDown.dropDown.options.FindIndex(o => o.text == "繁體中文");
 
                 Assert.Equal("設定", Text(settings, "titleGlobalSettingsText"));
                 Assert.False(dropDown.effectButton.IsForcePressed);
