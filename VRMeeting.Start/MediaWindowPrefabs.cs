@@ -66,7 +66,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "movMenuView", view);
             // The volume bar (0 to 100) sets the window's volume when it moves.
             UnityEngine.UI.Slider volumeBar = window.transform.Find("volumeBar").GetComponent<UnityEngine.UI.Slider>();
-            volumeBar.maxValue = 100;
+            VRMeetingStart.Wire(volumeBar, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
             StatusBar<PDSStatusBarForMovWindowController, PDSStatusBarForMovWindowView>(controller);
         }

@@ -21,7 +21,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "imageRoot", Child(window, "ImageRoot"));
             VRMeetingStart.Wire(view, "moviePlane", Child(window, "MoviePlane"));
             Slider volumeBar = Child(window, "VolumeBar").AddComponent<Slider>();
-            volumeBar.maxValue = 100f;
+            VRMeetingStart.Wire(volumeBar, "m_MaxValue", 100f);
             UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
             VRMeetingStart.Wire(view, "volumeSlider", volumeBar);
             VRMeetingStart.Wire(controller, "menuView", view);

@@ -28,7 +28,7 @@ namespace VRMeeting.Start
             // The environment sound volume slider goes over the volume in percent and sets it when it moves.
             Slider volumeSlider = new GameObject("environmentSoundVolumeSlider").AddComponent<Slider>();
             volumeSlider.transform.SetParent(audio.transform, false);
-            volumeSlider.maxValue = 100f;
+            VRMeetingStart.Wire(volumeSlider, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeSlider.onValueChanged, audio.OnSliderValueChanged);
             VRMeetingStart.Wire(audio, "environmentSoundVolumeSlider", volumeSlider);
             VRMeetingStart.Wire(controller, "audioSettingsMenuController", audio);

@@ -19,12 +19,6 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; }
-        }
-
         public virtual float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
