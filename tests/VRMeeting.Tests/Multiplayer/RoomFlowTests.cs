@@ -2,6 +2,7 @@
 // Built with VRMeeting.Start/AvatarServices.cs: the room states need the avatar managers (see there).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CommonComponent;
 using CommonComponent.Multiplayer;
 using Photon.Realtime;
@@ -91,9 +92,15 @@ namespace VRMeeting.Tests.Multiplayer
         {
             app.EnterMeetingRoom();
             VRMeetingMultiplayerManager bob = JoinBob();
+            Func<int> bobsNameCards = () => UnityEngine.Object.FindObjectsOfType<VRMeeting.Menu.NameCardView>()
+                .Count(c => c.transform.Find("NameText").GetComponent<TMPro.TextMeshPro>().text == "bob");
+            Assert.True(UnityHost.RunUntil(() => bobsNameCards() == 1, 200), "no name card for bob");
 
             bob.DisconnectToServer(true);
             Assert.True(UnityHost.RunUntil(() => !VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 200), "bob's avatar stays");
+            // His name card goes with his avatar.
+            UnityHost.Run(2);
+            Assert.Equal(0, bobsNameCards());
 
             // The leave button's state change: Ann leaves the room and its resources are unloaded.
             app.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);

@@ -1,6 +1,7 @@
 using CommonComponent;
 using LanneVo;
 using UnityEngine;
+using VRMeeting.Events.AvatarEvents;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.NameCard;
 using VRMeeting.Events.VoiceChat;
@@ -34,6 +35,7 @@ namespace VRMeeting.Menu
         private static readonly float HeadOffset = 0.25f;
 
         private NameCardView view;
+        private GameObject avatarObj;
         private string userId;
         private bool isMute;
         private bool isSpeaking;
@@ -71,6 +73,7 @@ namespace VRMeeting.Menu
         // The card floats over the avatar's head (or its root while the avatar has no head bone).
         public void SetAvatarTransform(GameObject avatarObj)
         {
+            this.avatarObj = avatarObj;
             LanneVoController controller = avatarObj == null ? null : avatarObj.GetComponent<LanneVoController>();
             Transform head = controller != null && controller.Head != null ? controller.Head : (avatarObj == null ? null : avatarObj.transform);
             View?.SetHeadTransform(head, HeadOffset);
@@ -158,6 +161,7 @@ namespace VRMeeting.Menu
             EventBus.StartListeningEvent<VRMeetingMultiplayerUserIsHostChangeEvent>(OnIsHostChanged);
             EventBus.StartListeningEvent<ForceShowNameCardEvent>(OnForceShow);
             EventBus.StartListeningEvent<UnforceShowNameCardEvent>(OnUnforceShow);
+            EventBus.StartListeningEvent<DestroyAvatarEvent>(OnDestroyAvatar);
         }
 
         private void OnDisable()
@@ -169,11 +173,18 @@ namespace VRMeeting.Menu
             EventBus.StopListeningEvent<VRMeetingMultiplayerUserIsHostChangeEvent>(OnIsHostChanged);
             EventBus.StopListeningEvent<ForceShowNameCardEvent>(OnForceShow);
             EventBus.StopListeningEvent<UnforceShowNameCardEvent>(OnUnforceShow);
+            EventBus.StopListeningEvent<DestroyAvatarEvent>(OnDestroyAvatar);
         }
 
         private void LateUpdate()
         {
             View?.UpdateViewTransform();
+        }
+
+        // The card goes with its avatar (the player left the room, or the room was left).
+        private void OnDestroyAvatar(DestroyAvatarEvent eventArg)
+        {
+            if (avatarObj != null && eventArg.avatarObj == avatarObj) { Destroy(gameObject); }
         }
 
         private void OnStartedSpeaking(VoiceChatOtherPlayerStartedSpeakingEvent eventArg)
