@@ -108,6 +108,21 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnLeavesTheRoomComesBackAndLeavesItAgainToTheLobbyLanding()
+        {
+            for (int visit = 0; visit < 2; visit++)
+            {
+                // The lobby's meeting list sets the meeting room she goes to (leaving the room clears it).
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+                app.EnterMeetingRoom();
+                EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.RoomDisconnectionState));
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 2000), "visit " + visit + " stuck in " + app.State);
+                Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
+            }
+        }
+
+        [Fact]
         public void BobsAvatarInAnnsRoomGlidesTowardThePoseHisClientSendsInsteadOfJumping()
         {
             VRMeetingMultiplayerManager bob = BobInTheRoomFirst();

@@ -43,6 +43,7 @@ namespace VRMeeting.States.AppStates
         private void SendCheckCloudStorageAccessRequest()
         {
             this.isWaitingForCheckCloudStorageAccessRequest = true;
+            this.waitTillFileClosedCoroutine = null;
             this.checkCloudStorageAccessCoroutine = WaitForCheckCloudStorageAccessCoroutine();
             StartCoroutine(checkCloudStorageAccessCoroutine);
             VrMeetingWebServiceHelper vrMeetingWebServiceHelper = new VrMeetingWebServiceHelper();
