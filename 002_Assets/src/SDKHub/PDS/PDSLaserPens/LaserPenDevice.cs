@@ -35,6 +35,7 @@ namespace VRMeeting.LaserPen
             EventBus.StartListeningEvent<HostControlBeRequestedToLockLaserEvent>(OnHostControlBeRequestedToLockLaser);
             EventBus.StartListeningEvent<VRMeetingMultiplayerTriggerLaserPenEvent>(OnOtherTriggerLaserPen);
             EventBus.StartListeningEvent<VRMeetingMultiplayerChangeLaserPenColorEvent>(OnOtherChangeLaserPenColor);
+            EventBus.StartListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoom);
         }
 
         private void OnDisable()
@@ -46,6 +47,7 @@ namespace VRMeeting.LaserPen
             EventBus.StopListeningEvent<HostControlBeRequestedToLockLaserEvent>(OnHostControlBeRequestedToLockLaser);
             EventBus.StopListeningEvent<VRMeetingMultiplayerTriggerLaserPenEvent>(OnOtherTriggerLaserPen);
             EventBus.StopListeningEvent<VRMeetingMultiplayerChangeLaserPenColorEvent>(OnOtherChangeLaserPenColor);
+            EventBus.StopListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoom);
         }
 
         private void OnDestroy()
@@ -151,6 +153,18 @@ namespace VRMeeting.LaserPen
             Color color = penColors[Mathf.Clamp(theEvent.colorIndex, 0, penColors.Length - 1)];
             pen.startColor = color;
             pen.endColor = color;
+        }
+
+        // A user who left the room: their pen goes, with the viewer's mirrored cursor of it.
+        private void OnOtherPlayerLeftRoom(OtherPlayerLeftRoomEvent theEvent)
+        {
+            LineRenderer pen;
+            if (otherPens.TryGetValue(theEvent.user.Profile.Id, out pen))
+            {
+                otherPens.Remove(theEvent.user.Profile.Id);
+                EventBus.TriggerEvent(new DestroyMirrorCursorEvent(pen.GetInstanceID()));
+                Destroy(pen.gameObject);
+            }
         }
 
         private LineRenderer OtherPen(string userId)
