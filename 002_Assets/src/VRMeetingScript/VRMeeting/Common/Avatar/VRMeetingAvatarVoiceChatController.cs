@@ -51,7 +51,9 @@ namespace VRMeeting
             }
             micAudioSource.Stop();
             // The microphone is one device: share the program's recording instead of starting another over it.
-            MicrophoneRecordingManager.StartRecording();
+            if (!MicrophoneRecordingManager.IsRecording()) {
+                MicrophoneRecordingManager.StartRecording();
+            }
             micAudioSource.clip = MicrophoneRecordingManager.GetRecordedClip();
             micAudioSource.Play();
             avatarController.LipSyncAudioSource = micAudioSource;
