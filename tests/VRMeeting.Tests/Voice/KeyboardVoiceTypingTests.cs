@@ -52,8 +52,17 @@ namespace VRMeeting.Tests.Voice
                     dictation.OnStopVotBtnClick();
                     Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsRecording);
                     keyboard.OnKeyEnter("@");
+
+                    // voice typing again (the user speaks again): the words follow the typed text
+                    MicrophoneRecordingManager.StopRecording();
+                    space.OnStartVotBtnClick();
+                    dictation.OnStartVotBtnClick();
+                    Assert.True(UnityHost.RunUntil(() => keyboard.CurrentInputString.Length > 4, 5000));
+                    Assert.Equal("ann@ ann", keyboard.CurrentInputString);
+                    space.OnStopVotBtnClick();
+                    dictation.OnStopVotBtnClick();
                     keyboard.OnEnterKeyPressed();
-                    Assert.Equal("ann@", menu.GetLoginModel().ViveportId);
+                    Assert.Equal("ann@ ann", menu.GetLoginModel().ViveportId);
                 }
                 finally
                 {

@@ -1,4 +1,6 @@
+using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.MultiLangKeyboard;
 
 namespace VRMeeting.Menu.MultiLangKeyboard
 {
@@ -11,6 +13,29 @@ namespace VRMeeting.Menu.MultiLangKeyboard
         [SerializeField] private GameObject votPanel;
         [SerializeField] private GameObject engKeysPanel;
         [SerializeField] private GameObject voiceDetectedMark;
+
+        // The text around the cursor when the dictation started: the dictated text goes between.
+        private string textBeforeVOT = "";
+        private string textAfterVOT = "";
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            EventBus.StartListeningEvent<KeyboardStartRecordingEvent>(OnKeyboardStartRecording);
+        }
+
+        protected override void OnDisable()
+        {
+            EventBus.StopListeningEvent<KeyboardStartRecordingEvent>(OnKeyboardStartRecording);
+            base.OnDisable();
+        }
+
+        private void OnKeyboardStartRecording(KeyboardStartRecordingEvent theEvent)
+        {
+            int cursor = (int)GetCursorPosition();
+            textBeforeVOT = CurrentInputString.Substring(0, cursor);
+            textAfterVOT = CurrentInputString.Substring(cursor);
+        }
 
         public override void OnSwitchVOTBtnClicked()
         {
@@ -28,8 +53,9 @@ namespace VRMeeting.Menu.MultiLangKeyboard
 
         public void OnRecognizeVOTText(string text)
         {
-            SetInputStringAndCursorIndex(text, (uint)text.Length);
-            inputStringChangedCallback?.Invoke(text);
+            string input = textBeforeVOT + text + textAfterVOT;
+            SetInputStringAndCursorIndex(input, (uint)(textBeforeVOT.Length + text.Length));
+            inputStringChangedCallback?.Invoke(input);
         }
 
         public void SetIsDetectVoice(bool isDetectVoice)
