@@ -29,6 +29,9 @@ namespace VRMeeting.Start
             StatusBar<PDSStatusBarForPicWindowController, PDSStatusBarForPicWindowView>(windows.pdsStackUiCntWinPicTemplate.AddComponent<PDSContentWindowPicMenuController>());
             StatusBar<PDSStatusBarForPdfWindowController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
             StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
+            View(windows.pdsStackUiCntWinPicTemplate.GetComponent<PDSUiStackObj>());
+            View(windows.pdsStackUiCntWinPdfTemplate.GetComponent<PDSUiStackObj>());
+            View(windows.pdsStackUiCntWinPptTemplate.GetComponent<PDSUiStackObj>());
             MediaWindowPrefabs.Fill(prefabManager);
         }
 
@@ -84,6 +87,19 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(window, "statusBar", controller);
             // The co-owner icon on the bar is the bar's own.
             VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);
+        }
+
+        // The window's look: its blocker and the blocker's loading circle are off until the window waits for something.
+        private static void View(PDSUiStackObj window)
+        {
+            PDSUiStackObjView view = Child(window.gameObject, "View").AddComponent<PDSUiStackObjView>();
+            GameObject blocker = Child(view.gameObject, "Blocker");
+            blocker.SetActive(false);
+            GameObject loadingCircle = Child(view.gameObject, "LoadingCircle");
+            loadingCircle.SetActive(false);
+            VRMeetingStart.Wire(view, "blocker", blocker);
+            VRMeetingStart.Wire(view, "loadingCircle", loadingCircle);
+            VRMeetingStart.Wire(window, "uiView", view);
         }
 
         private static GameObject Child(GameObject parent, string name)
