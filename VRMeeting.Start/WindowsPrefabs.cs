@@ -89,10 +89,14 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);
         }
 
-        // The window's look: its blocker and the blocker's loading circle are off until the window waits for something.
+        // The window's look: its focus frame is off until the window is focused, its blocker and the blocker's loading
+        // circle until the window waits for something.
         private static void View(PDSUiStackObj window)
         {
             PDSUiStackObjView view = Child(window.gameObject, "View").AddComponent<PDSUiStackObjView>();
+            GameObject focusFrame = Child(view.gameObject, "FocusFrame");
+            focusFrame.SetActive(false);
+            VRMeetingStart.Wire(view, "focusFrame", focusFrame);
             GameObject blocker = Child(view.gameObject, "Blocker");
             blocker.SetActive(false);
             GameObject loadingCircle = Child(view.gameObject, "LoadingCircle");

@@ -1,7 +1,9 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.Start;
@@ -76,6 +78,9 @@ namespace VRMeeting.Tests.Windows
                 PDSContentWindowPdfMenuController bobs = null;
                 Assert.True(UnityHost.RunUntil(() => (bobs = Object.FindObjectsOfType<PDSContentWindowPdfMenuController>().FirstOrDefault(w => w.MyPublishedContentWindowData?.guid == guid)) != null, 600));
                 Assert.True(UnityHost.RunUntil(() => bobs.GetComponentInChildren<PDSFileDisplayerForPdf>(true).GetTexture()?.width == 102, 600));
+                // It comes in unfocused, without the focus frame.
+                PDSUiStackObjView look = bobs.GetComponentInChildren<PDSUiStackObjView>(true);
+                Assert.False(((GameObject)typeof(PDSUiStackObjView).GetField("focusFrame", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look)).activeSelf);
 
                 bar.OnNextPageBtnClick();
                 for (int i = 0; i < 60 && PageKept(window) != 3; i++)
