@@ -69,7 +69,7 @@ namespace VRMeeting.Tests.Media
             }
         }
 
-        /// <summary>Bob publishes his movie playing since 30 s ago: Ann's program opens its window, which plays it from there.</summary>
+        /// <summary>Bob publishes his movie playing since 30 s ago: Ann's program opens its window, which plays it from there at his volume.</summary>
         [Fact]
         public void BobsPlayingMoviePlaysInAnnsWindowAtHisTime()
         {
@@ -86,6 +86,8 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => (player = Object.FindObjectOfType<MovieTexture>()) != null, 600));
                 Assert.True(UnityHost.RunUntil(() => player.GetState() == MovieTexture.State.Play && player.GetCurrentPosition() >= 30000, 600), player.GetState() + " " + player.GetCurrentPosition());
                 Assert.True(Object.FindObjectOfType<PDSContentWindowMovMenuController>().IsPlay);
+                // At his volume: the window (at the room's origin) is in no subregion, as Ann.
+                Assert.Equal(50f, player.GetVolume());
             }
         }
 
