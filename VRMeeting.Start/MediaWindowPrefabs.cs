@@ -109,7 +109,12 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "conCallController", Child(window, "ConCall").AddComponent<PDSContentWindowConCallController>());
             controller.pdsVirtualDesktopManager = managerPrefab;
             StatusBar<PDSStatusBarForVirtualDesktopController, PDSStatusBarForVirtualDesktopView>(controller);
-            VRMeetingStart.Wire(controller.GetComponentInChildren<PDSStatusBarForVirtualDesktopController>(true), "virtualDesktopMenuController", controller);
+            PDSStatusBarForVirtualDesktopController bar = controller.GetComponentInChildren<PDSStatusBarForVirtualDesktopController>(true);
+            VRMeetingStart.Wire(bar, "virtualDesktopMenuController", controller);
+            // The bar's message that the sharing time is used up: hidden until the bar shows it.
+            GameObject limitMsg = Child(bar.gameObject, "ReachCastLimitedMsg");
+            limitMsg.SetActive(false);
+            VRMeetingStart.Wire(bar, "reachCastLimitedMsg", limitMsg);
             // Blank windows made for fields before they were wired would answer the window events too.
             foreach (PDSContentWindowVirtualDesktopMenuController blank in window.GetComponentsInChildren<PDSContentWindowVirtualDesktopMenuController>(true))
             {
