@@ -20,6 +20,9 @@ namespace VRMeeting.Start
             MovieWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinMovTemplate);
             VirtualDesktopWindow(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinVirtualDesktopTemplate,
                 prefabManager.DevicePrefabsCategory.pdsStackUiDevicePrefab);
+            WindowsPrefabs.View(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinWebPageTemplate.GetComponent<PDSUiStackObj>());
+            WindowsPrefabs.View(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinMovTemplate.GetComponent<PDSUiStackObj>());
+            WindowsPrefabs.View(prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinVirtualDesktopTemplate.GetComponent<PDSUiStackObj>());
             ModelPlacingPrefabs.Fill(prefabManager);
         }
 

@@ -91,7 +91,7 @@ namespace VRMeeting.Start
 
         // The window's look: its focus frame is off until the window is focused, its blocker and the blocker's loading
         // circle until the window waits for something.
-        private static void View(PDSUiStackObj window)
+        internal static void View(PDSUiStackObj window)
         {
             PDSUiStackObjView view = Child(window.gameObject, "View").AddComponent<PDSUiStackObjView>();
             GameObject focusFrame = Child(view.gameObject, "FocusFrame");

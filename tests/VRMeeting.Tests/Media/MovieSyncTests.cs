@@ -1,10 +1,12 @@
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using CommonComponent;
 using HTCMoviePlayer;
 using UnityEngine;
 using VRMeeting.Data;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.Start;
@@ -86,6 +88,9 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => (player = Object.FindObjectOfType<MovieTexture>()) != null, 600));
                 Assert.True(UnityHost.RunUntil(() => player.GetState() == MovieTexture.State.Play && player.GetCurrentPosition() >= 30000, 600), player.GetState() + " " + player.GetCurrentPosition());
                 Assert.True(Object.FindObjectOfType<PDSContentWindowMovMenuController>().IsPlay);
+                // It comes in unfocused, without the focus frame.
+                PDSUiStackObjView look = Object.FindObjectOfType<PDSContentWindowMovMenuController>().GetComponentInChildren<PDSUiStackObjView>(true);
+                Assert.False(((GameObject)typeof(PDSUiStackObjView).GetField("focusFrame", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look)).activeSelf);
                 // At his volume: the window (at the room's origin) is in no subregion, as Ann.
                 Assert.Equal(50f, player.GetVolume());
             }
