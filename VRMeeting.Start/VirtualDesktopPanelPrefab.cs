@@ -16,6 +16,7 @@ namespace VRMeeting.Start
             GameObject panel = UnityHost.NewPrefab("PDSPanelVirtualDesktop");
             PDSPanelVirtualDesktopController controller = panel.AddComponent<PDSPanelVirtualDesktopController>();
             WindowsPrefabs.StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
+            WindowsPrefabs.View(controller);
 
             GameObject conCall = Child(panel, "ConferenceCall");
             PDSPanelConferenceCallView view = conCall.AddComponent<PDSPanelConferenceCallView>();

@@ -40,6 +40,7 @@ namespace VRMeeting.Start
             GameObject fileBrowser = UnityHost.NewPrefab("PDSPanelFileBrowser");
             PDSPanelFileBrowserController controller = fileBrowser.AddComponent<PDSPanelFileBrowserController>();
             StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
+            View(controller);
 
             PDSPanelFileBrowserFileListSlot[] lists = new PDSPanelFileBrowserFileListSlot[FileCategories.Length];
             for (int i = 0; i < FileCategories.Length; i++)
@@ -89,8 +90,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);
         }
 
-        // The window's look: its focus frame is off until the window is focused, its blocker and the blocker's loading
-        // circle until the window waits for something.
+        // The window's (or panel's) look: its focus frame is off until it is focused, its blocker and the blocker's loading
+        // circle until it waits for something.
         internal static void View(PDSUiStackObj window)
         {
             PDSUiStackObjView view = Child(window.gameObject, "View").AddComponent<PDSUiStackObjView>();

@@ -1,5 +1,7 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.Start;
@@ -17,6 +19,9 @@ namespace VRMeeting.Tests.Windows
                 MeetingServices.Server.AddUserFile("ann", "cat.png", WindowsRoom.Png(40, 30));
                 MeetingServices.Server.AddUserFile("ann", "notes.xyz", new byte[] { 1 });
                 PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+                // The panel is not blocked.
+                object look = typeof(PDSUiStackObj).GetField("uiView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(browser);
+                Assert.False(((GameObject)typeof(PDSUiStackObjView).GetField("blocker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look)).activeSelf);
 
                 room.PressFile("cat.png");
                 PDSFileDisplayerForPic pic = browser.GetComponentInChildren<PDSFileDisplayerForPic>(true);
