@@ -29,6 +29,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "boardObj", board);
             VRMeetingStart.Wire(view, "canvasBtnRoot", Child(window, "CanvasButtons"));
             VRMeetingStart.Wire(view, "controlBarRoot", Child(window, "ControlBar"));
+            WindowsPrefabs.Look(view);
             VRMeetingStart.Wire(controller, "uiView", view);
 
             WhiteboardCaptureHelper captureHelper = board.AddComponent<WhiteboardCaptureHelper>();

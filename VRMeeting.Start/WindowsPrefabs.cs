@@ -95,6 +95,12 @@ namespace VRMeeting.Start
         internal static void View(PDSUiStackObj window)
         {
             PDSUiStackObjView view = Child(window.gameObject, "View").AddComponent<PDSUiStackObjView>();
+            Look(view);
+            VRMeetingStart.Wire(window, "uiView", view);
+        }
+
+        internal static void Look(PDSUiStackObjView view)
+        {
             GameObject focusFrame = Child(view.gameObject, "FocusFrame");
             focusFrame.SetActive(false);
             VRMeetingStart.Wire(view, "focusFrame", focusFrame);
@@ -104,7 +110,6 @@ namespace VRMeeting.Start
             loadingCircle.SetActive(false);
             VRMeetingStart.Wire(view, "blocker", blocker);
             VRMeetingStart.Wire(view, "loadingCircle", loadingCircle);
-            VRMeetingStart.Wire(window, "uiView", view);
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using CommonComponent;
 using Draw3D;
 using UnityEngine;
@@ -28,6 +29,9 @@ namespace VRMeeting.Tests.Collab
         {
             // The whiteboard dashboard's create button opens her new board's window in front of her.
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-window-token");
+            // It opens unblocked.
+            var look = opened.whiteboardController.GetComponent<PDSContentWindowWhiteboardView>();
+            Assert.False(((GameObject)typeof(VRMeeting.PDS.UI.PDSUiStackObjView).GetField("blocker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look)).activeSelf);
             room.Record<WhiteboardSyncLineDataEvent>();
             DrawALine(opened);
             // Bob's client gets the line as it is drawn.
