@@ -23,6 +23,8 @@ namespace VRMeeting.Tests.Start
                 Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, app.State);
                 Assert.True(app.Log.IndexOf("[VRSystem] Camera rig built: [PCCameraRig]") < app.Log.IndexOf("[AppRoot] App managers enabled"));
                 Assert.Contains("[BootUpScreenMenuController]: Finished showing splash screen", app.Log);
+                // The location permission allowed before sign-in stays in memory: there is no account to save it under.
+                Assert.Contains("[PDSSettingsUtils] No user signed in yet: setting kept in memory only", app.Log);
             }
         }
 
