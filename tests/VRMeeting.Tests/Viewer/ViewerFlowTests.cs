@@ -39,6 +39,8 @@ namespace VRMeeting.Tests.Viewer
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
                 Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting2DMenuManager>() != null, 600));
+                // The boot's SSO check answers first: its move on to the sign-in would take the release note canvas away.
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000));
                 string noteFolder = System.IO.Path.Combine(Application.streamingAssetsPath, "ReleaseNote");
                 System.IO.Directory.CreateDirectory(noteFolder);
                 System.IO.File.WriteAllText(System.IO.Path.Combine(noteFolder, "ReleaseNote_en-US.txt"), "New: viewer mode");
