@@ -38,7 +38,8 @@ namespace VRMeeting.Tests.Viewer
         {
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
-                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting2DMenuManager>() != null, 600));
+                // The boot waits for the sign-in (the SSO check's answers would move on from the release note state).
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 600));
                 string noteFolder = System.IO.Path.Combine(Application.streamingAssetsPath, "ReleaseNote");
                 System.IO.Directory.CreateDirectory(noteFolder);
                 System.IO.File.WriteAllText(System.IO.Path.Combine(noteFolder, "ReleaseNote_en-US.txt"), "New: viewer mode");
