@@ -23,6 +23,9 @@ namespace VRMeeting.Tests.Start
                 Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, app.State);
                 Assert.True(app.Log.IndexOf("[VRSystem] Camera rig built: [PCCameraRig]") < app.Log.IndexOf("[AppRoot] App managers enabled"));
                 Assert.Contains("[BootUpScreenMenuController]: Finished showing splash screen", app.Log);
+                // The location allowed before anyone signed in is kept for the user's data, not sent to the server under no account.
+                Assert.Equal(LocationSettingOption.Allow, PDSSettingsUtils.GetLocation());
+                Assert.DoesNotContain("[PersonalSavedDataHandler::SaveDataToServer] STRING_Web_Request_Error_Invalid_Request", app.Log);
             }
         }
 

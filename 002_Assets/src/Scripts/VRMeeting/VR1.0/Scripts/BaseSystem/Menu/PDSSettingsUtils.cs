@@ -20,7 +20,7 @@ namespace VRMeeting
 
         private static void Saved(bool saveToServer, Action<bool> onSaveDataCompletedCallback = null)
         {
-            if (saveToServer && VRMeetingDataManager.instance.UsersData.Me == null)
+            if (saveToServer && (VRMeetingDataManager.instance.UsersData.Me == null || string.IsNullOrEmpty(VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId)))
             {
                 // Before sign-in (the boot's settings) there is no account to save under: the setting stays in memory.
                 Debug.Log("[PDSSettingsUtils] No user signed in yet: setting kept in memory only");
