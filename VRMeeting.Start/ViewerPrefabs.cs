@@ -33,7 +33,10 @@ namespace VRMeeting.Start
 
             RegisterCanvas<SelectVRNonVRModeStateCanvasView, SelectVRNonVRModeStateCanvasController>("SelectVRNonVRModeStateCanvas", "uiRootObject");
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");
-            RegisterCanvas<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>("LoadPersonalResourceStateCanvas", "UIRoot");
+            // The legal terms' canvas: its root stays hidden until the state asks for the agreement (ShowLegalMenuEvent shows it).
+            GameObject legal = UnityHost.NewPrefab("LoadPersonalResourceStateCanvas");
+            Fill<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>(legal, "UIRoot").UIRoot.SetActive(false);
+            Resources.Register("UIPrefab/LoadPersonalResourceStateCanvas", legal);
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).
             RegisterCanvas<RTMPersonalOfficeStateCanvasView, RTMPersonalOfficeStateCanvasController>("RTMPersonalOfficeStateCanvas", "uiRootObject");

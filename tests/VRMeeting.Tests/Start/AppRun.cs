@@ -19,12 +19,19 @@ namespace VRMeeting.Tests.Start
     internal sealed class AppRun : IDisposable
     {
         private const string StateChangePrefix = "[VRMeetingStateManager] State change: ";
-        private readonly string runDir = Path.Combine(Path.GetTempPath(), "vrmeeting-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string runDir;
+        private bool keepRunDir;
 
         public readonly List<string> Log = new List<string>();
 
         public AppRun(string[] launchArgs, string headset = null)
+            : this(launchArgs, headset, Path.Combine(Path.GetTempPath(), "vrmeeting-test-" + Guid.NewGuid().ToString("N")))
         {
+        }
+
+        private AppRun(string[] launchArgs, string headset, string runDir)
+        {
+            this.runDir = runDir;
             UnityHost.Reset();
             ClearEventBus();
             ExtendArgumentUtils.ClearRoomInfoCache();
@@ -87,6 +94,16 @@ namespace VRMeeting.Tests.Start
             GoTo(VRMeetingStateEnum.ServerConnectionState, VRMeetingStateEnum.OnlineRoomState);
         }
 
+        /// <summary>The user quits the program (as it quits) and starts it again in the same run folder: what it saved there,
+        /// and on the web service and the sign-in service, stays.</summary>
+        public AppRun StartAgain(string[] launchArgs, string headset = null)
+        {
+            Application.Quit();
+            keepRunDir = true;
+            Dispose();
+            return new AppRun(launchArgs, headset, runDir);
+        }
+
         private void OnLog(string condition, string stackTrace, LogType type)
         {
             Log.Add(condition);
@@ -107,7 +124,10 @@ namespace VRMeeting.Tests.Start
             ClearEventBus();
             Application.logMessageReceived -= OnLog;
             Environment.SetEnvironmentVariable(VRMeetingStart.HeadsetVariable, null);
-            try { Directory.Delete(runDir, true); } catch (IOException) { }
+            if (!keepRunDir)
+            {
+                try { Directory.Delete(runDir, true); } catch (IOException) { }
+            }
         }
     }
 }

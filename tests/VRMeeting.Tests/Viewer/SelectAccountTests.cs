@@ -63,5 +63,49 @@ namespace VRMeeting.Tests.Viewer
                 ViveMagnetHelper.ClearSignedInUsers();
             }
         }
+
+        /// <summary>Start again: the viewer started again with the account signed in on the machine loads what the user
+        /// chose last time from the server: the legal terms agreed to are not asked again, the visual quality is the one chosen.</summary>
+        [Fact]
+        public void StartedAgainTheViewerKeepsTheAgreedLegalTermsAndTheChosenVisualQuality()
+        {
+            ViveMagnetHelper.AddSignedInUser(new AccountProfile { Mail = "dan@example.com", PublicName = "Dan", PublicId = "dan-4" });
+            AppRun app = new AppRun(new[] { "--ViewerMode" });
+            // The account's requests answer in wall-clock time.
+            UnityHost.RealTime = true;
+            try
+            {
+                TheCanvas(app).OnViveportAccountClicked();
+                LoadPersonalResourceStateCanvasController legal = null;
+                Assert.True(UnityHost.RunUntil(() => (legal = Object.FindObjectOfType<LoadPersonalResourceStateCanvasController>()) != null
+                    && legal.transform.Find("UIRoot").gameObject.activeSelf, 1200), "no legal terms in " + app.State);
+                legal.OnAgreeClick();
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1200), "stuck in " + app.State);
+                app.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
+                EventBus.TriggerEvent(new NewLobby.Events.UI.NewLobbyBtnClickedEvent(NewLobby.Events.UI.NewLobbyLandingBtnType.SettingBtn));
+                Menu.PDSGlobalSettingsMenuController settings = null;
+                Assert.True(UnityHost.RunUntil(() => (settings = Object.FindObjectOfType<Menu.PDSGlobalSettingsMenuController>()) != null, 100));
+                settings.OnGeneralSettingPressed();
+                Object.FindObjectOfType<Menu.PDSGeneralSettingsMenuController>().OnVisualQualityChanged((int)VisualQuality.Low);
+                UnityHost.Run(60);
+
+                // By the next start the sign-in has run out: the machine's account is offered again.
+                SocialManager.instance.AccountSignOut();
+                app = app.StartAgain(new[] { "--ViewerMode" });
+                UnityHost.RealTime = true;
+                TheCanvas(app).OnViveportAccountClicked();
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1200), "stuck in " + app.State);
+                Assert.Null(Object.FindObjectOfType<LoadPersonalResourceStateCanvasController>());
+                Assert.Equal(VisualQuality.Low, PDSSettingsUtils.GetVisualQuality());
+                Assert.Equal(VisualQuality.Low, QualityUtils.GetCurrentVisualQuality());
+            }
+            finally
+            {
+                UnityHost.RealTime = false;
+                SocialManager.instance.AccountSignOut();
+                ViveMagnetHelper.ClearSignedInUsers();
+                app.Dispose();
+            }
+        }
     }
 }
