@@ -64,6 +64,9 @@ namespace VRMeeting.Start
         private static void MovieWindow(GameObject window)
         {
             PDSContentWindowMovMenuView view = window.AddComponent<PDSContentWindowMovMenuView>();
+            // The movie's blocker and its error panel: hidden until the window shows them.
+            Hidden(view, window, "blockerGo");
+            Hidden(view, window, "videoErrorPanelGo");
             Parts(view, window);
             PDSContentWindowMovMenuController controller = window.AddComponent<PDSContentWindowMovMenuController>();
             VRMeetingStart.Wire(controller, "movMenuView", view);
@@ -144,6 +147,14 @@ namespace VRMeeting.Start
             renderer.AddComponent<SyncImage.AgoraDecodeReceiver>();
             renderer.AddComponent<SyncImage.GrpcJpgReceiver>();
             return renderer.AddComponent<SyncImage.SyncImageRenderer>();
+        }
+
+        // A piece the view shows on some event: a child object, hidden.
+        private static void Hidden(Component view, GameObject window, string field)
+        {
+            GameObject piece = Child(window, field);
+            piece.SetActive(false);
+            VRMeetingStart.Wire(view, field, piece);
         }
 
         // The view's buttons and texts: one child object each.

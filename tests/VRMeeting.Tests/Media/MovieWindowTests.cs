@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using VRMeeting.PDS.UI.ContentWindow;
@@ -27,6 +28,9 @@ namespace VRMeeting.Tests.Media
                 var duration = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText");
                 Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
                 Assert.True(window.IsPlay);
+                // The playing movie is neither blocked nor shown an error.
+                Assert.False(((GameObject)typeof(PDSContentWindowMovMenuView).GetField("blockerGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowMovMenuView>())).activeSelf);
+                Assert.False(((GameObject)typeof(PDSContentWindowMovMenuView).GetField("videoErrorPanelGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowMovMenuView>())).activeSelf);
                 // The window also asks for the movie's HD copy, which Ann's storage does not hold: told so at once, not retried.
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("not find hd movie data")), 600));
                 Assert.DoesNotContain(room.App.Log, l => l.Contains("Retry web API"));
