@@ -29,6 +29,9 @@ namespace VRMeeting.Start
         private static void WebPageWindow(GameObject window)
         {
             PDSContentWindowWebPageMenuView menuView = window.AddComponent<PDSContentWindowWebPageMenuView>();
+            // The message that YouTube is not served in China and the playlist button's hint: hidden until the view shows them.
+            Hidden(menuView, window, "notSupportYoutubeChinaGo");
+            Hidden(menuView, window, "playlistBtnHintGo");
             Parts(menuView, window);
             PDSContentWindowWebPageActiveWebViewHandler tabs = window.AddComponent<PDSContentWindowWebPageActiveWebViewHandler>();
             Parts(tabs, window);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using CommonComponent;
 using UnityEngine;
@@ -32,6 +33,9 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("titile Team Agenda")), 600));
                 var tabs = window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>();
                 Assert.True(UnityHost.RunUntil(() => tabs.UrlText == url + "agenda", 120));
+                // The page is no YouTube page: no message that YouTube is not served in China, no playlist hint.
+                Assert.False(((GameObject)typeof(PDSContentWindowWebPageMenuView).GetField("notSupportYoutubeChinaGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowWebPageMenuView>())).activeSelf);
+                Assert.False(((GameObject)typeof(PDSContentWindowWebPageMenuView).GetField("playlistBtnHintGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowWebPageMenuView>())).activeSelf);
             }
         }
     }
