@@ -104,6 +104,8 @@ namespace VRMeeting.Start
             MeshRenderer imageScreen = imageRendererObj.AddComponent<MeshRenderer>();
             imageScreen.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
             VRMeetingStart.Wire(imageRendererObj.GetComponent<SyncImage.SyncImageRenderer>(), "syncCameraImageRenderer", imageScreen);
+            // The dialog that the remote desktop has disconnected: hidden until the window shows it.
+            Hidden(controller, window, "remoteDesktopDisconnectDialog");
             Parts(controller, window);
             GameObject screen = Child(window, "Screen");
             controller.rawImage = screen.AddComponent<UnityEngine.UI.RawImage>();

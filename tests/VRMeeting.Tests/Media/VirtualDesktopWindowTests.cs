@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using CommonComponent;
 using UnityEngine;
 using uWindowCapture;
@@ -33,6 +34,8 @@ namespace VRMeeting.Tests.Media
                 Assert.NotNull(window.rawImage.texture);
                 Assert.Equal(2f, window.aspectRatioFitter.aspectRatio);
                 Assert.True(PDSVirtualDesktopManager.instance.IsPrivateWindowOpened(0));
+                // No dialog that a remote desktop has disconnected.
+                Assert.False(((GameObject)typeof(PDSContentWindowVirtualDesktopMenuController).GetField("remoteDesktopDisconnectDialog", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).activeSelf);
                 DesktopStandIn.Desktops.Clear();
             }
         }
