@@ -193,6 +193,7 @@ namespace VRMeeting.Start
             TController controller = bar.AddComponent<TController>();
             VRMeetingStart.Wire(controller, "parentUiStackObj", window);
             VRMeetingStart.Wire(controller, "statusBarView", view);
+            WindowsPrefabs.BarPieces(controller, view);
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
             VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);

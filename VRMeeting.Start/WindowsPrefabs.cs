@@ -81,6 +81,7 @@ namespace VRMeeting.Start
             // No cast sub menu on the bar: BigScreens.FillCastMenus gives the windows that cast theirs.
             UnityHost.LeaveUnassigned(view, "castToScreenSubMenu");
             StatusBarStyle.Fill(view);
+            BarPieces(controller, view);
             // The bar drags the whole window, facing the user.
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
@@ -88,6 +89,21 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(window, "statusBar", controller);
             // The co-owner icon on the bar is the bar's own.
             VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);
+        }
+
+        // The bar's scale menu, the bar a user asking for control sees instead of the controls, and the cursor shown
+        // while the bar drags the window: hidden until the bar shows them.
+        internal static void BarPieces(PDSStatusBarBaseController controller, PDSStatusBarBaseView view)
+        {
+            GameObject scaleMenu = Child(view.gameObject, "ScaleMenu");
+            scaleMenu.SetActive(false);
+            VRMeetingStart.Wire(view, "scaleMenu", scaleMenu);
+            GameObject barForRequester = Child(view.gameObject, "BarForRequester");
+            barForRequester.SetActive(false);
+            VRMeetingStart.Wire(view, "barForRequester", barForRequester);
+            GameObject dragCursor = Child(controller.gameObject, "CustomCursorForDragging");
+            dragCursor.SetActive(false);
+            VRMeetingStart.Wire(controller, "customCursorForDragging", dragCursor);
         }
 
         // The window's (or panel's) look: its focus frame is off until it is focused, its blocker and the blocker's loading

@@ -31,6 +31,8 @@ namespace VRMeeting.Tests.Media
                 // The playing movie is neither blocked nor shown an error.
                 Assert.False(((GameObject)typeof(PDSContentWindowMovMenuView).GetField("blockerGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowMovMenuView>())).activeSelf);
                 Assert.False(((GameObject)typeof(PDSContentWindowMovMenuView).GetField("videoErrorPanelGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowMovMenuView>())).activeSelf);
+                // Its bar's scale menu is closed.
+                Assert.False(((GameObject)typeof(VRMeeting.PDS.UI.PDSStatusBarBaseView).GetField("scaleMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.StatusBar.StatusBarView)).activeSelf);
                 // The window also asks for the movie's HD copy, which Ann's storage does not hold: told so at once, not retried.
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("not find hd movie data")), 600));
                 Assert.DoesNotContain(room.App.Log, l => l.Contains("Retry web API"));

@@ -18,6 +18,11 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerScaleContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerEndDragContentWindowEvent>();
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                // Ann's window's bar opens with its controls: not the bar of a user asking for control, the scale menu
+                // closed and no dragging cursor.
+                Assert.False(Field(window.StatusBar.StatusBarView, "barForRequester").activeSelf);
+                Assert.False(Field(window.StatusBar.StatusBarView, "scaleMenu").activeSelf);
+                Assert.False(Field(window.StatusBar, "customCursorForDragging").activeSelf);
                 window.StatusBar.OnPublishBtnClick();
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
@@ -45,6 +50,16 @@ namespace VRMeeting.Tests.Windows
                 room.Bob.SendScaleContentWindowMessage(moved.guid, 2f, 2f, 2f);
                 Assert.True(UnityHost.RunUntil(() => window.transform.localScale.x == 2f, 300));
             }
+        }
+
+        private static GameObject Field(object owner, string name)
+        {
+            for (System.Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f != null) return (GameObject)f.GetValue(owner);
+            }
+            return null;
         }
     }
 }
