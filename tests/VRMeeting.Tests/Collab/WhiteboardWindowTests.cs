@@ -129,13 +129,19 @@ namespace VRMeeting.Tests.Collab
         public void TheWindowsSaveButtonKeepsAnnsBoardAsAPictureAndShowsItSaved()
         {
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-save-token");
+            var view = opened.whiteboardController.GetComponent<PDSContentWindowWhiteboardView>();
+            GameObject savedMsg = (GameObject)typeof(PDSContentWindowWhiteboardView).GetField("savedMsg", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+            GameObject saveFailedMsg = (GameObject)typeof(PDSContentWindowWhiteboardView).GetField("saveFailedMsg", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+            // The new board shows neither message.
+            Assert.False(savedMsg.activeSelf || saveFailedMsg.activeSelf);
             DrawALine(opened);
             room.Record<WhiteboardSnapshotSaveEvent>();
             opened.whiteboardController.OnSaveAsScreenshotBtnClick();
             WhiteboardSnapshotSaveEvent saved = room.WaitFor<WhiteboardSnapshotSaveEvent>();
             Assert.Equal(opened.boardId, saved.uid);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Whiteboard", saved.fileName)));
-            Assert.True(opened.whiteboardController.transform.GetComponentsInChildren<Transform>(true).First(t => t.name == "savedMsg").gameObject.activeSelf);
+            Assert.True(savedMsg.activeSelf);
+            Assert.False(saveFailedMsg.activeSelf);
         }
 
         // As VRMeetingOnlineRoomState does when the room is entered, then the whiteboard dashboard's create button.
