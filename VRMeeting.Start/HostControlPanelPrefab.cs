@@ -39,6 +39,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(barController, "parentUiStackObj", controller);
             VRMeetingStart.Wire(barController, "statusBarView", bar.AddComponent<PDSStatusBarBaseView>());
             UnityHost.LeaveUnassigned(barController.StatusBarView, "castToScreenSubMenu");   // a panel casts nothing
+            WindowsPrefabs.BarPieces(barController, barController.StatusBarView);
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", panel.transform);
             VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);

@@ -14,6 +14,7 @@ using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.Menu.MeetingMinutes;
 using VRMeeting.Multiplayer;
+using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.PDS.UI.Panel.HostControl;
 using VRMeeting.Table;
@@ -50,6 +51,10 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<PDSPanelHostCodeDialogController>()) != null, 60));
             UnityHost.Run(2);
             Transform panel = UnityEngine.Object.FindObjectOfType<PDSPanelHostControlController>().transform;
+            // The panel's bar has its controls: no bar of a user asking for control, the scale menu closed.
+            PDSStatusBarBaseView bar = panel.GetComponent<PDSPanelHostControlController>().StatusBar.StatusBarView;
+            Assert.False(((GameObject)typeof(PDSStatusBarBaseView).GetField("barForRequester", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar)).activeSelf);
+            Assert.False(((GameObject)typeof(PDSStatusBarBaseView).GetField("scaleMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar)).activeSelf);
             Assert.False(panel.GetComponentInChildren<MeetingMinutesMenuController>(true).transform.Find("meetingMinutesBtn").gameObject.activeSelf);
             Assert.True(panel.GetComponentInChildren<PDSPanelHostControlView>().transform.Find("hostCodeDialogBtn").gameObject.activeSelf);
             // A guest sees the participant list: Bob's row is in the panel's guest-mode list.
