@@ -175,6 +175,11 @@ namespace VRMeeting.Start
             speakingWave.material = new Material(Shader.Find("UI/Default"));
             speakingWave.gameObject.SetActive(false);
             VRMeetingStart.Wire(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "selfSpeakingBackground", speakingWave.gameObject);
+            // The emoji list the emoji button opens and closes: closed until asked for, as the canvas prefab holds it.
+            GameObject emojiList = new GameObject("EmojiListDialog");
+            emojiList.transform.SetParent(uiRoot.transform, false);
+            emojiList.SetActive(false);
+            VRMeetingStart.Wire(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "emojiListDialog", emojiList);
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 

@@ -34,6 +34,9 @@ namespace VRMeeting.Tests.Viewer
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 UnityHost.Run(5);
+                // The emoji button opens the emoji list (closed on entering).
+                canvas.OnEmojiRootButtonClick();
+                Assert.True(canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().IsEmojiListActive());
                 // The viewer speaks: the wave behind the viewer's icon shows.
                 GameObject speakingWave = canvas.transform.Find("UIRoot/SelfSpeakingBackground").gameObject;
                 EventBus.TriggerEvent(new VoiceChatLocalPlayerStartedSpeakingEvent());
