@@ -23,6 +23,15 @@ namespace VRMeeting.Start
             hover.transform.SetParent(button.transform, false);
             VRMeetingUpsellBtnHandler handler = hover.AddComponent<VRMeetingUpsellBtnHandler>();
             VRMeetingStart.Wire(handler, "baseController", window.GetComponent<PDSContentWindowBaseController>());
+            // The lock, the quota messages and the button's own hint the handler shows on a reached limit or a hover:
+            // hidden until then, as the window prefab holds them.
+            foreach (string piece in new[] { "lockObj", "castLimitedMsg", "castLimitedMsgWhenSharing", "oriBtnHint" })
+            {
+                GameObject shown = new GameObject(piece);
+                shown.transform.SetParent(hover.transform, false);
+                shown.SetActive(false);
+                VRMeetingStart.Wire(handler, piece, shown);
+            }
         }
     }
 }

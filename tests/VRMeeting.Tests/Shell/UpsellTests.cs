@@ -24,7 +24,11 @@ namespace VRMeeting.Tests.Shell
                     PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
                     VRMeetingUpsellBtnHandler upsellButton = window.GetComponentInChildren<VRMeetingUpsellBtnHandler>(true);
                     GameObject hint = Field<GameObject>(upsellButton, "oriBtnHint");
-                    hint.SetActive(false);
+                    // The new window's button shows no lock, quota message or hint before a hover.
+                    foreach (string piece in new[] { "lockObj", "castLimitedMsg", "castLimitedMsgWhenSharing", "oriBtnHint" })
+                    {
+                        Assert.False(Field<GameObject>(upsellButton, piece).activeInHierarchy, piece);
+                    }
 
                     // A free user's hover shows the button's own hint (an XR Suite user's would show his sharing quota instead).
                     upsellButton.OnEverySingleHandHoverEnter(Hand.RIGHT, new InputInfo());
