@@ -34,6 +34,9 @@ namespace VRMeeting.Tests.Viewer
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 UnityHost.Run(5);
+                // The viewer has had the action tutorial (the saved setting's default): it does not show.
+                GameObject actionTutorial = (GameObject)typeof(OnlineRoomStateCanvasController).GetField("actionTutorialUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(canvas);
+                Assert.False(actionTutorial.activeInHierarchy);
                 // The emoji button opens the emoji list (closed on entering).
                 canvas.OnEmojiRootButtonClick();
                 Assert.True(canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().IsEmojiListActive());
