@@ -33,6 +33,10 @@ namespace VRMeeting.Start
             hostIcon.SetActive(false);
             VRMeetingStart.Wire(view, "defaultHostIcon", hostIcon);
             VRMeetingStart.Wire(view, "brbStateView", Child(view.gameObject, "BrbStateView"));
+            // The recording icon shows only while the user records (a muted user's card shows it instead of the mute icon).
+            GameObject recordingIcon = Child(view.gameObject, "RecordingIcon");
+            recordingIcon.SetActive(false);
+            VRMeetingStart.Wire(view, "defaultRecordingIcon", recordingIcon);
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -50,6 +50,7 @@ namespace VRMeeting.Tests.Avatar
                 VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
                 EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
                 Assert.True(UnityHost.RunUntil(() => card.transform.Find("MuteIcon").gameObject.activeSelf, 300), "no mute icon");
+                Assert.NotEqual(Vector3.zero, card.transform.Find("MuteIcon").localScale);
 
                 // Bob is no longer the host: his player info changes, his card loses the host icon.
                 VRMeetingDataManager.instance.UsersData.SetMyIsHost(false);
