@@ -30,7 +30,15 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(syncMenuView, "animationHandler", animationHandler);
             GameObject muteMic = new GameObject("MuteMicFunction");
             muteMic.transform.SetParent(view.transform, false);
-            muteMic.AddComponent<PDSMuteMicFunction>();
+            PDSMuteMicFunction muteMicFunction = muteMic.AddComponent<PDSMuteMicFunction>();
+            // The mute button shows while the microphone is on; the unmute and the host-locked buttons wait for a mute.
+            foreach (string button in new[] { "muteButtonObject", "unmuteButtonObject", "lockedMuteButtonObject" })
+            {
+                GameObject buttonObject = new GameObject(button);
+                buttonObject.transform.SetParent(muteMic.transform, false);
+                buttonObject.SetActive(button == "muteButtonObject");
+                VRMeetingStart.Wire(muteMicFunction, button, buttonObject);
+            }
             GameObject settings = new GameObject("SettingsFunction");
             settings.transform.SetParent(view.transform, false);
             settings.AddComponent<PDSSettingsFunction>();

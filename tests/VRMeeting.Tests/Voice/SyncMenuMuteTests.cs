@@ -50,6 +50,11 @@ namespace VRMeeting.Tests.Voice
                     EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
                     UnityHost.Run(30);
                     PDSMuteMicFunction muteButton = Object.FindObjectOfType<PDSMuteMicFunction>();
+                    // With the microphone on the menu shows only the mute button (not the unmute or the host-locked one).
+                    foreach (string shown in new[] { "unmuteButtonObject", "lockedMuteButtonObject" })
+                    {
+                        Assert.False(((GameObject)typeof(PDSMuteMicFunction).GetField(shown, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(muteButton)).activeInHierarchy, shown);
+                    }
 
                     muteButton.MuteSelfMic();
                     UnityHost.Run(5);
