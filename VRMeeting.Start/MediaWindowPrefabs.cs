@@ -30,8 +30,8 @@ namespace VRMeeting.Start
         {
             PDSContentWindowWebPageMenuView menuView = window.AddComponent<PDSContentWindowWebPageMenuView>();
             // The message that YouTube is not served in China and the playlist button's hint: hidden until the view shows them.
-            Hidden(menuView, window, "notSupportYoutubeChinaGo");
-            Hidden(menuView, window, "playlistBtnHintGo");
+            VRMeetingStart.WireHidden(menuView, "notSupportYoutubeChinaGo", window);
+            VRMeetingStart.WireHidden(menuView, "playlistBtnHintGo", window);
             Parts(menuView, window);
             PDSContentWindowWebPageActiveWebViewHandler tabs = window.AddComponent<PDSContentWindowWebPageActiveWebViewHandler>();
             Parts(tabs, window);
@@ -68,8 +68,8 @@ namespace VRMeeting.Start
         {
             PDSContentWindowMovMenuView view = window.AddComponent<PDSContentWindowMovMenuView>();
             // The movie's blocker and its error panel: hidden until the window shows them.
-            Hidden(view, window, "blockerGo");
-            Hidden(view, window, "videoErrorPanelGo");
+            VRMeetingStart.WireHidden(view, "blockerGo", window);
+            VRMeetingStart.WireHidden(view, "videoErrorPanelGo", window);
             Parts(view, window);
             PDSContentWindowMovMenuController controller = window.AddComponent<PDSContentWindowMovMenuController>();
             VRMeetingStart.Wire(controller, "movMenuView", view);
@@ -105,7 +105,7 @@ namespace VRMeeting.Start
             imageScreen.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
             VRMeetingStart.Wire(imageRendererObj.GetComponent<SyncImage.SyncImageRenderer>(), "syncCameraImageRenderer", imageScreen);
             // The dialog that the remote desktop has disconnected: hidden until the window shows it.
-            Hidden(controller, window, "remoteDesktopDisconnectDialog");
+            VRMeetingStart.WireHidden(controller, "remoteDesktopDisconnectDialog", window);
             Parts(controller, window);
             GameObject screen = Child(window, "Screen");
             controller.rawImage = screen.AddComponent<UnityEngine.UI.RawImage>();
@@ -123,9 +123,7 @@ namespace VRMeeting.Start
             PDSStatusBarForVirtualDesktopController bar = controller.GetComponentInChildren<PDSStatusBarForVirtualDesktopController>(true);
             VRMeetingStart.Wire(bar, "virtualDesktopMenuController", controller);
             // The bar's message that the sharing time is used up: hidden until the bar shows it.
-            GameObject limitMsg = Child(bar.gameObject, "ReachCastLimitedMsg");
-            limitMsg.SetActive(false);
-            VRMeetingStart.Wire(bar, "reachCastLimitedMsg", limitMsg);
+            VRMeetingStart.WireHidden(bar, "reachCastLimitedMsg", bar.gameObject);
             // Blank windows made for fields before they were wired would answer the window events too.
             foreach (PDSContentWindowVirtualDesktopMenuController blank in window.GetComponentsInChildren<PDSContentWindowVirtualDesktopMenuController>(true))
             {
@@ -152,14 +150,6 @@ namespace VRMeeting.Start
             renderer.AddComponent<SyncImage.AgoraDecodeReceiver>();
             renderer.AddComponent<SyncImage.GrpcJpgReceiver>();
             return renderer.AddComponent<SyncImage.SyncImageRenderer>();
-        }
-
-        // A piece the view shows on some event: a child object, hidden.
-        private static void Hidden(Component view, GameObject window, string field)
-        {
-            GameObject piece = Child(window, field);
-            piece.SetActive(false);
-            VRMeetingStart.Wire(view, field, piece);
         }
 
         // The view's buttons and texts: one child object each.

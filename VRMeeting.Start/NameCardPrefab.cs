@@ -34,9 +34,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "defaultHostIcon", hostIcon);
             VRMeetingStart.Wire(view, "brbStateView", Child(view.gameObject, "BrbStateView"));
             // The recording icon shows only while the user records (a muted user's card shows it instead of the mute icon).
-            GameObject recordingIcon = Child(view.gameObject, "RecordingIcon");
-            recordingIcon.SetActive(false);
-            VRMeetingStart.Wire(view, "defaultRecordingIcon", recordingIcon);
+            VRMeetingStart.WireHidden(view, "defaultRecordingIcon", view.gameObject);
         }
 
         private static GameObject Child(GameObject parent, string name)

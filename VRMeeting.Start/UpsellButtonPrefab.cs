@@ -27,10 +27,7 @@ namespace VRMeeting.Start
             // hidden until then, as the window prefab holds them.
             foreach (string piece in new[] { "lockObj", "castLimitedMsg", "castLimitedMsgWhenSharing", "oriBtnHint" })
             {
-                GameObject shown = new GameObject(piece);
-                shown.transform.SetParent(hover.transform, false);
-                shown.SetActive(false);
-                VRMeetingStart.Wire(handler, piece, shown);
+                VRMeetingStart.WireHidden(handler, piece, hover);
             }
         }
     }

@@ -177,14 +177,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "selfSpeakingBackground", speakingWave.gameObject);
             // The emoji list the emoji button opens and closes, and the action tutorial the canvas shows a viewer who has
             // not had it (or on the tutorial button): both closed until asked for, as the canvas prefab holds them.
-            GameObject emojiList = new GameObject("EmojiListDialog");
-            emojiList.transform.SetParent(uiRoot.transform, false);
-            emojiList.SetActive(false);
-            VRMeetingStart.Wire(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "emojiListDialog", emojiList);
-            GameObject actionTutorial = new GameObject("ActionTutorialUI");
-            actionTutorial.transform.SetParent(canvas.transform, false);
-            actionTutorial.SetActive(false);
-            VRMeetingStart.Wire(controller, "actionTutorialUI", actionTutorial);
+            VRMeetingStart.WireHidden(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "emojiListDialog", uiRoot);
+            VRMeetingStart.WireHidden(controller, "actionTutorialUI", canvas);
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 

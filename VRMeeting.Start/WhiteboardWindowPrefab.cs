@@ -30,12 +30,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "canvasBtnRoot", Child(window, "CanvasButtons"));
             VRMeetingStart.Wire(view, "controlBarRoot", Child(window, "ControlBar"));
             // The messages that the board was saved or could not be: hidden until a save ends.
-            GameObject savedMsg = Child(window, "SavedMsg");
-            savedMsg.SetActive(false);
-            VRMeetingStart.Wire(view, "savedMsg", savedMsg);
-            GameObject saveFailedMsg = Child(window, "SaveFailedMsg");
-            saveFailedMsg.SetActive(false);
-            VRMeetingStart.Wire(view, "saveFailedMsg", saveFailedMsg);
+            VRMeetingStart.WireHidden(view, "savedMsg", window);
+            VRMeetingStart.WireHidden(view, "saveFailedMsg", window);
             WindowsPrefabs.Look(view);
             VRMeetingStart.Wire(controller, "uiView", view);
 

@@ -95,15 +95,9 @@ namespace VRMeeting.Start
         // while the bar drags the window: hidden until the bar shows them.
         internal static void BarPieces(PDSStatusBarBaseController controller, PDSStatusBarBaseView view)
         {
-            GameObject scaleMenu = Child(view.gameObject, "ScaleMenu");
-            scaleMenu.SetActive(false);
-            VRMeetingStart.Wire(view, "scaleMenu", scaleMenu);
-            GameObject barForRequester = Child(view.gameObject, "BarForRequester");
-            barForRequester.SetActive(false);
-            VRMeetingStart.Wire(view, "barForRequester", barForRequester);
-            GameObject dragCursor = Child(controller.gameObject, "CustomCursorForDragging");
-            dragCursor.SetActive(false);
-            VRMeetingStart.Wire(controller, "customCursorForDragging", dragCursor);
+            VRMeetingStart.WireHidden(view, "scaleMenu", view.gameObject);
+            VRMeetingStart.WireHidden(view, "barForRequester", view.gameObject);
+            VRMeetingStart.WireHidden(controller, "customCursorForDragging", controller.gameObject);
         }
 
         // The window's (or panel's) look: its focus frame is off until it is focused, its blocker and the blocker's loading
@@ -117,15 +111,9 @@ namespace VRMeeting.Start
 
         internal static void Look(PDSUiStackObjView view)
         {
-            GameObject focusFrame = Child(view.gameObject, "FocusFrame");
-            focusFrame.SetActive(false);
-            VRMeetingStart.Wire(view, "focusFrame", focusFrame);
-            GameObject blocker = Child(view.gameObject, "Blocker");
-            blocker.SetActive(false);
-            GameObject loadingCircle = Child(view.gameObject, "LoadingCircle");
-            loadingCircle.SetActive(false);
-            VRMeetingStart.Wire(view, "blocker", blocker);
-            VRMeetingStart.Wire(view, "loadingCircle", loadingCircle);
+            VRMeetingStart.WireHidden(view, "focusFrame", view.gameObject);
+            VRMeetingStart.WireHidden(view, "blocker", view.gameObject);
+            VRMeetingStart.WireHidden(view, "loadingCircle", view.gameObject);
         }
 
         private static GameObject Child(GameObject parent, string name)
