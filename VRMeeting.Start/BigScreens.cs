@@ -2,7 +2,6 @@ using CommonComponent;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Events.AppEvents;
-using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDSBigScreen;
@@ -37,7 +36,7 @@ namespace VRMeeting.Start
                 VRMeetingStart.Wire(controller, "menuView", menuView);
                 PDSCastScreenBtn castBtn = Child(subMenu, "CastScreenBtn").AddComponent<PDSCastScreenBtn>();
                 // The button part the cast button enables and disables (a screen another window is cast to).
-                castBtn.gameObject.AddComponent<InteractButton>();
+                VRMeetingStart.Button(castBtn.gameObject);
                 VRMeetingStart.Wire(castBtn, "subMenuController", controller);
                 PDSUnCastScreenBtn unCastBtn = Child(subMenu, "UnCastScreenBtn").AddComponent<PDSUnCastScreenBtn>();
                 VRMeetingStart.Wire(unCastBtn, "subMenuController", controller);

@@ -2,7 +2,6 @@ using TMPro;
 using UnityEngine;
 using VRMeeting.Menu;
 using VRMeeting.Menu.ContextMenu;
-using VRMeeting.Menu.InteractionMenu;
 
 namespace VRMeeting.Start
 {
@@ -21,7 +20,7 @@ namespace VRMeeting.Start
             {
                 if (field.FieldType == typeof(GameObject))
                 {
-                    field.SetValue(view, Child(menu, field.Name).AddComponent<InteractButton>().gameObject);
+                    field.SetValue(view, VRMeetingStart.Button(Child(menu, field.Name)).gameObject);
                 }
             }
             view.ratioText = Child(menu, "RatioText").AddComponent<TextMeshProUGUI>();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using VRMeeting.CommonPrefabs;
-using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
 
@@ -21,7 +20,7 @@ namespace VRMeeting.Start
             {
                 foreach (PDSFileDisplayerForModel preview in panel.GetComponentsInChildren<PDSFileDisplayerForModel>(true))
                 {
-                    VRMeetingStart.Wire(preview, "openBtn", Child(preview.gameObject, "OpenBtn").AddComponent<InteractButton>());
+                    VRMeetingStart.Wire(preview, "openBtn", VRMeetingStart.Button(Child(preview.gameObject, "OpenBtn")));
                 }
             }
 

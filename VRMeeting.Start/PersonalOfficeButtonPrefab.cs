@@ -1,5 +1,4 @@
 using UnityEngine;
-using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NewLobby;
 
 namespace VRMeeting.Start
@@ -21,7 +20,7 @@ namespace VRMeeting.Start
             button.transform.SetParent(root.transform, false);
             VRMeetingStart.Wire(controller, "personalOfficeRoot", root);
             VRMeetingStart.Wire(controller, "personalOfficeCanvasGroup", root.AddComponent<CanvasGroup>());
-            VRMeetingStart.Wire(controller, "personalOfficeBtn", button.AddComponent<InteractButton>());
+            VRMeetingStart.Wire(controller, "personalOfficeBtn", VRMeetingStart.Button(button));
         }
     }
 }

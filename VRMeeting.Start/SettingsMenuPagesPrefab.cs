@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using VRMeeting.CommonPrefabs;
 using VRMeeting.Menu;
-using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.SyncUiObj;
 
 namespace VRMeeting.Start
@@ -60,7 +59,7 @@ namespace VRMeeting.Start
             PDSUGUIDropDownHelper helper = holder.AddComponent<PDSUGUIDropDownHelper>();
             helper.refreshTargetRectTransform = holder.AddComponent<RectTransform>();
             helper.dropDown = Child(holder.transform, "Dropdown").AddComponent<TMP_Dropdown>();
-            helper.effectButton = Child(holder.transform, "Button").AddComponent<InteractButton>();
+            helper.effectButton = VRMeetingStart.Button(Child(holder.transform, "Button"));
             UnityEventTools.AddPersistentListener(helper.dropDown.onValueChanged, onPick);
             UnityEventTools.AddPersistentListener(helper.dropDown.onValueChanged, helper.OnDropDownValueChanged);
             return helper;

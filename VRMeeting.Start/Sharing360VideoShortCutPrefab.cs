@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.SyncMenu.Sharing360VideoShortCut;
 
 namespace VRMeeting.Start
@@ -21,7 +20,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(shortCutView, "title", Child(shortCutPrefab.transform, "title").AddComponent<TextMeshProUGUI>());
             GameObject joinBtn = Child(shortCutPrefab.transform, "JoinBtn");
             VRMeetingStart.Wire(shortCutView, "joinBtnText", Child(joinBtn.transform, "joinBtnText").AddComponent<TextMeshProUGUI>());
-            VRMeetingStart.Wire(shortCutPrefab.AddComponent<SyncMenuSharing360VideoHandler>(), "joinBtn", joinBtn.AddComponent<InteractButton>());
+            VRMeetingStart.Wire(shortCutPrefab.AddComponent<SyncMenuSharing360VideoHandler>(), "joinBtn", VRMeetingStart.Button(joinBtn));
 
             GameObject shortCut = Child(view, "Sharing360VideoShortCut");
             PDSSharing360VideoShortCut function = shortCut.AddComponent<PDSSharing360VideoShortCut>();

@@ -1,7 +1,6 @@
 using System.Reflection;
 using TMPro;
 using UnityEngine;
-using VRMeeting.Menu.InteractionMenu;
 
 namespace VRMeeting.Start
 {
@@ -27,8 +26,8 @@ namespace VRMeeting.Start
             {
                 GameObject panel = Child(prefab, step);
                 GameObject buttons = Child(Child(Child(panel, "Dailog"), "bg"), "BtRoot");
-                Child(Child(buttons, "BtLeft"), "SkipBt").AddComponent<InteractButton>();
-                Child(Child(buttons, "BtRight"), "NextBt").AddComponent<InteractButton>();
+                VRMeetingStart.Button(Child(Child(buttons, "BtLeft"), "SkipBt"));
+                VRMeetingStart.Button(Child(Child(buttons, "BtRight"), "NextBt"));
                 Wire(device, step, panel);
             }
             Wire(device, "TutorialTools", Child(prefab, "TutorialTools"));

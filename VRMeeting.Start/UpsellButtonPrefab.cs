@@ -1,5 +1,4 @@
 using UnityEngine;
-using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 
@@ -18,7 +17,7 @@ namespace VRMeeting.Start
             PDSStatusBarBaseView view = window.GetComponent<PDSContentWindowBaseController>().StatusBar.StatusBarView;
             GameObject button = new GameObject("PublishBtnForUpSell");
             button.transform.SetParent(view.transform, false);
-            VRMeetingStart.Wire(view, "publishBtnForUpSell", button.AddComponent<InteractButton>());
+            VRMeetingStart.Wire(view, "publishBtnForUpSell", VRMeetingStart.Button(button));
             GameObject hover = new GameObject("UpsellBtnHandler");
             hover.transform.SetParent(button.transform, false);
             VRMeetingUpsellBtnHandler handler = hover.AddComponent<VRMeetingUpsellBtnHandler>();

@@ -1,5 +1,6 @@
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Tests.Windows;
@@ -29,6 +30,7 @@ namespace VRMeeting.Tests.Shell
                     {
                         Assert.False(Field<GameObject>(upsellButton, piece).activeInHierarchy, piece);
                     }
+                    Assert.False(Field<GameObject>(upsellButton.GetComponentInParent<InteractButton>(), "hintObjWhenDisabled").activeInHierarchy);
 
                     // A free user's hover shows the button's own hint (an XR Suite user's would show his sharing quota instead).
                     upsellButton.OnEverySingleHandHoverEnter(Hand.RIGHT, new InputInfo());
