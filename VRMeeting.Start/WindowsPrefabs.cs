@@ -8,7 +8,7 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// What the prefabs of the content-window system hold: the stack UI device (the online room state instantiates it)
-    /// with its panel and window factories and stack handler, the file browser panel (a file list per category, the
+    /// with its panel and window factories and stack handler, the file browser panel (a file list per category with its tabs, the
     /// preview slot with a displayer per file kind, the single file template) and the picture, PDF and PPT windows.
     /// </summary>
     internal static class WindowsPrefabs
@@ -49,6 +49,11 @@ namespace VRMeeting.Start
                 VRMeetingStart.Wire(lists[i], "category", FileCategories[i]);
             }
             VRMeetingStart.Wire(controller, "filelistSlots", lists);
+            // The category tabs show one list at a time, the documents' when the browser opens.
+            PDSPanelFileBrowserCategorySlot categorySlot = Child(fileBrowser, "CategorySlot").AddComponent<PDSPanelFileBrowserCategorySlot>();
+            VRMeetingStart.Wire(categorySlot, "filelistSlots", lists);
+            VRMeetingStart.Wire(categorySlot, "defaultCategory", "document");
+            VRMeetingStart.Wire(controller, "categorySlot", categorySlot);
 
             GameObject preview = Child(fileBrowser, "PreviewSlot");
             PDSFileDisplayerBase[] displayers =

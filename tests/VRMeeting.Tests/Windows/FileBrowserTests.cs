@@ -23,7 +23,13 @@ namespace VRMeeting.Tests.Windows
                 object look = typeof(PDSUiStackObj).GetField("uiView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(browser);
                 Assert.False(((GameObject)typeof(PDSUiStackObjView).GetField("blocker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look)).activeSelf);
 
+                // It opens on the documents' list; cat.png is on the pictures' list, shown by its tab.
+                PDSPanelFileBrowserFileListSlot[] lists = browser.GetComponentsInChildren<PDSPanelFileBrowserFileListSlot>(true);
+                Assert.True(UnityHost.RunUntil(() => lists.Count(l => l.gameObject.activeSelf) == 1, 300));
+                Assert.Equal("document", lists.Single(l => l.gameObject.activeSelf).Category);
+
                 room.PressFile("cat.png");
+                Assert.Equal("picture", lists.Single(l => l.gameObject.activeSelf).Category);
                 PDSFileDisplayerForPic pic = browser.GetComponentInChildren<PDSFileDisplayerForPic>(true);
                 Assert.True(pic.gameObject.activeSelf);
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("currentTexture width : 40")), 300));

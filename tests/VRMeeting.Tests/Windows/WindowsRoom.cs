@@ -103,12 +103,20 @@ namespace VRMeeting.Tests.Windows
             return UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserController>();
         }
 
-        /// <summary>The user presses a file of the file browser's list with the controller, once the list shows it.</summary>
+        /// <summary>The user presses a file of the file browser's list with the controller, once the browser shows a list
+        /// (pressing the tab of the file's category first, when another category's list is shown).</summary>
         public void PressFile(string name)
         {
+            PDSPanelFileBrowserFileListSlot list = null;
             PDSPanelFileBrowserSingleFileController file = null;
-            Assert.True(UnityHost.RunUntil(() => (file = UnityEngine.Object.FindObjectsOfType<PDSPanelFileBrowserSingleFileController>()
-                .FirstOrDefault(f => Array.Exists(f.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == name))) != null, 300), name + " not listed");
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserController>()?.GetComponentsInChildren<PDSPanelFileBrowserFileListSlot>(true) is PDSPanelFileBrowserFileListSlot[] lists
+                && lists.Count(l => l.gameObject.activeSelf) == 1
+                && (list = Array.Find(lists, l => (file = l.GetComponentsInChildren<PDSPanelFileBrowserSingleFileController>(true)
+                    .FirstOrDefault(f => Array.Exists(f.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == name))) != null)) != null, 300), name + " not listed");
+            if (!list.gameObject.activeSelf)
+            {
+                UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserCategorySlot>().ShowFileListOfCategory(list.Category);
+            }
             file.OnPressDown();
             file.OnPressUp();
             UnityHost.Run(2);
