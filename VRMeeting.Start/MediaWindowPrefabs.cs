@@ -117,7 +117,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "stackObj", controller);
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "virtualDesktopKeyBoardControl", controller.virtualDesktopKeyboardControl);
             VRMeetingStart.Wire(controller.virtualDesktopKeyboardControl, "virtualDesktopMenuController", controller);
-            VRMeetingStart.Wire(controller, "conCallController", Child(window, "ConCall").AddComponent<PDSContentWindowConCallController>());
+            PDSContentWindowConCallController conCall = Child(window, "ConCall").AddComponent<PDSContentWindowConCallController>();
+            // The call's UI: hidden until the window joins a call.
+            VRMeetingStart.WireHidden(conCall, "conCallUiGo", conCall.gameObject);
+            VRMeetingStart.Wire(controller, "conCallController", conCall);
             controller.pdsVirtualDesktopManager = managerPrefab;
             StatusBar<PDSStatusBarForVirtualDesktopController, PDSStatusBarForVirtualDesktopView>(controller);
             PDSStatusBarForVirtualDesktopController bar = controller.GetComponentInChildren<PDSStatusBarForVirtualDesktopController>(true);

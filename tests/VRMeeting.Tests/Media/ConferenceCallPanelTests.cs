@@ -1,3 +1,4 @@
+using System.Reflection;
 using CommonComponent;
 using UnityEngine;
 using uWindowCapture;
@@ -33,6 +34,9 @@ namespace VRMeeting.Tests.Media
                 var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
                 Assert.Equal(0, window.MonitorId);
                 Assert.Null(Object.FindObjectOfType<PDSPanelVirtualDesktopController>());
+                // The call window shows the call's UI.
+                PDSContentWindowConCallController conCall = window.GetComponentInChildren<PDSContentWindowConCallController>(true);
+                Assert.True(((GameObject)typeof(PDSContentWindowConCallController).GetField("conCallUiGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(conCall)).activeSelf);
 
                 window.CloseImp();
                 Assert.Equal(ConferenceType.None, VRMeetingConferenceCallManager.instance.CurrentConCall);

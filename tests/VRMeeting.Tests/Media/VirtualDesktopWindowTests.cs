@@ -36,6 +36,9 @@ namespace VRMeeting.Tests.Media
                 Assert.True(PDSVirtualDesktopManager.instance.IsPrivateWindowOpened(0));
                 // No dialog that a remote desktop has disconnected.
                 Assert.False(((GameObject)typeof(PDSContentWindowVirtualDesktopMenuController).GetField("remoteDesktopDisconnectDialog", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).activeSelf);
+                // Not a call window: no call UI.
+                PDSContentWindowConCallController conCall = window.GetComponentInChildren<PDSContentWindowConCallController>(true);
+                Assert.False(((GameObject)typeof(PDSContentWindowConCallController).GetField("conCallUiGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(conCall)).activeSelf);
                 DesktopStandIn.Desktops.Clear();
             }
         }
