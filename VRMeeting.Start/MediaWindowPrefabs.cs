@@ -32,6 +32,8 @@ namespace VRMeeting.Start
             // The message that YouTube is not served in China and the playlist button's hint: hidden until the view shows them.
             VRMeetingStart.WireHidden(menuView, "notSupportYoutubeChinaGo", window);
             VRMeetingStart.WireHidden(menuView, "playlistBtnHintGo", window);
+            // The video buttons: hidden until the page plays a video.
+            VRMeetingStart.WireHidden(menuView, "videoModeBtnsGo", window);
             Parts(menuView, window);
             PDSContentWindowWebPageActiveWebViewHandler tabs = window.AddComponent<PDSContentWindowWebPageActiveWebViewHandler>();
             Parts(tabs, window);
@@ -61,7 +63,11 @@ namespace VRMeeting.Start
             SyncImage.SyncImageRenderer renderer = ImageRenderer(window);
             renderer.gameObject.AddComponent<SelteRen.CursorPresenter>();
             VRMeetingStart.Wire(controller, "webViewRenderer", renderer);
+            // The warning that the windows are at their number limit: hidden until the window shows it.
+            VRMeetingStart.WireHidden(controller, "numberLimitWarningMsgGo", window);
             StatusBar<PDSStatusBarForWebPageController, PDSStatusBarForWebPageWindowView>(controller);
+            PDSStatusBarForWebPageWindowView barView = controller.GetComponentInChildren<PDSStatusBarForWebPageWindowView>(true);
+            VRMeetingStart.WireHidden(barView, "videoModeBtnsGo", barView.gameObject);
         }
 
         private static void MovieWindow(GameObject window)

@@ -36,6 +36,10 @@ namespace VRMeeting.Tests.Media
                 // The page is no YouTube page: no message that YouTube is not served in China, no playlist hint.
                 Assert.False(((GameObject)typeof(PDSContentWindowWebPageMenuView).GetField("notSupportYoutubeChinaGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowWebPageMenuView>())).activeSelf);
                 Assert.False(((GameObject)typeof(PDSContentWindowWebPageMenuView).GetField("playlistBtnHintGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowWebPageMenuView>())).activeSelf);
+                // Nor the video buttons (of the window and of its bar), nor the warning that the windows are at their number limit.
+                Assert.False(((GameObject)typeof(PDSContentWindowWebPageMenuView).GetField("videoModeBtnsGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowWebPageMenuView>())).activeSelf);
+                Assert.False(((GameObject)typeof(VRMeeting.PDS.UI.PDSStatusBarForWebPageWindowView).GetField("videoModeBtnsGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.StatusBar.StatusBarView)).activeSelf);
+                Assert.False(((GameObject)typeof(PDSContentWindowWebPageMenuController).GetField("numberLimitWarningMsgGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).activeSelf);
             }
         }
     }
