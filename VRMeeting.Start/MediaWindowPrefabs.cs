@@ -32,6 +32,8 @@ namespace VRMeeting.Start
             // The message that YouTube is not served in China and the playlist button's hint: hidden until the view shows them.
             VRMeetingStart.WireHidden(menuView, "notSupportYoutubeChinaGo", window);
             VRMeetingStart.WireHidden(menuView, "playlistBtnHintGo", window);
+            // The video buttons: hidden until the page plays a video.
+            VRMeetingStart.WireHidden(menuView, "videoModeBtnsGo", window);
             Parts(menuView, window);
             PDSContentWindowWebPageActiveWebViewHandler tabs = window.AddComponent<PDSContentWindowWebPageActiveWebViewHandler>();
             Parts(tabs, window);
@@ -61,7 +63,11 @@ namespace VRMeeting.Start
             SyncImage.SyncImageRenderer renderer = ImageRenderer(window);
             renderer.gameObject.AddComponent<SelteRen.CursorPresenter>();
             VRMeetingStart.Wire(controller, "webViewRenderer", renderer);
+            // The warning that the windows are at their number limit: hidden until the window shows it.
+            VRMeetingStart.WireHidden(controller, "numberLimitWarningMsgGo", window);
             StatusBar<PDSStatusBarForWebPageController, PDSStatusBarForWebPageWindowView>(controller);
+            PDSStatusBarForWebPageWindowView barView = controller.GetComponentInChildren<PDSStatusBarForWebPageWindowView>(true);
+            VRMeetingStart.WireHidden(barView, "videoModeBtnsGo", barView.gameObject);
         }
 
         private static void MovieWindow(GameObject window)
@@ -117,7 +123,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "stackObj", controller);
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "virtualDesktopKeyBoardControl", controller.virtualDesktopKeyboardControl);
             VRMeetingStart.Wire(controller.virtualDesktopKeyboardControl, "virtualDesktopMenuController", controller);
-            VRMeetingStart.Wire(controller, "conCallController", Child(window, "ConCall").AddComponent<PDSContentWindowConCallController>());
+            PDSContentWindowConCallController conCall = Child(window, "ConCall").AddComponent<PDSContentWindowConCallController>();
+            // The call's UI: hidden until the window joins a call.
+            VRMeetingStart.WireHidden(conCall, "conCallUiGo", conCall.gameObject);
+            VRMeetingStart.Wire(controller, "conCallController", conCall);
             controller.pdsVirtualDesktopManager = managerPrefab;
             StatusBar<PDSStatusBarForVirtualDesktopController, PDSStatusBarForVirtualDesktopView>(controller);
             PDSStatusBarForVirtualDesktopController bar = controller.GetComponentInChildren<PDSStatusBarForVirtualDesktopController>(true);
