@@ -60,16 +60,38 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "roomBtnRoot", roomButtons);
 
             GameObject userRow = UnityHost.NewPrefab("PDSHostControlHostItem");
-            foreach (HostControlCommand command in UserLocks)
-            {
-                LockButton<PDSPanelHostControlLockBtn>(userRow, command);
-            }
-            userRow.AddComponent<PDSHostControlHostItem>();
+            UserRow(userRow);
             VRMeetingStart.Wire(view, "hostItemPrefab", userRow);
             VRMeetingStart.Wire(view, "participantItemPrefab", userRow);
 
+            // The user's own row, in the host list of the host mode and in the participant list of the guest mode (the
+            // view shows one mode's lists and takes that mode's row as the user's).
+            PDSHostControlHostItem hostModeSelf = SelfRow(view, panel, "hostModeHostListRoot", "hostModeSelfHostItem");
+            SelfRow(view, panel, "guestModeParticipantListRoot", "guestModeSelfHostItem");
+            VRMeetingStart.Wire(view, "selfHostItem", hostModeSelf);
+
             // The panel factory's templates get the host control panel.
             AddPanelTemplate(prefabManager, panel);
+        }
+
+        /// <summary>A user's row: the user's lock buttons and the row's script.</summary>
+        private static PDSHostControlHostItem UserRow(GameObject row)
+        {
+            foreach (HostControlCommand command in UserLocks)
+            {
+                LockButton<PDSPanelHostControlLockBtn>(row, command);
+            }
+            return row.AddComponent<PDSHostControlHostItem>();
+        }
+
+        /// <summary>The user's own row in a list of the panel (a list the view shows or hides with its mode).</summary>
+        private static PDSHostControlHostItem SelfRow(PDSPanelHostControlView view, GameObject panel, string listRoot, string rowField)
+        {
+            GameObject list = Child(panel, listRoot);
+            VRMeetingStart.Wire(view, listRoot, list);
+            PDSHostControlHostItem row = UserRow(Child(list, rowField));
+            VRMeetingStart.Wire(view, rowField, row);
+            return row;
         }
 
         /// <summary>Adds a panel to the templates of the stack UI device's panel factory.</summary>
