@@ -59,8 +59,9 @@ namespace VRMeeting.Tests.Collab
             Assert.True(panel.GetComponentInChildren<PDSPanelHostControlView>().transform.Find("hostCodeDialogBtn").gameObject.activeSelf);
             // A guest sees the participant list: Bob's row is in the panel's guest-mode list.
             Assert.Equal("guestModeParticipantItemRoot", Row("bob").transform.parent.name);
-            // Her own row is in the guest-mode list; the host's teleport lock for everyone shows on it.
+            // Her own row, named as her, is in the guest-mode list; the host's teleport lock for everyone shows on it.
             PDSHostControlHostItem self = panel.GetComponentsInChildren<PDSHostControlHostItem>().Single(r => r.transform.parent.name == "guestModeParticipantListRoot");
+            Assert.Contains(self.GetComponentsInChildren<TextMeshProUGUI>(true), t => t.text?.Contains("ann") == true);
             room.Bob.SendHostControlLockTeleportAllMessage("all", true);
             Assert.True(UnityHost.RunUntil(() => self.IsLocked(HostControlCommand.LockTeleport), 600));
 
