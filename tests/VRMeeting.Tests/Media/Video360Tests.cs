@@ -36,6 +36,9 @@ namespace VRMeeting.Tests.Media
                 EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
                 SyncMenuSharing360VideoHandler shortCut = null;
                 Assert.True(UnityHost.RunUntil(() => (shortCut = Object.FindObjectOfType<SyncMenuSharing360VideoHandler>()) != null, 120), "no short cut");
+                // It names who shares.
+                var title = (TMPro.TextMeshProUGUI)typeof(SyncMenuSharing360VideoView).GetField("title", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<SyncMenuSharing360VideoView>());
+                Assert.Contains("Bob", title.text);
                 shortCut.OnJoinBtnClicked();
                 Assert.True(sphere.IsShow);
                 Assert.Equal("Bob", sphere.OwnerName);

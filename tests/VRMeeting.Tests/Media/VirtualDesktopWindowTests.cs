@@ -34,6 +34,8 @@ namespace VRMeeting.Tests.Media
                 Assert.NotNull(window.rawImage.texture);
                 Assert.Equal(2f, window.aspectRatioFitter.aspectRatio);
                 Assert.True(PDSVirtualDesktopManager.instance.IsPrivateWindowOpened(0));
+                // Titled with its owner and its monitor.
+                Assert.EndsWith(" 0", window.panelText.text);
                 // No dialog that a remote desktop has disconnected.
                 Assert.False(((GameObject)typeof(PDSContentWindowVirtualDesktopMenuController).GetField("remoteDesktopDisconnectDialog", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).activeSelf);
                 DesktopStandIn.Desktops.Clear();
