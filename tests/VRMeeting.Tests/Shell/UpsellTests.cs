@@ -48,6 +48,33 @@ namespace VRMeeting.Tests.Shell
             }
         }
 
+        [Fact]
+        public void AnXrSuiteUsersHoverOnHisPublishedWindowsButtonShowsTheSharingTimeHeHasLeft()
+        {
+            using (var room = new WindowsRoom())
+            {
+                // The language is process-wide: an earlier test may have left another one.
+                SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");
+                // The paid type as a test sets it: Ann's account is an XR Suite one.
+                VRMeetingDataManager.instance.UsersData.Me.UserPaidType = ESyncPaidType.XR_Suite;
+                try
+                {
+                    PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                    VRMeetingUpsellBtnHandler upsellButton = window.GetComponentInChildren<VRMeetingUpsellBtnHandler>(true);
+                    window.StatusBar.OnPublishBtnClick();
+                    Assert.True(UnityHost.RunUntil(() => window.IsPublished, 60));
+
+                    upsellButton.OnEverySingleHandHoverEnter(Hand.RIGHT, new InputInfo());
+                    Assert.True(Field<GameObject>(upsellButton, "castLimitedMsgWhenSharing").activeSelf);
+                    Assert.EndsWith("30:00 left in your trial", Field<TMPro.TextMeshProUGUI>(upsellButton, "castLimitedMsgWhenSharingText").text);
+                }
+                finally
+                {
+                    VRMeetingDataManager.instance.UsersData.Me.UserPaidType = ESyncPaidType.Free;
+                }
+            }
+        }
+
         private static T Field<T>(object owner, string name)
         {
             for (System.Type t = owner.GetType(); t != null; t = t.BaseType)
