@@ -38,9 +38,40 @@ namespace VRMeeting.Tests.Voice
                     Assert.Equal(new[] { 1, 2, 3 }, tries);
                     Assert.False(PhotonVoiceNetwork.Instance.Client.InRoom);
 
+                    // Once rejoining has given up, the voice error dialog.
+                    Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null, 10));
                     Assert.Contains(app.Log, l => l.Contains("message key: STRING_ErrorHandling_Voice_TimeoutDisconnect"));
                     app.OpenDialog.OnConfirmButtonClicked();
                     Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
+                }
+                finally
+                {
+                    PhotonServerStandIn.Reset();
+                }
+            }
+        }
+
+        [Fact]
+        public void AVoiceSessionRejoinedAfterADropKeepsAnnInTheRoomWithNoVoiceErrorDialog()
+        {
+            using (AppRun app = ConnectionStateTests.StartSignedIn())
+            {
+                try
+                {
+                    VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+                    app.EnterMeetingRoom();
+                    Assert.True(UnityHost.RunUntil(() => PhotonVoiceNetwork.Instance.Client.InRoom, 200), "voice session not joined");
+                    bool rejoined = false;
+                    EventBus.StartListeningEvent<VoiceChatLocalPlayerRejoinedSessionEvent>(e => rejoined = true);
+
+                    // The voice connection drops; the voice server is still there.
+                    PhotonServerStandIn.DropConnection(PhotonVoiceNetwork.Instance.Client);
+                    Assert.True(UnityHost.RunUntil(() => rejoined, 2000), "voice session not rejoined");
+                    UnityHost.Run(60);
+
+                    Assert.True(PhotonVoiceNetwork.Instance.Client.InRoom);
+                    Assert.Null(app.OpenDialog);
+                    Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
                 }
                 finally
                 {

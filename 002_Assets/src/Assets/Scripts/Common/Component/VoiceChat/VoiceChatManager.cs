@@ -152,15 +152,17 @@ namespace CommonComponent
                 return;
             }
 
-            OnLocalPlayerDisconnectedNotify(cause);
-            if (cause != VoiceChatDisconnectedCause.DisconnectByClientLogic)
+            if (cause == VoiceChatDisconnectedCause.DisconnectByClientLogic)
             {
-                rejoinCoroutine = RejoinVoiceSessionCoroutine();
-                StartCoroutine(rejoinCoroutine);
+                OnLocalPlayerDisconnectedNotify(cause);
+                return;
             }
+            rejoinCoroutine = RejoinVoiceSessionCoroutine(cause);
+            StartCoroutine(rejoinCoroutine);
         }
 
-        private IEnumerator RejoinVoiceSessionCoroutine()
+        // The drop is told (its error dialog leads out of the room) only once rejoining has given up.
+        private IEnumerator RejoinVoiceSessionCoroutine(VoiceChatDisconnectedCause cause)
         {
             isRejoining = true;
             for (int retryCount = 1; retryCount <= maxRejoinRetryCount; retryCount++)
@@ -177,6 +179,7 @@ namespace CommonComponent
             isRejoining = false;
             rejoinCoroutine = null;
             OnLocalPlayerRejoinSessionFailed();
+            OnLocalPlayerDisconnectedNotify(cause);
         }
 
         private void StopRejoining()
