@@ -194,6 +194,34 @@ namespace VRMeeting.Tests.Viewer
             }
             PhotonServerStandIn.Reset();
         }
+        /// <summary>Job 1: in the room the viewer keeps moving the mouse to the right: the canvas keeps its icons shown
+        /// (they hide after 7 s without a move) and the view does not go to power save (after the saved period).</summary>
+        [Fact]
+        public void MouseKeptMovingKeepsTheIconsAndTheViewAwake()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                // The user's saved power-save period: 10 s.
+                VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.viewerPowerSavePeriod = 10;
+                EnterTheRoomAsViewer(app);
+                OnlineRoomStateCanvasController canvas = null;
+                Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                canvas.OnActionTutorialCancelBtnClicked();
+                UnityHost.Run(2);
+                float start = Time.time;
+                for (float x = 100f; Time.time - start < 12f; x += 5f)
+                {
+                    Input.SetMousePosition(new Vector3(x, 300f, 0f));
+                    UnityHost.Run(1);
+                    Assert.False(canvas.IsHideIcon, "icons hidden at " + (Time.time - start));
+                    Assert.NotEqual(OnlineRoomStateCanvasController.CameraMode.PowerSave, canvas.NowMode);
+                }
+                Input.SetMousePosition(Vector3.zero);
+            }
+            PhotonServerStandIn.Reset();
+        }
+
         /// <summary>Job 2: in the room a long press (over 2 s) in the lower left corner opens the debug panel with the frame rate.</summary>
         [Fact]
         public void LongPressInTheCornerOpensTheDebugPanel()

@@ -2270,7 +2270,7 @@ namespace VRMeeting.NoneVR.UICanvas
             }
             else
             {
-                if (deltaMousePos.x <= 1.0f || deltaMousePos.y <= 1.0f)
+                if (deltaMousePos.x <= 1.0f && deltaMousePos.y <= 1.0f)
                 {
                     // Do not accumulate if detect any hover
                     // This operation user operation detected.
@@ -2335,7 +2335,7 @@ namespace VRMeeting.NoneVR.UICanvas
             }
             else
             {
-                if (deltaMousePos.x <= 1.0f || deltaMousePos.y <= 1.0f)
+                if (deltaMousePos.x <= 1.0f && deltaMousePos.y <= 1.0f)
                 {
                     // Recalculate power save timer but no operation detect and need to update core content.
                     if (!IsDetectUserInteraction() && !contentWindowPanel.IsContentViewUiVisible)
