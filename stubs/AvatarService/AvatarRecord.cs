@@ -16,6 +16,10 @@ namespace AvatarService
         public string lowerBodyNFT;
         public string footNFT;
 
+        // The user (AuthKey token) whose avatar it is.
+        [Newtonsoft.Json.JsonIgnore]
+        public string Owner;
+
         [Newtonsoft.Json.JsonIgnore]
         public Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
     }

@@ -1,6 +1,7 @@
 // Stand-in for the avatar web service (newgenavatar API) the avatar SDK calls: an HTTP server on 127.0.0.1 that keeps
-// the avatars it is sent (custom data, binary/VRM data, snapshot and head icon) and returns them. JSON answers come in
-// the service's envelope {"data":...,"error":...}; downloads answer with the raw bytes.
+// the avatars it is sent (custom data, binary/VRM data, snapshot and head icon) and returns them. Each user (the AuthKey
+// token) lists his own avatars and has his own active one; any avatar is fetched by its id (other users' avatars in a
+// room). JSON answers come in the service's envelope {"data":...,"error":...}; downloads answer with the raw bytes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,7 +22,7 @@ namespace AvatarService
         private readonly Dictionary<long, AvatarRecord> m_Avatars = new Dictionary<long, AvatarRecord>();
         private readonly object m_Lock = new object();
         private long m_NextId = 1;
-        private long m_CurrentAvatarId;
+        private readonly Dictionary<string, long> m_CurrentAvatarIds = new Dictionary<string, long>();
         private string m_Root;
 
         /// <summary>The API base the client's url_avatar_data_api_base setting points at.</summary>
@@ -82,6 +83,7 @@ namespace AvatarService
                 Reply(context, 401, Encoding.UTF8.GetBytes("401 Unauthorized"), "text/plain");
                 return;
             }
+            string user = context.Request.Headers["AuthKey"];
             string api = path.StartsWith(ApiPath) ? path.Substring(ApiPath.Length).ToLowerInvariant() : path;
             byte[] body;
             using (var ms = new MemoryStream())
@@ -98,18 +100,19 @@ namespace AvatarService
                 switch (api)
                 {
                     case "newgenavatar/getavatarlist":
-                        ReplyData(context, new { CurrentAvatarId = m_CurrentAvatarId, Avatars = m_Avatars.Values.OrderBy(a => a.id).ToList() });
+                        m_CurrentAvatarIds.TryGetValue(user, out long currentAvatarId);
+                        ReplyData(context, new { CurrentAvatarId = currentAvatarId, Avatars = m_Avatars.Values.Where(a => a.Owner == user).OrderBy(a => a.id).ToList() });
                         return;
                     case "newgenavatar/getavatardata":
                         WithAvatar(context, (long)json["id"], a => ReplyData(context, a));
                         return;
                     case "newgenavatar/updateavatarcustomdata":
-                        UpdateCustomData(context, json);
+                        UpdateCustomData(context, json, user);
                         return;
                     case "newgenavatar/setcurrentavataractivatebyid":
                         WithAvatar(context, (long)json["id"], a =>
                         {
-                            m_CurrentAvatarId = a.id;
+                            m_CurrentAvatarIds[user] = a.id;
                             ReplyData(context, a);
                         });
                         return;
@@ -117,9 +120,9 @@ namespace AvatarService
                         WithAvatar(context, (long)json["id"], a =>
                         {
                             m_Avatars.Remove(a.id);
-                            if (m_CurrentAvatarId == a.id)
+                            if (m_CurrentAvatarIds.TryGetValue(user, out long current) && current == a.id)
                             {
-                                m_CurrentAvatarId = 0;
+                                m_CurrentAvatarIds.Remove(user);
                             }
                             ReplyData(context, "Avatar " + a.id + " deleted");
                         });
@@ -149,13 +152,13 @@ namespace AvatarService
             }
         }
 
-        private void UpdateCustomData(HttpListenerContext context, JObject json)
+        private void UpdateCustomData(HttpListenerContext context, JObject json, string user)
         {
             long id = (long)json["id"];
             AvatarRecord avatar;
             if (id < 0)
             {
-                avatar = new AvatarRecord { id = m_NextId++ };
+                avatar = new AvatarRecord { id = m_NextId++, Owner = user };
                 m_Avatars[avatar.id] = avatar;
             }
             else if (!m_Avatars.TryGetValue(id, out avatar))

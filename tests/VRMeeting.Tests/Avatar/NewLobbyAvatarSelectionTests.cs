@@ -41,11 +41,22 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Equal(("upperbody_female_id_4", "lowerbody_female_id_2", "feet_female_id_1"),
                     (me.CurrentUsedAvatarData.upperBodyStyle, me.CurrentUsedAvatarData.lowerBodyStyle, me.CurrentUsedAvatarData.feetStyle));
                 Assert.False(string.IsNullOrEmpty(me.AvatarId));
+                string annsAvatar = me.AvatarId;
+
+                // Bob's program keeps the man's avatar as his active one on the avatar service (with his own token).
+                var bobs = new GameObject("BobsAvatarData").AddComponent<LanneVo.AvatarData.AvatarDataManager>();
+                GameObject service = VRMeetingAvatarCreatorManager.instance.gameObject;
+                bobs.Init(service.GetComponent<LanneVo.Networking.ViveServerAvatarService>(), service.GetComponent<LanneVo.Networking.ViveDownloadService>());
+                bobs.CurrentAvatarData = VRMeetingAvatarCreatorManager.instance.GeneratePresetAvatarData(0);
+                bool bobsKept = false;
+                bobs.UploadCurrentAvatarData("bob-token", () => bobs.UploadCurrentAvatarAsActivated("bob-token", () => bobsKept = true, null), null);
+                Assert.True(UnityHost.RunUntil(() => bobsKept, 600));
 
                 // The landing's avatar button: the user's avatar comes back from the avatar service; the kept head and clothes are selected.
                 EventBus.TriggerEvent(new NewLobbyBtnClickedEvent(NewLobbyLandingBtnType.AvatarCreatorBtn));
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyAvatarSelectionState, 600), "stuck in " + app.State);
                 Assert.True(app.Reached(VRMeetingStateEnum.NewLobbyForceUpdateAvatarState));
+                Assert.Equal(annsAvatar, me.AvatarId);
                 Assert.True(heads[1].transform.Find("SelectedFrame").gameObject.activeSelf);
                 Assert.True(outfits[14].transform.Find("SelectedFrame").gameObject.activeSelf);
                 Assert.True(feet[1].transform.Find("SelectedFrame").gameObject.activeSelf);
