@@ -48,6 +48,8 @@ namespace VRMeeting.Tests.Login
             Assert.Contains("CheckEmailLoginState -> CheckCalibrationDataState", world.App.StateChanges);
             Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.AgreeLegalInformation);
             Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.HasLoginedAccount);
+            // She has no avatar on the avatar service yet: the default one (the first preset) is hers.
+            Assert.Equal(0, VRMeetingAvatarCreatorManager.instance.CurrentAvatarData?.ModelData.AvatarIndex);
         }
 
         [Fact]

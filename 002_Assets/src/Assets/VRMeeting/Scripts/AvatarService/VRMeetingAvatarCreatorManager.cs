@@ -108,7 +108,7 @@ namespace VRMeeting
                     VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex = index;
                     onSucceeded();
                 }
-                else if (status == AvatarDataManager.RequestStatus.NotExist)
+                else if (status == AvatarDataManager.RequestStatus.NoData)
                 {
                     // Generate a default avatar
                     int avatarIndex = 0;

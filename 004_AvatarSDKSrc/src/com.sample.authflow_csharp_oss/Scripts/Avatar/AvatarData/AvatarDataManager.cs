@@ -834,8 +834,7 @@ namespace LanneVo.AvatarData
             /// </summary>
             NoData,
             Timeout,
-            GeneralError,
-            NotExist
+            GeneralError
         }
     }
 }
