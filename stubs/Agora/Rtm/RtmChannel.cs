@@ -1,4 +1,6 @@
 // Stand-in for the Agora Real-time Messaging SDK (agora_rtm): clients of one process reach each other through RtmHub.
+// The answers to a join and the members' news (joined, left, count, member list) come a network's latency after the
+// call (RtmHub.Answer).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,17 +25,24 @@ namespace agora_rtm
         {
             if (!Client.IsLoggedIn || joined)
             {
-                Handler.OnJoinFailure?.Invoke(Client.Id, joined ? JOIN_CHANNEL_ERR.JOIN_CHANNEL_ERR_ALREADY_JOINED : JOIN_CHANNEL_ERR.JOIN_CHANNEL_ERR_NOT_LOGGEDIN);
+                JOIN_CHANNEL_ERR err = joined ? JOIN_CHANNEL_ERR.JOIN_CHANNEL_ERR_ALREADY_JOINED : JOIN_CHANNEL_ERR.JOIN_CHANNEL_ERR_NOT_LOGGEDIN;
+                RtmHub.Answer(() => Handler.OnJoinFailure?.Invoke(Client.Id, err));
                 return 0;
             }
             joined = true;
             List<RtmChannel> others = RtmHub.Join(this);
-            Handler.OnJoinSuccess?.Invoke(Client.Id);
-            Handler.OnMemberCountUpdated?.Invoke(Client.Id, others.Count + 1);
+            RtmHub.Answer(() =>
+            {
+                Handler.OnJoinSuccess?.Invoke(Client.Id);
+                Handler.OnMemberCountUpdated?.Invoke(Client.Id, others.Count + 1);
+            });
             foreach (RtmChannel other in others)
             {
-                other.Handler.OnMemberJoined?.Invoke(other.Client.Id, new RtmChannelMember(Client.UserId, Name));
-                other.Handler.OnMemberCountUpdated?.Invoke(other.Client.Id, others.Count + 1);
+                RtmHub.Answer(() =>
+                {
+                    other.Handler.OnMemberJoined?.Invoke(other.Client.Id, new RtmChannelMember(Client.UserId, Name));
+                    other.Handler.OnMemberCountUpdated?.Invoke(other.Client.Id, others.Count + 1);
+                });
             }
             return 0;
         }
@@ -50,8 +59,11 @@ namespace agora_rtm
             Handler.OnLeave?.Invoke(Client.Id, LEAVE_CHANNEL_ERR.LEAVE_CHANNEL_ERR_OK);
             foreach (RtmChannel other in others)
             {
-                other.Handler.OnMemberLeft?.Invoke(other.Client.Id, new RtmChannelMember(Client.UserId, Name));
-                other.Handler.OnMemberCountUpdated?.Invoke(other.Client.Id, others.Count);
+                RtmHub.Answer(() =>
+                {
+                    other.Handler.OnMemberLeft?.Invoke(other.Client.Id, new RtmChannelMember(Client.UserId, Name));
+                    other.Handler.OnMemberCountUpdated?.Invoke(other.Client.Id, others.Count);
+                });
             }
             return 0;
         }
@@ -69,7 +81,8 @@ namespace agora_rtm
         public int GetMembers()
         {
             RtmChannelMember[] list = RtmHub.Members(Name).Select(c => new RtmChannelMember(c.Client.UserId, Name)).ToArray();
-            Handler.OnGetMembers?.Invoke(Client.Id, list, list.Length, joined ? GET_MEMBERS_ERR.GET_MEMBERS_ERR_OK : GET_MEMBERS_ERR.GET_MEMBERS_ERR_FAILURE);
+            GET_MEMBERS_ERR err = joined ? GET_MEMBERS_ERR.GET_MEMBERS_ERR_OK : GET_MEMBERS_ERR.GET_MEMBERS_ERR_FAILURE;
+            RtmHub.Answer(() => Handler.OnGetMembers?.Invoke(Client.Id, list, list.Length, err));
             return 0;
         }
 

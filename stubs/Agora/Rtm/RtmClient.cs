@@ -1,4 +1,5 @@
 // Stand-in for the Agora Real-time Messaging SDK (agora_rtm): clients of one process reach each other through RtmHub.
+// The answers to login, attributes and online-status queries come a network's latency after the call (RtmHub.Answer).
 using System;
 using System.Threading;
 
@@ -33,23 +34,26 @@ namespace agora_rtm
         {
             if (string.IsNullOrEmpty(appId) || string.IsNullOrEmpty(token) || string.IsNullOrEmpty(userId))
             {
-                Handler.OnLoginFailure?.Invoke(Id, LOGIN_ERR_CODE.LOGIN_ERR_INVALID_ARGUMENT);
+                RtmHub.Answer(() => Handler.OnLoginFailure?.Invoke(Id, LOGIN_ERR_CODE.LOGIN_ERR_INVALID_ARGUMENT));
                 return (int)LOGIN_ERR_CODE.LOGIN_ERR_INVALID_ARGUMENT;
             }
             if (loggedIn)
             {
-                Handler.OnLoginFailure?.Invoke(Id, LOGIN_ERR_CODE.LOGIN_ERR_ALREADY_LOGIN);
+                RtmHub.Answer(() => Handler.OnLoginFailure?.Invoke(Id, LOGIN_ERR_CODE.LOGIN_ERR_ALREADY_LOGIN));
                 return (int)LOGIN_ERR_CODE.LOGIN_ERR_ALREADY_LOGIN;
             }
             UserId = userId;
             if (!RtmHub.SignIn(this))
             {
-                Handler.OnLoginFailure?.Invoke(Id, LOGIN_ERR_CODE.LOGIN_ERR_REJECTED);
+                RtmHub.Answer(() => Handler.OnLoginFailure?.Invoke(Id, LOGIN_ERR_CODE.LOGIN_ERR_REJECTED));
                 return (int)LOGIN_ERR_CODE.LOGIN_ERR_REJECTED;
             }
             loggedIn = true;
-            Handler.OnConnectionStateChanged?.Invoke(Id, CONNECTION_STATE.CONNECTION_STATE_CONNECTED, CONNECTION_CHANGE_REASON.CONNECTION_CHANGE_REASON_LOGIN_SUCCESS);
-            Handler.OnLoginSuccess?.Invoke(Id);
+            RtmHub.Answer(() =>
+            {
+                Handler.OnConnectionStateChanged?.Invoke(Id, CONNECTION_STATE.CONNECTION_STATE_CONNECTED, CONNECTION_CHANGE_REASON.CONNECTION_CHANGE_REASON_LOGIN_SUCCESS);
+                Handler.OnLoginSuccess?.Invoke(Id);
+            });
             return 0;
         }
 
@@ -109,36 +113,39 @@ namespace agora_rtm
                     onlineState = online ? PEER_ONLINE_STATE.PEER_ONLINE_STATE_ONLINE : PEER_ONLINE_STATE.PEER_ONLINE_STATE_OFFLINE,
                 };
             }
-            Handler.OnQueryPeersOnlineStatusResult?.Invoke(Id, requestId, statuses, statuses.Length,
-                loggedIn ? QUERY_PEERS_ONLINE_STATUS_ERR.QUERY_PEERS_ONLINE_STATUS_ERR_OK : QUERY_PEERS_ONLINE_STATUS_ERR.QUERY_PEERS_ONLINE_STATUS_ERR_NOT_LOGGEDIN);
+            long id = requestId;
+            QUERY_PEERS_ONLINE_STATUS_ERR err = loggedIn ? QUERY_PEERS_ONLINE_STATUS_ERR.QUERY_PEERS_ONLINE_STATUS_ERR_OK : QUERY_PEERS_ONLINE_STATUS_ERR.QUERY_PEERS_ONLINE_STATUS_ERR_NOT_LOGGEDIN;
+            RtmHub.Answer(() => Handler.OnQueryPeersOnlineStatusResult?.Invoke(Id, id, statuses, statuses.Length, err));
             return 0;
         }
 
         public int GetChannelAttributes(string channelId, ref long requestId)
         {
             requestId = Interlocked.Increment(ref lastRequestId);
+            long id = requestId;
             RtmChannelAttribute[] attrs = RtmHub.Attributes(channelId);
-            Handler.OnGetChannelAttributesResult?.Invoke(Id, requestId, attrs, attrs.Length,
-                loggedIn ? ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_OK : ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_NOT_LOGGEDIN);
+            ATTRIBUTE_OPERATION_ERR err = loggedIn ? ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_OK : ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_NOT_LOGGEDIN;
+            RtmHub.Answer(() => Handler.OnGetChannelAttributesResult?.Invoke(Id, id, attrs, attrs.Length, err));
             return 0;
         }
 
         public int AddOrUpdateChannelAttributes(string channelId, RtmChannelAttribute[] attributes, bool enableNotificationToChannelMembers, ref long requestId)
         {
             requestId = Interlocked.Increment(ref lastRequestId);
+            long id = requestId;
             if (!loggedIn)
             {
-                Handler.OnSetChannelAttributesResult?.Invoke(Id, requestId, ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_NOT_LOGGEDIN);
+                RtmHub.Answer(() => Handler.OnSetChannelAttributesResult?.Invoke(Id, id, ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_NOT_LOGGEDIN));
                 return 0;
             }
             RtmHub.SetAttributes(channelId, attributes, UserId);
-            Handler.OnSetChannelAttributesResult?.Invoke(Id, requestId, ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_OK);
+            RtmHub.Answer(() => Handler.OnSetChannelAttributesResult?.Invoke(Id, id, ATTRIBUTE_OPERATION_ERR.ATTRIBUTE_OPERATION_ERR_OK));
             if (enableNotificationToChannelMembers)
             {
                 foreach (RtmChannel member in RtmHub.Members(channelId))
                 {
                     RtmChannelAttribute[] all = RtmHub.Attributes(channelId);
-                    member.Handler.OnAttributesUpdated?.Invoke(member.Client.Id, all, all.Length);
+                    RtmHub.Answer(() => member.Handler.OnAttributesUpdated?.Invoke(member.Client.Id, all, all.Length));
                 }
             }
             return 0;

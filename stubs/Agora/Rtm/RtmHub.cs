@@ -1,16 +1,27 @@
 // Stand-in for the Agora Real-time Messaging SDK (agora_rtm): clients of one process reach each other through RtmHub.
-// The in-process "server": signed-in clients by user id, channel members and channel attributes.
+// The in-process "server": signed-in clients by user id, channel members and channel attributes. It takes a request at
+// once; its answers (login, join, attributes, members, online status) reach the handlers as over a network: on the
+// engine stand-in's main loop, Latency seconds of its time after the call, never inside it.
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 
 namespace agora_rtm
 {
     internal static class RtmHub
     {
         internal static readonly object Gate = new object();
+        internal const float Latency = 0.2f;
         static readonly Dictionary<string, RtmClient> clients = new Dictionary<string, RtmClient>();
         static readonly Dictionary<string, List<RtmChannel>> members = new Dictionary<string, List<RtmChannel>>();
         static readonly Dictionary<string, Dictionary<string, RtmChannelAttribute>> attributes = new Dictionary<string, Dictionary<string, RtmChannelAttribute>>();
+
+        internal static void Answer(Action answer)
+        {
+            float due = Time.realtimeSinceStartup + Latency;
+            UnityHost.When(() => Time.realtimeSinceStartup >= due, answer);
+        }
 
         internal static bool SignIn(RtmClient client)
         {

@@ -65,6 +65,7 @@ namespace VRMeeting.Tests.Media
 
             List<string> devices = null;
             manager.JoinDiscoverChannel((ok, err) => manager.GetRemoteDesktopDevices((found, e, list) => devices = list));
+            Assert.True(UnityHost.RunUntil(() => devices != null, 300));
             Assert.Equal(new[] { userId + "-pc-1" }, devices);
 
             string pinError = null;
@@ -76,8 +77,8 @@ namespace VRMeeting.Tests.Media
             Assert.Equal(1920, manager.ScreenWidth);
             bool joined = false;
             manager.JoinControlChannel((ok, err) => joined = ok, id => { });
+            Assert.True(UnityHost.RunUntil(() => joined, 300));
             manager.SetMousePos(0.5f, 0.25f);
-            Assert.True(joined);
             var move = JsonUtility.FromJson<RemoteDesktopMessageUtils.MouseMoveEvent>(Assert.Single(received));
             Assert.Equal("MouseMove", move.MsgType);
             Assert.Equal(0.25f, move.Y);
