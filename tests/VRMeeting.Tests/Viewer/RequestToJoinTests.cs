@@ -113,6 +113,10 @@ namespace VRMeeting.Tests.Viewer
                     new RtmChannelAttribute().SetKey("MaxUsers").SetValue("4"),
                     new RtmChannelAttribute().SetKey("CurUsers").SetValue("1"),
                 }, true, ref requestId);
+                if (!ownerOnline)
+                {
+                    cy.Logout();
+                }
 
                 // As the lobby landing state does on Start meeting for an office.
                 app.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
