@@ -113,6 +113,10 @@ namespace VRMeeting.Tests.Viewer
                     new RtmChannelAttribute().SetKey("MaxUsers").SetValue("4"),
                     new RtmChannelAttribute().SetKey("CurUsers").SetValue("1"),
                 }, true, ref requestId);
+                if (!ownerOnline)
+                {
+                    cy.Logout();
+                }
 
                 // As the lobby landing state does on Start meeting for an office.
                 app.GoTo(VRMeetingStateEnum.RtmPersonOfficeState, VRMeetingStateEnum.RtmPersonOfficeState);
@@ -120,6 +124,7 @@ namespace VRMeeting.Tests.Viewer
                 string status = ownerOnline ? "Available" : "Offline";
                 Assert.True(UnityHost.RunUntil(() => (page = Object.FindObjectOfType<RTMPersonalOfficeStateCanvasController>()) != null
                     && page.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text == status), 1800), "no office page showing " + status);
+                Assert.Equal(ownerOnline, page.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.name == "requestButton").interactable);
                 page.OnRequestButtonClick();
                 Assert.Equal(ownerOnline, UnityHost.RunUntil(() => knocked == true, 300));
                 if (!ownerOnline)
