@@ -1,5 +1,5 @@
 // Stands in for the SelteRen web view browser SDK: the browser engine behind SelteRen.WebView (one per web view, made by
-// CreateInstance under the web view's object). The engine is ready the frame after it is made; a set http(s) url is
+// CreateInstance under the web view's object). The engine is ready the frame after it is made or resumed; a set http(s) url is
 // fetched (load started, then url changed and the page's <title> reported, load finished, the caller told it loaded;
 // an unreachable or failing url reports the load failed), other urls (about:blank) load in the next frame. The page
 // keeps the size, zoom, user agent, layer and shown state it is given; nothing is rendered. Text typed into the page goes
@@ -242,6 +242,14 @@ namespace SelteRen
         public void Resume()
         {
             paused = false;
+            StartCoroutine(ReadyAgain());
+        }
+
+        // A resumed engine is ready again the frame after, as a new one is.
+        private IEnumerator ReadyAgain()
+        {
+            yield return null;
+            onInitialized.Invoke();
         }
     }
 }

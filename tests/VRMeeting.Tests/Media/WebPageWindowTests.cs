@@ -40,6 +40,13 @@ namespace VRMeeting.Tests.Media
                 Assert.False(((GameObject)typeof(PDSContentWindowWebPageMenuView).GetField("videoModeBtnsGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<PDSContentWindowWebPageMenuView>())).activeSelf);
                 Assert.False(((GameObject)typeof(VRMeeting.PDS.UI.PDSStatusBarForWebPageWindowView).GetField("videoModeBtnsGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.StatusBar.StatusBarView)).activeSelf);
                 Assert.False(((GameObject)typeof(PDSContentWindowWebPageMenuController).GetField("numberLimitWarningMsgGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).activeSelf);
+
+                // The app paused blanks the page; resumed, the page is back.
+                SelteRen.IWebView engine = window.GetComponentInChildren<SelteRen.IWebView>(true);
+                UnityHost.Pause(true);
+                Assert.True(UnityHost.RunUntil(() => engine.url == SelteRen.WebView.blankURL, 60));
+                UnityHost.Pause(false);
+                Assert.True(UnityHost.RunUntil(() => engine.url == url + "agenda", 600));
             }
         }
     }
