@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioSettings (Unity engine): the output device settings; the stand-in's device never
-// changes by itself, a start or test can raise the change with RaiseConfigurationChanged.
+// changes, so OnAudioConfigurationChanged is never raised.
 namespace UnityEngine
 {
     public sealed class AudioSettings

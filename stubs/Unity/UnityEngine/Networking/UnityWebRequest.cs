@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Networking.UnityWebRequest (Unity engine): real HTTP through HttpClient (and file://
 // URLs / plain file paths from disk). SendWebRequest starts the request in the background and returns at once; the
-// response (code, headers, body into the download handler) arrives on its own, isDone turns true, and the operation's
-// completed handlers run on the player loop. Errors are reported as Unity does: a failed connection, a timeout or
+// response (code, headers, body into the download handler) arrives on its own and isDone turns true. Errors are reported as Unity does: a failed connection, a timeout or
 // Abort is a ConnectionError (isNetworkError, responseCode 0), an HTTP status >= 400 a ProtocolError (isHttpError).
 using System;
 using System.Collections.Generic;

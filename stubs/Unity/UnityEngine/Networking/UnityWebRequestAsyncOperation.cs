@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Networking.UnityWebRequestAsyncOperation (Unity engine): the running send of a
-// UnityWebRequest. isDone turns true when the response has arrived (from any thread); the completed handlers run
-// on the player loop's thread at the start of the next frame.
+// UnityWebRequest. isDone turns true when the response has arrived (from any thread).
 namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : AsyncOperation
