@@ -29,12 +29,12 @@ namespace VRMeeting.Tests.Collab
         public void AViewerInvitesFromTheUserActionMenuAndTalksOnceBobAcceptsUntilHeLeaves()
         {
             PhotonServerStandIn.Reset();
-            EventBus.StartListeningEvent<VRMeetingPrivateTalkResponseEvent>(PrivateTalkTests.AsReceiver);
-            EventBus.StartListeningEvent<VRMeetingPrivateTalkEstablishEvent>(PrivateTalkTests.AsReceiver);
             try
             {
                 using (var app = new AppRun(new[] { "--ViewerMode" }))
                 {
+                    EventBus.StartListeningEvent<VRMeetingPrivateTalkResponseEvent>(PrivateTalkTests.AsReceiver);
+                    EventBus.StartListeningEvent<VRMeetingPrivateTalkEstablishEvent>(PrivateTalkTests.AsReceiver);
                     Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
                     EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
                     Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAvatarSetupWayState -> CheckCalibrationDataState"), 2000), "mode stuck in " + app.State);
@@ -64,6 +64,8 @@ namespace VRMeeting.Tests.Collab
                     CollabRoom.SignIn("bob");
                     Menu(PrivateTalkStatus.ReceivedInvite).OnConfirmButtonClicked();
                     Assert.Equal(PrivateTalkStatus.StartPrivateTalk, annMenu.Status);
+                    // Bob's menu talks too.
+                    Assert.Equal(2, Object.FindObjectsOfType<ViewerPrivateTalkMenuController>().Count(m => m.Status == PrivateTalkStatus.StartPrivateTalk));
                     Assert.True(VRMeetingPrivateTalkManager.instance.IsPrivateTalking());
 
                     // Bob's program drops out of the room: Ann's talk with him ends.
