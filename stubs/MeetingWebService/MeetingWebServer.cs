@@ -186,6 +186,18 @@ namespace MeetingWebService
             };
         }
 
+        // A meeting is joined within its booked time: before its start it has not started; an hour past its end (the
+        // lobby list keeps it in progress until then) it has expired. A room kept without an end time never expires.
+        static string BookedTimeError(JsonObject room)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (now < Long(room, "startTime"))
+                return "MeetingRoomNotStart";
+            if (Long(room, "endTime") != 0 && now > Long(room, "endTime") + 3600)
+                return "MeetingRoomExpired";
+            return null;
+        }
+
         static string NewCode()
         {
             return Random.Shared.Next(100000, 999999).ToString();
@@ -201,12 +213,16 @@ namespace MeetingWebService
                         {
                             // The host code makes the user the host; the participant code lets a guest in. A room id it
                             // does not know is the answer's error (the room login names it InvalidMeetingRoomId); a wrong
-                            // code is answered inside the data: the client shows data.error.
+                            // code is answered inside the data: the client shows data.error. Outside its booked time the
+                            // answer's error says the meeting has not started or has expired.
                             string id = Str(req, "roomId"), code = Str(req, "password");
                             if (!roomsById.TryGetValue(id, out JsonObject room))
                                 return (200, Envelope(null, "InvalidMeetingRoomId"));
                             if (code == "" || (code != Str(room, "hostCode") && code != Str(room, "partCode")))
                                 return (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid request" }));
+                            string timeError = BookedTimeError(room);
+                            if (timeError != null)
+                                return (200, Envelope(null, timeError));
                             JsonObject joined = (JsonObject)room.DeepClone();
                             joined["isHost"] = code == Str(room, "hostCode");
                             joined["password"] = code;
@@ -218,6 +234,9 @@ namespace MeetingWebService
                             JsonObject room = roomsById.Values.FirstOrDefault(r => Str(r, "token") == Str(req, "token"));
                             if (room == null)
                                 return (200, Envelope(new JsonObject { ["success"] = false, ["error"] = "Invalid token" }));
+                            string timeError = BookedTimeError(room);
+                            if (timeError != null)
+                                return (200, Envelope(null, timeError));
                             JsonObject joined = (JsonObject)room.DeepClone();
                             bool host = userByAuth.TryGetValue(auth, out string user) && user == Str(room, "creator");
                             joined["isHost"] = host;

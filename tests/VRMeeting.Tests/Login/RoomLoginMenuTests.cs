@@ -64,5 +64,30 @@ namespace VRMeeting.Tests.Login
             Assert.Contains("IntroduceState -> WaitState", world.App.StateChanges);
             Assert.Equal("777001", VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
         }
+
+        [Theory]
+        [InlineData(3600, 5400, "STRING_Web_Request_Error_MeetingRoom_NotStart")]
+        [InlineData(-3 * 3600, -2 * 3600, "STRING_Web_Request_Error_MeetingRoom_Expired")]
+        public void AMeetingOutsideItsBookedTimeIsRefusedWithTheServicesReason(long startsIn, long endsIn, string reason)
+        {
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            world.Server.AddRoom("777002", "h-7", "p-7", "bob-2", now + startsIn, now + endsIn);
+
+            world.App.GoTo(VRMeetingStateEnum.WaitLoginState, VRMeetingStateEnum.WaitLoginState);
+            LoginMenuController menu = null;
+            Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<LoginMenuController>()) != null, 600), "no login menu");
+            UnityHost.Run(10);
+            TextMeshProUGUI error = menu.transform.Find("errorMessageText").GetComponent<TextMeshProUGUI>();
+            TypeAndConfirm(menu, "777002", "p-7");
+            string language(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+            Assert.True(UnityHost.RunUntil(() => error.text.StartsWith(language("STRING_FTUE_LoginMenuErr_LoginFailed")), 1800), "no error shown");
+            Assert.Equal(language("STRING_FTUE_LoginMenuErr_LoginFailed") + ": " + language(reason), error.text);
+            UnityHost.Run(60);
+            Assert.Equal(VRMeetingStateEnum.WaitLoginState, world.App.State);
+            Assert.NotEqual("777002", VRMeetingDataManager.instance.SessionData.CurrentFileRoomData?.roomId);
+        }
     }
 }
