@@ -60,6 +60,19 @@ namespace LogShipper.Tests
 			Assert.False(Directory.Exists(Path.Combine(store, "nofile-path")));
 		}
 
+		// A folder given with a trailing slash zips into itself, and a file's zip can't be written next to /proc/version.
+		[Fact]
+		public void CommandLine_FolderAndFileThatFailToZip_AreNeitherUploadedNorDeleted()
+		{
+			string log = Write("logs/app.log", "kept");
+
+			string output = Run("mono", new[] { Exe, "Sync", "room7", "Windows", "zipfail_12-00-00/Common", Path.GetDirectoryName(log) + "/", "/proc/version" });
+
+			Assert.Contains("No file to upload. Stop uploading.", output);
+			Assert.True(File.Exists(log));
+			Assert.False(Directory.Exists(Path.Combine(store, "zipfail_12-00-00")));
+		}
+
 		[Fact]
 		public void WindowUpload_QueuesOnBackgroundThread_ShowsLinesInOutput()
 		{

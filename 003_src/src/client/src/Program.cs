@@ -122,6 +122,7 @@ namespace LogShipper
 				catch (Exception ex)
 				{
 					Output("Failed to zip folder: " + ex.Message);
+					return "";
 				}
 			}
 			else // File
@@ -162,6 +163,7 @@ namespace LogShipper
 				catch (Exception ex)
 				{
 					Output("Failed to zip file: " + ex.Message);
+					return "";
 				}
 			}
 			
