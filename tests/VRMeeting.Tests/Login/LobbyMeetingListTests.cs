@@ -60,8 +60,8 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => (landing = UnityEngine.Object.FindObjectOfType<NewLobbyLandingController>()) != null, 1800), "stuck in " + world.App.State);
             Assert.Equal(VRMeetingStateEnum.NewLobbyLandingState, world.App.State);
             MeetingsController meeting = null;
-            Assert.True(UnityHost.RunUntil(() => (meeting = landing.GetComponentInChildren<MeetingsController>()) != null, 1800));
-            Assert.Contains(meeting.GetComponentsInChildren<TextMeshProUGUI>(true), t => t.text == "Design review");
+            // Her meeting among today's (other tests of the process keep theirs on the service).
+            Assert.True(UnityHost.RunUntil(() => (meeting = landing.GetComponentsInChildren<MeetingsController>().FirstOrDefault(m => m.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Design review"))) != null, 1800));
 
             // The meeting is on now: the user presses it (the installation ships the Photon app id).
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
