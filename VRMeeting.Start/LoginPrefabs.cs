@@ -48,7 +48,10 @@ namespace VRMeeting.Start
         public static void FillLanding(VRMeetingPrefabManager prefabManager)
         {
             GameObject landing = prefabManager.NewLobbyMenuPrefabsCategory.landingPrefab;
-            landing.AddComponent<NewLobby.NewLobbyLandingView>();
+            NewLobby.NewLobbyLandingView landingView = landing.AddComponent<NewLobby.NewLobbyLandingView>();
+            // The upsell panel and the room loading panel: hidden until the upsell button or a join shows them.
+            VRMeetingStart.WireHidden(landingView, "upsellPanel", landing);
+            VRMeetingStart.WireHidden(landingView, "roomLoadingPanel", landing);
             landing.AddComponent<NewLobby.NewLobbyLandingController>();
 
             GameObject list = new GameObject("MeetingList");

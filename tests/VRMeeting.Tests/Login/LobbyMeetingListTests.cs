@@ -59,6 +59,11 @@ namespace VRMeeting.Tests.Login
             NewLobbyLandingController landing = null;
             Assert.True(UnityHost.RunUntil(() => (landing = UnityEngine.Object.FindObjectOfType<NewLobbyLandingController>()) != null, 1800), "stuck in " + world.App.State);
             Assert.Equal(VRMeetingStateEnum.NewLobbyLandingState, world.App.State);
+            // No upsell panel, no room loading panel before a join.
+            foreach (string panel in new[] { "upsellPanel", "roomLoadingPanel" })
+            {
+                Assert.False(((GameObject)typeof(NewLobbyLandingView).GetField(panel, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(landing.GetComponent<NewLobbyLandingView>())).activeSelf, panel);
+            }
             MeetingsController meeting = null;
             // Her meeting among today's (other tests of the process keep theirs on the service).
             Assert.True(UnityHost.RunUntil(() => (meeting = landing.GetComponentsInChildren<MeetingsController>().FirstOrDefault(m => m.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Design review"))) != null, 1800));
