@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using MeetingWebService;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 
 namespace VRMeeting.Start
@@ -9,11 +10,13 @@ namespace VRMeeting.Start
     /// <summary>
     /// The meeting web service the app talks to: the loopback stand-in, started once per process (port from
     /// MEETING_WEB_SERVICE_PORT, default 21283, or a free one when that is taken) and named for every server location
-    /// in the IpConfig.txt the app's WebRequestManager reads at start.
+    /// in the IpConfig.txt the app's WebRequestManager reads at start; and the asset host stand-in the room scenes'
+    /// asset bundles come from (https://assets.example/, served from the app folder's assets.example folder).
     /// </summary>
     public static class MeetingServices
     {
         private static MeetingWebServer server;
+        private static WebApplication assetHost;
 
         public static MeetingWebServer Server
         {
@@ -33,6 +36,17 @@ namespace VRMeeting.Start
                 {
                     server = new MeetingWebServer();
                     server.Start(MeetingWebServer.FreePort());
+                }
+            }
+            if (assetHost == null)
+            {
+                try
+                {
+                    assetHost = AssetHost.AssetHost.Start(Path.Combine(AppContext.BaseDirectory, "assets.example"));
+                }
+                catch (Exception e)
+                {
+                    Debug.LogWarning("[MeetingServices] No asset host (bash .ci/setup makes its certificate): " + e.Message);
                 }
             }
             string url = server.BaseUrl;

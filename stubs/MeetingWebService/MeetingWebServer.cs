@@ -389,8 +389,9 @@ namespace MeetingWebService
                     case "meetingarea/getserverandlatestclientversions":
                         return (200, Envelope(new JsonObject { ["data"] = new JsonObject { ["serverVersion"] = ServerVersion, ["clientLatestVersion"] = LatestClientVersion } }));
                     case "meetingarea/getsceneassetbundleinfo":
-                        // This service publishes no room scene asset bundles: the info has none of their fields.
-                        return (200, Envelope(new JsonObject { ["data"] = new JsonObject() }));
+                        // The room scene asset bundles on the asset host stand-in (stubs/AssetHost): its root folder, the latest and
+                        // previous version folders, and the oldest app version (digits) the latest ones work with.
+                        return (200, Envelope(new JsonObject { ["data"] = new JsonObject { ["appMin"] = "100", ["root"] = "scenes", ["LatestVersion"] = "2", ["PrevVersion"] = "1" } }));
                     case "bulletinboard/getbulletinboard":
                         // No client posts a bulletin: the board is empty in every language.
                         return (200, Envelope(new JsonObject { ["title"] = "", ["content"] = "" }));

@@ -40,7 +40,7 @@ namespace VRMeeting.Tests.Start
         }
 
         [Fact]
-        public void RoomSceneDownloads_WithoutBundleInfoFromTheWebService_ShowTheDownloadError()
+        public void RoomSceneDownloads_FromTheAssetHost_FinishWithoutTheDownloadError()
         {
             using (var app = new AppRun(new string[0]))
             {
@@ -51,15 +51,18 @@ namespace VRMeeting.Tests.Start
                 try
                 {
                     EventBus.TriggerEvent(new SceneAssetBundleDownloadEvent(new List<AgendaRoomInfo>()));
-                    Assert.True(UnityHost.RunUntil(() => shown != null, 600));
+                    Assert.True(UnityHost.RunUntil(() => shown != null || app.Log.Any(l => l.StartsWith("[VRMeetingScenesAssetBundleManager]") && l.EndsWith(":[Finished]")), 600));
                 }
                 finally
                 {
                     UnityHost.RealTime = false;
                     EventBus.StopListeningEvent(onError);
                 }
-                Assert.True(shown.enablePanel);
-                Assert.Equal("STRING_DownloadAssets_Failed", shown.contentKey);
+                Assert.Null(shown);
+                // The room scene's bundle is in the bundle cache.
+                var cached = new List<Hash128>();
+                Caching.GetCachedVersions("auditoriumroomscene", cached);
+                Assert.Single(cached);
             }
         }
     }
