@@ -63,6 +63,8 @@ namespace VRMeeting.Tests.Login
             DateTime later = DateTime.Today.AddDays(10);
             long at = new DateTimeOffset(later.AddHours(10)).ToUnixTimeSeconds();
             world.Server.AddRoom("555003", "h-7", "p-7", "bob-2", at, at + 1800, "Quarterly plan");
+            // A night shift from the evening before runs into that day.
+            world.Server.AddRoom("555004", "h-8", "p-8", "bob-2", at - 11 * 3600, at - 9 * 3600, "Night shift");
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
             int lists = 0;
             EventBus.StartListeningEvent<Events.Agenda.AgendaRoomListUpdateEvent>(e => lists++);
@@ -77,6 +79,14 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => lists == 2, 1800));
             Assert.Equal("Day0", plan().transform.parent.name);
             Assert.Equal(later.ToString("D", new System.Globalization.CultureInfo(SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode)), plan().transform.parent.GetComponentInChildren<TextMeshProUGUI>().text);
+
+            // In another language the day's title keeps that date (not the night shift's start, the evening before).
+            EventBus.TriggerEvent(new NewLobbyBtnClickedEvent(NewLobbyLandingBtnType.SettingBtn));
+            Assert.True(UnityHost.RunUntil(() => PDSSettingsMenuHelper.IsSettingsMenuExist(), 100));
+            UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>().OnLanguageSettingPressed();
+            UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>().OnZhTwSelected();
+            Assert.Equal(later.ToString("D", new System.Globalization.CultureInfo("zh-TW")), plan().transform.parent.GetComponentInChildren<TextMeshProUGUI>().text);
+            SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");
         }
     }
 }

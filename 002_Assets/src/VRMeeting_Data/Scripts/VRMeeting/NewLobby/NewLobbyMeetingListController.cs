@@ -582,7 +582,7 @@ namespace VRMeeting.NewLobby
                             {
                                 daysTitles[currentDaysOffset].daytitle.text = startTime.AddDays(currentDaysOffset).ToString("D", cultureInfo);
                                 daysTitles[currentDaysOffset].dayTitleStringKey = string.Empty;
-                                daysTitles[currentDaysOffset].dateTime = meetingStrt;
+                                daysTitles[currentDaysOffset].dateTime = et.Date;
                             }
                         }
                         isAnyAvailableMeeting = true;
