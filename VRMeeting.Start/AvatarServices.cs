@@ -24,6 +24,7 @@ namespace VRMeeting.Start
             if (service == null)
             {
                 service = AvatarServiceHost.Start();
+                service.AccountOfToken = CommonComponent.SocialManager.instance.AccountOfToken;
             }
             GameObject creatorObj = new GameObject("AvatarCreator");
             creatorObj.transform.SetParent(root.transform, false);

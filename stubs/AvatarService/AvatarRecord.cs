@@ -16,7 +16,7 @@ namespace AvatarService
         public string lowerBodyNFT;
         public string footNFT;
 
-        // The user (AuthKey token) whose avatar it is.
+        // The user (the account of the AuthKey token, else the token) whose avatar it is.
         [Newtonsoft.Json.JsonIgnore]
         public string Owner;
 

@@ -1,7 +1,8 @@
 // Stand-in for the avatar web service (newgenavatar API) the avatar SDK calls: an HTTP server on 127.0.0.1 that keeps
-// the avatars it is sent (custom data, binary/VRM data, snapshot and head icon) and returns them. Each user (the AuthKey
-// token) lists his own avatars and has his own active one; any avatar is fetched by its id (other users' avatars in a
-// room). JSON answers come in the service's envelope {"data":...,"error":...}; downloads answer with the raw bytes.
+// the avatars it is sent (custom data, binary/VRM data, snapshot and head icon) and returns them. Each user (the account
+// the sign-in service gave the AuthKey token to, else the token) lists his own avatars and has his own active one; any
+// avatar is fetched by its id (other users' avatars in a room). JSON answers come in the service's envelope
+// {"data":...,"error":...}; downloads answer with the raw bytes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,9 @@ namespace AvatarService
         private long m_NextId = 1;
         private readonly Dictionary<string, long> m_CurrentAvatarIds = new Dictionary<string, long>();
         private string m_Root;
+
+        /// <summary>The account the sign-in service gave a token to (null if it gave none): a user keeps his avatars under new tokens.</summary>
+        public Func<string, string> AccountOfToken { get; set; }
 
         /// <summary>The API base the client's url_avatar_data_api_base setting points at.</summary>
         public string ApiBase { get { return m_Root + ApiPath.TrimStart('/'); } }
@@ -83,7 +87,7 @@ namespace AvatarService
                 Reply(context, 401, Encoding.UTF8.GetBytes("401 Unauthorized"), "text/plain");
                 return;
             }
-            string user = context.Request.Headers["AuthKey"];
+            string user = AccountOfToken?.Invoke(context.Request.Headers["AuthKey"]) ?? context.Request.Headers["AuthKey"];
             string api = path.StartsWith(ApiPath) ? path.Substring(ApiPath.Length).ToLowerInvariant() : path;
             byte[] body;
             using (var ms = new MemoryStream())

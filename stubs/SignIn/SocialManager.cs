@@ -1,6 +1,7 @@
 // Stand-in for the sign-in service (HTC account / Viveport sign-in behind CommonComponent.SocialManager): keeps the accounts it is given.
 // Answers the calls the program makes with the result codes the program checks. Paid type: every account is unpaid (Free)
 // unless a test's own call to SetPaidType says otherwise. Tokens expire; a removed or suspended account cannot refresh.
+// It tells which account a token was given to (AccountOfToken), as the services that take the token know their user.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +35,8 @@ namespace CommonComponent
         AccountProfile current = new AccountProfile();
         AccountProfile savedViveportUser;
         DateTime tokenExpiry = DateTime.MinValue;
+        // Every token given out and the account (public id) it was given to.
+        readonly Dictionary<string, string> tokenOwners = new Dictionary<string, string>();
 
         public static SocialManager instance
         {
@@ -93,10 +96,22 @@ namespace CommonComponent
             return result;
         }
 
-        string NewToken()
+        string NewToken(AccountProfile owner)
         {
             tokenExpiry = DateTime.UtcNow + TokenLifetime;
-            return "token-" + Guid.NewGuid().ToString("N");
+            string token = "token-" + Guid.NewGuid().ToString("N");
+            tokenOwners[token] = owner.PublicId;
+            return token;
+        }
+
+        // The account (public id) a token was given to, or null for a token this service never gave out.
+        public string AccountOfToken(string token)
+        {
+            lock (gate)
+            {
+                tokenOwners.TryGetValue(token ?? "", out string owner);
+                return owner;
+            }
         }
 
         public void SigninByMailAsync(string mail, string pwd, AccountHelperCallBack ahCallBack, bool KeepInfo = false)
@@ -116,7 +131,7 @@ namespace CommonComponent
                     result = Result(ReturnCode.ReturnCodeAccountSuspended, current, AccountBaseResult._DefaultLoginError);
                 else
                 {
-                    a.Profile.AccessToken = NewToken();
+                    a.Profile.AccessToken = NewToken(a.Profile);
                     a.Profile.KeepInfo = KeepInfo;
                     current = a.Profile;
                     result = Result(ReturnCode.ReturnCodeSuccess, current, "Success");
@@ -139,7 +154,7 @@ namespace CommonComponent
                 {
                     if (!accounts.ContainsKey(user.Mail ?? ""))
                         accounts[user.Mail ?? ""] = new Account { Password = null, Profile = user };
-                    user.AccessToken = NewToken();
+                    user.AccessToken = NewToken(user);
                     current = user;
                     savedViveportUser = user;
                     result = Result(ReturnCode.ReturnCodeSuccess, user, "Success");
@@ -217,7 +232,7 @@ namespace CommonComponent
                 }
                 else
                 {
-                    current.AccessToken = NewToken();
+                    current.AccessToken = NewToken(current);
                     result = Result(ReturnCode.ReturnCodeSuccess, current.AccessToken, "Success");
                 }
             }

@@ -65,7 +65,8 @@ namespace VRMeeting.Tests.Viewer
         }
 
         /// <summary>Start again: the viewer started again with the account signed in on the machine loads what the user
-        /// chose last time from the server: the legal terms agreed to are not asked again, the visual quality is the one chosen.</summary>
+        /// chose last time from the server: the legal terms agreed to are not asked again, the visual quality is the one chosen,
+        /// the avatar is the one kept.</summary>
         [Fact]
         public void StartedAgainTheViewerKeepsTheAgreedLegalTermsAndTheChosenVisualQuality()
         {
@@ -88,6 +89,12 @@ namespace VRMeeting.Tests.Viewer
                 settings.OnGeneralSettingPressed();
                 Object.FindObjectOfType<Menu.PDSGeneralSettingsMenuController>().OnVisualQualityChanged((int)VisualQuality.Low);
                 UnityHost.Run(60);
+                // He keeps the second preset as his active avatar on the avatar service.
+                VRMeetingAvatarCreatorManager creator = VRMeetingAvatarCreatorManager.instance;
+                creator.UpdateCurrentAvatarDataByAvatarIndex(1);
+                bool kept = false;
+                creator.UploadCurrentAvatarData(d => creator.UploadCurrentAvatarAsActivated(() => kept = true, null), null);
+                Assert.True(UnityHost.RunUntil(() => kept, 600));
 
                 // By the next start the sign-in has run out: the machine's account is offered again.
                 SocialManager.instance.AccountSignOut();
@@ -98,6 +105,8 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Null(Object.FindObjectOfType<LoadPersonalResourceStateCanvasController>());
                 Assert.Equal(VisualQuality.Low, PDSSettingsUtils.GetVisualQuality());
                 Assert.Equal(VisualQuality.Low, QualityUtils.GetCurrentVisualQuality());
+                // Signed in again with a new token, his avatar comes back.
+                Assert.Equal(1, VRMeetingAvatarCreatorManager.instance.CurrentAvatarData.ModelData.AvatarIndex);
             }
             finally
             {
