@@ -207,6 +207,9 @@ namespace MeetingWebService
         {
             lock (gate)
             {
+                // A request that carries the client's version (its ClientVersionData) is refused without one.
+                if (req.ContainsKey("version") && Str(req, "version") == "")
+                    return (200, Envelope(null, "Invalid version"));
                 switch (api)
                 {
                     case "meetingarea/joinroom":
