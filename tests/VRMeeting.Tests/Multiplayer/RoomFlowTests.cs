@@ -120,6 +120,8 @@ namespace VRMeeting.Tests.Multiplayer
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 2000), "visit " + visit + " stuck in " + app.State);
                 Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
             }
+            // The way back to the lobby fades in a view it never faded out: nothing to fade in.
+            Assert.DoesNotContain(app.Log, l => l.Contains("screenFaderCount number is incorrect"));
         }
 
         [Fact]

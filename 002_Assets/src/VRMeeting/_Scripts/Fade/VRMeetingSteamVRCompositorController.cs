@@ -13,6 +13,10 @@ namespace VRMeeting
 
         private static VRMeetingSteamVRCompositorController _instance;
 
+        // The fades out to the compositor not yet faded in: fading in a view that was not faded out (back to the lobby from
+        // a room) leaves it as it is.
+        private int fadesOut;
+
         public static VRMeetingSteamVRCompositorController instance
         {
             get
@@ -41,6 +45,7 @@ namespace VRMeeting
         public IEnumerator FadeOutToCompositor(float fadeOutSeconds)
         {
             Debug.Log("[VRMeetingSteamVRCompositorController] Fade out to compositor: " + fadeOutSeconds + " s");
+            fadesOut++;
             yield return VRMeetingScreenFaderManager.instance.AddScreenFaderCoroutine(this, fadeOutSeconds, DefaultFadeInSeconds, true);
             yield return new WaitForSeconds(fadeOutSeconds);
         }
@@ -48,7 +53,11 @@ namespace VRMeeting
         public IEnumerator FadeInFromCompositor(float fadeInSeconds)
         {
             Debug.Log("[VRMeetingSteamVRCompositorController] Fade in from compositor: " + fadeInSeconds + " s");
-            VRMeetingScreenFaderManager.instance.FadeFromTextureToScreen(this);
+            if (fadesOut > 0)
+            {
+                fadesOut--;
+                VRMeetingScreenFaderManager.instance.FadeFromTextureToScreen(this);
+            }
             yield return new WaitForSeconds(fadeInSeconds);
         }
     }
