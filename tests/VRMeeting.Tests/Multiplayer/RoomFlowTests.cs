@@ -125,6 +125,39 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnLeavingTheRoomInAPrivateTalkEndsItSoBackInTheRoomSheSpeaksToTheRoomAndBobCanInviteHerAgain()
+        {
+            VRMeetingMultiplayerManager bob = BobInTheRoomFirst();
+            // Bob's client is another program: it sends as Bob, and Ann's program's events do not make it send.
+            typeof(VRMeetingMultiplayerManager).GetMethod("StopListeningVRMeetingEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bob, null);
+            Action<Action> asBob = send =>
+            {
+                VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                send();
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                UnityHost.Run(30);
+            };
+            Func<NoneVR.ViewerPrivateTalkMenuController> invitation = () => UnityEngine.Object.FindObjectsOfType<NoneVR.ViewerPrivateTalkMenuController>().SingleOrDefault(m => m.Status == PrivateTalk.PrivateTalkStatus.ReceivedInvite);
+            app.EnterMeetingRoom();
+            Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+            // Bob invites Ann, she accepts and his program opens their voice group.
+            asBob(() => bob.SendPrivateTalkInviteMessage("ann"));
+            invitation().OnConfirmButtonClicked();
+            asBob(() => bob.SendPrivateTalkEstablishMessage("ann", 5));
+            Assert.Equal(5, Photon.Voice.PUN.PhotonVoiceNetwork.Instance.PrimaryRecorder.InterestGroup);
+
+            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.RoomDisconnectionState));
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 2000), "stuck in " + app.State);
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+            app.EnterMeetingRoom();
+            Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+            Assert.Equal(0, Photon.Voice.PUN.PhotonVoiceNetwork.Instance.PrimaryRecorder.InterestGroup);
+            asBob(() => bob.SendPrivateTalkInviteMessage("ann"));
+            Assert.NotNull(invitation());
+        }
+
+        [Fact]
         public void BobsAvatarInAnnsRoomGlidesTowardThePoseHisClientSendsInsteadOfJumping()
         {
             VRMeetingMultiplayerManager bob = BobInTheRoomFirst();

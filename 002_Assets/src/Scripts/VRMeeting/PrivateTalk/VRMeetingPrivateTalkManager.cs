@@ -56,6 +56,7 @@ namespace VRMeeting.PrivateTalk
             EventBus.StartListeningEvent<VRMeetingPrivateTalkStatusEvent>(OnStatus);
             EventBus.StartListeningEvent<ViewerModeReturnPrivateTalkMenuEvent>(OnViewerModeReturnPrivateTalkMenu);
             EventBus.StartListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoom);
+            EventBus.StartListeningEvent<LeaveMeetingRoomEvent>(OnLeaveMeetingRoom);
         }
 
         private void OnDisable()
@@ -69,6 +70,7 @@ namespace VRMeeting.PrivateTalk
             EventBus.StopListeningEvent<VRMeetingPrivateTalkStatusEvent>(OnStatus);
             EventBus.StopListeningEvent<ViewerModeReturnPrivateTalkMenuEvent>(OnViewerModeReturnPrivateTalkMenu);
             EventBus.StopListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoom);
+            EventBus.StopListeningEvent<LeaveMeetingRoomEvent>(OnLeaveMeetingRoom);
         }
 
         private void OnPrivateTalkStart(PrivateTalkStartEvent theEvent)
@@ -169,6 +171,16 @@ namespace VRMeeting.PrivateTalk
             if (menus.TryGetValue(theEvent.user.Profile.Id, out menu))
             {
                 Disconnect(theEvent.user.Profile.Id, menu);
+            }
+        }
+
+        // The user leaves the room: the talks and invitations end with it (the others see the user leave).
+        private void OnLeaveMeetingRoom(LeaveMeetingRoomEvent theEvent)
+        {
+            foreach (KeyValuePair<string, IPrivateTalkMenuController> talk in new List<KeyValuePair<string, IPrivateTalkMenuController>>(menus))
+            {
+                EndTalk(talk.Key, talk.Value);
+                talk.Value.Close(null);
             }
         }
 
