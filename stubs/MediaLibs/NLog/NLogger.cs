@@ -1,5 +1,5 @@
 // Stand-in for AiUnity.NLog.Core.NLogger (AiUnity NLog for Unity, Asset Store): appends one line per message, with time,
-// level and logger name, to its log file.
+// level and logger name, to its log file (UTF-8; a character it cannot encode is written as U+FFFD).
 using System;
 using System.IO;
 
@@ -46,7 +46,7 @@ namespace AiUnity.NLog.Core
             lock (fileLock)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-                File.AppendAllText(filePath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + name + ": " + message + Environment.NewLine);
+                File.AppendAllText(filePath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + name + ": " + message + Environment.NewLine, new System.Text.UTF8Encoding(false));
             }
         }
     }

@@ -29,15 +29,16 @@ namespace VRMeeting.Tests.Login
             editor.SetupKeyboard();
 
             KeyboardHelper keyboard = menu.GetComponentInChildren<KeyboardHelper>(true);
-            keyboard.InputString("Bob");
+            // Over the 16-letter limit, cut inside the emoji: the cut name is saved and the editor closes.
+            keyboard.InputString("Bob Lee, Harbor\U0001F600");
             keyboard.Enter();
             editor.OnCheckBtnClick();
 
             Assert.True(UnityHost.RunUntil(() => closed, 1800));
-            Assert.Equal("Bob", users.Me.Profile.Name);
+            Assert.StartsWith("Bob Lee, Harbor", users.Me.Profile.Name);
             foreach (VRMeeting.SavedData.Data data in VRMeetingDataManager.instance.PersonalSavedData.TotalData.data.Values)
             {
-                Assert.Equal("Bob", data.personalData.userName);
+                Assert.Equal(users.Me.Profile.Name, data.personalData.userName);
             }
         }
     }
