@@ -1,6 +1,6 @@
 // Stands in for the SelteRen web view browser SDK: the browser engine behind SelteRen.WebView (one per web view, made by
 // CreateInstance under the web view's object). The engine is ready the frame after it is made or resumed; a set http(s) url is
-// fetched (load started, then url changed and the page's <title> reported, load finished, the caller told it loaded;
+// fetched, its scheme in any case (load started, then url changed and the page's <title> reported, load finished, the caller told it loaded;
 // an unreachable or failing url reports the load failed), other urls (about:blank) load in the next frame. The page
 // keeps the size, zoom, user agent, layer and shown state it is given; nothing is rendered. Text typed into the page goes
 // into its focused field (a backspace takes the last letter off).
@@ -90,7 +90,7 @@ namespace SelteRen
             onLoadProgressChanged.Invoke((int)LoadStatus.Started, 0f);
             yield return null;
             string title = newUrl;
-            if (newUrl != null && (newUrl.StartsWith("http://") || newUrl.StartsWith("https://")))
+            if (newUrl != null && (newUrl.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || newUrl.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
             {
                 System.Threading.Tasks.Task<string> fetch = Fetch(newUrl);
                 while (!fetch.IsCompleted)

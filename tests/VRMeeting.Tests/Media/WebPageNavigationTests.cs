@@ -34,8 +34,10 @@ namespace VRMeeting.Tests.Media
                 WebView page = window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView();
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
 
+                // The second address is typed with the keyboard's capitals on: its scheme in capitals.
+                string second = "HTTP" + url.Substring(4) + "b";
                 var search = window.GetComponentInChildren<PDSContentWindowWabpageSearchController>(true);
-                search.SetInputText(url + "b");
+                search.SetInputText(second);
                 search.Search();
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
 
@@ -47,8 +49,8 @@ namespace VRMeeting.Tests.Media
 
                 var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
                 window.OnBookmarkClick();
-                WebViewContentHandler.WebViewData mark = menu.Bookmarks.Single(b => b.Url == url + "b");
-                Assert.True(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(url + "b"));
+                WebViewContentHandler.WebViewData mark = menu.Bookmarks.Single(b => b.Url == second);
+                Assert.True(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
 
                 window.OnPrevPageClick();
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
@@ -63,8 +65,8 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(1.1f, page.GetZoom(), 3);
 
                 window.OnBookmarkClick();
-                Assert.DoesNotContain(menu.Bookmarks, b => b.Url == url + "b");
-                Assert.False(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(url + "b"));
+                Assert.DoesNotContain(menu.Bookmarks, b => b.Url == second);
+                Assert.False(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
             }
         }
 
