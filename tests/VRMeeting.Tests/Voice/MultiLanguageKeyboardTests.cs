@@ -43,5 +43,22 @@ namespace VRMeeting.Tests.Voice
 
             Assert.Equal(new[] { "CHAR:a", "CHAR:B", "CHAR:ㄅ", "BACKSPACE:", "OUTPUT:aB" }, keys);
         }
+
+        [Fact]
+        public void AKeyAfterADictationOverTheLengthLimitIsNotTaken()
+        {
+            using (var world = new VRMeeting.Tests.Login.LoginWorld())
+            {
+                MultiLanguageKeyboardManager manager = ManagerComponent<MultiLanguageKeyboardManager>.Instance;
+                manager.CreateOrReOpenKeyboard(7, Vector3.zero, Vector3.one, Vector3.zero, CurrentKeyboardPlace.Room, true, null, null, null);
+                UnityHost.Step();
+                // A long dictation (as the speech results reach the keyboard's voice typing space) passes the 128 letters.
+                string dictated = string.Join(" ", System.Linq.Enumerable.Repeat("book the large room", 8));
+                manager.Keyboard.GetComponentInChildren<VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView>().AppendContentText(dictated);
+                manager.Keyboard.OnKeyEnter("x");
+                manager.Keyboard.OnSpaceEnter();
+                Assert.Equal(dictated, manager.GetText());
+            }
+        }
     }
 }

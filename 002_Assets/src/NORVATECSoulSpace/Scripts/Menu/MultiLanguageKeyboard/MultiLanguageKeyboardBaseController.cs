@@ -199,7 +199,7 @@ namespace VRMeeting.Menu
         public virtual void OnKeyEnter(string character)
         {
             EventBus.TriggerEvent(new TypingEvent());
-            if (currentInputString.Length == maxStringLength)
+            if (currentInputString.Length >= maxStringLength)
             {
                 return;
             }
@@ -258,7 +258,7 @@ namespace VRMeeting.Menu
         public virtual void OnSpaceEnter()
         {
             EventBus.TriggerEvent(new TypingEvent());
-            if (currentInputString.Length == maxStringLength)
+            if (currentInputString.Length >= maxStringLength)
             {
                 return;
             }
