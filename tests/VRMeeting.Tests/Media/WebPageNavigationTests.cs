@@ -82,7 +82,8 @@ namespace VRMeeting.Tests.Media
 
         /// <summary>
         /// Once Ann has opened a page from her bookmarks, a text field of the page that takes the focus opens the keyboard,
-        /// and what she types reaches the field when she presses enter.
+        /// and what she types reaches the field when she presses enter; so does what she types once the window's keyboard
+        /// button has opened the keyboard.
         /// </summary>
         [Fact]
         public void TypingOnTheKeyboardFillsThePagesFocusedField()
@@ -105,6 +106,12 @@ namespace VRMeeting.Tests.Media
                 foreach (char c in "hello") keyboard.OnKeyEnter(c.ToString());
                 keyboard.OnEnterKeyPressed();
                 Assert.Equal("hello", engine.TypedText);
+
+                // The window's keyboard button opens the keyboard for the page too.
+                window.OnKeyboardBtnClicked();
+                keyboard.OnKeyEnter("!");
+                keyboard.OnEnterKeyPressed();
+                Assert.Equal("hello!", engine.TypedText);
             }
         }
 

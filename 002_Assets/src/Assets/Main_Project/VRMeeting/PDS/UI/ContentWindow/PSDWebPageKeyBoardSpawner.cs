@@ -1,3 +1,4 @@
+using System;
 using SelteRen;
 using VRMeeting.Menu;
 
@@ -5,7 +6,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
 {
     /// <summary>
     /// The web page window's keyboard spawner: the in-room keyboard opens when a page's input field takes the focus
-    /// and types into the active web view (WebViewKeyboardSpawnerImpl).
+    /// or the window's keyboard button is pressed, and types into the active web view (WebViewKeyboardSpawnerImpl).
     /// </summary>
     public class PSDWebPageKeyBoardSpawner : WebViewKeyBoardSpawner
     {
@@ -31,6 +32,12 @@ namespace VRMeeting.PDS.UI.ContentWindow
         void OnDisable()
         {
             Impl.OnDisable();
+        }
+
+        public override void CreateOrReOpenInRoomKeyboard(Action<MultiLanguageKeyboardBaseController.KeyType, string> keyPressCallback, CurrentKeyboardPlace place)
+        {
+            base.CreateOrReOpenInRoomKeyboard(keyPressCallback, place);
+            Impl.SetKeyboardCallback();
         }
 
         public override void SetWebViewEditable(WebView webView)
