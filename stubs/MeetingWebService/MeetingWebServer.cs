@@ -203,12 +203,14 @@ namespace MeetingWebService
             return Random.Shared.Next(100000, 999999).ToString();
         }
 
+        static readonly string[] ClientVersionApis = { "meetingarea/joinroom", "meetingarea/joinroombytoken", "multiplelogincheck/checkvalidlogin", "meetingarea/getserverversion", "meetingarea/getserverandlatestclientversions" };
+
         (int, string) MeetingRoute(string api, string auth, string device, JsonObject req)
         {
             lock (gate)
             {
-                // A request that carries the client's version (its ClientVersionData) is refused without one.
-                if (req.ContainsKey("version") && Str(req, "version") == "")
+                // A request whose body is the client's version (ClientVersionData: joins, login check, version checks) is refused without one.
+                if (ClientVersionApis.Contains(api) && Str(req, "version") == "")
                     return (200, Envelope(null, "Invalid version"));
                 switch (api)
                 {
