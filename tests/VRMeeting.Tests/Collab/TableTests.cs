@@ -67,5 +67,25 @@ namespace VRMeeting.Tests.Collab
             Assert.Equal(TableSize.Small, room.WaitFor<RemoteShareTableEvent>().tableSize);
             Assert.True(TableDevice.IsTableSharing);
         }
+
+        [Fact]
+        public void AnnLeavingTheRoomOnASeatFreesItForWhoeverEntersAfter()
+        {
+            CollabRoom.SignIn("ann");
+            GameObject device = EnterRoomWithTableDevice();
+            room.Record<RemoteShareTableEvent>();
+            EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
+            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
+            EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("ann", 2, Vector3.forward));
+            Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+
+            // Ann leaves the room on her seat; Bob's program enters and finds it free.
+            UnityEngine.Object.Destroy(device);
+            UnityHost.Run(30);
+            CollabRoom.SignIn("bob");
+            EnterRoomWithTableDevice();
+            room.WaitFor<RemoteShareTableEvent>();
+            Assert.Equal("", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+        }
     }
 }

@@ -74,6 +74,8 @@ namespace VRMeeting.Table
             EventBus.StopListeningEvent<RequestLockToSeatEvent>(OnRequestLockToSeat);
             EventBus.StopListeningEvent<ViewerModeAvatarSitEvent>(OnViewerModeAvatarSit);
             EventBus.StopListeningEvent<ViewerModeAvatarStandEvent>(OnViewerModeAvatarStand);
+            // Leaving the room leaves her seat.
+            ReleaseSeatOf(MyUserId);
             RemoveTable();
         }
 
