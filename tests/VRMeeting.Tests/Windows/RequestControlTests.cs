@@ -64,6 +64,31 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
+        public void UnpublishingAWindowWhoseRequestIsShownLeavesThePanelWhichRejectCloses()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                window.StatusBar.OnPublishBtnClick();
+                string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
+                room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
+                PDSRequestWindowControlUiController panel = null;
+                Assert.True(UnityHost.RunUntil(() => (panel = window.GetComponentInChildren<PDSRequestWindowControlUiController>()) != null, 300));
+
+                // She unpublishes before answering (Bob's client leaves first: in this one-process room it would hand her own
+                // delete message back to her program, which would close her window): her private window still shows his request.
+                room.Bob.DisconnectToServer(true);
+                UnityHost.Run(10);
+                window.StatusBar.OnUnPublishBtnClick();
+                Assert.True(UnityHost.RunUntil(() => window.MyPublishedContentWindowData == null, 300));
+                Assert.True(panel.gameObject.activeSelf);
+                panel.OnRejectBtnClick();
+                Assert.False(panel.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
         public void AnnAsksForControlOfBobsWindowWithItsButtonWaitsAndCancels()
         {
             using (var room = new WindowsRoom(true))

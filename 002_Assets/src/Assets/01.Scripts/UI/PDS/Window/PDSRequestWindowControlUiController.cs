@@ -46,7 +46,9 @@ namespace VRMeeting.PDS.UI
             Debug.Log("[PDSRequestWindowControlUiController][OnAcceptBtnClick][Enter]");
             if (null == parentUi || null == parentUi.MyPublishedContentWindowData || string.IsNullOrEmpty(requesterId))
             {
-                Debug.LogError("[PDSRequestWindowControlUiController][OnAcceptBtnClick][Leave] parent UI, published data or requesterId is null");
+                // The window was unpublished (or closed) while the request was shown: nothing left to share
+                Debug.Log("[PDSRequestWindowControlUiController][OnAcceptBtnClick][Leave] parent UI, published data or requesterId is null");
+                Show(false);
                 return;
             }
 
@@ -82,7 +84,8 @@ namespace VRMeeting.PDS.UI
             Debug.Log("[PDSRequestWindowControlUiController][OnRejectBtnClick][Enter]");
             if (null == parentUi || null == parentUi.MyPublishedContentWindowData)
             {
-                Debug.LogError("[PDSRequestWindowControlUiController][OnRejectBtnClick][Leave] parent UI or published data is null");
+                Debug.Log("[PDSRequestWindowControlUiController][OnRejectBtnClick][Leave] parent UI or published data is null");
+                Show(false);
                 return;
             }
 
