@@ -54,6 +54,23 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
+        public void AnnsBoardClosesWhenTheWebServiceIsGoneAsItsSnapshotIsUploaded()
+        {
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-gone-token");
+            VRMeeting.Start.MeetingServices.Server.Dispose();
+            try
+            {
+                opened.whiteboardController.OnCloseBoardBtnClick();
+                // The upload fails after the request's retries; the window closes all the same.
+                Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 1500));
+            }
+            finally
+            {
+                VRMeeting.Start.MeetingServices.Server.Start(VRMeeting.Start.MeetingServices.Server.Port);
+            }
+        }
+
+        [Fact]
         public void ClearingAnnsBoardFromTheWindowsDialogTakesItsLinesAwayAtTheWebServiceAndForBob()
         {
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-clear-token");
