@@ -54,20 +54,22 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
-        public void AnnsBoardClosesWhenTheWebServiceIsGoneAsItsSnapshotIsUploaded()
+        public void AnnsBoardClosesWhenTheWebServiceRefusesItsSnapshot()
         {
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-gone-token");
-            VRMeeting.Start.MeetingServices.Server.Dispose();
-            try
+            // Her board is removed at the web service (from another device) while its window is open.
+            using (var http = new System.Net.Http.HttpClient())
             {
-                opened.whiteboardController.OnCloseBoardBtnClick();
-                // The upload fails after the request's retries; the window closes all the same.
-                Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 1500));
+                var remove = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, VRMeeting.Start.MeetingServices.Server.BaseUrl + "whiteboard/removewhiteboarddatabyid")
+                {
+                    Content = new System.Net.Http.StringContent("{\"whiteboardId\":" + opened.boardId + "}")
+                };
+                remove.Headers.Add("AuthKey", "ann-gone-token");
+                http.Send(remove);
             }
-            finally
-            {
-                VRMeeting.Start.MeetingServices.Server.Start(VRMeeting.Start.MeetingServices.Server.Port);
-            }
+            opened.whiteboardController.OnCloseBoardBtnClick();
+            // The snapshot upload is refused; the window closes all the same.
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 300));
         }
 
         [Fact]
