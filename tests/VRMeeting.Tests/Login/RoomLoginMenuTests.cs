@@ -26,21 +26,26 @@ namespace VRMeeting.Tests.Login
             menu.transform.Find("confirmButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
         }
 
-        [Fact]
-        public void AnEmptyOrUnknownRoomIdOrAWrongPasswordIsRefusedInTheMenuAndTheRightOneJoinsTheRoom()
+        // Ann signs in, then the room login opens as the avatar setup state's confirm opens it.
+        private LoginMenuController SignInAndOpenTheRoomLogin(out TextMeshProUGUI error)
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
-            world.Server.AddRoom("777001", "h-7", "p-7", "bob-2");
-
-            // As the avatar setup state's confirm does: the room login.
             world.App.GoTo(VRMeetingStateEnum.WaitLoginState, VRMeetingStateEnum.WaitLoginState);
             LoginMenuController menu = null;
             Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<LoginMenuController>()) != null, 600), "no login menu");
             // The user types once the menu is open (the state opens it in the frames after making it).
             UnityHost.Run(10);
-            TextMeshProUGUI error = menu.transform.Find("errorMessageText").GetComponent<TextMeshProUGUI>();
+            error = menu.transform.Find("errorMessageText").GetComponent<TextMeshProUGUI>();
+            return menu;
+        }
+
+        [Fact]
+        public void AnEmptyOrUnknownRoomIdOrAWrongPasswordIsRefusedInTheMenuAndTheRightOneJoinsTheRoom()
+        {
+            world.Server.AddRoom("777001", "h-7", "p-7", "bob-2");
+            LoginMenuController menu = SignInAndOpenTheRoomLogin(out TextMeshProUGUI error);
 
             // An empty room id is refused by the menu itself.
             TypeAndConfirm(menu, "", "p-7");
@@ -70,17 +75,9 @@ namespace VRMeeting.Tests.Login
         [InlineData(-3 * 3600, -2 * 3600, "STRING_Web_Request_Error_MeetingRoom_Expired")]
         public void AMeetingOutsideItsBookedTimeIsRefusedWithTheServicesReason(long startsIn, long endsIn, string reason)
         {
-            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
-            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             world.Server.AddRoom("777002", "h-7", "p-7", "bob-2", now + startsIn, now + endsIn);
-
-            world.App.GoTo(VRMeetingStateEnum.WaitLoginState, VRMeetingStateEnum.WaitLoginState);
-            LoginMenuController menu = null;
-            Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<LoginMenuController>()) != null, 600), "no login menu");
-            UnityHost.Run(10);
-            TextMeshProUGUI error = menu.transform.Find("errorMessageText").GetComponent<TextMeshProUGUI>();
+            LoginMenuController menu = SignInAndOpenTheRoomLogin(out TextMeshProUGUI error);
             TypeAndConfirm(menu, "777002", "p-7");
             string language(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
             Assert.True(UnityHost.RunUntil(() => error.text.StartsWith(language("STRING_FTUE_LoginMenuErr_LoginFailed")), 1800), "no error shown");

@@ -12,22 +12,28 @@ namespace VRMeeting.Tests.Windows
 {
     public class RequestControlTests
     {
+        // Ann publishes a picture window; Bob presses the request-control button of his copy of it: his client asks the owner,
+        // and her window shows his request's panel.
+        private static PDSRequestWindowControlUiController BobAsksForControlOfAnnsPublishedPicture(WindowsRoom room, out PDSContentWindowPicMenuController window, out string guid)
+        {
+            room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+            PDSContentWindowPicMenuController picture = window = room.OpenPictureWindow("cat.png");
+            window.StatusBar.OnPublishBtnClick();
+            guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
+            room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
+            PDSRequestWindowControlUiController panel = null;
+            Assert.True(UnityHost.RunUntil(() => (panel = picture.GetComponentInChildren<PDSRequestWindowControlUiController>()) != null, 300));
+            return panel;
+        }
+
         [Fact]
         public void BobAsksForControlOfAnnsWindow_SheSeesHisNameAndAvatarIcon_DeclinesHeCancelsSheAcceptsAndRemovesHim()
         {
             using (var room = new WindowsRoom())
             {
-                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerRejectRequestControlContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>();
-                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
-                window.StatusBar.OnPublishBtnClick();
-                string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
-
-                // Bob presses the request-control button of his copy of the window: his client asks the owner.
-                room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
-                PDSRequestWindowControlUiController panel = null;
-                Assert.True(UnityHost.RunUntil(() => (panel = window.GetComponentInChildren<PDSRequestWindowControlUiController>()) != null, 300));
+                PDSRequestWindowControlUiController panel = BobAsksForControlOfAnnsPublishedPicture(room, out PDSContentWindowPicMenuController window, out string guid);
                 Assert.Equal("bob", panel.transform.Find("RequesterName").GetComponent<TextMeshPro>().text);
                 // Bob's head snapshot (his preset avatar's, from the snapshot manager) is on the panel's avatar icon.
                 Transform icon = panel.transform.Find("AvatarIcon");
@@ -68,13 +74,7 @@ namespace VRMeeting.Tests.Windows
         {
             using (var room = new WindowsRoom())
             {
-                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
-                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
-                window.StatusBar.OnPublishBtnClick();
-                string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
-                room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
-                PDSRequestWindowControlUiController panel = null;
-                Assert.True(UnityHost.RunUntil(() => (panel = window.GetComponentInChildren<PDSRequestWindowControlUiController>()) != null, 300));
+                PDSRequestWindowControlUiController panel = BobAsksForControlOfAnnsPublishedPicture(room, out PDSContentWindowPicMenuController window, out _);
 
                 // She unpublishes before answering (Bob's client leaves first: in this one-process room it would hand her own
                 // delete message back to her program, which would close her window): her private window still shows his request.
