@@ -6,7 +6,8 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// The new lobby set's version check board (the boot's version check and the settings open it): its dialog
-    /// controller, each text on an element of its own, which the controller hides while the text is empty.
+    /// controller, each text on an element of its own, which the controller hides while the text is empty, and its
+    /// canvas (the settings draw the board over their own).
     /// </summary>
     internal static class VersionCheckBoardPrefab
     {
@@ -16,6 +17,7 @@ namespace VRMeeting.Start
         {
             GameObject board = prefabManager.NewLobbyMenuPrefabsCategory.versionCheckBoard;
             NewLobbyVersionCheckDialogController controller = board.AddComponent<NewLobbyVersionCheckDialogController>();
+            new GameObject("Canvas").AddComponent<Canvas>().transform.SetParent(board.transform, false);
             foreach (string text in Texts)
             {
                 GameObject element = new GameObject(text + "Element");

@@ -19,7 +19,7 @@ namespace MeetingWebService
     public sealed partial class MeetingWebServer : IDisposable
     {
         public const int DefaultPort = 21283;
-        public const string ServerVersion = "1.0.0";
+        public static string ServerVersion { get; set; } = "1.0.0";
         const string UserApi = "api/meetingentrance/v1/user/";
 
         readonly object gate = new object();

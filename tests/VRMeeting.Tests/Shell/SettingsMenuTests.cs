@@ -97,5 +97,36 @@ namespace VRMeeting.Tests.Shell
             }
             Photon.Realtime.PhotonServerStandIn.Reset();
         }
+
+        [Fact]
+        public void WithTheServiceNewerThanTheAppTheSettingsVersionWarningOpensTheUpdateBoardOverTheSettings()
+        {
+            MeetingWebService.MeetingWebServer.ServerVersion = "1.1.0";
+            try
+            {
+                using (var app = new AppRun(new string[0]))
+                {
+                    // The boot's version check answers in wall-clock time.
+                    UnityHost.RealTime = true;
+                    Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000));
+                    UnityHost.Run(100);
+                    UnityHost.RealTime = false;
+                    VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
+                    PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.General, LaunchSettingsMenuMethod.Manually);
+                    PDSGlobalSettingsMenuController settings = Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
+                    Assert.True(settings.transform.Find("versionWarningButton").gameObject.activeSelf);
+
+                    settings.OnVersionWarningButtonPressed();
+                    NewLobby.NewLobbyVersionCheckDialogController board = Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>();
+                    Assert.Equal(1, board.GetComponentInChildren<Canvas>().sortingOrder);
+                    Assert.DoesNotContain(app.Log, l => l.Contains("[OpenVersionValidationMenu]"));
+                }
+            }
+            finally
+            {
+                UnityHost.RealTime = false;
+                MeetingWebService.MeetingWebServer.ServerVersion = "1.0.0";
+            }
+        }
     }
 }
