@@ -1,7 +1,8 @@
 // Stands in for the SelteRen web view browser SDK: the browser engine behind SelteRen.WebView (one per web view, made by
 // CreateInstance under the web view's object). The engine is ready the frame after it is made or resumed; a set http(s) url is
 // fetched, its scheme in any case (load started, then url changed and the page's <title> reported, load finished, the caller told it loaded;
-// an unreachable or failing url reports the load failed), other urls (about:blank) load in the next frame. The page
+// an unreachable or failing url reports the load failed), other urls (about:blank) load in the next frame; a url set while
+// another loads stops that load, which reports nothing more. The page
 // keeps the size, zoom, user agent, layer and shown state it is given; nothing is rendered. Text typed into the page goes
 // into its focused field (a backspace takes the last letter off).
 using System;
@@ -39,6 +40,7 @@ namespace SelteRen
         private Texture2D texture;
         private Material shareMaterial;
         private INewWebViewUISpawner newBrowserUISpawner;
+        private Coroutine loading;
 
         public string url { get; private set; } = string.Empty;
 
@@ -80,7 +82,8 @@ namespace SelteRen
 
         public void SetUrl(string newUrl, Action<bool> onLoaded)
         {
-            StartCoroutine(Load(newUrl, onLoaded));
+            StopCoroutine(loading);
+            loading = StartCoroutine(Load(newUrl, onLoaded));
         }
 
         private IEnumerator Load(string newUrl, Action<bool> onLoaded)
