@@ -1,16 +1,16 @@
 using System.IO;
+using System.Linq;
 using System.Threading;
+using CommonComponent;
 using CommonComponent.LogManager;
 using UnityEngine;
+using VRMeeting.Events.Log;
+using VRMeeting.Tests.Media;
 using VRMeeting.Tests.Start;
 using Xunit;
 #if AVATAR_ROOM
-using System.Linq;
-using CommonComponent;
 using Photon.Realtime;
-using VRMeeting.Events.Log;
 using VRMeeting.NoneVR.UICanvas;
-using VRMeeting.Tests.Media;
 using VRMeeting.Tests.Viewer;
 #endif
 
@@ -38,6 +38,32 @@ namespace VRMeeting.Tests.Shell
                 Assert.StartsWith("Anonymous_", args[3]);
                 Assert.EndsWith("/Common", args[3]);
                 Assert.Contains("[BootUpScreenMenuController]", File.ReadAllText(args[4]));
+            }
+        }
+
+        [Fact]
+        public void ALogTheServerTookLeavesTheLogFolderAndIsNotSentAgain()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            string before = System.Environment.GetEnvironmentVariable("VRMEETING_LOG_SERVER_URL");
+            using (var server = LoopbackServer.Start(url, path => new byte[0]))
+            using (new AppRun(new string[0]))
+            {
+                System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", url);
+                try
+                {
+                    LogUploadedStatusEvent status = null;
+                    EventBus.StartListeningEvent<LogUploadedStatusEvent>(e => status = e);
+                    LogManager.instance.UploadCurrentLog(true);
+                    Assert.True(UnityHost.RunUntil(() => status != null, 600), "no upload status");
+                    Assert.Equal(LogManager.UploadLogErrorCode.Success, status.errorCode);
+                    // Only the running log stays: the next start finds no older log to send again.
+                    Assert.Equal(new[] { "sync_unity_log.txt" }, Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Logs")).Select(Path.GetFileName));
+                }
+                finally
+                {
+                    System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", before);
+                }
             }
         }
 

@@ -11,8 +11,9 @@ namespace CommonComponent.LogManager
 {
     /// <summary>
     /// Uploads logs from inside the app, the way LogShipper.exe does from its command line: each log file or folder is
-    /// zipped and all zips are posted with the app name, room id, platform and destination path to the log server.
-    /// The server is the setting VRMEETING_LOG_SERVER_URL (LogShipper.exe's server when unset).
+    /// zipped and all zips are posted with the app name, room id, platform and destination path to the log server;
+    /// the logs the server took are deleted. The server is the setting VRMEETING_LOG_SERVER_URL (LogShipper.exe's server
+    /// when unset).
     /// </summary>
     public static class UnityLogShipperManager
     {
@@ -22,6 +23,7 @@ namespace CommonComponent.LogManager
         public static async Task<LogManager.UploadLogErrorCode> StartUploadLogsTask(string appName, string roomId, string platform, string destPath, string[] localLogPaths, CancellationToken token, int ticketNumber)
         {
             var zipPaths = new List<string>();
+            var sentLogPaths = new List<string>();
             try
             {
                 using (var content = new MultipartFormDataContent())
@@ -44,6 +46,7 @@ namespace CommonComponent.LogManager
                             return LogManager.UploadLogErrorCode.FailedToZip;
                         }
                         zipPaths.Add(zipPath);
+                        sentLogPaths.Add(logPath);
                         content.Add(new ByteArrayContent(File.ReadAllBytes(zipPath)), "uploadfile", Path.GetFileName(zipPath));
                     }
 
@@ -57,7 +60,29 @@ namespace CommonComponent.LogManager
                     using (var client = new HttpClient { BaseAddress = new Uri(string.IsNullOrEmpty(serverUrl) ? defaultServerUrl : serverUrl) })
                     {
                         var response = await client.PostAsync("upload", content, token);
-                        return response.IsSuccessStatusCode ? LogManager.UploadLogErrorCode.Success : LogManager.UploadLogErrorCode.NetworkError;
+                        if (!response.IsSuccessStatusCode)
+                        {
+                            return LogManager.UploadLogErrorCode.NetworkError;
+                        }
+                        foreach (var logPath in sentLogPaths)
+                        {
+                            try
+                            {
+                                if (Directory.Exists(logPath))
+                                {
+                                    Directory.Delete(logPath, true);
+                                }
+                                else
+                                {
+                                    File.Delete(logPath);
+                                }
+                            }
+                            catch (IOException ex)
+                            {
+                                Debug.LogError("[UnityLogShipperManager] Can not delete " + logPath + ": " + ex.Message);
+                            }
+                        }
+                        return LogManager.UploadLogErrorCode.Success;
                     }
                 }
             }
