@@ -10,7 +10,8 @@ namespace VRMeeting.Start
     /// <summary>
     /// The host control panel of the content-window system (the stack UI device's panel factory instantiates it when
     /// the sync menu's host control button is pressed): the controller and view, the room's lock buttons (room tools,
-    /// and mute, teleport, share and seat for everyone), and the row prefab of a user with the user's own lock buttons.
+    /// and mute, teleport, share and seat for everyone), the row prefab of a user with the user's own lock buttons, the
+    /// room setting part with the host's setting button.
     /// </summary>
     internal static class HostControlPanelPrefab
     {
@@ -69,6 +70,14 @@ namespace VRMeeting.Start
             PDSHostControlHostItem hostModeSelf = SelfRow(view, panel, "hostModeHostListRoot", "hostModeSelfHostItem");
             SelfRow(view, panel, "guestModeParticipantListRoot", "guestModeSelfHostItem");
             VRMeetingStart.Wire(view, "selfHostItem", hostModeSelf);
+
+            // The room setting view closes its own object, so the host's button that opens it sits beside it.
+            GameObject roomSetting = Child(panel, "roomSettingController");
+            PDSPanelRoomSettingController roomSettingController = roomSetting.AddComponent<PDSPanelRoomSettingController>();
+            PDSPanelRoomSettingView roomSettingView = Child(roomSetting, "roomSettingView").AddComponent<PDSPanelRoomSettingView>();
+            VRMeetingStart.Wire(roomSettingView, "settingBtn", VRMeetingStart.Button(Child(roomSetting, "settingBtn")));
+            VRMeetingStart.Wire(roomSettingController, "roomSettingView", roomSettingView);
+            VRMeetingStart.Wire(controller, "roomSettingController", roomSettingController);
 
             // The panel factory's templates get the host control panel.
             AddPanelTemplate(prefabManager, panel);

@@ -214,6 +214,8 @@ namespace VRMeeting.Tests.Collab
                 Press(roomButtons, tool);
             }
             Assert.True(roomButtons.parent.GetComponentInChildren<MeetingMinutesMenuController>(true).transform.Find("meetingMinutesBtn").gameObject.activeSelf);
+            // The host's room setting button shows.
+            Assert.True(((InteractButton)typeof(PDSPanelRoomSettingView).GetField("settingBtn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(roomButtons.parent.GetComponentInChildren<PDSPanelRoomSettingView>(true))).gameObject.activeInHierarchy);
             Received<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>(e => e.Lock);
             Received<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>(e => e.Lock);
             Received<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>(e => e.Lock);
