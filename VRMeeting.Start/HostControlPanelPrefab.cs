@@ -11,7 +11,7 @@ namespace VRMeeting.Start
     /// The host control panel of the content-window system (the stack UI device's panel factory instantiates it when
     /// the sync menu's host control button is pressed): the controller and view, the room's lock buttons (room tools,
     /// and mute, teleport, share and seat for everyone), the row prefab of a user with the user's own lock buttons, the
-    /// room setting part with the host's setting button.
+    /// room setting part with the host's setting button, and the host code dialog.
     /// </summary>
     internal static class HostControlPanelPrefab
     {
@@ -78,6 +78,14 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(roomSettingView, "settingBtn", VRMeetingStart.Button(Child(roomSetting, "settingBtn")));
             VRMeetingStart.Wire(roomSettingController, "roomSettingView", roomSettingView);
             VRMeetingStart.Wire(controller, "roomSettingController", roomSettingController);
+
+            // The host code dialog's waiting overlay shows only while a typed code is checked.
+            GameObject hostCodeDialog = Child(panel, "hostCodeDialogController");
+            PDSPanelHostCodeDialogController hostCodeDialogController = hostCodeDialog.AddComponent<PDSPanelHostCodeDialogController>();
+            PDSPanelHostCodeDialogView hostCodeDialogView = Child(hostCodeDialog, "dialogView").AddComponent<PDSPanelHostCodeDialogView>();
+            VRMeetingStart.WireHidden(hostCodeDialogView, "overlayGo", hostCodeDialogView.gameObject);
+            VRMeetingStart.Wire(hostCodeDialogController, "dialogView", hostCodeDialogView);
+            VRMeetingStart.Wire(controller, "hostCodeDialogController", hostCodeDialogController);
 
             // The panel factory's templates get the host control panel.
             AddPanelTemplate(prefabManager, panel);

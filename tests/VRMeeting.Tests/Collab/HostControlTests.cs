@@ -57,6 +57,8 @@ namespace VRMeeting.Tests.Collab
             Assert.False(((GameObject)typeof(PDSStatusBarBaseView).GetField("scaleMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar)).activeSelf);
             Assert.False(panel.GetComponentInChildren<MeetingMinutesMenuController>(true).transform.Find("meetingMinutesBtn").gameObject.activeSelf);
             Assert.True(panel.GetComponentInChildren<PDSPanelHostControlView>().transform.Find("hostCodeDialogBtn").gameObject.activeSelf);
+            // No waiting overlay before a code is typed.
+            Assert.False(((GameObject)typeof(PDSPanelHostCodeDialogView).GetField("overlayGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog.GetComponentInChildren<PDSPanelHostCodeDialogView>(true))).activeSelf);
             // A guest sees the participant list: Bob's row is in the panel's guest-mode list.
             Assert.Equal("guestModeParticipantItemRoot", Row("bob").transform.parent.name);
             // Her own row, named as her, is in the guest-mode list; the host's teleport lock for everyone shows on it.
