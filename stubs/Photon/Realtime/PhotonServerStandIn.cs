@@ -108,7 +108,7 @@ namespace Photon.Realtime
             {
                 error = ErrorCode.GameClosed;
             }
-            else if (room != null && room.MaxPlayers > 0 && room.ActiveCount >= room.MaxPlayers)
+            else if (room != null && room.MaxPlayers > 0 && room.Actors.Count >= room.MaxPlayers)
             {
                 error = ErrorCode.GameFull;
             }

@@ -401,6 +401,24 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnGoingToARoomWhoseLastPlaceIsKeptForADroppedUserIsRefused()
+        {
+            VRMeetingMultiplayerManager bob = ConnectBob();
+            bob.JoinOrCreateRoom(Room, true, 2, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            // Carol's program is in the room too and loses its connection: her place is kept for her rejoin.
+            LoadBalancingClient carol = new LoadBalancingClient();
+            carol.ConnectUsingSettings(new AppSettings { AppIdRealtime = "pun-app", FixedRegion = "us" });
+            carol.OpJoinRoom(new EnterRoomParams { RoomName = Room });
+            PhotonServerStandIn.DropConnection(carol);
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+
+            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>() != null, 2000), "no error menu in " + app.State);
+            Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
+        }
+
+        [Fact]
         public void AGuestGoingToAnOfficeNobodyHasOpenedGetsTheRoomConnectionsErrorMessageAndIsDisconnectedOnConfirm()
         {
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
