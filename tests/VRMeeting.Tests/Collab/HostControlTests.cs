@@ -174,13 +174,13 @@ namespace VRMeeting.Tests.Collab
             PDSHostControlHostItem bob = Row("bob");
 
             Press(bob, HostControlCommand.LockToSeat);
-            Assert.True(bob.IsLocked(HostControlCommand.LockTeleport));
             Received<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>(e => e.SlaveUserId == "bob" && e.Lock);
             Received<VRMeetingMultiplayerHostControlBeRequestLockToSpecificSeatEvent>(e => e.SlaveUserId == "bob" && e.SeatIndex == -1);
+            Assert.True(bob.IsLocked(HostControlCommand.LockTeleport));
 
             Press(bob, HostControlCommand.LockTeleport);
-            Assert.False(bob.IsLocked(HostControlCommand.LockToSeat));
             Received<VRMeetingMultiplayerHostControlBeRequestLockToSeatEvent>(e => e.SlaveUserId == "bob" && !e.Lock);
+            Assert.False(bob.IsLocked(HostControlCommand.LockToSeat));
 
             Press(bob, HostControlCommand.LockShare);
             Received<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>(e => e.SlaveUserId == "bob" && e.Lock);
