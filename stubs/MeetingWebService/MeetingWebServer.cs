@@ -3,6 +3,7 @@
 // Only the routes the client code calls, with the paths and JSON shapes the client uses.
 // Meeting-area routes answer in the client's envelope {"version","data","error"}; the user/device/role routes
 // (meeting entrance API) answer plain JSON, as SimpleRestAPIUtil expects.
+// The login check knows a token's account from the sign-in service (AccountOfToken): one account's devices are told apart.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +42,8 @@ namespace MeetingWebService
         public string BaseUrl { get; private set; }
         public int Port { get; private set; }
         public string LatestClientVersion { get; set; } = "1.0.0";
+        // The account a token was given to (the sign-in service's), as the service knows the user behind a token.
+        public Func<string, string> AccountOfToken { get; set; }
 
         public static int PortFromSettings(string[] args)
         {
@@ -375,13 +378,14 @@ namespace MeetingWebService
                     case "multiplelogincheck/checkvalidlogin":
                         {
                             // The device that signed in last stays valid; an earlier device of the account is told 401.
-                            string key = auth + "|" + device;
+                            string user = AccountOfToken?.Invoke(auth) ?? auth;
+                            string key = user + "|" + device;
                             if (!seenDevices.Contains(key))
                             {
                                 seenDevices.Add(key);
-                                lastDeviceByUser[auth] = device;
+                                lastDeviceByUser[user] = device;
                             }
-                            if (lastDeviceByUser[auth] != device)
+                            if (lastDeviceByUser[user] != device)
                                 return (401, Envelope(null, "Invalid token"));
                             return (200, Envelope(JsonValue.Create(true)));
                         }

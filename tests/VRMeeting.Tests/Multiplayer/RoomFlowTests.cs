@@ -471,6 +471,40 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnSigningInOnAnotherDeviceGetsThisOneTheKickedNoticeAndItQuitsOnConfirm()
+        {
+            SocialManager.instance.AddAccount("ann2@example.com", "secret1", "ann", "ann-2");
+            SocialManager.instance.SigninByMailAsync("ann2@example.com", "secret1", null);
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = SocialManager.instance.GetAccessToken();
+            try
+            {
+                app.EnterMeetingRoom();
+                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("callback for request : multiplelogincheck/checkvalidlogin")), 2000), "no login check");
+
+                // Her other device signs in to her account and checks its login at the web service.
+                SocialManager.instance.SigninByMailAsync("ann2@example.com", "secret1", null);
+                using (var http = new System.Net.Http.HttpClient())
+                {
+                    var check = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, VRMeeting.Start.MeetingServices.Server.BaseUrl + "multiplelogincheck/checkvalidlogin")
+                    {
+                        Content = new System.Net.Http.StringContent("{\"version\":\"1.0.0\"}")
+                    };
+                    check.Headers.Add("AuthKey", SocialManager.instance.GetAccessToken());
+                    check.Headers.Add("X-VSYNC-DEVICE-ID", "ann-other-pc");
+                    Assert.True(http.Send(check).IsSuccessStatusCode);
+                }
+                // This device is told at its next check and quits on the notice's confirm.
+                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_Business_Menu_Content_KickByOtherDevice.")), 2000), "no notice");
+                app.OpenDialog.OnConfirmButtonClicked();
+                Assert.True(UnityHost.RunUntil(() => UnityHost.QuitRequested, 200));
+            }
+            finally
+            {
+                SocialManager.instance.AccountSignOut();
+            }
+        }
+
+        [Fact]
         public void EnteringTheOnlineRoomCreatesTheRoomDevicesFromTheDevicePrefabs()
         {
             app.EnterMeetingRoom();
