@@ -8,5 +8,6 @@ namespace Photon.Realtime
         public const short GameClosed = 32764;
         public const short GameIdAlreadyExists = 32766;
         public const short GameDoesNotExist = 32758;
+        public const short JoinFailedFoundActiveJoiner = 32746;
     }
 }

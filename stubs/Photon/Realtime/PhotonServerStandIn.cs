@@ -112,6 +112,11 @@ namespace Photon.Realtime
             {
                 error = ErrorCode.GameFull;
             }
+            else if (room != null && !string.IsNullOrEmpty(client.UserId) && room.Actors.Values.Any(a => !a.Inactive && a.UserId == client.UserId))
+            {
+                // The server checks the user on join: a user already active in the room cannot join it again.
+                error = ErrorCode.JoinFailedFoundActiveJoiner;
+            }
             if (error != ErrorCode.Ok)
             {
                 string message = "Room " + enter.RoomName + " error " + error;

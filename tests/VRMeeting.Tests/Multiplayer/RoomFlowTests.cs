@@ -471,6 +471,25 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnGoingToARoomHerOtherDeviceIsInGetsTheRoomConnectionsErrorMessageAndIsDisconnectedOnConfirm()
+        {
+            VRMeetingMultiplayerManager other = new GameObject("AnnOtherDeviceClient").AddComponent<VRMeetingMultiplayerManager>();
+            UnityEngine.Object.DontDestroyOnLoad(other.gameObject);
+            other.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+            Assert.True(UnityHost.RunUntil(() => other.IsConnected(), 100));
+            other.JoinOrCreateRoom(Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => other.IsInRoom(), 100));
+
+            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
+            NewLobby.NewLobbyCommonDailogController board = null;
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.RoomConnectionState && (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu in " + app.State);
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Exception"), board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            board.OnConfirmBtnClicked();
+            Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
+            Assert.True(other.IsInRoom());
+        }
+
+        [Fact]
         public void AnnSigningInOnAnotherDeviceGetsThisOneTheKickedNoticeAndItQuitsOnConfirm()
         {
             SocialManager.instance.AddAccount("ann2@example.com", "secret1", "ann", "ann-2");

@@ -1,7 +1,6 @@
 #if AVATAR_ROOM
 // Built with VRMeeting.Start/AvatarServices.cs: the safe zone device comes in with the room states (see there).
 using CommonComponent;
-using CommonComponent.Multiplayer;
 using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
@@ -26,10 +25,9 @@ namespace VRMeeting.Tests.Viewer
             {
                 EnterTheRoom(app);
 
-                VRMeetingMultiplayerManager bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-                bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
-                Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
+                VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false);
                 bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 UnityHost.Run(20);
                 VRMeetingMultiplayerSafeZoneEvent received = null;
                 EventBus.StartListeningEvent<VRMeetingMultiplayerSafeZoneEvent>(e => received = e);
