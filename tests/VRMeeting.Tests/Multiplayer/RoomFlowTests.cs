@@ -489,6 +489,59 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AnnGoingToARoomHerOtherDeviceIsInGetsTheRoomConnectionsErrorMessageAndIsDisconnectedOnConfirm()
+        {
+            VRMeetingMultiplayerManager other = new GameObject("AnnOtherDeviceClient").AddComponent<VRMeetingMultiplayerManager>();
+            UnityEngine.Object.DontDestroyOnLoad(other.gameObject);
+            other.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+            Assert.True(UnityHost.RunUntil(() => other.IsConnected(), 100));
+            other.JoinOrCreateRoom(Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => other.IsInRoom(), 100));
+
+            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
+            NewLobby.NewLobbyCommonDailogController board = null;
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.RoomConnectionState && (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu in " + app.State);
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Exception"), board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            board.OnConfirmBtnClicked();
+            Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
+            Assert.True(other.IsInRoom());
+        }
+
+        [Fact]
+        public void AnnSigningInOnAnotherDeviceGetsThisOneTheKickedNoticeAndItQuitsOnConfirm()
+        {
+            SocialManager.instance.AddAccount("ann2@example.com", "secret1", "ann", "ann-2");
+            SocialManager.instance.SigninByMailAsync("ann2@example.com", "secret1", null);
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = SocialManager.instance.GetAccessToken();
+            try
+            {
+                app.EnterMeetingRoom();
+                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("callback for request : multiplelogincheck/checkvalidlogin")), 2000), "no login check");
+
+                // Her other device signs in to her account and checks its login at the web service.
+                SocialManager.instance.SigninByMailAsync("ann2@example.com", "secret1", null);
+                using (var http = new System.Net.Http.HttpClient())
+                {
+                    var check = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, VRMeeting.Start.MeetingServices.Server.BaseUrl + "multiplelogincheck/checkvalidlogin")
+                    {
+                        Content = new System.Net.Http.StringContent("{\"version\":\"1.0.0\"}")
+                    };
+                    check.Headers.Add("AuthKey", SocialManager.instance.GetAccessToken());
+                    check.Headers.Add("X-VSYNC-DEVICE-ID", "ann-other-pc");
+                    Assert.True(http.Send(check).IsSuccessStatusCode);
+                }
+                // This device is told at its next check and quits on the notice's confirm.
+                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_Business_Menu_Content_KickByOtherDevice.")), 2000), "no notice");
+                app.OpenDialog.OnConfirmButtonClicked();
+                Assert.True(UnityHost.RunUntil(() => UnityHost.QuitRequested, 200));
+            }
+            finally
+            {
+                SocialManager.instance.AccountSignOut();
+            }
+        }
+
+        [Fact]
         public void EnteringTheOnlineRoomCreatesTheRoomDevicesFromTheDevicePrefabs()
         {
             app.EnterMeetingRoom();
