@@ -25,6 +25,11 @@ namespace VRMeeting.Start
             recordingAnimation.transform.SetParent(audio.transform, false);
             recordingAnimation.AddComponent<Animator>();
             VRMeetingStart.Wire(audio.GetComponent<PDSAudioSettingsMenuView>(), "animationStartObj", recordingAnimation);
+            // The voice test's playback source: the view plays the recording on it itself, not on the page's opening.
+            AudioSource playback = new GameObject("afterRecordingVoiceAudioSource").AddComponent<AudioSource>();
+            playback.transform.SetParent(audio.transform, false);
+            playback.playOnAwake = false;
+            VRMeetingStart.Wire(audio.GetComponent<PDSAudioSettingsMenuView>(), "afterRecordingVoiceAudioSource", playback);
             // The environment sound volume slider goes over the volume in percent and sets it when it moves.
             Slider volumeSlider = new GameObject("environmentSoundVolumeSlider").AddComponent<Slider>();
             volumeSlider.transform.SetParent(audio.transform, false);

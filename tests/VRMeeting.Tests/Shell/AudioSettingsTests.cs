@@ -44,6 +44,17 @@ namespace VRMeeting.Tests.Shell
                 Assert.False(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
                 audio.OnSliderValueStopChange();
                 Assert.Equal(40, PDSSettingsUtils.GetEnvironmentSoundVolume());
+
+                // Ann records a voice test and stops it: the recording plays back; leaving the page stops it, and it does not play again when she comes back.
+                audio.OnTestVoiceQualityButtonPressed();
+                UnityHost.Run(5);
+                audio.OnTestVoiceQualityButtonPressed();
+                AudioSource playback = audio.GetComponentInChildren<AudioSource>();
+                Assert.True(UnityHost.RunUntil(() => playback.isPlaying, 30));
+                settings.OnHelpSettingPressed();
+                settings.OnAudioSettingPressed();
+                UnityHost.Run(1);
+                Assert.False(playback.isPlaying);
             }
         }
     }
