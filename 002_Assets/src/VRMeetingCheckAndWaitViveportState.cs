@@ -48,7 +48,7 @@ namespace VRMeeting.States.AppStates
 
         void GotoNextState()
         {
-            EventBus.TriggerEvent(new StateToChangeEvent(AppStateType.VRMeetingCheckCalibrationDataState));
+            EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingState.LOAD_PERSONAL_RESOURCE));
         }
 
         void CreateSelfUserData()

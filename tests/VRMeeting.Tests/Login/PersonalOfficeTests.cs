@@ -197,12 +197,8 @@ namespace VRMeeting.Tests.Login
             {
                 SignInAndPickOffice(world, "office-ann", "ann-1", "Ann");
                 System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-                // The lobby landing: she keeps the avatar the avatar check shows her.
-                world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
-                NewLobbyAvatarCreatorMenuController avatar = null;
-                Assert.True(UnityHost.RunUntil(() => (avatar = UnityEngine.Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>()) != null, 600));
-                avatar.OnConfirmBtnClick();
-                Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyLandingState, 1800), "stuck in " + world.App.State);
+                // The lobby landing (her avatar was loaded with her personal resources).
+                world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
                 // Start meeting with her office picked: she is its owner, into the office.
                 EventBus.TriggerEvent(new VRMeeting.NewLobby.Events.UI.NewLobbyBtnClickedEvent(VRMeeting.NewLobby.Events.UI.NewLobbyLandingBtnType.StartMeetingBtn));
                 Assert.True(UnityHost.RunUntil(() => world.App.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 1800), "stuck in " + world.App.State);

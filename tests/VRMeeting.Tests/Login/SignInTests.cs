@@ -4,6 +4,7 @@ using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.UerLoginEvent;
 using VRMeeting.Menu;
+using VRMeeting.SavedData;
 using Xunit;
 
 namespace VRMeeting.Tests.Login
@@ -73,6 +74,24 @@ namespace VRMeeting.Tests.Login
             Type(menu.OnViveportIdTextboxClicked, mail);
             Type(menu.OnPasswordTextboxClicked, password);
             menu.OnConfirmClicked();
+            // Signed in, a user who has not agreed to the legal terms yet is asked them: she agrees.
+            if (UnityEngine.Object.FindObjectOfType<LegalTermsAgreement>() == null)
+            {
+                new GameObject("LegalTermsAgreement").AddComponent<LegalTermsAgreement>();
+            }
+        }
+
+        /// <summary>The user agreeing to the legal terms whenever they are asked.</summary>
+        private class LegalTermsAgreement : MonoBehaviour
+        {
+            private void Update()
+            {
+                ThirdPartyLegalConfirmMenuController legal = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>();
+                if (legal != null && legal.gameObject.activeSelf)
+                {
+                    legal.OnAgreeButtonClicked();
+                }
+            }
         }
 
         [Fact]
@@ -93,6 +112,26 @@ namespace VRMeeting.Tests.Login
             Assert.False(menu.gameObject.activeSelf);
             Assert.Equal("ann-1", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
             Assert.Equal("Ann ", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
+        }
+
+        [Fact]
+        public void SignedInByMailHerDataSavedOnTheServiceIsLoadedNotAskedAgainAndKept()
+        {
+            // Eve agreed to the legal terms and calibrated on an earlier sign-in: the web service keeps it.
+            SocialManager.instance.AddAccount("eve@example.com", "secret5", "Eve", "eve-5");
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "eve-5";
+            PersonalSavedDataHandler earlier = new GameObject("Earlier").AddComponent<PersonalSavedDataHandler>();
+            earlier.TotalData.AgreeLegalInformation = true;
+            earlier.CurrentData.personalData.standingHeight = 1.7f;
+            bool? saved = null;
+            earlier.SaveDataToServer(ok => saved = ok);
+            Assert.True(UnityHost.RunUntil(() => saved != null, 1800) && saved.Value);
+
+            SignIn(WaitForLoginMenu(), "eve@example.com", "secret5");
+
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
+            Assert.Equal(1.7f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight);
+            Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.AgreeLegalInformation);
         }
     }
 }

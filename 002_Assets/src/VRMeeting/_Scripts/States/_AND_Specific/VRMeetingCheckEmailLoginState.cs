@@ -5,9 +5,9 @@ using VRMeeting.Events.AppEvents;
 namespace VRMeeting.States.AppStates
 {
     /// <summary>
-    /// Entered from VRMeetingLoadPersonalResourceState once the account chosen in the select account menu has its
-    /// avatar profile, paid type and legal agreement. The sign-in is confirmed: the app goes on to the calibration
-    /// data check, as VRMeetingCheckAndWaitViveportState does once a sign-in with mail and password is confirmed.
+    /// Entered from VRMeetingLoadPersonalResourceState once the signed-in account (chosen in the select account menu,
+    /// or signed in with mail and password) has its avatar profile, paid type and legal agreement. The sign-in is
+    /// confirmed: the app goes on to the calibration data check.
     /// </summary>
     public class VRMeetingCheckEmailLoginState : IState
     {
