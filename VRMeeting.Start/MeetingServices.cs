@@ -37,6 +37,7 @@ namespace VRMeeting.Start
                     server = new MeetingWebServer();
                     server.Start(MeetingWebServer.FreePort());
                 }
+                server.AccountOfToken = CommonComponent.SocialManager.instance.AccountOfToken;
             }
             if (assetHost == null)
             {

@@ -3,6 +3,7 @@
 // Only the routes the client code calls, with the paths and JSON shapes the client uses.
 // Meeting-area routes answer in the client's envelope {"version","data","error"}; the user/device/role routes
 // (meeting entrance API) answer plain JSON, as SimpleRestAPIUtil expects.
+// A caller is known by the account its AuthKey token was given to (AccountOfToken, when set), as the real service knows its user.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +42,9 @@ namespace MeetingWebService
         public string BaseUrl { get; private set; }
         public int Port { get; private set; }
         public string LatestClientVersion { get; set; } = "1.0.0";
+
+        /// <summary>The account the sign-in service gave a token to (null if it gave none): a user stays the same user under new tokens.</summary>
+        public Func<string, string> AccountOfToken { get; set; }
 
         public static int PortFromSettings(string[] args)
         {
@@ -108,6 +112,7 @@ namespace MeetingWebService
                 ctx.Request.InputStream.CopyTo(raw);
                 string body = Encoding.UTF8.GetString(raw.ToArray());
                 string auth = ctx.Request.Headers["AuthKey"] ?? "";
+                auth = AccountOfToken?.Invoke(auth) ?? auth;
                 string device = ctx.Request.Headers["X-VSYNC-DEVICE-ID"] ?? "";
                 if (UploadRoute(path, ctx.Request, raw.ToArray(), ctx.Response)) return;
                 if (FileRoute(path.ToLowerInvariant(), Parse(body), ctx.Response)) return;

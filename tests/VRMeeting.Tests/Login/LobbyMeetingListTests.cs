@@ -68,6 +68,11 @@ namespace VRMeeting.Tests.Login
             // Her meeting among today's (other tests of the process keep theirs on the service).
             Assert.True(UnityHost.RunUntil(() => (meeting = landing.GetComponentsInChildren<MeetingsController>().FirstOrDefault(m => m.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Design review"))) != null, 1800));
 
+            // She stays in the lobby past the half-hourly token refresh (its schedule's call): the service still knows her by the new token.
+            string listedWith = VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken;
+            VRMeetingUserLoginManager.instance.RefreshToken();
+            Assert.NotEqual(listedWith, VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken);
+
             // The meeting is on now: the user presses it (the installation ships the Photon app id).
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             meeting.GetComponentInChildren<InteractButton>(true).OnPressDown(Hand.RIGHT, null);
