@@ -3,7 +3,7 @@
 // Only the routes the client code calls, with the paths and JSON shapes the client uses.
 // Meeting-area routes answer in the client's envelope {"version","data","error"}; the user/device/role routes
 // (meeting entrance API) answer plain JSON, as SimpleRestAPIUtil expects.
-// The login check knows a token's account from the sign-in service (AccountOfToken): one account's devices are told apart.
+// A caller is known by the account its AuthKey token was given to (AccountOfToken, when set), as the real service knows its user.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,7 +42,7 @@ namespace MeetingWebService
         public string BaseUrl { get; private set; }
         public int Port { get; private set; }
         public string LatestClientVersion { get; set; } = "1.0.0";
-        // The account a token was given to (the sign-in service's), as the service knows the user behind a token.
+        /// <summary>The account the sign-in service gave a token to (null if it gave none): a user stays the same user under new tokens.</summary>
         public Func<string, string> AccountOfToken { get; set; }
 
         public static int PortFromSettings(string[] args)
@@ -111,6 +111,7 @@ namespace MeetingWebService
                 ctx.Request.InputStream.CopyTo(raw);
                 string body = Encoding.UTF8.GetString(raw.ToArray());
                 string auth = ctx.Request.Headers["AuthKey"] ?? "";
+                auth = AccountOfToken?.Invoke(auth) ?? auth;
                 string device = ctx.Request.Headers["X-VSYNC-DEVICE-ID"] ?? "";
                 if (UploadRoute(path, ctx.Request, raw.ToArray(), ctx.Response)) return;
                 if (FileRoute(path.ToLowerInvariant(), Parse(body), ctx.Response)) return;
@@ -378,14 +379,13 @@ namespace MeetingWebService
                     case "multiplelogincheck/checkvalidlogin":
                         {
                             // The device that signed in last stays valid; an earlier device of the account is told 401.
-                            string user = AccountOfToken?.Invoke(auth) ?? auth;
-                            string key = user + "|" + device;
+                            string key = auth + "|" + device;
                             if (!seenDevices.Contains(key))
                             {
                                 seenDevices.Add(key);
-                                lastDeviceByUser[user] = device;
+                                lastDeviceByUser[auth] = device;
                             }
-                            if (lastDeviceByUser[user] != device)
+                            if (lastDeviceByUser[auth] != device)
                                 return (401, Envelope(null, "Invalid token"));
                             return (200, Envelope(JsonValue.Create(true)));
                         }
