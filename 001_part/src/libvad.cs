@@ -180,7 +180,7 @@ namespace libvad
                 }
             }
 
-            return (float)Math.Log10(modulationPower * nfft2) * 10.0f;
+            return (float)Math.Log10(modulationPower * nfft2 + 1e-10) * 10.0f;
         }
 
         private void UpdateSamples(float[] x)

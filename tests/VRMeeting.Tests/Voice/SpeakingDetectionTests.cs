@@ -20,12 +20,39 @@ namespace VRMeeting.Tests.Voice
         [Fact]
         public void LocalSpeechOnTheMicrophoneIsDetectedWhereItIsAndNotInTheSilence()
         {
-            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
+            var started = new List<float>();
+            var stopped = new List<float>();
+            DetectLocalSpeaking(Path.Combine(Here(), "speech_then_silence.wav"), started, stopped);
+
+            // one speaking stretch: it starts inside the speech, and ends after the speech (the detector looks ~1 s ahead)
+            Assert.Single(started);
+            Assert.InRange(started[0], SpeechStart, SpeechEnd);
+            Assert.Single(stopped);
+            Assert.InRange(stopped[0], SpeechEnd, SpeechEnd + 2.8f);
+        }
+
+        [Fact]
+        public void LocalSpeechAfterTheMicrophonesDigitalSilenceIsDetected()
+        {
+            // the microphone gives exact zeros (a muted device) until the speech
+            byte[] wav = File.ReadAllBytes(Path.Combine(Here(), "speech_then_silence.wav"));
+            Array.Clear(wav, 44, (int)(SpeechStart * 16000) * 2);
+            string path = Path.Combine(Path.GetTempPath(), "digital_silence_then_speech.wav");
+            File.WriteAllBytes(path, wav);
+            var started = new List<float>();
+            var stopped = new List<float>();
+            DetectLocalSpeaking(path, started, stopped);
+
+            Assert.Single(started);
+            Assert.InRange(started[0], SpeechStart, SpeechEnd);
+        }
+
+        private static void DetectLocalSpeaking(string wav, List<float> started, List<float> stopped)
+        {
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", wav);
             MicrophoneRecordingManager.StopRecording();
             UnityHost.Reset();
             UnityHost.RealTime = true;
-            var started = new List<float>();
-            var stopped = new List<float>();
             float startTime = 0f;
             Callback<VoiceChatLocalPlayerStartedSpeakingEvent> onStarted = e => started.Add(Time.realtimeSinceStartup - startTime);
             Callback<VoiceChatLocalPlayerStoppedSpeakingEvent> onStopped = e => stopped.Add(Time.realtimeSinceStartup - startTime);
@@ -47,12 +74,6 @@ namespace VRMeeting.Tests.Voice
                 UnityHost.RealTime = false;
                 UnityHost.Reset();
             }
-
-            // one speaking stretch: it starts inside the speech, and ends after the speech (the detector looks ~1 s ahead)
-            Assert.Single(started);
-            Assert.InRange(started[0], SpeechStart, SpeechEnd);
-            Assert.Single(stopped);
-            Assert.InRange(stopped[0], SpeechEnd, SpeechEnd + 2.8f);
         }
 
         private static string Here([CallerFilePath] string path = "")
