@@ -262,9 +262,15 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(dialog.IsDialogDisplaying);
                 Assert.Equal("Leave meeting", dialog.title.text);
 
+                int before = TelemetryCollector.Collector.Received().Count;
+                string room = VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.RoomId;
                 dialog.OnConfirmClick(false);
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.UnloadRoomResourceState), 2000), "stuck in " + app.State);
                 Assert.Contains("NVDetailedRoomScreenState -> RoomDisconnectionState", app.StateChanges);
+                // The BI service gets the leave with its room (a2) and its cause (a3).
+                var leave = TelemetryCollector.Collector.Received().Skip(before).Single(r => r.Kind == "bi" && r.Fields["ev"] == "Leave room").Fields;
+                Assert.Equal(room, leave["a2"]);
+                Assert.Equal("Leave button", leave["a3"]);
                 Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
                 // her voice leaves with the room
                 Assert.False(Photon.Voice.PUN.PhotonVoiceNetwork.Instance.Client.InRoom);

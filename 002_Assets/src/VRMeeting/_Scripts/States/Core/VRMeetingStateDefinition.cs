@@ -7,7 +7,7 @@ namespace VRMeeting
         {
             public const int Lobby = (int)VRMeetingStateEnum.LobbyIndoorState;
             public const int MainMeeting = (int)VRMeetingStateEnum.OnlineRoomState;
-            public const int StartAnnotation = (int)VRMeetingStateEnum.StartAnnotationState;
+            public const int StartAnnotation = (int)VRMeetingStateEnum.RoomDisconnectionState;
         }
     }
 }
