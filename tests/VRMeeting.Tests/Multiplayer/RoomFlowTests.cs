@@ -418,17 +418,23 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
         }
 
-        [Fact]
-        public void AGuestGoingToAnOfficeNobodyHasOpenedGetsTheRoomConnectionsErrorMessageAndIsDisconnectedOnConfirm()
+        /// <summary>Ann goes to the room; its join is refused: the room connection's error message shows, and its confirm disconnects her.</summary>
+        private void GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage()
         {
-            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
-
             EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
             NewLobby.NewLobbyCommonDailogController board = null;
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.RoomConnectionState && (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu in " + app.State);
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Exception"), board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
             board.OnConfirmBtnClicked();
             Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
+        }
+
+        [Fact]
+        public void AGuestGoingToAnOfficeNobodyHasOpenedGetsTheRoomConnectionsErrorMessageAndIsDisconnectedOnConfirm()
+        {
+            VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
+
+            GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage();
         }
 
         [Fact]
@@ -498,12 +504,7 @@ namespace VRMeeting.Tests.Multiplayer
             other.JoinOrCreateRoom(Room, true, 32, 2);
             Assert.True(UnityHost.RunUntil(() => other.IsInRoom(), 100));
 
-            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
-            NewLobby.NewLobbyCommonDailogController board = null;
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.RoomConnectionState && (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu in " + app.State);
-            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Exception"), board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
-            board.OnConfirmBtnClicked();
-            Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
+            GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage();
             Assert.True(other.IsInRoom());
         }
 
