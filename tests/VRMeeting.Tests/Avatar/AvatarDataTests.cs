@@ -53,10 +53,13 @@ namespace VRMeeting.Tests.Avatar
                 Assert.True(UnityHost.RunUntil(() => gotSnapshot != null, 600));
                 Assert.Equal(128, gotSnapshot.width);
 
-                // Downloading with the binary fills the local cache (face.png beside the update time).
+                // Downloading with the binary fills the local cache (face.png beside the update time); the answer comes on the
+                // main thread after the helper's file work (the avatar is generated in it).
                 LanneVoData downloaded = null;
-                manager.DownloadAvatarData(token, saved.Id.Value, (s, d, m) => downloaded = d, true);
+                int answerThread = 0;
+                manager.DownloadAvatarData(token, saved.Id.Value, (s, d, m) => { downloaded = d; answerThread = Environment.CurrentManagedThreadId; }, true);
                 Assert.True(UnityHost.RunUntil(() => downloaded != null && File.Exists(Path.Combine(persistent, "avatars", saved.Id.Value.ToString(), "updateTime.txt")), 600));
+                Assert.Equal(Environment.CurrentManagedThreadId, answerThread);
                 Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(persistent, "avatars", saved.Id.Value.ToString(), "face.png")));
 
                 // Deleted: the list loses it, and asking for it again gives the error status, not a crash.
