@@ -36,10 +36,12 @@ namespace LogShipper.Tests
 			string stored = Path.Combine(store, dest);
 			Assert.Equal(new[] { "ProtocolVersion=2", "AppName=Sync", "RoomId=room7", "Platform=Windows", "DestPath=" + dest },
 				File.ReadAllLines(Path.Combine(stored, "fields.txt")));
-			Assert.True(File.Exists(Path.Combine(stored, "net.zip")));
+			using var folderZip = new ZipFile(Path.Combine(stored, "net.zip"));
+			Assert.True(folderZip.GetEntry("net.log").IsCrypted);
 			string password = (string)Assembly.LoadFrom(Exe).GetType("LogShipper.Program")
 				.GetMethod("GetPassword", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { dest });
 			using var zip = new ZipFile(Path.Combine(stored, "app.log.zip")) { Password = password };
+			Assert.True(zip.GetEntry("app.log").IsCrypted);
 			using var reader = new StreamReader(zip.GetInputStream(zip.GetEntry("app.log")));
 			Assert.Equal("line 1\nline 2\n", reader.ReadToEnd());
 		}
@@ -87,6 +89,7 @@ namespace LogShipper.Tests
 			Assert.Contains("Start to upload, file count: 1", output);
 			Assert.Contains("Finish. Response: Stored 1 file(s)", output);
 			Assert.True(File.Exists(Path.Combine(Directory.GetDirectories(store, user + "_*").Single(), "Common", "app.log.zip")));
+			Assert.True(File.Exists(log));
 		}
 
 		[Fact]
