@@ -62,6 +62,18 @@ namespace LogShipper.Tests
 			Assert.False(Directory.Exists(Path.Combine(store, "nofile-path")));
 		}
 
+		// The stand-in refuses a DestPath leading out of its folder, as a server answering an error status.
+		[Fact]
+		public void CommandLine_ServerRefuses_KeepsLocalLogs_DeletesZips()
+		{
+			string log = Write("app.log", "kept");
+
+			string output = Run("mono", new[] { Exe, "Sync", "room7", "Windows", "refused1/../../Common", log });
+
+			Assert.Contains("Failed to upload. Http response: ", output);
+			Assert.Equal(new[] { log }, Directory.GetFileSystemEntries(work));
+		}
+
 		// A folder given with a trailing slash zips into itself, and a file's zip can't be written next to /proc/version.
 		[Fact]
 		public void CommandLine_FolderAndFileThatFailToZip_AreNeitherUploadedNorDeleted()
