@@ -100,7 +100,10 @@ namespace LogShipper.Tests
 			Assert.Contains("Add upload task to queue, files: " + log + ", ", output);
 			Assert.Contains("Start to upload, file count: 1", output);
 			Assert.Contains("Finish. Response: Stored 1 file(s)", output);
-			Assert.True(File.Exists(Path.Combine(Directory.GetDirectories(store, user + "_*").Single(), "Common", "app.log.zip")));
+			string stored = Path.Combine(Directory.GetDirectories(store, user + "_*").Single(), "Common");
+			Assert.True(File.Exists(Path.Combine(stored, "app.log.zip")));
+			Assert.Equal(new[] { "ProtocolVersion=2", "AppName=Sync", "RoomId=room9", "Platform=Windows", "DestPath=" + Path.GetRelativePath(store, stored) },
+				File.ReadAllLines(Path.Combine(stored, "fields.txt")));
 			Assert.True(File.Exists(log));
 		}
 
