@@ -91,15 +91,16 @@ namespace LogShipper.Tests
 		public void WindowUpload_QueuesOnBackgroundThread_ShowsLinesInOutput()
 		{
 			string log = Write("app.log", "window log");
+			string log2 = Write("net.log", "net");
 			string user = "u" + Guid.NewGuid().ToString("N");
 
 			string output = Window("set", "comboBoxCategory=Video", "set", "textBoxRoomData=room9", "set", "textBoxUserIDName=" + user,
-				"pick", log, "click", "buttonUpload", "wait", "Finish", "output");
+				"pick", "\"" + log + "\" \"" + log2 + "\"", "click", "buttonUpload", "wait", "Finish", "output");
 
 			Assert.DoesNotContain("MessageBox", output);
-			Assert.Contains("Add upload task to queue, files: " + log + ", ", output);
-			Assert.Contains("Start to upload, file count: 1", output);
-			Assert.Contains("Finish. Response: Stored 1 file(s)", output);
+			Assert.Contains("Add upload task to queue, files: " + log + ", " + log2 + ", ", output);
+			Assert.Contains("Start to upload, file count: 2", output);
+			Assert.Contains("Finish. Response: Stored 2 file(s)", output);
 			string stored = Path.Combine(Directory.GetDirectories(store, user + "_*").Single(), "Common");
 			Assert.True(File.Exists(Path.Combine(stored, "app.log.zip")));
 			Assert.Equal(new[] { "ProtocolVersion=2", "AppName=Sync", "RoomId=room9", "Platform=Windows", "DestPath=" + Path.GetRelativePath(store, stored) },
