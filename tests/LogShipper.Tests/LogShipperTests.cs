@@ -62,6 +62,20 @@ namespace LogShipper.Tests
 			Assert.False(Directory.Exists(Path.Combine(store, "nofile-path")));
 		}
 
+		// The password comes from the last 8 characters of DestPath's first folder; a shorter one gives none.
+		[Fact]
+		public void CommandLine_DestPathTooShortForPassword_SendsNothing()
+		{
+			string log = Write("app.log", "kept");
+
+			string output = Run("mono", new[] { Exe, "Sync", "room7", "Windows", "short/Common", log });
+
+			Assert.Contains("Failed to generate pw.", output);
+			Assert.Contains("No file to upload. Stop uploading.", output);
+			Assert.True(File.Exists(log));
+			Assert.False(Directory.Exists(Path.Combine(store, "short")));
+		}
+
 		// The stand-in refuses a DestPath leading out of its folder, as a server answering an error status.
 		[Fact]
 		public void CommandLine_ServerRefuses_KeepsLocalLogs_DeletesZips()
