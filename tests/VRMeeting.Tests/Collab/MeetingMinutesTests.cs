@@ -28,10 +28,13 @@ namespace VRMeeting.Tests.Collab
                 Assert.True(UnityHost.RunUntil(() => (toast = Object.FindObjectOfType<OnlineRoomStateCanvasController>()?.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "HostMeetingMinutes")) != null, 100));
                 VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false, joinRoom: true);
 
+                GameObject warning = (GameObject)typeof(OnlineRoomStateCanvasView).GetField("meetingMinutesWarningObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .GetValue(Object.FindObjectOfType<OnlineRoomStateCanvasView>());
+
                 bob.SendStartRecordingMeetingMinutesMessage();
-                Assert.True(UnityHost.RunUntil(() => toast.gameObject.activeSelf, 100));
+                Assert.True(UnityHost.RunUntil(() => toast.gameObject.activeSelf && warning.activeSelf, 100));
                 bob.SendStopRecordingMeetingMinutesMessage();
-                Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("[OnlineRoomStateCanvasController::OnStopRecordingMeetingMinutes]")), 100));
+                Assert.True(UnityHost.RunUntil(() => !warning.activeSelf, 100));
             }
             PhotonServerStandIn.Reset();
         }
