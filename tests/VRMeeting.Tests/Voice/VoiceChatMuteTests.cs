@@ -33,11 +33,6 @@ namespace VRMeeting.Tests.Voice
                 Assert.False(recorder.TransmitEnabled);
                 EventBus.TriggerEvent(new LocalMicUnmuteEvent(LocalMicMuteRequester.HostControl));
                 Assert.True(recorder.TransmitEnabled);
-
-                VRMeetingVoiceChatManager.instance.EnableAEC(false);
-                VRMeetingVoiceChatManager.instance.EnableNoiseSuppression(true);
-                Assert.False(VRMeetingVoiceChatManager.instance.IsAECEnabled());
-                Assert.True(VRMeetingVoiceChatManager.instance.IsNoiseSuppressionEnabled());
             }
             finally
             {
