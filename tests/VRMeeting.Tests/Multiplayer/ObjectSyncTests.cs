@@ -24,9 +24,15 @@ namespace VRMeeting.Tests.Multiplayer
                 ModelControl model = RoomModel.ShareAnnsQuad(room);
                 string id = model.ObjectId.ToString();
                 var received = new MultiplayerSyncObjectTransformAndVelocityMessage();
+                bool lost = false;
                 room.Bob.RegisterUnreliableMultiplayerMessageProcessor(m =>
                 {
-                    if (m.messageId == 42) received.UnPackBytesData(m.data);
+                    if (m.messageId != 42) return;
+                    var message = new MultiplayerSyncObjectTransformAndVelocityMessage();
+                    message.UnPackBytesData(m.data);
+                    // Photon may lose an unreliable message: the first one with her dragged pose is lost on the way.
+                    if (!lost && message.objectTransformData.position == new Vector3(2, 1, 3)) { lost = true; return; }
+                    received = message;
                 });
 
                 // Ann drags her model (as the gizmo's drag sets it).

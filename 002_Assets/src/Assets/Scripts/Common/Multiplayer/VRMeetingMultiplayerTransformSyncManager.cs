@@ -7,7 +7,7 @@ namespace VRMeeting.Multiplayer
 {
     /// <summary>
     /// Keeps the shared 3D models' poses the same for everyone: the user who controls a model (its owner, or a
-    /// co-owner while the owner shares control) sends its pose when it moves; the others put their copy where it is sent.
+    /// co-owner while the owner shares control) sends its pose; the others put their copy where it is sent.
     /// </summary>
     public class VRMeetingMultiplayerTransformSyncManager : MultiplayerObjectDataSyncManager
     {
@@ -93,7 +93,8 @@ namespace VRMeeting.Multiplayer
 
         private const short ObjectTransformMessageIdForModels = 42;
 
-        // The pose to send: only the controlling user's, and only when it changed since it was last sent.
+        // The pose to send: only the controlling user's. It goes unreliably and may be lost, so the owner alone in control
+        // sends it at each interval; while a co-owner shares control (and may move it), only when it changed since it was last sent.
         private byte[] GetChangedTransform(string objectId)
         {
             SyncedModel synced;
@@ -103,7 +104,7 @@ namespace VRMeeting.Multiplayer
             }
             Transform t = synced.model.transform;
             TransformData now = new TransformData(t.position, t.rotation, t.localScale);
-            if (null != synced.lastSent && synced.lastSent.position == now.position && synced.lastSent.rotation == now.rotation && synced.lastSent.scale == now.scale)
+            if (!synced.isCoOwnerEmpty && null != synced.lastSent && synced.lastSent.position == now.position && synced.lastSent.rotation == now.rotation && synced.lastSent.scale == now.scale)
             {
                 return null;
             }
