@@ -46,7 +46,7 @@ namespace AiUnity.NLog.Core
             lock (fileLock)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-                File.AppendAllText(filePath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + name + ": " + message + Environment.NewLine, new System.Text.UTF8Encoding(false));
+                File.AppendAllText(filePath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + " [" + level + "] " + name + ": " + message + Environment.NewLine, new System.Text.UTF8Encoding(false));
             }
         }
     }
