@@ -86,6 +86,49 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
+        public void BobsAvatarsEyesTurnToAnnWhenSheIsInFrontOfIt()
+        {
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            // Bob's client joins with the default (look-at) eye tracking of his avatar.
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.ConnectBob();
+            VRMeetingDataManager.instance.UsersData.SetMyEyeTrackingType(LanneVo.EyeTrackingType.DefaultEyeTracking);
+            bob.JoinOrCreateRoom(VRMeeting.Tests.Multiplayer.RoomFlowTests.Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+
+            VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
+            VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
+            Assert.True(UnityHost.RunUntil(() => avatars.SelfAvatar != null && avatars.OtherPlayersAvatars.ContainsKey("bob"), 600), "avatars not made");
+            LanneVo.LanneVoController bobs = avatars.OtherPlayersAvatars["bob"].avatarController;
+            Assert.True(UnityHost.RunUntil(() => bobs.VrLookAtIK.enabled, 100), "no look-at eyes");
+
+            // Bob's client sends his pose each frame (his avatar is driven only then); Ann steps in front of his avatar:
+            // its eyes turn to her head. Behind him they turn away.
+            var head = new TransformData(new Vector3(0f, 1.6f, 0f), Quaternion.identity, Vector3.one);
+            Action<int> bobStands = frames =>
+            {
+                for (int i = 0; i < frames; i++)
+                {
+                    var message = new MultiplayerSyncPlayerTransformMessage("bob", new TransformData(), head, null, null);
+                    bob.SendMessageUnreliable(new MessageInfo(NetworkTargets.OTHERS, 41, message.PackDataToBytes()));
+                    UnityHost.Run(1);
+                }
+            };
+            bobStands(2);
+            Transform annHead = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+            annHead.position = bobs.FinalHmd.position + bobs.FinalHmd.forward;
+            bobStands(60);
+            Assert.Equal(annHead.position, bobs.EyeFocusPosition);
+            Assert.True(bobs.EyeFocusWeight > 0.9f, "eyes not on ann: " + bobs.EyeFocusWeight);
+
+            annHead.position = bobs.FinalHmd.position - bobs.FinalHmd.forward;
+            bobStands(60);
+            Assert.True(bobs.EyeFocusWeight < 0.5f, "eyes still on ann: " + bobs.EyeFocusWeight);
+        }
+
+        [Fact]
         public void AnAvatarTheServiceDoesNotHoldGivesTheCodesStatusAndThePresetAvatar()
         {
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
