@@ -34,9 +34,11 @@ namespace VRMeeting.Tests.Viewer
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 UnityHost.Run(5);
-                // The viewer has had the action tutorial (the saved setting's default): it does not show.
+                // A new viewer (the saved setting's default) gets the action tutorial in the first room, and it counts as taught.
                 GameObject actionTutorial = (GameObject)typeof(OnlineRoomStateCanvasController).GetField("actionTutorialUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(canvas);
-                Assert.False(actionTutorial.activeInHierarchy);
+                Assert.True(actionTutorial.activeInHierarchy);
+                Assert.True(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.viewerModeActionTutorial);
+                canvas.OnActionTutorialCancelBtnClicked();
                 // The emoji button opens the emoji list (closed on entering).
                 canvas.OnEmojiRootButtonClick();
                 Assert.True(canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().IsEmojiListActive());
@@ -207,8 +209,8 @@ namespace VRMeeting.Tests.Viewer
                 EnterTheRoomAsViewer(app);
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
-                canvas.OnActionTutorialCancelBtnClicked();
                 UnityHost.Run(2);
+                canvas.OnActionTutorialCancelBtnClicked();
                 float start = Time.time;
                 for (float x = 100f; Time.time - start < 12f; x += 5f)
                 {

@@ -18,7 +18,7 @@ namespace VRMeeting.SavedData
         public bool demoMode;
         public bool safeZone = true;
         public bool facialTracking = true;
-        public bool viewerModeActionTutorial = true;
+        public bool viewerModeActionTutorial;
         public bool alwaysShowTutorial;
         public bool environmentSoundMute;
         public float environmentSoundVolume = 1.0f;
