@@ -14,9 +14,12 @@ namespace VRMeeting.Tests.Login
     public class LobbyLandingTests : IDisposable
     {
         private readonly LoginWorld world = new LoginWorld();
+        private readonly string zone = Environment.GetEnvironmentVariable("TZ");
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
             SocialManager.instance.AccountSignOut();
             world.Dispose();
         }
@@ -57,6 +60,9 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void AChosenDateListsTheMeetingsOfTheWeekFromThatDay()
         {
+            // The machine's zone is one whose offset today is not its 1970 one (-10:40 then, +14 now).
+            Environment.SetEnvironmentVariable("TZ", "Pacific/Kiritimati");
+            TimeZoneInfo.ClearCachedData();
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
             // Ten days on: past the week the list shows from today.

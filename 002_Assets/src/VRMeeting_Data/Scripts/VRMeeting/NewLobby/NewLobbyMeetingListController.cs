@@ -466,7 +466,7 @@ namespace VRMeeting.NewLobby
 
         private long ConvertDataTimeToLong(DateTime dt)
         {
-            DateTime dtStart = this.UnixEpoch.ToLocalTime();
+            DateTime dtStart = this.UnixEpoch.Add(TimeZoneInfo.Local.GetUtcOffset(dt));
             TimeSpan diff = dt.Subtract(dtStart);
             long st = diff.Ticks;
             st = long.Parse(st.ToString().Substring(0, st.ToString().Length - 4)) / 1000;
