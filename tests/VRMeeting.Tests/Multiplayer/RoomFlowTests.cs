@@ -200,6 +200,21 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
+        public void AWebErrorWhileAnnsRejoinGoesOnIsShownFirstAndTheNetworkTimeoutNoticeComesBackOnItsConfirm()
+        {
+            app.EnterMeetingRoom();
+            // The multiplayer manager's first rejoin try after a drop, then a web request timing out while it goes on.
+            EventBus.TriggerEvent(new PlayerStartReJoiningRoomEvent(1, false));
+            EventBus.TriggerEvent(new VRMeeting.Events.WebRequest.WebRequestTimeoutErrorEvent());
+            UnityHost.Run(2);
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_WebRequestTimeout"), app.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            app.OpenDialog.OnConfirmButtonClicked();
+            UnityHost.Run(10);
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Timeout"), app.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+
+        [Fact]
         public void AnnPausingAndResumingInTheRoomGoesThroughTheManagersPauseHandlerAndKeepsHerInTheRoom()
         {
             app.EnterMeetingRoom();

@@ -519,8 +519,9 @@ namespace VRMeeting
                 Debug.Log("[VRMeetingErrorHandlingManager][StartToPopupNotificationDialog] Previous dialog is low priority. Close previous dialog and add to queue.");
 
                 QueueDialog(currentDialogData);
+                currentDialogData = new DialogData();
 
-                confirmMessageMenuController.Close();
+                confirmMessageMenuController?.Close();
                 BackdropUiManager.instance.HideBackdropUi();
             }
 
