@@ -109,6 +109,29 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
+        public void AnnAcceptingCarolsInvitationDeclinesBobsThatCameAtTheSameTime()
+        {
+            VRMeeting.Multiplayer.VRMeetingMultiplayerManager carol = new GameObject("CarolClient").AddComponent<VRMeeting.Multiplayer.VRMeetingMultiplayerManager>();
+            CollabRoom.Join(carol, "carol");
+            CollabRoom.SignIn("bob");
+            EventBus.TriggerEvent(new InteractionMenuEvent("ann", Hand.RIGHT, true));
+            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().ShowPrivateTalkMenu();
+            PrivateTalkMenuController bobMenu = Menu(PrivateTalkStatus.WaitingForResponse);
+            CollabRoom.SignIn("carol");
+            carol.SendPrivateTalkInviteMessage("ann");
+            UnityHost.Run(10);
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>().Count(m => m.Status == PrivateTalkStatus.ReceivedInvite));
+
+            CollabRoom.SignIn("ann");
+            UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>().Single(m => m.Status == PrivateTalkStatus.ReceivedInvite
+                && m.GetComponentsInChildren<TMPro.TMP_Text>(true).Any(t => t.text == "carol")).OnConfirmButtonClicked();
+            UnityHost.Run(10);
+            Assert.Equal(PrivateTalkStatus.RejectedPrivateTalk, bobMenu.Status);
+            // Bob's invitation menu is closed; Carol's waits for her program to open their voice group.
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.ReceivedInvite);
+        }
+
+        [Fact]
         public void WhileAnnTalksWithBobCarolsInvitationIsDeclinedWithoutAMenuAndAnnCannotInviteCarol()
         {
             AnnInvitesBob();

@@ -202,9 +202,17 @@ namespace VRMeeting.PrivateTalk
             }
         }
 
-        // The menu's confirm button on an invitation.
+        // The menu's confirm button on an invitation: the other invitations still waiting for an answer are declined (one
+        // talk at a time, as an invitation while talking is).
         private void OnAgreeTalk(string userId)
         {
+            foreach (KeyValuePair<string, IPrivateTalkMenuController> other in new List<KeyValuePair<string, IPrivateTalkMenuController>>(menus))
+            {
+                if (other.Key != userId && other.Value.Status == PrivateTalkStatus.ReceivedInvite)
+                {
+                    OnTalkCancel(other.Key);
+                }
+            }
             VRMeetingMultiplayerManager.instance.SendPrivateTalkResponseMessage(userId, true);
         }
 
