@@ -96,6 +96,41 @@ namespace VRMeeting.Tests.Viewer
             }
             PhotonServerStandIn.Reset();
         }
+
+        /// <summary>Ann leaving a table seat gets the safe zone's "turned on" dialog; the room information she asks for
+        /// meanwhile waits behind it and, after Got it, shows and closes on its OK.</summary>
+        [Fact]
+        public void TheRoomInformationAskedForWhileTheSafeZoneDialogShowsComesAfterItAndCloses()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                EnterTheRoom(app);
+                EventBus.TriggerEvent(new EnableSafeZoneEvent());
+                // The table seats her (she keeps the safe zone off) and lets her go.
+                EventBus.TriggerEvent(new VRMeeting.Events.TableEvents.RequestTeleportEnterSeatEvent("ann", 0, Vector3.forward));
+                UnityHost.Run(2);
+                app.OpenDialog.OnConfirmButtonClicked();
+                EventBus.TriggerEvent(new VRMeeting.Events.TableEvents.RequestTeleportExitSeatEvent("ann", 0));
+                UnityHost.Run(2);
+                // She is the host: her room information has the host code button too.
+                VRMeetingDataManager.instance.UsersData.Me.IsHost = true;
+                EventBus.TriggerEvent(new VRMeeting.Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
+                UnityHost.Run(30);
+                Object.FindObjectOfType<VRMeeting.SyncMenu.CentralFunction.PDSRoomInfoFunction>().ShowRoomInfoDialog();
+                UnityHost.Run(2);
+
+                VRMeeting.Menu.CommonConfirmMessageMenuController safeZoneDialog = app.OpenDialog;
+                safeZoneDialog.OnConfirmButtonClicked();
+                UnityHost.Run(2);
+                VRMeeting.Menu.CommonConfirmMessageMenuController roomInfo = app.OpenDialog;
+                Assert.NotSame(safeZoneDialog, roomInfo);
+                roomInfo.OnConfirmButtonClicked();
+                UnityHost.Run(2);
+                Assert.False(roomInfo.gameObject.activeSelf);
+            }
+            PhotonServerStandIn.Reset();
+        }
     }
 }
 #endif

@@ -304,7 +304,7 @@ namespace VRMeeting.SafeZone
         private void OnEnableSafeZoneDialogConfirmClicked()
         {
             UnityEngine.Debug.Log("[SafeZoneDevice::OnEnableSafeZoneDialogConfirmClicked] Confirm!");
-            VRMeeting.Dialog.VRMeetingDialogManager.instance.CloseDialog("EnableSafeZoneDialog");
+            //VRMeeting.Dialog.VRMeetingDialogManager.instance.CloseDialog("EnableSafeZoneDialog");
         }
 
         private void OnEnableSafeZoneVisualization(EnableSafeZoneVisualizationEvent theEvent)
