@@ -1,7 +1,8 @@
 // Stand-in for the Photon server (Photon Cloud or a self-hosted Photon server): an in-process server that every
 // LoadBalancingClient of the process connects to. It keeps the rooms, their players and properties, and passes
 // raised events between the clients; events raised for the room cache are kept and given to players who join later
-// (until their sender leaves or removes them). Callbacks are queued per client and dispatched in order after each operation.
+// (until their sender leaves or removes them). A player who drops stays inactive in the room (his place kept) until the
+// room's player TTL runs out, then leaves it. Callbacks are queued per client and dispatched in order after each operation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -214,6 +215,7 @@ namespace Photon.Realtime
             if (becomeInactive)
             {
                 actor.Inactive = true;
+                actor.InactiveSince = UnityEngine.Time.realtimeSinceStartup;
                 actor.Client = null;
             }
             else
@@ -453,6 +455,7 @@ namespace Photon.Realtime
             {
                 return;
             }
+            RemoveExpiredInactiveActors();
             flushing = true;
             try
             {
@@ -472,6 +475,39 @@ namespace Photon.Realtime
             finally
             {
                 flushing = false;
+            }
+        }
+
+        /// <summary>Inactive players whose room's player TTL has run out leave the room; the others are told.</summary>
+        private static void RemoveExpiredInactiveActors()
+        {
+            float now = UnityEngine.Time.realtimeSinceStartup;
+            foreach (ServerRoom room in rooms.Values.ToList())
+            {
+                foreach (ServerActor actor in room.Actors.Values.ToList())
+                {
+                    if (!actor.Inactive || room.PlayerTtl <= 0 || now - actor.InactiveSince < room.PlayerTtl / 1000f)
+                    {
+                        continue;
+                    }
+                    room.Actors.Remove(actor.ActorNumber);
+                    room.Cache.RemoveAll(e => e.Sender == actor.ActorNumber);
+                    foreach (ServerActor other in room.Actors.Values)
+                    {
+                        Player left;
+                        if (!other.Inactive && other.Client.CurrentRoom.Players.TryGetValue(actor.ActorNumber, out left))
+                        {
+                            left.IsInactive = false;
+                            other.Client.CurrentRoom.Players.Remove(actor.ActorNumber);
+                            other.Client.Callback<IInRoomCallbacks>(c => c.OnPlayerLeftRoom(left));
+                        }
+                    }
+                    if (room.Actors.Count == 0)
+                    {
+                        rooms.Remove(room.Name);
+                    }
+                    SendRoomListToLobby();
+                }
             }
         }
 

@@ -9,6 +9,8 @@ namespace Photon.Realtime
         public string UserId;
         public LoadBalancingClient Client;
         public bool Inactive;
+        /// <summary>When the actor became inactive (Time.realtimeSinceStartup), for the room's player TTL.</summary>
+        public float InactiveSince;
         public Hashtable Properties = new Hashtable();
     }
 }

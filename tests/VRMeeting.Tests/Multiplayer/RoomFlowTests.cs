@@ -400,22 +400,46 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.False(app.Reached(VRMeetingStateEnum.LobbyIndoorState));
         }
 
-        [Fact]
-        public void AnnGoingToARoomWhoseLastPlaceIsKeptForADroppedUserIsRefused()
+        /// <summary>Bob's room of two, where Carol's program is too and loses its connection: her place is kept for her rejoin.</summary>
+        private static void BobsRoomOfTwoWithCarolDropped()
         {
             VRMeetingMultiplayerManager bob = ConnectBob();
             bob.JoinOrCreateRoom(Room, true, 2, 2);
             Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
-            // Carol's program is in the room too and loses its connection: her place is kept for her rejoin.
             LoadBalancingClient carol = new LoadBalancingClient();
             carol.ConnectUsingSettings(new AppSettings { AppIdRealtime = "pun-app", FixedRegion = "us" });
             carol.OpJoinRoom(new EnterRoomParams { RoomName = Room });
             PhotonServerStandIn.DropConnection(carol);
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+        }
+
+        [Fact]
+        public void AnnGoingToARoomWhoseLastPlaceIsKeptForADroppedUserIsRefused()
+        {
+            BobsRoomOfTwoWithCarolDropped();
 
             EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>() != null, 2000), "no error menu in " + app.State);
             Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
+        }
+
+        [Fact]
+        public void AMinuteAfterAUserDroppedAnnGetsThePlaceKeptForHim()
+        {
+            BobsRoomOfTwoWithCarolDropped();
+            // The minute of the player TTL Bob's manager gave the room goes by: Carol's place is given up.
+            UnityHost.FrameTime = 1f;
+            try
+            {
+                UnityHost.Run(60);
+            }
+            finally
+            {
+                UnityHost.FrameTime = 1f / 60f;
+            }
+
+            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
+            Assert.True(UnityHost.RunUntil(() => VRMeetingMultiplayerManager.instance.IsInRoom(), 2000), "not in the room in " + app.State);
         }
 
         /// <summary>Ann goes to the room; its join is refused: the room connection's error message shows, and its confirm disconnects her.</summary>
