@@ -9,5 +9,6 @@ namespace Photon.Realtime
         public const short GameIdAlreadyExists = 32766;
         public const short GameDoesNotExist = 32758;
         public const short JoinFailedFoundActiveJoiner = 32746;
+        public const short JoinFailedFoundInactiveJoiner = 32749;
     }
 }

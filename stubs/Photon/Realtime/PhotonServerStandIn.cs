@@ -1,8 +1,9 @@
 // Stand-in for the Photon server (Photon Cloud or a self-hosted Photon server): an in-process server that every
 // LoadBalancingClient of the process connects to. It keeps the rooms, their players and properties, and passes
 // raised events between the clients; events raised for the room cache are kept and given to players who join later
-// (until their sender leaves or removes them). A player who drops stays inactive in the room (his place kept) until the
-// room's player TTL runs out, then leaves it. Callbacks are queued per client and dispatched in order after each operation.
+// (until their sender leaves or removes them). A player who drops stays inactive in the room (his place kept for his
+// rejoin) until the room's player TTL runs out, then leaves it. Callbacks are queued per client and dispatched in order
+// after each operation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,6 +118,11 @@ namespace Photon.Realtime
             {
                 // The server checks the user on join: a user already active in the room cannot join it again.
                 error = ErrorCode.JoinFailedFoundActiveJoiner;
+            }
+            else if (room != null && !string.IsNullOrEmpty(client.UserId) && room.Actors.Values.Any(a => a.Inactive && a.UserId == client.UserId))
+            {
+                // Nor can a user whose place is kept after his drop: he comes back by rejoining it.
+                error = ErrorCode.JoinFailedFoundInactiveJoiner;
             }
             if (error != ErrorCode.Ok)
             {

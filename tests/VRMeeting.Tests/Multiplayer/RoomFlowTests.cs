@@ -530,6 +530,20 @@ namespace VRMeeting.Tests.Multiplayer
 
             GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage();
             Assert.True(other.IsInRoom());
+
+        }
+
+        [Fact]
+        public void AnnGoingBackToARoomWhereHerDroppedPlaceIsStillKeptGetsTheRoomConnectionsErrorMessage()
+        {
+            BobInTheRoomFirst();
+            // Ann's program lost its connection in the room and closed before rejoining: her place is kept for a rejoin.
+            LoadBalancingClient before = new LoadBalancingClient { UserId = "ann" };
+            before.ConnectUsingSettings(new AppSettings { AppIdRealtime = "pun-app", FixedRegion = "us" });
+            before.OpJoinRoom(new EnterRoomParams { RoomName = Room });
+            PhotonServerStandIn.DropConnection(before);
+
+            GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage();
         }
 
         [Fact]
