@@ -124,10 +124,15 @@ public class UserRoleRtmOwnerHandler : UserRoleRtmBase
         callManager.RefuseRemoteInvitation(invitation);
     }
 
-    // The guest's content is "viveportId,name,userGuid,avatarIndex,avatarId" (UserRoleRtmGhostHandler.InvitePeer).
+    // The guest's content is "viveportId,name,userGuid,avatarIndex,avatarId" (UserRoleRtmGhostHandler.InvitePeer);
+    // only the name may hold commas, so it is all between the first field and the last three.
     void OnRemoteInvitationReceivedHandler(RemoteInvitation invitation)
     {
         string[] fields = (invitation.GetContent() ?? "").Split(',');
+        if (fields.Length > 5)
+        {
+            fields = new[] { fields[0], string.Join(",", fields, 1, fields.Length - 4), fields[fields.Length - 3], fields[fields.Length - 2], fields[fields.Length - 1] };
+        }
         var args = new UserInviteEventArgs();
         args.userId = invitation.GetCallerId();
         args.userName = fields.Length > 1 ? fields[1] : "";

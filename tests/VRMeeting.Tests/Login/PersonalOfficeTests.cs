@@ -209,12 +209,13 @@ namespace VRMeeting.Tests.Login
                     bob.Login("rtm-token-bob", "bob-2");
                     agora_rtm.RtmCallManager calls = bob.GetRtmCallManager(new agora_rtm.RtmCallEventHandler { OnLocalInvitationAccepted = (i, r) => accepted = true, OnLocalInvitationRefused = (i, r) => accepted = false });
                     agora_rtm.LocalInvitation knock = calls.CreateLocalCallInvitation("ann-1");
-                    knock.SetContent("bob-2,Bob,bob-guid,0,");
+                    // His name holds a comma, as the knock's fields do (UserRoleRtmGhostHandler.InvitePeer).
+                    knock.SetContent("bob-2,Lee, Bob,bob-guid,0,");
                     calls.SendLocalInvitation(knock);
 
                     VRMeeting.Menu.UserRole.RequestToJoinMenuController menu = null;
                     Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<VRMeeting.Menu.UserRole.RequestToJoinMenuController>()) != null, 300), "no request menu");
-                    Assert.Contains(menu.GetComponentsInChildren<TextMeshPro>(true), t => t.text == "Bob");
+                    Assert.Contains(menu.GetComponentsInChildren<TextMeshPro>(true), t => t.text == "Lee, Bob");
                     menu.OnDenyButtonClicked();
                     Assert.True(UnityHost.RunUntil(() => accepted == false, 300), "knock not refused");
                     Assert.False(menu.gameObject.activeSelf);
