@@ -147,6 +147,8 @@ namespace VRMeeting.Tests.Media
 
             CommonConfirmMessageMenuController dialog = null;
             Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<CommonConfirmMessageMenuController>()) != null, 600));
+            // The warning names the file on its first line.
+            Assert.Contains(dialog.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.StartsWith("large.obj\n"));
             UnityHost.Run(10);
             Assert.Empty(ModelControl.modelControls);
             dialog.OnConfirmButtonClicked();

@@ -72,6 +72,12 @@ namespace VRMeeting.Menu
             titleText.text = Localized(localizationKey);
         }
 
+        // A line put before the message (ModelViewingDevice puts the model's file name there).
+        public void SetMessage(string localizationKey, string prefix)
+        {
+            messageText.text = prefix + Localized(localizationKey);
+        }
+
         public void SetMessage(string localizationKey, params string[] msgParams)
         {
             string message = Localized(localizationKey);
