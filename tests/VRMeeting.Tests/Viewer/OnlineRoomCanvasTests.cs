@@ -39,7 +39,8 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(actionTutorial.activeInHierarchy);
                 Assert.True(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.viewerModeActionTutorial);
                 canvas.OnActionTutorialCancelBtnClicked();
-                // The emoji button opens the emoji list (closed on entering).
+                // The emoji button opens the emoji list (closed on entering) once her room avatar is made.
+                Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar != null, 100), "no self avatar");
                 canvas.OnEmojiRootButtonClick();
                 Assert.True(canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().IsEmojiListActive());
                 // The viewer speaks: the wave behind the viewer's icon shows.
@@ -57,16 +58,18 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        // The viewer (no headset: the mode state takes the viewer mode) joins a meeting room.
+        // The viewer Ann, signed in (no headset: the mode state takes the viewer mode), joins a meeting room.
         internal static void EnterTheRoomAsViewer(AppRun app, FileRoomData room = null)
         {
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
             // Without a headset the mode state takes the viewer mode and goes on to the avatar setup.
             Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAvatarSetupWayState -> CheckCalibrationDataState"), 2000), "mode stuck in " + app.State);
             UnityHost.Run(30);
             Assert.True(VRSystem.instance.IsNonVRMode);
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            // The room login state, which the room is left for (its exit drops the set-up avatar).
+            app.GoTo(VRMeetingStateEnum.WaitLoginState, VRMeetingStateEnum.WaitLoginState);
             SafeZoneTests.JoinTheMeetingRoom(app, room);
         }
 
