@@ -92,7 +92,7 @@ namespace MeetingWebService
                         Answer(res, 200, f == null ? Envelope(null, "File not found") : Envelope(new JsonObject
                         {
                             ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["mediaServiceURL"] = MediaServiceUrl,
-                            ["hlsFilePath"] = f.Name + ".m3u8", ["assetInfoId"] = f.Name, ["totalVideoDuration"] = 0,
+                            ["hlsFilePath"] = Uri.EscapeDataString(f.Name) + ".m3u8", ["assetInfoId"] = f.Name, ["totalVideoDuration"] = 0,
                         }));
                         return true;
                     }

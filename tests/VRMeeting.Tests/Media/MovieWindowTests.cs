@@ -20,10 +20,11 @@ namespace VRMeeting.Tests.Media
         [Fact]
         public void OpeningAMovieShowsThePlaylistsDuration()
         {
-            using (var server = ServePlaylist("talk.mp4", "#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXTINF:35.5,\nb.ts\n#EXT-X-ENDLIST\n", out string url))
+            // A '#' in the movie's name stays in its stream's address (not taken as the address's fragment).
+            using (var server = ServePlaylist("talk #2.mp4", "#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXTINF:35.5,\nb.ts\n#EXT-X-ENDLIST\n", out string url))
             using (var room = new WindowsRoom())
             {
-                PDSContentWindowMovMenuController window = OpenMovie(room, url, "talk.mp4");
+                PDSContentWindowMovMenuController window = OpenMovie(room, url, "talk #2.mp4");
 
                 var duration = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText");
                 Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
@@ -43,7 +44,7 @@ namespace VRMeeting.Tests.Media
         internal static System.Net.HttpListener ServePlaylist(string name, string playlist, out string url)
         {
             url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            return LoopbackServer.Start(url, path => path == "/" + name + ".m3u8" ? Encoding.UTF8.GetBytes(playlist) : null);
+            return LoopbackServer.Start(url, path => Uri.UnescapeDataString(path) == "/" + name + ".m3u8" ? Encoding.UTF8.GetBytes(playlist) : null);
         }
 
         /// <summary>Ann opens the movie from the file browser once its preview has its playlist (served from
