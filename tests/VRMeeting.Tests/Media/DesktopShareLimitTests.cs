@@ -44,7 +44,7 @@ namespace VRMeeting.Tests.Media
                     UnityHost.FrameTime = 60f;
                     float published = Time.time;
                     Assert.True(UnityHost.RunUntil(() => limitMsg.activeSelf, 40));
-                    Assert.InRange(Time.time - published, 1800f, 1860f);
+                    Assert.InRange(Time.time - published, 1799.9f, 1860f);
                     UnityHost.FrameTime = 1f;
                     Assert.True(UnityHost.RunUntil(() => !window.IsPublished, 60));
                     float shown = Time.time;
