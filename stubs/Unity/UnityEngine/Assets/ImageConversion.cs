@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.ImageConversion (Unity engine): PNG/JPEG load and PNG encode for Texture2D.
-// LoadImage keeps the bytes and takes the size from the image header (no decoding); EncodeToPNG gives the kept
-// PNG bytes, or a valid PNG of the texture's pixels.
+// LoadImage keeps the bytes and takes the size from the image header (a PNG is decoded when its pixels are read);
+// EncodeToPNG gives the kept PNG bytes, or a valid PNG of the texture's pixels.
 namespace UnityEngine
 {
     public static class ImageConversion

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Microphone (Unity engine). The device is a stand-in: one device, whose sound comes from
-// a WAV file named by the UNITY_MIC_WAV environment variable (or given with SetSourceWav/SetSource), played once
+// a WAV file named by the UNITY_MIC_WAV environment variable, played once
 // from the start of the recording, silence after it (or without a source). Start gives a clip that is written as
 // Time advances; GetPosition is the write position in the clip (wrapping when looping).
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input (Unity engine): keys, mouse buttons, mouse position, axes and touches. There is no
-// device: a start or a test sets the state with SetKey/SetMouseButton/SetMousePosition/SetAxis/SetTouches (default:
+// device: a start or a test sets the state with SetKey/SetMouseButton/SetMousePosition/SetAxis (default:
 // nothing pressed). A press or release set between frames is "down"/"up" in the next frame only (or, set during a
 // frame, for the rest of that frame and the next).
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.XR.XRSettings (Unity engine): the XR display settings; the stand-in has no headset, so
-// XR is off and no device is loaded.
+// Stand-in for UnityEngine.XR.XRSettings (Unity engine): the XR display settings; the program only imports
+// UnityEngine.XR and calls none of them, so the class only gives the namespace.
 namespace UnityEngine.XR
 {
     public static class XRSettings
