@@ -1,6 +1,7 @@
 // Stands in for the log server that LogShipper uploads to: serves POST /upload over HTTPS (port 554 by default)
 // with the certificate made for logs.example by .ci/setup, stores the fields and files of each upload under
-// <folder>/<DestPath>/ and answers 200 with a short body.
+// <folder>/<DestPath>/ and answers 200 with a short body (400 to an empty DestPath or one leading out of the folder;
+// a request over the web server's 30 MB limit is refused).
 using System;
 using System.IO;
 using System.Linq;

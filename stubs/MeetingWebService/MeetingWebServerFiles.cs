@@ -3,6 +3,7 @@
 // from the file (PDF page objects, .pptx slide entries) and a page comes back as a blank PNG whose width is
 // 100 + the page number, so the client keeps page number and count as it would with real page images. A slide show's
 // HLS stream is a playlist of one 4-second segment a slide (no video data), with each slide's transition and start time.
+// A movie's HLS stream is answered with its playlist's address on MediaServiceUrl (its name URL-escaped).
 using System;
 using System.Collections.Generic;
 using System.IO;
