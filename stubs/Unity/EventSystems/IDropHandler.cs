@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.IDropHandler (Unity UI): receives OnDrop events.
+// Stand-in for UnityEngine.EventSystems.IDropHandler (Unity UI): marks a receiver of OnDrop events (the stand-in sends none).
 namespace UnityEngine.EventSystems
 {
     public interface IDropHandler : IEventSystemHandler

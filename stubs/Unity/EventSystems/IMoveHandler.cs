@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.IMoveHandler (Unity UI): receives OnMove events.
+// Stand-in for UnityEngine.EventSystems.IMoveHandler (Unity UI): marks a receiver of OnMove events (the stand-in sends none).
 namespace UnityEngine.EventSystems
 {
     public interface IMoveHandler : IEventSystemHandler

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.ISubmitHandler (Unity UI): receives OnSubmit events.
+// Stand-in for UnityEngine.EventSystems.ISubmitHandler (Unity UI): marks a receiver of OnSubmit events (the stand-in sends none).
 namespace UnityEngine.EventSystems
 {
     public interface ISubmitHandler : IEventSystemHandler

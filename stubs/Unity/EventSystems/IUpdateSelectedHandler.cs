@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.IUpdateSelectedHandler (Unity UI): receives OnUpdateSelected events.
+// Stand-in for UnityEngine.EventSystems.IUpdateSelectedHandler (Unity UI): marks a receiver of OnUpdateSelected events (the stand-in sends none).
 namespace UnityEngine.EventSystems
 {
     public interface IUpdateSelectedHandler : IEventSystemHandler
