@@ -33,13 +33,44 @@ namespace VRMeeting.Tests.Avatar
             PhotonServerStandIn.Reset();
         }
 
+        // The boot waits at the sign-in; the login gave the meeting room's data and the Photon app id.
+        private void BootWithTheMeetingRoom()
+        {
+            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+        }
+
+        // Bob's client joins the room with the user data dressBob sets (the process's one user data, which his client
+        // sends); then Ann is the user.
+        private VRMeetingMultiplayerManager BobJoins(Action dressBob)
+        {
+            BootWithTheMeetingRoom();
+            var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.ConnectBob();
+            dressBob();
+            bob.JoinOrCreateRoom(VRMeeting.Tests.Multiplayer.RoomFlowTests.Room, true, 32, 2);
+            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            return bob;
+        }
+
+        // Bob's client sends his head pose each frame, as his avatar manager does.
+        private static void BobSendsHisHead(VRMeetingMultiplayerManager bob, Vector3 position, int frames)
+        {
+            var head = new TransformData(position, Quaternion.identity, Vector3.one);
+            for (int i = 0; i < frames; i++)
+            {
+                var message = new MultiplayerSyncPlayerTransformMessage("bob", new TransformData(), head, null, null);
+                bob.SendMessageUnreliable(new MessageInfo(NetworkTargets.OTHERS, 41, message.PackDataToBytes()));
+                UnityHost.Run(1);
+            }
+        }
+
         [Fact]
         public void EachUserInTheRoomGetsAnAvatarAndBobsFollowsThePosesHisClientSends()
         {
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             // Bob is in the meeting room (his client with the room data and Photon app id the login gives).
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            BootWithTheMeetingRoom();
             var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst();
 
             // Ann enters it from the lobby through the program's states: her own avatar is made there (it has the room's
@@ -56,13 +87,7 @@ namespace VRMeeting.Tests.Avatar
             Assert.Equal(annHead.position, avatars.SelfAvatar.hmd.position);
 
             // Bob's client sends his pose (as his avatar manager does): his avatar's head glides there.
-            var head = new TransformData(new Vector3(2f, 1.6f, 3f), Quaternion.identity, Vector3.one);
-            for (int i = 0; i < 30; i++)
-            {
-                var message = new MultiplayerSyncPlayerTransformMessage("bob", new TransformData(), head, null, null);
-                bob.SendMessageUnreliable(new MessageInfo(NetworkTargets.OTHERS, 41, message.PackDataToBytes()));
-                UnityHost.Run(1);
-            }
+            BobSendsHisHead(bob, new Vector3(2f, 1.6f, 3f), 30);
             Assert.Equal(new Vector3(2f, 1.6f, 3f), avatars.OtherPlayersAvatars["bob"].hmd.position);
 
             // Leaving the room takes her avatar away.
@@ -88,15 +113,8 @@ namespace VRMeeting.Tests.Avatar
         [Fact]
         public void BobsAvatarsEyesTurnToAnnWhenSheIsInFrontOfIt()
         {
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             // Bob's client joins with the default (look-at) eye tracking of his avatar.
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-            var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.ConnectBob();
-            VRMeetingDataManager.instance.UsersData.SetMyEyeTrackingType(LanneVo.EyeTrackingType.DefaultEyeTracking);
-            bob.JoinOrCreateRoom(VRMeeting.Tests.Multiplayer.RoomFlowTests.Room, true, 32, 2);
-            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            VRMeetingMultiplayerManager bob = BobJoins(() => VRMeetingDataManager.instance.UsersData.SetMyEyeTrackingType(LanneVo.EyeTrackingType.DefaultEyeTracking));
 
             VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
             VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
@@ -106,16 +124,7 @@ namespace VRMeeting.Tests.Avatar
 
             // Bob's client sends his pose each frame (his avatar is driven only then); Ann steps in front of his avatar:
             // its eyes turn to her head. Behind him they turn away.
-            var head = new TransformData(new Vector3(0f, 1.6f, 0f), Quaternion.identity, Vector3.one);
-            Action<int> bobStands = frames =>
-            {
-                for (int i = 0; i < frames; i++)
-                {
-                    var message = new MultiplayerSyncPlayerTransformMessage("bob", new TransformData(), head, null, null);
-                    bob.SendMessageUnreliable(new MessageInfo(NetworkTargets.OTHERS, 41, message.PackDataToBytes()));
-                    UnityHost.Run(1);
-                }
-            };
+            Action<int> bobStands = frames => BobSendsHisHead(bob, new Vector3(0f, 1.6f, 0f), frames);
             bobStands(2);
             Transform annHead = VRSystem.instance.HmdManager.CameraHeadObj.transform;
             annHead.position = bobs.FinalHmd.position + bobs.FinalHmd.forward;
@@ -131,15 +140,8 @@ namespace VRMeeting.Tests.Avatar
         [Fact]
         public void AnAvatarTheServiceDoesNotHoldGivesTheCodesStatusAndThePresetAvatar()
         {
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             // Bob's client joins wearing a custom avatar the avatar service does not hold.
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-            var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.ConnectBob();
-            VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = "987654321";
-            bob.JoinOrCreateRoom(VRMeeting.Tests.Multiplayer.RoomFlowTests.Room, true, 32, 2);
-            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            BobJoins(() => VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = "987654321");
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "token";
 
             VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
