@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Input (Unity engine): keys, mouse buttons, mouse position, axes and touches. There is no
 // device: a start or a test sets the state with SetKey/SetMouseButton/SetMousePosition/SetAxis (default:
-// nothing pressed). A press or release set between frames is "down"/"up" in the next frame only (or, set during a
-// frame, for the rest of that frame and the next).
+// nothing pressed; UnityHost.Reset sets it back). A press or release set between frames is "down"/"up" in the next
+// frame only (or, set during a frame, for the rest of that frame and the next).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,6 +35,14 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 position) { s_MousePosition = position; }
 
         public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
+
+        /// <summary>Nothing pressed (UnityHost.Reset): a release left from frame N of a run would be "up" again in frame N of the next.</summary>
+        internal static void ResetState()
+        {
+            s_Keys.Clear();
+            s_Axes.Clear();
+            s_MousePosition = Vector3.zero;
+        }
 
         // ---- queries ----
 
