@@ -11,10 +11,12 @@ namespace VRMeeting.Tests.Login
     {
         private readonly LoginWorld world;
         private SelectAccountMenuController menu;
+        // An account of her own each time: the process's web service keeps her saved data (she agreed to the legal terms).
+        private readonly string cat = "cat-" + Guid.NewGuid().ToString("N");
 
         public AccountTests()
         {
-            ViveMagnetHelper.AddSignedInUser(new AccountProfile { Mail = "cat@example.com", PublicName = "Cat", PublicId = "cat-3" });
+            ViveMagnetHelper.AddSignedInUser(new AccountProfile { Mail = cat + "@example.com", PublicName = "Cat", PublicId = cat });
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             world = new LoginWorld();
             Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<SelectAccountMenuController>()) != null, 2000));
@@ -35,8 +37,8 @@ namespace VRMeeting.Tests.Login
 
             Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.SelectAccountState, 1800));
             Assert.Equal(VRMeetingStateEnum.LoadPersonalResourceState, world.App.State);
-            Assert.Equal("cat-3", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
-            Assert.True(SocialManager.instance.IsSignInAccount("cat-3"));
+            Assert.Equal(cat, VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
+            Assert.True(SocialManager.instance.IsSignInAccount(cat));
 
             // Her personal resources: paid type, device, saved data (she is new), then the legal terms; she agrees and it goes on
             // through the sign-in check to the calibration data check.

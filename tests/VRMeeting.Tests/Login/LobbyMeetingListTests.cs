@@ -38,11 +38,12 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void TodaysMeetingIsListedAndItsButtonJoinsTheRoomAndStartsTheMeeting()
         {
-            // An account of her own: she is new (the web service keeps what other tests' accounts saved).
-            SocialManager.instance.AddAccount("ann5@example.com", "secret1", "Ann", "ann-5");
+            // An account of her own: she is new (the web service keeps what other tests' accounts, and this test's earlier runs, saved).
+            string ann = "ann-" + Guid.NewGuid().ToString("N");
+            SocialManager.instance.AddAccount("ann5@example.com", "secret1", "Ann", ann);
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann5@example.com", "secret1");
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            world.Server.AddRoom("555001", "h-5", "p-5", "ann-5", now - 60, now + 600, "Design review", "Auditorium");
+            world.Server.AddRoom("555001", "h-5", "p-5", ann, now - 60, now + 600, "Design review", "Auditorium");
             // Her height, the standing and sitting calibration, then she keeps the avatar the avatar check shows her.
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.HeightInformationState, 1800), "stuck in " + world.App.State);
             UnityHost.Run(5);

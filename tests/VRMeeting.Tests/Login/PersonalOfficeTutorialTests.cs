@@ -25,11 +25,13 @@ namespace VRMeeting.Tests.Login
             using (var app = new AppRun(new string[0], "Vive"))
             try
             {
-                SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann");
+                // An account id of its own each time: the process's web service keeps her saved data (the tutorial passed).
+                string ann = "ann-" + System.Guid.NewGuid().ToString("N");
+                SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", ann);
                 SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
                 VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-ann", "", MultiplayerServer.OfficialServer);
-                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = ann, isPersonalOffice = true, maxNumberCanJoin = 4 });
                 System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
                 VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
                 app.EnterMeetingRoom();

@@ -564,7 +564,8 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AnnSigningInOnAnotherDeviceGetsThisOneTheKickedNoticeAndItQuitsOnConfirm()
         {
-            SocialManager.instance.AddAccount("ann2@example.com", "secret1", "ann", "ann-2");
+            // An account id of its own each time: the process's web service keeps which device of an account signed in last.
+            SocialManager.instance.AddAccount("ann2@example.com", "secret1", "ann", "ann-" + Guid.NewGuid().ToString("N"));
             SocialManager.instance.SigninByMailAsync("ann2@example.com", "secret1", null);
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = SocialManager.instance.GetAccessToken();
             try

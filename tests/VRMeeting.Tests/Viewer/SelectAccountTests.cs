@@ -70,7 +70,9 @@ namespace VRMeeting.Tests.Viewer
         [Fact]
         public void StartedAgainTheViewerKeepsTheAgreedLegalTermsAndTheChosenVisualQuality()
         {
-            ViveMagnetHelper.AddSignedInUser(new AccountProfile { Mail = "dan@example.com", PublicName = "Dan", PublicId = "dan-4" });
+            // An account of his own each time: the process's web service keeps his saved data (the legal terms agreed to).
+            string dan = "dan-" + System.Guid.NewGuid().ToString("N");
+            ViveMagnetHelper.AddSignedInUser(new AccountProfile { Mail = dan + "@example.com", PublicName = "Dan", PublicId = dan });
             AppRun app = new AppRun(new[] { "--ViewerMode" });
             // The account's requests answer in wall-clock time.
             UnityHost.RealTime = true;
