@@ -44,8 +44,10 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(MovieTexture.State.Play, Object.FindObjectOfType<MovieTexture>().GetState());
                 Assert.Equal("play", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
 
+                // Ann drags the time bar to 0:30 and holds it there a few frames while the movie plays.
                 window.OnPlayTimeBarPressDown(Hand.RIGHT, new InputInfo());
                 window.GetComponent<PDSContentWindowMovMenuView>().SetCurrentPlayTime(30f);
+                UnityHost.Run(10);
                 window.OnPlayTimeBarPressUp(Hand.RIGHT);
                 Reached(room, guid);
                 Assert.Equal(30000, JsonUtility.FromJson<MovieHlsData>(Fetch(guid).genericData).currentTime);

@@ -34,12 +34,17 @@ namespace VRMeeting.PDS.UI.ContentWindow
         }
 
         /// <summary>
-        /// Sets the play time (seconds) the bar stands at; the text follows when isUpdateText.
+        /// Sets the play time (seconds) the bar and its text stand at; not while the user drags the bar (isUpdate false),
+        /// so it stays where he holds it until he lets go.
         /// </summary>
-        public void SetCurrentPlayTime(float seconds, bool isUpdateText = true)
+        public void SetCurrentPlayTime(float seconds, bool isUpdate = true)
         {
+            if (!isUpdate)
+            {
+                return;
+            }
             currentPlayTime = Mathf.Max(0f, seconds);
-            if (isUpdateText && currentTimeText != null)
+            if (currentTimeText != null)
             {
                 currentTimeText.text = ToTimeText(currentPlayTime);
             }
