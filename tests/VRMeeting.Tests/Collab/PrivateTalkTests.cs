@@ -68,6 +68,8 @@ namespace VRMeeting.Tests.Collab
             AnnInvitesBob();
             PrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
             PrivateTalkMenuController bobMenu = Menu(PrivateTalkStatus.ReceivedInvite);
+            // The menu follows the head a metre below the eyes (its height offset).
+            Assert.Equal(VRSystem.instance.HmdManager.CameraHeadObj.transform.position.y - 1f, annMenu.transform.position.y, 3);
 
             CollabRoom.SignIn("bob");
             bobMenu.OnConfirmButtonClicked();

@@ -1,4 +1,3 @@
-using System.Collections;
 using CommonComponent;
 using UnityEngine;
 
@@ -54,19 +53,12 @@ namespace VRMeeting.UI
             return menuTransform.position + (menuTransform.position - headPos);
         }
 
-        /// <summary>Moves the menu in front of the player at the next frame, once the head has settled.</summary>
+        /// <summary>
+        /// Moves the menu in front of the player now. Menus that follow the head call it each frame and may shift it
+        /// after the call (the private talk menu adds its height offset).
+        /// </summary>
         public void MoveInFrontOfPlayerWithDelay(Transform menuTransform, float distance)
         {
-            StartCoroutine(MoveInFrontOfPlayerCoroutine(menuTransform, distance));
-        }
-
-        private IEnumerator MoveInFrontOfPlayerCoroutine(Transform menuTransform, float distance)
-        {
-            yield return null;
-            if (menuTransform == null)
-            {
-                yield break;
-            }
             menuTransform.position = GetCurrentInFrontOfPlayerPosition(distance);
             menuTransform.LookAt(GetCurrentInFrontOfPlayerLookAtPosition(menuTransform));
         }
