@@ -27,14 +27,19 @@ namespace VRMeeting.Tests.Voice
         {
             WithBobSpeakingInAnnsRoom(speaking =>
             {
+                // The room shows name cards automatically: Bob's card shows while he speaks.
+                GameObject card = speaking.transform.parent.Find("showHideRoot").gameObject;
+                Assert.False(card.activeSelf);
                 float heard = Time.unscaledTime;
                 Assert.True(UnityHost.RunUntil(() => speaking.activeSelf, 600), "bob's card never showed speaking");
+                Assert.True(card.activeSelf);
                 Assert.InRange(Time.unscaledTime - heard, 2.0f, 4.6f);
                 // His voice plays from his avatar's head (the avatar manager tracks his voice's audio source).
                 var bobSpeaker = UnityEngine.Object.FindObjectsOfType<Speaker>().Single(s => s.IsPlaying && s.Actor.UserId == "bob");
                 Assert.NotNull(bobSpeaker.transform.parent);
                 Assert.NotSame(VRMeetingVoiceChatManager.instance.transform, bobSpeaker.transform.parent);
                 Assert.True(UnityHost.RunUntil(() => !speaking.activeSelf, 600), "bob's card kept showing speaking");
+                Assert.False(card.activeSelf);
                 Assert.InRange(Time.unscaledTime - heard, 4.6f, 5.6f);
             });
         }

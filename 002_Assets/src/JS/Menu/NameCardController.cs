@@ -15,16 +15,18 @@ namespace VRMeeting.Menu
     {
         /// <summary>
         /// When name cards are shown; the first three are the choices of the general settings menu, in its order.
+        /// The card view knows the RealIdentity modes and AlwaysHide: always showing is showing the default card, and
+        /// automatic (the rooms' mode) ignores the default card, so a card shows while its user speaks or is away.
         /// </summary>
         public enum VisibilityMode
         {
-            AlwaysShow,
-            Automatic,
-            AlwaysHide,
             RealIdentity_And_ShowDefaultNameCard,
             RealIdentity_And_IgnoreDefaultNameCard,
+            AlwaysHide,
             RealIdentity_And_OnlyShowBFbuttonPressCard,
+            AlwaysShow = RealIdentity_And_ShowDefaultNameCard,
             AllTheTime = AlwaysShow,
+            Automatic = RealIdentity_And_IgnoreDefaultNameCard,
         }
 
         /// <summary>
