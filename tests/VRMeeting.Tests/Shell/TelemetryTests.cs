@@ -1,4 +1,5 @@
 using System.Linq;
+using CommonComponent;
 using TelemetryCollector;
 using VRMeeting.BI;
 using VRMeeting.Tests.Start;
@@ -28,6 +29,32 @@ namespace VRMeeting.Tests.Shell
             Assert.Equal(points[0]["session_id"], points[1]["session_id"]);
         }
    
+        /// <summary>Ann signs in on a Vive (its controllers tracked in 6DoF) and enters a meeting room: the room entry is
+        /// reported with her headset and its tracking.</summary>
+        [Fact]
+        public void EnteringAMeetingRoomReportsTheHeadsetAndItsTracking()
+        {
+            Photon.Realtime.PhotonServerStandIn.Reset();
+            SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
+            try
+            {
+                using (var world = new Login.LoginWorld("Vive"))
+                {
+                    Login.SignInTests.SignIn(Login.SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+                    Assert.True(UnityEngine.UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+                    int before = Collector.Received().Count;
+                    Viewer.SafeZoneTests.JoinTheMeetingRoom(world.App);
+                    var entry = Collector.Received().Skip(before).First(r => r.Kind == "event" && r.Fields["ea"] == "Number of account enter the meeting room");
+                    Assert.Equal("Vive_6Dof", entry.Fields["el"]);
+                }
+            }
+            finally
+            {
+                SocialManager.instance.AccountSignOut();
+                Photon.Realtime.PhotonServerStandIn.Reset();
+            }
+        }
+
         [Fact]
         public void TheTelemetryManagerOnTheAppRootReportsTheAppStart()
         {
