@@ -1,9 +1,12 @@
 using System;
+using System.Reflection;
+using System.Text;
 using CommonComponent;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.Tests.Media;
 using Xunit;
 
 namespace VRMeeting.Tests.Login
@@ -85,6 +88,31 @@ namespace VRMeeting.Tests.Login
             UnityHost.Run(60);
             Assert.Equal(VRMeetingStateEnum.WaitLoginState, world.App.State);
             Assert.NotEqual("777002", VRMeetingDataManager.instance.SessionData.CurrentFileRoomData?.roomId);
+        }
+
+        [Fact]
+        public void AJoinAnsweredWithNoRoomDataFailsAndTheNextConfirmJoins()
+        {
+            world.Server.AddRoom("777003", "h-7", "p-7", "bob-2");
+            LoginMenuController menu = SignInAndOpenTheRoomLogin(out TextMeshProUGUI error);
+            // The service answers the join with no room data and no error.
+            FieldInfo serverUrl = typeof(WebRequestManager).GetField("loginServerUrl", BindingFlags.Instance | BindingFlags.NonPublic);
+            string service = world.Web.LoginServerUrl;
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            bool asked = false;
+            using (var server = LoopbackServer.Start(url, path => { asked = true; return Encoding.UTF8.GetBytes("{\"version\":\"1.0.0\",\"data\":null,\"error\":null}"); }))
+            {
+                serverUrl.SetValue(world.Web, url);
+                TypeAndConfirm(menu, "777003", "p-7");
+                Assert.True(UnityHost.RunUntil(() => asked, 600));
+                Assert.True(UnityHost.RunUntil(() => world.App.Log.Contains("Joining file room successfully but the file room data does not exist."), 600));
+                serverUrl.SetValue(world.Web, service);
+            }
+            Assert.Equal(VRMeetingStateEnum.WaitLoginState, world.App.State);
+
+            // The menu takes the confirm again.
+            TypeAndConfirm(menu, "777003", "p-7");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.WaitState), 1800), "stuck in " + world.App.State);
         }
     }
 }

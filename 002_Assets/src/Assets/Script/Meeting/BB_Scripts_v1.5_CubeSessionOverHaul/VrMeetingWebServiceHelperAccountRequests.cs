@@ -1,5 +1,4 @@
 using CommonComponent;
-using UnityEngine;
 using VRMeeting.Session;
 
 namespace VRMeeting
@@ -38,7 +37,7 @@ namespace VRMeeting
 
         private void OnJoinFileRoomComplete(string inData)
         {
-            FileRoomData tempRoomData = string.IsNullOrEmpty(inData) ? null : JsonUtility.FromJson<FileRoomData>(inData);
+            FileRoomData tempRoomData = FromJsonOrNull<FileRoomData>(inData);
             if (m_joinFileRoomRequestCb != null)
             {
                 m_joinFileRoomRequestCb(tempRoomData);
