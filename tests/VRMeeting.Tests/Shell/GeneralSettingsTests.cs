@@ -72,10 +72,14 @@ namespace VRMeeting.Tests.Shell
             settings.OnGeneralSettingPressed();
             bool byDefault = PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting();
             UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>().OnAlwaysAskWhenLeaveMeetingPressed();
+            // Ann calibrated her height earlier.
+            VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight = 1.7f;
 
             settings.OnHelpSettingPressed();
             UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnResetPressed();
             Assert.Equal(byDefault, PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
+            // Only the settings go back: her height stays.
+            Assert.Equal(1.7f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight);
             Assert.Null(world.App.OpenDialog);
 
             settings.OnCloseButtonPressed();

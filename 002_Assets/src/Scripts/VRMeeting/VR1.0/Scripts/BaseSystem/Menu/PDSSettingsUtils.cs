@@ -385,7 +385,7 @@ namespace VRMeeting
         public static void Reset(bool saveToServer)
         {
             Debug.Log("[PDSSettingsUtils][Reset]");
-            VRMeetingDataManager.instance.PersonalSavedData.CurrentData.Reset();
+            VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting = new Setting();
             Saved(saveToServer);
         }
     }
