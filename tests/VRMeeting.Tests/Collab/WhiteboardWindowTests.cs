@@ -10,6 +10,7 @@ using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.Whiteboard;
+using VRMeeting.Menu;
 using VRMeeting.Whiteboard;
 using Xunit;
 
@@ -89,6 +90,20 @@ namespace VRMeeting.Tests.Collab
             Assert.Null(line.lineRenderer);
             // Its end (message 1132) reaches Bob's client as well as hers: each clears the board in its program.
             Assert.True(UnityHost.RunUntil(() => room.Events.Count(e => e is WhiteboardClearCanvasEvent c && !c.isStart && c.isSucc) == 2, 100));
+        }
+
+        [Fact]
+        public void WithAlwaysAskWhenClearingTurnedOffOnTheGeneralSettingsPageAnnsClearButtonClearsHerBoardWithoutItsDialog()
+        {
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-clear-unasked-token");
+            DrawALine(opened);
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
+            PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.General, LaunchSettingsMenuMethod.Manually);
+            UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>().OnAlwaysAskWhenClearWhiteboardCanvasPressed();
+            PDSSettingsMenuHelper.CloseSettingsMenu();
+
+            opened.whiteboardController.OnOpenClearCanvasDialogClick();
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
         }
 
         [Fact]

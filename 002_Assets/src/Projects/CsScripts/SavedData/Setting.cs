@@ -40,7 +40,6 @@ namespace VRMeeting.SavedData
         public bool alwaysAskWhenLeaveMeeting = true;
         public bool alwaysAskWhenQuittingApp = true;
         public bool alwaysAskWhenDetectDifferentHeight = true;
-        public bool alwaysAskWhenClearWhiteboardCanvas = true;
         public bool alwaysAskWhenDeleteWhiteboard = true;
         public int location = (int)LocationSettingOption.Pending;
 

@@ -1,6 +1,7 @@
 using System;
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Dialog;
 using VRMeeting.Events.PDS;
 using VRMeeting.Menu;
 using VRMeeting.SavedData;
@@ -268,15 +269,16 @@ namespace VRMeeting
             Saved(saveToServer);
         }
 
+        // Kept as the don't-show-again answer of the whiteboard's clear dialog, which that dialog reads.
         public static bool GetAlwaysAskWhenClearWhiteboardCanvas()
         {
-            return CurrentSetting.alwaysAskWhenClearWhiteboardCanvas;
+            string option;
+            return !VRMeetingDialogManager.instance.GetDontShowAgain(VRMeetingDialogManager.DialogIdClearWhiteboardCanvas, out option);
         }
 
         public static void SaveAlwaysAskWhenClearWhiteboardCanvas(bool value, bool saveToServer)
         {
-            CurrentSetting.alwaysAskWhenClearWhiteboardCanvas = value;
-            Saved(saveToServer);
+            SaveDialogSettings(VRMeetingDialogManager.DialogIdClearWhiteboardCanvas, value, "", saveToServer, null);
         }
 
         public static bool GetAlwaysAskWhenDeleteWhiteboard()
