@@ -57,5 +57,26 @@ namespace VRMeeting.Tests.Collab
                 Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<ScreenCaptureTool>() == null && Object.FindObjectOfType<ScreenCaptureNetworkViewController>() == null, 300));
             }
         }
+#if AVATAR_ROOM
+
+        [Fact]
+        public void TheCameraInAnnsHandGoesWhenSheLeavesTheRoom()
+        {
+            Photon.Realtime.PhotonServerStandIn.Reset();
+            using (var app = new VRMeeting.Tests.Start.AppRun(new string[0], "Vive"))
+            {
+                VRMeeting.Tests.Viewer.SafeZoneTests.EnterTheRoom(app);
+                EventBus.TriggerEvent(new CreateScreenCaptureToolEvent(Hand.RIGHT));
+                Assert.NotNull(Object.FindObjectOfType<ScreenCaptureTool>());
+
+                // The leave button's state change: the room's devices go with its scene, the hand stays.
+                app.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.LoadLobbySceneState);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<ScreenCaptureDevice>() == null, 600), "room not left");
+                UnityHost.Run(1);
+                Assert.Null(Object.FindObjectOfType<ScreenCaptureTool>());
+            }
+            Photon.Realtime.PhotonServerStandIn.Reset();
+        }
+#endif
     }
 }

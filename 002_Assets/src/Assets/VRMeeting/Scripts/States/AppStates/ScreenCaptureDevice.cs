@@ -29,6 +29,8 @@ namespace VRMeeting.ScreenCapture
             EventBus.StopListeningEvent<CreateScreenCaptureToolEvent>(OnCreateScreenCaptureTool);
             EventBus.StopListeningEvent<DestroyScreenCaptureToolEvent>(OnDestroyScreenCaptureTool);
             EventBus.StopListeningEvent<ChangeScreenCaptureModeEvent>(OnScreenCaptureModeChanged);
+            // The tool is in the hand, which outlives the room: it goes with the device.
+            OnDestroyScreenCaptureTool(null);
         }
 
         private void OnCreateScreenCaptureTool(CreateScreenCaptureToolEvent theEvent)
