@@ -55,6 +55,14 @@ namespace VRMeeting.Tests.Shell
                 settings.OnAudioSettingPressed();
                 UnityHost.Run(1);
                 Assert.False(playback.isPlaying);
+
+                // Ann lets a voice test run to its end (a minute): her mic is open to the others again.
+                audio.OnTestVoiceQualityButtonPressed();
+                UnityHost.Run(5);
+                Assert.False(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
+                Assert.True(UnityHost.RunUntil(() => !LogManager.instance.IsRecordingVoiceLog(), 4000));
+                UnityHost.Run(1);
+                Assert.True(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
             }
         }
     }

@@ -120,6 +120,7 @@ namespace VRMeeting.Menu
             if (leaveQualityTest == false)
             {
                 isRecording = false;
+                EventBus.TriggerEvent(new LocalMicUnmuteEvent(LocalMicMuteReasonID.AudioSettingVoiceQuality));
                 
                 if (LogManager.instance.VoiceLogAudioClip != null)
                 {
