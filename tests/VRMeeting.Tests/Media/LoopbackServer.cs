@@ -4,10 +4,11 @@ using System.Threading;
 
 namespace VRMeeting.Tests.Media
 {
-    /// <summary>A loopback HTTP server answering each path with the bytes the test gives (null: 404), on a background thread.</summary>
+    /// <summary>A loopback HTTP server answering each path with the bytes the test gives (null: 404), on a background thread;
+    /// each request's body goes to posted when given.</summary>
     internal static class LoopbackServer
     {
-        public static HttpListener Start(string url, Func<string, byte[]> answer)
+        public static HttpListener Start(string url, Func<string, byte[]> answer, Action<byte[]> posted = null)
         {
             var server = new HttpListener();
             server.Prefixes.Add(url);
@@ -19,6 +20,12 @@ namespace VRMeeting.Tests.Media
                     while (server.IsListening)
                     {
                         HttpListenerContext c = server.GetContext();
+                        if (posted != null)
+                        {
+                            var request = new System.IO.MemoryStream();
+                            c.Request.InputStream.CopyTo(request);
+                            posted(request.ToArray());
+                        }
                         byte[] body = answer(c.Request.Url.AbsolutePath);
                         c.Response.StatusCode = body == null ? 404 : 200;
                         if (body != null)

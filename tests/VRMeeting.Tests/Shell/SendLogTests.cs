@@ -46,7 +46,8 @@ namespace VRMeeting.Tests.Shell
         {
             string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
             string before = System.Environment.GetEnvironmentVariable("VRMEETING_LOG_SERVER_URL");
-            using (var server = LoopbackServer.Start(url, path => new byte[0]))
+            byte[] posted = null;
+            using (var server = LoopbackServer.Start(url, path => new byte[0], body => posted = body))
             using (new AppRun(new string[0]))
             {
                 System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", url);
@@ -59,6 +60,9 @@ namespace VRMeeting.Tests.Shell
                     Assert.Equal(LogManager.UploadLogErrorCode.Success, status.errorCode);
                     // Only the running log stays: the next start finds no older log to send again.
                     Assert.Equal(new[] { "sync_unity_log.txt" }, Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Logs")).Select(Path.GetFileName));
+                    // The log's zip is encrypted (with the dest path's password), as LogShipper.exe's are.
+                    int zip = System.Text.Encoding.Latin1.GetString(posted).IndexOf("PK\u0003\u0004", System.StringComparison.Ordinal);
+                    Assert.True(zip >= 0 && (posted[zip + 6] & 1) == 1, "zip not encrypted");
                 }
                 finally
                 {

@@ -1,19 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 
 namespace CommonComponent.LogManager
 {
     /// <summary>
     /// Uploads logs from inside the app, the way LogShipper.exe does from its command line: each log file or folder is
-    /// zipped and all zips are posted with the app name, room id, platform and destination path to the log server;
-    /// the logs the server took are deleted. The server is the setting VRMEETING_LOG_SERVER_URL (LogShipper.exe's server
-    /// when unset).
+    /// zipped with the password LogShipper.exe makes from the destination path and all zips are posted with the app
+    /// name, room id, platform and destination path to the log server; the logs the server took are deleted. The server
+    /// is the setting VRMEETING_LOG_SERVER_URL (LogShipper.exe's server when unset).
     /// </summary>
     public static class UnityLogShipperManager
     {
@@ -33,6 +35,7 @@ namespace CommonComponent.LogManager
                     content.Add(new StringContent(ticketNumber > 0 ? roomId + "_" + ticketNumber : roomId ?? ""), "RoomId");
                     content.Add(new StringContent(platform ?? ""), "Platform");
                     content.Add(new StringContent(destPath ?? ""), "DestPath");
+                    string password = GetPassword(destPath ?? "");
 
                     foreach (var logPath in localLogPaths ?? new string[0])
                     {
@@ -40,7 +43,7 @@ namespace CommonComponent.LogManager
                         {
                             continue;
                         }
-                        string zipPath = ZipLog(logPath);
+                        string zipPath = ZipLog(logPath, password);
                         if (zipPath == null)
                         {
                             return LogManager.UploadLogErrorCode.FailedToZip;
@@ -105,22 +108,37 @@ namespace CommonComponent.LogManager
             }
         }
 
-        private static string ZipLog(string logPath)
+        // LogShipper.exe's GetPassword: from the last 8 characters of the destination path's first folder.
+        private static string GetPassword(string destPath)
+        {
+            string folder = destPath.Split(Path.DirectorySeparatorChar)[0];
+            if (folder.Length < 8)
+            {
+                return "";
+            }
+            string key = folder.Substring(folder.Length - 8);
+            using (var md5 = MD5.Create())
+            {
+                return Convert.ToBase64String(md5.ComputeHash(Encoding.UTF8.GetBytes(key[1].ToString() + key[4] + key[7])));
+            }
+        }
+
+        private static string ZipLog(string logPath, string password)
         {
             string zipPath = Path.Combine(Path.GetTempPath(), Path.GetFileName(logPath.TrimEnd(Path.DirectorySeparatorChar)) + "_" + Guid.NewGuid().ToString("N") + ".zip");
             try
             {
                 if (Directory.Exists(logPath))
                 {
-                    ZipFile.CreateFromDirectory(logPath, zipPath);
+                    new FastZip { Password = password }.CreateZip(zipPath, logPath, true, "");
                 }
                 else
                 {
-                    using (var zip = ZipFile.Open(zipPath, ZipArchiveMode.Create))
+                    using (var zip = new ZipOutputStream(File.Create(zipPath)) { Password = password })
                     using (var source = new FileStream(logPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                    using (var entry = zip.CreateEntry(Path.GetFileName(logPath)).Open())
                     {
-                        source.CopyTo(entry);
+                        zip.PutNextEntry(new ZipEntry(Path.GetFileName(logPath)));
+                        source.CopyTo(zip);
                     }
                 }
                 return zipPath;
