@@ -63,6 +63,22 @@ namespace VRMeeting.Tests.Shell
             }
         }
 
+        [Fact]
+        public void TheDrawingPenTakenIntoTheLeftHandGoesBackIntoTheRightHandWhenSelectedThere()
+        {
+            using (new Collab.CollabRoom())
+            {
+                VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController pen = OpenTheSyncMenuBesideThe3DPen(out Draw3D.PDSDraw3DDevice drawing);
+                pen.SelectOnTool(CommonComponent.Hand.RIGHT);
+                pen.SelectOnTool(CommonComponent.Hand.LEFT);
+                Assert.Equal(CommonComponent.Hand.LEFT, drawing.myDrawTool.activeHand);
+
+                pen.SelectOnTool(CommonComponent.Hand.RIGHT);
+                Assert.True(drawing.IsDrawModeOn);
+                Assert.Equal(CommonComponent.Hand.RIGHT, drawing.myDrawTool.activeHand);
+            }
+        }
+
         // In the room, as VRMeetingOnlineRoomState does when the room is entered: the 3D pen and the sync menu devices;
         // Ann opens the sync menu. Gives its drawing pen button.
         private static VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController OpenTheSyncMenuBesideThe3DPen(out Draw3D.PDSDraw3DDevice drawing)

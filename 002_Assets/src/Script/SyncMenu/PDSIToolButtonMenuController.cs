@@ -48,6 +48,11 @@ namespace VRMeeting.SyncMenu.Tool
                 return;
             }
             SetSelected(isLeft, this);
+            // A tool is in one hand: taken into this hand, it has left the other.
+            if ((isLeft ? rightSelectedToolMenuController : leftSelectedToolMenuController) == this)
+            {
+                SetSelected(!isLeft, null);
+            }
             EventBus.TriggerEvent(new PDSToolButtonSelectedEvent());
         }
 
