@@ -70,8 +70,11 @@ namespace VRMeeting.Tests.Shell
             {
                 VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController pen = OpenTheSyncMenuBesideThe3DPen(out Draw3D.PDSDraw3DDevice drawing);
                 pen.SelectOnTool(CommonComponent.Hand.RIGHT);
+                UnityHost.Run(1);
                 pen.SelectOnTool(CommonComponent.Hand.LEFT);
                 Assert.Equal(CommonComponent.Hand.LEFT, drawing.myDrawTool.activeHand);
+                UnityHost.Run(1);
+                Assert.Equal(ControllerModel.Mode.Default, VRMeetingControllerModelManager.instance.GetUserControllerModel(false).CurrentMode);
 
                 pen.SelectOnTool(CommonComponent.Hand.RIGHT);
                 Assert.True(drawing.IsDrawModeOn);

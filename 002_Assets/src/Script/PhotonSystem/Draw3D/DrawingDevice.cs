@@ -25,6 +25,8 @@ namespace Draw3D
         protected int pointingUIMask;
         protected Color currentColor = Color.white;
         protected Hand currentActivedHand = Hand.RIGHT;
+        // The hand whose controller shows this device's tool model
+        private Hand modelHand = Hand.RIGHT;
         protected Vector3? prePosition = null;
         protected float drawingFetchStunElapse = 0f;
         protected float flushDrawingLineTime = 0f;
@@ -213,6 +215,13 @@ namespace Draw3D
             if (VRMeetingControllerModelManager.instance == null)
             {
                 return;
+            }
+            if (modelHand != currentActivedHand)
+            {
+                // The tool has left the hand it was shown in
+                VRMeetingControllerModelManager.instance.SwitchModelModeStatus(modelHand != Hand.LEFT, ControllerModel.Mode.DrawingPen, false);
+                VRMeetingControllerModelManager.instance.SwitchModelModeStatus(modelHand != Hand.LEFT, ControllerModel.Mode.DrawingEraser, false);
+                modelHand = currentActivedHand;
             }
             bool isRight = currentActivedHand != Hand.LEFT;
             VRMeetingControllerModelManager.instance.SwitchModelModeStatus(isRight, ControllerModel.Mode.DrawingPen, IsDrawModeOn && !IsEraserModeOn);
