@@ -103,6 +103,35 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
+        /// <summary>Job 3: with both sticks touched the last one aims; letting go of the other stick does not teleport,
+        /// letting go of the aiming one puts the user where its arc ended.</summary>
+        [Fact]
+        public void WithBothSticksTouchedOnlyTheAimingOnesLetGoTeleports()
+        {
+            using (new AppRun(new string[0], "Index"))
+            {
+                TeleporterUp();
+                TheRoomsFloor();
+                HeadsetInput sticks = (HeadsetInput)VRSystem.instance.Input;
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 standing = head.position;
+                VRSystem.instance.RightControllerManager.ControllerObj.transform.rotation = Quaternion.LookRotation(Vector3.forward - Vector3.up * 0.3f);
+                sticks.Touch(Hand.LEFT, new Vector2(0f, 0.9f));
+                UnityHost.Run(3);
+                sticks.Touch(Hand.RIGHT, new Vector2(0f, 0.9f));
+                UnityHost.Run(3);
+                LineRenderer arc = GameObject.Find("ParabolaArc").GetComponent<LineRenderer>();
+                Vector3 end = arc.GetPosition(arc.positionCount - 1);
+                sticks.Touch(Hand.LEFT, null);
+                UnityHost.Run(2);
+                Assert.Equal(standing.z, head.position.z, 2);
+                sticks.Touch(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                Assert.Equal(end.x, head.position.x, 2);
+                Assert.Equal(end.z, head.position.z, 2);
+            }
+        }
+
         /// <summary>Job 3: the arc aimed at a floor that is not teleportable ends on it, but letting go of the touchpad
         /// leaves the user where he stands.</summary>
         [Fact]

@@ -16,6 +16,7 @@ namespace VRMeeting.Commands
 
         private readonly VRControllerRenderModelType controllerRenderType;
         private bool isPressing;
+        private Hand pressingHand;
 
         public TeleportCommand(VRControllerRenderModelType controllerRenderType)
         {
@@ -25,6 +26,7 @@ namespace VRMeeting.Commands
         public override void PressDown(Hand handId)
         {
             isPressing = true;
+            pressingHand = handId;
             if (ShowTeleportVisualizationCallback != null)
             {
                 ShowTeleportVisualizationCallback(handId, false);
@@ -41,7 +43,8 @@ namespace VRMeeting.Commands
 
         public override void PressUp(Hand handId)
         {
-            if (!isPressing)
+            // Only the hand aiming now (the last to press) teleports on letting go
+            if (!isPressing || handId != pressingHand)
             {
                 return;
             }
