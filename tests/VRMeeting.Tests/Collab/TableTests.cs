@@ -45,8 +45,8 @@ namespace VRMeeting.Tests.Collab
             // Ann teleports onto the third seat: it is hers, and Bob's client is told.
             Vector3 facing = TableDevice.CurrentTable.Seats[2].transform.forward;
             EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("ann", 2, facing));
-            Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
             Assert.Equal(2, room.WaitFor<RemoteOccupySeatEvent>().seatIndex);
+            Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
             // Bob teleporting onto her seat does not take it.
             EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("bob", 2, facing));
             Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
@@ -77,7 +77,7 @@ namespace VRMeeting.Tests.Collab
             EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
             Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
             EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("ann", 2, Vector3.forward));
-            Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+            Assert.True(UnityHost.RunUntil(() => TableDevice.CurrentTableData.seatsList[2].occupiedUserId == "ann", 300));
 
             // Ann leaves the room on her seat; Bob's program enters and finds it free.
             UnityEngine.Object.Destroy(device);
@@ -86,6 +86,30 @@ namespace VRMeeting.Tests.Collab
             EnterRoomWithTableDevice();
             room.WaitFor<RemoteShareTableEvent>();
             Assert.Equal("", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+        }
+
+        [Fact]
+        public void AnnTeleportingOntoASeatTheServiceGaveBobAMomentBeforeDoesNotTakeIt()
+        {
+            CollabRoom.SignIn("ann");
+            EnterRoomWithTableDevice();
+            EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
+            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
+            // Bob's program took the third seat at the service; his message has not reached Ann's yet.
+            string bobs = null;
+            new VrMeetingWebServiceHelper().EnterSeatOfTableRequest(new MeetingTableInputModel
+            {
+                token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token, userId = "bob", seatIndex = 2
+            }, r => bobs = r);
+            Assert.True(UnityHost.RunUntil(() => bobs == "OK", 300));
+            room.Record<RemoteOccupySeatEvent>();
+
+            // Ann teleports onto it: the service refuses her, so she does not hold it and Bob's client is not told she does.
+            EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("ann", 2, Vector3.forward));
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.EndsWith("error callback for request : meetingtable/enterseatoftable")), 300));
+            UnityHost.Run(5);
+            Assert.Equal("", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+            Assert.DoesNotContain(room.Events, e => e is RemoteOccupySeatEvent);
         }
     }
 }

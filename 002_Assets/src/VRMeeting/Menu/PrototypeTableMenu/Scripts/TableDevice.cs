@@ -165,9 +165,16 @@ namespace VRMeeting.Table
             MeetingTableInputModel input = NewInput();
             input.userId = theEvent.requestUserId;
             input.seatIndex = theEvent.seatIndex;
-            new VrMeetingWebServiceHelper().EnterSeatOfTableRequest(input, delegate (string result) { });
-            Occupy(theEvent.requestUserId, theEvent.seatIndex);
-            VRMeetingMultiplayerManager.instance.SendOccupySeatMessage(theEvent.seatIndex, theEvent.requestUserId);
+            new VrMeetingWebServiceHelper().EnterSeatOfTableRequest(input, delegate (string result)
+            {
+                // The service gives a seat to one user: one it refuses (another took the seat first) does not sit there.
+                if (result != "OK" || !IsSeat(theEvent.seatIndex))
+                {
+                    return;
+                }
+                Occupy(theEvent.requestUserId, theEvent.seatIndex);
+                VRMeetingMultiplayerManager.instance.SendOccupySeatMessage(theEvent.seatIndex, theEvent.requestUserId);
+            });
         }
 
         private void OnRequestTeleportExitSeat(RequestTeleportExitSeatEvent theEvent)
