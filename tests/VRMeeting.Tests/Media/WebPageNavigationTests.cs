@@ -115,6 +115,26 @@ namespace VRMeeting.Tests.Media
             }
         }
 
+        /// <summary>A page Ann bookmarked in one web page window is in the bookmark menu of a window she opens later, and opens from it.</summary>
+        [Fact]
+        public void ABookmarkIsInTheMenuOfAWindowOpenedLater()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Page" + path + "</title></head></html>")))
+            using (var room = new WindowsRoom())
+            {
+                WebView first = OpenPage(url + "kept", out PDSContentWindowWebPageMenuController window);
+                Assert.True(UnityHost.RunUntil(() => first.CurrentTitle == "Page/kept", 600));
+                window.OnBookmarkClick();
+                WebView page = OpenPage(url + "other", out PDSContentWindowWebPageMenuController later);
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/other", 600));
+                var menu = later.GetComponent<PDSContentWindowWebPageMenuView>();
+                menu.OnBookmarkMenuBtnClick();
+                menu.OnBookmarkItemClick(menu.Bookmarks.Single(b => b.Url == url + "kept"));
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/kept", 600));
+            }
+        }
+
         /// <summary>
         /// Words typed in the search bar are no address: the browser's search page is asked for them.
         /// </summary>

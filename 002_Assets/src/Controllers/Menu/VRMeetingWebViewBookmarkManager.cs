@@ -66,6 +66,12 @@ namespace VRMeeting
             return List.bookmarks.Exists(b => b.url == url);
         }
 
+        /// <summary>The bookmarks kept, in the order they were added (a bookmark menu's list).</summary>
+        public List<WebViewContentHandler.WebViewData> GetBookmarks()
+        {
+            return List.bookmarks.ConvertAll(b => new WebViewContentHandler.WebViewData(b.title, b.url, string.Empty, false, 0f));
+        }
+
         public void AddBookmark(string title, string url)
         {
             if (string.IsNullOrEmpty(url) || IsBookmarkExist(url))

@@ -69,6 +69,8 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         void OnEnable()
         {
+            bookmarks.Clear();
+            bookmarks.AddRange(VRMeetingWebViewBookmarkManager.instance.GetBookmarks());
             EventBus.StartListeningEvent<WebViewBookmarkDataAddEvent>(OnBookmarkAdded);
             EventBus.StartListeningEvent<WebViewBookmarkDataRemoveEvent>(OnBookmarkRemoved);
         }
