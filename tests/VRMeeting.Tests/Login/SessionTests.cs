@@ -133,6 +133,14 @@ namespace VRMeeting.Tests.Login
 
             Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Skip(seen).Any(c => c.EndsWith("-> CheckSSOState")), 600), "stuck in " + world.App.State);
             Assert.False(SocialManager.instance.IsSignInAccount("ann-1"));
+            // Another account signing in next starts from his own data, not Ann's: he is asked the legal terms she agreed to.
+            string bob = "bob-" + Guid.NewGuid().ToString("N");
+            SocialManager.instance.AddAccount(bob + "@example.com", "secret1", "Bob", bob);
+            seen = world.App.StateChanges.Count();
+            int logged = world.App.Log.Count;
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), bob + "@example.com", "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Skip(seen).Any(c => c.EndsWith("-> CheckCalibrationDataState")), 1800), "stuck in " + world.App.State);
+            Assert.Contains("[VRMeetingLegalInfoManager::OpenLegalMenu]", world.App.Log.Skip(logged));
             // The device is unregistered: signed in again, the account lists none.
             SocialManager.instance.SigninByMailAsync(Mail, "secret1", null);
             Assert.Empty(Devices());

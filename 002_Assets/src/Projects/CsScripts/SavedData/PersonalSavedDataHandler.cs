@@ -92,6 +92,7 @@ namespace VRMeeting.SavedData
         public void LoadDataFromServer()
         {
             Debug.Log($"[PersonalSavedDataHandler::LoadDataFromServer]");
+            personalSavedData = new PersonalSavedData();
 
             VrMeetingWebServiceHelper vmwsc = new VrMeetingWebServiceHelper();
             var retrieveData = new VRMeeting.Session.RetrievePersonalInfoInputData();
