@@ -53,14 +53,16 @@ namespace VRMeeting.Tests.Windows
 
                 room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
                 Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
+                room.Record<VRMeetingMultiplayerPDSAskToRefreshPublishedContentWindowDataEvent>();
                 panel.OnAcceptBtnClick();
+                // The others (not only Bob, who is told) are asked to fetch the window again, so theirs shows it has a co-owner.
+                Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerPDSAskToRefreshPublishedContentWindowDataEvent>().Any(), 300));
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.True(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
                 Assert.Equal("bob", PublishTests.RoomWindows().Single().coOwnerIds);
                 Assert.False(panel.gameObject.activeSelf);
 
                 // She takes the control back with the co-owner icon's remove button on her window's bar.
-                room.Record<VRMeetingMultiplayerPDSAskToRefreshPublishedContentWindowDataEvent>();
                 window.StatusBar.CoOwnerIcon.OnRemoveCoOwnerBtnClick();
                 Assert.True(UnityHost.RunUntil(() => !window.MyPublishedContentWindowData.HasCoOwnerId("bob"), 300));
                 // The others are asked to fetch the window again, which the service keeps without him.

@@ -64,6 +64,8 @@ namespace VRMeeting.PDS.UI
                 (string inStr) =>
                 {
                     VRMeetingMultiplayerManager.instance.SendPDSAcceptRequestControlContentWindowMessage(tempData.guid, tempData.ownerId, requesterId);
+                    // The others fetch the window again, as on removing a co-owner, so their copies show it has one
+                    VRMeetingMultiplayerManager.instance.SendPDSAskToRefreshPublishedContentWindowDataMessage();
                     menuView.SetAcceptBtnEnable(true);
                     menuView.SetCancelBtnEnable(true);
                     Show(false);
