@@ -128,6 +128,35 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
+        public void ALineAnnErasesBeforeTheWebServiceKeptItIsTakenAwayThereToo()
+        {
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-quick-eraser-token");
+            DrawALine(opened, 0.2f);
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
+            // A second line, erased at once: the board sends its lines every 3 s, so it is not kept yet.
+            DrawALine(opened);
+            Assert.Equal(WhiteboardLine.InvalidId, opened.whiteboardController.GetAllLines()[1].assignedId);
+            opened.whiteboardController.OnOptionMenuBtnClick();
+            UnityEngine.Object.FindObjectOfType<PDSWhiteboardOptionMenuController>().OnEraserBtnClick();
+            DrawALine(opened);
+            Assert.Single(opened.whiteboardController.GetAllLines());
+
+            // Once the web service has kept it, the board deletes it there: whoever opens the board gets the first line only.
+            float until = Time.time + 7f;
+            UnityHost.RunUntil(() => Time.time > until, 100000);
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                var get = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, VRMeeting.Start.MeetingServices.Server.BaseUrl + "whiteboard/getwhiteboarddatabyid")
+                {
+                    Content = new System.Net.Http.StringContent("{\"whiteboardId\":" + opened.boardId + "}")
+                };
+                get.Headers.Add("AuthKey", "ann-quick-eraser-token");
+                string kept = http.Send(get).Content.ReadAsStringAsync().Result;
+                Assert.Single(System.Text.Json.Nodes.JsonNode.Parse(kept)["data"]["lineData"].AsArray());
+            }
+        }
+
+        [Fact]
         public void WhenTheHostLocksAnnsTeleportHerBoardLeavesPenModeAndHerStrokeDrawsNothing()
         {
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-lock-token");
@@ -193,14 +222,14 @@ namespace VRMeeting.Tests.Collab
             return opened;
         }
 
-        // The right controller's pen put on the board, slid across it and lifted off.
-        private static void DrawALine(WhiteboardWindowOpenEvent opened)
+        // The right controller's pen put on the board (above its middle by the given height), slid across it and lifted off.
+        private static void DrawALine(WhiteboardWindowOpenEvent opened, float above = 0f)
         {
             Transform board = opened.whiteboardController.BoardObj.transform;
             Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
-            hand.position = board.position - board.forward * 0.3f;
+            hand.position = board.position + board.up * above - board.forward * 0.3f;
             UnityHost.Run(2);
-            hand.position = board.position;
+            hand.position = board.position + board.up * above;
             for (int i = 0; i < 10; ++i)
             {
                 UnityHost.Run(1);

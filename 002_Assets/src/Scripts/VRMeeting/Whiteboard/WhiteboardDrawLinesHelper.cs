@@ -11,6 +11,10 @@ namespace VRMeeting.Whiteboard
     /// </summary>
     public class WhiteboardDrawLinesHelper : PDSDrawLinesHelper
     {
+        // Lines deleted before the web service gave them their id: the device still finds them when the id comes, so that
+        // it deletes them at the web service too
+        private readonly Dictionary<string, WhiteboardLine> deletedUnassignedLines = new Dictionary<string, WhiteboardLine>();
+
         public WhiteboardLine CreateWhiteboardLine(Color color)
         {
             WhiteboardLine line = new WhiteboardLine();
@@ -22,7 +26,22 @@ namespace VRMeeting.Whiteboard
 
         public new WhiteboardLine GetLine(string lineId)
         {
-            return base.GetLine(lineId) as WhiteboardLine;
+            WhiteboardLine line = base.GetLine(lineId) as WhiteboardLine;
+            if (line == null)
+            {
+                deletedUnassignedLines.TryGetValue(lineId, out line);
+            }
+            return line;
+        }
+
+        public new void DeleteLine(string lineId)
+        {
+            WhiteboardLine line = base.GetLine(lineId) as WhiteboardLine;
+            if (line != null && line.assignedId == WhiteboardLine.InvalidId)
+            {
+                deletedUnassignedLines[lineId] = line;
+            }
+            base.DeleteLine(lineId);
         }
 
         public new WhiteboardLine CopyLine(Draw3DLine line, float simplifiedTolerence, float smoothPointSegmentLength)
