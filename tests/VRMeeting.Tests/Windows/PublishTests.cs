@@ -107,6 +107,39 @@ namespace VRMeeting.Tests.Windows
             }
         }
 
+        [Fact]
+        public void APdfPublishTheServiceRefusesShowsThePublishButtonAgainAndTheNextPressPublishes()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                PDSContentWindowPdfMenuController window = OpenPdfWindow(room);
+                PDSStatusBarBaseView view = window.StatusBar.StatusBarView;
+                FieldInfo serverUrl = typeof(WebRequestManager).GetField("loginServerUrl", BindingFlags.Instance | BindingFlags.NonPublic);
+                string service = WebRequestManager.Instance.LoginServerUrl;
+                string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+                bool asked = false;
+                using (var server = Media.LoopbackServer.Start(url, path => { asked = true; return System.Text.Encoding.UTF8.GetBytes("{\"version\":\"1.0.0\",\"data\":null,\"error\":\"InvalidMeetingRoomId\"}"); }))
+                {
+                    serverUrl.SetValue(WebRequestManager.Instance, url);
+                    // The publish button's press, as the bar's prefab wires it: the view turns to unpublish, the bar publishes.
+                    view.OnPublishBtnClick();
+                    window.StatusBar.OnPublishBtnClick();
+                    Assert.True(UnityHost.RunUntil(() => asked, 600));
+                    UnityHost.Run(10);
+                    serverUrl.SetValue(WebRequestManager.Instance, service);
+                }
+                Assert.False(window.IsPublished);
+                Assert.True(view.transform.Find("publishBtn").gameObject.activeSelf);
+                Assert.False(view.transform.Find("unPublishBtn").gameObject.activeSelf);
+
+                view.OnPublishBtnClick();
+                window.StatusBar.OnPublishBtnClick();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                Assert.True(window.IsPublished);
+            }
+        }
+
         // Ann opens the file browser, presses deck.pdf and opens its preview as a window.
         internal static PDSContentWindowPdfMenuController OpenPdfWindow(WindowsRoom room)
         {

@@ -103,6 +103,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
             }, delegate (string inErr)
             {
                 Debug.LogError("[PDSContentWindowPdfMenuController][PublishWindow] inErr : " + inErr);
+                statusBar.StatusBarView.SwitchToPublishBtn();
                 SetBlockerActive(false, true);
             });
         }
