@@ -70,6 +70,35 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
+        public void AnAcceptTheServiceRefusesLeavesBobsRequestShownAndTheNextAcceptGivesHimControl()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>();
+                PDSRequestWindowControlUiController panel = BobAsksForControlOfAnnsPublishedPicture(room, out PDSContentWindowPicMenuController window, out string guid);
+                System.Reflection.FieldInfo serverUrl = typeof(WebRequestManager).GetField("loginServerUrl", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                string service = WebRequestManager.Instance.LoginServerUrl;
+                string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+                bool asked = false;
+                using (var server = Media.LoopbackServer.Start(url, path => { asked = true; return System.Text.Encoding.UTF8.GetBytes("{\"version\":\"1.0.0\",\"data\":null,\"error\":\"InvalidMeetingRoomId\"}"); }))
+                {
+                    serverUrl.SetValue(WebRequestManager.Instance, url);
+                    panel.OnAcceptBtnClick();
+                    Assert.True(UnityHost.RunUntil(() => asked, 600));
+                    UnityHost.Run(10);
+                    serverUrl.SetValue(WebRequestManager.Instance, service);
+                }
+                // His request is still there to answer.
+                Assert.True(panel.gameObject.activeSelf);
+                Assert.False(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
+
+                panel.OnAcceptBtnClick();
+                Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
+                Assert.False(panel.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
         public void UnpublishingAWindowWhoseRequestIsShownLeavesThePanelWhichRejectCloses()
         {
             using (var room = new WindowsRoom())

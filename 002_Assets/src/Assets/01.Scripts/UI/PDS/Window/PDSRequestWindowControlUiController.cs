@@ -72,9 +72,9 @@ namespace VRMeeting.PDS.UI
                 {
                     Debug.LogError("[PDSRequestWindowControlUiController][OnAcceptBtnClick] UpdateRequesterDataToServer error : " + inErr);
                     tempData.RemoveCoOwnerId(requesterId);
+                    // The request stays shown: she may accept again or reject
                     menuView.SetAcceptBtnEnable(true);
                     menuView.SetCancelBtnEnable(true);
-                    Show(false);
                 });
             Debug.Log("[PDSRequestWindowControlUiController][OnAcceptBtnClick][Leave]");
         }
