@@ -135,6 +135,12 @@ namespace VRMeeting.Start
             }
             VRMeetingStart.Wire(toasts.GetComponentInChildren<ToastNotificationView>(true), "notifyObjects", notifyObjects);
             GameObject sendLog = AddCanvasUnder<SendLogCanvasView, SendLogCanvasController>(canvas, controller, "sendLogController");
+            // The description and the error shown in its place are on the page before sending.
+            Transform sendLogView = sendLog.transform.Find("UIRoot");
+            foreach (string piece in new[] { "descriptionObj", "errorMsgText" })
+            {
+                sendLogView.Find(piece).SetParent(sendLogView.Find("beforeSendPanel"), false);
+            }
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
             AddContentWindowPanel(canvas, controller);

@@ -78,7 +78,8 @@ namespace VRMeeting.Tests.Shell
             PhotonServerStandIn.Reset();
             string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
             string before = System.Environment.GetEnvironmentVariable("VRMEETING_LOG_SERVER_URL");
-            using (var server = LoopbackServer.Start(url, path => null))
+            bool accept = false;
+            using (var server = LoopbackServer.Start(url, path => accept ? System.Text.Encoding.UTF8.GetBytes("Stored 1 file(s)") : null))
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
                 System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", url);
@@ -102,6 +103,14 @@ namespace VRMeeting.Tests.Shell
                     Assert.True(error.gameObject.activeSelf);
                     Assert.Equal("Upload log error network error", error.text);
                     Assert.False(sent);
+
+                    // Sent again once the server takes it (a second later: the log's copy is named by the second): the page
+                    // after sending shows no error.
+                    accept = true;
+                    Thread.Sleep(1000);
+                    page.OnSendLogSendBtnClick();
+                    Assert.True(UnityHost.RunUntil(() => sent, 600), "not sent");
+                    Assert.False(error.gameObject.activeInHierarchy);
                 }
                 finally
                 {
