@@ -49,9 +49,9 @@ namespace VRMeeting.Tests.Viewer
         }
 
         /// <summary>Job 4: aiming the right controller at the open portal's preview and letting go of the trigger steps
-        /// into the portal: the portal state is entered.</summary>
+        /// into the portal: the user leaves the room as by the leave button and is back in the lobby landing.</summary>
         [Fact]
-        public void ReleasingTheTriggerWhileAimingAtThePortalStepsIntoIt()
+        public void ReleasingTheTriggerWhileAimingAtThePortalLeavesTheRoomForTheLobby()
         {
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new string[0], "Vive"))
@@ -63,13 +63,13 @@ namespace VRMeeting.Tests.Viewer
                 hand.position = portal.transform.position - portal.transform.forward * 1.5f;
                 hand.rotation = Quaternion.LookRotation(portal.transform.position - hand.position);
                 UnityHost.Run(2);
-                Assert.False(app.Reached(VRMeetingStateEnum.PortalState));
+                Assert.False(app.Reached(VRMeetingStateEnum.RoomDisconnectionState));
                 Input.SetMouseButton(0, true);
                 UnityHost.Run(1);
                 Input.SetMouseButton(0, false);
-                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.PortalState), 100), "not in the portal");
-                // the portal takes the user on through the server connection
-                Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("PortalState -> ServerConnectionState"), 100), "stuck in " + app.State);
+                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.NewLobbyLandingState), 2000), "stuck in " + app.State);
+                Assert.Contains("OnlineRoomState -> RoomDisconnectionState", app.StateChanges);
+                Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
             }
             PhotonServerStandIn.Reset();
         }

@@ -6,7 +6,8 @@ namespace VRMeeting.Altatro.UI
 {
     /// <summary>
     /// The opened Altatro portal: its preview lights while aimed at, and stepping in (the parabola released on it)
-    /// leaves the room for the portal.
+    /// leaves the room as the leave button does (the room disconnection state's clean-up, then the lobby scene): no
+    /// portal room or scene is named in the tree, and VRMeetingPortalState only connects to the session's room again.
     /// </summary>
     public class AltatroPortalTransitionHelper : MonoBehaviour
     {
@@ -40,7 +41,7 @@ namespace VRMeeting.Altatro.UI
             }
             isLeaving = true;
             Debug.Log("[AltatroPortalTransitionHelper] Leave the room for the portal.");
-            EventBus.TriggerEvent(new StateToChangeEvent((int)VRMeetingStateEnum.PortalState));
+            EventBus.TriggerEvent(new StateToChangeEvent((int)VRMeetingStateEnum.RoomDisconnectionState));
         }
 
         private void Play(string animName)
