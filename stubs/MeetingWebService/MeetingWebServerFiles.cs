@@ -22,10 +22,11 @@ namespace MeetingWebService
         {
             public string Owner, Name, UnderFolder, Category;
             public byte[] Bytes;
-            public long Time;
+            public long Time, Id;
         }
 
         readonly List<StoredFile> files = new List<StoredFile>();
+        long nextFileId = 1;
 
         // Where the movies' HLS playlists are served from (a loopback server in the tests).
         public string MediaServiceUrl = "http://127.0.0.1/";
@@ -36,7 +37,7 @@ namespace MeetingWebService
             lock (gate)
             {
                 files.RemoveAll(f => f.Owner == viveportId && f.Name == name && f.UnderFolder == underFolder);
-                files.Add(new StoredFile { Owner = viveportId, Name = name, UnderFolder = underFolder, Bytes = bytes, Category = CategoryOf(name), Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+                files.Add(new StoredFile { Owner = viveportId, Name = name, UnderFolder = underFolder, Bytes = bytes, Category = CategoryOf(name), Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), Id = nextFileId++ });
             }
         }
 
@@ -106,7 +107,7 @@ namespace MeetingWebService
                         var pages = new JsonArray();
                         for (int i = 0; i < PageCount(f); i++)
                             pages.Add(new JsonObject { ["transitionStartTime"] = i * SlideSeconds, ["pageStartTime"] = i * SlideSeconds + 1, ["url"] = "", ["comments"] = "slide " + (i + 1) });
-                        var hls = new JsonObject { ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["hlsUrl"] = BaseUrl + "hls/" + Uri.EscapeDataString(f.Name) + ".m3u8", ["pageIndex"] = (int)Long(req, "PageIndex"), ["pageInfos"] = pages };
+                        var hls = new JsonObject { ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["hlsUrl"] = BaseUrl + "hls/" + f.Id + "/" + Uri.EscapeDataString(f.Name) + ".m3u8", ["pageIndex"] = (int)Long(req, "PageIndex"), ["pageInfos"] = pages };
                         Answer(res, 200, Envelope(new JsonObject { ["data"] = hls.ToJsonString() }));
                         return true;
                     }
@@ -125,11 +126,11 @@ namespace MeetingWebService
                 default:
                     if (api.StartsWith("hls/") && api.EndsWith(".m3u8"))
                     {
-                        // The playlist of a slide show's stream: a segment a slide.
-                        string name = Uri.UnescapeDataString(api.Substring(4, api.Length - 9));
+                        // The playlist of a slide show's stream (hls/<file id>/<name>.m3u8: two files may have one name): a segment a slide.
+                        string id = api.Split('/')[1];
                         StoredFile f;
                         lock (gate)
-                            f = files.FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
+                            f = files.FirstOrDefault(x => x.Id.ToString() == id);
                         return Raw(res, f, x => Encoding.UTF8.GetBytes("#EXTM3U\n#EXT-X-TARGETDURATION:" + SlideSeconds + "\n"
                             + string.Concat(Enumerable.Range(1, PageCount(x)).Select(i => "#EXTINF:" + SlideSeconds + ".0,\nslide" + i + ".ts\n")) + "#EXT-X-ENDLIST\n"), "application/vnd.apple.mpegurl");
                     }

@@ -24,7 +24,7 @@ namespace VRMeeting.Tests.Windows
                 ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
                 Assert.Equal(2, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangePageEvent>().page);
                 MovieTexture player = null;
-                Assert.True(UnityHost.RunUntil(() => (player = UnityEngine.Object.FindObjectsOfType<MovieTexture>().FirstOrDefault(p => p.Url.EndsWith("hls/deck.pptx.m3u8"))) != null, 600));
+                Assert.True(UnityHost.RunUntil(() => (player = UnityEngine.Object.FindObjectsOfType<MovieTexture>().FirstOrDefault(p => p.Url.EndsWith("/deck.pptx.m3u8"))) != null, 600));
                 // Slide 2 starts at its transition (4 s in) and the stream holds where slide 3's starts (8 s).
                 Assert.True(UnityHost.RunUntil(() => player.GetState() == MovieTexture.State.Pause, 1200));
                 Assert.Equal(8000f, player.GetCurrentPosition());
@@ -36,6 +36,25 @@ namespace VRMeeting.Tests.Windows
                 // Slide 3 is the last: the next button keeps it.
                 ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
                 Assert.Equal(3, window.CurrentPage);
+            }
+        }
+
+        [Fact]
+        public void AnnsOneSlideDeckNamedInCapitalsLeavesHerThreeSlideDecksSlideShowItsThreeSlides()
+        {
+            using (var room = new WindowsRoom())
+            {
+                var pptx = new MemoryStream();
+                using (var zip = new ZipArchive(pptx, ZipArchiveMode.Create, true))
+                    zip.CreateEntry("ppt/slides/slide1.xml");
+                MeetingServices.Server.AddUserFile("ann", "Deck.pptx", pptx.ToArray());
+                PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
+
+                ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
+                MovieTexture player = null;
+                Assert.True(UnityHost.RunUntil(() => (player = UnityEngine.Object.FindObjectsOfType<MovieTexture>().FirstOrDefault(p => p.Url.EndsWith("/deck.pptx.m3u8"))) != null && player.GetDuration() > 0, 600));
+                // The stream is the one of her three slides, not of the other deck.
+                Assert.Equal(12000f, player.GetDuration());
             }
         }
 
