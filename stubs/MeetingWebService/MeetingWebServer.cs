@@ -114,7 +114,7 @@ namespace MeetingWebService
                 auth = AccountOfToken?.Invoke(auth) ?? auth;
                 string device = ctx.Request.Headers["X-VSYNC-DEVICE-ID"] ?? "";
                 if (UploadRoute(path, ctx.Request, raw.ToArray(), ctx.Response)) return;
-                if (FileRoute(path.ToLowerInvariant(), Parse(body), ctx.Response)) return;
+                if (FileRoute(path.ToLowerInvariant(), auth, Parse(body), ctx.Response)) return;
                 if (path == "ipdata")
                 {
                     // Where the caller is: this service only ever sees callers on this machine, which no address table places.

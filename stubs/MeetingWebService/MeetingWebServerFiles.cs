@@ -52,7 +52,7 @@ namespace MeetingWebService
             }
         }
 
-        bool FileRoute(string api, JsonObject req, HttpListenerResponse res)
+        bool FileRoute(string api, string auth, JsonObject req, HttpListenerResponse res)
         {
             switch (api)
             {
@@ -113,10 +113,10 @@ namespace MeetingWebService
                     }
                 case "fileoperation/getprivateannotationtxt":
                     {
-                        // An annotation file is a text file of the storage: its text comes back as {contents}.
+                        // An annotation file is a text file of the storage, the caller's own first: its text comes back as {contents}.
                         StoredFile f;
                         lock (gate)
-                            f = files.FirstOrDefault(x => x.Name == Str(req, "filename"));
+                            f = files.Where(x => x.Name == Str(req, "filename")).OrderBy(x => x.Owner != auth).FirstOrDefault();
                         Answer(res, f == null ? 404 : 200, f == null ? Envelope(null, "File not found") : Envelope(new JsonObject { ["contents"] = Encoding.UTF8.GetString(f.Bytes) }));
                         return true;
                     }
