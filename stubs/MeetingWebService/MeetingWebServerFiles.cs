@@ -68,18 +68,18 @@ namespace MeetingWebService
                         return true;
                     }
                 case "meetingroom/downloadwithtoken":
-                    return Raw(res, Find(req), f => f.Bytes, "application/octet-stream");
+                    return Raw(res, Find(req, auth), f => f.Bytes, "application/octet-stream");
                 case "fileoperation/pdftotalpages":
                 case "fileoperation/ppttotalpages":
                     {
-                        StoredFile f = Find(req);
+                        StoredFile f = Find(req, auth);
                         Answer(res, f == null ? 404 : 200, f == null ? Envelope(null, "File not found") : Envelope(PageCount(f)));
                         return true;
                     }
                 case "fileoperation/showpdfpageindexuid":
                 case "fileoperation/openpptwithtokenanduid":
                     {
-                        StoredFile f = Find(req);
+                        StoredFile f = Find(req, auth);
                         int page = (int)Long(req, "PageIndex");
                         if (f != null && (page < 1 || page > PageCount(f))) f = null;
                         return Raw(res, f, x => BlankPng(100 + page, 100), "image/png");
@@ -90,7 +90,7 @@ namespace MeetingWebService
                         // duration is not known here (0), the player takes it from the playlist. A file the storage
                         // does not hold (the window also asks for the movie's "_HD" copy) is the service's handled
                         // error, as the client reads it ("File not found" in its error table), not an HTTP error it retries.
-                        StoredFile f = Find(req);
+                        StoredFile f = Find(req, auth);
                         Answer(res, 200, f == null ? Envelope(null, "File not found") : Envelope(new JsonObject
                         {
                             ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["mediaServiceURL"] = MediaServiceUrl,
@@ -102,7 +102,7 @@ namespace MeetingWebService
                     {
                         // The slide show as one HLS stream (SlideSeconds a slide: its transition, then the slide);
                         // the slides' images stay on the page API (no page url).
-                        StoredFile f = Find(req);
+                        StoredFile f = Find(req, auth);
                         if (f == null) { Answer(res, 404, Envelope(null, "File not found")); return true; }
                         var pages = new JsonArray();
                         for (int i = 0; i < PageCount(f); i++)
@@ -140,10 +140,11 @@ namespace MeetingWebService
 
         const int SlideSeconds = 4;
 
-        StoredFile Find(JsonObject req)
+        // The file of that path, the caller's own first (the requests name no owner).
+        StoredFile Find(JsonObject req, string auth)
         {
             lock (gate)
-                return files.FirstOrDefault(f => f.Name == Str(req, "filepath") && f.UnderFolder == Str(req, "underFolder"));
+                return files.Where(f => f.Name == Str(req, "filepath") && f.UnderFolder == Str(req, "underFolder")).OrderBy(f => f.Owner != auth).FirstOrDefault();
         }
 
         static int PageCount(StoredFile f)

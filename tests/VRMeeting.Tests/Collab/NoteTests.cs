@@ -38,11 +38,7 @@ namespace VRMeeting.Tests.Collab
             {
                 try
                 {
-                    // Ann is signed in: her requests carry her token, which the web service knows as her account.
-                    string mail = "ann-" + Guid.NewGuid().ToString("N") + "@example.com";
-                    SocialManager.instance.AddAccount(mail, "secret1", "ann", "ann");
-                    SocialManager.instance.SigninByMailAsync(mail, "secret1", null);
-                    VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = SocialManager.instance.GetAccessToken();
+                    VRMeeting.Tests.Windows.WindowsRoom.SignInWithToken();
                     VRMeeting.Start.MeetingServices.Server.AddUserFile("bob", "my-note.txt", System.Text.Encoding.UTF8.GetBytes("bob's own words"));
                     VRMeeting.Start.MeetingServices.Server.AddUserFile("ann", "my-note.txt", System.Text.Encoding.UTF8.GetBytes("ann's own words"));
                     room.OpenFileBrowser();

@@ -79,6 +79,16 @@ namespace VRMeeting.Tests.Windows
             VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
         }
 
+        /// <summary>Ann signs in to an account of her own with the public id "ann": her requests carry its token, which the
+        /// web service knows as her account (the caller signs out after).</summary>
+        public static void SignInWithToken()
+        {
+            string mail = "ann-" + Guid.NewGuid().ToString("N") + "@example.com";
+            SocialManager.instance.AddAccount(mail, "secret1", "ann", "ann");
+            SocialManager.instance.SigninByMailAsync(mail, "secret1", null);
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = SocialManager.instance.GetAccessToken();
+        }
+
         private static void Join(VRMeetingMultiplayerManager client, string id, string roomName = "520001")
         {
             SignIn(id);
