@@ -22,10 +22,11 @@ namespace MeetingWebService
         {
             public string Owner, Name, UnderFolder, Category;
             public byte[] Bytes;
-            public long Time;
+            public long Time, Id;
         }
 
         readonly List<StoredFile> files = new List<StoredFile>();
+        long nextFileId = 1;
 
         // Where the movies' HLS playlists are served from (a loopback server in the tests).
         public string MediaServiceUrl = "http://127.0.0.1/";
@@ -36,7 +37,7 @@ namespace MeetingWebService
             lock (gate)
             {
                 files.RemoveAll(f => f.Owner == viveportId && f.Name == name && f.UnderFolder == underFolder);
-                files.Add(new StoredFile { Owner = viveportId, Name = name, UnderFolder = underFolder, Bytes = bytes, Category = CategoryOf(name), Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+                files.Add(new StoredFile { Owner = viveportId, Name = name, UnderFolder = underFolder, Bytes = bytes, Category = CategoryOf(name), Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), Id = nextFileId++ });
             }
         }
 
@@ -51,7 +52,7 @@ namespace MeetingWebService
             }
         }
 
-        bool FileRoute(string api, JsonObject req, HttpListenerResponse res)
+        bool FileRoute(string api, string auth, JsonObject req, HttpListenerResponse res)
         {
             switch (api)
             {
@@ -67,18 +68,18 @@ namespace MeetingWebService
                         return true;
                     }
                 case "meetingroom/downloadwithtoken":
-                    return Raw(res, Find(req), f => f.Bytes, "application/octet-stream");
+                    return Raw(res, Find(req, auth), f => f.Bytes, "application/octet-stream");
                 case "fileoperation/pdftotalpages":
                 case "fileoperation/ppttotalpages":
                     {
-                        StoredFile f = Find(req);
+                        StoredFile f = Find(req, auth);
                         Answer(res, f == null ? 404 : 200, f == null ? Envelope(null, "File not found") : Envelope(PageCount(f)));
                         return true;
                     }
                 case "fileoperation/showpdfpageindexuid":
                 case "fileoperation/openpptwithtokenanduid":
                     {
-                        StoredFile f = Find(req);
+                        StoredFile f = Find(req, auth);
                         int page = (int)Long(req, "PageIndex");
                         if (f != null && (page < 1 || page > PageCount(f))) f = null;
                         return Raw(res, f, x => BlankPng(100 + page, 100), "image/png");
@@ -89,7 +90,7 @@ namespace MeetingWebService
                         // duration is not known here (0), the player takes it from the playlist. A file the storage
                         // does not hold (the window also asks for the movie's "_HD" copy) is the service's handled
                         // error, as the client reads it ("File not found" in its error table), not an HTTP error it retries.
-                        StoredFile f = Find(req);
+                        StoredFile f = Find(req, auth);
                         Answer(res, 200, f == null ? Envelope(null, "File not found") : Envelope(new JsonObject
                         {
                             ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["mediaServiceURL"] = MediaServiceUrl,
@@ -101,21 +102,21 @@ namespace MeetingWebService
                     {
                         // The slide show as one HLS stream (SlideSeconds a slide: its transition, then the slide);
                         // the slides' images stay on the page API (no page url).
-                        StoredFile f = Find(req);
+                        StoredFile f = Find(req, auth);
                         if (f == null) { Answer(res, 404, Envelope(null, "File not found")); return true; }
                         var pages = new JsonArray();
                         for (int i = 0; i < PageCount(f); i++)
                             pages.Add(new JsonObject { ["transitionStartTime"] = i * SlideSeconds, ["pageStartTime"] = i * SlideSeconds + 1, ["url"] = "", ["comments"] = "slide " + (i + 1) });
-                        var hls = new JsonObject { ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["hlsUrl"] = BaseUrl + "hls/" + Uri.EscapeDataString(f.Name) + ".m3u8", ["pageIndex"] = (int)Long(req, "PageIndex"), ["pageInfos"] = pages };
+                        var hls = new JsonObject { ["filename"] = f.Name, ["underFolder"] = f.UnderFolder, ["hlsUrl"] = BaseUrl + "hls/" + f.Id + "/" + Uri.EscapeDataString(f.Name) + ".m3u8", ["pageIndex"] = (int)Long(req, "PageIndex"), ["pageInfos"] = pages };
                         Answer(res, 200, Envelope(new JsonObject { ["data"] = hls.ToJsonString() }));
                         return true;
                     }
                 case "fileoperation/getprivateannotationtxt":
                     {
-                        // An annotation file is a text file of the storage: its text comes back as {contents}.
+                        // An annotation file is a text file of the storage, the caller's own first: its text comes back as {contents}.
                         StoredFile f;
                         lock (gate)
-                            f = files.FirstOrDefault(x => x.Name == Str(req, "filename"));
+                            f = files.Where(x => x.Name == Str(req, "filename")).OrderBy(x => x.Owner != auth).FirstOrDefault();
                         Answer(res, f == null ? 404 : 200, f == null ? Envelope(null, "File not found") : Envelope(new JsonObject { ["contents"] = Encoding.UTF8.GetString(f.Bytes) }));
                         return true;
                     }
@@ -125,11 +126,11 @@ namespace MeetingWebService
                 default:
                     if (api.StartsWith("hls/") && api.EndsWith(".m3u8"))
                     {
-                        // The playlist of a slide show's stream: a segment a slide.
-                        string name = Uri.UnescapeDataString(api.Substring(4, api.Length - 9));
+                        // The playlist of a slide show's stream (hls/<file id>/<name>.m3u8: two files may have one name): a segment a slide.
+                        string id = api.Split('/')[1];
                         StoredFile f;
                         lock (gate)
-                            f = files.FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
+                            f = files.FirstOrDefault(x => x.Id.ToString() == id);
                         return Raw(res, f, x => Encoding.UTF8.GetBytes("#EXTM3U\n#EXT-X-TARGETDURATION:" + SlideSeconds + "\n"
                             + string.Concat(Enumerable.Range(1, PageCount(x)).Select(i => "#EXTINF:" + SlideSeconds + ".0,\nslide" + i + ".ts\n")) + "#EXT-X-ENDLIST\n"), "application/vnd.apple.mpegurl");
                     }
@@ -139,10 +140,11 @@ namespace MeetingWebService
 
         const int SlideSeconds = 4;
 
-        StoredFile Find(JsonObject req)
+        // The file of that path, the caller's own first (the requests name no owner).
+        StoredFile Find(JsonObject req, string auth)
         {
             lock (gate)
-                return files.FirstOrDefault(f => f.Name == Str(req, "filepath") && f.UnderFolder == Str(req, "underFolder"));
+                return files.Where(f => f.Name == Str(req, "filepath") && f.UnderFolder == Str(req, "underFolder")).OrderBy(f => f.Owner != auth).FirstOrDefault();
         }
 
         static int PageCount(StoredFile f)
