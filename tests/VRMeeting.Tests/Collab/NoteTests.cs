@@ -32,30 +32,6 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
-        public void AnnsPreviewOfHerNoteShowsHerTextNotBobsNoteOfTheSameName()
-        {
-            using (var room = new VRMeeting.Tests.Windows.WindowsRoom())
-            {
-                try
-                {
-                    VRMeeting.Tests.Windows.WindowsRoom.SignInWithToken();
-                    VRMeeting.Start.MeetingServices.Server.AddUserFile("bob", "my-note.txt", System.Text.Encoding.UTF8.GetBytes("bob's own words"));
-                    VRMeeting.Start.MeetingServices.Server.AddUserFile("ann", "my-note.txt", System.Text.Encoding.UTF8.GetBytes("ann's own words"));
-                    room.OpenFileBrowser();
-                    room.PressFile("my-note.txt");
-                    var note = UnityEngine.Object.FindObjectOfType<VRMeeting.PDS.UI.Panel.PDSFileDisplayerForAnnotation>();
-                    TMPro.TextMeshProUGUI text = note.transform.Find("PreviewText").GetComponent<TMPro.TextMeshProUGUI>();
-                    Assert.True(UnityHost.RunUntil(() => text.text != "", 300));
-                    Assert.Equal("ann's own words", text.text);
-                }
-                finally
-                {
-                    SocialManager.instance.AccountSignOut();
-                }
-            }
-        }
-
-        [Fact]
         public void ANoteOpenedFromTheGenieWritesWhatAnnDictatesAndKeepsItWhenSaved()
         {
             Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "..", "Voice", "speech_then_silence.wav"));

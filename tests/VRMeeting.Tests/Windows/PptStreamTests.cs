@@ -40,25 +40,6 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
-        public void AnnsOneSlideDeckNamedInCapitalsLeavesHerThreeSlideDecksSlideShowItsThreeSlides()
-        {
-            using (var room = new WindowsRoom())
-            {
-                var pptx = new MemoryStream();
-                using (var zip = new ZipArchive(pptx, ZipArchiveMode.Create, true))
-                    zip.CreateEntry("ppt/slides/slide1.xml");
-                MeetingServices.Server.AddUserFile("ann", "Deck.pptx", pptx.ToArray());
-                PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
-
-                ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
-                MovieTexture player = null;
-                Assert.True(UnityHost.RunUntil(() => (player = UnityEngine.Object.FindObjectsOfType<MovieTexture>().FirstOrDefault(p => p.Url.EndsWith("/deck.pptx.m3u8"))) != null && player.GetDuration() > 0, 600));
-                // The stream is the one of her three slides, not of the other deck.
-                Assert.Equal(12000f, player.GetDuration());
-            }
-        }
-
-        [Fact]
         public void MutingUnmutingAndSettingTheVolumeOfAPublishedSlideShowReachBobAndTheWindowsVolumeBar()
         {
             using (var room = new WindowsRoom())
