@@ -138,6 +138,22 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
             AddContentWindowPanel(canvas, controller);
+            // The participant list and its item prefab (an item controller with its view), one item a user in the room.
+            GameObject profiles = new GameObject("userProfileScrollViewer");
+            profiles.transform.SetParent(canvas.transform, false);
+            UserProfileScrollViewer scrollViewer = profiles.AddComponent<UserProfileScrollViewer>();
+            VRMeetingStart.Wire(controller, "userProfileScrollViewer", scrollViewer);
+            GameObject profile = UnityHost.NewPrefab("UserProfile2DItem");
+            GameObject profileView = new GameObject("UIRoot");
+            profileView.transform.SetParent(profile.transform, false);
+            UserProfile2DView profileItemView = profileView.AddComponent<UserProfile2DView>();
+            // Its state icons (muted, recording, speaking, presenter, model owner, pinned) hidden until shown.
+            foreach (string icon in new[] { "muteIcon", "recordingIcon", "speakingImage", "presenterIcon", "modelOwnerIcon", "pinIcon" })
+            {
+                VRMeetingStart.WireHidden(profileItemView, icon, profileView);
+            }
+            profile.AddComponent<UserProfile2DController>();
+            VRMeetingStart.Wire(scrollViewer, "userProfileItemPrefab", profile);
             // The request-to-join menu the canvas makes under its root for the office's user role device when a guest knocks.
             GameObject requestToJoin = UnityHost.NewPrefab("ViewerRequestToJoinMenu");
             GameObject requestView = new GameObject("UIRoot");

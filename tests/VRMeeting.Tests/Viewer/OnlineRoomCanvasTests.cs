@@ -58,6 +58,29 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
+        /// <summary>Job 2: Bob in the room is in the viewer's participant list (an item with his name) until he leaves.</summary>
+        [Fact]
+        public void BobInTheRoomIsInTheViewersUserListUntilHeLeaves()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                EnterTheRoomAsViewer(app);
+                OnlineRoomStateCanvasController canvas = null;
+                Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                UserProfileScrollViewer list = canvas.GetComponentInChildren<UserProfileScrollViewer>(true);
+                System.Func<bool> bobListed = () => list.GetComponentsInChildren<UserProfile2DView>(true)
+                    .Any(v => v.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text == "bob"));
+
+                VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false, joinRoom: true);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                Assert.True(UnityHost.RunUntil(bobListed, 600), "bob not listed");
+                bob.DisconnectToServer(true);
+                Assert.True(UnityHost.RunUntil(() => !bobListed(), 200), "bob still listed");
+            }
+            PhotonServerStandIn.Reset();
+        }
+
         // The viewer Ann, signed in (no headset: the mode state takes the viewer mode), joins a meeting room.
         internal static void EnterTheRoomAsViewer(AppRun app, FileRoomData room = null)
         {

@@ -2,11 +2,15 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using CommonComponent;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Users;
 
 namespace VRMeeting.NoneVR.UICanvas
 {
     /// <summary>
-    /// The 2D viewer's scrolling list of participants (UserProfile2DController items under the item root): hides and
+    /// The 2D viewer's scrolling list of participants (UserProfile2DController items under the item root, one a user
+    /// in the room, made from the item prefab when he is in or comes in and removed when he leaves): hides and
     /// shows with the other icons, tells when the pointer is over it, and hands the items to the canvas when its
     /// user list button is clicked.
     /// </summary>
@@ -20,6 +24,10 @@ namespace VRMeeting.NoneVR.UICanvas
         private GameObject iconRoot;
         [SerializeField]
         private Transform itemRoot;
+        [SerializeField]
+        private GameObject userProfileItemPrefab;
+
+        private Dictionary<string, UserProfile2DController> items = new Dictionary<string, UserProfile2DController>();
 
         private int availableAvatarIcon;
         private bool isIconHovering;
@@ -56,6 +64,48 @@ namespace VRMeeting.NoneVR.UICanvas
             {
                 userListButtonClickCb(items);
             }
+        }
+
+        private void Awake()
+        {
+            foreach (User user in VRMeetingDataManager.instance.UsersData.AllOnlineUsers)
+            {
+                AddItem(user);
+            }
+            EventBus.StartListeningEvent<OtherPlayerJoinedRoomEvent>(OnOtherPlayerJoinedRoomEvent);
+            EventBus.StartListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoomEvent);
+        }
+
+        private void OnDestroy()
+        {
+            EventBus.StopListeningEvent<OtherPlayerJoinedRoomEvent>(OnOtherPlayerJoinedRoomEvent);
+            EventBus.StopListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoomEvent);
+        }
+
+        private void OnOtherPlayerJoinedRoomEvent(OtherPlayerJoinedRoomEvent theEvent)
+        {
+            AddItem(VRMeetingDataManager.instance.UsersData.GetOnlineUser(theEvent.userId));
+        }
+
+        private void OnOtherPlayerLeftRoomEvent(OtherPlayerLeftRoomEvent theEvent)
+        {
+            UserProfile2DController item;
+            if (items.TryGetValue(theEvent.user.Profile.Id, out item))
+            {
+                items.Remove(theEvent.user.Profile.Id);
+                Destroy(item.gameObject);
+            }
+        }
+
+        private void AddItem(User user)
+        {
+            if (items.ContainsKey(user.Profile.Id))
+            {
+                return;
+            }
+            UserProfile2DController item = Instantiate(userProfileItemPrefab, itemRoot != null ? itemRoot : transform).GetComponent<UserProfile2DController>();
+            item.SetUser(user);
+            items.Add(user.Profile.Id, item);
         }
 
         public void OnPointerEnter(PointerEventData eventData)
