@@ -5,6 +5,7 @@ using VRMeeting.Events.HostControl;
 using VRMeeting.Events.LaserPen;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Multiplayer;
+using VRMeeting.SyncMenu.Tool;
 
 namespace VRMeeting.LaserPen
 {
@@ -116,7 +117,17 @@ namespace VRMeeting.LaserPen
             isLocked = theEvent.isLock;
             if (isLocked && penHand.HasValue)
             {
-                EventBus.TriggerEvent(new DestroySelfLaserPenEvent());
+                // Put away through the sync menu's button holding it (as the settings menu puts tools away), so that
+                // the button's next press after the unlock takes the pen again.
+                PDSIToolButtonMenuController tool = penHand == Hand.LEFT ? PDSIToolButtonMenuController.leftSelectedToolMenuController : PDSIToolButtonMenuController.rightSelectedToolMenuController;
+                if (tool is PDSLaserPenToolButtonMenuController)
+                {
+                    tool.SelectOnTool(penHand.Value);
+                }
+                else
+                {
+                    EventBus.TriggerEvent(new DestroySelfLaserPenEvent());
+                }
             }
         }
 
