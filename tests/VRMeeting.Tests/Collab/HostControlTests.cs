@@ -234,6 +234,12 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => minutes.IsEnable, 600));
             minutes.OnPressDown(Hand.RIGHT, new InputInfo());
             room.WaitFor<MeetingMinutesBeRequestToStartRecordingEvent>();
+            // She closes the panel and opens it again (a new panel): its button stops the recording.
+            EventBus.TriggerEvent(new PDSOpenHostControlPanelEvent(Hand.RIGHT, null));
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<PDSPanelHostControlController>() == null, 300));
+            EventBus.TriggerEvent(new PDSOpenHostControlPanelEvent(Hand.RIGHT, null));
+            Assert.True(UnityHost.RunUntil(() => (minutes = UnityEngine.Object.FindObjectOfType<PDSPanelHostControlController>()?.GetComponentInChildren<MeetingMinutesMenuController>(true)
+                .transform.Find("meetingMinutesBtn").GetComponent<InteractButton>()) != null && minutes.IsEnable, 600));
             minutes.OnPressDown(Hand.RIGHT, new InputInfo());
             room.WaitFor<MeetingMinutesBeRequestToStopRecordingEvent>();
         }

@@ -13,7 +13,9 @@ namespace VRMeeting.Menu.MeetingMinutes
     {
         [SerializeField] private InteractButton meetingMinutesBtn;
 
-        private bool isRecording;
+        // The meeting room whose minutes this user records: kept beyond this button, as the host control panel is made
+        // anew each time it opens.
+        private static MeetingRoomData recordingRoom;
 
         private void Awake()
         {
@@ -22,8 +24,9 @@ namespace VRMeeting.Menu.MeetingMinutes
 
         public void OnMeetingMinutesBtnClick()
         {
-            isRecording = !isRecording;
-            if (isRecording)
+            MeetingRoomData room = VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData;
+            recordingRoom = recordingRoom == room ? null : room;
+            if (recordingRoom != null)
             {
                 VRMeetingMultiplayerManager.instance.SendStartRecordingMeetingMinutesMessage();
             }
