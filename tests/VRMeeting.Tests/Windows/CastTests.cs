@@ -54,5 +54,26 @@ namespace VRMeeting.Tests.Windows
                 Assert.NotEqual(screens.GetBigScreenSlotTransform(1).position, window.transform.position);
             }
         }
+
+        [Fact]
+        public void TheCastersOwnScreenShowsHerAsPresenterUntilSheUncasts()
+        {
+            using (var room = new WindowsRoom(true))
+            {
+                // Ann alone: her own program, not Bob's, tells her screen.
+                room.Bob.DisconnectToServer(true);
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                var screens = VRMeetingPDSBigScreenManager.instance;
+                VRMeetingDataManager.instance.UsersData.Me.Profile.Name = "Ann Lee";
+                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnCastToScreenBtnClick();
+                Assert.True(UnityHost.RunUntil(() => screens.IsBigScreenSharing(1), 300));
+                Assert.Equal("Ann Lee", screens.GetBigScreenObject(1).GetComponentInChildren<TextMeshPro>().text);
+
+                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnUnCastToScreenBtnClick();
+                Assert.True(UnityHost.RunUntil(() => !screens.IsBigScreenSharing(1), 300));
+            }
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace VRMeeting.Multiplayer
             VRMeetingMultiplayerCastPDSScreenWithScreenIndexMessage message = new VRMeetingMultiplayerCastPDSScreenWithScreenIndexMessage(
                 VRMeetingDataManager.instance.UsersData.Me.Profile.Id, GetSendMessageSerialNum(), screenIndex, isOccupiedByRoomCreator);
             UnityDebug.Log("[VRMeetingMultiplayerManager][SendCastPDSScreenWithScreenIndexMessage] serialNum: " + message.serialNum + ", screenIndex: " + screenIndex);
-            SendMessage(new MessageInfo(NetworkTargets.OTHERS, (int)VRMeetingMultiplayerMessageType.VRMMT_CAST_PDS_SCREEN_WITH_SCREEN_INDEX,
+            SendMessage(new MessageInfo(NetworkTargets.ALL, (int)VRMeetingMultiplayerMessageType.VRMMT_CAST_PDS_SCREEN_WITH_SCREEN_INDEX,
                 SerializationHelper<VRMeetingMultiplayerCastPDSScreenWithScreenIndexMessage>.SerializeToBytes(message)));
         }
 
@@ -30,7 +30,7 @@ namespace VRMeeting.Multiplayer
             VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexMessage message = new VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexMessage(
                 VRMeetingDataManager.instance.UsersData.Me.Profile.Id, GetSendMessageSerialNum(), screenIndex);
             UnityDebug.Log("[VRMeetingMultiplayerManager][SendUnCastPDSScreenWithScreenIndexMessage] serialNum: " + message.serialNum + ", screenIndex: " + screenIndex);
-            SendMessage(new MessageInfo(NetworkTargets.OTHERS, (int)VRMeetingMultiplayerMessageType.VRMMT_UNCAST_PDS_SCREEN_WITH_SCREEN_INDEX,
+            SendMessage(new MessageInfo(NetworkTargets.ALL, (int)VRMeetingMultiplayerMessageType.VRMMT_UNCAST_PDS_SCREEN_WITH_SCREEN_INDEX,
                 SerializationHelper<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexMessage>.SerializeToBytes(message)));
         }
 
