@@ -57,10 +57,10 @@ namespace VRMeeting.Tests.Collab
                     Assert.True(note.gameObject.activeSelf);
                     Assert.Equal("ann", note.OwnerId);
 
-                    // Ann presses the note's record button and speaks; then saves the note.
+                    // Ann presses the note's record button and speaks (from 2 s on); she saves the note before she ends.
                     note.StartRecognizing();
                     float start = Time.realtimeSinceStartup;
-                    UnityHost.RunUntil(() => note.transform.Find("noteText").GetComponent<TMPro.TextMeshProUGUI>().text != "" || Time.realtimeSinceStartup - start > 8f, 5000);
+                    UnityHost.RunUntil(() => Time.realtimeSinceStartup - start > 2.8f, 5000);
                     note.OnSaveBtnClick();
                 }
                 finally

@@ -99,8 +99,9 @@ namespace VRMeeting.Note
             {
                 return;
             }
-            isRecognizing = false;
+            // What is still heard is recognized on stopping: it goes into the note too.
             EventBus.TriggerEvent(new LocalStopSpeechToTextEvent());
+            isRecognizing = false;
         }
 
         public void OnSaveBtnClick()
