@@ -138,6 +138,32 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
+        public void BobsTrackedHandShowsRaisedWhileHisClientSendsItAndGoesBackToHisControllerWhenLowered()
+        {
+            VRMeetingMultiplayerManager bob = BobJoins(() => { });
+            VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
+            VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
+            Assert.True(UnityHost.RunUntil(() => avatars.SelfAvatar != null && avatars.OtherPlayersAvatars.ContainsKey("bob"), 600), "avatars not made");
+            Transform bobsHand = avatars.OtherPlayersAvatars["bob"].rightController;
+
+            // Bob's client sends his pose each frame, with his tracked right hand raised while it is seen (as his avatar
+            // manager does), then without it: he lowered it and holds his controller.
+            var palm = new VRMeeting.Data.AvatarHandPoseData { palmPosition = new Vector3(1f, 2f, 1f), handRayPosition = new Vector3(1f, 2f, 1f) };
+            var controller = new TransformData(new Vector3(0.3f, 0.9f, 0.2f), Quaternion.identity, Vector3.one);
+            foreach (bool raised in new[] { true, false })
+            {
+                for (int i = 0; i < 60; i++)
+                {
+                    var custom = raised ? new System.Collections.Generic.Dictionary<string, object> { { "RightHandPose", palm } } : null;
+                    var message = new MultiplayerSyncPlayerTransformMessage("bob", new TransformData(), new TransformData(new Vector3(0f, 1.6f, 0f), Quaternion.identity, Vector3.one), controller, null, custom);
+                    bob.SendMessageUnreliable(new MessageInfo(NetworkTargets.OTHERS, 41, message.PackDataToBytes()));
+                    UnityHost.Run(1);
+                }
+                Assert.True(raised == bobsHand.position.y > 1.5f, (raised ? "hand not raised: " : "hand still raised: ") + bobsHand.position);
+            }
+        }
+
+        [Fact]
         public void AnAvatarTheServiceDoesNotHoldGivesTheCodesStatusAndThePresetAvatar()
         {
             // Bob's client joins wearing a custom avatar the avatar service does not hold.
