@@ -83,6 +83,7 @@ namespace VRMeeting.Tests.Windows
             using (var room = new WindowsRoom())
             {
                 room.Record<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
+                room.Record<VRMeetingMultiplayerScaleContentWindowEvent>();
                 MeetingServices.Server.AddUserFile("bob", "deck.pdf", WindowsWorld.Pdf(3));
                 // Bob's publish of his PDF window, with Ann as a co-owner: the service keeps it, his client tells the room.
                 string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData
@@ -100,6 +101,10 @@ namespace VRMeeting.Tests.Windows
                 ((PDSStatusBarForPdfWindowController)window.StatusBar).OnNextPageBtnClick();
                 var told = room.WaitFor<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
                 Assert.Equal((guid, 2), (told.guid, told.page));
+
+                // Her scale from the bar is kept by the service and reaches Bob.
+                window.StatusBar.On8XBtnClick();
+                Assert.Equal((guid, 8f), (room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>().guid, window.transform.localScale.x));
 
                 room.Bob.SendPdfContentWindowChangePageMessage(guid, 3);
                 Assert.True(UnityHost.RunUntil(() => displayer.GetTexture()?.width == 103, 300));

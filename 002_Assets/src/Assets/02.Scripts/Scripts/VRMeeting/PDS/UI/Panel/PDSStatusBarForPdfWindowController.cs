@@ -56,6 +56,18 @@ namespace VRMeeting.PDS.UI.Panel
             }
         }
 
+        // A published window's move or scale, as the other windows' bars send it: the service keeps the window where it
+        // now is, then the base bar tells the others.
+        protected override void UpdateContentWindowDataToServer(CallbackDefs.VoidDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            base.UpdateContentWindowDataToServer(inCb, inErrCb);
+            parentUiStackObj.RecordTransformAndUpdateToPublishedContentWindowData();
+            new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(parentUiStackObj.MyPublishedContentWindowData, delegate (string inStr)
+            {
+                inCb?.Invoke();
+            }, inErrCb, false);
+        }
+
         public void OnNextPageBtnClick()
         {
             Debug.Log("[PDSStatusBarForPdfWindowController][OnNextPageBtnClick]");
