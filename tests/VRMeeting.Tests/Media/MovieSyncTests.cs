@@ -98,6 +98,31 @@ namespace VRMeeting.Tests.Media
             }
         }
 
+        /// <summary>Ann, a co-owner of Bob's published movie, plays it: the web service still keeps it as Bob's window.</summary>
+        [Fact]
+        public void ACoOwnersPlayLeavesTheMovieBobs()
+        {
+            using (var server = MovieWindowTests.ServePlaylist("talk.mp4", "#EXTM3U\n#EXTINF:75.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData
+                {
+                    ownerName = "Bob", contentType = "mov", coOwnerIds = "ann",
+                    genericData = JsonUtility.ToJson(new MovieHlsData { filename = "talk.mp4", hlsUrl = url + "talk.mp4.m3u8", totalVideoDuration = 75, movieStartTime = System.DateTimeOffset.Now.ToUnixTimeMilliseconds() }),
+                    extraData = JsonUtility.ToJson(new PDSContentWindowMovExtraData { state = "pause", volume = 50, hdData = new MovieHlsData() }),
+                });
+                // Her window has taken Bob's movie state (as his co-owner, with its controls).
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSContentWindowMovMenuController::ClientInitialMovie] state:")), 600));
+                room.Events.Clear();
+
+                Object.FindObjectOfType<PDSContentWindowMovMenuController>().OnPlayPauseBtnClicked();
+                Reached(room, guid);
+                PublishedContentWindowData kept = Fetch(guid);
+                Assert.Equal(("play", "bob", "Bob"), (JsonUtility.FromJson<PDSContentWindowMovExtraData>(kept.extraData).state, kept.ownerId, kept.ownerName));
+            }
+        }
+
         // Bob got the window's message (sent twice, by the window and by its status bar).
         private static void Reached(WindowsRoom room, string guid)
         {
