@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text;
 using CommonComponent;
 using SelteRen;
@@ -79,6 +80,29 @@ namespace VRMeeting.Tests.Media
 
         /// <summary>Bob's window's stream sender, as his capture starts it, sends a 4x2 frame (its first red 200) on the
         /// channel once it has joined.</summary>
+        /// <summary>Ann, a co-owner of Bob's shared page, scales its window: the web service still keeps it as Bob's window.</summary>
+        [Fact]
+        public void ACoOwnersScaleLeavesThePageBobs()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerScaleContentWindowEvent>();
+                room.BobPublishes(new UpdatePublishedContentWindowInputData
+                {
+                    ownerName = "Bob", contentType = "webpage", coOwnerIds = "ann",
+                    genericData = JsonUtility.ToJson(new WebViewContentHandler.SerialWebPageData { url = "http://127.0.0.1:1/plan" }),
+                    extraData = JsonUtility.ToJson(new PDSContentWindowWebPageExtraData { window = "bob-52e0d17c", useAgora = true }),
+                });
+                PDSContentWindowWebPageMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowWebPageMenuController>()) != null, 600));
+
+                window.StatusBar.On2XBtnClick();
+                room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>();
+                PublishedContentWindowData kept = PublishTests.RoomWindows().Single();
+                Assert.Equal((2f, "bob", "Bob"), (kept.scaleX, kept.ownerId, kept.ownerName));
+            }
+        }
+
         internal static void SendBobsFrame(string channel, string token)
         {
             var bobSender = new GameObject("BobStream").AddComponent<SyncImage.AgoraEncodeSender>();

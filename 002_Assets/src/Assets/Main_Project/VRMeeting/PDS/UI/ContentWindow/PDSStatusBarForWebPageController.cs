@@ -109,9 +109,7 @@ namespace VRMeeting.PDS.UI.Panel
                 OnUpdateContentWindowDataRequestFailed("this window has no published data");
                 return;
             }
-            data.ownerId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
-            data.ownerName = VRMeetingDataManager.instance.UsersData.Me.Profile.Name;
-
+            // The owner stays the one the window's publish gave it: a co-owner's change does not take the window over.
             VrMeetingWebServiceHelper vmwsh = new VrMeetingWebServiceHelper();
             vmwsh.UpdateContentWindowDataRequest(data,
                 new CallbackDefs.StringDelegate(OnUpdateContentWindowDataRequestComplete),
