@@ -9,6 +9,7 @@ using UnityEngine;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Note;
+using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.Events.Whiteboard;
 using VRMeeting.Menu;
 using VRMeeting.Whiteboard;
@@ -154,6 +155,23 @@ namespace VRMeeting.Tests.Collab
                 string kept = http.Send(get).Content.ReadAsStringAsync().Result;
                 Assert.Single(System.Text.Json.Nodes.JsonNode.Parse(kept)["data"]["lineData"].AsArray());
             }
+        }
+
+        [Fact]
+        public void ALineAnnDrawsJustBeforeClosingHerBoardIsOnItWhenSheOpensItAgain()
+        {
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-quick-close-token");
+            DrawALine(opened);
+            // Closed before the board's 3-second upload gave the line its id: the web service keeps it all the same.
+            opened.whiteboardController.OnCloseBoardBtnClick();
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
+            float until = Time.time + 7f;
+            UnityHost.RunUntil(() => Time.time > until, 100000);
+
+            room.Record<WhiteboardWindowOpenEvent>();
+            EventBus.TriggerEvent(new PDSCreateWhiteboardWindowEvent(Hand.RIGHT, null, new WhiteboardDataPackage(1, opened.boardId, 2f)));
+            WhiteboardWindowOpenEvent reopened = room.WaitFor<WhiteboardWindowOpenEvent>();
+            Assert.True(UnityHost.RunUntil(() => reopened.whiteboardController.GetAllLines().Count == 1, 300));
         }
 
         [Fact]

@@ -60,7 +60,7 @@ namespace VRMeeting.Whiteboard
             return started;
         }
 
-        // Deletes every line drawn on the board
+        // Deletes every line drawn on the board (not as erased: the board opened again shows those the web service keeps)
         public void DeleteBoardLine(long boardId)
         {
             foreach (Draw3DLine line in new List<Draw3DLine>(Lines))
@@ -68,7 +68,7 @@ namespace VRMeeting.Whiteboard
                 WhiteboardLine whiteboardLine = line as WhiteboardLine;
                 if (whiteboardLine != null && whiteboardLine.boardId == boardId)
                 {
-                    DeleteLine(line.lineId);
+                    base.DeleteLine(line.lineId);
                 }
             }
         }
