@@ -82,6 +82,25 @@ namespace VRMeeting.Tests.Shell
             }
         }
 
+        [Fact]
+        public void TheDrawingPenTakenIntoTheHandHoldingTheLaserPenPutsTheLaserPenAway()
+        {
+            using (new Collab.CollabRoom())
+            {
+                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.laserPenPrefab);
+                VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController pen = OpenTheSyncMenuBesideThe3DPen(out Draw3D.PDSDraw3DDevice drawing);
+                Object.FindObjectOfType<PDSSyncMenuView>().LaserPenToolButtonMenuController.SelectOnTool(CommonComponent.Hand.RIGHT);
+                UnityHost.Run(1);
+                GameObject laser = GameObject.Find("LaserPen_ann");
+                Assert.True(laser.activeSelf);
+
+                pen.SelectOnTool(CommonComponent.Hand.RIGHT);
+                UnityHost.Run(1);
+                Assert.True(drawing.IsDrawModeOn);
+                Assert.False(laser.activeSelf);
+            }
+        }
+
         // In the room, as VRMeetingOnlineRoomState does when the room is entered: the 3D pen and the sync menu devices;
         // Ann opens the sync menu. Gives its drawing pen button.
         private static VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController OpenTheSyncMenuBesideThe3DPen(out Draw3D.PDSDraw3DDevice drawing)

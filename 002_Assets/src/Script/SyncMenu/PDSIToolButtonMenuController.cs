@@ -47,6 +47,11 @@ namespace VRMeeting.SyncMenu.Tool
                 }
                 return;
             }
+            if (selected != null)
+            {
+                // The hand's other tool goes back first: a hand holds one tool.
+                selected.SelectOnTool(hand, info);
+            }
             SetSelected(isLeft, this);
             // A tool is in one hand: taken into this hand, it has left the other.
             if ((isLeft ? rightSelectedToolMenuController : leftSelectedToolMenuController) == this)
