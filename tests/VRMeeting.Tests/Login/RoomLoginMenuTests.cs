@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using CommonComponent;
@@ -35,12 +36,18 @@ namespace VRMeeting.Tests.Login
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+            LoginMenuController menu = OpenTheRoomLogin();
+            error = menu.transform.Find("errorMessageText").GetComponent<TextMeshProUGUI>();
+            return menu;
+        }
+
+        private LoginMenuController OpenTheRoomLogin()
+        {
             world.App.GoTo(VRMeetingStateEnum.WaitLoginState, VRMeetingStateEnum.WaitLoginState);
             LoginMenuController menu = null;
             Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<LoginMenuController>()) != null, 600), "no login menu");
             // The user types once the menu is open (the state opens it in the frames after making it).
             UnityHost.Run(10);
-            error = menu.transform.Find("errorMessageText").GetComponent<TextMeshProUGUI>();
             return menu;
         }
 
@@ -113,6 +120,51 @@ namespace VRMeeting.Tests.Login
             // The menu takes the confirm again.
             TypeAndConfirm(menu, "777003", "p-7");
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.WaitState), 1800), "stuck in " + world.App.State);
+        }
+
+        [Fact]
+        public void HerOwnOfficeByTheRoomLoginMakesHerItsOwnerAndAMeetingByTheRoomLoginAfterItDoesNot()
+        {
+            string ann = "ann-" + Guid.NewGuid().ToString("N");
+            SocialManager.instance.AddAccount(ann + "@example.com", "secret1", "Ann", ann);
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), ann + "@example.com", "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
+            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            VRMeeting.NewLobby.MeetingRoomInfo office = null;
+            new VRMeeting.NewLobby.WebServiceRoomManagementHelper().GetPersonalOfficeList("", r => office = ((System.Collections.Generic.List<VRMeeting.NewLobby.MeetingRoomInfo>)r.GetResultObject())[0]);
+            Assert.True(UnityHost.RunUntil(() => office != null, 600));
+            world.Server.AddRoom("777004", "h-7", "p-7", "bob-2");
+            VRMeeting.Multiplayer.VRMeetingMultiplayerManager bob = null;
+            try
+            {
+                // Her office's id and host code: she is its owner there, with the user role device that shows her the knocks.
+                TypeAndConfirm(OpenTheRoomLogin(), office.roomId, office.hostCode);
+                Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.OnlineRoomState, 2400), "stuck in " + world.App.State);
+                Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.UserRole.UserRoleDevice>() != null, 300), "no user role device");
+                world.App.GoTo(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.NewLobbyLandingState);
+
+                // Bob's meeting by its id: leaving it, she does not take Bob out as an office's owner would.
+                TypeAndConfirm(OpenTheRoomLogin(), "777004", "p-7");
+                Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.OnlineRoomState, 2400), "stuck in " + world.App.State);
+                string room = Photon.Pun.PhotonNetwork.NetworkingClient.CurrentRoom.Name;
+                // Bob comes once her room's devices are made (see RoomFlowTests.JoinBob).
+                Assert.True(UnityHost.RunUntil(() => world.App.Log.Count(l => l.Contains("[VRMeetingOnlineRoomState][DelaySendStopTransitionIntent][Enter]")) == 2, 600));
+                bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.ConnectBob();
+                bob.JoinRoom(room);
+                Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 200));
+                // Both clients read the process's own user: Ann's again once Bob's client is in (as RoomFlowTests.JoinBob).
+                VRMeetingDataManager.instance.UsersData.AddUser(ann, "Ann", VRMeeting.Users.UserStatus.Available, VRMeeting.Users.UserRelationship.Myself);
+                world.App.GoTo(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.NewLobbyLandingState);
+                Assert.Equal(CommonComponent.Multiplayer.ForceLeaveRoomReason.None, bob.LastForceLeaveRoomReason);
+            }
+            finally
+            {
+                if (bob != null)
+                {
+                    UnityEngine.Object.Destroy(bob.gameObject);
+                }
+                Photon.Realtime.PhotonServerStandIn.Reset();
+            }
         }
     }
 }

@@ -346,12 +346,14 @@ namespace VRMeeting.States.AppStates
         private void GotoRTMPersonalOfficeState()
         {
             Debug.Log("[VRMeetingWaitLoginState] GotoRTMPersonalOfficeState");
+            Multiplayer.VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
             EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.RTMPersonalOfficeState));
         }
 
         private void GotoWaitState()
         {
             Debug.Log("[VRMeetingWaitLoginState] GotoWaitState");
+            Multiplayer.VRMeetingMultiplayerManager.instance.EnableRoomUserRole = false;
             EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.WaitVRState));
         }
 
