@@ -90,6 +90,8 @@ namespace VRMeeting.Tests.Avatar
                 Assert.True(top != null && top.parent == body.ModelRoot, "the top is not worn");
                 Assert.NotNull(top.Find("Casual_LOD1"));
                 Assert.Null(top.Find("Shirt_LOD1"));
+                // The shirt is taken off, not left on under the top.
+                Assert.DoesNotContain(body.GetComponentsInChildren<SkinnedMeshRenderer>(true), r => r.name == "Shirt_LOD1");
             }
         }
 

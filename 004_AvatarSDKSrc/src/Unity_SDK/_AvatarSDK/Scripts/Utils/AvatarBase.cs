@@ -50,6 +50,12 @@ namespace LanneVo.AvatarCreator
 
         public void SetModelRootForAvatarParts(AvatarPartsType partsType, Transform root)
         {
+            // The part worn before (the old hair, glasses or clothes) is taken off.
+            Transform worn = GetAvatarPartsModelRoot(partsType);
+            if (worn != null && worn != root)
+            {
+                Destroy(worn.gameObject);
+            }
             if (root == null)
             {
                 partsModelRoots.Remove(partsType);
