@@ -66,6 +66,10 @@ namespace VRMeeting.States.AppStates
         void OnAvatarSelected(int selectedAvatarIndex)
         {
             VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex = selectedAvatarIndex;
+            if (VRMeetingAvatarCreatorManager.instance.CurrentAvatarData?.ModelData.AvatarIndex != selectedAvatarIndex)
+            {
+                VRMeetingAvatarCreatorManager.instance.UpdateCurrentAvatarDataByAvatarIndex(selectedAvatarIndex);
+            }
             VRMeetingAvatarManager.instance.CreateSelfAvatar(selectedAvatarIndex, Vector3.zero, Quaternion.identity, false, false);
         }
 

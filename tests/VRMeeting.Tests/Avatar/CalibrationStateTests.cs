@@ -52,6 +52,8 @@ namespace VRMeeting.Tests.Avatar
                     heads.OnBackBtnClick();
                     heads = CalibrateStanding();
                     heads.SelectAvatar(1);
+                    // The woman's avatar is shown in place of the man's.
+                    Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar?.NewGenAvatarData?.ModelData.AvatarIndex == 1, 600), "the picked avatar is not shown");
                     heads.OnColorBtnClick(Color.red);
                     heads.OnConfirmBtnClick();
                     Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<LoginMenuController>() != null, 600), "stuck in " + world.App.State);
