@@ -104,7 +104,7 @@ namespace VRMeeting.Tests.Viewer
                 VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-cy", "guest-code", MultiplayerServer.OfficialServer);
                 bool? knocked = null;
                 cy.Login("rtm-token-cy", "cy-3");
-                cy.GetRtmCallManager(new RtmCallEventHandler { OnRemoteInvitationReceived = i => knocked = true });
+                cy.GetRtmCallManager(new RtmCallEventHandler { OnRemoteInvitationReceived = i => knocked = true, OnRemoteInvitationCanceled = i => knocked = false });
                 long requestId = 0;
                 cy.AddOrUpdateChannelAttributes("office-cy", new[]
                 {
@@ -131,6 +131,13 @@ namespace VRMeeting.Tests.Viewer
                 {
                     page.OnBackButtonClick();
                     Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("RtmPersonOfficeState -> NewLobbyLandingState"), 100), "not back in the lobby");
+                }
+                else
+                {
+                    // The Stop of the wait dialog the viewer shows withdraws the knock, and the dialog goes.
+                    CommonMessageDlgCanvasController wait = Object.FindObjectOfType<CommonMessageDlgCanvasController>();
+                    wait.OnConfirmClick(true);
+                    Assert.True(UnityHost.RunUntil(() => knocked == false && !wait.IsDialogDisplaying, 300), "knock not withdrawn");
                 }
             }
             finally

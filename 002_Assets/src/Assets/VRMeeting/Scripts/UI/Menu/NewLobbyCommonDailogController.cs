@@ -1,7 +1,10 @@
 using System;
 using TMPro;
+using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.UI;
 using VRMeeting.Menu;
+using VRMeeting.NoneVR.UICanvas;
 
 namespace VRMeeting.NewLobby
 {
@@ -62,5 +65,48 @@ namespace VRMeeting.NewLobby
 
         // The 2D (viewer) canvas was told to show this dialog too (OpenCommonMessageMenuEvent).
         public bool isNotifiedViewer;
+
+        // The viewer's dialog shows this one: its buttons are this dialog's, and it goes when this one does.
+        private bool isShownInViewer;
+
+        private void OnEnable()
+        {
+            EventBus.StartListeningEvent<OpenCommonMessageMenuEvent>(OnViewerDialogOpened);
+            EventBus.StartListeningEvent<CommonConfirmMenuClickedEvent>(OnViewerConfirmClicked);
+            EventBus.StartListeningEvent<CommonCancelMenuClickedEvent>(OnViewerCancelClicked);
+        }
+
+        private void OnDisable()
+        {
+            EventBus.StopListeningEvent<OpenCommonMessageMenuEvent>(OnViewerDialogOpened);
+            EventBus.StopListeningEvent<CommonConfirmMenuClickedEvent>(OnViewerConfirmClicked);
+            EventBus.StopListeningEvent<CommonCancelMenuClickedEvent>(OnViewerCancelClicked);
+            if (isShownInViewer)
+            {
+                isShownInViewer = false;
+                EventBus.TriggerEvent(new CloseCommonMessageMenuEvent(CommonMessageDlgCanvasController.DlgGoal.None, this));
+            }
+        }
+
+        private void OnViewerDialogOpened(OpenCommonMessageMenuEvent theEvent)
+        {
+            isShownInViewer = isNotifiedViewer && theEvent.vrMenu == this;
+        }
+
+        private void OnViewerConfirmClicked(CommonConfirmMenuClickedEvent theEvent)
+        {
+            if (isShownInViewer)
+            {
+                OnConfirmBtnClicked();
+            }
+        }
+
+        private void OnViewerCancelClicked(CommonCancelMenuClickedEvent theEvent)
+        {
+            if (isShownInViewer)
+            {
+                OnCancelBtnClicked();
+            }
+        }
     }
 }
