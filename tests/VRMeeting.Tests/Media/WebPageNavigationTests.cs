@@ -83,7 +83,7 @@ namespace VRMeeting.Tests.Media
         /// <summary>
         /// Once Ann has opened a page from her bookmarks, a text field of the page that takes the focus opens the keyboard,
         /// and what she types reaches the field when she presses enter; so does what she types once the window's keyboard
-        /// button has opened the keyboard.
+        /// button has opened the keyboard, with a second page opened since.
         /// </summary>
         [Fact]
         public void TypingOnTheKeyboardFillsThePagesFocusedField()
@@ -107,7 +107,8 @@ namespace VRMeeting.Tests.Media
                 keyboard.OnEnterKeyPressed();
                 Assert.Equal("hello", engine.TypedText);
 
-                // The window's keyboard button opens the keyboard for the page too.
+                // The window's keyboard button opens the keyboard for its page too, not for a page opened later.
+                OpenPage(url + "other", out _);
                 window.OnKeyboardBtnClicked();
                 keyboard.OnKeyEnter("!");
                 keyboard.OnEnterKeyPressed();

@@ -6,7 +6,8 @@ namespace VRMeeting.PDS.UI.ContentWindow
 {
     /// <summary>
     /// The web page window's keyboard spawner: the in-room keyboard opens when a page's input field takes the focus
-    /// or the window's keyboard button is pressed, and types into the active web view (WebViewKeyboardSpawnerImpl).
+    /// or the window's keyboard button is pressed, and types into the active web view (WebViewKeyboardSpawnerImpl),
+    /// which opening it makes this window's page.
     /// </summary>
     public class PSDWebPageKeyBoardSpawner : WebViewKeyBoardSpawner
     {
@@ -36,6 +37,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public override void CreateOrReOpenInRoomKeyboard(Action<MultiLanguageKeyboardBaseController.KeyType, string> keyPressCallback, CurrentKeyboardPlace place)
         {
+            WebViewActionsController.SetActiveWebView(GetComponentInParent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView());
             base.CreateOrReOpenInRoomKeyboard(keyPressCallback, place);
             Impl.SetKeyboardCallback();
         }
