@@ -225,6 +225,23 @@ namespace VRMeeting.Tests.Collab
             Assert.False(saveFailedMsg.activeSelf);
         }
 
+        /// <summary>Ann's pen goes from her first board to her second with the second's pen button; closing the first then
+        /// leaves the pen on the second, which she draws on.</summary>
+        [Fact]
+        public void ClosingTheBoardThePenLeftKeepsThePenOnTheOther()
+        {
+            WhiteboardWindowOpenEvent first = OpenNewBoard("ann-two-boards-token");
+            room.Events.Clear();
+            EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
+            WhiteboardWindowOpenEvent second = room.WaitFor<WhiteboardWindowOpenEvent>();
+            second.whiteboardController.transform.position += Vector3.right * 3f;
+            second.whiteboardController.OnDrawingPenBtnClick(Hand.RIGHT, new InputInfo());
+            first.whiteboardController.OnCloseBoardBtnClick();
+            Assert.True(UnityHost.RunUntil(() => first.whiteboardController == null, 100));
+            DrawALine(second);
+            Assert.Single(second.whiteboardController.GetAllLines());
+        }
+
         // As VRMeetingOnlineRoomState does when the room is entered, then the whiteboard dashboard's create button.
         private WhiteboardWindowOpenEvent OpenNewBoard(string token)
         {

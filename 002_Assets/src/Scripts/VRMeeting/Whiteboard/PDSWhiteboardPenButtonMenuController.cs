@@ -7,12 +7,13 @@ namespace VRMeeting.Whiteboard
 {
     /// <summary>
     /// The pen tool button menu the whiteboard device keeps a reference to: a whiteboard window's pen button and
-    /// option menu button (their toggle events) turn the pen on that board on or off and open or close the pen's
-    /// option menu.
+    /// option menu button (their toggle events) turn the pen on that board on or off (the pen leaves the board that had
+    /// it) and open or close the pen's option menu.
     /// </summary>
     public class PDSWhiteboardPenButtonMenuController : MonoBehaviour
     {
         private long penBoardId = WhiteboardDevice.InvalidId;
+        private Hand penHand;
         private bool isOptionMenuOn = false;
 
         private void Awake()
@@ -33,6 +34,10 @@ namespace VRMeeting.Whiteboard
 
         private void OnTogglePenToolEvent(PDSWhiteboardTogglePenToolEvent inEvent)
         {
+            if (penBoardId != WhiteboardDevice.InvalidId && penBoardId != inEvent.boardId)
+            {
+                EventBus.TriggerEvent(new WhiteboardDrawingEnableEvent(penBoardId, penHand, false));
+            }
             EventBus.TriggerEvent(new WhiteboardDrawingEnableEvent(inEvent.boardId, inEvent.OpenHand, penBoardId != inEvent.boardId));
         }
 
@@ -46,6 +51,7 @@ namespace VRMeeting.Whiteboard
             if (inEvent.isEnable)
             {
                 penBoardId = inEvent.boardId;
+                penHand = inEvent.hand;
             }
             else if (penBoardId == inEvent.boardId)
             {
