@@ -58,7 +58,7 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        /// <summary>Job 2: Bob in the room is in the viewer's participant list (an item with his name) until he leaves.</summary>
+        /// <summary>Job 2: Bob in the room is in the viewer's participant list (an item with his name, showing his mute) until he leaves.</summary>
         [Fact]
         public void BobInTheRoomIsInTheViewersUserListUntilHeLeaves()
         {
@@ -75,6 +75,14 @@ namespace VRMeeting.Tests.Viewer
                 VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false, joinRoom: true);
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 Assert.True(UnityHost.RunUntil(bobListed, 600), "bob not listed");
+                // Once the room's devices are made, Bob mutes (his client's user is "me" then): his item shows it, as his name card does.
+                UserProfile2DView bobsItem = list.GetComponentsInChildren<UserProfile2DView>(true).Single(v => v.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text == "bob"));
+                GameObject muteIcon = (GameObject)typeof(UserProfile2DView).GetField("muteIcon", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(bobsItem);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting.Menu.LocalMicDevice>() != null, 600), "no local mic device");
+                VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
+                Assert.True(UnityHost.RunUntil(() => muteIcon.activeSelf, 300), "bob's item not muted");
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 bob.DisconnectToServer(true);
                 Assert.True(UnityHost.RunUntil(() => !bobListed(), 200), "bob still listed");
             }
