@@ -58,7 +58,7 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        /// <summary>Job 2: Bob in the room is in the viewer's participant list (an item with his name, showing his mute) until he leaves.</summary>
+        /// <summary>Job 2: Bob in the room is in the viewer's participant list (an item with his name, showing his mute and speaking) until he leaves.</summary>
         [Fact]
         public void BobInTheRoomIsInTheViewersUserListUntilHeLeaves()
         {
@@ -82,6 +82,12 @@ namespace VRMeeting.Tests.Viewer
                 VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
                 EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
                 Assert.True(UnityHost.RunUntil(() => muteIcon.activeSelf, 300), "bob's item not muted");
+                // His voice is heard (as the voice chat manager tells it): his item shows him speaking until he stops.
+                GameObject speaking = (GameObject)typeof(UserProfile2DView).GetField("speakingImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(bobsItem);
+                EventBus.TriggerEvent(new VoiceChatOtherPlayerStartedSpeakingEvent("bob", null));
+                Assert.True(speaking.activeSelf);
+                EventBus.TriggerEvent(new VoiceChatOtherPlayerStoppedSpeakingEvent("bob"));
+                Assert.False(speaking.activeSelf);
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 bob.DisconnectToServer(true);
                 Assert.True(UnityHost.RunUntil(() => !bobListed(), 200), "bob still listed");

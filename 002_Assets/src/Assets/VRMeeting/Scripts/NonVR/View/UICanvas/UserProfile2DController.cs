@@ -1,14 +1,15 @@
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.VoiceChat;
 using VRMeeting.Menu;
 using VRMeeting.Users;
 
 namespace VRMeeting.NoneVR.UICanvas
 {
     /// <summary>
-    /// One participant's item in the 2D viewer's user list (its view is UserProfile2DView): his name, avatar icon and
-    /// mute icon (kept while the list is hidden).
+    /// One participant's item in the 2D viewer's user list (its view is UserProfile2DView): his name, avatar icon,
+    /// mute icon and speaking image (kept while the list is hidden).
     /// </summary>
     public class UserProfile2DController : MenuController
     {
@@ -29,11 +30,15 @@ namespace VRMeeting.NoneVR.UICanvas
         {
             base.Awake();
             EventBus.StartListeningEvent<VRMeetingMultiplayerOtherPlayerMuteStateChangedEvent>(OnMuteStateChanged);
+            EventBus.StartListeningEvent<VoiceChatOtherPlayerStartedSpeakingEvent>(OnStartedSpeaking);
+            EventBus.StartListeningEvent<VoiceChatOtherPlayerStoppedSpeakingEvent>(OnStoppedSpeaking);
         }
 
         private void OnDestroy()
         {
             EventBus.StopListeningEvent<VRMeetingMultiplayerOtherPlayerMuteStateChangedEvent>(OnMuteStateChanged);
+            EventBus.StopListeningEvent<VoiceChatOtherPlayerStartedSpeakingEvent>(OnStartedSpeaking);
+            EventBus.StopListeningEvent<VoiceChatOtherPlayerStoppedSpeakingEvent>(OnStoppedSpeaking);
         }
 
         private void OnMuteStateChanged(VRMeetingMultiplayerOtherPlayerMuteStateChangedEvent theEvent)
@@ -41,6 +46,22 @@ namespace VRMeeting.NoneVR.UICanvas
             if (theEvent.senderPlayerId == userId)
             {
                 profileView.SetMuteIconVisible(theEvent.isMute);
+            }
+        }
+
+        private void OnStartedSpeaking(VoiceChatOtherPlayerStartedSpeakingEvent theEvent)
+        {
+            if (theEvent.playerId == userId)
+            {
+                profileView.SetSpeaking(true);
+            }
+        }
+
+        private void OnStoppedSpeaking(VoiceChatOtherPlayerStoppedSpeakingEvent theEvent)
+        {
+            if (theEvent.playerId == userId)
+            {
+                profileView.SetSpeaking(false);
             }
         }
 
