@@ -53,6 +53,33 @@ namespace VRMeeting.Tests.Media
             }
         }
 
+        /// <summary>Ann scales her published page and searches another before the scale's answer: the others are told of
+        /// both (each request's answer calls back its own sender).</summary>
+        [Fact]
+        public void AScaleAndASearchSentTogetherBothReachTheOthers()
+        {
+            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+            using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Plan</title></head></html>")))
+            using (var room = new WindowsRoom())
+            {
+                VRMeetingDataManager.instance.UsersData.Me.Profile.Id = "ann-7c1e9a4f";
+                var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
+                    new WebViewContentHandler.WebViewData(url + "plan"));
+                PDSContentWindowWebPageMenuController window = null;
+                EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => window = w));
+                Assert.True(UnityHost.RunUntil(() => window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView().CurrentTitle == "Plan", 600));
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerScaleContentWindowEvent>();
+                window.StatusBar.OnPublishBtnClick();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+
+                window.StatusBar.On2XBtnClick();
+                window.OnSearchBtnClicked(null, new WebViewContentHandler.WebViewData(url + "budget"));
+                Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerScaleContentWindowEvent>().Any()
+                    && room.Events.OfType<VRMeetingMultiplayerPublishNewContentWindowEvent>().Any(), 600), "told: " + string.Join(", ", room.Events.Select(e => e.GetType().Name)));
+            }
+        }
+
         [Fact]
         public void AnOthersSharedPageShowsTheFramesOfHisStream()
         {
