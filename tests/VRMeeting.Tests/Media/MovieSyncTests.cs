@@ -73,6 +73,27 @@ namespace VRMeeting.Tests.Media
             }
         }
 
+        /// <summary>Ann scales her published movie and plays it before the scale's answer: Bob is told of both.</summary>
+        [Fact]
+        public void AScaleAndAPlaySentTogetherBothReachBob()
+        {
+            using (var server = MovieWindowTests.ServePlaylist("talk.mp4", "#EXTM3U\n#EXTINF:75.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                room.Record<VRMeetingMultiplayerScaleContentWindowEvent>();
+                PDSContentWindowMovMenuController window = MovieWindowTests.OpenMovie(room, url, "talk.mp4");
+                Assert.True(UnityHost.RunUntil(() => window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText").text.Contains("01:15"), 600));
+                window.StatusBar.OnPublishBtnClick();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
+
+                window.StatusBar.On2XBtnClick();
+                window.OnPlayPauseBtnClicked();
+                Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerScaleContentWindowEvent>().Any()
+                    && room.Events.OfType<VRMeetingMultiplayerPublishNewContentWindowEvent>().Any(), 600), "told: " + string.Join(", ", room.Events.Select(e => e.GetType().Name)));
+            }
+        }
+
         /// <summary>Bob publishes his movie playing since 30 s ago: Ann's program opens its window, which plays it from there at his volume.</summary>
         [Fact]
         public void BobsPlayingMoviePlaysInAnnsWindowAtHisTime()

@@ -15,8 +15,6 @@ namespace VRMeeting.PDS.UI.Panel
     {
         private PDSContentWindowMovMenuController movMenuController;
 
-        private CallbackDefs.VoidDelegate updateContentWindowCb;
-        private CallbackDefs.StringDelegate updateContentWindowErrCb;
         private bool isImmediately = false;
 
         private PDSContentWindowMovMenuController MovMenuController
@@ -84,26 +82,25 @@ namespace VRMeeting.PDS.UI.Panel
         protected override void UpdateContentWindowDataToServer(CallbackDefs.VoidDelegate inCb, CallbackDefs.StringDelegate inErrCb)
         {
             base.UpdateContentWindowDataToServer(inCb, inErrCb);
-            updateContentWindowCb = inCb;
-            updateContentWindowErrCb = inErrCb;
 
             parentUiStackObj.RecordTransformAndUpdateToPublishedContentWindowData();
             UpdatePublishedContentWindowInputData data = parentUiStackObj.MyPublishedContentWindowData;
             if (data == null)
             {
-                OnUpdateContentWindowDataRequestFailed("this window has no published data");
+                OnUpdateContentWindowDataRequestFailed("this window has no published data", inErrCb);
                 return;
             }
             // The owner stays the one the window's publish gave it: a co-owner's change does not take the window over.
             VrMeetingWebServiceHelper vmwsh = new VrMeetingWebServiceHelper();
             vmwsh.UpdateContentWindowDataRequest(data,
-                new CallbackDefs.StringDelegate(OnUpdateContentWindowDataRequestComplete),
-                new CallbackDefs.StringDelegate(OnUpdateContentWindowDataRequestFailed),
+                inStr => OnUpdateContentWindowDataRequestComplete(inStr, inCb),
+                inErr => OnUpdateContentWindowDataRequestFailed(inErr, inErrCb),
                 isImmediately);
             isImmediately = false;
         }
 
-        private void OnUpdateContentWindowDataRequestComplete(string inStr)
+        // Each request answers its own caller: a second request sent before the first's answer takes no callback from it.
+        private void OnUpdateContentWindowDataRequestComplete(string inStr, CallbackDefs.VoidDelegate cb)
         {
             PublishedContentWindowData publishedFwData = JsonUtility.FromJson<PublishedContentWindowData>(inStr);
             if (publishedFwData != null)
@@ -114,16 +111,12 @@ namespace VRMeeting.PDS.UI.Panel
             {
                 Debug.LogError("[PDSStatusBarForMovWindowController][OnUpdateContentWindowDataRequestComplete] parse data error, raw str : " + inStr);
             }
-            CallbackDefs.VoidDelegate cb = updateContentWindowCb;
-            updateContentWindowCb = null;
             cb?.Invoke();
         }
 
-        private void OnUpdateContentWindowDataRequestFailed(string inErr)
+        private void OnUpdateContentWindowDataRequestFailed(string inErr, CallbackDefs.StringDelegate cb)
         {
             Debug.LogError("[PDSStatusBarForMovWindowController][OnUpdateContentWindowDataRequestFailed] Err : " + inErr);
-            CallbackDefs.StringDelegate cb = updateContentWindowErrCb;
-            updateContentWindowErrCb = null;
             cb?.Invoke(inErr);
         }
     }
