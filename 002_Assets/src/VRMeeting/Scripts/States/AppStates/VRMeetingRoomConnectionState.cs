@@ -28,6 +28,7 @@ namespace VRMeeting.States.AppStates
             EventBus.StartListeningEvent<PlayerJoinRoomFailedEvent>(OnPlayerJoinRoomFailed);
             EventBus.StartListeningEvent<PlayerCreateRoomFailedEvent>(OnPlayerCreateRoomFailed);
             EventBus.StartListeningEvent<DisconnectedToServerEvent>(OnDisconnectedToServer);
+            EventBus.StartListeningEvent<CommonConfirmMenuClickedEvent>(OnReceiveCommonConfirmMenuClicked);
 
             VRMeetingVoiceChatManager.instance.StartListeningNetworkManagerEvent();
             VRMeetingVoiceChatManager.instance.StartDetectLocalPlayerSpeak();
@@ -61,6 +62,7 @@ namespace VRMeeting.States.AppStates
             EventBus.StopListeningEvent<PlayerJoinRoomFailedEvent>(OnPlayerJoinRoomFailed);
             EventBus.StopListeningEvent<PlayerCreateRoomFailedEvent>(OnPlayerCreateRoomFailed);
             EventBus.StopListeningEvent<DisconnectedToServerEvent>(OnDisconnectedToServer);
+            EventBus.StopListeningEvent<CommonConfirmMenuClickedEvent>(OnReceiveCommonConfirmMenuClicked);
         }
 
         public override void UpdateState()
@@ -278,7 +280,7 @@ namespace VRMeeting.States.AppStates
             
             EventBus.TriggerEvent(new CloseCommonMessageMenuEvent(CommonMessageDlgCanvasController.DlgGoal.None));
 
-            GotoNewLobbyLandingState();
+            OnConfirmed();
         }
 
         private void OnConfirmed()
