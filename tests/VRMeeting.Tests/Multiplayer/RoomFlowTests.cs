@@ -202,21 +202,27 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void ARefusedRoomJoinsDesktopDialogConfirmTakesAnnToTheLandingAndASecondTryEntersTheRoom()
         {
-            // Her account is in the room on another device: the join after the server's lobby is refused.
-            VRMeetingMultiplayerManager other = new GameObject("AnnsOtherDevice").AddComponent<VRMeetingMultiplayerManager>();
-            UnityEngine.Object.DontDestroyOnLoad(other.gameObject);
-            other.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
-            Assert.True(UnityHost.RunUntil(() => other.IsConnected(), 100));
-            other.JoinOrCreateRoom(Room, true, 32, 2);
-            Assert.True(UnityHost.RunUntil(() => other.IsInRoom(), 100));
-            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
-            VRMeeting.NoneVR.UICanvas.CommonMessageDlgCanvasController dialog = null;
-            Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<VRMeeting.NoneVR.UICanvas.CommonMessageDlgCanvasController>()) != null && dialog.IsDialogDisplaying, 2000), "no dialog in " + app.State);
-            Assert.Equal(VRMeetingStateEnum.RoomConnectionState, app.State);
+            // Her account is in the room on another device: a room of one is full at the server's lobby, a larger one
+            // refuses the join.
+            foreach (int maxPlayers in new[] { 1, 32 })
+            {
+                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
+                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
+                VRMeetingMultiplayerManager other = new GameObject("AnnsOtherDevice").AddComponent<VRMeetingMultiplayerManager>();
+                UnityEngine.Object.DontDestroyOnLoad(other.gameObject);
+                other.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
+                Assert.True(UnityHost.RunUntil(() => other.IsConnected(), 100));
+                other.JoinOrCreateRoom(Room, true, maxPlayers, 1);
+                Assert.True(UnityHost.RunUntil(() => other.IsInRoom(), 100));
+                EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
+                VRMeeting.NoneVR.UICanvas.CommonMessageDlgCanvasController dialog = null;
+                Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<VRMeeting.NoneVR.UICanvas.CommonMessageDlgCanvasController>()) != null && dialog.IsDialogDisplaying, 2000), "no dialog in " + app.State);
+                Assert.Equal(maxPlayers == 1 ? VRMeetingStateEnum.ServerConnectionState : VRMeetingStateEnum.RoomConnectionState, app.State);
 
-            dialog.OnConfirmClick(true);
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
-            other.DisconnectToServer(true);
+                dialog.OnConfirmClick(true);
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
+                other.DisconnectToServer(true);
+            }
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
             app.EnterMeetingRoom();

@@ -307,7 +307,7 @@ namespace VRMeeting.States.AppStates
         {
             Debug.Log("[VRMeetingServerConnectionState][OnReceiveCommonConfirmMenuClicked]");
             EventBus.TriggerEvent(new CloseCommonMessageMenuEvent(CommonMessageDlgCanvasController.DlgGoal.None));
-            GotoNewLobbyLandingState();
+            OnConfirmed();
         }
 
         private void OnConfirmed()
