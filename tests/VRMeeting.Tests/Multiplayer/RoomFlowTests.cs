@@ -148,6 +148,8 @@ namespace VRMeeting.Tests.Multiplayer
 
             EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.RoomDisconnectionState));
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 2000), "stuck in " + app.State);
+            // The users of the room she left are not carried into her next one.
+            Assert.Null(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob"));
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
             app.EnterMeetingRoom();
