@@ -15,12 +15,12 @@ namespace VRMeeting.Tests.Viewer
     public class SubregionTests
     {
         /// <summary>Job 4: a movie playing in the room's main space goes silent while the user stands in the garden
-        /// subregion and is heard again once the user walks back out.</summary>
+        /// subregion and is heard again once the user walks back out; leaving the room forgets the subregion.</summary>
         [Fact]
         public void MovieIsSilentWhileTheUserIsInAnotherSubregion()
         {
             using (var server = MovieWindowTests.ServePlaylist("talk.mp4", "#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
-            using (var room = new WindowsRoom())
+            using (var room = new WindowsRoom(true))
             {
                 HTCMoviePlayer.MovieTexture movie = null;
                 HTCMoviePlayer.MovieTextureManager.Instance.Created += (key, texture) => movie = texture;
@@ -52,6 +52,12 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(2);
                 Assert.Equal("", VRMeetingUserSubregionManager.instance.CurrentSelfRegion);
                 Assert.True(movie.GetVolume() > 0f, "still silent");
+
+                // Leaving the meeting from the garden: the next room starts outside every subregion.
+                head.position = garden.transform.position;
+                UnityHost.Run(2);
+                room.App.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
+                Assert.Equal("", VRMeetingUserSubregionManager.instance.CurrentSelfRegion);
             }
         }
     }
