@@ -95,6 +95,10 @@ namespace VRMeeting.Tests.Login
 
             Assert.True(UnityHost.RunUntil(() => registered, 100));
             Assert.Equal(new[] { BusinessProfileUtils.devId }, Devices().Select(d => d.SN));
+            // Signed in again with this device still registered (the last session ended without quitting): it goes on.
+            registered = false;
+            VRMeetingUserLoginManager.instance.DoDeviceRegister();
+            Assert.True(UnityHost.RunUntil(() => registered, 100), "this device's second sign-in waits");
             Application.Quit();
             Assert.Empty(Devices());
         }
