@@ -63,6 +63,8 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => fetched > before, 600));
                 window.OnZoomInBtnClicked();
                 Assert.Equal(1.1f, page.GetZoom(), 3);
+                window.OnZoomOutBtnClicked();
+                Assert.Equal(1f, page.GetZoom(), 3);
 
                 window.OnBookmarkClick();
                 Assert.DoesNotContain(menu.Bookmarks, b => b.Url == second);
