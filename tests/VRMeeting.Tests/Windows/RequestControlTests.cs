@@ -48,6 +48,10 @@ namespace VRMeeting.Tests.Windows
                 // Bob asks again and cancels his request before she answers: her panel goes.
                 room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
                 Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
+                // A request while hers shows one is answered that she is being asked already.
+                room.Record<VRMeetingMultiplayerUnderRequestingControlContentWindowEvent>();
+                room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
+                room.WaitFor<VRMeetingMultiplayerUnderRequestingControlContentWindowEvent>(e => e.guid == guid);
                 room.Bob.SendPDSCancelRequestControlContentWindowMessage(guid, "ann", "bob");
                 Assert.True(UnityHost.RunUntil(() => !panel.gameObject.activeSelf, 300));
 
