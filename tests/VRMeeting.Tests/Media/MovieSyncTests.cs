@@ -41,6 +41,8 @@ namespace VRMeeting.Tests.Media
                 window.OnPlayPauseBtnClicked();
                 Reached(room, guid);
                 Assert.True(window.IsPlay);
+                // the pause button shows in place of the play button
+                Assert.True(window.GetComponentsInChildren<Transform>(true).Single(t => t.name == "pauseBtnGo").gameObject.activeSelf);
                 Assert.Equal(MovieTexture.State.Play, Object.FindObjectOfType<MovieTexture>().GetState());
                 Assert.Equal("play", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
 
