@@ -19,7 +19,7 @@ namespace VRMeeting.Tests.Voice
                 // a menu opens the keyboard for a password field
                 MultiLanguageKeyboardManager manager = ManagerComponent<MultiLanguageKeyboardManager>.Instance;
                 manager.CreateOrReOpenKeyboard(7, Vector3.zero, Vector3.one, Vector3.zero, CurrentKeyboardPlace.Room, true,
-                    null, (type, text) => keys.Add(type + ":" + text), null);
+                    () => keys.Add("closed"), (type, text) => keys.Add(type + ":" + text), null);
                 manager.SetPrivate(true);
                 UnityHost.Step();
 
@@ -35,13 +35,15 @@ namespace VRMeeting.Tests.Voice
 
                 keyboard.OnBackEnter();
                 keyboard.OnEnterKeyPressed();
+                // another menu takes the keyboard over: the first is told its keyboard closed
+                manager.CreateOrReOpenKeyboard(8, Vector3.zero, Vector3.one, Vector3.zero, CurrentKeyboardPlace.Room, true, null, null, null);
             }
             finally
             {
                 UnityHost.Reset();
             }
 
-            Assert.Equal(new[] { "CHAR:a", "CHAR:B", "CHAR:ㄅ", "BACKSPACE:", "OUTPUT:aB" }, keys);
+            Assert.Equal(new[] { "CHAR:a", "CHAR:B", "CHAR:ㄅ", "BACKSPACE:", "OUTPUT:aB", "closed" }, keys);
         }
 
         [Fact]
