@@ -89,6 +89,10 @@ namespace VRMeeting.Tests.Avatar
             // Bob's client sends his pose (as his avatar manager does): his avatar's head glides there.
             BobSendsHisHead(bob, new Vector3(2f, 1.6f, 3f), 30);
             Assert.Equal(new Vector3(2f, 1.6f, 3f), avatars.OtherPlayersAvatars["bob"].hmd.position);
+            // His laser pen beams from his avatar's right hand.
+            var pen = new VRMeetingMultiplayerTriggerLaserPenMessage("bob", 1, true, Hand.RIGHT);
+            bob.SendMessage(new MessageInfo(NetworkTargets.OTHERS, 1017, SerializationHelper<VRMeetingMultiplayerTriggerLaserPenMessage>.SerializeToBytes(pen), ""));
+            Assert.True(UnityHost.RunUntil(() => avatars.OtherPlayersAvatars["bob"].rightController.Find("LaserPen_bob") != null, 60));
 
             // Leaving the room takes her avatar away.
             GameObject annBody = avatars.SelfAvatar.avatarObj;
