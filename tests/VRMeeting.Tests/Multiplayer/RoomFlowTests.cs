@@ -221,6 +221,8 @@ namespace VRMeeting.Tests.Multiplayer
             JoinBob();
 
             UnityHost.Pause(true);
+            // her microphone is not sent while the app is paused
+            Assert.False(Photon.Voice.PUN.PhotonVoiceNetwork.Instance.PrimaryRecorder.IsRecording);
             UnityHost.Run(10 * 60);
             UnityHost.Pause(false);
             Assert.Contains("[VRMeetingAppLifeCycleManager] Application pause: True", app.Log);
