@@ -93,6 +93,11 @@ namespace VRMeeting.Start
                 buttonObject.transform.SetParent(controller.UIRoot.transform, false);
                 VRMeetingStart.Wire(controller, button, buttonObject);
             }
+            // The "don't show again" check box, on the view's check box line: its toggle tells the dialog.
+            UnityEngine.UI.Toggle check = new GameObject("extendCheckToggle").AddComponent<UnityEngine.UI.Toggle>();
+            check.transform.SetParent(controller.UIRoot.transform.Find("extendField"), false);
+            VRMeetingStart.Wire(controller, "extendCheckToggle", check);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(check.onValueChanged, controller.OnCheckBoxSelect);
             controller.UIRoot.SetActive(false);
         }
 

@@ -289,6 +289,8 @@ namespace VRMeeting.Tests.Viewer
                 CommonMessageDlgCanvasController dialog = Object.FindObjectOfType<CommonMessageDlgCanvasController>();
                 Assert.True(dialog.IsDialogDisplaying);
                 Assert.Equal("Leave meeting", dialog.title.text);
+                // she ticks "don't show again" on the dialog
+                dialog.GetComponentsInChildren<UnityEngine.UI.Toggle>().Single().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
 
                 int before = TelemetryCollector.Collector.Received().Count;
                 string room = VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.RoomId;
@@ -303,6 +305,7 @@ namespace VRMeeting.Tests.Viewer
                 // her voice leaves with the room
                 Assert.False(Photon.Voice.PUN.PhotonVoiceNetwork.Instance.Client.InRoom);
                 Assert.False(dialog.IsDialogDisplaying);
+                Assert.False(PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
             }
             PhotonServerStandIn.Reset();
         }
