@@ -6,6 +6,11 @@ namespace UnityEditor.Events
 {
     public static class UnityEventTools
     {
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call)
+        {
+            unityEvent.AddPersistentCall(call);
+        }
+
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call)
         {
             unityEvent.AddPersistentCall(call);

@@ -285,7 +285,8 @@ namespace VRMeeting.Tests.Viewer
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 Assert.True(UnityHost.RunUntil(() => Photon.Voice.PUN.PhotonVoiceNetwork.Instance.Client.InRoom, 200), "voice session not joined");
-                canvas.QuitClicked();
+                // she clicks the canvas's quit button
+                canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().transform.Find("quitButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 CommonMessageDlgCanvasController dialog = Object.FindObjectOfType<CommonMessageDlgCanvasController>();
                 Assert.True(dialog.IsDialogDisplaying);
                 Assert.Equal("Leave meeting", dialog.title.text);

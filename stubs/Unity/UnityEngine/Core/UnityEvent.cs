@@ -10,6 +10,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
 
-        public void Invoke() { foreach (Delegate d in Snapshot()) ((UnityAction)d)(); }
+        public void Invoke() { InvokePersistentCalls(); foreach (Delegate d in Snapshot()) ((UnityAction)d)(); }
     }
 }
