@@ -16,6 +16,10 @@ namespace VRMeeting.Start
             menu.AddComponent<PDSGlobalSettingsMenuView>();
             menu.AddComponent<CameraRigTracker>();
             PDSGlobalSettingsMenuController controller = menu.AddComponent<PDSGlobalSettingsMenuController>();
+            // The page tabs open their pages.
+            VRMeetingStart.WireClicks(menu.transform, ("privacySettingsButton", controller.OnPrivacySettingPressed),
+                ("generalSettingsButton", controller.OnGeneralSettingPressed), ("languageSettingsButton", controller.OnLanguageSettingPressed),
+                ("audioSettingsButton", controller.OnAudioSettingPressed), ("helpSettingsButton", controller.OnHelpSettingPressed));
 
             VRMeetingStart.Wire(controller, "privacySettingsMenuController", Page<PDSPrivacySettingsMenuController>(menu, "PrivacySettings", null, true));
             VRMeetingStart.Wire(controller, "generalSettingsMenuController", Page<PDSGeneralSettingsMenuController>(menu, "GeneralSettings", typeof(PDSGeneralSettingsMenuView)));

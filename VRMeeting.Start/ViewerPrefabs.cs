@@ -125,7 +125,7 @@ namespace VRMeeting.Start
             uiRoot.transform.SetParent(canvas.transform, false);
             uiRoot.AddComponent<OnlineRoomStateCanvasView>();
             OnlineRoomStateCanvasController controller = canvas.AddComponent<OnlineRoomStateCanvasController>();
-            WireClicks(uiRoot, ("muteButton", controller.OnMuteButtonClick), ("switchCameraButton", controller.OnCameraButtonClick),
+            VRMeetingStart.WireClicks(uiRoot.transform, ("muteButton", controller.OnMuteButtonClick), ("switchCameraButton", controller.OnCameraButtonClick),
                 ("quitButton", controller.QuitClicked), ("standSitButton", controller.OnStandSitButtonClick),
                 ("actionTutorialButton", controller.OnActionTutorialBtnClicked), ("sendLogButton", controller.OnSendLogIconBtnClicked),
                 ("bluetoothButton", controller.OnBluetoothBtnClicked), ("bluetoothWarningButton", controller.OnBluetoothWarningBtnClicked),
@@ -223,7 +223,7 @@ namespace VRMeeting.Start
         {
             GameObject panel = AddCanvasUnder<ViewerContentWindowPanelView, ViewerContentWindowPanelController>(canvas, controller, "contentWindowPanel");
             ViewerContentWindowPanelController panelController = panel.GetComponent<ViewerContentWindowPanelController>();
-            WireClicks(panel.transform.Find("UIRoot").gameObject, ("rightArrowButton", panelController.OnRightArrowButtonClick), ("leftArrowButton", panelController.OnLeftArrowButtonClick));
+            VRMeetingStart.WireClicks(panel.transform.Find("UIRoot"), ("rightArrowButton", panelController.OnRightArrowButtonClick), ("leftArrowButton", panelController.OnLeftArrowButtonClick));
             GameObject item = UnityHost.NewPrefab("ContentWindowItem");
             GameObject itemView = new GameObject("UIRoot");
             itemView.transform.SetParent(item.transform, false);
@@ -247,15 +247,6 @@ namespace VRMeeting.Start
             GameObject itemRoot = new GameObject("itemRootObject");
             itemRoot.transform.SetParent(panel.transform, false);
             VRMeetingStart.Wire(panelController, "itemRootObject", itemRoot);
-        }
-
-        // The view's buttons (blank ones its fields are given) call the handlers named for them, as the prefab's inspector wires them.
-        private static void WireClicks(GameObject view, params (string button, UnityEngine.Events.UnityAction click)[] clicks)
-        {
-            foreach (var (button, click) in clicks)
-            {
-                UnityEditor.Events.UnityEventTools.AddPersistentListener(view.transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick, click);
-            }
         }
 
         // A canvas (controller with its view under it) under the in-room canvas, set as its field.

@@ -42,7 +42,8 @@ namespace VRMeeting.Tests.Shell
         [Fact]
         public void AGeneralSettingsToggleFromTheSyncMenuIsSavedWithTheUsersDataOnTheServer()
         {
-            OpenSettingsInTheRoom().OnGeneralSettingPressed();
+            // She presses the settings menu's General tab.
+            OpenSettingsInTheRoom().transform.Find("generalSettingsButton").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             PDSGeneralSettingsMenuController general = UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>();
             Assert.True(general.gameObject.activeInHierarchy);
 
