@@ -26,7 +26,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(root.AddComponent<VRMeetingInteractionMenuManager>(), "interactionMenuPrefab", interactionMenu);
 
             GameObject privateTalkMenu = MenuWithAvatarIcon<PrivateTalkMenuView>("PrivateTalkMenu");
-            privateTalkMenu.AddComponent<PrivateTalkMenuController>();
+            PrivateTalkMenuController talk = privateTalkMenu.AddComponent<PrivateTalkMenuController>();
+            VRMeetingStart.WireClicks(privateTalkMenu.transform.Find("PrivateTalkMenuView"), ("confirmButton", talk.OnConfirmButtonClicked),
+                ("cancelButton", talk.OnCancelButtonClicked), ("cancelOnlyButton", talk.OnCancelButtonClicked));
             VRMeetingStart.Wire(root.AddComponent<VRMeetingPrivateTalkManager>(), "privateTalkMenuPrefab", privateTalkMenu);
 
             GameObject canvas = Resources.Load<GameObject>("UIPrefab/OnlineRoomStateCanvas");

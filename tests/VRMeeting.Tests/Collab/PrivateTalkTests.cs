@@ -72,7 +72,7 @@ namespace VRMeeting.Tests.Collab
             Assert.Equal(VRSystem.instance.HmdManager.CameraHeadObj.transform.position.y - 1f, annMenu.transform.position.y, 3);
 
             CollabRoom.SignIn("bob");
-            bobMenu.OnConfirmButtonClicked();
+            bobMenu.transform.Find("PrivateTalkMenuView/confirmButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.Equal((PrivateTalkStatus.StartPrivateTalk, PrivateTalkStatus.StartPrivateTalk), (annMenu.Status, bobMenu.Status));
             Assert.Equal(new[] { "bob", "ann" }, room.Events.OfType<PrivateTalkStartEvent>().Select(e => e.userId));
             Assert.NotEqual(0, VoiceGroup);
