@@ -23,7 +23,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "avatarIcon", iconRenderer);
             VRMeetingStart.Wire(view, "avatarIconGo", avatarIcon);
             VRMeetingStart.Wire(view, "defaultAvatarIconGo", Child(request, "DefaultAvatarIcon"));
-            VRMeetingStart.Wire(request.AddComponent<PDSRequestWindowControlUiController>(), "menuView", view);
+            PDSRequestWindowControlUiController controller = request.AddComponent<PDSRequestWindowControlUiController>();
+            VRMeetingStart.Wire(controller, "menuView", view);
+            VRMeetingStart.WireClicks(request.transform, ("acceptBtn", controller.OnAcceptBtnClick), ("cancelBtn", controller.OnRejectBtnClick));
 
             InMeetingPrefabSettings inMeeting = Resources.Load<InMeetingPrefabSettings>("PrefabSettings/InMeetingPrefabSettings");
             GameObject waiting = inMeeting.MenuPrefabsCategory.waitingRequestWindowControlUiPrefab;

@@ -54,7 +54,7 @@ namespace VRMeeting.Tests.Windows
                 room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
                 Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
                 room.Record<VRMeetingMultiplayerPDSAskToRefreshPublishedContentWindowDataEvent>();
-                panel.OnAcceptBtnClick();
+                panel.transform.Find("acceptBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 // The others (not only Bob, who is told) are asked to fetch the window again, so theirs shows it has a co-owner.
                 Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerPDSAskToRefreshPublishedContentWindowDataEvent>().Any(), 300));
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
