@@ -31,8 +31,9 @@ namespace VRMeeting.Start
             keyView.transform.SetParent(keyboard.transform, false);
             keyView.AddComponent<VRMeeting.Menu.MultiLanguageKeyboardBaseView>();
             Component votKeyboard = keyboard.AddComponent<VRMeeting.Menu.MultiLangKeyboard.VOTKeyboardController>();
-            // The keyboard's own buttons (language, settings, voice, close, clear, show/hide password, esc).
-            keyboard.AddComponent<VRMeeting.Menu.KeyboardControlBtnController>();
+            // The keyboard's own buttons (language, settings, voice, close, clear, show/hide password, esc); close closes it.
+            VRMeeting.Menu.KeyboardControlBtnController controlButtons = keyboard.AddComponent<VRMeeting.Menu.KeyboardControlBtnController>();
+            VRMeetingStart.WireClicks(keyboard.transform, ("closeBtn", controlButtons.OnCloseBtnClicked));
             Type spaceViewType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView");
             Type spaceControllerType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceController");
             if (spaceViewType != null && spaceControllerType != null)

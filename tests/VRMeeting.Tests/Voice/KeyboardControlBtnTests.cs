@@ -32,7 +32,7 @@ namespace VRMeeting.Tests.Voice
                 var errors = new List<string>();
                 Application.LogCallback onLog = (message, stackTrace, type) => { if (type == LogType.Error) errors.Add(message); };
                 Application.logMessageReceived += onLog;
-                buttons.OnCloseBtnClicked();
+                Button(buttons, "closeBtn").OnPressDown(Hand.RIGHT, null);
                 Assert.True(UnityHost.RunUntil(() => !keyboard.gameObject.activeSelf, 300));
                 Application.logMessageReceived -= onLog;
                 Assert.Equal("", menu.GetLoginModel().Password);
