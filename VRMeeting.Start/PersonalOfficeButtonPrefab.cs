@@ -21,6 +21,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "personalOfficeRoot", root);
             VRMeetingStart.Wire(controller, "personalOfficeCanvasGroup", root.AddComponent<CanvasGroup>());
             VRMeetingStart.Wire(controller, "personalOfficeBtn", VRMeetingStart.Button(button));
+            VRMeetingStart.WireClicks(root.transform, ("PersonalOfficeBtn", controller.OnJoinPersonalOfficeBtnClicked));
         }
     }
 }

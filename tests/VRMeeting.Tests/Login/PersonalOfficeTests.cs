@@ -30,7 +30,7 @@ namespace VRMeeting.Tests.Login
 
             // Her office (the service makes it the first time it is asked for) is joined by its token; as its owner
             // she goes on into it.
-            office.OnJoinPersonalOfficeBtnClicked();
+            office.transform.Find("PersonalOfficeRoot/PersonalOfficeBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Contains("RtmPersonOfficeState -> WaitState"), 1800), "stuck in " + world.App.State);
             Assert.Contains("NewLobbyLandingState -> RtmPersonOfficeState", world.App.StateChanges);
             FileRoomData room = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData;
