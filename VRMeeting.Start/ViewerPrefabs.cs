@@ -93,6 +93,11 @@ namespace VRMeeting.Start
                 buttonObject.transform.SetParent(controller.UIRoot.transform, false);
                 VRMeetingStart.Wire(controller, button, buttonObject);
             }
+            // The "don't show again" check box, on the view's check box line: its toggle tells the dialog.
+            UnityEngine.UI.Toggle check = new GameObject("extendCheckToggle").AddComponent<UnityEngine.UI.Toggle>();
+            check.transform.SetParent(controller.UIRoot.transform.Find("extendField"), false);
+            VRMeetingStart.Wire(controller, "extendCheckToggle", check);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(check.onValueChanged, controller.OnCheckBoxSelect);
             controller.UIRoot.SetActive(false);
         }
 
@@ -120,6 +125,12 @@ namespace VRMeeting.Start
             uiRoot.transform.SetParent(canvas.transform, false);
             uiRoot.AddComponent<OnlineRoomStateCanvasView>();
             OnlineRoomStateCanvasController controller = canvas.AddComponent<OnlineRoomStateCanvasController>();
+            VRMeetingStart.WireClicks(uiRoot.transform, ("muteButton", controller.OnMuteButtonClick), ("switchCameraButton", controller.OnCameraButtonClick),
+                ("quitButton", controller.QuitClicked), ("standSitButton", controller.OnStandSitButtonClick),
+                ("actionTutorialButton", controller.OnActionTutorialBtnClicked), ("sendLogButton", controller.OnSendLogIconBtnClicked),
+                ("bluetoothButton", controller.OnBluetoothBtnClicked), ("bluetoothWarningButton", controller.OnBluetoothWarningBtnClicked),
+                ("emojiButton", controller.OnEmojiRootButtonClick), ("settingsButton", controller.OnSettingsButtonClick),
+                ("contentWindowsButton", controller.OnContentWindowIconClick));
             GameObject moveObject = new GameObject("AvatarMoveController");
             moveObject.transform.SetParent(canvas.transform, false);
             NoneLanneVoMoveController move = moveObject.AddComponent<NoneLanneVoMoveController>();
@@ -212,6 +223,7 @@ namespace VRMeeting.Start
         {
             GameObject panel = AddCanvasUnder<ViewerContentWindowPanelView, ViewerContentWindowPanelController>(canvas, controller, "contentWindowPanel");
             ViewerContentWindowPanelController panelController = panel.GetComponent<ViewerContentWindowPanelController>();
+            VRMeetingStart.WireClicks(panel.transform.Find("UIRoot"), ("rightArrowButton", panelController.OnRightArrowButtonClick), ("leftArrowButton", panelController.OnLeftArrowButtonClick));
             GameObject item = UnityHost.NewPrefab("ContentWindowItem");
             GameObject itemView = new GameObject("UIRoot");
             itemView.transform.SetParent(item.transform, false);

@@ -299,10 +299,13 @@ namespace VRMeeting.Tests.Viewer
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 Assert.True(UnityHost.RunUntil(() => Photon.Voice.PUN.PhotonVoiceNetwork.Instance.Client.InRoom, 200), "voice session not joined");
-                canvas.QuitClicked();
+                // she clicks the canvas's quit button
+                canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().transform.Find("quitButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 CommonMessageDlgCanvasController dialog = Object.FindObjectOfType<CommonMessageDlgCanvasController>();
                 Assert.True(dialog.IsDialogDisplaying);
                 Assert.Equal("Leave meeting", dialog.title.text);
+                // she ticks "don't show again" on the dialog
+                dialog.GetComponentsInChildren<UnityEngine.UI.Toggle>().Single().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
 
                 int before = TelemetryCollector.Collector.Received().Count;
                 string room = VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.RoomId;
@@ -317,6 +320,7 @@ namespace VRMeeting.Tests.Viewer
                 // her voice leaves with the room
                 Assert.False(Photon.Voice.PUN.PhotonVoiceNetwork.Instance.Client.InRoom);
                 Assert.False(dialog.IsDialogDisplaying);
+                Assert.False(PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
             }
             PhotonServerStandIn.Reset();
         }
