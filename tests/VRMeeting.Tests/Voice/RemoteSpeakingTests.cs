@@ -45,6 +45,18 @@ namespace VRMeeting.Tests.Voice
         }
 
         [Fact]
+        public void BobsNameCardInAnnsRoomStopsShowingSpeakingWhenHisVoiceDropsWhileHeSpeaks()
+        {
+            WithBobSpeakingInAnnsRoom(speaking =>
+            {
+                Assert.True(UnityHost.RunUntil(() => speaking.activeSelf, 600), "bob's card never showed speaking");
+                // Bob's voice connection is lost mid-speech; his room connection stays.
+                PhotonServerStandIn.DropConnection(GameObject.Find("BobVoice").GetComponent<PhotonVoiceNetwork>().Client);
+                Assert.True(UnityHost.RunUntil(() => !speaking.activeSelf, 60), "bob's card kept showing speaking");
+            });
+        }
+
+        [Fact]
         public void RecordingAllForVoiceDiagnosticsRecordsBobsDecodedVoiceInAnnsClientUntilSwitchedOff()
         {
             WithBobSpeakingInAnnsRoom(speaking =>

@@ -1135,6 +1135,7 @@ namespace CommonComponent
                             // Unregister voice started/stopped speaking callback
                             photonVoiceHelper.OnStartedSpeaking -= OnOtherPlayerStartedSpeaking;
                             photonVoiceHelper.OnStoppedSpeaking -= OnOtherPlayerStoppedSpeaking;
+                            OnOtherPlayerStoppedSpeaking(playerId);
                             Debug.Log("[PhotonVoiceChat][OnRemoteVoiceRemoveActionHandler] Unregister start/stop speaking event.");
                             return;
                         }
