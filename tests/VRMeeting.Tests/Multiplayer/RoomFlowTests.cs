@@ -184,11 +184,15 @@ namespace VRMeeting.Tests.Multiplayer
             app.EnterMeetingRoom();
             // Ann's client is the process's PUN client until Bob's connects.
             LoadBalancingClient annClient = Photon.Pun.PhotonNetwork.NetworkingClient;
-            JoinBob();
+            VRMeetingMultiplayerManager bob = JoinBob();
+            typeof(VRMeetingMultiplayerManager).GetMethod("StopListeningVRMeetingEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bob, null);
 
             PhotonServerStandIn.DropConnection(annClient);
+            // She mutes while dropped: Bob's program sees it once she is back.
+            VRMeetingVoiceChatManager.instance.MuteLocalPlayer(true);
             Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("[OnPlayerReJoinedRoom] User still in the room: bob")), 200), "no rejoin");
             UnityHost.Run(5);
+            Assert.Contains("[VRMeetingMultiplayerManager][OnOtherPlayerMuteStateChanged] ann: True", app.Log);
             Assert.True(VRMeetingMultiplayerManager.instance.IsInRoom());
             Assert.True(VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"));
             Assert.Null(app.OpenDialog);
