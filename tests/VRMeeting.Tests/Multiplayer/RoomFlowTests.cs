@@ -40,6 +40,12 @@ namespace VRMeeting.Tests.Multiplayer
             get { return "meeting_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation(); }
         }
 
+        // Bob's manager stops hearing the event bus both clients share, so it does not send Ann's changes as his own.
+        private static void StopListening(VRMeetingMultiplayerManager bob)
+        {
+            typeof(VRMeetingMultiplayerManager).GetMethod("StopListeningVRMeetingEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bob, null);
+        }
+
         // Bob's client, signed in as Bob, connected; kept through Ann's scene loads unless keepOnLoad is false; with
         // joinRoom, also in the meeting room (JoinRoom).
         internal static VRMeetingMultiplayerManager ConnectBob(bool keepOnLoad = true, bool joinRoom = false)
@@ -129,7 +135,7 @@ namespace VRMeeting.Tests.Multiplayer
         {
             VRMeetingMultiplayerManager bob = BobInTheRoomFirst();
             // Bob's client is another program: it sends as Bob, and Ann's program's events do not make it send.
-            typeof(VRMeetingMultiplayerManager).GetMethod("StopListeningVRMeetingEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bob, null);
+            StopListening(bob);
             Action<Action> asBob = send =>
             {
                 VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
@@ -185,7 +191,7 @@ namespace VRMeeting.Tests.Multiplayer
             // Ann's client is the process's PUN client until Bob's connects.
             LoadBalancingClient annClient = Photon.Pun.PhotonNetwork.NetworkingClient;
             VRMeetingMultiplayerManager bob = JoinBob();
-            typeof(VRMeetingMultiplayerManager).GetMethod("StopListeningVRMeetingEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bob, null);
+            StopListening(bob);
 
             PhotonServerStandIn.DropConnection(annClient);
             // She mutes while dropped: Bob's program sees it once she is back.
@@ -339,7 +345,7 @@ namespace VRMeeting.Tests.Multiplayer
                 app.EnterMeetingRoom();
                 VRMeetingMultiplayerManager bob = JoinBob();
                 LoadBalancingClient bobClient = Photon.Pun.PhotonNetwork.NetworkingClient;
-                typeof(VRMeetingMultiplayerManager).GetMethod("StopListeningVRMeetingEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bob, null);
+                StopListening(bob);
                 VRMeetingDataManager.instance.UsersData.Me.IsRoomOwner = true;
                 UnityHost.FrameTime = 0.5f;
 
@@ -376,7 +382,7 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
             // Bob's client is another program: the local avatar and mute events of Ann's program (the process's one event
             // bus) must not make his client send her user as his player.
-            typeof(VRMeetingMultiplayerManager).GetMethod("StopListeningVRMeetingEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bob, null);
+            StopListening(bob);
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UserRole.UserRoleDevice>() != null, 200), "no user role device");
