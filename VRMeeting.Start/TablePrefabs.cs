@@ -1,13 +1,14 @@
 using UnityEngine;
 using VRMeeting.Menu;
 using VRMeeting.Table;
+using VRMeeting.Teleport;
 
 namespace VRMeeting.Start
 {
     /// <summary>
     /// The table device prefab (VRMeetingOnlineRoomState instantiates it for a room) with the table it spawns: a round
-    /// table with its seats in a circle, each facing the middle. The table menu (shape, size, preview, share, close) is
-    /// kept under the device, closed: nothing in the project's code opens it.
+    /// table with its seats in a circle, each facing the middle and a teleport target. The table menu (shape, size,
+    /// preview, share, close) is kept under the device, closed: nothing in the project's code opens it.
     /// </summary>
     internal static class TablePrefabs
     {
@@ -26,6 +27,14 @@ namespace VRMeeting.Start
                 seat.transform.localPosition = new Vector3(Mathf.Sin(angle), 0f, Mathf.Cos(angle)) * SeatRadius;
                 seat.transform.LookAt(table.transform.position);
                 seats[i] = seat.AddComponent<TableSeat>();
+                // A teleport area as the room's: the arc ends on it and lands the user on the seat.
+                seat.layer = LayerMask.NameToLayer("Teleport");
+                BoxCollider area = seat.AddComponent<BoxCollider>();
+                area.isTrigger = true;
+                area.center = new Vector3(0f, 0.25f, 0f);
+                area.size = new Vector3(0.6f, 0.5f, 0.6f);
+                seats[i].CurrentTeleportingTag = TeleportingTag.Valid;
+                VRMeetingStart.Wire(seats[i], "teleportTargetPoint", seat.transform);
             }
             VRMeetingStart.Wire(table.AddComponent<MeetingTable>(), "seats", seats);
 

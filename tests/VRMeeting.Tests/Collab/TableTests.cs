@@ -68,6 +68,46 @@ namespace VRMeeting.Tests.Collab
             Assert.True(TableDevice.IsTableSharing);
         }
 
+#if AVATAR_ROOM
+        // Built with VRMeeting.Start/AvatarServices.cs: the teleporter's states come in with the avatar room classes.
+        /// <summary>Ann aims the teleport arc at a seat of the shared table and lets go: she lands on it and it is hers;
+        /// teleporting onto the floor elsewhere releases it.</summary>
+        [Fact]
+        public void AnnTeleportingOntoASeatTakesItAndTeleportingAwayReleasesIt()
+        {
+            CollabRoom.SignIn("ann");
+            EnterRoomWithTableDevice();
+            EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
+            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.Teleport.Teleporter>() != null, 2000), "no teleporter");
+            Viewer.TeleportTests.TheRoomsFloor();
+            room.Record<RemoteOccupySeatEvent>();
+            room.Record<RemoteReleaseSeatEvent>();
+
+            Vector3 seat = TableDevice.CurrentTable.Seats[2].transform.position;
+            TeleportDownOnto(seat);
+            Assert.Equal(2, room.WaitFor<RemoteOccupySeatEvent>().seatIndex);
+            Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+            Assert.Equal(seat.z, VRSystem.instance.HmdManager.CameraHeadObj.transform.position.z, 2);
+
+            TeleportDownOnto(seat + new Vector3(3f, 0f, 3f));
+            Assert.Equal("ann", room.WaitFor<RemoteReleaseSeatEvent>().requestUserId);
+            Assert.Equal("", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+        }
+
+        // The right hand held above the spot, pointed down; the touchpad (middle mouse) pressed, then let go.
+        private static void TeleportDownOnto(Vector3 spot)
+        {
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            hand.position = spot + Vector3.up * 1.5f;
+            hand.rotation = Quaternion.LookRotation(Vector3.down, Vector3.forward);
+            Input.SetMouseButton(2, true);
+            UnityHost.Run(3);
+            Input.SetMouseButton(2, false);
+            UnityHost.Run(2);
+        }
+#endif
+
         [Fact]
         public void AnnLeavingTheRoomOnASeatFreesItForWhoeverEntersAfter()
         {

@@ -33,7 +33,7 @@ namespace VRMeeting.Teleport
             SetHighlight(false);
         }
 
-        public void OnTeleportingToThisTarget()
+        public virtual void OnTeleportingToThisTarget()
         {
             Debug.Log("[TeleportableTarget] Teleporting to " + name);
             SetHighlight(false);

@@ -2,6 +2,7 @@ using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.TableEvents;
 using VRMeeting.Events.TelemetryEvents;
+using VRMeeting.Events.TeleportEvents;
 using VRMeeting.Events.ViewerMode;
 using VRMeeting.Multiplayer;
 
@@ -53,6 +54,7 @@ namespace VRMeeting.Table
             EventBus.StartListeningEvent<RequestLockToSeatEvent>(OnRequestLockToSeat);
             EventBus.StartListeningEvent<ViewerModeAvatarSitEvent>(OnViewerModeAvatarSit);
             EventBus.StartListeningEvent<ViewerModeAvatarStandEvent>(OnViewerModeAvatarStand);
+            EventBus.StartListeningEvent<StartTeleportingEvent>(OnStartTeleporting);
 
             if (VRMeetingDataManager.instance.SessionData.CurrentFileRoomData != null)
             {
@@ -74,6 +76,7 @@ namespace VRMeeting.Table
             EventBus.StopListeningEvent<RequestLockToSeatEvent>(OnRequestLockToSeat);
             EventBus.StopListeningEvent<ViewerModeAvatarSitEvent>(OnViewerModeAvatarSit);
             EventBus.StopListeningEvent<ViewerModeAvatarStandEvent>(OnViewerModeAvatarStand);
+            EventBus.StopListeningEvent<StartTeleportingEvent>(OnStartTeleporting);
             // Leaving the room leaves her seat.
             ReleaseSeatOf(MyUserId);
             RemoveTable();
@@ -182,6 +185,16 @@ namespace VRMeeting.Table
             if (IsSeat(theEvent.seatIndex) && currentTableData.seatsList[theEvent.seatIndex].occupiedUserId == theEvent.requestUserId)
             {
                 ReleaseSeatOf(theEvent.requestUserId);
+            }
+        }
+
+        // Teleporting away from her seat (a turn or a teleport onto it again stays) leaves it.
+        private void OnStartTeleporting(StartTeleportingEvent theEvent)
+        {
+            int seatIndex = currentTableData.seatsList.FindIndex(s => s.occupiedUserId == MyUserId);
+            if (!theEvent.isRotation && IsSeat(seatIndex) && theEvent.targetPosition != currentTable.Seats[seatIndex].transform.position)
+            {
+                EventBus.TriggerEvent(new RequestTeleportExitSeatEvent(MyUserId, seatIndex));
             }
         }
 
