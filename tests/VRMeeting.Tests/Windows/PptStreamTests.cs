@@ -14,7 +14,7 @@ namespace VRMeeting.Tests.Windows
     public class PptStreamTests
     {
         [Fact]
-        public void APublishedSlideShowPlaysTheNextSlideAndHoldsAtTheTransitionAfterIt()
+        public void APublishedSlideShowPlaysTheNextSlideAndHoldsAtTheTransitionAfterItThenGoesBackReloadsAndUnpublishes()
         {
             using (var room = new WindowsRoom())
             {
@@ -36,6 +36,28 @@ namespace VRMeeting.Tests.Windows
                 // Slide 3 is the last: the next button keeps it.
                 ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
                 Assert.Equal(3, window.CurrentPage);
+
+                // Previous goes back to slide 2 and reload plays it again, each told to Bob.
+                ((PDSStatusBarForPptWindowController)window.StatusBar).OnPreviousPageBtnClick();
+                Assert.Equal(2, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangePageEvent>(e => e.page == 2).page);
+                ((PDSStatusBarForPptWindowController)window.StatusBar).OnReloadPageBtnClick();
+                Assert.Equal(2, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangePageEvent>().page);
+                // Unpublishing takes it from Bob.
+                string guid = window.MyPublishedContentWindowData.guid;
+                room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
+                window.StatusBar.OnUnPublishBtnClick();
+                Assert.Equal(guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
+            }
+        }
+
+        [Fact]
+        public void CloseClosesASlideShowWindow()
+        {
+            using (var room = new WindowsRoom())
+            {
+                PDSContentWindowPptMenuController window = OpenDeck(room);
+                window.StatusBar.OnCloseBtnClick();
+                Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
         }
 
@@ -73,6 +95,18 @@ namespace VRMeeting.Tests.Windows
         /// <summary>Ann opens a three-slide deck from the file browser as a window and publishes it once its stream is there; returns once Bob has it.</summary>
         internal static PDSContentWindowPptMenuController OpenAndPublishDeck(WindowsRoom room)
         {
+            PDSContentWindowPptMenuController window = OpenDeck(room);
+            window.StatusBar.OnPublishBtnClick();
+            // As a user, Ann goes on once the publish is answered (its reply gives the guid) and Bob's client has fetched the
+            // window it announced (in this one process that fetch reaches Ann's device too and sets her window's page).
+            Assert.True(UnityHost.RunUntil(() => window.MyPublishedContentWindowData?.guid is string g && g != ""
+                && room.App.Log.Any(l => l.EndsWith("NoOwnerWindow] window : " + g)), 600));
+            return window;
+        }
+
+        /// <summary>Ann opens a three-slide deck from the file browser as a window; returns once it has its slide show.</summary>
+        private static PDSContentWindowPptMenuController OpenDeck(WindowsRoom room)
+        {
             var pptx = new MemoryStream();
             using (var zip = new ZipArchive(pptx, ZipArchiveMode.Create, true))
                 for (int i = 1; i <= 3; i++) zip.CreateEntry("ppt/slides/slide" + i + ".xml");
@@ -83,14 +117,9 @@ namespace VRMeeting.Tests.Windows
             browser.GetComponentInChildren<PDSFileDisplayerForPpt>().OnOpenBtnClick();
             UnityHost.Run(2);
             PDSContentWindowPptMenuController window = UnityEngine.Object.FindObjectOfType<PDSContentWindowPptMenuController>();
-            // Ann publishes once the window has its slide show (its first slide's notes show; the browser's preview logs
-            // under the window's OnGetPptHlsComplete tag too, so that line comes before the window's data).
+            // The window has its slide show once its first slide's notes show (the browser's preview logs under the
+            // window's OnGetPptHlsComplete tag too, so that line comes before the window's data).
             Assert.True(UnityHost.RunUntil(() => window.GetCurrentPageComments() == "slide 1", 300));
-            window.StatusBar.OnPublishBtnClick();
-            // As a user, Ann goes on once the publish is answered (its reply gives the guid) and Bob's client has fetched the
-            // window it announced (in this one process that fetch reaches Ann's device too and sets her window's page).
-            Assert.True(UnityHost.RunUntil(() => window.MyPublishedContentWindowData?.guid is string g && g != ""
-                && room.App.Log.Any(l => l.EndsWith("NoOwnerWindow] window : " + g)), 600));
             return window;
         }
     }
