@@ -18,7 +18,7 @@ namespace VRMeeting.Tests.Media
     public class MovieWindowTests
     {
         [Fact]
-        public void OpeningAMovieShowsThePlaylistsDuration()
+        public void OpeningAMovieShowsThePlaylistsDurationAndCloseClosesIt()
         {
             // A '#' in the movie's name stays in its stream's address (not taken as the address's fragment).
             using (var server = ServePlaylist("talk #2.mp4", "#EXTM3U\n#EXTINF:40.0,\na.ts\n#EXTINF:35.5,\nb.ts\n#EXT-X-ENDLIST\n", out string url))
@@ -37,6 +37,9 @@ namespace VRMeeting.Tests.Media
                 // The window also asks for the movie's HD copy, which Ann's storage does not hold: told so at once, not retried.
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("not find hd movie data")), 600));
                 Assert.DoesNotContain(room.App.Log, l => l.Contains("Retry web API"));
+
+                window.StatusBar.OnCloseBtnClick();
+                Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
         }
 

@@ -18,7 +18,7 @@ namespace VRMeeting.Tests.Media
     public class WebPageWindowTests
     {
         [Fact]
-        public void OpeningAUrlLoadsThePageAndShowsItsUrl()
+        public void OpeningAUrlLoadsThePageAndShowsItsUrlAndCloseClosesIt()
         {
             string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
             using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Team Agenda</title></head></html>")))
@@ -47,6 +47,9 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => engine.url == SelteRen.WebView.blankURL, 60));
                 UnityHost.Pause(false);
                 Assert.True(UnityHost.RunUntil(() => engine.url == url + "agenda", 600));
+
+                window.StatusBar.OnCloseBtnClick();
+                Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
         }
     }
