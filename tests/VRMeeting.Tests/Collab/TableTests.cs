@@ -34,10 +34,11 @@ namespace VRMeeting.Tests.Collab
             room.Record<RemoteReleaseSeatEvent>();
             room.Record<RemoteShareTableEvent>();
 
-            // Opening the table menu previews a table; its share button shares it with the room.
+            // Opening the table menu previews a table, its Large button a large one; its share button shares it with the room.
             PrototypeTableMenuController menu = device.GetComponentInChildren<PrototypeTableMenuController>(true);
             menu.Open(null);
             Assert.True(TableDevice.IsTableExisting);
+            menu.OnLargeButtonClicked();
             menu.OnShareTableButtonClicked();
             Assert.Equal("ann", room.WaitFor<ShareTableEvent>().ownerId);
             Assert.True(TableDevice.IsTableSharing);
@@ -64,8 +65,26 @@ namespace VRMeeting.Tests.Collab
             UnityHost.Run(1);
             CollabRoom.SignIn("bob");
             EnterRoomWithTableDevice();
-            Assert.Equal(TableSize.Small, room.WaitFor<RemoteShareTableEvent>().tableSize);
+            Assert.Equal(TableSize.Large, room.WaitFor<RemoteShareTableEvent>().tableSize);
             Assert.True(TableDevice.IsTableSharing);
+        }
+
+        [Fact]
+        public void AnnClosingHerSharedTableTakesItOffTheServiceAndHerMenuPreviewsANewOne()
+        {
+            CollabRoom.SignIn("ann");
+            PrototypeTableMenuController menu = EnterRoomWithTableDevice().GetComponentInChildren<PrototypeTableMenuController>(true);
+            menu.Open(null);
+            menu.OnShareTableButtonClicked();
+            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
+
+            menu.OnCloseTableButtonClicked();
+            Assert.True(TableDevice.IsTableExisting && !TableDevice.IsTableSharing);
+            // What a later comer gets from the web service: no table.
+            TableData[] tables = null;
+            new VrMeetingWebServiceHelper().GetTablesDataRequest(new GetMeetingTablesInputModel { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token }, (t, c) => tables = t);
+            Assert.True(UnityHost.RunUntil(() => tables != null, 300));
+            Assert.Empty(tables);
         }
 
         [Fact]
