@@ -35,14 +35,7 @@ namespace VRMeeting.Tests.Viewer
                 bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob") != null, 600), "bob not online");
-                bool kept = false;
-                new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
-                {
-                    guid = "bob-cat", ownerId = "bob", ownerName = "Bob", contentType = "pic", belongRoomToken = "", scaleX = 1f, scaleY = 1f, scaleZ = 1f,
-                    genericData = JsonUtility.ToJson(new SingleFileData { name = "cat.png" }),
-                }, r => kept = true, e => { }, true);
-                Assert.True(UnityHost.RunUntil(() => kept, 600), "window not kept");
-                bob.SendPublishNewContentWindowMessage("bob-cat");
+                Publish(bob, "bob-cat");
 
                 Assert.True(UnityHost.RunUntil(() => list.ItemsCount == 1, 600), "window not listed");
                 canvas.OnContentWindowIconClick();
@@ -51,8 +44,38 @@ namespace VRMeeting.Tests.Viewer
                 Assert.NotNull(list.SelectedContentWindowGameObject);
                 Assert.Contains(app.Log, l => l == "[OnlineRoomStateCanvasController::SetCameraView] mode:ContentView");
                 Assert.StartsWith("Bob - Picture", list.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(t => t.text).First(t => t.StartsWith("Bob")));
+
+                // With a second window listed, the arrows go from one to the other and back; close leaves the content view.
+                Publish(bob, "bob-dog");
+                Assert.True(UnityHost.RunUntil(() => list.ItemsCount == 2, 600), "second window not listed");
+                GameObject cat = list.SelectedContentWindowGameObject;
+                list.OnRightArrowButtonClick();
+                Assert.NotEqual(cat, list.SelectedContentWindowGameObject);
+                Assert.NotNull(list.SelectedContentWindowGameObject);
+                list.OnLeftArrowButtonClick();
+                Assert.Equal(cat, list.SelectedContentWindowGameObject);
+                list.OnCloseButtonClick();
+                Assert.False(list.IsContentViewUiVisible);
+                // Bob unpublishes his second window (the service drops it, his client tells the room): it leaves the list.
+                bool dropped = false;
+                new VrMeetingWebServiceHelper().DeleteContentWindowDataRequest(new UpdatePublishedContentWindowInputData { guid = "bob-dog" }, r => dropped = true, e => { }, true);
+                Assert.True(UnityHost.RunUntil(() => dropped, 600), "window not dropped");
+                bob.SendDeleteContentWindowMessage("bob-dog", 0);
+                Assert.True(UnityHost.RunUntil(() => list.ItemsCount == 1, 600), "window still listed");
             }
             PhotonServerStandIn.Reset();
+        }
+
+        private static void Publish(VRMeetingMultiplayerManager bob, string guid)
+        {
+            bool kept = false;
+            new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
+            {
+                guid = guid, ownerId = "bob", ownerName = "Bob", contentType = "pic", belongRoomToken = "", scaleX = 1f, scaleY = 1f, scaleZ = 1f,
+                genericData = JsonUtility.ToJson(new SingleFileData { name = "cat.png" }),
+            }, r => kept = true, e => { }, true);
+            Assert.True(UnityHost.RunUntil(() => kept, 600), "window not kept");
+            bob.SendPublishNewContentWindowMessage(guid);
         }
     }
 }
