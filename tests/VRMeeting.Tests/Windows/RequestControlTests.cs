@@ -2,6 +2,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI;
 using VRMeeting.Events.UI;
 using VRMeeting.PDS.UI.ContentWindow;
@@ -120,7 +121,7 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
-        public void AnnAsksForControlOfBobsWindowWithItsButtonWaitsAndCancels()
+        public void AnnAsksForControlOfBobsWindowWithItsButtonWaitsAndCancelsAndAHostLockCancelsIt()
         {
             using (var room = new WindowsRoom(true))
             {
@@ -139,6 +140,19 @@ namespace VRMeeting.Tests.Windows
                 waiting.OnCancelBtnClick();
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCancelRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.False(waiting.gameObject.activeSelf);
+
+                // She asks again and the host locks sharing while she waits: her request is cancelled to Bob and the
+                // button is off until the unlock.
+                window.StatusBar.OnRequestControlBtnClick();
+                room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>(e => e.guid == guid);
+                waiting = window.GetComponentInChildren<PDSWaitingRequestWindowControlUiController>();
+                InteractButton request = window.StatusBar.StatusBarView.transform.Find("requestControlBtn").GetComponent<InteractButton>();
+                CommonComponent.EventBus.TriggerEvent(new VRMeeting.Events.HostControl.HostControlBeRequestedToLockShareEvent(true));
+                Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCancelRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
+                Assert.False(waiting.gameObject.activeSelf);
+                Assert.False(request.IsEnable);
+                CommonComponent.EventBus.TriggerEvent(new VRMeeting.Events.HostControl.HostControlBeRequestedToLockShareEvent(false));
+                Assert.True(request.IsEnable);
             }
         }
     }
