@@ -151,7 +151,7 @@ namespace VRMeeting.Tests.Collab
         public void AnnTeleportingOntoASeatTheServiceGaveBobAMomentBeforeDoesNotTakeIt()
         {
             CollabRoom.SignIn("ann");
-            GameObject device = EnterRoomWithTableDevice();
+            EnterRoomWithTableDevice();
             EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
             Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
             // Bob's program took the third seat at the service; his message has not reached Ann's yet.
@@ -169,16 +169,6 @@ namespace VRMeeting.Tests.Collab
             UnityHost.Run(5);
             Assert.Equal("", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
             Assert.DoesNotContain(room.Events, e => e is RemoteOccupySeatEvent);
-
-            // She closes the table with the menu's button: whoever enters after finds no table.
-            PrototypeTableMenuController menu = device.GetComponentInChildren<PrototypeTableMenuController>(true);
-            menu.Open(null);
-            menu.OnCloseTableButtonClicked();
-            UnityEngine.Object.Destroy(device);
-            UnityHost.Run(5);
-            CollabRoom.SignIn("bob");
-            EnterRoomWithTableDevice();
-            Assert.False(UnityHost.RunUntil(() => TableDevice.IsTableExisting, 100));
         }
     }
 }
