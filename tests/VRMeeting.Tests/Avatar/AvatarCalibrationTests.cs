@@ -24,7 +24,7 @@ namespace VRMeeting.Tests.Avatar
 
                 app.GoTo(VRMeetingStateEnum.HeightInformationState, VRMeetingStateEnum.HeightInformationState);
                 var height = Object.FindObjectOfType<HeightInformationMenuController>();
-                height.OnHeightEntered(175f);
+                Login.SignInTests.Type(height.OnHeightTextboxClicked, "175");
                 height.OnConfirmBtnClick();
                 Assert.Equal(1.75f, saved.standingHeight, 3);
 

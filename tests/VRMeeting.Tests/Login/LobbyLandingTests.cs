@@ -51,7 +51,7 @@ namespace VRMeeting.Tests.Login
             HeightInformationMenuController height = null;
             Assert.True(UnityHost.RunUntil(() => (height = UnityEngine.Object.FindObjectOfType<HeightInformationMenuController>()) != null, 100));
             Assert.Equal(VRMeetingStateEnum.EditHeightState, world.App.State);
-            height.OnHeightEntered(180f);
+            SignInTests.Type(height.OnHeightTextboxClicked, "180");
             height.OnConfirmBtnClick();
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyCalibrationState, 600), "stuck in " + world.App.State);
             Assert.Equal(1.8f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight, 3);

@@ -48,7 +48,7 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.HeightInformationState, 1800), "stuck in " + world.App.State);
             UnityHost.Run(5);
             HeightInformationMenuController height = UnityEngine.Object.FindObjectOfType<HeightInformationMenuController>();
-            height.OnHeightEntered(175f);
+            SignInTests.Type(height.OnHeightTextboxClicked, "175");
             height.OnConfirmBtnClick();
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyCalibrationState, 600), "stuck in " + world.App.State);
             UnityHost.Run(5);

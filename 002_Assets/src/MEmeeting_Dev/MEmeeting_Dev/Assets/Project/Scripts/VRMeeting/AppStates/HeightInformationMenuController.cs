@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using CommonComponent;
 using UnityEngine;
 using VRMeeting.SavedData;
 
@@ -49,10 +51,22 @@ namespace VRMeeting.Menu
             unit = calibrationUnit;
         }
 
-        // The number the user typed, in the unit shown.
-        public void OnHeightEntered(float value)
+        // The height text box: the keyboard opens below the menu for the number.
+        public void OnHeightTextboxClicked()
         {
-            metricHeight = unit == CalibrationUnit.Metric ? value / 100f : value * MetresPerInch;
+            ManagerComponent<MultiLanguageKeyboardManager>.Instance.CreateOrReOpenKeyboard(GetInstanceID(),
+                transform.position + Vector3.down * 0.4f, Vector3.one * 0.0015f, new Vector3(30f, transform.eulerAngles.y, 0f),
+                CurrentKeyboardPlace.Lobby, true, null, OnKeyboardKeyPressed, null);
+        }
+
+        // Enter on the keyboard: the number the user typed, in the unit shown.
+        private void OnKeyboardKeyPressed(MultiLanguageKeyboardBaseController.KeyType keyType, string text)
+        {
+            if (keyType == MultiLanguageKeyboardBaseController.KeyType.OUTPUT && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+            {
+                metricHeight = unit == CalibrationUnit.Metric ? value / 100f : value * MetresPerInch;
+                ManagerComponent<MultiLanguageKeyboardManager>.Instance.CloseKeyboard(GetInstanceID());
+            }
         }
 
         // Confirm is taken only once a height is entered.
