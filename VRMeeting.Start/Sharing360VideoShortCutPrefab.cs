@@ -20,7 +20,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(shortCutView, "title", Child(shortCutPrefab.transform, "title").AddComponent<TextMeshProUGUI>());
             GameObject joinBtn = Child(shortCutPrefab.transform, "JoinBtn");
             VRMeetingStart.Wire(shortCutView, "joinBtnText", Child(joinBtn.transform, "joinBtnText").AddComponent<TextMeshProUGUI>());
-            VRMeetingStart.Wire(shortCutPrefab.AddComponent<SyncMenuSharing360VideoHandler>(), "joinBtn", VRMeetingStart.Button(joinBtn));
+            SyncMenuSharing360VideoHandler handler = shortCutPrefab.AddComponent<SyncMenuSharing360VideoHandler>();
+            VRMeetingStart.Wire(handler, "joinBtn", VRMeetingStart.Button(joinBtn));
+            VRMeetingStart.WireClicks(shortCutPrefab.transform, ("JoinBtn", handler.OnJoinBtnClicked));
 
             GameObject shortCut = Child(view, "Sharing360VideoShortCut");
             PDSSharing360VideoShortCut function = shortCut.AddComponent<PDSSharing360VideoShortCut>();

@@ -39,7 +39,7 @@ namespace VRMeeting.Tests.Media
                 // It names who shares.
                 var title = (TMPro.TextMeshProUGUI)typeof(SyncMenuSharing360VideoView).GetField("title", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<SyncMenuSharing360VideoView>());
                 Assert.Contains("Bob", title.text);
-                shortCut.OnJoinBtnClicked();
+                shortCut.transform.Find("JoinBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.True(sphere.IsShow);
                 Assert.Equal("Bob", sphere.OwnerName);
             }
