@@ -39,7 +39,10 @@ namespace VRMeeting.Start
                 VRMeetingStart.Button(castBtn.gameObject);
                 VRMeetingStart.Wire(castBtn, "subMenuController", controller);
                 PDSUnCastScreenBtn unCastBtn = Child(subMenu, "UnCastScreenBtn").AddComponent<PDSUnCastScreenBtn>();
+                VRMeetingStart.Button(unCastBtn.gameObject);
                 VRMeetingStart.Wire(unCastBtn, "subMenuController", controller);
+                // A press casts to the button's screen, or uncasts from it.
+                VRMeetingStart.WireClicks(subMenu.transform, ("CastScreenBtn", castBtn.OnCastToScreenBtnClick), ("UnCastScreenBtn", unCastBtn.OnUnCastToScreenBtnClick));
                 // The templates stay hidden; the sub menu shows their copies.
                 castBtn.gameObject.SetActive(false);
                 unCastBtn.gameObject.SetActive(false);

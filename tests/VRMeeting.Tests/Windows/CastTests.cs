@@ -1,3 +1,4 @@
+using CommonComponent;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -29,7 +30,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(1, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
 
                 VRMeetingDataManager.instance.UsersData.Me.Profile.Name = "Ann Lee";
-                castTo2.OnCastToScreenBtnClick();
+                castTo2.GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 1).senderPlayerId);
                 UnityHost.Run(2);
                 Assert.True(screens.IsBigScreenSharing(1));
@@ -47,7 +48,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(otherCastBtns.Single(b => b.ScreenIndex == 0).GetComponent<InteractButton>().IsEnable);
 
                 window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnUnCastToScreenBtnClick();
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 room.WaitFor<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 1);
                 UnityHost.Run(2);
                 Assert.False(screens.IsBigScreenSharing(1));
