@@ -66,6 +66,11 @@ namespace VRMeeting.Start
                 Child(preview, "Annotation").AddComponent<PDSFileDisplayerForAnnotation>(),
             };
             VRMeetingStart.Wire(displayers[5], "previewText", Child(displayers[5].gameObject, "PreviewText").AddComponent<TMPro.TextMeshProUGUI>());
+            // Each displayer's open button opens its file (a handler each kind names the same).
+            foreach (PDSFileDisplayerBase displayer in displayers)
+            {
+                VRMeetingStart.WireClicks(displayer.transform, ("openBtn", (UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), displayer, "OnOpenBtnClick")));
+            }
             PDSPanelFileBrowserPreviewSlot previewSlot = preview.AddComponent<PDSPanelFileBrowserPreviewSlot>();
             VRMeetingStart.Wire(previewSlot, "fileDisplayers", displayers);
             VRMeetingStart.Wire(controller, "previewSlot", previewSlot);

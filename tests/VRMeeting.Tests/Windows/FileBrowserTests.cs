@@ -61,7 +61,7 @@ namespace VRMeeting.Tests.Windows
 
                 room.PressFile("cat.png");
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.Contains("currentTexture width : 40")) == 2, 300));
-                pic.OnOpenBtnClick();
+                pic.transform.Find("openBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 UnityHost.Run(5);
                 Assert.NotNull(Object.FindObjectOfType<PDSContentWindowPicMenuController>());
                 // Opening a window closes the file browser.

@@ -80,7 +80,7 @@ namespace VRMeeting.Tests.Windows
             PDSPanelFileBrowserController browser = room.OpenFileBrowser();
             room.PressFile("deck.pptx");
             Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[OnPptPageIndexImageComplete] File size")), 300));
-            browser.GetComponentInChildren<PDSFileDisplayerForPpt>().OnOpenBtnClick();
+            browser.GetComponentInChildren<PDSFileDisplayerForPpt>().transform.Find("openBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
             UnityHost.Run(2);
             PDSContentWindowPptMenuController window = UnityEngine.Object.FindObjectOfType<PDSContentWindowPptMenuController>();
             // Ann publishes once the window has its slide show (its first slide's notes show; the browser's preview logs

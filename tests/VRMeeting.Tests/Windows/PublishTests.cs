@@ -149,7 +149,7 @@ namespace VRMeeting.Tests.Windows
             int loaded = room.App.Log.Count(l => l.Contains("[PDSFileDisplayerForPdf][OnPdfPageIndexImageComplete]"));
             room.PressFile("deck.pdf");
             Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.Contains("[PDSFileDisplayerForPdf][OnPdfPageIndexImageComplete]")) > loaded, 300));
-            browser.GetComponentInChildren<PDSFileDisplayerForPdf>().OnOpenBtnClick();
+            browser.GetComponentInChildren<PDSFileDisplayerForPdf>().transform.Find("openBtn").GetComponent<InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
             UnityHost.Run(2);
             return Object.FindObjectsOfType<PDSContentWindowPdfMenuController>().Single(w => !before.Contains(w));
         }
