@@ -40,6 +40,20 @@ namespace VRMeeting.Start
             general.visualQualityDropDown = DropDown(general.transform, "VisualQualityDropDown", general.OnVisualQualityChanged);
             general.whiteboardSensitivityDropDown = DropDown(general.transform, "WhiteboardSensitivityDropDown", general.OnWhiteboardSensitivityChanged);
             general.screenshotResolutionDropDown = DropDown(general.transform, "ScreenshotResolutionDropDown", general.OnScreenshotResolutionChanged);
+            // Each toggle, shown off or on (its pressed look), switches its setting.
+            foreach (var (toggle, press) in new (string, UnityAction)[]
+            {
+                ("participantActivityNotificationButton", general.OnParticipantActivityNotificationPressed), ("alwaysAskWhenLeaveMeetingButton", general.OnAlwaysAskWhenLeaveMeetingPressed),
+                ("alwaysAskWhenQuittingAppButton", general.OnAlwaysAskWhenQuittingAppPressed), ("alwaysAskWhenDetectDifferentHeightButton", general.OnAlwaysAskWhenDetectDifferentHeightPressed),
+                ("facialTrackingButton", general.OnFacialTrackingPressed), ("alwaysAskVersionCheckButton", general.OnAlwaysAskVersionCheckPressed),
+                ("alwaysAskWhenClearWhiteboardCanvasButton", general.OnAlwaysAskWhenClearWhiteboardCanvasPressed), ("alwaysAskWhenDeleteWhiteboardButton", general.OnAlwaysAskWhenDeleteWhiteboardPressed),
+                ("handTrackingButton", general.OnHandTrackingressed), ("podButton", general.OnPodressed),
+            })
+            {
+                VRMeetingStart.Button(general.transform.Find(toggle).gameObject);
+                VRMeetingStart.Button(general.transform.Find(toggle + "Pressed").gameObject);
+                VRMeetingStart.WireClicks(general.transform, (toggle, press), (toggle + "Pressed", press));
+            }
 
             GameObject uploadLogMenu = Resources.Load<CommonPrefabSettings>(settingsFolder + PrefabSourceType.CommonPrefab + "Settings").MenuPrefabsCategory.uploadLogMenuPrefab;
             uploadLogMenu.AddComponent<CameraRigTracker>();

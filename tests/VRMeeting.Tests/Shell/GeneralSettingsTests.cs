@@ -48,7 +48,8 @@ namespace VRMeeting.Tests.Shell
             Assert.True(general.gameObject.activeInHierarchy);
 
             bool asked = PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting();
-            general.OnAlwaysAskWhenLeaveMeetingPressed();
+            // She presses the 'always ask when leaving' toggle, shown on (pressed) or off.
+            general.transform.Find(asked ? "alwaysAskWhenLeaveMeetingButtonPressed" : "alwaysAskWhenLeaveMeetingButton").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.Equal(!asked, PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
 
             // Another device of Ann's loads the setting from the server.
