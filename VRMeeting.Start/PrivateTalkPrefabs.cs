@@ -22,7 +22,8 @@ namespace VRMeeting.Start
             GameObject interactionView = new GameObject("InteractionMenuView");
             interactionView.transform.SetParent(interactionMenu.transform, false);
             interactionView.AddComponent<InteractionMenuView>();
-            interactionMenu.AddComponent<InteractionMenuController>();
+            InteractionMenuController interaction = interactionMenu.AddComponent<InteractionMenuController>();
+            VRMeetingStart.WireClicks(interactionMenu.transform, ("privateTalkButton", interaction.ShowPrivateTalkMenu));
             VRMeetingStart.Wire(root.AddComponent<VRMeetingInteractionMenuManager>(), "interactionMenuPrefab", interactionMenu);
 
             GameObject privateTalkMenu = MenuWithAvatarIcon<PrivateTalkMenuView>("PrivateTalkMenu");

@@ -58,7 +58,7 @@ namespace VRMeeting.Tests.Collab
         {
             CollabRoom.SignIn("ann");
             EventBus.TriggerEvent(new InteractionMenuEvent("bob", Hand.RIGHT, true));
-            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().ShowPrivateTalkMenu();
+            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().transform.Find("privateTalkButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
             UnityHost.Run(2);
         }
 
