@@ -28,7 +28,12 @@ namespace VRMeeting.Start
 
             LobbyPrefabSettings.MenuPrefabs lobby = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").MenuPrefabsCategory;
             lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuView>();
-            lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuController>();
+            ViveportUserLoginMenuController login = lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuController>();
+            // The privacy and account terms buttons (their press part) open their pages.
+            VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("PrivacyInBtn").gameObject);
+            VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("AccountsTermAndConditionsBtn").gameObject);
+            VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("PrivacyInBtn", login.OnPrivacyBtnClicked),
+                ("AccountsTermAndConditionsBtn", login.OnAccountTermsAndConditionsBtnClicked));
             lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
             lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
             lobby.loginMenuPrefab.AddComponent<LoginMenuController>();

@@ -23,7 +23,7 @@ namespace VRMeeting.Tests.Login
             ViveportUserLoginMenuController login = SignInTests.WaitForLoginMenu();
             LanguageManager.Instance.ChangeLanguage("zh-TW");
 
-            login.OnPrivacyBtnClicked();
+            login.transform.Find("PrivacyInBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             SelteRen.WebView page = UnityEngine.Object.FindObjectOfType<SelteRen.WebView>();
             Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl == UrlUtils.PrivacyCHT, 100));
             WebpageLegalInfoMenuController legal = UnityEngine.Object.FindObjectOfType<WebpageLegalInfoMenuController>();
