@@ -122,9 +122,8 @@ namespace VRMeeting.Tests.Windows
                 using (var server = Media.LoopbackServer.Start(url, path => { asked = true; return System.Text.Encoding.UTF8.GetBytes("{\"version\":\"1.0.0\",\"data\":null,\"error\":\"InvalidMeetingRoomId\"}"); }))
                 {
                     serverUrl.SetValue(WebRequestManager.Instance, url);
-                    // The publish button's press, as the bar's prefab wires it: the view turns to unpublish, the bar publishes.
-                    view.OnPublishBtnClick();
-                    window.StatusBar.OnPublishBtnClick();
+                    // She presses the publish button: the view turns to unpublish, the bar publishes.
+                    view.transform.Find("publishBtn").GetComponent<InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                     Assert.True(UnityHost.RunUntil(() => asked, 600));
                     UnityHost.Run(10);
                     serverUrl.SetValue(WebRequestManager.Instance, service);
@@ -133,8 +132,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(view.transform.Find("publishBtn").gameObject.activeSelf);
                 Assert.False(view.transform.Find("unPublishBtn").gameObject.activeSelf);
 
-                view.OnPublishBtnClick();
-                window.StatusBar.OnPublishBtnClick();
+                view.transform.Find("publishBtn").GetComponent<InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 Assert.True(window.IsPublished);
             }

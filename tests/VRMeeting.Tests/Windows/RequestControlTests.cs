@@ -131,7 +131,7 @@ namespace VRMeeting.Tests.Windows
                 PDSContentWindowPdfMenuController window = null;
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 600));
 
-                window.StatusBar.OnRequestControlBtnClick();
+                window.StatusBar.StatusBarView.transform.Find("requestControlBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 PDSWaitingRequestWindowControlUiController waiting = window.GetComponentInChildren<PDSWaitingRequestWindowControlUiController>();
                 Assert.True(waiting.gameObject.activeSelf);
