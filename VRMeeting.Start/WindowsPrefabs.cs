@@ -66,6 +66,11 @@ namespace VRMeeting.Start
                 Child(preview, "Annotation").AddComponent<PDSFileDisplayerForAnnotation>(),
             };
             VRMeetingStart.Wire(displayers[5], "previewText", Child(displayers[5].gameObject, "PreviewText").AddComponent<TMPro.TextMeshProUGUI>());
+            // Each displayer's open button opens its file (a handler each kind names the same).
+            foreach (PDSFileDisplayerBase displayer in displayers)
+            {
+                VRMeetingStart.WireClicks(displayer.transform, ("openBtn", (UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), displayer, "OnOpenBtnClick")));
+            }
             PDSPanelFileBrowserPreviewSlot previewSlot = preview.AddComponent<PDSPanelFileBrowserPreviewSlot>();
             VRMeetingStart.Wire(previewSlot, "fileDisplayers", displayers);
             VRMeetingStart.Wire(controller, "previewSlot", previewSlot);
@@ -87,6 +92,10 @@ namespace VRMeeting.Start
             UnityHost.LeaveUnassigned(view, "castToScreenSubMenu");
             StatusBarStyle.Fill(view);
             BarPieces(controller, view);
+            // The publish and request control buttons turn the view's look and tell the bar.
+            VRMeetingStart.WireClicks(bar.transform, ("publishBtn", view.OnPublishBtnClick), ("publishBtn", controller.OnPublishBtnClick),
+                ("unPublishBtn", view.OnUnPublishBtnClick), ("unPublishBtn", controller.OnUnPublishBtnClick), ("requestControlBtn", view.OnRequestControlBtnClick),
+                ("requestControlBtn", controller.OnRequestControlBtnClick), ("unRequestControlBtn", view.OnUnRequestControlBtnClick), ("unRequestControlBtn", controller.OnUnrequestControlBtnClick));
             // The bar drags the whole window, facing the user.
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
