@@ -8,6 +8,7 @@ using LanneVo.Networking;
 using UnityEngine;
 using VRMeeting.CommonPrefabs;
 using VRMeeting.Menu;
+using VRMeeting.SavedData;
 
 namespace VRMeeting.Start
 {
@@ -57,11 +58,28 @@ namespace VRMeeting.Start
 
             // The avatar setup states' menus (the prefab manager's menu prefabs).
             VRMeetingPrefabManager.MenuPrefabs menus = root.GetComponent<VRMeetingPrefabManager>().MenuPrefabsCategory;
-            menus.heightInformationMenuPrefab.AddComponent<HeightInformationMenuController>();
-            menus.calibrationMenuPrefab.AddComponent<CalibrationMenuController>();
-            menus.poseSelectionMenuPrefab.AddComponent<PoseSelectionMenuController>();
+            // Each with a VR button per handler (per value of a handler taking one), named for it.
+            HeightInformationMenuController height = menus.heightInformationMenuPrefab.AddComponent<HeightInformationMenuController>();
+            VRMeetingStart.WireClicks(Buttons(menus.heightInformationMenuPrefab, "heightTextbox", "confirmBtn", "metricBtn", "imperialBtn"),
+                ("heightTextbox", height.OnHeightTextboxClicked), ("confirmBtn", height.OnConfirmBtnClick));
+            WireClick(menus.heightInformationMenuPrefab, "metricBtn", height.OnUnitBtnClick, CalibrationUnit.Metric);
+            WireClick(menus.heightInformationMenuPrefab, "imperialBtn", height.OnUnitBtnClick, CalibrationUnit.Imperial);
+            CalibrationMenuController calibration = menus.calibrationMenuPrefab.AddComponent<CalibrationMenuController>();
+            VRMeetingStart.WireClicks(Buttons(menus.calibrationMenuPrefab, "confirmBtn", "skipBtn", "cancelBtn"),
+                ("confirmBtn", calibration.OnConfirmBtnClick), ("skipBtn", calibration.OnSkipBtnClick), ("cancelBtn", calibration.OnCancelBtnClick));
+            PoseSelectionMenuController pose = menus.poseSelectionMenuPrefab.AddComponent<PoseSelectionMenuController>();
+            VRMeetingStart.WireClicks(Buttons(menus.poseSelectionMenuPrefab, "standingPoseBtn", "sittingPoseBtn"),
+                ("standingPoseBtn", pose.OnStandingPoseBtnClick), ("sittingPoseBtn", pose.OnSittingPoseBtnClick));
             menus.avatarMirrorPrefab.AddComponent<VRMeetingMirror>();
-            menus.avatarSelectionMenuPrefab.AddComponent<AvatarSelectionMenuController>();
+            // The two preset avatars (a man and a woman, NewLobbyAvatarPrefabs) and a palette of three colours.
+            AvatarSelectionMenuController avatars = menus.avatarSelectionMenuPrefab.AddComponent<AvatarSelectionMenuController>();
+            VRMeetingStart.WireClicks(Buttons(menus.avatarSelectionMenuPrefab, "confirmBtn", "backBtn", "avatarBtn0", "avatarBtn1", "whiteBtn", "redBtn", "blueBtn"),
+                ("confirmBtn", avatars.OnConfirmBtnClick), ("backBtn", avatars.OnBackBtnClick));
+            WireClick(menus.avatarSelectionMenuPrefab, "avatarBtn0", avatars.SelectAvatar, 0);
+            WireClick(menus.avatarSelectionMenuPrefab, "avatarBtn1", avatars.SelectAvatar, 1);
+            WireClick(menus.avatarSelectionMenuPrefab, "whiteBtn", avatars.OnColorBtnClick, Color.white);
+            WireClick(menus.avatarSelectionMenuPrefab, "redBtn", avatars.OnColorBtnClick, Color.red);
+            WireClick(menus.avatarSelectionMenuPrefab, "blueBtn", avatars.OnColorBtnClick, Color.blue);
             GameObject avatarSelect = root.GetComponent<VRMeetingPrefabManager>().NewLobbyMenuPrefabsCategory.avatarSelectPrefab;
             avatarSelect.AddComponent<RectTransform>();
             avatarSelect.AddComponent<NewLobby.NewLobbyAvatarCreatorMenuController>();
@@ -72,6 +90,24 @@ namespace VRMeeting.Start
             GameObject nameCardView = new GameObject("NameCardView");
             nameCardView.transform.SetParent(common.MenuPrefabsCategory.nameCardPrefab.transform, false);
             nameCardView.AddComponent<NameCardView>();
+        }
+
+        /// <summary>Adds the menu's VR buttons (children named as given); returns the menu's transform, their holder.</summary>
+        private static Transform Buttons(GameObject menu, params string[] names)
+        {
+            foreach (string name in names)
+            {
+                GameObject button = new GameObject(name);
+                button.transform.SetParent(menu.transform, false);
+                VRMeetingStart.Button(button);
+            }
+            return menu.transform;
+        }
+
+        /// <summary>Wires a button of one value: its press calls the handler with the value, as the inspector's argument does.</summary>
+        private static void WireClick<T>(GameObject menu, string button, UnityEngine.Events.UnityAction<T> click, T value)
+        {
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(menu.transform.Find(button).GetComponent<IVRButton>().OnPressedEvent, click, value);
         }
 
         /// <summary>The avatar body prefab: a humanoid skeleton (bones named as the humanoid bones), its animator,

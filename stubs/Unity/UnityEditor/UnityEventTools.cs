@@ -15,5 +15,11 @@ namespace UnityEditor.Events
         {
             unityEvent.AddPersistentCall(call);
         }
+
+        // A call with the argument the inspector gives it (a button of one value).
+        public static void AddPersistentListener<T0>(UnityEventBase unityEvent, UnityAction<T0> call, T0 argument)
+        {
+            unityEvent.AddPersistentCall(call, new object[] { argument });
+        }
     }
 }

@@ -24,24 +24,24 @@ namespace VRMeeting.Tests.Avatar
 
                 app.GoTo(VRMeetingStateEnum.HeightInformationState, VRMeetingStateEnum.HeightInformationState);
                 var height = Object.FindObjectOfType<HeightInformationMenuController>();
-                Login.SignInTests.Type(height.OnHeightTextboxClicked, "175");
-                height.OnConfirmBtnClick();
+                Login.SignInTests.Type(() => Login.SignInTests.Press(height, "heightTextbox"), "175");
+                Login.SignInTests.Press(height, "confirmBtn");
                 Assert.Equal(1.75f, saved.standingHeight, 3);
 
                 // The new lobby's calibration follows: standing, then sitting.
                 LanneVo.LanneVoManager.instance.IsEnableSittingPose = true;
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyCalibrationState, 100), "stuck in " + app.State);
                 var calibration = Object.FindObjectOfType<CalibrationMenuController>();
-                calibration.OnConfirmBtnClick();
+                Login.SignInTests.Press(calibration, "confirmBtn");
                 Assert.InRange(saved.standingHeight, 1.5f, 2.5f);
                 VRSystem.instance.HmdManager.CameraHeadObj.transform.localPosition = new Vector3(0, 1.2f, 0); // the user sits down
-                calibration.OnConfirmBtnClick();
+                Login.SignInTests.Press(calibration, "confirmBtn");
                 Assert.Equal(1.2f, saved.sittingHeight, 3);
                 Assert.Contains((int)VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, asked);
 
                 app.GoTo(VRMeetingStateEnum.PoseSelectionState, VRMeetingStateEnum.PoseSelectionState);
                 VRSystem.instance.HmdManager.CameraHeadObj.transform.localPosition = new Vector3(0, 1.8f, 0); // she stands up: the view stays seated
-                Object.FindObjectOfType<PoseSelectionMenuController>().OnSittingPoseBtnClick();
+                Login.SignInTests.Press(Object.FindObjectOfType<PoseSelectionMenuController>(), "sittingPoseBtn");
                 UnityHost.Run(1);
                 Assert.Contains((int)VRMeetingStateEnum.NewLobbyLandingState, asked);
                 Assert.Equal(VRMeetingAvatarManager.instance.UnscaledSitPoseHmdHeight, VRSystem.instance.HmdManager.CameraHeadObj.transform.position.y - VRSystem.instance.CameraRigRoot.transform.position.y, 2);

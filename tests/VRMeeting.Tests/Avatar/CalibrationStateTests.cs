@@ -26,7 +26,7 @@ namespace VRMeeting.Tests.Avatar
                 LanneVo.LanneVoManager.instance.IsEnableSittingPose = false;
 
                 app.GoTo(VRMeetingStateEnum.CheckCalibrationDataState, VRMeetingStateEnum.CalibrationState);
-                Object.FindObjectOfType<CalibrationMenuController>().OnConfirmBtnClick();
+                Login.SignInTests.Press(Object.FindObjectOfType<CalibrationMenuController>(), "confirmBtn");
 
                 // Standing only (no sitting pose): the measured height is kept and the menu goes.
                 Assert.InRange(saved.standingHeight, 1.5f, 2.5f);
@@ -49,13 +49,13 @@ namespace VRMeeting.Tests.Avatar
                     AvatarSelectionMenuController heads = CalibrateStanding();
                     Assert.Equal(VRMeetingStateEnum.AvatarHeadSelectionState, world.App.State);
 
-                    heads.OnBackBtnClick();
+                    Login.SignInTests.Press(heads, "backBtn");
                     heads = CalibrateStanding();
-                    heads.SelectAvatar(1);
+                    Login.SignInTests.Press(heads, "avatarBtn1");
                     // The woman's avatar is shown in place of the man's.
                     Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar?.NewGenAvatarData?.ModelData.AvatarIndex == 1, 600), "the picked avatar is not shown");
-                    heads.OnColorBtnClick(Color.red);
-                    heads.OnConfirmBtnClick();
+                    Login.SignInTests.Press(heads, "redBtn");
+                    Login.SignInTests.Press(heads, "confirmBtn");
                     Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<LoginMenuController>() != null, 600), "stuck in " + world.App.State);
                     Assert.Equal(VRMeetingStateEnum.WaitLoginState, world.App.State);
                     Assert.Equal(1, VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex);
@@ -74,7 +74,7 @@ namespace VRMeeting.Tests.Avatar
         {
             CalibrationMenuController calibration = null;
             Assert.True(UnityHost.RunUntil(() => (calibration = Object.FindObjectOfType<CalibrationMenuController>()) != null, 1800));
-            calibration.OnConfirmBtnClick();
+            Login.SignInTests.Press(calibration, "confirmBtn");
             AvatarSelectionMenuController heads = null;
             Assert.True(UnityHost.RunUntil(() => (heads = Object.FindObjectOfType<AvatarSelectionMenuController>()) != null, 600));
             return heads;

@@ -51,8 +51,8 @@ namespace VRMeeting.Tests.Login
             HeightInformationMenuController height = null;
             Assert.True(UnityHost.RunUntil(() => (height = UnityEngine.Object.FindObjectOfType<HeightInformationMenuController>()) != null, 100));
             Assert.Equal(VRMeetingStateEnum.EditHeightState, world.App.State);
-            SignInTests.Type(height.OnHeightTextboxClicked, "180");
-            height.OnConfirmBtnClick();
+            SignInTests.Type(() => SignInTests.Press(height, "heightTextbox"), "180");
+            SignInTests.Press(height, "confirmBtn");
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyCalibrationState, 600), "stuck in " + world.App.State);
             Assert.Equal(1.8f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight, 3);
         }

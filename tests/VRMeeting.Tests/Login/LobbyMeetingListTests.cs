@@ -48,13 +48,13 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.HeightInformationState, 1800), "stuck in " + world.App.State);
             UnityHost.Run(5);
             HeightInformationMenuController height = UnityEngine.Object.FindObjectOfType<HeightInformationMenuController>();
-            SignInTests.Type(height.OnHeightTextboxClicked, "175");
-            height.OnConfirmBtnClick();
+            SignInTests.Type(() => SignInTests.Press(height, "heightTextbox"), "175");
+            SignInTests.Press(height, "confirmBtn");
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyCalibrationState, 600), "stuck in " + world.App.State);
             UnityHost.Run(5);
             CalibrationMenuController calibration = UnityEngine.Object.FindObjectOfType<CalibrationMenuController>();
-            calibration.OnConfirmBtnClick();
-            calibration.OnConfirmBtnClick();
+            SignInTests.Press(calibration, "confirmBtn");
+            SignInTests.Press(calibration, "confirmBtn");
             NewLobbyAvatarCreatorMenuController avatar = null;
             Assert.True(UnityHost.RunUntil(() => (avatar = UnityEngine.Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>()) != null, 600), "stuck in " + world.App.State);
             avatar.OnConfirmBtnClick();

@@ -60,6 +60,12 @@ namespace VRMeeting.Tests.Login
             keyboard.OnEnterKeyPressed();
         }
 
+        /// <summary>Presses a VR button of a menu (its child of that name).</summary>
+        internal static void Press(Component menu, string button)
+        {
+            menu.transform.Find(button).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+        }
+
         internal static ViveportUserLoginMenuController WaitForLoginMenu()
         {
             ViveportUserLoginMenuController menu = null;

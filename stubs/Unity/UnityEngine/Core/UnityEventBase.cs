@@ -11,7 +11,7 @@ namespace UnityEngine.Events
         /// <summary>Listeners added from code; a copy of a prefab does not share them.</summary>
         [NonSerialized] private List<Delegate> listeners;
 
-        /// <summary>Calls the prefab holds (wired in its inspector): a copy of the prefab calls the method on the copy of the target.</summary>
+        /// <summary>Calls the prefab holds (wired in its inspector, with the argument given there if any): a copy of the prefab calls the method on the copy of the target.</summary>
         [SerializeField] private List<PersistentCall> persistentCalls;
 
         [Serializable]
@@ -19,15 +19,16 @@ namespace UnityEngine.Events
         {
             public Object target;
             public MethodInfo method;
+            public object[] arguments;
         }
 
         protected void AddDelegate(Delegate d) { if (d != null) (listeners ??= new List<Delegate>()).Add(d); }
 
         protected void RemoveDelegate(Delegate d) { if (d != null) listeners?.Remove(d); }
 
-        internal void AddPersistentCall(Delegate call)
+        internal void AddPersistentCall(Delegate call, object[] arguments = null)
         {
-            (persistentCalls ??= new List<PersistentCall>()).Add(new PersistentCall { target = (Object)call.Target, method = call.Method });
+            (persistentCalls ??= new List<PersistentCall>()).Add(new PersistentCall { target = (Object)call.Target, method = call.Method, arguments = arguments });
         }
 
         /// <summary>A snapshot, so listeners may add or remove listeners while the event runs.</summary>
@@ -39,7 +40,7 @@ namespace UnityEngine.Events
             if (persistentCalls == null) return;
             foreach (PersistentCall call in persistentCalls.ToArray())
             {
-                if (call.target != null) call.method.Invoke(call.target, args);
+                if (call.target != null) call.method.Invoke(call.target, call.arguments ?? args);
             }
         }
 
