@@ -231,8 +231,12 @@ namespace VRMeeting.Tests.Multiplayer
                 Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<VRMeeting.NoneVR.UICanvas.CommonMessageDlgCanvasController>()) != null && dialog.IsDialogDisplaying, 2000), "no dialog in " + app.State);
                 Assert.Equal(maxPlayers == 1 ? VRMeetingStateEnum.ServerConnectionState : VRMeetingStateEnum.RoomConnectionState, app.State);
 
+                // (her headset also shows the room's error notice)
+                UnityHost.Run(5);
                 dialog.OnConfirmClick(true);
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
+                // the notice went with it
+                Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<VRMeeting.Menu.CommonConfirmMessageMenuController>(), m => m.gameObject.activeInHierarchy);
                 other.DisconnectToServer(true);
             }
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);

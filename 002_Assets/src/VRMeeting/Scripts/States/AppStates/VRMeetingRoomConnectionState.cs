@@ -290,6 +290,7 @@ namespace VRMeeting.States.AppStates
                 VRMeetingMultiplayerManager.instance.DisconnectToServer(true);
                 Debug.Log("[VRMeetingRoomConnectionState][OnConfirmed] DisconnectToServer.");
             }
+            VRMeetingErrorHandlingManager.instance.StopInRoomErrorHandling();
 
             if (ExtendArgumentUtils.IsContainArgument(ExtendArgument.NewLobby))
             {
