@@ -96,6 +96,27 @@ namespace VRMeeting.Tests.Collab
             Assert.Equal("", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
         }
 
+        /// <summary>Ann, her safe zone on, teleports onto Bob's seat and then onto the floor: her safe zone is on.</summary>
+        [Fact]
+        public void AnnTeleportingOntoBobsSeatAndAwayKeepsHerSafeZoneOn()
+        {
+            CollabRoom.SignIn("ann");
+            EnterRoomWithTableDevice();
+            // As VRMeetingOnlineRoomState.CreateSafeZoneDevice does.
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.safeZoneDevicePrefab);
+            EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
+            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.Teleport.Teleporter>() != null, 2000), "no teleporter");
+            Viewer.TeleportTests.TheRoomsFloor();
+            EventBus.TriggerEvent(new VRMeeting.Events.SafeZone.EnableSafeZoneEvent());
+            EventBus.TriggerEvent(new RemoteOccupySeatEvent("bob", 2));
+
+            Vector3 seat = TableDevice.CurrentTable.Seats[2].transform.position;
+            TeleportDownOnto(seat);
+            TeleportDownOnto(seat + new Vector3(3f, 0f, 3f));
+            Assert.True(VRMeeting.SafeZone.SafeZoneDevice.SelfEnableSafeZone);
+        }
+
         // The right hand held above the spot, pointed down; the touchpad (middle mouse) pressed, then let go.
         private static void TeleportDownOnto(Vector3 spot)
         {

@@ -31,8 +31,12 @@ namespace VRMeeting.Table
         public override void OnTeleportingToThisTarget()
         {
             base.OnTeleportingToThisTarget();
-            EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent(VRMeetingDataManager.instance.UsersData.Me.Profile.Id,
-                Array.IndexOf(TableDevice.CurrentTable.Seats, this), transform.forward));
+            int seatIndex = Array.IndexOf(TableDevice.CurrentTable.Seats, this);
+            // Only a free seat of the shared table is asked for (asking turns her safe zone off until she leaves a seat).
+            if (TableDevice.IsTableSharing && string.IsNullOrEmpty(TableDevice.CurrentTableData.seatsList[seatIndex].occupiedUserId))
+            {
+                EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent(VRMeetingDataManager.instance.UsersData.Me.Profile.Id, seatIndex, transform.forward));
+            }
         }
     }
 }
