@@ -45,6 +45,8 @@ namespace VRMeeting.Start
 
             // The status bar: titles the window and drags it, facing the user.
             WindowsPrefabs.StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
+            // Its publish buttons publish the board (the bar turns to Unpublish once the web service has it).
+            VRMeetingStart.WireClicks(window.transform.Find("StatusBar"), ("publishBtn", controller.OnPublishBtnClick), ("unPublishBtn", controller.OnUnPublishBtnClick));
         }
 
         private static GameObject Child(GameObject parent, string name)

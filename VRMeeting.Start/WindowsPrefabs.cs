@@ -92,9 +92,13 @@ namespace VRMeeting.Start
             UnityHost.LeaveUnassigned(view, "castToScreenSubMenu");
             StatusBarStyle.Fill(view);
             BarPieces(controller, view);
-            // The publish and request control buttons turn the view's look and tell the bar.
-            VRMeetingStart.WireClicks(bar.transform, ("publishBtn", view.OnPublishBtnClick), ("publishBtn", controller.OnPublishBtnClick),
-                ("unPublishBtn", view.OnUnPublishBtnClick), ("unPublishBtn", controller.OnUnPublishBtnClick), ("requestControlBtn", view.OnRequestControlBtnClick),
+            // The publish and request control buttons turn the view's look and tell the bar (the plain bar publishes nothing).
+            if (typeof(TController) != typeof(PDSStatusBarBaseController))
+            {
+                VRMeetingStart.WireClicks(bar.transform, ("publishBtn", view.OnPublishBtnClick), ("publishBtn", controller.OnPublishBtnClick),
+                    ("unPublishBtn", view.OnUnPublishBtnClick), ("unPublishBtn", controller.OnUnPublishBtnClick));
+            }
+            VRMeetingStart.WireClicks(bar.transform, ("requestControlBtn", view.OnRequestControlBtnClick),
                 ("requestControlBtn", controller.OnRequestControlBtnClick), ("unRequestControlBtn", view.OnUnRequestControlBtnClick), ("unRequestControlBtn", controller.OnUnrequestControlBtnClick));
             // The bar drags the whole window, facing the user.
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();

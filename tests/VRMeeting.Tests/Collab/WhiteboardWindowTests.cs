@@ -55,6 +55,19 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
         }
 
+        /// <summary>Ann presses Publish on her board's status bar: the board is published, and only then
+        /// does the bar show Unpublish.</summary>
+        [Fact]
+        public void PublishOnAnnsBoardsStatusBarPublishesIt()
+        {
+            WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-window-token");
+            Transform publish = opened.whiteboardController.GetComponentInChildren<VRMeeting.PDS.UI.PDSStatusBarBaseView>(true).transform.Find("publishBtn");
+            publish.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+            Assert.True(publish.gameObject.activeSelf);
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.IsPublished, 300));
+            Assert.False(publish.gameObject.activeSelf);
+        }
+
         [Fact]
         public void AnnsBoardClosesWhenTheWebServiceRefusesItsSnapshot()
         {
