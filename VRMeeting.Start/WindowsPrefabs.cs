@@ -27,6 +27,9 @@ namespace VRMeeting.Start
 
             VRMeetingPrefabManager.PDSStackUiPrefabs windows = prefabManager.PDSStackUiPrefabsCategory;
             StatusBar<PDSStatusBarForPicWindowController, PDSStatusBarForPicWindowView>(windows.pdsStackUiCntWinPicTemplate.AddComponent<PDSContentWindowPicMenuController>());
+            // The picture bar's zoom buttons zoom the picture.
+            PDSStatusBarForPicWindowController picBar = windows.pdsStackUiCntWinPicTemplate.GetComponentInChildren<PDSStatusBarForPicWindowController>(true);
+            VRMeetingStart.WireClicks(picBar.transform, ("zoomInBtn", picBar.OnZoomInBtnClick), ("zoomOutBtn", picBar.OnZoomOutBtnClick));
             StatusBar<PDSStatusBarForPdfWindowController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
             StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
             View(windows.pdsStackUiCntWinPicTemplate.GetComponent<PDSUiStackObj>());
@@ -112,6 +115,9 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(view, "scaleMenu", view.gameObject);
             VRMeetingStart.WireHidden(view, "barForRequester", view.gameObject);
             VRMeetingStart.WireHidden(controller, "customCursorForDragging", controller.gameObject);
+            // The share and unshare buttons open and close the cast sub menu, the scale buttons the scale menu.
+            VRMeetingStart.WireClicks(view.transform, ("shareBtn", view.OnOpenCastToBigScreenSubMenuClick), ("unShareBtn", view.OnCloseCastToBigScreenSubMenuClick),
+                ("openScaleMenuBtn", view.OnOpenScaleMenuBtnClick), ("closeScaleMenuBtn", view.OnCloseScaleMenuBtnClick));
         }
 
         // The window's (or panel's) look: its focus frame is off until it is focused, its blocker and the blocker's loading

@@ -24,8 +24,8 @@ namespace VRMeeting.Tests.Windows
                 var screens = VRMeetingPDSBigScreenManager.instance;
                 Assert.Equal(2, screens.GetBigScreenNumber());
 
-                // Ann opens the cast sub menu of the window's bar: a button per screen, the screens show their index.
-                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                // Ann opens the cast sub menu with the window bar's share button: a button per screen, the screens show their index.
+                window.StatusBar.transform.Find("shareBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 PDSCastScreenBtn castTo2 = window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1);
                 Assert.Equal(1, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
 
@@ -42,7 +42,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(window.IsPublished);
                 // Another window's cast sub menu: the taken screen's button is disabled, the free one's is not.
                 PDSStatusBarBaseView otherBar = room.OpenPictureWindow("dog.png").StatusBar.StatusBarView;
-                otherBar.OnOpenCastToBigScreenSubMenuClick();
+                otherBar.transform.Find("shareBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 PDSCastScreenBtn[] otherCastBtns = otherBar.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>();
                 Assert.False(otherCastBtns.Single(b => b.ScreenIndex == 1).GetComponent<InteractButton>().IsEnable);
                 Assert.True(otherCastBtns.Single(b => b.ScreenIndex == 0).GetComponent<InteractButton>().IsEnable);

@@ -26,6 +26,11 @@ namespace VRMeeting.Tests.Windows
                 window.StatusBar.OnPublishBtnClick();
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
+                // The bar's scale buttons open and close its scale menu.
+                window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                Assert.True(Field(window.StatusBar.StatusBarView, "scaleMenu").activeSelf);
+                window.StatusBar.transform.Find("closeScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                Assert.False(Field(window.StatusBar.StatusBarView, "scaleMenu").activeSelf);
                 window.StatusBar.On8XBtnClick();
                 room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>(e => e.scaleX == 8f);
                 window.StatusBar.On05XBtnClick();

@@ -1,6 +1,8 @@
+using CommonComponent;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
 using Xunit;
@@ -20,7 +22,7 @@ namespace VRMeeting.Tests.Windows
                 window.StatusBar.OnPublishBtnClick();
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
-                ((PDSStatusBarForPicWindowController)window.StatusBar).OnZoomInBtnClick();
+                window.StatusBar.transform.Find("zoomInBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.Equal(1.5f, room.WaitFor<VRMeetingMultiplayerPDSContentWindowUpdateImageMoveZoomEvent>().scaleX);
 
                 // Ann drags the picture inside the window with the laser pointer.
