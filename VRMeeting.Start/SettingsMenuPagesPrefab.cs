@@ -60,6 +60,13 @@ namespace VRMeeting.Start
             uploadLogMenu.AddComponent<UploadLogMenuController>();
 
             PDSHelpSettingsMenuController help = menu.transform.Find("HelpSettings").GetComponent<PDSHelpSettingsMenuController>();
+            // The help page's controller hint and guided tutorial toggles, shown off or on, switch them.
+            foreach (var (toggle, press) in new (string, UnityAction)[] { ("controllerHintButton", help.OnControllerHintPressed), ("guidedTutorialButton", help.OnGuidedTutorialPressed) })
+            {
+                VRMeetingStart.Button(help.transform.Find(toggle).gameObject);
+                VRMeetingStart.Button(help.transform.Find(toggle + "Pressed").gameObject);
+                VRMeetingStart.WireClicks(help.transform, (toggle, press), (toggle + "Pressed", press));
+            }
             GameObject webBrowse = UnityHost.NewPrefab("WebViewDialog");
             VRMeetingWebViewDialogController webDialog = LoginPrefabs.FillWebView<VRMeetingWebViewDialogController>(webBrowse);
             VRMeetingStart.Wire(webDialog, "actionsController", webDialog.GetWebView().GetComponent<SelteRen.WebViewActionsController>());

@@ -78,6 +78,11 @@ namespace VRMeeting.Tests.Shell
             VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight = 1.7f;
 
             settings.OnHelpSettingPressed();
+            // The help page's guided tutorial toggle, shown on (pressed) or off, switches with a press.
+            Transform help = UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().transform;
+            bool tutorialOn = help.Find("guidedTutorialButtonPressed").gameObject.activeSelf;
+            help.Find(tutorialOn ? "guidedTutorialButtonPressed" : "guidedTutorialButton").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+            Assert.Equal(!tutorialOn, help.Find("guidedTutorialButtonPressed").gameObject.activeSelf);
             UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnResetPressed();
             Assert.Equal(byDefault, PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
             // Only the settings go back: her height stays.
