@@ -35,6 +35,10 @@ namespace VRMeeting.Start
             // The video buttons: hidden until the page plays a video.
             VRMeetingStart.WireHidden(menuView, "videoModeBtnsGo", window);
             Parts(menuView, window);
+            // The bookmark and playlist menu buttons show or hide their menus.
+            VRMeetingStart.Button(window.transform.Find("bookmarkMenuBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("playlistMenuBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("bookmarkMenuBtnGo", menuView.OnBookmarkMenuBtnClick), ("playlistMenuBtnGo", menuView.OnPlaylistMenuBtnClick));
             PDSContentWindowWebPageActiveWebViewHandler tabs = window.AddComponent<PDSContentWindowWebPageActiveWebViewHandler>();
             Parts(tabs, window);
 

@@ -6,6 +6,7 @@ using SelteRen;
 using UnityEngine;
 using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.Menu;
+using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Tests.Windows;
 using Xunit;
@@ -54,7 +55,8 @@ namespace VRMeeting.Tests.Media
 
                 window.OnPrevPageClick();
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
-                menu.OnBookmarkMenuBtnClick();
+                menu.transform.Find("bookmarkMenuBtnGo").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+                Assert.True(((VRMeeting.PDS.UI.PDSStatusBarForWebPageWindowView)window.StatusBar.StatusBarView).IsBookmarkMenuEnable);
                 menu.OnBookmarkItemClick(mark);
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
 
@@ -98,7 +100,7 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Form", 600));
                 window.OnBookmarkClick();
                 var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
-                menu.OnBookmarkMenuBtnClick();
+                menu.transform.Find("bookmarkMenuBtnGo").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 menu.OnBookmarkItemClick(menu.Bookmarks.Single(b => b.Url == url + "form"));
                 IWebView engine = page.GetComponentInChildren<IWebView>(true);
                 engine.onNodeEditableChanged.Invoke("INPUT", true, false);
@@ -132,7 +134,7 @@ namespace VRMeeting.Tests.Media
                 WebView page = OpenPage(url + "other", out PDSContentWindowWebPageMenuController later);
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/other", 600));
                 var menu = later.GetComponent<PDSContentWindowWebPageMenuView>();
-                menu.OnBookmarkMenuBtnClick();
+                menu.transform.Find("bookmarkMenuBtnGo").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 menu.OnBookmarkItemClick(menu.Bookmarks.Single(b => b.Url == url + "kept"));
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/kept", 600));
             }
