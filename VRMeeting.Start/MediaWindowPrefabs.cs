@@ -127,6 +127,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "stackObj", controller);
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "virtualDesktopKeyBoardControl", controller.virtualDesktopKeyboardControl);
             VRMeetingStart.Wire(controller.virtualDesktopKeyboardControl, "virtualDesktopMenuController", controller);
+            // The keyboard button opens the keyboard for the window.
+            VRMeetingStart.WireClicks(screen.transform, ("keyboardBtn", controller.virtualDesktopKeyboardControl.OnKeyBoardBtnClicked));
             PDSContentWindowConCallController conCall = Child(window, "ConCall").AddComponent<PDSContentWindowConCallController>();
             // The call's UI: hidden until the window joins a call.
             VRMeetingStart.WireHidden(conCall, "conCallUiGo", conCall.gameObject);

@@ -88,7 +88,7 @@ namespace VRMeeting.Tests.Media
                 var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
                 window.IsFocus = false;
 
-                window.virtualDesktopKeyboardControl.OnKeyBoardBtnClicked();
+                window.virtualDesktopKeyboardControl.transform.Find("keyboardBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.True(window.IsFocus);
                 MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
                 Assert.True(keyboard.gameObject.activeSelf);
