@@ -44,6 +44,10 @@ namespace VRMeeting.Start
             PDSPanelFileBrowserController controller = fileBrowser.AddComponent<PDSPanelFileBrowserController>();
             StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
             View(controller);
+            // The upload hint's text is its link: a press opens a web page window beside the browser.
+            PDSPanelFileBrowserHintController hint = fileBrowser.GetComponentInChildren<PDSPanelFileBrowserHintController>(true);
+            VRMeetingStart.Button(hint.transform.Find("hintText").gameObject);
+            VRMeetingStart.WireClicks(hint.transform, ("hintText", hint.OnHintTextClick));
 
             PDSPanelFileBrowserFileListSlot[] lists = new PDSPanelFileBrowserFileListSlot[FileCategories.Length];
             for (int i = 0; i < FileCategories.Length; i++)

@@ -32,6 +32,21 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
+        public void PressingTheUploadHintsLinkOpensAWebPageWindowAndClosesTheHint()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<Events.PDS.UI.ContentWindow.PDSCreateWebPageWindowAtFixedPointEvent>();
+                // Ann has not closed the hint yet (the account is shared by the tests).
+                VRMeetingDataManager.instance.PersonalSavedData.TotalData.ClosedUploadFileHint = false;
+                PDSPanelFileBrowserHintController hint = room.OpenFileBrowser().GetComponentInChildren<PDSPanelFileBrowserHintController>();
+                hint.transform.Find("hintText").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
+                room.WaitFor<Events.PDS.UI.ContentWindow.PDSCreateWebPageWindowAtFixedPointEvent>();
+                Assert.True(UnityHost.RunUntil(() => !hint.gameObject.activeSelf, 300));
+            }
+        }
+
+        [Fact]
         public void PressingAFileShowsItsPreviewAndOpenMakesAPictureWindow()
         {
             using (var room = new WindowsRoom())
