@@ -34,6 +34,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("AccountsTermAndConditionsBtn").gameObject);
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("PrivacyInBtn", login.OnPrivacyBtnClicked),
                 ("AccountsTermAndConditionsBtn", login.OnAccountTermsAndConditionsBtnClicked));
+            // The mail and password fields (their press part) open the keyboard for them.
+            VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("UsernameField").gameObject);
+            VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("PasswordField").gameObject);
+            VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("UsernameField", login.OnViveportIdTextboxClicked), ("PasswordField", login.OnPasswordTextboxClicked));
             lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
             lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
             lobby.loginMenuPrefab.AddComponent<LoginMenuController>();

@@ -77,8 +77,8 @@ namespace VRMeeting.Tests.Login
 
         internal static void SignIn(ViveportUserLoginMenuController menu, string mail, string password)
         {
-            Type(menu.OnViveportIdTextboxClicked, mail);
-            Type(menu.OnPasswordTextboxClicked, password);
+            Type(() => Press(menu, "UsernameField"), mail);
+            Type(() => Press(menu, "PasswordField"), password);
             menu.OnConfirmClicked();
             // Signed in, a user who has not agreed to the legal terms yet is asked them: she agrees.
             if (UnityEngine.Object.FindObjectOfType<LegalTermsAgreement>() == null)
