@@ -35,6 +35,10 @@ namespace VRMeeting.Start
             // The video buttons: hidden until the page plays a video.
             VRMeetingStart.WireHidden(menuView, "videoModeBtnsGo", window);
             Parts(menuView, window);
+            // The bookmark and playlist menu buttons show or hide their menus.
+            VRMeetingStart.Button(window.transform.Find("bookmarkMenuBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("playlistMenuBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("bookmarkMenuBtnGo", menuView.OnBookmarkMenuBtnClick), ("playlistMenuBtnGo", menuView.OnPlaylistMenuBtnClick));
             PDSContentWindowWebPageActiveWebViewHandler tabs = window.AddComponent<PDSContentWindowWebPageActiveWebViewHandler>();
             Parts(tabs, window);
 
@@ -123,6 +127,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "stackObj", controller);
             VRMeetingStart.Wire(controller.virtualDesktopMouseControl, "virtualDesktopKeyBoardControl", controller.virtualDesktopKeyboardControl);
             VRMeetingStart.Wire(controller.virtualDesktopKeyboardControl, "virtualDesktopMenuController", controller);
+            // The keyboard button opens the keyboard for the window.
+            VRMeetingStart.WireClicks(screen.transform, ("keyboardBtn", controller.virtualDesktopKeyboardControl.OnKeyBoardBtnClicked));
             PDSContentWindowConCallController conCall = Child(window, "ConCall").AddComponent<PDSContentWindowConCallController>();
             // The call's UI: hidden until the window joins a call.
             VRMeetingStart.WireHidden(conCall, "conCallUiGo", conCall.gameObject);
