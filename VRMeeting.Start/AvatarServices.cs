@@ -62,8 +62,8 @@ namespace VRMeeting.Start
             HeightInformationMenuController height = menus.heightInformationMenuPrefab.AddComponent<HeightInformationMenuController>();
             VRMeetingStart.WireClicks(Buttons(menus.heightInformationMenuPrefab, "heightTextbox", "confirmBtn", "metricBtn", "imperialBtn"),
                 ("heightTextbox", height.OnHeightTextboxClicked), ("confirmBtn", height.OnConfirmBtnClick));
-            WireClick(menus.heightInformationMenuPrefab, "metricBtn", height.OnUnitBtnClick, CalibrationUnit.Metric);
-            WireClick(menus.heightInformationMenuPrefab, "imperialBtn", height.OnUnitBtnClick, CalibrationUnit.Imperial);
+            VRMeetingStart.WireClick(menus.heightInformationMenuPrefab, "metricBtn", height.OnUnitBtnClick, CalibrationUnit.Metric);
+            VRMeetingStart.WireClick(menus.heightInformationMenuPrefab, "imperialBtn", height.OnUnitBtnClick, CalibrationUnit.Imperial);
             CalibrationMenuController calibration = menus.calibrationMenuPrefab.AddComponent<CalibrationMenuController>();
             VRMeetingStart.WireClicks(Buttons(menus.calibrationMenuPrefab, "confirmBtn", "skipBtn", "cancelBtn"),
                 ("confirmBtn", calibration.OnConfirmBtnClick), ("skipBtn", calibration.OnSkipBtnClick), ("cancelBtn", calibration.OnCancelBtnClick));
@@ -75,11 +75,11 @@ namespace VRMeeting.Start
             AvatarSelectionMenuController avatars = menus.avatarSelectionMenuPrefab.AddComponent<AvatarSelectionMenuController>();
             VRMeetingStart.WireClicks(Buttons(menus.avatarSelectionMenuPrefab, "confirmBtn", "backBtn", "avatarBtn0", "avatarBtn1", "whiteBtn", "redBtn", "blueBtn"),
                 ("confirmBtn", avatars.OnConfirmBtnClick), ("backBtn", avatars.OnBackBtnClick));
-            WireClick(menus.avatarSelectionMenuPrefab, "avatarBtn0", avatars.SelectAvatar, 0);
-            WireClick(menus.avatarSelectionMenuPrefab, "avatarBtn1", avatars.SelectAvatar, 1);
-            WireClick(menus.avatarSelectionMenuPrefab, "whiteBtn", avatars.OnColorBtnClick, Color.white);
-            WireClick(menus.avatarSelectionMenuPrefab, "redBtn", avatars.OnColorBtnClick, Color.red);
-            WireClick(menus.avatarSelectionMenuPrefab, "blueBtn", avatars.OnColorBtnClick, Color.blue);
+            VRMeetingStart.WireClick(menus.avatarSelectionMenuPrefab, "avatarBtn0", avatars.SelectAvatar, 0);
+            VRMeetingStart.WireClick(menus.avatarSelectionMenuPrefab, "avatarBtn1", avatars.SelectAvatar, 1);
+            VRMeetingStart.WireClick(menus.avatarSelectionMenuPrefab, "whiteBtn", avatars.OnColorBtnClick, Color.white);
+            VRMeetingStart.WireClick(menus.avatarSelectionMenuPrefab, "redBtn", avatars.OnColorBtnClick, Color.red);
+            VRMeetingStart.WireClick(menus.avatarSelectionMenuPrefab, "blueBtn", avatars.OnColorBtnClick, Color.blue);
             GameObject avatarSelect = root.GetComponent<VRMeetingPrefabManager>().NewLobbyMenuPrefabsCategory.avatarSelectPrefab;
             avatarSelect.AddComponent<RectTransform>();
             avatarSelect.AddComponent<NewLobby.NewLobbyAvatarCreatorMenuController>();
@@ -102,12 +102,6 @@ namespace VRMeeting.Start
                 VRMeetingStart.Button(button);
             }
             return menu.transform;
-        }
-
-        /// <summary>Wires a button of one value: its press calls the handler with the value, as the inspector's argument does.</summary>
-        private static void WireClick<T>(GameObject menu, string button, UnityEngine.Events.UnityAction<T> click, T value)
-        {
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(menu.transform.Find(button).GetComponent<IVRButton>().OnPressedEvent, click, value);
         }
 
         /// <summary>The avatar body prefab: a humanoid skeleton (bones named as the humanoid bones), its animator,
