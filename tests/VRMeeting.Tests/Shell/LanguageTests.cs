@@ -25,7 +25,7 @@ namespace VRMeeting.Tests.Shell
                     }
                 }
             }
-            foreach (string language in new[] { "en-US", "zh-TW" })
+            foreach (string language in new[] { "en-US", "zh-TW", "zh-CN" })
             {
                 LanguageManager.Instance.ChangeLanguage(language);
                 Assert.Empty(named.Where(key => LanguageManager.Instance.GetTextValue(key) == null));

@@ -70,6 +70,8 @@ namespace VRMeeting.Tests.Shell
 
                 Assert.Equal("設定", Text(settings, "titleGlobalSettingsText"));
                 Assert.False(dropDown.effectButton.IsForcePressed);
+                dropDown.dropDown.value = dropDown.dropDown.options.FindIndex(o => o.text == "简体中文");
+                Assert.Equal("设置", Text(settings, "titleGlobalSettingsText"));
                 settings.OnHelpSettingPressed();
                 Assert.False(dropDown.IsExpanded());
             }
