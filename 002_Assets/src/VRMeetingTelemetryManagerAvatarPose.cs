@@ -10,7 +10,13 @@ namespace VRMeeting.Telemetry
 		/// </summary>
 		private void OnAvatarPoseStateChanged(VRMeeting.Events.AvatarEvents.AvatarPoseStateChangeEvent theEvent)
 		{
-			LanneVo.AvatarPoseState newState = theEvent.avatarPoseState;
+			// The avatar raises the SDK's states: the durations count its sitting ones as Seated, its standing ones as Upright.
+			LanneVo.AvatarPoseState newState = theEvent.avatarPoseState switch
+			{
+				LanneVo.AvatarPoseState.SitState or LanneVo.AvatarPoseState.SitIdleState => LanneVo.AvatarPoseState.Seated,
+				LanneVo.AvatarPoseState.FreeState or LanneVo.AvatarPoseState.StandIdleState or LanneVo.AvatarPoseState.LeftHandFreezeState => LanneVo.AvatarPoseState.Upright,
+				_ => theEvent.avatarPoseState
+			};
 			if (newState == previousAvatarPoseState)
 			{
 				return;

@@ -299,6 +299,13 @@ namespace VRMeeting.Tests.Viewer
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 Assert.True(UnityHost.RunUntil(() => Photon.Voice.PUN.PhotonVoiceNetwork.Instance.Client.InRoom, 200), "voice session not joined");
+                // she sits down a while and stands up again
+                Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar != null, 200), "no self avatar");
+                for (int press = 0; press < 2; press++)
+                {
+                    canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().transform.Find("standSitButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    UnityHost.Run(60);
+                }
                 // she clicks the canvas's quit button
                 canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().transform.Find("quitButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 CommonMessageDlgCanvasController dialog = Object.FindObjectOfType<CommonMessageDlgCanvasController>();
@@ -316,6 +323,9 @@ namespace VRMeeting.Tests.Viewer
                 var leave = TelemetryCollector.Collector.Received().Skip(before).Single(r => r.Kind == "bi" && r.Fields["ev"] == "Leave room").Fields;
                 Assert.Equal(room, leave["a2"]);
                 Assert.Equal("Leave button", leave["a3"]);
+                // with the time she sat (a7) and stood (a6), in ms
+                Assert.InRange(int.Parse(leave["a7"]), 500, 2000);
+                Assert.InRange(int.Parse(leave["a6"]), 500, 2000);
                 Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
                 // her voice leaves with the room
                 Assert.False(Photon.Voice.PUN.PhotonVoiceNetwork.Instance.Client.InRoom);
