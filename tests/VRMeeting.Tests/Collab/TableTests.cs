@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.TableEvents;
@@ -115,6 +116,43 @@ namespace VRMeeting.Tests.Collab
             TeleportDownOnto(seat);
             TeleportDownOnto(seat + new Vector3(3f, 0f, 3f));
             Assert.True(VRMeeting.SafeZone.SafeZoneDevice.SelfEnableSafeZone);
+        }
+
+        /// <summary>Bob, the host, locks Ann's teleport and locks her to the third seat of the shared table (as his lock to
+        /// seat for everyone gives free seats): she is put on it and takes it, and her teleport arc no longer moves her
+        /// until he unlocks her teleport.</summary>
+        [Fact]
+        public void TheHostsLockToASeatPutsAnnOnItAndHoldsHerThereUntilHeUnlocks()
+        {
+            CollabRoom.SignIn("ann");
+            // As VRMeetingOnlineRoomState.CreateHostControlDevice does.
+            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
+            EnterRoomWithTableDevice();
+            EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
+            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.Teleport.Teleporter>() != null, 2000), "no teleporter");
+            Viewer.TeleportTests.TheRoomsFloor();
+            room.Record<RemoteOccupySeatEvent>();
+            // The device has read the room's host control data and Ann's own locks (none yet).
+            Func<string, int> count = line => room.App.Log.Count(l => l.Contains(line));
+            Assert.True(UnityHost.RunUntil(() => count("OnGetHostControlStatusDataComplete] hostControlStatus") > 0
+                && count("IndividualUserLockStatusRequest][Enter]") == count("IndividualUserLockStatusRequestComplete][Leave]"), 600));
+
+            room.Bob.SendHostControlLockTeleportSingleUserMessage("ann", true);
+            room.Bob.SendHostControlLockToSpecificSeatSingleUserMessage("ann", 0, 2);
+            Vector3 seat = TableDevice.CurrentTable.Seats[2].transform.position;
+            Assert.Equal(2, room.WaitFor<RemoteOccupySeatEvent>().seatIndex);
+            Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+            Func<float> offTheSeat = () => Vector3.ProjectOnPlane(head.position - seat, Vector3.up).magnitude;
+            Assert.True(offTheSeat() < 0.01f, "not on the seat");
+            TeleportDownOnto(seat + new Vector3(3f, 0f, 3f));
+            Assert.True(offTheSeat() < 0.01f, "teleported although locked");
+            Assert.Equal("ann", TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+
+            room.Bob.SendHostControlLockTeleportSingleUserMessage("ann", false);
+            UnityHost.Run(5);
+            TeleportDownOnto(seat + new Vector3(3f, 0f, 3f));
+            Assert.True(offTheSeat() > 4f, "no teleport after the unlock");
         }
 
         // The right hand held above the spot, pointed down; the touchpad (middle mouse) pressed, then let go.

@@ -1,5 +1,7 @@
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.HostControl;
+using VRMeeting.Events.TableEvents;
 using VRMeeting.Events.TeleportEvents;
 using VRMeeting.Teleport.States;
 
@@ -9,6 +11,7 @@ namespace VRMeeting.Teleport
     /// The teleporter's states and teleports: it runs its idle state (aiming with the
     /// controller's touchpad or a hand's pinch) and carries out the teleports asked for (StartTeleportingEvent):
     /// moves the camera rig so that the user stands on the target point, or turns him round his head.
+    /// The host's teleport lock leaves him only the turns; the host's lock to a seat of the table puts him on it.
     /// </summary>
     public partial class Teleporter
     {
@@ -30,6 +33,7 @@ namespace VRMeeting.Teleport
         private HandTrackingTeleportController handTrackingTeleportController;
         private CameraRigPosAdjuster cameraRigPosAdjuster;
         private IState currentState;
+        private bool isTeleportLocked;
 
         public int TargetRaycastLayerMask
         {
@@ -76,11 +80,17 @@ namespace VRMeeting.Teleport
         private void OnEnable()
         {
             EventBus.StartListeningEvent<StartTeleportingEvent>(OnStartTeleporting);
+            EventBus.StartListeningEvent<HostControlBeRequestedToLockTeleportEvent>(OnHostControlBeRequestedToLockTeleport);
+            EventBus.StartListeningEvent<HostControlBeRequestedToLockToSpecificSeatEvent>(OnHostControlBeRequestedToLockToSpecificSeat);
+            EventBus.StartListeningEvent<LockToSeatEvent>(OnLockToSeat);
         }
 
         private void OnDisable()
         {
             EventBus.StopListeningEvent<StartTeleportingEvent>(OnStartTeleporting);
+            EventBus.StopListeningEvent<HostControlBeRequestedToLockTeleportEvent>(OnHostControlBeRequestedToLockTeleport);
+            EventBus.StopListeningEvent<HostControlBeRequestedToLockToSpecificSeatEvent>(OnHostControlBeRequestedToLockToSpecificSeat);
+            EventBus.StopListeningEvent<LockToSeatEvent>(OnLockToSeat);
         }
 
         private void Start()
@@ -127,6 +137,40 @@ namespace VRMeeting.Teleport
             }
             Debug.Log("[Teleporter] Teleported, rig at " + rig.position + " facing " + rig.eulerAngles.y);
             EventBus.TriggerEvent(new StopTeleportingEvent());
+        }
+
+        // Locked, the idle state no longer aims or teleports; its touchpad swipes and the hand tracking's pinch still turn him.
+        private void OnHostControlBeRequestedToLockTeleport(HostControlBeRequestedToLockTeleportEvent theEvent)
+        {
+            if (theEvent.isLock == isTeleportLocked)
+            {
+                return;
+            }
+            isTeleportLocked = theEvent.isLock;
+            if (isTeleportLocked)
+            {
+                currentState.ExitState();
+                handTrackingTeleportController.OnEnterTeleporterIdleRotationOnlyState();
+            }
+            else
+            {
+                handTrackingTeleportController.OnExitTeleporterIdleRotationOnlyState();
+                currentState.EnterState();
+            }
+        }
+
+        // The viewer's room canvas seats a viewer where she is; a VR user asks the table device where the seat is.
+        private void OnHostControlBeRequestedToLockToSpecificSeat(HostControlBeRequestedToLockToSpecificSeatEvent theEvent)
+        {
+            if (!VRSystem.instance.IsNonVRMode)
+            {
+                EventBus.TriggerEvent(new RequestLockToSeatEvent(VRMeetingDataManager.instance.UsersData.Me.Profile.Id, theEvent.seatIndex));
+            }
+        }
+
+        private void OnLockToSeat(LockToSeatEvent theEvent)
+        {
+            EventBus.TriggerEvent(new StartTeleportingEvent(theEvent.seatPosition, theEvent.seatDirection, true));
         }
 
         // Turns the rig round the vertical axis through pivot.

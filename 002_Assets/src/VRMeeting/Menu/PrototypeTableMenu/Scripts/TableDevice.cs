@@ -215,12 +215,13 @@ namespace VRMeeting.Table
             }
         }
 
-        // The host locks the user to a seat: where the seat is and which way it faces.
+        // The host locks the user to a seat: she takes it; where the seat is and which way it faces.
         private void OnRequestLockToSeat(RequestLockToSeatEvent theEvent)
         {
             if (IsSeat(theEvent.seatIndex))
             {
                 Transform seat = currentTable.Seats[theEvent.seatIndex].transform;
+                OnRequestTeleportEnterSeat(new RequestTeleportEnterSeatEvent(theEvent.requestUserId, theEvent.seatIndex, seat.forward));
                 EventBus.TriggerEvent(new LockToSeatEvent(theEvent.requestUserId, theEvent.seatIndex, seat.position, seat.forward));
             }
         }
