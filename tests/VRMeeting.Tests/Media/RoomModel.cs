@@ -10,18 +10,18 @@ using Xunit;
 namespace VRMeeting.Tests.Media
 {
     /// <summary>
-    /// Ann's quad model shared in the room as her model device saves it (her file in her storage, the model's state in
-    /// the room's data); Bob's client asks the room to refresh its models and Ann's model device (instantiated as the
+    /// Ann's quad model (or another owner's) shared in the room as her model device saves it (her file in her storage, the
+    /// model's state in the room's data); Bob's client asks the room to refresh its models and Ann's model device (instantiated as the
     /// online room state does) loads it. The device goes before the room, as leaving the room takes it.
     /// </summary>
     internal static class RoomModel
     {
-        public static ModelControl ShareAnnsQuad(WindowsRoom room)
+        public static ModelControl ShareAnnsQuad(WindowsRoom room, string owner = "ann")
         {
             string token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
-            MeetingServices.Server.AddUserFile("ann", "quad.obj", Encoding.ASCII.GetBytes("o Quad\nv 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3 4\n"), token);
+            MeetingServices.Server.AddUserFile(owner, "quad.obj", Encoding.ASCII.GetBytes("o Quad\nv 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3 4\n"), token);
             var blob = new FileOpUiEvents.FileBlobInfoData { blobServiceURL = new FileOpUiEvents.BlobInfo[0] };
-            var state = new VRMeeting3DModelState("ann", "quad.obj", token, "quad.obj", true, blob, new Vector3(0, 1, 2));
+            var state = new VRMeeting3DModelState(owner, "quad.obj", token, "quad.obj", true, blob, new Vector3(0, 1, 2));
             string saved = null;
             new VrMeetingWebServiceHelper().AddContentRoomMultipleModelDataRequest(new VRMeeting.Session.UpdateContentRoomData { token = token, data = state.ToJsonString() }, r => saved = r, e => saved = e);
             Assert.True(UnityHost.RunUntil(() => saved != null, 200));

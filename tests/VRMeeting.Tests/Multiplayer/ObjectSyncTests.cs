@@ -46,5 +46,32 @@ namespace VRMeeting.Tests.Multiplayer
                 RoomModel.LeaveDevice();
             }
         }
+
+        [Fact]
+        public void AnnsDragOfBobsModelSheCoOwnsReachesBobsClient()
+        {
+            using (var room = new WindowsRoom())
+            {
+                ModelControl model = RoomModel.ShareAnnsQuad(room, "bob");
+                // Bob accepts Ann's request as his program does: Ann becomes a co-owner at the web service, then a refresh.
+                bool saved = false;
+                VRMeetingMultiplayerManager.instance.UpdateCoOwnerDataToServer(model.ObjectId, "bob", "ann", model.transform.position, model.transform.rotation, model.transform.localScale, s => saved = true, e => { });
+                Assert.True(UnityHost.RunUntil(() => saved, 200));
+                room.Bob.SendAskToRefresh3DModelDataMessage();
+                Assert.True(UnityHost.RunUntil(() => model.IsCoOwner(), 300));
+                bool received = false;
+                room.Bob.RegisterUnreliableMultiplayerMessageProcessor(m =>
+                {
+                    var message = new MultiplayerSyncObjectTransformAndVelocityMessage();
+                    if (m.messageId == 42) message.UnPackBytesData(m.data);
+                    received |= message.objectId == model.ObjectId.ToString() && message.objectTransformData.position == new Vector3(2, 1, 3);
+                });
+
+                // Ann, co-owner, drags Bob's model (as the gizmo's drag sets it).
+                model.transform.position = new Vector3(2, 1, 3);
+                Assert.True(UnityHost.RunUntil(() => received, 300), "co-owner's pose not sent");
+                RoomModel.LeaveDevice();
+            }
+        }
     }
 }

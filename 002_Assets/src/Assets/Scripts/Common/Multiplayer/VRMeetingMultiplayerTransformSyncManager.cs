@@ -47,6 +47,7 @@ namespace VRMeeting.Multiplayer
             synced.isOriginalModel = isOriginalModel;
             synced.isOwner = isOwner;
             synced.isCoOwnerEmpty = isCoOwnerEmpty;
+            synced.lastSent = new TransformData(model.transform.position, model.transform.rotation, model.transform.localScale);
             models[objectId] = synced;
 
             RegisterObject(objectId, () => GetChangedTransform(objectId), (message) => UpdateObjectTransform(message.objectId, message.objectTransformData));
@@ -93,12 +94,13 @@ namespace VRMeeting.Multiplayer
 
         private const short ObjectTransformMessageIdForModels = 42;
 
-        // The pose to send: only the controlling user's. It goes unreliably and may be lost, so the owner alone in control
-        // sends it at each interval; while a co-owner shares control (and may move it), only when it changed since it was last sent.
+        // The pose to send: only the controlling users'. It goes unreliably and may be lost, so the owner alone in control
+        // sends it at each interval; while a co-owner shares control, the owner and the co-owner (who may move it) only when it
+        // changed since it was last sent or received.
         private byte[] GetChangedTransform(string objectId)
         {
             SyncedModel synced;
-            if (!models.TryGetValue(objectId, out synced) || null == synced.model || !synced.isOwner)
+            if (!models.TryGetValue(objectId, out synced) || null == synced.model || (!synced.isOwner && synced.isCoOwnerEmpty))
             {
                 return null;
             }
