@@ -17,7 +17,7 @@ namespace VRMeeting.Tests.Viewer
     public class ContentWindowListTests
     {
         /// <summary>Job 2: a picture Bob publishes in the room appears in the viewer's window list; choosing it there
-        /// turns the viewer's camera to the window (content view, titled with Bob's name).</summary>
+        /// turns the viewer's camera to the window (content view, titled with Bob's name). One he casts shows him presenting.</summary>
         [Fact]
         public void BobsPublishedWindowIsListedAndChoosingItShowsIt()
         {
@@ -46,8 +46,12 @@ namespace VRMeeting.Tests.Viewer
                 Assert.StartsWith("Bob - Picture", list.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(t => t.text).First(t => t.StartsWith("Bob")));
 
                 // With a second window listed, the arrows go from one to the other and back; close leaves the content view.
-                Publish(bob, "bob-dog");
+                // It is cast to a big screen (its size is the screen's): Bob's item in the participant list shows him presenting.
+                Publish(bob, "bob-dog", 3f);
                 Assert.True(UnityHost.RunUntil(() => list.ItemsCount == 2, 600), "second window not listed");
+                UserProfile2DView bobsItem = canvas.GetComponentInChildren<UserProfileScrollViewer>(true).GetComponentsInChildren<UserProfile2DView>(true).Single(v => v.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text == "bob"));
+                UnityHost.Run(1);
+                Assert.True(((GameObject)typeof(UserProfile2DView).GetField("presenterIcon", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(bobsItem)).activeSelf);
                 GameObject cat = list.SelectedContentWindowGameObject;
                 list.OnRightArrowButtonClick();
                 Assert.NotEqual(cat, list.SelectedContentWindowGameObject);
@@ -66,12 +70,13 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        private static void Publish(VRMeetingMultiplayerManager bob, string guid)
+        // Bob's picture window, published at the given size (a big screen's size, not one of the scale menu's, is cast).
+        private static void Publish(VRMeetingMultiplayerManager bob, string guid, float scale = 1f)
         {
             bool kept = false;
             new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
             {
-                guid = guid, ownerId = "bob", ownerName = "Bob", contentType = "pic", belongRoomToken = "", scaleX = 1f, scaleY = 1f, scaleZ = 1f,
+                guid = guid, ownerId = "bob", ownerName = "Bob", contentType = "pic", belongRoomToken = "", scaleX = scale, scaleY = scale, scaleZ = scale,
                 genericData = JsonUtility.ToJson(new SingleFileData { name = "cat.png" }),
             }, r => kept = true, e => { }, true);
             Assert.True(UnityHost.RunUntil(() => kept, 600), "window not kept");

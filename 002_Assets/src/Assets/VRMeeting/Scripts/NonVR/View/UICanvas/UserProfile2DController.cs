@@ -9,7 +9,7 @@ namespace VRMeeting.NoneVR.UICanvas
 {
     /// <summary>
     /// One participant's item in the 2D viewer's user list (its view is UserProfile2DView): his name, avatar icon,
-    /// mute icon and speaking image (kept while the list is hidden).
+    /// mute icon, speaking image and presenter icon (kept while the list is hidden).
     /// </summary>
     public class UserProfile2DController : MenuController
     {
@@ -24,6 +24,11 @@ namespace VRMeeting.NoneVR.UICanvas
             userId = user.Profile.Id;
             profileView.SetName(user.Profile.Name);
             profileView.SetupAvatarTexture(user, defaultAvatarIcon);
+        }
+
+        public void SetPresenter(bool isPresenter)
+        {
+            profileView.SetPresenterIconVisible(isPresenter);
         }
 
         protected override void Awake()

@@ -76,6 +76,16 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StartListeningEvent<OtherPlayerLeftRoomEvent>(OnOtherPlayerLeftRoomEvent);
         }
 
+        // Each item shows its presenter icon while its user casts a window.
+        private void Update()
+        {
+            string[] presenterIds = castingPresenterIdsCb != null ? castingPresenterIdsCb() : null;
+            foreach (KeyValuePair<string, UserProfile2DController> item in items)
+            {
+                item.Value.SetPresenter(presenterIds != null && Array.IndexOf(presenterIds, item.Key) >= 0);
+            }
+        }
+
         private void OnDestroy()
         {
             EventBus.StopListeningEvent<OtherPlayerJoinedRoomEvent>(OnOtherPlayerJoinedRoomEvent);
