@@ -90,6 +90,8 @@ namespace VRMeeting.Start
             {
                 GameObject screen = Child(root, "BigScreen" + (i + 1));
                 screen.transform.position = ScreenPositions[i];
+                // Bigger than a window, and none of the sizes a window's scale menu gives, so a window cast there counts as cast.
+                screen.transform.localScale = Vector3.one * 3f;
                 PDSBigScreenController controller = screen.AddComponent<PDSBigScreenController>();
                 VRMeetingStart.Wire(controller, "screenIndex", i);
                 VRMeetingStart.Wire(controller, "bsAnimationHandler", previews);

@@ -1,4 +1,5 @@
 using CommonComponent;
+using Photon.Realtime;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -40,6 +41,10 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(0, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
                 Assert.Equal(screens.GetBigScreenSlotTransform(1).position, window.transform.position);
                 Assert.True(window.IsPublished);
+                // After a dropped connection her client fetches the window again: at the screen's size, it stays undraggable.
+                PhotonServerStandIn.DropConnection(Photon.Pun.PhotonNetwork.NetworkingClient);
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSStackUiDevice][OnPlayerReJoinedRoomEvent][Leave]")), 300));
+                Assert.False(window.GetComponentInChildren<FaceHmdDraggable>(true).AllowDrag);
                 // Another window's cast sub menu: the taken screen's button is disabled, the free one's is not.
                 PDSStatusBarBaseView otherBar = room.OpenPictureWindow("dog.png").StatusBar.StatusBarView;
                 otherBar.transform.Find("shareBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
