@@ -38,6 +38,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("UsernameField").gameObject);
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("PasswordField").gameObject);
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("UsernameField", login.OnViveportIdTextboxClicked), ("PasswordField", login.OnPasswordTextboxClicked));
+            // The sign-in button signs in with the typed mail and password; the check box keeps the account signed in.
+            VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("SignInBtn").gameObject);
+            VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("KeepAccountCheckBox").gameObject);
+            VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("SignInBtn", login.OnConfirmClicked), ("KeepAccountCheckBox", login.OnKeepViveportIDCheckboxClicked));
             lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
             lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
             lobby.loginMenuPrefab.AddComponent<LoginMenuController>();

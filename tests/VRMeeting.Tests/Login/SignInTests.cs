@@ -79,7 +79,7 @@ namespace VRMeeting.Tests.Login
         {
             Type(() => Press(menu, "UsernameField"), mail);
             Type(() => Press(menu, "PasswordField"), password);
-            menu.OnConfirmClicked();
+            Press(menu, "SignInBtn");
             // Signed in, a user who has not agreed to the legal terms yet is asked them: she agrees.
             if (UnityEngine.Object.FindObjectOfType<LegalTermsAgreement>() == null)
             {
@@ -104,6 +104,8 @@ namespace VRMeeting.Tests.Login
         public void WrongPasswordOrUnknownAccountShowsTheErrorThenTheRightOneGoesOn()
         {
             ViveportUserLoginMenuController menu = WaitForLoginMenu();
+            Press(menu, "KeepAccountCheckBox");
+            Assert.True(menu.transform.Find("KeepAccountCheckBoxChecked").gameObject.activeSelf);
 
             SignIn(menu, "ann@example.com", "wrong");
             SignIn(menu, "bob@example.com", "secret1");
