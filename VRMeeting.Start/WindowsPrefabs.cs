@@ -124,8 +124,10 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(view, "barForRequester", view.gameObject);
             VRMeetingStart.WireHidden(controller, "customCursorForDragging", controller.gameObject);
             // The share and unshare buttons open and close the cast sub menu, the scale buttons the scale menu.
+            // The tutorial card button shows the first-time tutorial cards again.
+            VRMeetingStart.Button(view.transform.Find("openTutorialCardBtnGo").gameObject);
             VRMeetingStart.WireClicks(view.transform, ("shareBtn", view.OnOpenCastToBigScreenSubMenuClick), ("unShareBtn", view.OnCloseCastToBigScreenSubMenuClick),
-                ("openScaleMenuBtn", view.OnOpenScaleMenuBtnClick), ("closeScaleMenuBtn", view.OnCloseScaleMenuBtnClick));
+                ("openScaleMenuBtn", view.OnOpenScaleMenuBtnClick), ("closeScaleMenuBtn", view.OnCloseScaleMenuBtnClick), ("openTutorialCardBtnGo", controller.OnOpenTutorialCardBtnClick));
         }
 
         // The window's (or panel's) look: its focus frame is off until it is focused, its blocker and the blocker's loading

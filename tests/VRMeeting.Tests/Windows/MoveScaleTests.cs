@@ -31,6 +31,10 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(Field(window.StatusBar.StatusBarView, "scaleMenu").activeSelf);
                 window.StatusBar.transform.Find("closeScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.False(Field(window.StatusBar.StatusBarView, "scaleMenu").activeSelf);
+                // Its tutorial card button shows the first-time tutorial cards again.
+                VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone = true;
+                window.StatusBar.transform.Find("openTutorialCardBtnGo").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                Assert.False(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone);
                 window.StatusBar.On8XBtnClick();
                 room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>(e => e.scaleX == 8f);
                 window.StatusBar.On05XBtnClick();
