@@ -30,7 +30,7 @@ namespace VRMeeting.Tests.Media
                 var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar.StatusBarView, "publishBtn");
                 var published = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
                 Assert.True(window.IsPublished);
                 Assert.Equal(window.MyPublishedContentWindowData.guid, published.guid);

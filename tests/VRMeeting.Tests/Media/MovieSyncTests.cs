@@ -32,7 +32,7 @@ namespace VRMeeting.Tests.Media
                 var duration = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText");
                 Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
 
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar.StatusBarView, "publishBtn");
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann").guid;
                 UnityHost.Run(5);
                 room.Events.Clear();
@@ -118,6 +118,12 @@ namespace VRMeeting.Tests.Media
                 Assert.False(((GameObject)typeof(PDSUiStackObjView).GetField("focusFrame", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look)).activeSelf);
                 // At his volume: the window (at the room's origin) is in no subregion, as Ann.
                 Assert.Equal(50f, player.GetVolume());
+                // Her bar's request control button asks Bob for control (and shows the waiting panel of the room's prefabs).
+                room.Record<VRMeetingMultiplayerRequestControlContentWindowEvent>();
+                VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
+                Assert.True(UnityHost.RunUntil(() => VRMeetingPrefabManager.instance.InMeetingPrefab != null, 300));
+                Login.SignInTests.Press(Object.FindObjectOfType<PDSContentWindowMovMenuController>().StatusBar.StatusBarView, "requestControlBtn");
+                Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>().requesterId);
             }
         }
 

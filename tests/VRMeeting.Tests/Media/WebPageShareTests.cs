@@ -37,7 +37,7 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Plan", 600));
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar.StatusBarView, "publishBtn");
                 var published = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == ann);
                 Assert.True(window.IsPublished);
                 Assert.Equal(window.MyPublishedContentWindowData.guid, published.guid);
