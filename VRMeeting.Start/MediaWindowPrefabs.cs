@@ -57,6 +57,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "webviewPrefab", webViewPrefab);
             VRMeetingStart.Wire(controller, "bgObj", Child(window, "Bg"));
             VRMeetingStart.Wire(controller, "webViewController", window.AddComponent<IWebViewController>());
+            // The previous and next page buttons go back and forward in the page's history.
+            VRMeetingStart.Button(window.transform.Find("prevPageBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("nextPageBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("prevPageBtnGo", controller.OnPrevPageClick), ("nextPageBtnGo", controller.OnNextPageClick));
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's

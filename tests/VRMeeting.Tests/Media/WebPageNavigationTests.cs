@@ -42,10 +42,10 @@ namespace VRMeeting.Tests.Media
                 search.Search();
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
 
-                window.OnPrevPageClick();
+                Login.SignInTests.Press(window, "prevPageBtnGo");
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
                 Assert.Equal(url + "a", page.GetNowUrl());
-                window.OnNextPageClick();
+                Login.SignInTests.Press(window, "nextPageBtnGo");
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
 
                 var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
