@@ -131,9 +131,11 @@ namespace VRMeeting.Tests.Login
             world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
             int seen = world.App.StateChanges.Count();
 
-            // The landing's sign-out button, then the sign-out dialog's confirm.
+            // The landing's sign-out button, then the sign-out dialog's confirm (its check box not ticked).
             EventBus.TriggerEvent(new VRMeeting.NewLobby.Events.UI.NewLobbyBtnClickedEvent(VRMeeting.NewLobby.Events.UI.NewLobbyLandingBtnType.SignOutBtn));
-            WaitForDialog("Sign out").OnConfirmButtonClicked();
+            CommonConfirmMessageMenuController dialog = WaitForDialog("Sign out");
+            Assert.False(dialog.transform.Find("checkBoxChecked").gameObject.activeSelf);
+            dialog.OnConfirmButtonClicked();
 
             Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Skip(seen).Any(c => c.EndsWith("-> CheckSSOState")), 600), "stuck in " + world.App.State);
             Assert.False(SocialManager.instance.IsSignInAccount("ann-1"));
