@@ -131,10 +131,12 @@ namespace VRMeeting.Tests.Login
             world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
             int seen = world.App.StateChanges.Count();
 
-            // The landing's sign-out button, then the sign-out dialog's confirm (its check box not ticked).
+            // The landing's sign-out button, then the sign-out dialog's check box (not ticked until pressed) and confirm.
             EventBus.TriggerEvent(new VRMeeting.NewLobby.Events.UI.NewLobbyBtnClickedEvent(VRMeeting.NewLobby.Events.UI.NewLobbyLandingBtnType.SignOutBtn));
             CommonConfirmMessageMenuController dialog = WaitForDialog("Sign out");
             Assert.False(dialog.transform.Find("checkBoxChecked").gameObject.activeSelf);
+            SignInTests.Press(dialog, "checkBox");
+            Assert.True(dialog.transform.Find("checkBoxChecked").gameObject.activeSelf);
             dialog.OnConfirmButtonClicked();
 
             Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Skip(seen).Any(c => c.EndsWith("-> CheckSSOState")), 600), "stuck in " + world.App.State);
