@@ -48,6 +48,7 @@ namespace VRMeeting.Start
             lobby.lobbySettingMenuPrefab.AddComponent<LobbySettingMenuController>();
             lobby.ftueMessageMenuPrefab.AddComponent<FtueMessageMenuController>();
             Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").NewLobbyMenuPrefabsCategory.meetingPrefab.AddComponent<NewLobby.MeetingsController>();
+            VersionCheckBoardPrefab.Fill(Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").NewLobbyMenuPrefabsCategory.versionCheckBoard);
 
             LobbyPrefabSettings.OfficePrefabs office = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").OfficePrefabsCategory;
             office.officePreparePrefab.AddComponent<NewLobby.OfficePrepareMenuController>();
@@ -66,6 +67,12 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(landingView, "upsellPanel", landing);
             VRMeetingStart.WireHidden(landingView, "roomLoadingPanel", landing);
             landing.AddComponent<NewLobby.NewLobbyLandingController>();
+            // The landing's other information part: the warning icon, shown while the service is newer than the app, opens the update board.
+            GameObject otherInfo = new GameObject("OtherInfo");
+            otherInfo.transform.SetParent(landing.transform, false);
+            NewLobby.NewLobbyOtherInfoController info = otherInfo.AddComponent<NewLobby.NewLobbyOtherInfoController>();
+            VRMeetingStart.Button(otherInfo.transform.Find("versionWarningIcon").gameObject);
+            VRMeetingStart.WireClicks(otherInfo.transform, ("versionWarningIcon", info.OnVersionWarningIconClicked));
 
             GameObject list = new GameObject("MeetingList");
             list.transform.SetParent(landing.transform, false);

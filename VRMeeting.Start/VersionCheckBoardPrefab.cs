@@ -5,7 +5,8 @@ using VRMeeting.NewLobby;
 namespace VRMeeting.Start
 {
     /// <summary>
-    /// The new lobby set's version check board (the boot's version check and the settings open it): its dialog
+    /// The new lobby version check board (the boot's version check and the settings open the prefab manager's, the
+    /// landing's version warning icon the lobby set's): its dialog
     /// controller, each text on an element of its own, which the controller hides while the text is empty, and its
     /// canvas (the settings draw the board over their own).
     /// </summary>
@@ -13,9 +14,8 @@ namespace VRMeeting.Start
     {
         private static readonly string[] Texts = { "titleText", "contentText", "linkText", "confirmButtonText", "cancelButtonText", "dontShowAgainText" };
 
-        internal static void Fill(VRMeetingPrefabManager prefabManager)
+        internal static void Fill(GameObject board)
         {
-            GameObject board = prefabManager.NewLobbyMenuPrefabsCategory.versionCheckBoard;
             NewLobbyVersionCheckDialogController controller = board.AddComponent<NewLobbyVersionCheckDialogController>();
             new GameObject("Canvas").AddComponent<Canvas>().transform.SetParent(board.transform, false);
             foreach (string text in Texts)
