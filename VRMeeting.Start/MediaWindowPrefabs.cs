@@ -57,6 +57,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "webviewPrefab", webViewPrefab);
             VRMeetingStart.Wire(controller, "bgObj", Child(window, "Bg"));
             VRMeetingStart.Wire(controller, "webViewController", window.AddComponent<IWebViewController>());
+            // The previous and next page buttons go back and forward in the page's history.
+            VRMeetingStart.Button(window.transform.Find("prevPageBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("nextPageBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("prevPageBtnGo", controller.OnPrevPageClick), ("nextPageBtnGo", controller.OnNextPageClick));
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's
@@ -199,6 +203,11 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "parentUiStackObj", window);
             VRMeetingStart.Wire(controller, "statusBarView", view);
             WindowsPrefabs.BarPieces(controller, view);
+            // The publish button tells the bar, then turns the view's look (a virtual desktop's view keeps it once, after a
+            // publish its bar refused); the unpublish and request control buttons turn the view's look and tell the bar.
+            VRMeetingStart.WireClicks(bar.transform, ("publishBtn", controller.OnPublishBtnClick), ("publishBtn", view.OnPublishBtnClick),
+                ("unPublishBtn", view.OnUnPublishBtnClick), ("unPublishBtn", controller.OnUnPublishBtnClick), ("requestControlBtn", view.OnRequestControlBtnClick),
+                ("requestControlBtn", controller.OnRequestControlBtnClick), ("unRequestControlBtn", view.OnUnRequestControlBtnClick), ("unRequestControlBtn", controller.OnUnrequestControlBtnClick));
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
             VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
