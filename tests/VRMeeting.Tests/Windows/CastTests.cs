@@ -58,6 +58,12 @@ namespace VRMeeting.Tests.Windows
                 UnityHost.Run(2);
                 Assert.False(screens.IsBigScreenSharing(1));
                 Assert.NotEqual(screens.GetBigScreenSlotTransform(1).position, window.transform.position);
+                // Fetched again after another dropped connection, it stays uncast: draggable.
+                System.Func<int> fetches = () => room.App.Log.Count(l => l.Contains("[PDSStackUiDevice][OnGetContentWindowDataRequestComplete][Leave]"));
+                int fetched = fetches();
+                PhotonServerStandIn.DropConnection(Photon.Pun.PhotonNetwork.NetworkingClient);
+                Assert.True(UnityHost.RunUntil(() => fetches() > fetched, 300));
+                Assert.True(window.GetComponentInChildren<FaceHmdDraggable>(true).AllowDrag);
             }
         }
 

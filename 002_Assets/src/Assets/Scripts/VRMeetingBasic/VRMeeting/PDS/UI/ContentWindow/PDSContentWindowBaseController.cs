@@ -228,6 +228,11 @@ namespace VRMeeting.PDS.UI.ContentWindow
                 transform.position = tempHead.position + tempForward;
                 transform.rotation = Quaternion.LookRotation(tempForward);
                 RecordTransformAndUpdateToPublishedContentWindowData();
+                // The room's data too: fetched again at the screen's place and size, it would count as cast.
+                if (IsPublished && !IsUnPublishing)
+                {
+                    UpdateRequesterDataToServer(null, null);
+                }
             }
 
             statusBar.ReverseSetToCastToBigScreenMode();
