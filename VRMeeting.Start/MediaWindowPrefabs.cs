@@ -61,6 +61,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(window.transform.Find("prevPageBtnGo").gameObject);
             VRMeetingStart.Button(window.transform.Find("nextPageBtnGo").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("prevPageBtnGo", controller.OnPrevPageClick), ("nextPageBtnGo", controller.OnNextPageClick));
+            // The bookmark button bookmarks the page (or removes its bookmark).
+            VRMeetingStart.Button(window.transform.Find("bookmarkBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("bookmarkBtnGo", controller.OnBookmarkClick));
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's

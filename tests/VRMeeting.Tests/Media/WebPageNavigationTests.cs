@@ -49,7 +49,7 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
 
                 var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
-                window.OnBookmarkClick();
+                Login.SignInTests.Press(window, "bookmarkBtnGo");
                 WebViewContentHandler.WebViewData mark = menu.Bookmarks.Single(b => b.Url == second);
                 Assert.True(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
 
