@@ -64,6 +64,9 @@ namespace VRMeeting.Start
             // The bookmark button bookmarks the page (or removes its bookmark).
             VRMeetingStart.Button(window.transform.Find("bookmarkBtnGo").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("bookmarkBtnGo", controller.OnBookmarkClick));
+            // The playlist button puts the page's YouTube video in the playlist (or takes it out).
+            VRMeetingStart.Button(window.transform.Find("playlistBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("playlistBtnGo", controller.OnPlaylistBtnClick));
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's
