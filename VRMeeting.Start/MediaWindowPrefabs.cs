@@ -67,6 +67,10 @@ namespace VRMeeting.Start
             // The playlist button puts the page's YouTube video in the playlist (or takes it out).
             VRMeetingStart.Button(window.transform.Find("playlistBtnGo").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("playlistBtnGo", controller.OnPlaylistBtnClick));
+            // The mobile and desktop view buttons (the one of the page's view shown) switch the page to the other view.
+            VRMeetingStart.Button(window.transform.Find("mobileViewBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("desktopViewBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("mobileViewBtnGo", controller.OnMobileViewClick), ("desktopViewBtnGo", controller.OnMobileViewClick));
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's

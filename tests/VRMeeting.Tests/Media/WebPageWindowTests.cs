@@ -48,6 +48,16 @@ namespace VRMeeting.Tests.Media
                 UnityHost.Pause(false);
                 Assert.True(UnityHost.RunUntil(() => engine.url == url + "agenda", 600));
 
+                // On a headset (not on Windows) the mobile view button switches the page to the desktop view and the
+                // desktop view button back.
+                UnityHost.Platform = RuntimePlatform.Android;
+                Login.SignInTests.Press(window, "mobileViewBtnGo");
+                bool mobile = SelteRen.WebView.IsMobileView;
+                Login.SignInTests.Press(window, "desktopViewBtnGo");
+                UnityHost.Platform = RuntimePlatform.WindowsPlayer;
+                Assert.False(mobile);
+                Assert.True(SelteRen.WebView.IsMobileView);
+
                 window.StatusBar.OnCloseBtnClick();
                 Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
