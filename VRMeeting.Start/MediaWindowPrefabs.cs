@@ -71,6 +71,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(window.transform.Find("mobileViewBtnGo").gameObject);
             VRMeetingStart.Button(window.transform.Find("desktopViewBtnGo").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("mobileViewBtnGo", controller.OnMobileViewClick), ("desktopViewBtnGo", controller.OnMobileViewClick));
+            // The play and pause buttons play and pause the page's video.
+            VRMeetingStart.Button(window.transform.Find("playBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("pauseBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("playBtnGo", controller.OnPlayClicked), ("pauseBtnGo", controller.OnPauseClicked));
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's

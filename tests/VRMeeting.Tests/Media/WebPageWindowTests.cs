@@ -58,6 +58,12 @@ namespace VRMeeting.Tests.Media
                 Assert.False(mobile);
                 Assert.True(SelteRen.WebView.IsMobileView);
 
+                // The play button plays the video and shows the pause button in its place; the pause button the other way.
+                Login.SignInTests.Press(window, "playBtnGo");
+                Assert.True(window.transform.Find("pauseBtnGo").gameObject.activeSelf && !window.transform.Find("playBtnGo").gameObject.activeSelf);
+                Login.SignInTests.Press(window, "pauseBtnGo");
+                Assert.True(window.transform.Find("playBtnGo").gameObject.activeSelf && !window.transform.Find("pauseBtnGo").gameObject.activeSelf);
+
                 window.StatusBar.OnCloseBtnClick();
                 Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
