@@ -61,6 +61,20 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(window.transform.Find("prevPageBtnGo").gameObject);
             VRMeetingStart.Button(window.transform.Find("nextPageBtnGo").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("prevPageBtnGo", controller.OnPrevPageClick), ("nextPageBtnGo", controller.OnNextPageClick));
+            // The bookmark button bookmarks the page (or removes its bookmark).
+            VRMeetingStart.Button(window.transform.Find("bookmarkBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("bookmarkBtnGo", controller.OnBookmarkClick));
+            // The playlist button puts the page's YouTube video in the playlist (or takes it out).
+            VRMeetingStart.Button(window.transform.Find("playlistBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("playlistBtnGo", controller.OnPlaylistBtnClick));
+            // The mobile and desktop view buttons (the one of the page's view shown) switch the page to the other view.
+            VRMeetingStart.Button(window.transform.Find("mobileViewBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("desktopViewBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("mobileViewBtnGo", controller.OnMobileViewClick), ("desktopViewBtnGo", controller.OnMobileViewClick));
+            // The play and pause buttons play and pause the page's video.
+            VRMeetingStart.Button(window.transform.Find("playBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("pauseBtnGo").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("playBtnGo", controller.OnPlayClicked), ("pauseBtnGo", controller.OnPauseClicked));
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's

@@ -49,8 +49,11 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
 
                 var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
-                window.OnBookmarkClick();
+                Login.SignInTests.Press(window, "bookmarkBtnGo");
                 WebViewContentHandler.WebViewData mark = menu.Bookmarks.Single(b => b.Url == second);
+                // The page is no YouTube video: the playlist button tells it cannot go in the playlist.
+                Login.SignInTests.Press(window, "playlistBtnGo");
+                Assert.Equal("Music_Alert", window.transform.Find("remaindText").GetComponent<TMPro.TextMeshProUGUI>().text);
                 Assert.True(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
 
                 window.OnPrevPageClick();

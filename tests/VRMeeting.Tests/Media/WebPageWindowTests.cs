@@ -48,6 +48,22 @@ namespace VRMeeting.Tests.Media
                 UnityHost.Pause(false);
                 Assert.True(UnityHost.RunUntil(() => engine.url == url + "agenda", 600));
 
+                // On a headset (not on Windows) the mobile view button switches the page to the desktop view and the
+                // desktop view button back.
+                UnityHost.Platform = RuntimePlatform.Android;
+                Login.SignInTests.Press(window, "mobileViewBtnGo");
+                bool mobile = SelteRen.WebView.IsMobileView;
+                Login.SignInTests.Press(window, "desktopViewBtnGo");
+                UnityHost.Platform = RuntimePlatform.WindowsPlayer;
+                Assert.False(mobile);
+                Assert.True(SelteRen.WebView.IsMobileView);
+
+                // The play button plays the video and shows the pause button in its place; the pause button the other way.
+                Login.SignInTests.Press(window, "playBtnGo");
+                Assert.True(window.transform.Find("pauseBtnGo").gameObject.activeSelf && !window.transform.Find("playBtnGo").gameObject.activeSelf);
+                Login.SignInTests.Press(window, "pauseBtnGo");
+                Assert.True(window.transform.Find("playBtnGo").gameObject.activeSelf && !window.transform.Find("pauseBtnGo").gameObject.activeSelf);
+
                 window.StatusBar.OnCloseBtnClick();
                 Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
