@@ -91,8 +91,12 @@ namespace VRMeeting.Start
             {
                 GameObject buttonObject = new GameObject(button);
                 buttonObject.transform.SetParent(controller.UIRoot.transform, false);
+                buttonObject.AddComponent<UnityEngine.UI.Button>();
                 VRMeetingStart.Wire(controller, button, buttonObject);
             }
+            // Its buttons' clicks, as the prefab's inspector wires them (the confirm's argument is only logged).
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(controller.confirmBtn.GetComponent<UnityEngine.UI.Button>().onClick, controller.OnConfirmClick, false);
+            VRMeetingStart.WireClicks(controller.UIRoot.transform, ("cancelBtn", controller.OnCancelClick));
             // The "don't show again" check box, on the view's check box line: its toggle tells the dialog.
             UnityEngine.UI.Toggle check = new GameObject("extendCheckToggle").AddComponent<UnityEngine.UI.Toggle>();
             check.transform.SetParent(controller.UIRoot.transform.Find("extendField"), false);

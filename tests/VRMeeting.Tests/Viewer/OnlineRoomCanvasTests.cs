@@ -306,9 +306,16 @@ namespace VRMeeting.Tests.Viewer
                     canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().transform.Find("standSitButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     UnityHost.Run(60);
                 }
-                // she clicks the canvas's quit button
-                canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().transform.Find("quitButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                // she clicks the canvas's quit button, cancels the dialog (she stays) and clicks quit again
+                Transform quit = canvas.GetComponentInChildren<OnlineRoomStateCanvasView>().transform.Find("quitButton");
+                quit.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 CommonMessageDlgCanvasController dialog = Object.FindObjectOfType<CommonMessageDlgCanvasController>();
+                Assert.True(dialog.IsDialogDisplaying);
+                dialog.cancelBtn.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                UnityHost.Run(30);
+                Assert.False(dialog.IsDialogDisplaying);
+                Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
+                quit.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(dialog.IsDialogDisplaying);
                 Assert.Equal("Leave meeting", dialog.title.text);
                 // she ticks "don't show again" on the dialog
@@ -316,7 +323,7 @@ namespace VRMeeting.Tests.Viewer
 
                 int before = TelemetryCollector.Collector.Received().Count;
                 string room = VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.RoomId;
-                dialog.OnConfirmClick(false);
+                dialog.confirmBtn.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.UnloadRoomResourceState), 2000), "stuck in " + app.State);
                 Assert.Contains("NVDetailedRoomScreenState -> RoomDisconnectionState", app.StateChanges);
                 // The BI service gets the leave with its room (a2) and its cause (a3).

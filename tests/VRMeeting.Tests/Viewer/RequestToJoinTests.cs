@@ -136,7 +136,7 @@ namespace VRMeeting.Tests.Viewer
                 {
                     // The Stop of the wait dialog the viewer shows withdraws the knock, and the dialog goes.
                     CommonMessageDlgCanvasController wait = Object.FindObjectOfType<CommonMessageDlgCanvasController>();
-                    wait.OnConfirmClick(true);
+                    wait.confirmBtn.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.True(UnityHost.RunUntil(() => knocked == false && !wait.IsDialogDisplaying, 300), "knock not withdrawn");
                 }
             }
