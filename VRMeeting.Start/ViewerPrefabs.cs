@@ -39,7 +39,8 @@ namespace VRMeeting.Start
             Resources.Register("UIPrefab/LoadPersonalResourceStateCanvas", legal);
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).
-            RegisterCanvas<RTMPersonalOfficeStateCanvasView, RTMPersonalOfficeStateCanvasController>("RTMPersonalOfficeStateCanvas", "uiRootObject");
+            RTMPersonalOfficeStateCanvasController office = RegisterCanvas<RTMPersonalOfficeStateCanvasView, RTMPersonalOfficeStateCanvasController>("RTMPersonalOfficeStateCanvas", "uiRootObject");
+            VRMeetingStart.WireClicks(office.transform.Find("UIRoot"), ("requestButton", office.OnRequestButtonClick));
             // The select-account canvas: its view's root (shown when the account has to be chosen again) under the view.
             GameObject account = UnityHost.NewPrefab("SelectAccountStateCanvas");
             GameObject accountView = new GameObject("UIRoot");
@@ -54,13 +55,14 @@ namespace VRMeeting.Start
 #endif
         }
 
-        private static void RegisterCanvas<TView, TController>(string name, string uiRootField)
+        private static TController RegisterCanvas<TView, TController>(string name, string uiRootField)
             where TView : MenuView
             where TController : MenuController
         {
             GameObject canvas = UnityHost.NewPrefab(name);
-            Fill<TView, TController>(canvas, uiRootField);
+            TController controller = Fill<TView, TController>(canvas, uiRootField);
             Resources.Register("UIPrefab/" + name, canvas);
+            return controller;
         }
 
         private static void AddCanvas<TView, TController>(GameObject parent, string name)

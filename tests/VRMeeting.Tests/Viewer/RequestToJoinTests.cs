@@ -124,8 +124,9 @@ namespace VRMeeting.Tests.Viewer
                 string status = ownerOnline ? "Available" : "Offline";
                 Assert.True(UnityHost.RunUntil(() => (page = Object.FindObjectOfType<RTMPersonalOfficeStateCanvasController>()) != null
                     && page.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text == status), 1800), "no office page showing " + status);
-                Assert.Equal(ownerOnline, page.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.name == "requestButton").interactable);
-                page.OnRequestButtonClick();
+                UnityEngine.UI.Button request = page.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.name == "requestButton");
+                Assert.Equal(ownerOnline, request.interactable);
+                request.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.Equal(ownerOnline, UnityHost.RunUntil(() => knocked == true, 300));
                 if (!ownerOnline)
                 {
