@@ -39,7 +39,14 @@ namespace VRMeeting.Start
                 GameObject viewerView = new GameObject("ViewerPrivateTalkMenuView");
                 viewerView.transform.SetParent(viewerMenu.transform, false);
                 viewerView.AddComponent<ViewerPrivateTalkMenuView>();
-                viewerMenu.AddComponent<ViewerPrivateTalkMenuController>();
+                ViewerPrivateTalkMenuController viewerTalk = viewerMenu.AddComponent<ViewerPrivateTalkMenuController>();
+                // Its accept/hold, decline/end and cancel buttons, as the prefab's inspector wires them.
+                foreach (string button in new[] { "confirmButton", "cancelButton", "cancelOnlyButton" })
+                {
+                    viewerView.transform.Find(button).gameObject.AddComponent<UnityEngine.UI.Button>();
+                }
+                VRMeetingStart.WireClicks(viewerView.transform, ("confirmButton", viewerTalk.OnConfirmButtonClicked),
+                    ("cancelButton", viewerTalk.OnCancelButtonClicked), ("cancelOnlyButton", viewerTalk.OnCancelButtonClicked));
                 VRMeetingStart.Wire(canvas.GetComponent<OnlineRoomStateCanvasController>(), "viewerPrivateTalkMenuPrefab", viewerMenu);
             }
         }

@@ -23,6 +23,11 @@ namespace VRMeeting.Tests.Collab
             return Object.FindObjectsOfType<ViewerPrivateTalkMenuController>().Single(m => m.Status == status);
         }
 
+        private static void Click(ViewerPrivateTalkMenuController menu, string button)
+        {
+            menu.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == button).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        }
+
         /// <summary>Ann, in the room as a viewer, pins Bob and invites him from his user action menu; her 2D private talk menu waits
         /// until Bob accepts on his, then both talk until Bob drops out.</summary>
         [Fact]
@@ -54,15 +59,26 @@ namespace VRMeeting.Tests.Collab
                     EventBus.TriggerEvent(new ViewerModeOpenUserActionMenuEvent("bob", "bob", null));
                     Object.FindObjectOfType<ViewerUserActionMenuController>().OnPinButtonClick();
                     Assert.True(pin.userId == "bob" && pin.isPinned);
-                    EventBus.TriggerEvent(new ViewerModeOpenUserActionMenuEvent("bob", "bob", null));
-                    Object.FindObjectOfType<ViewerUserActionMenuController>().OnPrivateTalkButtonClick();
+                    // Bob declines her first invitation with his menu's cancel: his menu closes, hers says so.
+                    for (int invite = 0; invite < 2; invite++)
+                    {
+                        CollabRoom.SignIn("ann");
+                        EventBus.TriggerEvent(new ViewerModeOpenUserActionMenuEvent("bob", "bob", null));
+                        Object.FindObjectOfType<ViewerUserActionMenuController>().OnPrivateTalkButtonClick();
+                        if (invite == 0)
+                        {
+                            CollabRoom.SignIn("bob");
+                            Click(Menu(PrivateTalkStatus.ReceivedInvite), "cancelButton");
+                            Assert.True(UnityHost.RunUntil(() => Object.FindObjectsOfType<ViewerPrivateTalkMenuController>().Select(m => m.Status).SequenceEqual(new[] { PrivateTalkStatus.RejectedPrivateTalk }), 100), "not declined");
+                        }
+                    }
                     ViewerPrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
                     // Its minimize button keeps the full menu on the PC viewer (it minimizes on phones and tablets only).
                     annMenu.OnMinimumButtonClick();
                     Assert.True(annMenu.transform.Find("generalViewRoot").gameObject.activeSelf);
 
                     CollabRoom.SignIn("bob");
-                    Menu(PrivateTalkStatus.ReceivedInvite).OnConfirmButtonClicked();
+                    Click(Menu(PrivateTalkStatus.ReceivedInvite), "confirmButton");
                     Assert.Equal(PrivateTalkStatus.StartPrivateTalk, annMenu.Status);
                     // Bob's menu talks too.
                     Assert.Equal(2, Object.FindObjectsOfType<ViewerPrivateTalkMenuController>().Count(m => m.Status == PrivateTalkStatus.StartPrivateTalk));
