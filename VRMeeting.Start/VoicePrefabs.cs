@@ -42,7 +42,13 @@ namespace VRMeeting.Start
                 inputSpace.transform.SetParent(keyboard.transform, false);
                 Component spaceView = inputSpace.AddComponent(spaceViewType);
                 VRMeetingStart.Wire(spaceView, "votKeyboardController", votKeyboard);
-                VRMeetingStart.Wire(inputSpace.AddComponent(spaceControllerType), "menuView", spaceView);
+                Component spaceController = inputSpace.AddComponent(spaceControllerType);
+                VRMeetingStart.Wire(spaceController, "menuView", spaceView);
+                // The voice typing buttons start and stop the dictation (the view swaps the two).
+                var view = (VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView)spaceView;
+                var dictation = (VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceController)spaceController;
+                VRMeetingStart.WireClicks(inputSpace.transform, ("startVotBtn", view.OnStartVotBtnClick), ("startVotBtn", dictation.OnStartVotBtnClick),
+                    ("stopVotBtn", view.OnStopVotBtnClick), ("stopVotBtn", dictation.OnStopVotBtnClick));
             }
             Resources.Register("Menu/MultiLanguageKeyboard", keyboard);
         }

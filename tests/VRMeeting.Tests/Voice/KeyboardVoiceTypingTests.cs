@@ -33,13 +33,13 @@ namespace VRMeeting.Tests.Voice
                     menu.OnViveportIdTextboxClicked();
                     MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
                     VRMeetingMulKbInputSpaceView space = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceView>();
-                    VRMeetingMulKbInputSpaceController dictation = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceController>();
 
                     // the speech (sticky note) language the user's settings hold
                     PDSSettingsUtils.SaveStickyLanguage("ja_JP", false);
-                    // the keyboard's voice typing button
-                    space.OnStartVotBtnClick();
-                    dictation.OnStartVotBtnClick();
+                    // the keyboard's voice typing button: the stop button shows in its place
+                    SignInTests.Press(space, "startVotBtn");
+                    Assert.False(space.transform.Find("startVotBtn").gameObject.activeSelf);
+                    Assert.True(space.transform.Find("stopVotBtn").gameObject.activeSelf);
                     Assert.True(VRMeetingDataManager.instance.UsersData.Me.IsRecording);
                     Assert.Contains("[LocalSpeechToTextDevice][StartRecognizing] language: ja_JP, started: True", world.App.Log);
                     Assert.True(UnityHost.RunUntil(() => keyboard.CurrentInputString.Length > 0, 5000));
@@ -48,19 +48,16 @@ namespace VRMeeting.Tests.Voice
                     Assert.Equal(3u, keyboard.GetCursorPosition());
 
                     // the stop button: typing on the English keys again
-                    space.OnStopVotBtnClick();
-                    dictation.OnStopVotBtnClick();
+                    SignInTests.Press(space, "stopVotBtn");
                     Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsRecording);
                     keyboard.OnKeyEnter("@");
 
                     // voice typing again (the user speaks again): the words follow the typed text
                     MicrophoneRecordingManager.StopRecording();
-                    space.OnStartVotBtnClick();
-                    dictation.OnStartVotBtnClick();
+                    SignInTests.Press(space, "startVotBtn");
                     Assert.True(UnityHost.RunUntil(() => keyboard.CurrentInputString.Length > 4, 5000));
                     Assert.Equal("ann@ ann", keyboard.CurrentInputString);
-                    space.OnStopVotBtnClick();
-                    dictation.OnStopVotBtnClick();
+                    SignInTests.Press(space, "stopVotBtn");
                     keyboard.OnEnterKeyPressed();
                     Assert.Equal("ann@ ann", menu.GetLoginModel().ViveportId);
                 }
