@@ -20,6 +20,9 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(menu.transform, ("privacySettingsButton", controller.OnPrivacySettingPressed),
                 ("generalSettingsButton", controller.OnGeneralSettingPressed), ("languageSettingsButton", controller.OnLanguageSettingPressed),
                 ("audioSettingsButton", controller.OnAudioSettingPressed), ("helpSettingsButton", controller.OnHelpSettingPressed));
+            // The version warning (shown while the service is newer than the app) opens the update board.
+            VRMeetingStart.Button(menu.transform.Find("versionWarningButton").gameObject);
+            VRMeetingStart.WireClicks(menu.transform, ("versionWarningButton", controller.OnVersionWarningButtonPressed));
 
             VRMeetingStart.Wire(controller, "privacySettingsMenuController", Page<PDSPrivacySettingsMenuController>(menu, "PrivacySettings", null, true));
             VRMeetingStart.Wire(controller, "generalSettingsMenuController", Page<PDSGeneralSettingsMenuController>(menu, "GeneralSettings", typeof(PDSGeneralSettingsMenuView)));

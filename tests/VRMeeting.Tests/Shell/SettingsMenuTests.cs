@@ -118,7 +118,7 @@ namespace VRMeeting.Tests.Shell
                     PDSGlobalSettingsMenuController settings = Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
                     Assert.True(settings.transform.Find("versionWarningButton").gameObject.activeSelf);
 
-                    settings.OnVersionWarningButtonPressed();
+                    settings.transform.Find("versionWarningButton").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                     NewLobby.NewLobbyVersionCheckDialogController board = Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>();
                     Assert.Equal(1, board.GetComponentInChildren<Canvas>().sortingOrder);
                     Assert.DoesNotContain(app.Log, l => l.Contains("[OpenVersionValidationMenu]"));
