@@ -43,6 +43,14 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(volumeSlider, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeSlider.onValueChanged, audio.OnSliderValueChanged);
             VRMeetingStart.Wire(audio, "environmentSoundVolumeSlider", volumeSlider);
+            // The voice test's button starts and stops the test; the environment sound's mute status buttons (the one of the
+            // state shown) switch it.
+            foreach (string button in new[] { "enabledStartStopButton", "muteStatusButton", "unmuteStatusButton" })
+            {
+                VRMeetingStart.Button(audio.transform.Find(button).gameObject);
+            }
+            VRMeetingStart.WireClicks(audio.transform, ("enabledStartStopButton", audio.OnTestVoiceQualityButtonPressed),
+                ("muteStatusButton", audio.OnEnvironmentSoundMutePressed), ("unmuteStatusButton", audio.OnEnvironmentSoundUnmutePressed));
             VRMeetingStart.Wire(controller, "audioSettingsMenuController", audio);
             VRMeetingStart.Wire(controller, "helpSettingsMenuController", Page<PDSHelpSettingsMenuController>(menu, "HelpSettings", typeof(PDSHelpSettingsMenuView)));
 

@@ -2,6 +2,7 @@ using CommonComponent.LogManager;
 using Photon.Voice.PUN;
 using UnityEngine;
 using VRMeeting.Menu;
+using VRMeeting.Tests.Login;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -24,7 +25,7 @@ namespace VRMeeting.Tests.Shell
                 UnityHost.Run(1);
                 PDSAudioSettingsMenuController audio = Object.FindObjectOfType<PDSAudioSettingsMenuController>();
 
-                audio.OnTestVoiceQualityButtonPressed();
+                SignInTests.Press(audio, "enabledStartStopButton");
                 UnityHost.Run(5);
                 Assert.True(LogManager.instance.IsRecordingVoiceLog());
                 Assert.False(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
@@ -37,8 +38,15 @@ namespace VRMeeting.Tests.Shell
                 audio.OnSliderValueChanged(0);
                 Assert.True(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
 
-                // Back on the audio page Ann drags the environment sound slider to 40 % and lets it go.
+                // Back on the audio page, the mute status shown: Ann presses it to unmute the environment sound, and the unmute
+                // status to mute it again.
                 settings.OnAudioSettingPressed();
+                SignInTests.Press(audio, "muteStatusButton");
+                Assert.False(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
+                Assert.True(audio.transform.Find("unmuteStatusButton").gameObject.activeSelf);
+                SignInTests.Press(audio, "unmuteStatusButton");
+                Assert.True(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
+                // Ann drags the environment sound slider to 40 % and lets it go.
                 UnityEngine.UI.Slider volume = audio.GetComponentInChildren<UnityEngine.UI.Slider>();
                 volume.value = 40;
                 Assert.False(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
