@@ -33,6 +33,10 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(view, "savedMsg", window);
             VRMeetingStart.WireHidden(view, "saveFailedMsg", window);
             WindowsPrefabs.Look(view);
+            // The option button, shown off or on (the pen's menu open), opens or closes the pen's menu.
+            VRMeetingStart.Button(window.transform.Find("optionMenuOffBtn").gameObject);
+            VRMeetingStart.Button(window.transform.Find("optionMenuOnBtn").gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("optionMenuOffBtn", controller.OnOptionMenuBtnClick), ("optionMenuOnBtn", controller.OnOptionMenuBtnClick));
             VRMeetingStart.Wire(controller, "uiView", view);
 
             WhiteboardCaptureHelper captureHelper = board.AddComponent<WhiteboardCaptureHelper>();

@@ -128,7 +128,7 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
 
             // The window's option button opens the pen's menu; its eraser button, then the pen touches the line.
-            opened.whiteboardController.OnOptionMenuBtnClick();
+            opened.whiteboardController.transform.Find("optionMenuOffBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             PDSWhiteboardOptionMenuController menu = UnityEngine.Object.FindObjectOfType<PDSWhiteboardOptionMenuController>();
             room.Record<WhiteboardSyncDeleteLineEvent>();
             menu.OnEraserBtnClick();
@@ -136,8 +136,8 @@ namespace VRMeeting.Tests.Collab
             Assert.Equal(opened.boardId, room.WaitFor<WhiteboardSyncDeleteLineEvent>().boardId);
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
 
-            // The option button again closes the menu.
-            opened.whiteboardController.OnOptionMenuBtnClick();
+            // The option button (shown on) again closes the menu.
+            opened.whiteboardController.transform.Find("optionMenuOnBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.False(menu.gameObject.activeSelf);
         }
 
