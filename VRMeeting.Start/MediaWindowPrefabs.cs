@@ -106,6 +106,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(volumeBar, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
             StatusBar<PDSStatusBarForMovWindowController, PDSStatusBarForMovWindowView>(controller);
+            // The bar's 360 button (shown for a 360 video) shows the movie on the sphere around the user.
+            Transform bar = window.transform.Find("StatusBar");
+            VRMeetingStart.Button(bar.Find("video360BtnGo").gameObject);
+            VRMeetingStart.WireClicks(bar, ("video360BtnGo", controller.On360ModeClick));
         }
 
         // The virtual desktop window shows a monitor the room's virtual desktop manager (beside the stack UI device)

@@ -20,22 +20,33 @@ namespace VRMeeting.Tests.Media
         [Fact]
         public void The360ButtonShowsTheMovieOnTheSphereAndPublishesItAs360()
         {
-            using (var server = MovieWindowTests.ServePlaylist("dive.mp4", "#EXTM3U\n#EXTINF:20.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
-            using (var room = new WindowsRoom())
+            // The movie is a 360 one (the web service stand-in marks none): the bar shows its 360 button.
+            PDSContentWindowMovMenuController.Force360Video = true;
+            try
             {
-                PDSContentWindowMovMenuController window = MovieWindowTests.OpenMovie(room, url, "dive.mp4");
-                Assert.True(UnityHost.RunUntil(() => window.IsPlay, 600));
+                using (var server = MovieWindowTests.ServePlaylist("dive.mp4", "#EXTM3U\n#EXTINF:20.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
+                using (var room = new WindowsRoom())
+                {
+                    PDSContentWindowMovMenuController window = MovieWindowTests.OpenMovie(room, url, "dive.mp4");
+                    Assert.True(UnityHost.RunUntil(() => window.IsPlay, 600));
 
-                window.On360ModeClick();
-                Video360SphereManager sphere = Video360SphereManager.Instance;
-                Assert.True(sphere.IsShow);
-                Assert.Equal("dive.mp4", sphere.FileName);
-                Assert.NotNull(sphere.MovieTexture);
+                    Transform button360 = window.StatusBar.transform.Find("video360BtnGo");
+                    Assert.True(button360.gameObject.activeSelf);
+                    button360.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
+                    Video360SphereManager sphere = Video360SphereManager.Instance;
+                    Assert.True(sphere.IsShow);
+                    Assert.Equal("dive.mp4", sphere.FileName);
+                    Assert.NotNull(sphere.MovieTexture);
 
-                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
-                window.StatusBar.OnPublishBtnClick();
-                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
-                Assert.True(JsonUtility.FromJson<PDSContentWindowMovExtraData>(window.MyPublishedContentWindowData.extraData).is360VideoMode);
+                    room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                    window.StatusBar.OnPublishBtnClick();
+                    room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
+                    Assert.True(JsonUtility.FromJson<PDSContentWindowMovExtraData>(window.MyPublishedContentWindowData.extraData).is360VideoMode);
+                }
+            }
+            finally
+            {
+                PDSContentWindowMovMenuController.Force360Video = false;
             }
         }
     }
