@@ -20,6 +20,9 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(menu.transform, ("privacySettingsButton", controller.OnPrivacySettingPressed),
                 ("generalSettingsButton", controller.OnGeneralSettingPressed), ("languageSettingsButton", controller.OnLanguageSettingPressed),
                 ("audioSettingsButton", controller.OnAudioSettingPressed), ("helpSettingsButton", controller.OnHelpSettingPressed));
+            // The version warning (shown while the service is newer than the app) opens the update board.
+            VRMeetingStart.Button(menu.transform.Find("versionWarningButton").gameObject);
+            VRMeetingStart.WireClicks(menu.transform, ("versionWarningButton", controller.OnVersionWarningButtonPressed));
 
             VRMeetingStart.Wire(controller, "privacySettingsMenuController", Page<PDSPrivacySettingsMenuController>(menu, "PrivacySettings", null, true));
             VRMeetingStart.Wire(controller, "generalSettingsMenuController", Page<PDSGeneralSettingsMenuController>(menu, "GeneralSettings", typeof(PDSGeneralSettingsMenuView)));
@@ -40,6 +43,14 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(volumeSlider, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeSlider.onValueChanged, audio.OnSliderValueChanged);
             VRMeetingStart.Wire(audio, "environmentSoundVolumeSlider", volumeSlider);
+            // The voice test's button starts and stops the test; the environment sound's mute status buttons (the one of the
+            // state shown) switch it.
+            foreach (string button in new[] { "enabledStartStopButton", "muteStatusButton", "unmuteStatusButton" })
+            {
+                VRMeetingStart.Button(audio.transform.Find(button).gameObject);
+            }
+            VRMeetingStart.WireClicks(audio.transform, ("enabledStartStopButton", audio.OnTestVoiceQualityButtonPressed),
+                ("muteStatusButton", audio.OnEnvironmentSoundMutePressed), ("unmuteStatusButton", audio.OnEnvironmentSoundUnmutePressed));
             VRMeetingStart.Wire(controller, "audioSettingsMenuController", audio);
             VRMeetingStart.Wire(controller, "helpSettingsMenuController", Page<PDSHelpSettingsMenuController>(menu, "HelpSettings", typeof(PDSHelpSettingsMenuView)));
 
