@@ -84,6 +84,8 @@ namespace VRMeeting.Start
 
             GameObject singleFile = UnityHost.NewPrefab("PDSPanelFileBrowserSingleFile");
             VRMeetingStart.Wire(controller, "singleFileTemplate", singleFile.AddComponent<PDSPanelFileBrowserSingleFileController>());
+            // A file's selected frame shows once it is pressed.
+            singleFile.transform.Find("view/selectedFrame").gameObject.SetActive(false);
             return fileBrowser;
         }
 

@@ -53,6 +53,7 @@ namespace VRMeeting.Tests.Windows
             {
                 MeetingServices.Server.AddUserFile("ann", "cat.png", WindowsRoom.Png(40, 30));
                 MeetingServices.Server.AddUserFile("ann", "notes.xyz", new byte[] { 1 });
+                MeetingServices.Server.AddUserFile("ann", "agenda.pdf", new byte[] { 1 });
                 PDSPanelFileBrowserController browser = room.OpenFileBrowser();
                 // The panel is not blocked.
                 object look = typeof(PDSUiStackObj).GetField("uiView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(browser);
@@ -62,6 +63,9 @@ namespace VRMeeting.Tests.Windows
                 PDSPanelFileBrowserFileListSlot[] lists = browser.GetComponentsInChildren<PDSPanelFileBrowserFileListSlot>(true);
                 Assert.True(UnityHost.RunUntil(() => lists.Count(l => l.gameObject.activeSelf) == 1, 300));
                 Assert.Equal("document", lists.Single(l => l.gameObject.activeSelf).Category);
+                // No document looks selected before one is pressed.
+                Assert.True(UnityHost.RunUntil(() => browser.GetComponentsInChildren<PDSPanelFileBrowserSingleFileView>().Length > 0, 300));
+                Assert.DoesNotContain(browser.GetComponentsInChildren<PDSPanelFileBrowserSingleFileView>(), f => f.transform.Find("selectedFrame").gameObject.activeSelf);
 
                 room.PressFile("cat.png");
                 Assert.Equal("picture", lists.Single(l => l.gameObject.activeSelf).Category);
