@@ -162,6 +162,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(icon, "customIconImage", Part(item, "CustomIcon").AddComponent<RawImage>());
             VRMeetingStart.Wire(icon, "selectedFrame", Part(item, "SelectedFrame"));
             VRMeetingStart.Wire(icon, "editMark", Part(item, "EditMark"));
+            // The frame and the edit mark show once the menu selects the icon or marks it editable.
+            icon.transform.Find("SelectedFrame").gameObject.SetActive(false);
+            icon.transform.Find("EditMark").gameObject.SetActive(false);
             return item;
         }
 

@@ -1,6 +1,7 @@
 #if AVATAR_ROOM
 // Built with VRMeeting.Start/AvatarServices.cs: the new lobby's avatar states need the avatar managers.
 using CommonComponent;
+using System.Linq;
 using UnityEngine;
 using VRMeeting.NewLobby;
 using VRMeeting.NewLobby.Events.UI;
@@ -29,6 +30,10 @@ namespace VRMeeting.Tests.Avatar
 
                 // The woman's head: her outfits are offered, the man's are not.
                 heads[1].OnClick();
+                // Her head alone looks selected (not the default icon beside them), and no preset head has an edit mark.
+                Assert.Equal(new[] { heads[1] }, creator.transform.Find("HeadSelectionMenu").GetComponentsInChildren<AvatarIconController>()
+                    .Where(h => h.transform.Find("SelectedFrame").gameObject.activeSelf));
+                Assert.All(heads, h => Assert.False(h.transform.Find("EditMark").gameObject.activeSelf));
                 Assert.False(outfits[7].gameObject.activeSelf);
                 Assert.True(outfits[15].gameObject.activeSelf);
                 // Her blazer with tie in grey (the pants go grey with it), and sneakers.
