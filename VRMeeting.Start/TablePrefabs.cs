@@ -35,6 +35,8 @@ namespace VRMeeting.Start
                 area.size = new Vector3(0.6f, 0.5f, 0.6f);
                 seats[i].CurrentTeleportingTag = TeleportingTag.Valid;
                 VRMeetingStart.Wire(seats[i], "teleportTargetPoint", seat.transform);
+                // The seat lights up only while the teleport arc aims at it.
+                seat.transform.Find("hoverHighlight").gameObject.SetActive(false);
             }
             VRMeetingStart.Wire(table.AddComponent<MeetingTable>(), "seats", seats);
 

@@ -86,6 +86,8 @@ namespace VRMeeting.Tests.Collab
             room.Record<RemoteOccupySeatEvent>();
             room.Record<RemoteReleaseSeatEvent>();
 
+            // No seat is lit before the arc aims at it.
+            Assert.All(TableDevice.CurrentTable.Seats, s => Assert.False(s.transform.Find("hoverHighlight").gameObject.activeSelf));
             Vector3 seat = TableDevice.CurrentTable.Seats[2].transform.position;
             TeleportDownOnto(seat);
             Assert.Equal(2, room.WaitFor<RemoteOccupySeatEvent>().seatIndex);
