@@ -18,6 +18,8 @@ namespace VRMeeting.Start
             GameObject window = prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinPptTemplate;
             PDSContentWindowPptMenuController controller = window.GetComponent<PDSContentWindowPptMenuController>();
             PDSContentWindowPptMenuView view = window.AddComponent<PDSContentWindowPptMenuView>();
+            // Not muted: the mute button shows, the unmute button does not.
+            window.transform.Find("unMuteBtn").gameObject.SetActive(false);
             VRMeetingStart.Wire(view, "imageRoot", Child(window, "ImageRoot"));
             VRMeetingStart.Wire(view, "moviePlane", Child(window, "MoviePlane"));
             Slider volumeBar = Child(window, "VolumeBar").AddComponent<Slider>();

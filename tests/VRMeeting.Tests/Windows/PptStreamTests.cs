@@ -56,6 +56,8 @@ namespace VRMeeting.Tests.Windows
             using (var room = new WindowsRoom())
             {
                 PDSContentWindowPptMenuController window = OpenDeck(room);
+                // Not muted: the window offers to mute, not to unmute.
+                Assert.False(window.transform.Find("unMuteBtn").gameObject.activeSelf);
                 window.StatusBar.OnCloseBtnClick();
                 Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
