@@ -165,6 +165,8 @@ namespace VRMeeting.Start
             // The frame and the edit mark show once the menu selects the icon or marks it editable.
             icon.transform.Find("SelectedFrame").gameObject.SetActive(false);
             icon.transform.Find("EditMark").gameObject.SetActive(false);
+            // A preset's icon shows its picture; the custom avatar's snapshot shows once loaded.
+            icon.transform.Find("CustomIcon").gameObject.SetActive(false);
             return item;
         }
 

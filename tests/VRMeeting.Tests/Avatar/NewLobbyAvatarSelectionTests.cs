@@ -34,6 +34,8 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Equal(new[] { heads[1] }, creator.transform.Find("HeadSelectionMenu").GetComponentsInChildren<AvatarIconController>()
                     .Where(h => h.transform.Find("SelectedFrame").gameObject.activeSelf));
                 Assert.All(heads, h => Assert.False(h.transform.Find("EditMark").gameObject.activeSelf));
+                // The preset heads show their pictures, no blank custom snapshot over them.
+                Assert.All(heads, h => Assert.False(h.transform.Find("CustomIcon").gameObject.activeSelf));
                 Assert.False(outfits[7].gameObject.activeSelf);
                 Assert.True(outfits[15].gameObject.activeSelf);
                 // Her blazer with tie in grey (the pants go grey with it), and sneakers.
