@@ -125,6 +125,13 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(view, "scaleMenu", view.gameObject);
             VRMeetingStart.WireHidden(view, "barForRequester", view.gameObject);
             VRMeetingStart.WireHidden(controller, "customCursorForDragging", controller.gameObject);
+            // The buttons a bar shows once its window is published, locked, offered to a free user, its menus opened or
+            // control asked for: hidden until then, as the bar's prefab holds them.
+            foreach (string piece in new[] { "unPublishBtn", "publishBtnLock", "publishBtnForUpSell", "castToScreenBtnForUpSell", "castToScreenBtnLock",
+                "unShareBtn", "closeScaleMenuBtn", "requestControlBtn", "unRequestControlBtn" })
+            {
+                view.transform.Find(piece).gameObject.SetActive(false);
+            }
             // The share and unshare buttons open and close the cast sub menu, the scale buttons the scale menu.
             // The tutorial card button shows the first-time tutorial cards again.
             VRMeetingStart.Button(view.transform.Find("openTutorialCardBtnGo").gameObject);

@@ -21,6 +21,10 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                // Not published, nothing locked, no menu open, no control asked: the bar shows none of the buttons for those.
+                Transform bar = window.StatusBar.StatusBarView.transform;
+                Assert.DoesNotContain(new[] { "unPublishBtn", "publishBtnLock", "castToScreenBtnLock", "unShareBtn", "closeScaleMenuBtn", "requestControlBtn", "unRequestControlBtn" },
+                    b => bar.Find(b).gameObject.activeSelf);
 
                 window.StatusBar.OnPublishBtnClick();
                 var published = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
