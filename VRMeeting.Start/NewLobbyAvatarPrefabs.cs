@@ -162,6 +162,11 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(icon, "customIconImage", Part(item, "CustomIcon").AddComponent<RawImage>());
             VRMeetingStart.Wire(icon, "selectedFrame", Part(item, "SelectedFrame"));
             VRMeetingStart.Wire(icon, "editMark", Part(item, "EditMark"));
+            // The frame and the edit mark show once the menu selects the icon or marks it editable.
+            icon.transform.Find("SelectedFrame").gameObject.SetActive(false);
+            icon.transform.Find("EditMark").gameObject.SetActive(false);
+            // A preset's icon shows its picture; the custom avatar's snapshot shows once loaded.
+            icon.transform.Find("CustomIcon").gameObject.SetActive(false);
             return item;
         }
 
