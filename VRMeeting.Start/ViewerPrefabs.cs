@@ -28,6 +28,9 @@ namespace VRMeeting.Start
             GameObject downloadRoot = new GameObject("UIRoot");
             downloadRoot.transform.SetParent(download.transform, false);
             downloadRoot.AddComponent<ViewerResourceDownloadView>();
+            // The panel and the error menu show only on a download and on its error.
+            downloadRoot.transform.Find("resourceDownloadPanel").gameObject.SetActive(false);
+            downloadRoot.transform.Find("errorMenu").gameObject.SetActive(false);
             download.AddComponent<ViewerResourceDownloadController>();
             AddMessageDialog(menu2D);
 

@@ -70,8 +70,12 @@ namespace VRMeeting.Tests.Viewer
             {
                 Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<ViewerResourceDownloadView>() != null, 600));
                 ViewerResourceDownloadView view = Object.FindObjectOfType<ViewerResourceDownloadView>();
+                // nothing downloading yet: neither the panel nor the error menu shows
+                Assert.False(view.transform.Find("resourceDownloadPanel").gameObject.activeSelf);
+                Assert.False(view.transform.Find("errorMenu").gameObject.activeSelf);
                 EventBus.TriggerEvent(new AssetBundleResDownloadProgressEvent(0.42f));
                 EventBus.TriggerEvent(new AssetBundleShowDownloadErrorEvent(true, "STRING_DownloadAssets_Failed"));
+                Assert.True(view.transform.Find("errorMenu").gameObject.activeSelf);
 
                 string[] texts = view.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(t => t.text).ToArray();
                 Assert.Contains("42%", texts);
