@@ -78,11 +78,7 @@ namespace VRMeeting.Tests.Collab
         public void AnnTeleportingOntoASeatTakesItAndTeleportingAwayReleasesIt()
         {
             CollabRoom.SignIn("ann");
-            EnterRoomWithTableDevice();
-            EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
-            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
-            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.Teleport.Teleporter>() != null, 2000), "no teleporter");
-            Viewer.TeleportTests.TheRoomsFloor();
+            EnterRoomAndShareATableOnTheFloor();
             room.Record<RemoteOccupySeatEvent>();
             room.Record<RemoteReleaseSeatEvent>();
 
@@ -129,11 +125,7 @@ namespace VRMeeting.Tests.Collab
             CollabRoom.SignIn("ann");
             // As VRMeetingOnlineRoomState.CreateHostControlDevice does.
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
-            EnterRoomWithTableDevice();
-            EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
-            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
-            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.Teleport.Teleporter>() != null, 2000), "no teleporter");
-            Viewer.TeleportTests.TheRoomsFloor();
+            EnterRoomAndShareATableOnTheFloor();
             room.Record<RemoteOccupySeatEvent>();
             // The device has read the room's host control data and Ann's own locks (none yet).
             Func<string, int> count = line => room.App.Log.Count(l => l.Contains(line));
@@ -155,6 +147,16 @@ namespace VRMeeting.Tests.Collab
             UnityHost.Run(5);
             TeleportDownOnto(seat + new Vector3(3f, 0f, 3f));
             Assert.True(offTheSeat() > 4f, "no teleport after the unlock");
+        }
+
+        // Ann enters the room, shares a small table and stands on the room's floor with her teleporter.
+        private void EnterRoomAndShareATableOnTheFloor()
+        {
+            EnterRoomWithTableDevice();
+            EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
+            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.Teleport.Teleporter>() != null, 2000), "no teleporter");
+            Viewer.TeleportTests.TheRoomsFloor();
         }
 
         // The right hand held above the spot, pointed down; the touchpad (middle mouse) pressed, then let go.
