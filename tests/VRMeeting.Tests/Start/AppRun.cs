@@ -39,8 +39,6 @@ namespace VRMeeting.Tests.Start
             IInputManager.DisableInput(false);
             Application.logMessageReceived += OnLog;
             VRMeetingStart.Boot(runDir, launchArgs, headset);
-            // The meeting web service IpConfig.txt names, not the built-in http://localhost:21283/ (another test run may hold that port).
-            ManagerComponent<WebRequestManager>.Instance.SelectLoginServerUrl(WebRequestManager.LoginServerLocation.AwsPrdServer);
             // The first frames: the camera rig is built and the app boots as far as it goes.
             UnityHost.Run(10);
             // SettingState asks for the location permission: the user allows it and the boot goes on.

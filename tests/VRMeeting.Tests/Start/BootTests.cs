@@ -21,6 +21,8 @@ namespace VRMeeting.Tests.Start
 
                 Assert.Equal(new[] { "(none) -> InitAppState", "InitAppState -> SettingState", "SettingState -> CheckSSOState", "CheckSSOState -> CheckAndWaitViveportState" }, app.StateChanges.ToArray());
                 Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, app.State);
+                // The boot's requests went to the start's own web service (the built-in localhost:21283 may be another process's).
+                Assert.Equal(MeetingServices.Server.BaseUrl, ManagerComponent<WebRequestManager>.Instance.LoginServerUrl);
                 Assert.True(app.Log.IndexOf("[VRSystem] Camera rig built: [PCCameraRig]") < app.Log.IndexOf("[AppRoot] App managers enabled"));
                 Assert.Contains("[BootUpScreenMenuController]: Finished showing splash screen", app.Log);
                 // The location allowed before anyone signed in is kept for the user's data, not sent to the server under no account.
