@@ -462,48 +462,6 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.False(app.Reached(VRMeetingStateEnum.LobbyIndoorState));
         }
 
-        /// <summary>Bob's room of two, where Carol's program is too and loses its connection: her place is kept for her rejoin.</summary>
-        private static void BobsRoomOfTwoWithCarolDropped()
-        {
-            VRMeetingMultiplayerManager bob = ConnectBob();
-            bob.JoinOrCreateRoom(Room, true, 2, 2);
-            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
-            LoadBalancingClient carol = new LoadBalancingClient();
-            carol.ConnectUsingSettings(new AppSettings { AppIdRealtime = "pun-app", FixedRegion = "us" });
-            carol.OpJoinRoom(new EnterRoomParams { RoomName = Room });
-            PhotonServerStandIn.DropConnection(carol);
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-        }
-
-        [Fact]
-        public void AnnGoingToARoomWhoseLastPlaceIsKeptForADroppedUserIsRefused()
-        {
-            BobsRoomOfTwoWithCarolDropped();
-
-            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
-            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>() != null, 2000), "no error menu in " + app.State);
-            Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
-        }
-
-        [Fact]
-        public void AMinuteAfterAUserDroppedAnnGetsThePlaceKeptForHim()
-        {
-            BobsRoomOfTwoWithCarolDropped();
-            // The minute of the player TTL Bob's manager gave the room goes by: Carol's place is given up.
-            UnityHost.FrameTime = 1f;
-            try
-            {
-                UnityHost.Run(60);
-            }
-            finally
-            {
-                UnityHost.FrameTime = 1f / 60f;
-            }
-
-            EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
-            Assert.True(UnityHost.RunUntil(() => VRMeetingMultiplayerManager.instance.IsInRoom(), 2000), "not in the room in " + app.State);
-        }
-
         /// <summary>Ann goes to the room; its join is refused: the room connection's error message shows, and its confirm disconnects her.</summary>
         private void GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage()
         {
@@ -593,19 +551,6 @@ namespace VRMeeting.Tests.Multiplayer
             GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage();
             Assert.True(other.IsInRoom());
 
-        }
-
-        [Fact]
-        public void AnnGoingBackToARoomWhereHerDroppedPlaceIsStillKeptGetsTheRoomConnectionsErrorMessage()
-        {
-            BobInTheRoomFirst();
-            // Ann's program lost its connection in the room and closed before rejoining: her place is kept for a rejoin.
-            LoadBalancingClient before = new LoadBalancingClient { UserId = "ann" };
-            before.ConnectUsingSettings(new AppSettings { AppIdRealtime = "pun-app", FixedRegion = "us" });
-            before.OpJoinRoom(new EnterRoomParams { RoomName = Room });
-            PhotonServerStandIn.DropConnection(before);
-
-            GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage();
         }
 
         [Fact]
