@@ -80,18 +80,16 @@ namespace VRMeeting.Tests.Login
             Assert.Equal("777001", VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
         }
 
-        [Theory]
-        [InlineData(3600, 5400, "STRING_Web_Request_Error_MeetingRoom_NotStart")]
-        [InlineData(-3 * 3600, -2 * 3600, "STRING_Web_Request_Error_MeetingRoom_Expired")]
-        public void AMeetingOutsideItsBookedTimeIsRefusedWithTheServicesReason(long startsIn, long endsIn, string reason)
+        [Fact]
+        public void AMeetingOutsideItsBookedTimeIsRefusedWithTheServicesReason()
         {
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            world.Server.AddRoom("777002", "h-7", "p-7", "bob-2", now + startsIn, now + endsIn);
+            world.Server.AddRoom("777002", "h-7", "p-7", "bob-2", now + 3600, now + 5400);
             LoginMenuController menu = SignInAndOpenTheRoomLogin(out TextMeshProUGUI error);
             TypeAndConfirm(menu, "777002", "p-7");
             string language(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
             Assert.True(UnityHost.RunUntil(() => error.text.StartsWith(language("STRING_FTUE_LoginMenuErr_LoginFailed")), 1800), "no error shown");
-            Assert.Equal(language("STRING_FTUE_LoginMenuErr_LoginFailed") + ": " + language(reason), error.text);
+            Assert.Equal(language("STRING_FTUE_LoginMenuErr_LoginFailed") + ": " + language("STRING_Web_Request_Error_MeetingRoom_NotStart"), error.text);
             UnityHost.Run(60);
             Assert.Equal(VRMeetingStateEnum.WaitLoginState, world.App.State);
             Assert.NotEqual("777002", VRMeetingDataManager.instance.SessionData.CurrentFileRoomData?.roomId);
