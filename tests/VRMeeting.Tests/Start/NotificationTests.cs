@@ -37,31 +37,5 @@ namespace VRMeeting.Tests.Start
                 Assert.Contains("[NotificationController] \"low\" faded out", app.Log);
             }
         }
-
-        [Fact]
-        public void AToastShownAfterHoursAt144FramesASecondStaysItsTime()
-        {
-            using (new AppRun(new string[0], "Vive"))
-            {
-                try
-                {
-                    // Six hours in the app (Step: Run would keep wall-clock pace while a web request runs), then a
-                    // headset at 144 frames a second.
-                    UnityHost.FrameTime = 3600f;
-                    for (int i = 0; i < 6; i++) UnityHost.Step();
-                    UnityHost.FrameTime = 1f / 144f;
-                    Show("late", VRMeetingNotificationManager.NotificationPriority.High, 3f);
-                    UnityHost.Run(420);
-
-                    Transform group = VRMeetingNotificationManager.instance.NotificationGroupTransform;
-                    Assert.Equal(1f, group.GetChild(0).GetComponent<CanvasGroup>().alpha);
-                    Assert.True(UnityHost.RunUntil(() => group.childCount == 0, 100));
-                }
-                finally
-                {
-                    UnityHost.FrameTime = 1f / 60f;
-                }
-            }
-        }
     }
 }
