@@ -47,6 +47,24 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
+        public void PastFivePublishedPdfsTheNextPdfWindowsPublishButtonIsOff()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                for (int i = 0; i < 5; i++)
+                {
+                    PDSContentWindowPdfMenuController shared = PublishTests.OpenPdfWindow(room);
+                    shared.StatusBar.OnPublishBtnClick();
+                    room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == shared.MyPublishedContentWindowData?.guid);
+                }
+                PDSContentWindowPdfMenuController window = PublishTests.OpenPdfWindow(room);
+                UnityHost.Run(2);
+                Assert.False(window.StatusBar.StatusBarView.transform.Find("publishBtn").GetComponent<InteractButton>().IsEnable);
+            }
+        }
+
+        [Fact]
         public void WithOneSlideShowPublishedASecondDecksPublishButtonIsOff()
         {
             using (var room = new WindowsRoom())
