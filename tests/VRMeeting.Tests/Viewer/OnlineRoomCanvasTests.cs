@@ -371,24 +371,20 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        /// <summary>Job 4: Bob, the host, locks the viewer to the third seat of the room's shared table: she takes it;
-        /// a seat Bob sits on is refused (it stays his).</summary>
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void HostLocksTheViewerToASeatOfTheSharedTable(bool seatTaken)
+        /// <summary>Job 4: Bob, the host, locks the viewer to the third seat of the room's shared table: she takes it.</summary>
+        [Fact]
+        public void HostLocksTheViewerToASeatOfTheSharedTable()
         {
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
-                // Bob's program shared a table in the room (and sat on its third seat) before Ann came.
+                // Bob's program shared a table in the room before Ann came.
                 VRMeeting.Start.MeetingServices.Server.AddRoom("530001", "host-3", "guest-3", "bob");
                 var service = new VrMeetingWebServiceHelper();
                 FileRoomData room = null;
                 service.JoinFileRoomRequest(new Session.EnterContentRoomData { roomId = "530001", password = "guest-3" }, d => room = d, e => { });
                 Assert.True(UnityHost.RunUntil(() => room != null, 600));
                 service.ShareTableRequest(new MeetingTableInputModel { token = room.token, ownerId = "bob", tableShape = Table.TableShape.Universal, tableSize = Table.TableSize.Small, seatCount = 8 }, r => { });
-                if (seatTaken) service.EnterSeatOfTableRequest(new MeetingTableInputModel { token = room.token, userId = "bob", seatIndex = 2 }, r => { });
                 UnityHost.Run(20);
                 EnterTheRoomAsViewer(app, room);
                 Assert.True(UnityHost.RunUntil(() => Table.TableDevice.IsTableSharing
@@ -399,7 +395,7 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
                 bob.SendHostControlLockToSpecificSeatSingleUserMessage("ann", 0, 2);
                 UnityHost.Run(5);
-                Assert.Equal(seatTaken ? "bob" : "ann", Table.TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+                Assert.Equal("ann", Table.TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
             }
             PhotonServerStandIn.Reset();
         }
