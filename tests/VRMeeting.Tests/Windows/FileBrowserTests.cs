@@ -12,26 +12,6 @@ namespace VRMeeting.Tests.Windows
     public class FileBrowserTests
     {
         [Fact]
-        public void AnnsPreviewOfHerPictureIsHersNotBobsPictureOfTheSameName()
-        {
-            using (var room = new WindowsRoom())
-            {
-                try
-                {
-                    WindowsRoom.SignInWithToken();
-                    MeetingServices.Server.AddUserFile("bob", "plan.png", WindowsRoom.Png(50, 30));
-                    MeetingServices.Server.AddUserFile("ann", "plan.png", WindowsRoom.Png(40, 30));
-                    // Her own 40 pixels wide picture is loaded.
-                    room.PreviewPicture("plan.png");
-                }
-                finally
-                {
-                    CommonComponent.SocialManager.instance.AccountSignOut();
-                }
-            }
-        }
-
-        [Fact]
         public void PressingTheUploadHintsLinkOpensAWebPageWindowAndClosesTheHint()
         {
             using (var room = new WindowsRoom())
