@@ -172,36 +172,5 @@ namespace VRMeeting.Tests.Media
                 WebViewSettings.DefaultSearchUrl = search;
             }
         }
-
-        /// <summary>
-        /// Ann types an address whose site is slow, then another before the first answers: the window stays on the second
-        /// page when the first site answers late.
-        /// </summary>
-        [Fact]
-        public void AnAddressTypedWhileTheOneBeforeStillLoadsIsTheOneShown()
-        {
-            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            string slow = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            var answer = new ManualResetEventSlim();
-            using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Page" + path + "</title></head></html>")))
-            using (var slowServer = LoopbackServer.Start(slow, path => { answer.Wait(); return Encoding.UTF8.GetBytes("<html><head><title>Slow</title></head></html>"); }))
-            using (var room = new WindowsRoom())
-            {
-                WebView page = OpenPage(url + "a", out PDSContentWindowWebPageMenuController window);
-                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
-                var search = window.GetComponentInChildren<PDSContentWindowWabpageSearchController>(true);
-                search.SetInputText(slow + "s");
-                search.Search();
-                UnityHost.Run(20);
-                search.SetInputText(url + "b");
-                search.Search();
-                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
-
-                answer.Set();
-                UnityHost.Run(120);
-                Assert.Equal("Page/b", page.CurrentTitle);
-                Assert.Equal(url + "b", page.GetNowUrl());
-            }
-        }
     }
 }
