@@ -28,6 +28,8 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectVRNonVRModeState -> SelectAvatarSetupWayState"), 2000));
                 Assert.Contains("[VRMeeting2DMenuManager][LoadCanvasByStatus] nowState: SelectVRNonVRModeState", app.Log);
                 Assert.True(VRSystem.instance.IsNonVRMode);
+                Assert.True(VRMeetingControllerLaserPointerManager.instance.IsViewerMode);
+                Assert.Equal(0f, VRMeetingAudioMixerManager.instance.GetVolume("Sound2D-2"));
             }
         }
 
