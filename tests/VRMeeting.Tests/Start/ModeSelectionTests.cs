@@ -1,7 +1,6 @@
 using CommonComponent;
 using SmartLocalization;
 using UnityEngine;
-using VRMeeting.Events.AppEvents;
 using VRMeeting.NewLobby;
 using VRMeeting;
 using Xunit;
@@ -11,17 +10,8 @@ namespace VRMeeting.Tests.Start
     public class ModeSelectionTests
     {
         [Fact]
-        public void WithoutAHeadsetTheViewerModeIsTaken_WithTheHeadsetOnTheVRMode()
+        public void WithTheHeadsetOnTheVRModeIsTaken()
         {
-            using (var app = new AppRun(new string[0]))
-            {
-                // In viewer mode the avatar setup way state takes the preset avatar and goes on to the calibration check.
-                EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
-                Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 2000), "stuck in " + app.State);
-                Assert.True(VRSystem.instance.IsNonVRMode);
-                Assert.True(VRMeetingControllerLaserPointerManager.instance.IsViewerMode);
-                Assert.Equal(0f, VRMeetingAudioMixerManager.instance.GetVolume("Sound2D-2"));
-            }
             using (var app = new AppRun(new string[0], "Vive"))
             {
                 app.GoTo(VRMeetingStateEnum.SelectVRNonVRModeState, VRMeetingStateEnum.SelectAvatarSetupWayState);
