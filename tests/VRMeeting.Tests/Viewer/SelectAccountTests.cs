@@ -41,29 +41,6 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
-        /// <summary>Job 1: in the viewer the select-account canvas's Viveport account button signs in the account
-        /// signed in on the machine and goes on to load the user's resources.</summary>
-        [Fact]
-        public void ViewersViveportAccountButtonSignsInThatAccount()
-        {
-            ViveMagnetHelper.AddSignedInUser(new AccountProfile { Mail = "cat@example.com", PublicName = "Cat", PublicId = "cat-3" });
-            try
-            {
-                using (var app = new AppRun(new[] { "--ViewerMode" }))
-                {
-                    SelectAccountStateController canvas = TheCanvas(app);
-                    canvas.OnViveportAccountClicked();
-                    Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.LoadPersonalResourceState), 600), "stuck in " + app.State);
-                    Assert.Equal("Cat", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
-                }
-            }
-            finally
-            {
-                SocialManager.instance.AccountSignOut();
-                ViveMagnetHelper.ClearSignedInUsers();
-            }
-        }
-
         /// <summary>Start again: the viewer started again with the account signed in on the machine loads what the user
         /// chose last time from the server: the legal terms agreed to are not asked again, the visual quality is the one chosen,
         /// the avatar is the one kept.</summary>
@@ -82,6 +59,8 @@ namespace VRMeeting.Tests.Viewer
                 LoadPersonalResourceStateCanvasController legal = null;
                 Assert.True(UnityHost.RunUntil(() => (legal = Object.FindObjectOfType<LoadPersonalResourceStateCanvasController>()) != null
                     && legal.transform.Find("UIRoot").gameObject.activeSelf, 1200), "no legal terms in " + app.State);
+                // The canvas's Viveport account button signed in the machine's account.
+                Assert.Equal("Dan", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
                 legal.OnAgreeClick();
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1200), "stuck in " + app.State);
                 app.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
