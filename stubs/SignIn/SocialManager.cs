@@ -43,7 +43,7 @@ namespace CommonComponent
             get { return socialManager ?? (socialManager = new SocialManager()); }
         }
 
-        public TimeSpan TokenLifetime { get; set; } = TimeSpan.FromDays(1);
+        readonly TimeSpan tokenLifetime = TimeSpan.FromDays(1);
 
         public void AddAccount(string mail, string password, string publicName, string publicId, string location = "")
         {
@@ -98,7 +98,7 @@ namespace CommonComponent
 
         string NewToken(AccountProfile owner)
         {
-            tokenExpiry = DateTime.UtcNow + TokenLifetime;
+            tokenExpiry = DateTime.UtcNow + tokenLifetime;
             string token = "token-" + Guid.NewGuid().ToString("N");
             tokenOwners[token] = owner.PublicId;
             return token;

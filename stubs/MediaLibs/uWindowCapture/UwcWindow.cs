@@ -17,7 +17,7 @@ namespace uWindowCapture
         public UwcWindow parentWindow { get; private set; }
         public bool isVisible => isValid;
         public bool isDesktop => true;
-        public bool isValid { get; internal set; } = true;
+        public bool isValid { get; } = true;
         public int rawX { get; private set; }
         public int rawY { get; private set; }
         public int rawWidth { get; private set; }

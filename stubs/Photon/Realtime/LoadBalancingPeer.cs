@@ -4,6 +4,6 @@ namespace Photon.Realtime
 {
     public class LoadBalancingPeer
     {
-        public int RoundTripTime { get; internal set; }
+        public int RoundTripTime { get; }
     }
 }

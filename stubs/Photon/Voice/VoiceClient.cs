@@ -4,7 +4,7 @@ namespace Photon.Voice
 {
     public class VoiceClient
     {
-        public int FramesLost { get; internal set; }
+        public int FramesLost { get; }
         public int FramesReceived { get; internal set; }
         public int FramesSent { get; internal set; }
         public int FramesSentBytes { get; internal set; }
