@@ -164,7 +164,7 @@ namespace VRMeeting.Start
             // Blank windows made for fields before they were wired would answer the window events too.
             foreach (PDSContentWindowVirtualDesktopMenuController blank in window.GetComponentsInChildren<PDSContentWindowVirtualDesktopMenuController>(true))
             {
-                if (blank != controller)
+                if (blank && blank != controller)
                 {
                     Object.DestroyImmediate(blank.gameObject);
                 }

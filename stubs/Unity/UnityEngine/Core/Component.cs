@@ -6,9 +6,15 @@ namespace UnityEngine
         /// <summary>Set by GameObject.AddComponent (or the copy made by Instantiate).</summary>
         internal GameObject owner;
 
-        public GameObject gameObject => owner;
+        public GameObject gameObject
+        {
+            get { CheckAlive(); return owner; }
+        }
 
-        public Transform transform => owner?.transform;
+        public Transform transform
+        {
+            get { CheckAlive(); return owner?.transform; }
+        }
 
         public override string name
         {

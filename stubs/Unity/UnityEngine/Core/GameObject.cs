@@ -37,7 +37,10 @@ namespace UnityEngine
                     if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
 
-        public Transform transform => cachedTransform;
+        public Transform transform
+        {
+            get { CheckAlive(); return cachedTransform; }
+        }
 
         public GameObject gameObject => this;
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Object (Unity engine): the base of every engine object. Holds the name and instance id,
-// compares equal to null once destroyed (as Unity's == does), and gives Instantiate/Destroy/Find* over the objects
+// compares equal to null once destroyed (as Unity's == does; its gameObject/transform then throw
+// MissingReferenceException, as Unity's native members do), and gives Instantiate/Destroy/Find* over the objects
 // kept by the player loop (UnityHost).
 using System;
 using System.Collections.Generic;
@@ -27,6 +28,13 @@ namespace UnityEngine
         }
 
         public int GetInstanceID() => instanceId;
+
+        /// <summary>Unity's check on a native member: a destroyed object throws MissingReferenceException.</summary>
+        internal void CheckAlive()
+        {
+            if (destroyed)
+                throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+        }
 
         /// <summary>A copy of an asset (not a scene object) with its own instance id.</summary>
         internal Object CloneAsset()
