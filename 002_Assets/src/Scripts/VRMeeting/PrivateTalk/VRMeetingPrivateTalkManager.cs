@@ -180,7 +180,11 @@ namespace VRMeeting.PrivateTalk
             foreach (KeyValuePair<string, IPrivateTalkMenuController> talk in new List<KeyValuePair<string, IPrivateTalkMenuController>>(menus))
             {
                 EndTalk(talk.Key, talk.Value);
-                talk.Value.Close(null);
+                // The viewer's menu goes with the room's canvas before the room is left.
+                if ((talk.Value as Object) != null)
+                {
+                    talk.Value.Close(null);
+                }
             }
         }
 
