@@ -27,6 +27,8 @@ namespace LanneVo.AvatarCreator
                 return;
             }
             AvatarBase avatarBase = Instantiate(avatarBodyPrefab);
+            // The avatar managers destroy their avatars themselves: the one made in the lobby goes on into the room.
+            DontDestroyOnLoad(avatarBase.gameObject);
             avatarBase.GeneratedLod = generateLod;
             avatarBase.gameObject.SetActive(true);
             // The controller finds the head bone of the copy (the prefab's references point into the prefab).
