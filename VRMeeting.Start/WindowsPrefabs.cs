@@ -132,6 +132,9 @@ namespace VRMeeting.Start
             {
                 view.transform.Find(piece).gameObject.SetActive(false);
             }
+            // The publish and unpublish buttons are the owner's alone: the bar hides them on a window someone else published.
+            VRMeetingStart.Wire(view, "ownerControlableBtns", new[] { view.transform.Find("publishBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>(),
+                view.transform.Find("unPublishBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>() });
             // The share and unshare buttons open and close the cast sub menu, the scale buttons the scale menu.
             // The tutorial card button shows the first-time tutorial cards again.
             VRMeetingStart.Button(view.transform.Find("openTutorialCardBtnGo").gameObject);

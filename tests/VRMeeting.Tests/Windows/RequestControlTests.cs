@@ -135,6 +135,8 @@ namespace VRMeeting.Tests.Windows
                 string guid = room.BobPublishes(new UpdatePublishedContentWindowInputData { contentType = "pdf", genericData = JsonUtility.ToJson(new FileOpUiEvents.SingleFileData { name = "deck.pdf", underFolder = "" }) });
                 PDSContentWindowPdfMenuController window = null;
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 600));
+                // Publishing is Bob's alone: her bar shows no publish button that would make his window hers.
+                Assert.False(window.StatusBar.StatusBarView.transform.Find("publishBtn").gameObject.activeSelf);
 
                 window.StatusBar.StatusBarView.transform.Find("requestControlBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
