@@ -60,6 +60,22 @@ namespace VRMeeting.Start
             PDSPanelFileBrowserCategorySlot categorySlot = Child(fileBrowser, "CategorySlot").AddComponent<PDSPanelFileBrowserCategorySlot>();
             VRMeetingStart.Wire(categorySlot, "filelistSlots", lists);
             VRMeetingStart.Wire(categorySlot, "defaultCategory", "document");
+            // A tab per category (the shown category's lit one instead): its press shows that category's list, lit, and no preview.
+            PDSFileCategoryTabBtn[] tabs = new PDSFileCategoryTabBtn[FileCategories.Length];
+            PDSFileCategoryTabBtn[] litTabs = new PDSFileCategoryTabBtn[FileCategories.Length];
+            for (int i = 0; i < FileCategories.Length; i++)
+            {
+                tabs[i] = Child(categorySlot.gameObject, "Tab_" + FileCategories[i]).AddComponent<PDSFileCategoryTabBtn>();
+                litTabs[i] = Child(categorySlot.gameObject, "LitTab_" + FileCategories[i]).AddComponent<PDSFileCategoryTabBtn>();
+                VRMeetingStart.Wire(tabs[i], "category", FileCategories[i]);
+                VRMeetingStart.Wire(litTabs[i], "category", FileCategories[i]);
+                VRMeetingStart.Button(tabs[i].gameObject);
+                VRMeetingStart.WireClick<string>(categorySlot.gameObject, tabs[i].name, categorySlot.ShowFileListOfCategory, FileCategories[i]);
+                VRMeetingStart.WireClick<string>(categorySlot.gameObject, tabs[i].name, categorySlot.ShowTabBtnsOfCategory, FileCategories[i]);
+                VRMeetingStart.WireClicks(categorySlot.transform, (tabs[i].name, categorySlot.HideFilePreview));
+            }
+            VRMeetingStart.Wire(categorySlot, "tabBtns", tabs);
+            VRMeetingStart.Wire(categorySlot, "activatedTabBtns", litTabs);
             VRMeetingStart.Wire(controller, "categorySlot", categorySlot);
 
             GameObject preview = Child(fileBrowser, "PreviewSlot");

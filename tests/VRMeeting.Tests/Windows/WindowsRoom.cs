@@ -125,7 +125,7 @@ namespace VRMeeting.Tests.Windows
                     .FirstOrDefault(f => Array.Exists(f.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == name))) != null)) != null, 300), name + " not listed");
             if (!list.gameObject.activeSelf)
             {
-                UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserCategorySlot>().ShowFileListOfCategory(list.Category);
+                UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserCategorySlot>().transform.Find("Tab_" + list.Category).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             }
             file.OnPressDown();
             file.OnPressUp();
