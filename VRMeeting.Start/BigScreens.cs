@@ -41,6 +41,9 @@ namespace VRMeeting.Start
                 PDSUnCastScreenBtn unCastBtn = Child(subMenu, "UnCastScreenBtn").AddComponent<PDSUnCastScreenBtn>();
                 VRMeetingStart.Button(unCastBtn.gameObject);
                 VRMeetingStart.Wire(unCastBtn, "subMenuController", controller);
+                // Each button shows its screen's number (the number the screen's preview shows).
+                VRMeetingStart.Wire(castBtn, "screenIndexTexts", new[] { Child(castBtn.gameObject, "IndexText").AddComponent<TextMeshProUGUI>() });
+                VRMeetingStart.Wire(unCastBtn, "screenIndexTexts", new[] { Child(unCastBtn.gameObject, "IndexText").AddComponent<TextMeshProUGUI>() });
                 // A press casts to the button's screen, or uncasts from it.
                 VRMeetingStart.WireClicks(subMenu.transform, ("CastScreenBtn", castBtn.OnCastToScreenBtnClick), ("UnCastScreenBtn", unCastBtn.OnUnCastToScreenBtnClick));
                 // The templates stay hidden; the sub menu shows their copies.

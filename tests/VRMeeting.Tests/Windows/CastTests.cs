@@ -28,6 +28,7 @@ namespace VRMeeting.Tests.Windows
                 // Ann opens the cast sub menu with the window bar's share button: a button per screen, the screens show their index.
                 window.StatusBar.transform.Find("shareBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 PDSCastScreenBtn castTo2 = window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1);
+                Assert.Equal("2", castTo2.transform.Find("IndexText").GetComponent<TextMeshProUGUI>().text);
                 Assert.Equal(1, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
 
                 VRMeetingDataManager.instance.UsersData.Me.Profile.Name = "Ann Lee";
