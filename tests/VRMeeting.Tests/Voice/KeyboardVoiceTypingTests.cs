@@ -30,6 +30,8 @@ namespace VRMeeting.Tests.Voice
                     ViveportUserLoginMenuController menu = SignInTests.WaitForLoginMenu();
                     // the room's speech-to-text device (the online room state instantiates it)
                     new GameObject("LocalSpeechToTextDevice").AddComponent<LocalSpeechToTextDevice>();
+                    // The field may show the mail an earlier sign-in kept (the sign-in service's keep box): the user deletes it.
+                    SignInTests.Type(menu.OnViveportIdTextboxClicked, "");
                     menu.OnViveportIdTextboxClicked();
                     MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
                     VRMeetingMulKbInputSpaceView space = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceView>();
