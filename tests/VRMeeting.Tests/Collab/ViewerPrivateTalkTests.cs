@@ -50,6 +50,10 @@ namespace VRMeeting.Tests.Collab
                     VRMeetingPrivateTalkManager.instance.enabled = false;
                     VRMeetingPrivateTalkManager.instance.enabled = true;
 
+                    // Bob's client joins once Ann's room is made (else its devices' player information goes out as his, and
+                    // Ann's invitations to "bob" then find no player).
+                    Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar != null
+                        && app.Log.Contains("[VRMeetingOnlineRoomState][DelaySendStopTransitionIntent][Enter]"), 600), "room not made");
                     VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false, joinRoom: true);
 
                     // Ann clicks Bob: his user action menu; its pin button pins him, its private talk button invites him.
@@ -70,6 +74,8 @@ namespace VRMeeting.Tests.Collab
                             CollabRoom.SignIn("bob");
                             Click(Menu(PrivateTalkStatus.ReceivedInvite), "cancelButton");
                             Assert.True(UnityHost.RunUntil(() => Object.FindObjectsOfType<ViewerPrivateTalkMenuController>().Select(m => m.Status).SequenceEqual(new[] { PrivateTalkStatus.RejectedPrivateTalk }), 100), "not declined");
+                            // The refusal shows for a while, then her menu closes; she invites him again.
+                            Assert.True(UnityHost.RunUntil(() => Object.FindObjectsOfType<ViewerPrivateTalkMenuController>().Length == 0, 600), "refusal not closed");
                         }
                     }
                     ViewerPrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
