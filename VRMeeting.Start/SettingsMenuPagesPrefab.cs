@@ -73,7 +73,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(help, "webBrowsePrefab", webBrowse);
         }
 
-        // A pick in the dropdown goes to the page's handler of that setting and lets the helper's button up.
+        // The helper's button opens (or closes) the list; a pick in the dropdown goes to the page's handler of that setting
+        // and lets the helper's button up.
         private static PDSUGUIDropDownHelper DropDown(Transform page, string name, UnityAction<int> onPick)
         {
             GameObject holder = Child(page, name);
@@ -81,6 +82,7 @@ namespace VRMeeting.Start
             helper.refreshTargetRectTransform = holder.AddComponent<RectTransform>();
             helper.dropDown = Child(holder.transform, "Dropdown").AddComponent<TMP_Dropdown>();
             helper.effectButton = VRMeetingStart.Button(Child(holder.transform, "Button"));
+            VRMeetingStart.WireClicks(holder.transform, ("Button", helper.OnDropDownPressed));
             UnityEventTools.AddPersistentListener(helper.dropDown.onValueChanged, onPick);
             UnityEventTools.AddPersistentListener(helper.dropDown.onValueChanged, helper.OnDropDownValueChanged);
             return helper;

@@ -63,7 +63,8 @@ namespace VRMeeting.Tests.Shell
                 PDSUGUIDropDownHelper dropDown = language.languageDropDown;
                 Assert.Equal("English", dropDown.dropDown.options[dropDown.dropDown.value].text);
 
-                dropDown.OnDropDownPressed();
+                // Her press on the dropdown's button opens its list.
+                Login.SignInTests.Press(dropDown, "Button");
                 Assert.True(dropDown.IsExpanded());
                 // The pick (the dropdown's value change calls the page and the helper).
                 dropDown.dropDown.value = dropDown.dropDown.options.FindIndex(o => o.text == "繁體中文");
