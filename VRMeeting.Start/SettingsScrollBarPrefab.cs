@@ -47,6 +47,8 @@ namespace VRMeeting.Start
             PDSGeneralSettingsMenuView view = page.GetComponent<PDSGeneralSettingsMenuView>();
             VRMeetingStart.Wire(view, "scrollBar", scrollBar);
             VRMeetingStart.Wire(view, "scrollRect", scrollRect);
+            // A scroll of the page closes the page's open dropdown.
+            UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(scrollRect.onValueChanged, page.GetComponent<PDSGeneralSettingsMenuController>().OnPageScrolled);
         }
 
         private static RectTransform Child(Transform parent, string name, Vector2 size)

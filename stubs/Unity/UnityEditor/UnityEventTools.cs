@@ -16,6 +16,12 @@ namespace UnityEditor.Events
             unityEvent.AddPersistentCall(call);
         }
 
+        // A call of a method without arguments on an event of one (the inspector's "no parameter" choice).
+        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call)
+        {
+            unityEvent.AddPersistentCall(call, new object[0]);
+        }
+
         // A call with the argument the inspector gives it (a button of one value).
         public static void AddPersistentListener<T0>(UnityEventBase unityEvent, UnityAction<T0> call, T0 argument)
         {

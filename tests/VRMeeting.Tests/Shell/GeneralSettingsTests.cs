@@ -159,10 +159,14 @@ namespace VRMeeting.Tests.Shell
             UnityEngine.UI.Scrollbar bar = general.GetComponentInChildren<UnityEngine.UI.Scrollbar>();
             RectTransform content = general.GetComponentInChildren<UnityEngine.UI.ScrollRect>().content;
 
-            // The right pointer presses the bar three quarters down: the page scrolls there.
+            // The right pointer presses the bar three quarters down: the page scrolls there (and the name card list she
+            // opened closes).
+            SignInTests.Press(general.nameCardDropDown, "Button");
+            Assert.True(general.nameCardDropDown.IsExpanded());
             bar.GetComponent<SyncUiObj.VRMeetingUGUIScrollBarColliderHandler>().OnPressDown(Hand.RIGHT, PointAt(bar, -450f));
             Assert.Equal(0.25f, bar.value, 3);
             Assert.Equal(1050f, content.anchoredPosition.y, 1);
+            Assert.False(general.nameCardDropDown.IsExpanded());
 
             // Held on the handle, the pointer moves a quarter of the bar up.
             var handle = bar.GetComponentInChildren<SyncUiObj.VRMeetingUGUIScrollBarHandleColliderHandler>();
