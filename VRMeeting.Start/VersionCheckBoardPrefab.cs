@@ -26,6 +26,9 @@ namespace VRMeeting.Start
                 label.transform.SetParent(element.transform, false);
                 VRMeetingStart.Wire(controller, text, label.AddComponent<TextMeshProUGUI>());
             }
+            // The confirm button (its text's element) passes on whether "don't show again" is ticked.
+            VRMeetingStart.Button(board.transform.Find("confirmButtonTextElement").gameObject);
+            VRMeetingStart.WireClicks(board.transform, ("confirmButtonTextElement", controller.OnConfirmBtnClicked));
         }
     }
 }

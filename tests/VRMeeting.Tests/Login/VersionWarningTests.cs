@@ -19,10 +19,12 @@ namespace VRMeeting.Tests.Login
                 {
                     SocialManager.instance.AddAccount(id + "@example.com", "secret1", "Vera", id);
                     SignInTests.SignIn(SignInTests.WaitForLoginMenu(), id + "@example.com", "secret1");
-                    // Signed in, she is told of the update first and goes on.
+                    // Signed in, she is told of the update first, ticks "don't show again" and goes on by its OK.
                     NewLobby.NewLobbyVersionCheckDialogController board = null;
                     Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>()) != null, 1800), "stuck in " + world.App.State);
-                    board.OnConfirmBtnClicked();
+                    board.GetComponentInChildren<UnityEngine.UI.Toggle>().isOn = true;
+                    SignInTests.Press(board, "confirmButtonTextElement");
+                    Assert.False(PDSSettingsUtils.GetAlwaysAskVersionCheck());
                     Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
                     world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
                     NewLobby.NewLobbyOtherInfoController info = null;
