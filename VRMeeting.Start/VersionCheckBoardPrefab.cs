@@ -26,7 +26,11 @@ namespace VRMeeting.Start
                 label.transform.SetParent(element.transform, false);
                 VRMeetingStart.Wire(controller, text, label.AddComponent<TextMeshProUGUI>());
             }
-            // The confirm button (its text's element) passes on whether "don't show again" is ticked.
+            // The "don't show again" box sits beside its text (hidden with it); the confirm button (its text's element)
+            // passes on whether it is ticked.
+            UnityEngine.UI.Toggle box = new GameObject("dontShowAgainToggle").AddComponent<UnityEngine.UI.Toggle>();
+            box.transform.SetParent(board.transform.Find("dontShowAgainTextElement"), false);
+            VRMeetingStart.Wire(controller, "dontShowAgainToggle", box);
             VRMeetingStart.Button(board.transform.Find("confirmButtonTextElement").gameObject);
             VRMeetingStart.WireClicks(board.transform, ("confirmButtonTextElement", controller.OnConfirmBtnClicked));
         }

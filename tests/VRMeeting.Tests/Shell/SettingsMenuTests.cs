@@ -122,6 +122,8 @@ namespace VRMeeting.Tests.Shell
                     settings.transform.Find("versionWarningButton").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                     NewLobby.NewLobbyVersionCheckDialogController board = Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>();
                     Assert.Equal(1, board.GetComponentInChildren<Canvas>().sortingOrder);
+                    // The board has no "don't show again" line here: no box of it shown either.
+                    Assert.Null(board.GetComponentInChildren<UnityEngine.UI.Toggle>());
                     Assert.DoesNotContain(app.Log, l => l.Contains("[OpenVersionValidationMenu]"));
                 }
             }
