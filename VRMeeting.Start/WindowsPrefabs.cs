@@ -153,9 +153,12 @@ namespace VRMeeting.Start
                 view.transform.Find("unPublishBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>() });
             // The share and unshare buttons open and close the cast sub menu, the scale buttons the scale menu.
             // The tutorial card button shows the first-time tutorial cards again.
+            // The close button (its hint text is the view's) closes the window.
             VRMeetingStart.Button(view.transform.Find("openTutorialCardBtnGo").gameObject);
+            VRMeetingStart.Button(Child(view.gameObject, "closeBtn"));
             VRMeetingStart.WireClicks(view.transform, ("shareBtn", view.OnOpenCastToBigScreenSubMenuClick), ("unShareBtn", view.OnCloseCastToBigScreenSubMenuClick),
-                ("openScaleMenuBtn", view.OnOpenScaleMenuBtnClick), ("closeScaleMenuBtn", view.OnCloseScaleMenuBtnClick), ("openTutorialCardBtnGo", controller.OnOpenTutorialCardBtnClick));
+                ("openScaleMenuBtn", view.OnOpenScaleMenuBtnClick), ("closeScaleMenuBtn", view.OnCloseScaleMenuBtnClick), ("openTutorialCardBtnGo", controller.OnOpenTutorialCardBtnClick),
+                ("closeBtn", controller.OnCloseBtnClick));
         }
 
         // The window's (or panel's) look: its focus frame is off until it is focused, its blocker and the blocker's loading

@@ -24,7 +24,7 @@ namespace VRMeeting.Tests.Windows
                 window.StatusBar.OnPublishBtnClick();
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
 
-                window.StatusBar.OnCloseBtnClick();
+                window.StatusBar.transform.Find("closeBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.Equal(guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
                 Assert.True(UnityHost.RunUntil(() => window == null, 60));
 
