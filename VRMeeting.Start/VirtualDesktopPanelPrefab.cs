@@ -28,6 +28,9 @@ namespace VRMeeting.Start
             PDSPanelConferenceCallController conCallController = conCall.AddComponent<PDSPanelConferenceCallController>();
             VRMeetingStart.Wire(conCallController, "panelView", view);
             VRMeetingStart.Wire(conCallController, "virtualDesktopController", controller);
+            VRMeetingStart.Button(view.transform.Find("TeamsBtn").gameObject);
+            VRMeetingStart.Button(view.transform.Find("ZoomBtn").gameObject);
+            VRMeetingStart.WireClicks(conCall.transform, ("TeamsBtn", conCallController.OnTeamsBtnClick), ("ZoomBtn", conCallController.OnZoomBtnClick));
 
             // The panel factory's templates get the virtual desktop panel.
             HostControlPanelPrefab.AddPanelTemplate(prefabManager, panel);

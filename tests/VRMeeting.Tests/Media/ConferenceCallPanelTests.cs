@@ -27,7 +27,7 @@ namespace VRMeeting.Tests.Media
                 UnityHost.Run(2);
                 EventBus.TriggerEvent(new PDSOpenVirtualDesktopPanelEvent(Hand.RIGHT, null));
                 UnityHost.Run(2);
-                Object.FindObjectOfType<PDSPanelConferenceCallController>().OnTeamsBtnClick();
+                Object.FindObjectOfType<PDSPanelConferenceCallView>().transform.Find("TeamsBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 UnityHost.Run(3);
 
                 Assert.Equal(ConferenceType.Teams, VRMeetingConferenceCallManager.instance.CurrentConCall);
@@ -44,7 +44,7 @@ namespace VRMeeting.Tests.Media
                 // The panel again: its Zoom button.
                 EventBus.TriggerEvent(new PDSOpenVirtualDesktopPanelEvent(Hand.RIGHT, null));
                 UnityHost.Run(2);
-                Object.FindObjectOfType<PDSPanelConferenceCallController>().OnZoomBtnClick();
+                Object.FindObjectOfType<PDSPanelConferenceCallView>().transform.Find("ZoomBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 UnityHost.Run(3);
                 Assert.Equal(ConferenceType.Zoom, VRMeetingConferenceCallManager.instance.CurrentConCall);
                 Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>().CloseImp();
