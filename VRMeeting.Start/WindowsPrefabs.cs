@@ -32,6 +32,18 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(picBar.transform, ("zoomInBtn", picBar.OnZoomInBtnClick), ("zoomOutBtn", picBar.OnZoomOutBtnClick));
             StatusBar<PDSStatusBarForPdfWindowController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
             StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
+            // The PDF and slides bars' page buttons turn the page; the slides bar's reload plays the slide again.
+            PDSStatusBarForPdfWindowController pdfBar = windows.pdsStackUiCntWinPdfTemplate.GetComponentInChildren<PDSStatusBarForPdfWindowController>(true);
+            PDSStatusBarForPptWindowController pptBar = windows.pdsStackUiCntWinPptTemplate.GetComponentInChildren<PDSStatusBarForPptWindowController>(true);
+            foreach (string button in new[] { "nextPageBtn", "previousPageBtn" })
+            {
+                VRMeetingStart.Button(Child(pdfBar.gameObject, button));
+                VRMeetingStart.Button(Child(pptBar.gameObject, button));
+            }
+            VRMeetingStart.Button(Child(pptBar.gameObject, "reloadPageBtn"));
+            VRMeetingStart.WireClicks(pdfBar.transform, ("nextPageBtn", pdfBar.OnNextPageBtnClick), ("previousPageBtn", pdfBar.OnPreviousPageBtnClick));
+            VRMeetingStart.WireClicks(pptBar.transform, ("nextPageBtn", pptBar.OnNextPageBtnClick), ("previousPageBtn", pptBar.OnPreviousPageBtnClick),
+                ("reloadPageBtn", pptBar.OnReloadPageBtnClick));
             View(windows.pdsStackUiCntWinPicTemplate.GetComponent<PDSUiStackObj>());
             View(windows.pdsStackUiCntWinPdfTemplate.GetComponent<PDSUiStackObj>());
             View(windows.pdsStackUiCntWinPptTemplate.GetComponent<PDSUiStackObj>());

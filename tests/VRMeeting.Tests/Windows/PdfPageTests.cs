@@ -98,7 +98,7 @@ namespace VRMeeting.Tests.Windows
                 // As a co-owner, Ann gets the window's control bar.
                 Assert.True(window.StatusBar.StatusBarView.transform.Find("controlBarRootGo").gameObject.activeSelf);
 
-                ((PDSStatusBarForPdfWindowController)window.StatusBar).OnNextPageBtnClick();
+                window.StatusBar.transform.Find("nextPageBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 var told = room.WaitFor<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
                 Assert.Equal((guid, 2), (told.guid, told.page));
 

@@ -21,7 +21,7 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPptContentWindowChangePageEvent>();
                 PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
 
-                ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
+                window.StatusBar.transform.Find("nextPageBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal(2, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangePageEvent>().page);
                 MovieTexture player = null;
                 Assert.True(UnityHost.RunUntil(() => (player = UnityEngine.Object.FindObjectsOfType<MovieTexture>().FirstOrDefault(p => p.Url.EndsWith("/deck.pptx.m3u8"))) != null, 600));
@@ -38,9 +38,9 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(3, window.CurrentPage);
 
                 // Previous goes back to slide 2 and reload plays it again, each told to Bob.
-                ((PDSStatusBarForPptWindowController)window.StatusBar).OnPreviousPageBtnClick();
+                window.StatusBar.transform.Find("previousPageBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal(2, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangePageEvent>(e => e.page == 2).page);
-                ((PDSStatusBarForPptWindowController)window.StatusBar).OnReloadPageBtnClick();
+                window.StatusBar.transform.Find("reloadPageBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal(2, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangePageEvent>().page);
                 // Unpublishing takes it from Bob.
                 string guid = window.MyPublishedContentWindowData.guid;
