@@ -18,8 +18,9 @@ namespace VRMeeting.Start
             GameObject window = prefabManager.PDSStackUiPrefabsCategory.pdsStackUiCntWinPptTemplate;
             PDSContentWindowPptMenuController controller = window.GetComponent<PDSContentWindowPptMenuController>();
             PDSContentWindowPptMenuView view = window.AddComponent<PDSContentWindowPptMenuView>();
-            // Not muted: the mute button shows, the unmute button does not.
+            // Not muted: the mute button shows, the unmute button does not; either turns the sound off or on.
             window.transform.Find("unMuteBtn").gameObject.SetActive(false);
+            VRMeetingStart.WireClicks(window.transform, ("muteBtn", controller.OnAudioBtnClicked), ("unMuteBtn", controller.OnAudioBtnClicked));
             VRMeetingStart.Wire(view, "imageRoot", Child(window, "ImageRoot"));
             VRMeetingStart.Wire(view, "moviePlane", Child(window, "MoviePlane"));
             Slider volumeBar = Child(window, "VolumeBar").AddComponent<Slider>();

@@ -72,14 +72,14 @@ namespace VRMeeting.Tests.Windows
                 PDSContentWindowPptMenuController window = OpenAndPublishDeck(room);
                 UnityEngine.UI.Slider volumeBar = window.GetComponentInChildren<UnityEngine.UI.Slider>(true);
 
-                window.OnAudioBtnClicked();
+                Login.SignInTests.Press(window, "muteBtn");
                 var changed = room.WaitFor<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>();
                 Assert.Equal((window.MyPublishedContentWindowData.guid, 0), (changed.guid, changed.volume));
                 UnityHost.Run(2);
                 Assert.Equal(0f, volumeBar.value);
 
                 // Unmuting gives back the volume from before, to the slide show's player too.
-                window.OnAudioBtnClicked();
+                Login.SignInTests.Press(window, "unMuteBtn");
                 Assert.Equal(75, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>().volume);
                 Assert.Equal(75f, UnityEngine.Object.FindObjectOfType<MovieTexture>().GetVolume());
 
