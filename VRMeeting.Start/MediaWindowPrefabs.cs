@@ -105,6 +105,11 @@ namespace VRMeeting.Start
             UnityEngine.UI.Slider volumeBar = window.transform.Find("volumeBar").GetComponent<UnityEngine.UI.Slider>();
             VRMeetingStart.Wire(volumeBar, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
+            // The play and pause buttons play or pause the movie, the audio button mutes or unmutes it.
+            VRMeetingStart.Button(window.transform.Find("playBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("pauseBtnGo").gameObject);
+            VRMeetingStart.Button(Child(window, "audioBtn"));
+            VRMeetingStart.WireClicks(window.transform, ("playBtnGo", controller.OnPlayPauseBtnClicked), ("pauseBtnGo", controller.OnPlayPauseBtnClicked), ("audioBtn", controller.OnAudioBtnClicked));
             StatusBar<PDSStatusBarForMovWindowController, PDSStatusBarForMovWindowView>(controller);
             // The bar's 360 button (shown for a 360 video) shows the movie on the sphere around the user.
             Transform bar = window.transform.Find("StatusBar");

@@ -38,7 +38,7 @@ namespace VRMeeting.Tests.Media
                 room.Events.Clear();
 
                 Assert.False(window.IsPlay);
-                window.OnPlayPauseBtnClicked();
+                Login.SignInTests.Press(window, "playBtnGo");
                 Reached(room, guid);
                 Assert.True(window.IsPlay);
                 // the pause button shows in place of the play button
@@ -63,12 +63,12 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(40f, Object.FindObjectOfType<MovieTexture>().GetVolume());
 
                 // Ann mutes it with the audio button: the volume bar goes to 0, the player and Bob follow.
-                window.OnAudioBtnClicked();
+                Login.SignInTests.Press(window, "audioBtn");
                 Reached(room, guid);
                 Assert.Equal(0f, Object.FindObjectOfType<MovieTexture>().GetVolume());
                 Assert.Equal(0, JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).volume);
 
-                window.OnPlayPauseBtnClicked();
+                Login.SignInTests.Press(window, "pauseBtnGo");
                 Reached(room, guid);
                 Assert.False(window.IsPlay);
                 Assert.Equal("pause", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
