@@ -75,6 +75,13 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(window.transform.Find("playBtnGo").gameObject);
             VRMeetingStart.Button(window.transform.Find("pauseBtnGo").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("playBtnGo", controller.OnPlayClicked), ("pauseBtnGo", controller.OnPauseClicked));
+            // The reload, zoom and keyboard buttons reload the page, zoom it in or out, open the keyboard for it.
+            foreach (string button in new[] { "reloadBtnGo", "zoomInBtnGo", "zoomOutBtnGo", "keyboardBtnGo" })
+            {
+                VRMeetingStart.Button(Child(window, button));
+            }
+            VRMeetingStart.WireClicks(window.transform, ("reloadBtnGo", controller.OnReloadClick), ("zoomInBtnGo", controller.OnZoomInBtnClicked),
+                ("zoomOutBtnGo", controller.OnZoomOutBtnClicked), ("keyboardBtnGo", controller.OnKeyboardBtnClicked));
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's

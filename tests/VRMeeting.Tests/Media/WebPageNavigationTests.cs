@@ -64,11 +64,11 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
 
                 int before = fetched;
-                window.OnReloadClick();
+                Login.SignInTests.Press(window, "reloadBtnGo");
                 Assert.True(UnityHost.RunUntil(() => fetched > before, 600));
-                window.OnZoomInBtnClicked();
+                Login.SignInTests.Press(window, "zoomInBtnGo");
                 Assert.Equal(1.1f, page.GetZoom(), 3);
-                window.OnZoomOutBtnClicked();
+                Login.SignInTests.Press(window, "zoomOutBtnGo");
                 Assert.Equal(1f, page.GetZoom(), 3);
 
                 window.OnBookmarkClick();
@@ -116,7 +116,7 @@ namespace VRMeeting.Tests.Media
 
                 // The window's keyboard button opens the keyboard for its page too, not for a page opened later.
                 OpenPage(url + "other", out _);
-                window.OnKeyboardBtnClicked();
+                Login.SignInTests.Press(window, "keyboardBtnGo");
                 keyboard.OnKeyEnter("!");
                 keyboard.OnEnterKeyPressed();
                 Assert.Equal("hello!", engine.TypedText);
