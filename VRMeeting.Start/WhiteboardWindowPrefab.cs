@@ -27,7 +27,12 @@ namespace VRMeeting.Start
 
             PDSContentWindowWhiteboardView view = window.AddComponent<PDSContentWindowWhiteboardView>();
             VRMeetingStart.Wire(view, "boardObj", board);
-            VRMeetingStart.Wire(view, "canvasBtnRoot", Child(window, "CanvasButtons"));
+            // The board's buttons: clear (asks first) and save as a picture.
+            GameObject canvasButtons = Child(window, "CanvasButtons");
+            VRMeetingStart.Button(Child(canvasButtons, "clearCanvasBtn"));
+            VRMeetingStart.Button(Child(canvasButtons, "saveBtn"));
+            VRMeetingStart.WireClicks(canvasButtons.transform, ("clearCanvasBtn", controller.OnOpenClearCanvasDialogClick), ("saveBtn", controller.OnSaveAsScreenshotBtnClick));
+            VRMeetingStart.Wire(view, "canvasBtnRoot", canvasButtons);
             VRMeetingStart.Wire(view, "controlBarRoot", Child(window, "ControlBar"));
             // The messages that the board was saved or could not be: hidden until a save ends.
             VRMeetingStart.WireHidden(view, "savedMsg", window);
@@ -49,8 +54,10 @@ namespace VRMeeting.Start
 
             // The status bar: titles the window and drags it, facing the user.
             WindowsPrefabs.StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
-            // Its publish buttons publish the board (the bar turns to Unpublish once the web service has it).
-            VRMeetingStart.WireClicks(window.transform.Find("StatusBar"), ("publishBtn", controller.OnPublishBtnClick), ("unPublishBtn", controller.OnUnPublishBtnClick));
+            // Its publish buttons publish the board (the bar turns to Unpublish once the web service has it); its close
+            // button closes the board.
+            VRMeetingStart.WireClicks(window.transform.Find("StatusBar"), ("publishBtn", controller.OnPublishBtnClick), ("unPublishBtn", controller.OnUnPublishBtnClick),
+                ("closeBtn", controller.OnCloseBoardBtnClick));
         }
 
         private static GameObject Child(GameObject parent, string name)

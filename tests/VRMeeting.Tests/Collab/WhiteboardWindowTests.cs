@@ -50,7 +50,7 @@ namespace VRMeeting.Tests.Collab
 
             // The window's close button: her board's snapshot is uploaded, then the window closes.
             room.Record<WhiteboardUploadSnapshotEvent>();
-            opened.whiteboardController.OnCloseBoardBtnClick();
+            Login.SignInTests.Press(opened.whiteboardController, "StatusBar/closeBtn");
             Assert.Equal(opened.boardId, room.WaitFor<WhiteboardUploadSnapshotEvent>().boardId);
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
         }
@@ -97,7 +97,7 @@ namespace VRMeeting.Tests.Collab
 
             // The window's clear button, confirmed in its dialog: the lines go at the web service, then on the board.
             room.Record<WhiteboardClearCanvasEvent>();
-            opened.whiteboardController.OnOpenClearCanvasDialogClick();
+            Login.SignInTests.Press(opened.whiteboardController, "CanvasButtons/clearCanvasBtn");
             opened.whiteboardController.GetComponentInChildren<PDSContentWindowWhiteboardDialogController>(true).OnConfirmBtnClick();
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
             // Nothing of the line is left drawn.
@@ -230,7 +230,7 @@ namespace VRMeeting.Tests.Collab
             Assert.False(savedMsg.activeSelf || saveFailedMsg.activeSelf);
             DrawALine(opened);
             room.Record<WhiteboardSnapshotSaveEvent>();
-            opened.whiteboardController.OnSaveAsScreenshotBtnClick();
+            Login.SignInTests.Press(opened.whiteboardController, "CanvasButtons/saveBtn");
             WhiteboardSnapshotSaveEvent saved = room.WaitFor<WhiteboardSnapshotSaveEvent>();
             Assert.Equal(opened.boardId, saved.uid);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Whiteboard", saved.fileName)));
