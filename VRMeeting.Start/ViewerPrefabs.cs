@@ -161,6 +161,11 @@ namespace VRMeeting.Start
             {
                 sendLogView.Find(piece).SetParent(sendLogView.Find("beforeSendPanel"), false);
             }
+            // Its send button, on the page before sending, sends the log.
+            GameObject sendButton = new GameObject("sendBtn");
+            sendButton.transform.SetParent(sendLogView.Find("beforeSendPanel"), false);
+            sendButton.AddComponent<UnityEngine.UI.Button>();
+            VRMeetingStart.WireClicks(sendButton.transform.parent, ("sendBtn", sendLog.GetComponent<SendLogCanvasController>().OnSendLogSendBtnClick));
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
             AddContentWindowPanel(canvas, controller);

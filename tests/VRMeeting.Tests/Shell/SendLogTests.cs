@@ -97,7 +97,7 @@ namespace VRMeeting.Tests.Shell
                     EventBus.StartListeningEvent<LogUploadedStatusEvent>(e => status = e);
                     EventBus.StartListeningEvent<LogUploadedEvent>(e => sent = true);
 
-                    page.OnSendLogSendBtnClick();
+                    page.transform.Find("UIRoot/beforeSendPanel/sendBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                     Assert.True(UnityHost.RunUntil(() => status != null, 600), "no upload status");
                     Assert.Equal(LogManager.UploadLogErrorCode.NetworkError, status.errorCode);
                     Assert.True(error.gameObject.activeSelf);
