@@ -67,6 +67,13 @@ namespace VRMeeting.Start
                 VRMeetingStart.Button(help.transform.Find(toggle + "Pressed").gameObject);
                 VRMeetingStart.WireClicks(help.transform, (toggle, press), (toggle + "Pressed", press));
             }
+            // Its FAQ, send log, privacy policy, EULA and reset buttons.
+            foreach (var (button, press) in new (string, UnityAction)[] { ("faqButton", help.OnFaqPressed), ("sendLogButton", help.OnSendLogPressed),
+                ("privacyPolicyButton", help.OnPrivacyPolicyPressed), ("eulaButton", help.OnEulaPressed), ("resetButton", help.OnResetPressed) })
+            {
+                VRMeetingStart.Button(Child(help.transform, button));
+                VRMeetingStart.WireClicks(help.transform, (button, press));
+            }
             GameObject webBrowse = UnityHost.NewPrefab("WebViewDialog");
             VRMeetingWebViewDialogController webDialog = LoginPrefabs.FillWebView<VRMeetingWebViewDialogController>(webBrowse);
             VRMeetingStart.Wire(webDialog, "actionsController", webDialog.GetWebView().GetComponent<SelteRen.WebViewActionsController>());

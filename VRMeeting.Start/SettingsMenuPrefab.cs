@@ -23,6 +23,11 @@ namespace VRMeeting.Start
             // The version warning (shown while the service is newer than the app) opens the update board.
             VRMeetingStart.Button(menu.transform.Find("versionWarningButton").gameObject);
             VRMeetingStart.WireClicks(menu.transform, ("versionWarningButton", controller.OnVersionWarningButtonPressed));
+            // The close button closes the settings.
+            GameObject closeButton = new GameObject("closeButton");
+            closeButton.transform.SetParent(menu.transform, false);
+            VRMeetingStart.Button(closeButton);
+            VRMeetingStart.WireClicks(menu.transform, ("closeButton", controller.OnCloseButtonPressed));
 
             VRMeetingStart.Wire(controller, "privacySettingsMenuController", Page<PDSPrivacySettingsMenuController>(menu, "PrivacySettings", null, true));
             VRMeetingStart.Wire(controller, "generalSettingsMenuController", Page<PDSGeneralSettingsMenuController>(menu, "GeneralSettings", typeof(PDSGeneralSettingsMenuView)));

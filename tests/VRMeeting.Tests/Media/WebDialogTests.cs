@@ -25,7 +25,7 @@ namespace VRMeeting.Tests.Media
         {
             VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
             PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.Help, LaunchSettingsMenuMethod.Manually);
-            UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnFaqPressed();
+            Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>(), "faqButton");
             return UnityEngine.Object.FindObjectOfType<VRMeetingWebViewDialogController>();
         }
 

@@ -83,13 +83,13 @@ namespace VRMeeting.Tests.Shell
             bool tutorialOn = help.Find("guidedTutorialButtonPressed").gameObject.activeSelf;
             help.Find(tutorialOn ? "guidedTutorialButtonPressed" : "guidedTutorialButton").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.Equal(!tutorialOn, help.Find("guidedTutorialButtonPressed").gameObject.activeSelf);
-            UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnResetPressed();
+            Login.SignInTests.Press(help, "resetButton");
             Assert.Equal(byDefault, PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
             // Only the settings go back: her height stays.
             Assert.Equal(1.7f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight);
             Assert.Null(world.App.OpenDialog);
 
-            settings.OnCloseButtonPressed();
+            Login.SignInTests.Press(settings, "closeButton");
             Assert.True(UnityHost.RunUntil(() => world.App.OpenDialog != null, 300));
             Assert.Equal("Apply settings", world.App.OpenDialog.transform.Find("titleText").GetComponent<TMPro.TextMeshProUGUI>().text);
             world.App.OpenDialog.OnConfirmButtonClicked();
@@ -119,7 +119,7 @@ namespace VRMeeting.Tests.Shell
             OpenSettingsInTheRoom().OnHelpSettingPressed();
             PDSHelpSettingsMenuController help = UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>();
 
-            help.OnPrivacyPolicyPressed();
+            Login.SignInTests.Press(help, "privacyPolicyButton");
             SelteRen.WebView page = UnityEngine.Object.FindObjectOfType<SelteRen.WebView>();
             Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl == UrlUtils.PrivacyEN, 100));
             Assert.True(BackdropUiManager.instance.IsShown);
@@ -128,7 +128,7 @@ namespace VRMeeting.Tests.Shell
             Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
             Assert.False(BackdropUiManager.instance.IsShown);
 
-            help.OnEulaPressed();
+            Login.SignInTests.Press(help, "eulaButton");
             Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl.Contains("EULA"), 100));
             Assert.Equal("<u>EULA</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
         }
@@ -139,7 +139,7 @@ namespace VRMeeting.Tests.Shell
             PDSGlobalSettingsMenuController settings = OpenSettingsInTheRoom();
             settings.OnHelpSettingPressed();
 
-            UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnSendLogPressed();
+            Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>(), "sendLogButton");
             UnityHost.Run(2);
 
             UploadLogMenuController upload = UnityEngine.Object.FindObjectOfType<UploadLogMenuController>();
