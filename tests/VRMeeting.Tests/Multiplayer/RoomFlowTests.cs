@@ -457,7 +457,7 @@ namespace VRMeeting.Tests.Multiplayer
             NewLobby.NewLobbyCommonDailogController board = null;
             Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu");
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_DisconnectByServerUserLimit"), board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
-            board.OnConfirmBtnClicked();
+            Login.SignInTests.Press(board, "confirmButton");
             Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
             Assert.False(app.Reached(VRMeetingStateEnum.LobbyIndoorState));
         }
