@@ -26,6 +26,9 @@ namespace VRMeeting.Start
                 label.transform.SetParent(element.transform, false);
                 VRMeetingStart.Wire(controller, text, label.AddComponent<TextMeshProUGUI>());
             }
+            // The confirm button (holding its label) goes on.
+            VRMeetingStart.Button(board.transform.Find("confirmButtonTextElement").gameObject);
+            VRMeetingStart.WireClicks(board.transform, ("confirmButtonTextElement", controller.OnConfirmBtnClicked));
         }
     }
 }

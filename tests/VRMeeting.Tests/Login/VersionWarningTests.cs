@@ -22,7 +22,7 @@ namespace VRMeeting.Tests.Login
                     // Signed in, she is told of the update first and goes on.
                     NewLobby.NewLobbyVersionCheckDialogController board = null;
                     Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>()) != null, 1800), "stuck in " + world.App.State);
-                    board.OnConfirmBtnClicked();
+                    SignInTests.Press(board, "confirmButtonTextElement");
                     Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
                     world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
                     NewLobby.NewLobbyOtherInfoController info = null;
