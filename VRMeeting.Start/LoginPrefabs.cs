@@ -51,7 +51,15 @@ namespace VRMeeting.Start
             VersionCheckBoardPrefab.Fill(Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").NewLobbyMenuPrefabsCategory.versionCheckBoard);
 
             LobbyPrefabSettings.OfficePrefabs office = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").OfficePrefabsCategory;
-            office.officePreparePrefab.AddComponent<NewLobby.OfficePrepareMenuController>();
+            NewLobby.OfficePrepareMenuController prepare = office.officePreparePrefab.AddComponent<NewLobby.OfficePrepareMenuController>();
+            // Its request button knocks on the office, its cancel button goes back to the lobby.
+            foreach (string button in new[] { "requestButton", "cancelButton" })
+            {
+                GameObject buttonObject = new GameObject(button);
+                buttonObject.transform.SetParent(office.officePreparePrefab.transform, false);
+                VRMeetingStart.Button(buttonObject);
+            }
+            VRMeetingStart.WireClicks(office.officePreparePrefab.transform, ("requestButton", prepare.OnRequestButtonClicked), ("cancelButton", prepare.OnCancelButtonClicked));
             office.officeRtmGhostHandlerPrefab.AddComponent<UserRole.UserRoleRtmGhostHandler>();
         }
 

@@ -47,14 +47,14 @@ namespace VRMeeting.Tests.Login
             // As the lobby landing state does on Start meeting for an office.
             OfficePrepareMenuController menu = OpenOfficeMenu("Offline");
 
-            menu.OnRequestButtonClicked();
+            SignInTests.Press(menu, "requestButton");
             UnityHost.Run(30);
             Assert.Equal(VRMeetingStateEnum.RtmPersonOfficeState, world.App.State);
             // No knock is sent: the menu is not greyed for a wait.
             Assert.Equal(1f, menu.GetComponentInChildren<CanvasGroup>(true).alpha);
             Assert.Equal("office-bob", AppFlowUtils.LastOfficeId);
 
-            menu.OnCancelButtonClicked();
+            SignInTests.Press(menu, "cancelButton");
             // Back to the lobby's landing (which checks the avatar of a user who has none yet).
             Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Contains("RtmPersonOfficeState -> NewLobbyLandingState"), 100));
         }
