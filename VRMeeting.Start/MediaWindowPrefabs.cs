@@ -75,6 +75,13 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(window.transform.Find("playBtnGo").gameObject);
             VRMeetingStart.Button(window.transform.Find("pauseBtnGo").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("playBtnGo", controller.OnPlayClicked), ("pauseBtnGo", controller.OnPauseClicked));
+            // The reload, zoom and keyboard buttons reload the page, zoom it in or out, open the keyboard for it.
+            foreach (string button in new[] { "reloadBtnGo", "zoomInBtnGo", "zoomOutBtnGo", "keyboardBtnGo" })
+            {
+                VRMeetingStart.Button(Child(window, button));
+            }
+            VRMeetingStart.WireClicks(window.transform, ("reloadBtnGo", controller.OnReloadClick), ("zoomInBtnGo", controller.OnZoomInBtnClicked),
+                ("zoomOutBtnGo", controller.OnZoomOutBtnClicked), ("keyboardBtnGo", controller.OnKeyboardBtnClicked));
             VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
             VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's
@@ -105,6 +112,11 @@ namespace VRMeeting.Start
             UnityEngine.UI.Slider volumeBar = window.transform.Find("volumeBar").GetComponent<UnityEngine.UI.Slider>();
             VRMeetingStart.Wire(volumeBar, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
+            // The play and pause buttons play or pause the movie, the audio button mutes or unmutes it.
+            VRMeetingStart.Button(window.transform.Find("playBtnGo").gameObject);
+            VRMeetingStart.Button(window.transform.Find("pauseBtnGo").gameObject);
+            VRMeetingStart.Button(Child(window, "audioBtn"));
+            VRMeetingStart.WireClicks(window.transform, ("playBtnGo", controller.OnPlayPauseBtnClicked), ("pauseBtnGo", controller.OnPlayPauseBtnClicked), ("audioBtn", controller.OnAudioBtnClicked));
             StatusBar<PDSStatusBarForMovWindowController, PDSStatusBarForMovWindowView>(controller);
             // The bar's 360 button (shown for a 360 video) shows the movie on the sphere around the user.
             Transform bar = window.transform.Find("StatusBar");

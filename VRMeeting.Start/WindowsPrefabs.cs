@@ -32,6 +32,18 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(picBar.transform, ("zoomInBtn", picBar.OnZoomInBtnClick), ("zoomOutBtn", picBar.OnZoomOutBtnClick));
             StatusBar<PDSStatusBarForPdfWindowController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
             StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
+            // The PDF and slides bars' page buttons turn the page; the slides bar's reload plays the slide again.
+            PDSStatusBarForPdfWindowController pdfBar = windows.pdsStackUiCntWinPdfTemplate.GetComponentInChildren<PDSStatusBarForPdfWindowController>(true);
+            PDSStatusBarForPptWindowController pptBar = windows.pdsStackUiCntWinPptTemplate.GetComponentInChildren<PDSStatusBarForPptWindowController>(true);
+            foreach (string button in new[] { "nextPageBtn", "previousPageBtn" })
+            {
+                VRMeetingStart.Button(Child(pdfBar.gameObject, button));
+                VRMeetingStart.Button(Child(pptBar.gameObject, button));
+            }
+            VRMeetingStart.Button(Child(pptBar.gameObject, "reloadPageBtn"));
+            VRMeetingStart.WireClicks(pdfBar.transform, ("nextPageBtn", pdfBar.OnNextPageBtnClick), ("previousPageBtn", pdfBar.OnPreviousPageBtnClick));
+            VRMeetingStart.WireClicks(pptBar.transform, ("nextPageBtn", pptBar.OnNextPageBtnClick), ("previousPageBtn", pptBar.OnPreviousPageBtnClick),
+                ("reloadPageBtn", pptBar.OnReloadPageBtnClick));
             View(windows.pdsStackUiCntWinPicTemplate.GetComponent<PDSUiStackObj>());
             View(windows.pdsStackUiCntWinPdfTemplate.GetComponent<PDSUiStackObj>());
             View(windows.pdsStackUiCntWinPptTemplate.GetComponent<PDSUiStackObj>());
@@ -153,9 +165,12 @@ namespace VRMeeting.Start
                 view.transform.Find("unPublishBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>() });
             // The share and unshare buttons open and close the cast sub menu, the scale buttons the scale menu.
             // The tutorial card button shows the first-time tutorial cards again.
+            // The close button (its hint text is the view's) closes the window.
             VRMeetingStart.Button(view.transform.Find("openTutorialCardBtnGo").gameObject);
+            VRMeetingStart.Button(Child(view.gameObject, "closeBtn"));
             VRMeetingStart.WireClicks(view.transform, ("shareBtn", view.OnOpenCastToBigScreenSubMenuClick), ("unShareBtn", view.OnCloseCastToBigScreenSubMenuClick),
-                ("openScaleMenuBtn", view.OnOpenScaleMenuBtnClick), ("closeScaleMenuBtn", view.OnCloseScaleMenuBtnClick), ("openTutorialCardBtnGo", controller.OnOpenTutorialCardBtnClick));
+                ("openScaleMenuBtn", view.OnOpenScaleMenuBtnClick), ("closeScaleMenuBtn", view.OnCloseScaleMenuBtnClick), ("openTutorialCardBtnGo", controller.OnOpenTutorialCardBtnClick),
+                ("closeBtn", controller.OnCloseBtnClick));
         }
 
         // The window's (or panel's) look: its focus frame is off until it is focused, its blocker and the blocker's loading
