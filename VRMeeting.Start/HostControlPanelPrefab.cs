@@ -41,6 +41,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(barController, "statusBarView", bar.AddComponent<PDSStatusBarBaseView>());
             UnityHost.LeaveUnassigned(barController.StatusBarView, "castToScreenSubMenu");   // a panel casts nothing
             WindowsPrefabs.BarPieces(barController, barController.StatusBarView);
+            VRMeetingStart.WireClicks(bar.transform, ("closeBtn", controller.OnCloseBtnPressUp));
             FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", panel.transform);
             VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);

@@ -16,6 +16,7 @@ namespace VRMeeting.Start
             GameObject panel = UnityHost.NewPrefab("PDSPanelVirtualDesktop");
             PDSPanelVirtualDesktopController controller = panel.AddComponent<PDSPanelVirtualDesktopController>();
             WindowsPrefabs.StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
+            VRMeetingStart.WireClicks(panel.transform.Find("StatusBar"), ("closeBtn", controller.OnCloseBtnPressUp));
             WindowsPrefabs.View(controller);
 
             GameObject conCall = Child(panel, "ConferenceCall");

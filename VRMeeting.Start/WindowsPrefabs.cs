@@ -55,6 +55,8 @@ namespace VRMeeting.Start
             GameObject fileBrowser = UnityHost.NewPrefab("PDSPanelFileBrowser");
             PDSPanelFileBrowserController controller = fileBrowser.AddComponent<PDSPanelFileBrowserController>();
             StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
+            // A panel's close button closes the panel (its plain bar's close does nothing).
+            VRMeetingStart.WireClicks(fileBrowser.transform.Find("StatusBar"), ("closeBtn", controller.OnCloseBtnPressUp));
             View(controller);
             // The upload hint's text is its link: a press opens a web page window beside the browser.
             PDSPanelFileBrowserHintController hint = fileBrowser.GetComponentInChildren<PDSPanelFileBrowserHintController>(true);

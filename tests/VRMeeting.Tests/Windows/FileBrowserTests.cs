@@ -23,6 +23,10 @@ namespace VRMeeting.Tests.Windows
                 hint.transform.Find("hintText").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 room.WaitFor<Events.PDS.UI.ContentWindow.PDSCreateWebPageWindowAtFixedPointEvent>();
                 Assert.True(UnityHost.RunUntil(() => !hint.gameObject.activeSelf, 300));
+                // The panel's close button closes it.
+                PDSPanelFileBrowserController browser = hint.GetComponentInParent<PDSPanelFileBrowserController>();
+                browser.transform.Find("StatusBar/closeBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
+                Assert.True(UnityHost.RunUntil(() => browser == null || !browser.gameObject.activeInHierarchy, 300));
             }
         }
 
