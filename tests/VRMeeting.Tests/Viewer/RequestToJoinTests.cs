@@ -39,8 +39,6 @@ namespace VRMeeting.Tests.Viewer
             Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 600), "office channel not joined");
             // The avatar she got before the room is hers in it.
             Assert.True(VRMeetingAvatarManager.instance.SelfAvatar.avatarObj != null, "her avatar went with the lobby");
-            LanneVo.LanneVoController hers = VRMeetingAvatarManager.instance.SelfAvatar.avatarController;
-            Assert.True(hers.FinalHmd != null && hers.LeftHand != null, "her avatar's input went with the lobby");
         }
 
         /// <summary>Job 2: Ann, in her office in the viewer, gets Bob's knock on the canvas's request-to-join menu

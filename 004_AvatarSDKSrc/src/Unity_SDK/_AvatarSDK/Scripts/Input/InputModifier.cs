@@ -24,8 +24,6 @@ namespace LanneVo
         {
             this.avatarController = avatarController;
             root = new GameObject(avatarRoot.name + " Input Modifier");
-            // It goes on with its avatar (kept across scene loads); Deinitialize destroys it.
-            UnityEngine.Object.DontDestroyOnLoad(root);
             ModifiedHmd = CreateTransform("Modified HMD");
             ModifiedLeftController = CreateTransform("Modified Left Controller");
             ModifiedRightController = CreateTransform("Modified Right Controller");

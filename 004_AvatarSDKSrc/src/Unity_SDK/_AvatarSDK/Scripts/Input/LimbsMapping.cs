@@ -21,8 +21,6 @@ namespace LanneVo
         {
             this.avatarController = avatarController;
             root = new GameObject(avatarController.name + " Limbs Mapping");
-            // It goes on with its avatar (kept across scene loads); Deinitialize destroys it.
-            UnityEngine.Object.DontDestroyOnLoad(root);
             MappedHead = CreateTransform("Mapped Head");
             MappedLeftHand = CreateTransform("Mapped Left Hand");
             MappedRightHand = CreateTransform("Mapped Right Hand");
