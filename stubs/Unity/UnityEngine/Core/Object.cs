@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Object (Unity engine): the base of every engine object. Holds the name and instance id,
-// compares equal to null once destroyed (as Unity's == does; its gameObject/transform and a Transform's
-// position/rotation/TransformPoint then throw MissingReferenceException, as Unity's native members do), and gives
-// Instantiate/Destroy/Find* over the objects kept by the player loop (UnityHost).
+// compares equal to null once destroyed (as Unity's == does; its gameObject/transform then throw
+// MissingReferenceException, as Unity's native members do), and gives Instantiate/Destroy/Find* over the objects
+// kept by the player loop (UnityHost).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -68,14 +68,14 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { CheckAlive(); return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
-            set { CheckAlive(); localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+            get => parentTransform == null ? localPos : parentTransform.TransformPoint(localPos);
+            set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
         }
 
         public Quaternion rotation
         {
-            get { CheckAlive(); return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
-            set { CheckAlive(); localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+            get => parentTransform == null ? localRot : parentTransform.rotation * localRot;
+            set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
         public Vector3 eulerAngles
@@ -125,7 +125,6 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 position)
         {
-            CheckAlive();
             Vector3 p = localRot * Vector3.Scale(position, localScl) + localPos;
             return parentTransform == null ? p : parentTransform.TransformPoint(p);
         }
