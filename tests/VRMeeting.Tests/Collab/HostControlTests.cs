@@ -134,8 +134,13 @@ namespace VRMeeting.Tests.Collab
             EventBus.TriggerEvent(new PDSOpenHostControlPanelEvent(Hand.RIGHT, null));
             PDSPanelHostControlController panel = null;
             Assert.True(UnityHost.RunUntil(() => (panel = UnityEngine.Object.FindObjectOfType<PDSPanelHostControlController>()) != null, 60));
-            // The panel is blocked until the room's lock status has come from the web service.
-            Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("OnHostControlUpdateUiRoomScaleBtnStatusEvent")), 600));
+            // The panel is blocked until the room's lock status has come from the web service. Ann's program, the master
+            // client, cleared the room's host control data as its device started and reads the users' locks again: those
+            // answers are in too (one coming after a press would set the rows back to the locks read before it).
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("OnHostControlUpdateUiRoomScaleBtnStatusEvent"))
+                && room.App.Log.Exists(l => l.Contains("OnClearHostControlStatusDataComplete"))
+                && room.App.Log.Count(l => l.Contains("[GetHostControlIndividualUserLockStatusRequest][Leave]"))
+                    == room.App.Log.Count(l => l.Contains("[OnGetHostControlIndividualUserLockStatusRequestComplete][Leave]")), 600));
             UnityHost.Run(2);
             return panel.transform.Find("RoomButtons");
         }
