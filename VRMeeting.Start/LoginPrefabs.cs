@@ -23,7 +23,9 @@ namespace VRMeeting.Start
             FillConfirmMenu(common.confirmMessageMenuPrefab);
             FillConfirmMenu(common.confirmOrCancelMessageMenuPrefab);
             FillConfirmMenu(common.confirmOrCancelMessageMenuWithCheckBoxPrefab);
-            common.webpageLegalInfoMenuPrefab.AddComponent<WebpageLegalInfoMenuController>();
+            WebpageLegalInfoMenuController legalPage = common.webpageLegalInfoMenuPrefab.AddComponent<WebpageLegalInfoMenuController>();
+            // The legal page's close button.
+            VRMeetingStart.WireClicks(Buttons(common.webpageLegalInfoMenuPrefab, "closeButton"), ("closeButton", legalPage.OnCloseButtonClicked));
             common.thirdPartyLegalInfoMenuPrefab.AddComponent<ThirdPartyLegalInfoMenuController>();
 
             LobbyPrefabSettings.MenuPrefabs lobby = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").MenuPrefabsCategory;
@@ -61,6 +63,18 @@ namespace VRMeeting.Start
             }
             VRMeetingStart.WireClicks(office.officePreparePrefab.transform, ("requestButton", prepare.OnRequestButtonClicked), ("cancelButton", prepare.OnCancelButtonClicked));
             office.officeRtmGhostHandlerPrefab.AddComponent<UserRole.UserRoleRtmGhostHandler>();
+        }
+
+        /// <summary>Adds the menu's VR buttons (children named as given); returns the menu's transform, their holder.</summary>
+        private static Transform Buttons(GameObject menu, params string[] names)
+        {
+            foreach (string name in names)
+            {
+                GameObject button = new GameObject(name);
+                button.transform.SetParent(menu.transform, false);
+                VRMeetingStart.Button(button);
+            }
+            return menu.transform;
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace VRMeeting.Tests.Login
             WebpageLegalInfoMenuController legal = UnityEngine.Object.FindObjectOfType<WebpageLegalInfoMenuController>();
             Assert.Equal("<u>隱私權政策</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
 
-            legal.OnCloseButtonClicked();
+            SignInTests.Press(legal, "closeButton");
             Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
             Assert.False(page.IsShow());
             Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
