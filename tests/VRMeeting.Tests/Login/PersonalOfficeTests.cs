@@ -216,7 +216,7 @@ namespace VRMeeting.Tests.Login
                     VRMeeting.Menu.UserRole.RequestToJoinMenuController menu = null;
                     Assert.True(UnityHost.RunUntil(() => (menu = UnityEngine.Object.FindObjectOfType<VRMeeting.Menu.UserRole.RequestToJoinMenuController>()) != null, 300), "no request menu");
                     Assert.Contains(menu.GetComponentsInChildren<TextMeshPro>(true), t => t.text == "Lee, Bob");
-                    menu.OnDenyButtonClicked();
+                    SignInTests.Press(menu, "denyButton");
                     Assert.True(UnityHost.RunUntil(() => accepted == false, 300), "knock not refused");
                     Assert.False(menu.gameObject.activeSelf);
 
