@@ -14,7 +14,16 @@ namespace VRMeeting.Start
         public static void Equip()
         {
             CommonPrefabSettings common = Resources.Load<CommonPrefabSettings>("PrefabSettings/CommonPrefabSettings");
-            common.TBDPrefabsCategory.avatarSetupWayMenuPrefab.AddComponent<AvatarSetupWayMenuController>();
+            GameObject setupWay = common.TBDPrefabsCategory.avatarSetupWayMenuPrefab;
+            AvatarSetupWayMenuController way = setupWay.AddComponent<AvatarSetupWayMenuController>();
+            // Its custom avatar and preset avatar buttons.
+            foreach (string button in new[] { "customAvatarBtn", "presetAvatarBtn" })
+            {
+                GameObject buttonObject = new GameObject(button);
+                buttonObject.transform.SetParent(setupWay.transform, false);
+                VRMeetingStart.Button(buttonObject);
+            }
+            VRMeetingStart.WireClicks(setupWay.transform, ("customAvatarBtn", way.OnCustomAvatarBtnClick), ("presetAvatarBtn", way.OnPresetAvatarBtnClick));
             InitPrefabSettings init = Resources.Load<InitPrefabSettings>("PrefabSettings/InitPrefabSettings");
             init.MenuPrefabsCategory.sranipalConfirmMessageMenuPrefab.AddComponent<SRanipalConfirmMessageMenuController>();
             init.MenuPrefabsCategory.sranipalConfirmOrCancelMessageMenuPrefab.AddComponent<SRanipalConfirmMessageMenuController>();

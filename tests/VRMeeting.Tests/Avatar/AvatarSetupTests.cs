@@ -28,7 +28,7 @@ namespace VRMeeting.Tests.Avatar
                 List<int> asked = EnterSetupWayState(app);
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.SelectAvatarSetupWayState, 2000), "stuck in " + app.State);
                 VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex = 2;
-                Object.FindObjectOfType<AvatarSetupWayMenuController>().OnCustomAvatarBtnClick();
+                VRMeeting.Tests.Login.SignInTests.Press(Object.FindObjectOfType<AvatarSetupWayMenuController>(), "customAvatarBtn");
                 Assert.Equal(-1, VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex);
                 Assert.Contains((int)VRMeetingStateEnum.EnterAvatarCodeState, asked);
             }
