@@ -167,6 +167,8 @@ namespace VRMeeting.Start
             icon.transform.Find("EditMark").gameObject.SetActive(false);
             // A preset's icon shows its picture; the custom avatar's snapshot shows once loaded.
             icon.transform.Find("CustomIcon").gameObject.SetActive(false);
+            // Pressing the icon picks it.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(item).OnPressedEvent, icon.OnClick);
             return item;
         }
 

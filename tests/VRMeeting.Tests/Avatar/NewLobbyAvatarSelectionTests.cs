@@ -29,7 +29,7 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Equal(2, heads.Length);
 
                 // The woman's head: her outfits are offered, the man's are not.
-                heads[1].OnClick();
+                heads[1].GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 // Her head alone looks selected (not the default icon beside them), and no preset head has an edit mark.
                 Assert.Equal(new[] { heads[1] }, creator.transform.Find("HeadSelectionMenu").GetComponentsInChildren<AvatarIconController>()
                     .Where(h => h.transform.Find("SelectedFrame").gameObject.activeSelf));
