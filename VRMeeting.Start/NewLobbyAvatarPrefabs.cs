@@ -115,6 +115,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(dressesMenu, "feetSelectionMenuController", feetMenu);
             VRMeetingStart.Wire(dressesMenu, "multipleContentRectScrollBarHelper", dressesScrollHelper);
             VRMeetingStart.Wire(creator, "dressesSelectionMenu", dressesMenu);
+            // The confirm button keeps the picked avatar.
+            VRMeetingStart.Button(Part(menu, "confirmBtn"));
+            VRMeetingStart.WireClicks(menu.transform, ("confirmBtn", creator.OnConfirmBtnClick));
         }
 
         private static GameObject Menu(GameObject parent, string name)

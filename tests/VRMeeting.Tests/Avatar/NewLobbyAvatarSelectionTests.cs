@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Avatar
                 // Her blazer with tie in grey (the pants go grey with it), and sneakers.
                 outfits[14].OnClick();
                 feet[1].OnClick();
-                creator.OnConfirmBtnClick();
+                VRMeeting.Tests.Login.SignInTests.Press(creator, "confirmBtn");
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
                 UserAvatarInfo me = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo;
                 Assert.Equal(1, me.AvatarIndex);
