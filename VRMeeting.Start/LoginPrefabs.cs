@@ -45,7 +45,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("KeepAccountCheckBox").gameObject);
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("SignInBtn", login.OnConfirmClicked), ("KeepAccountCheckBox", login.OnKeepViveportIDCheckboxClicked));
             lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
-            lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
+            ThirdPartyLegalConfirmMenuController legalConfirm = lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
+            VRMeetingStart.WireClicks(Buttons(lobby.thirdPartyLegalConfirmMenuPrefab, "agreeButton", "declineButton"),
+                ("agreeButton", legalConfirm.OnAgreeButtonClicked), ("declineButton", legalConfirm.OnDeclineButtonClicked));
             lobby.loginMenuPrefab.AddComponent<LoginMenuController>();
             lobby.lobbySettingMenuPrefab.AddComponent<LobbySettingMenuController>();
             lobby.ftueMessageMenuPrefab.AddComponent<FtueMessageMenuController>();

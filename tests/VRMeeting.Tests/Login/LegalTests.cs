@@ -48,7 +48,7 @@ namespace VRMeeting.Tests.Login
             agreed = null;
             VRMeetingLegalInfoManager.instance.CheckLegalMenuAgreed(false);
             ThirdPartyLegalConfirmMenuController confirm = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>();
-            confirm.OnAgreeButtonClicked();
+            SignInTests.Press(confirm, "agreeButton");
 
             Assert.True(agreed);
             Assert.True(UnityHost.RunUntil(() => !confirm.gameObject.activeSelf, 100));
