@@ -44,7 +44,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("SignInBtn").gameObject);
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("KeepAccountCheckBox").gameObject);
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("SignInBtn", login.OnConfirmClicked), ("KeepAccountCheckBox", login.OnKeepViveportIDCheckboxClicked));
-            lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
+            SelectAccountMenuController account = lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
+            VRMeetingStart.WireClicks(Buttons(lobby.selectAccountMenuPrefab, "viveportLoginButton", "anotherAccountButton"),
+                ("viveportLoginButton", account.OnViveportLoginButtonClicked), ("anotherAccountButton", account.OnAnotherAccountButtonClicked));
             ThirdPartyLegalConfirmMenuController legalConfirm = lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
             VRMeetingStart.WireClicks(Buttons(lobby.thirdPartyLegalConfirmMenuPrefab, "agreeButton", "declineButton"),
                 ("agreeButton", legalConfirm.OnAgreeButtonClicked), ("declineButton", legalConfirm.OnDeclineButtonClicked));

@@ -57,7 +57,7 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void AnotherAccountOpensTheSignInMenuForIt()
         {
-            menu.OnAnotherAccountButtonClicked();
+            SignInTests.Press(menu, "anotherAccountButton");
             ViveportUserLoginMenuController login = SignInTests.WaitForLoginMenu();
             Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
 
