@@ -87,6 +87,12 @@ namespace VRMeeting.Start
         /// </summary>
         public static void FillLanding(VRMeetingPrefabManager prefabManager)
         {
+            // The first-time user's language menu: a button per language hands its code to the menu.
+            GameObject languageMenu = prefabManager.MenuPrefabsCategory.languageSelectionMenu;
+            foreach (string language in new[] { "en-US", "zh-TW", "zh-CN", "fr-FR", "de-DE", "ja-JP", "ko-KR", "ru-RU", "cs-CZ", "da-DK" })
+            {
+                VRMeetingStart.WireClick<string>(Buttons(languageMenu, language).gameObject, language, languageMenu.GetComponent<NewLobby.NewLobbyLanguageSelectionMenuController>().OnLanguageButtonClicked, language);
+            }
             GameObject landing = prefabManager.NewLobbyMenuPrefabsCategory.landingPrefab;
             NewLobby.NewLobbyLandingView landingView = landing.AddComponent<NewLobby.NewLobbyLandingView>();
             // The upsell panel and the room loading panel: hidden until the upsell button or a join shows them.

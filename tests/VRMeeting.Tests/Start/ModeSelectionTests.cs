@@ -31,7 +31,7 @@ namespace VRMeeting.Tests.Start
                 NewLobbyLanguageSelectionMenuController menu = null;
                 Assert.True(UnityHost.RunUntil(() => (menu = Object.FindObjectOfType<NewLobbyLanguageSelectionMenuController>()) != null, 10));
 
-                menu.OnLanguageButtonClicked("zh-TW");
+                VRMeeting.Tests.Login.SignInTests.Press(menu, "zh-TW");
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.NewLobbyCheckCalibrationDataState), 2000));
                 Assert.Equal("zh-TW", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
                 Assert.Equal((int)LanneVo.KeyboardLanguage.TW, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.preferedKeyboardLanguage & (int)LanneVo.KeyboardLanguage.TW);
