@@ -47,7 +47,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(loadingBoard.AddComponent<ModelLoadingBoardMenuController>(), "view", loadingBoard.AddComponent<ModelLoadingBoardMenuView>());
 
             GameObject requestControl = prefabManager.MenuPrefabsCategory.request3DModelControlUiPrefab;
-            VRMeetingStart.Wire(requestControl.AddComponent<Request3DModelControlUiController>(), "menuView", requestControl.AddComponent<Request3DModelControlUiView>());
+            Request3DModelControlUiController requestController = requestControl.AddComponent<Request3DModelControlUiController>();
+            VRMeetingStart.Wire(requestController, "menuView", requestControl.AddComponent<Request3DModelControlUiView>());
+            // The card's accept and cancel buttons (the view's acceptBtn and cancelBtn) answer the request.
+            VRMeetingStart.WireClicks(requestControl.transform, ("acceptBtn", requestController.OnAcceptBtnClick), ("cancelBtn", requestController.OnRejectBtnClick));
             ModelContextMenuPrefab.Fill(prefabManager);
         }
     }

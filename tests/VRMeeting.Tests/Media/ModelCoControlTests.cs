@@ -26,14 +26,14 @@ namespace VRMeeting.Tests.Media
                 room.Bob.Send3DModelRequestControlContentWindowMessage(model.ObjectId, "ann", "bob");
                 Request3DModelControlUiController first = null;
                 Assert.True(UnityHost.RunUntil(() => (first = Object.FindObjectOfType<Request3DModelControlUiController>()) != null, 300));
-                first.OnRejectBtnClick();
+                Login.SignInTests.Press(first, "cancelBtn");
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerRejectRequestControl3DModelEvent>(e => e.modelId == model.ObjectId).requesterId);
                 Assert.False(model.modelCoOwnerData.HasCoOwnerId("bob"));
 
                 room.Bob.Send3DModelRequestControlContentWindowMessage(model.ObjectId, "ann", "bob");
                 Request3DModelControlUiController card = null;
                 Assert.True(UnityHost.RunUntil(() => (card = Object.FindObjectOfType<Request3DModelControlUiController>()) != null, 300));
-                card.OnAcceptBtnClick();
+                Login.SignInTests.Press(card, "acceptBtn");
 
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControl3dModelEvent>(e => e.modelId == model.ObjectId).requesterId);
                 Assert.True(model.modelCoOwnerData.HasCoOwnerId("bob"));
