@@ -75,6 +75,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(window.transform.Find("playBtnGo").gameObject);
             VRMeetingStart.Button(window.transform.Find("pauseBtnGo").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("playBtnGo", controller.OnPlayClicked), ("pauseBtnGo", controller.OnPauseClicked));
+            // The audio button mutes the page's video (or gives it back its volume).
+            VRMeetingStart.Button(Child(window, "audioBtn"));
+            VRMeetingStart.WireClicks(window.transform, ("audioBtn", controller.OnAudioBtnClicked));
             // The reload, zoom and keyboard buttons reload the page, zoom it in or out, open the keyboard for it.
             foreach (string button in new[] { "reloadBtnGo", "zoomInBtnGo", "zoomOutBtnGo", "keyboardBtnGo" })
             {

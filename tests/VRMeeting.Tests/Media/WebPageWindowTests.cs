@@ -63,6 +63,9 @@ namespace VRMeeting.Tests.Media
                 Assert.True(window.transform.Find("pauseBtnGo").gameObject.activeSelf && !window.transform.Find("playBtnGo").gameObject.activeSelf);
                 Login.SignInTests.Press(window, "pauseBtnGo");
                 Assert.True(window.transform.Find("playBtnGo").gameObject.activeSelf && !window.transform.Find("pauseBtnGo").gameObject.activeSelf);
+                // The audio button mutes the video.
+                Login.SignInTests.Press(window, "audioBtn");
+                Assert.True(UnityHost.RunUntil(() => window.GetComponent<PDSContentWindowWebPageMenuView>().GetAudioVolume() == 0f, 120));
 
                 window.StatusBar.OnCloseBtnClick();
                 Assert.True(UnityHost.RunUntil(() => window == null, 120));
