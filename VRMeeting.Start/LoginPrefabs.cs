@@ -23,7 +23,9 @@ namespace VRMeeting.Start
             FillConfirmMenu(common.confirmMessageMenuPrefab);
             FillConfirmMenu(common.confirmOrCancelMessageMenuPrefab);
             FillConfirmMenu(common.confirmOrCancelMessageMenuWithCheckBoxPrefab);
-            common.webpageLegalInfoMenuPrefab.AddComponent<WebpageLegalInfoMenuController>();
+            WebpageLegalInfoMenuController legalPage = common.webpageLegalInfoMenuPrefab.AddComponent<WebpageLegalInfoMenuController>();
+            // The legal page's close button.
+            VRMeetingStart.WireClicks(Buttons(common.webpageLegalInfoMenuPrefab, "closeButton"), ("closeButton", legalPage.OnCloseButtonClicked));
             common.thirdPartyLegalInfoMenuPrefab.AddComponent<ThirdPartyLegalInfoMenuController>();
 
             LobbyPrefabSettings.MenuPrefabs lobby = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").MenuPrefabsCategory;
@@ -42,8 +44,12 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("SignInBtn").gameObject);
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("KeepAccountCheckBox").gameObject);
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("SignInBtn", login.OnConfirmClicked), ("KeepAccountCheckBox", login.OnKeepViveportIDCheckboxClicked));
-            lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
-            lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
+            SelectAccountMenuController account = lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
+            VRMeetingStart.WireClicks(Buttons(lobby.selectAccountMenuPrefab, "viveportLoginButton", "anotherAccountButton"),
+                ("viveportLoginButton", account.OnViveportLoginButtonClicked), ("anotherAccountButton", account.OnAnotherAccountButtonClicked));
+            ThirdPartyLegalConfirmMenuController legalConfirm = lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
+            VRMeetingStart.WireClicks(Buttons(lobby.thirdPartyLegalConfirmMenuPrefab, "agreeButton", "declineButton"),
+                ("agreeButton", legalConfirm.OnAgreeButtonClicked), ("declineButton", legalConfirm.OnDeclineButtonClicked));
             lobby.loginMenuPrefab.AddComponent<LoginMenuController>();
             lobby.lobbySettingMenuPrefab.AddComponent<LobbySettingMenuController>();
             lobby.ftueMessageMenuPrefab.AddComponent<FtueMessageMenuController>();
@@ -63,12 +69,30 @@ namespace VRMeeting.Start
             office.officeRtmGhostHandlerPrefab.AddComponent<UserRole.UserRoleRtmGhostHandler>();
         }
 
+        /// <summary>Adds the menu's VR buttons (children named as given); returns the menu's transform, their holder.</summary>
+        private static Transform Buttons(GameObject menu, params string[] names)
+        {
+            foreach (string name in names)
+            {
+                GameObject button = new GameObject(name);
+                button.transform.SetParent(menu.transform, false);
+                VRMeetingStart.Button(button);
+            }
+            return menu.transform;
+        }
+
         /// <summary>
         /// The lobby's landing menu (VRMeetingPrefabManager's own prefab): its view and controller, and under it the
         /// meeting list with a title and a holder for each of the seven days it shows.
         /// </summary>
         public static void FillLanding(VRMeetingPrefabManager prefabManager)
         {
+            // The first-time user's language menu: a button per language hands its code to the menu.
+            GameObject languageMenu = prefabManager.MenuPrefabsCategory.languageSelectionMenu;
+            foreach (string language in new[] { "en-US", "zh-TW", "zh-CN", "fr-FR", "de-DE", "ja-JP", "ko-KR", "ru-RU", "cs-CZ", "da-DK" })
+            {
+                VRMeetingStart.WireClick<string>(Buttons(languageMenu, language).gameObject, language, languageMenu.GetComponent<NewLobby.NewLobbyLanguageSelectionMenuController>().OnLanguageButtonClicked, language);
+            }
             GameObject landing = prefabManager.NewLobbyMenuPrefabsCategory.landingPrefab;
             NewLobby.NewLobbyLandingView landingView = landing.AddComponent<NewLobby.NewLobbyLandingView>();
             // The upsell panel and the room loading panel: hidden until the upsell button or a join shows them.

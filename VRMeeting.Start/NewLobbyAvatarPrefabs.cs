@@ -115,6 +115,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(dressesMenu, "feetSelectionMenuController", feetMenu);
             VRMeetingStart.Wire(dressesMenu, "multipleContentRectScrollBarHelper", dressesScrollHelper);
             VRMeetingStart.Wire(creator, "dressesSelectionMenu", dressesMenu);
+            // The confirm button keeps the picked avatar.
+            VRMeetingStart.Button(Part(menu, "confirmBtn"));
+            VRMeetingStart.WireClicks(menu.transform, ("confirmBtn", creator.OnConfirmBtnClick));
         }
 
         private static GameObject Menu(GameObject parent, string name)
@@ -167,6 +170,8 @@ namespace VRMeeting.Start
             icon.transform.Find("EditMark").gameObject.SetActive(false);
             // A preset's icon shows its picture; the custom avatar's snapshot shows once loaded.
             icon.transform.Find("CustomIcon").gameObject.SetActive(false);
+            // Pressing the icon picks it.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(item).OnPressedEvent, icon.OnClick);
             return item;
         }
 

@@ -29,7 +29,7 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Equal(2, heads.Length);
 
                 // The woman's head: her outfits are offered, the man's are not.
-                heads[1].OnClick();
+                heads[1].GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 // Her head alone looks selected (not the default icon beside them), and no preset head has an edit mark.
                 Assert.Equal(new[] { heads[1] }, creator.transform.Find("HeadSelectionMenu").GetComponentsInChildren<AvatarIconController>()
                     .Where(h => h.transform.Find("SelectedFrame").gameObject.activeSelf));
@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Avatar
                 // Her blazer with tie in grey (the pants go grey with it), and sneakers.
                 outfits[14].OnClick();
                 feet[1].OnClick();
-                creator.OnConfirmBtnClick();
+                VRMeeting.Tests.Login.SignInTests.Press(creator, "confirmBtn");
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
                 UserAvatarInfo me = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo;
                 Assert.Equal(1, me.AvatarIndex);
