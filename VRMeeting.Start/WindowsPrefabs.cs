@@ -169,6 +169,9 @@ namespace VRMeeting.Start
             // The tutorial card button shows the first-time tutorial cards again.
             // The close button (its hint text is the view's) closes the window.
             VRMeetingStart.Button(view.transform.Find("openTutorialCardBtnGo").gameObject);
+            // Pressing the co-owner icon (its view's hint says so) removes the co-owners.
+            VRMeetingStart.Button(controller.CoOwnerIcon.gameObject);
+            VRMeetingStart.WireClicks(view.transform, ("coOwnerIcon", controller.CoOwnerIcon.OnRemoveCoOwnerBtnClick));
             VRMeetingStart.Button(Child(view.gameObject, "closeBtn"));
             VRMeetingStart.WireClicks(view.transform, ("shareBtn", view.OnOpenCastToBigScreenSubMenuClick), ("unShareBtn", view.OnCloseCastToBigScreenSubMenuClick),
                 ("openScaleMenuBtn", view.OnOpenScaleMenuBtnClick), ("closeScaleMenuBtn", view.OnCloseScaleMenuBtnClick), ("openTutorialCardBtnGo", controller.OnOpenTutorialCardBtnClick),

@@ -68,7 +68,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.False(panel.gameObject.activeSelf);
 
                 // She takes the control back with the co-owner icon's remove button on her window's bar.
-                window.StatusBar.CoOwnerIcon.OnRemoveCoOwnerBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "coOwnerIcon");
                 Assert.True(UnityHost.RunUntil(() => !window.MyPublishedContentWindowData.HasCoOwnerId("bob"), 300));
                 // The others are asked to fetch the window again, which the service keeps without him.
                 room.WaitFor<VRMeetingMultiplayerPDSAskToRefreshPublishedContentWindowDataEvent>();
