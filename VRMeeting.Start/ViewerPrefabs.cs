@@ -226,6 +226,10 @@ namespace VRMeeting.Start
             // not had it (or on the tutorial button): both closed until asked for, as the canvas prefab holds them.
             VRMeetingStart.WireHidden(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "emojiListDialog", uiRoot);
             VRMeetingStart.WireHidden(controller, "actionTutorialUI", canvas);
+            // The tutorial (the canvas's last child) has a cancel button that closes it.
+            GameObject tutorialCancel = new GameObject("cancelBtn", typeof(UnityEngine.UI.Button));
+            tutorialCancel.transform.SetParent(canvas.transform.GetChild(canvas.transform.childCount - 1), false);
+            VRMeetingStart.WireClicks(tutorialCancel.transform.parent, ("cancelBtn", controller.OnActionTutorialCancelBtnClicked));
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 

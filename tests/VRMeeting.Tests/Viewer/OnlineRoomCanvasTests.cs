@@ -38,7 +38,8 @@ namespace VRMeeting.Tests.Viewer
                 GameObject actionTutorial = (GameObject)typeof(OnlineRoomStateCanvasController).GetField("actionTutorialUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(canvas);
                 Assert.True(actionTutorial.activeInHierarchy);
                 Assert.True(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.viewerModeActionTutorial);
-                canvas.OnActionTutorialCancelBtnClicked();
+                actionTutorial.transform.Find("cancelBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.False(actionTutorial.activeSelf);
                 // The emoji button opens the emoji list (closed on entering) once her room avatar is made.
                 Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar != null, 100), "no self avatar");
                 canvas.OnEmojiRootButtonClick();
