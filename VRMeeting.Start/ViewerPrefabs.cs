@@ -43,7 +43,9 @@ namespace VRMeeting.Start
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).
             RTMPersonalOfficeStateCanvasController office = RegisterCanvas<RTMPersonalOfficeStateCanvasView, RTMPersonalOfficeStateCanvasController>("RTMPersonalOfficeStateCanvas", "uiRootObject");
-            VRMeetingStart.WireClicks(office.transform.Find("UIRoot"), ("requestButton", office.OnRequestButtonClick));
+            // Its back button leaves the page for the lobby.
+            new GameObject("backButton", typeof(UnityEngine.UI.Button)).transform.SetParent(office.transform.Find("UIRoot"), false);
+            VRMeetingStart.WireClicks(office.transform.Find("UIRoot"), ("requestButton", office.OnRequestButtonClick), ("backButton", office.OnBackButtonClick));
             // The select-account canvas: its view's root (shown when the account has to be chosen again) under the view.
             GameObject account = UnityHost.NewPrefab("SelectAccountStateCanvas");
             GameObject accountView = new GameObject("UIRoot");

@@ -134,7 +134,7 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(ownerOnline, UnityHost.RunUntil(() => knocked == true, 300));
                 if (!ownerOnline)
                 {
-                    page.OnBackButtonClick();
+                    page.transform.Find("UIRoot/backButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("RtmPersonOfficeState -> NewLobbyLandingState"), 100), "not back in the lobby");
                 }
                 else
