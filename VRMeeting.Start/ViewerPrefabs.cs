@@ -197,7 +197,13 @@ namespace VRMeeting.Start
             requestIcon.transform.SetParent(requestView.transform, false);
             requestIcon.material = new Material(Shader.Find("UI/Default"));
             VRMeetingStart.Wire(requestView.GetComponent<ViewerRequestToJoinMenuView>(), "avatarIconImage", requestIcon);
-            requestToJoin.AddComponent<ViewerRequestToJoinMenuController>();
+            ViewerRequestToJoinMenuController requestController = requestToJoin.AddComponent<ViewerRequestToJoinMenuController>();
+            // Its accept and deny buttons answer the knock.
+            foreach (string button in new[] { "acceptButton", "denyButton" })
+            {
+                new GameObject(button, typeof(UnityEngine.UI.Button)).transform.SetParent(requestView.transform, false);
+            }
+            VRMeetingStart.WireClicks(requestView.transform, ("acceptButton", requestController.OnAcceptButtonClicked), ("denyButton", requestController.OnDenyButtonClicked));
             GameObject requestRoot = new GameObject("RequestToJoinMenuRoot");
             requestRoot.transform.SetParent(canvas.transform, false);
             VRMeetingStart.Wire(controller, "requestToJoinMenuPrefab", requestToJoin);

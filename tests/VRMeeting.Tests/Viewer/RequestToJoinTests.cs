@@ -71,7 +71,7 @@ namespace VRMeeting.Tests.Viewer
                     Assert.True(UnityHost.RunUntil(() => (menu = Object.FindObjectOfType<ViewerRequestToJoinMenuController>()) != null, 300), "no request menu");
                     Assert.Equal("RequestToJoinMenuRoot", menu.transform.parent.name);
                     Assert.Contains(menu.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == "Bob");
-                    if (accept) menu.OnAcceptButtonClicked(); else menu.OnDenyButtonClicked();
+                    menu.transform.Find(accept ? "UIRoot/acceptButton" : "UIRoot/denyButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.True(UnityHost.RunUntil(() => accepted == accept, 300), "knock not answered");
                 }
                 finally
