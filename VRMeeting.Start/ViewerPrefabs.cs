@@ -261,7 +261,8 @@ namespace VRMeeting.Start
                 icons[i] = Sprite.Create(new Texture2D(1, 1) { name = types[i] }, new Rect(0, 0, 1, 1), Vector2.zero);
             }
             VRMeetingStart.Wire(itemView.AddComponent<ViewerContentWindowItemView>(), "contentIconTextures", icons);
-            item.AddComponent<ViewerContentWindowItemController>();
+            // Clicking the item shows its window.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(itemView.AddComponent<UnityEngine.UI.Button>().onClick, item.AddComponent<ViewerContentWindowItemController>().OnItemClick);
             VRMeetingStart.Wire(panelController, "contentWindowItemPrefab", item);
             foreach (string root in new[] { "browserViewRootObject", "contentViewRootObject" })
             {

@@ -39,7 +39,7 @@ namespace VRMeeting.Tests.Viewer
 
                 Assert.True(UnityHost.RunUntil(() => list.ItemsCount == 1, 600), "window not listed");
                 canvas.OnContentWindowIconClick();
-                list.GetComponentInChildren<ViewerContentWindowItemController>().OnItemClick();
+                list.GetComponentInChildren<ViewerContentWindowItemController>().GetComponentInChildren<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(list.IsContentViewUiVisible);
                 Assert.NotNull(list.SelectedContentWindowGameObject);
                 Assert.Contains(app.Log, l => l == "[OnlineRoomStateCanvasController::SetCameraView] mode:ContentView");
