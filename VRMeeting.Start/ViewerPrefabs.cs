@@ -249,7 +249,10 @@ namespace VRMeeting.Start
         {
             GameObject panel = AddCanvasUnder<ViewerContentWindowPanelView, ViewerContentWindowPanelController>(canvas, controller, "contentWindowPanel");
             ViewerContentWindowPanelController panelController = panel.GetComponent<ViewerContentWindowPanelController>();
-            VRMeetingStart.WireClicks(panel.transform.Find("UIRoot"), ("rightArrowButton", panelController.OnRightArrowButtonClick), ("leftArrowButton", panelController.OnLeftArrowButtonClick));
+            // Its close button leaves the window shown for the room's view.
+            new GameObject("closeButton", typeof(UnityEngine.UI.Button)).transform.SetParent(panel.transform.Find("UIRoot"), false);
+            VRMeetingStart.WireClicks(panel.transform.Find("UIRoot"), ("rightArrowButton", panelController.OnRightArrowButtonClick), ("leftArrowButton", panelController.OnLeftArrowButtonClick),
+                ("closeButton", panelController.OnCloseButtonClick));
             GameObject item = UnityHost.NewPrefab("ContentWindowItem");
             GameObject itemView = new GameObject("UIRoot");
             itemView.transform.SetParent(item.transform, false);

@@ -58,7 +58,7 @@ namespace VRMeeting.Tests.Viewer
                 Assert.NotNull(list.SelectedContentWindowGameObject);
                 list.OnLeftArrowButtonClick();
                 Assert.Equal(cat, list.SelectedContentWindowGameObject);
-                list.OnCloseButtonClick();
+                list.transform.Find("UIRoot/closeButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.False(list.IsContentViewUiVisible);
                 // Bob unpublishes his second window (the service drops it, his client tells the room): it leaves the list.
                 bool dropped = false;
