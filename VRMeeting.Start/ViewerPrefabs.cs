@@ -53,7 +53,13 @@ namespace VRMeeting.Start
             GameObject accountRoot = new GameObject("AccountRoot");
             accountRoot.transform.SetParent(accountView.transform, false);
             VRMeetingStart.Wire(accountView.AddComponent<SelectAccountStateView>(), "uiRoot", accountRoot);
-            account.AddComponent<SelectAccountStateController>();
+            SelectAccountStateController accountController = account.AddComponent<SelectAccountStateController>();
+            // Its buttons: sign in with the machine's Viveport account, or with another account.
+            foreach (string button in new[] { "viveportAccountButton", "anotherAccountButton" })
+            {
+                new GameObject(button, typeof(UnityEngine.UI.Button)).transform.SetParent(accountRoot.transform, false);
+            }
+            VRMeetingStart.WireClicks(accountRoot.transform, ("viveportAccountButton", accountController.OnViveportAccountClicked), ("anotherAccountButton", accountController.OnAnotherAccountClicked));
             Resources.Register("UIPrefab/SelectAccountStateCanvas", account);
 #if AVATAR_ROOM
             RegisterOnlineRoomCanvas();

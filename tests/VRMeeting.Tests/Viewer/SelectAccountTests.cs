@@ -31,7 +31,7 @@ namespace VRMeeting.Tests.Viewer
                     Assert.Equal("Cat", canvas.GetComponentInChildren<UnityEngine.UI.Text>(true).text);
                     Assert.True(canvas.transform.Find("UIRoot/AccountRoot").gameObject.activeSelf);
 
-                    canvas.OnAnotherAccountClicked();
+                    canvas.transform.Find("UIRoot/AccountRoot/anotherAccountButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAccountState -> CheckAndWaitViveportState"), 100));
                 }
             }
@@ -55,7 +55,7 @@ namespace VRMeeting.Tests.Viewer
             UnityHost.RealTime = true;
             try
             {
-                TheCanvas(app).OnViveportAccountClicked();
+                TheCanvas(app).transform.Find("UIRoot/AccountRoot/viveportAccountButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 LoadPersonalResourceStateCanvasController legal = null;
                 Assert.True(UnityHost.RunUntil(() => (legal = Object.FindObjectOfType<LoadPersonalResourceStateCanvasController>()) != null
                     && legal.transform.Find("UIRoot").gameObject.activeSelf, 1200), "no legal terms in " + app.State);
