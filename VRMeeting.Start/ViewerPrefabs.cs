@@ -38,7 +38,14 @@ namespace VRMeeting.Start
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");
             // The legal terms' canvas: its root stays hidden until the state asks for the agreement (ShowLegalMenuEvent shows it).
             GameObject legal = UnityHost.NewPrefab("LoadPersonalResourceStateCanvas");
-            Fill<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>(legal, "UIRoot").UIRoot.SetActive(false);
+            LoadPersonalResourceStateCanvasController legalController = Fill<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>(legal, "UIRoot");
+            legalController.UIRoot.SetActive(false);
+            // Its agree and disagree buttons answer the terms.
+            foreach (string button in new[] { "agreeButton", "disagreeButton" })
+            {
+                new GameObject(button, typeof(UnityEngine.UI.Button)).transform.SetParent(legalController.UIRoot.transform, false);
+            }
+            VRMeetingStart.WireClicks(legalController.UIRoot.transform, ("agreeButton", legalController.OnAgreeClick), ("disagreeButton", legalController.OnDisagreeClick));
             Resources.Register("UIPrefab/LoadPersonalResourceStateCanvas", legal);
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).

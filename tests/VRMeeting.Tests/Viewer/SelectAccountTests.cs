@@ -61,7 +61,7 @@ namespace VRMeeting.Tests.Viewer
                     && legal.transform.Find("UIRoot").gameObject.activeSelf, 1200), "no legal terms in " + app.State);
                 // The canvas's Viveport account button signed in the machine's account.
                 Assert.Equal("Dan", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
-                legal.OnAgreeClick();
+                legal.transform.Find("UIRoot/agreeButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1200), "stuck in " + app.State);
                 app.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
                 EventBus.TriggerEvent(new NewLobby.Events.UI.NewLobbyBtnClickedEvent(NewLobby.Events.UI.NewLobbyLandingBtnType.SettingBtn));
