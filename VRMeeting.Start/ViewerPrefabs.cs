@@ -38,12 +38,21 @@ namespace VRMeeting.Start
             RegisterCanvas<LanguageSelectionStateCanvasView, LanguageSelectionStateCanvasController>("LanguageSelectionStateCanvas", "uiRootObject");
             // The legal terms' canvas: its root stays hidden until the state asks for the agreement (ShowLegalMenuEvent shows it).
             GameObject legal = UnityHost.NewPrefab("LoadPersonalResourceStateCanvas");
-            Fill<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>(legal, "UIRoot").UIRoot.SetActive(false);
+            LoadPersonalResourceStateCanvasController legalController = Fill<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>(legal, "UIRoot");
+            legalController.UIRoot.SetActive(false);
+            // Its agree and disagree buttons answer the terms.
+            foreach (string button in new[] { "agreeButton", "disagreeButton" })
+            {
+                new GameObject(button, typeof(UnityEngine.UI.Button)).transform.SetParent(legalController.UIRoot.transform, false);
+            }
+            VRMeetingStart.WireClicks(legalController.UIRoot.transform, ("agreeButton", legalController.OnAgreeClick), ("disagreeButton", legalController.OnDisagreeClick));
             Resources.Register("UIPrefab/LoadPersonalResourceStateCanvas", legal);
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).
             RTMPersonalOfficeStateCanvasController office = RegisterCanvas<RTMPersonalOfficeStateCanvasView, RTMPersonalOfficeStateCanvasController>("RTMPersonalOfficeStateCanvas", "uiRootObject");
-            VRMeetingStart.WireClicks(office.transform.Find("UIRoot"), ("requestButton", office.OnRequestButtonClick));
+            // Its back button leaves the page for the lobby.
+            new GameObject("backButton", typeof(UnityEngine.UI.Button)).transform.SetParent(office.transform.Find("UIRoot"), false);
+            VRMeetingStart.WireClicks(office.transform.Find("UIRoot"), ("requestButton", office.OnRequestButtonClick), ("backButton", office.OnBackButtonClick));
             // The select-account canvas: its view's root (shown when the account has to be chosen again) under the view.
             GameObject account = UnityHost.NewPrefab("SelectAccountStateCanvas");
             GameObject accountView = new GameObject("UIRoot");
@@ -51,7 +60,13 @@ namespace VRMeeting.Start
             GameObject accountRoot = new GameObject("AccountRoot");
             accountRoot.transform.SetParent(accountView.transform, false);
             VRMeetingStart.Wire(accountView.AddComponent<SelectAccountStateView>(), "uiRoot", accountRoot);
-            account.AddComponent<SelectAccountStateController>();
+            SelectAccountStateController accountController = account.AddComponent<SelectAccountStateController>();
+            // Its buttons: sign in with the machine's Viveport account, or with another account.
+            foreach (string button in new[] { "viveportAccountButton", "anotherAccountButton" })
+            {
+                new GameObject(button, typeof(UnityEngine.UI.Button)).transform.SetParent(accountRoot.transform, false);
+            }
+            VRMeetingStart.WireClicks(accountRoot.transform, ("viveportAccountButton", accountController.OnViveportAccountClicked), ("anotherAccountButton", accountController.OnAnotherAccountClicked));
             Resources.Register("UIPrefab/SelectAccountStateCanvas", account);
 #if AVATAR_ROOM
             RegisterOnlineRoomCanvas();
@@ -195,7 +210,13 @@ namespace VRMeeting.Start
             requestIcon.transform.SetParent(requestView.transform, false);
             requestIcon.material = new Material(Shader.Find("UI/Default"));
             VRMeetingStart.Wire(requestView.GetComponent<ViewerRequestToJoinMenuView>(), "avatarIconImage", requestIcon);
-            requestToJoin.AddComponent<ViewerRequestToJoinMenuController>();
+            ViewerRequestToJoinMenuController requestController = requestToJoin.AddComponent<ViewerRequestToJoinMenuController>();
+            // Its accept and deny buttons answer the knock.
+            foreach (string button in new[] { "acceptButton", "denyButton" })
+            {
+                new GameObject(button, typeof(UnityEngine.UI.Button)).transform.SetParent(requestView.transform, false);
+            }
+            VRMeetingStart.WireClicks(requestView.transform, ("acceptButton", requestController.OnAcceptButtonClicked), ("denyButton", requestController.OnDenyButtonClicked));
             GameObject requestRoot = new GameObject("RequestToJoinMenuRoot");
             requestRoot.transform.SetParent(canvas.transform, false);
             VRMeetingStart.Wire(controller, "requestToJoinMenuPrefab", requestToJoin);
@@ -226,6 +247,10 @@ namespace VRMeeting.Start
             // not had it (or on the tutorial button): both closed until asked for, as the canvas prefab holds them.
             VRMeetingStart.WireHidden(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "emojiListDialog", uiRoot);
             VRMeetingStart.WireHidden(controller, "actionTutorialUI", canvas);
+            // The tutorial (the canvas's last child) has a cancel button that closes it.
+            GameObject tutorialCancel = new GameObject("cancelBtn", typeof(UnityEngine.UI.Button));
+            tutorialCancel.transform.SetParent(canvas.transform.GetChild(canvas.transform.childCount - 1), false);
+            VRMeetingStart.WireClicks(tutorialCancel.transform.parent, ("cancelBtn", controller.OnActionTutorialCancelBtnClicked));
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 
@@ -237,7 +262,10 @@ namespace VRMeeting.Start
         {
             GameObject panel = AddCanvasUnder<ViewerContentWindowPanelView, ViewerContentWindowPanelController>(canvas, controller, "contentWindowPanel");
             ViewerContentWindowPanelController panelController = panel.GetComponent<ViewerContentWindowPanelController>();
-            VRMeetingStart.WireClicks(panel.transform.Find("UIRoot"), ("rightArrowButton", panelController.OnRightArrowButtonClick), ("leftArrowButton", panelController.OnLeftArrowButtonClick));
+            // Its close button leaves the window shown for the room's view.
+            new GameObject("closeButton", typeof(UnityEngine.UI.Button)).transform.SetParent(panel.transform.Find("UIRoot"), false);
+            VRMeetingStart.WireClicks(panel.transform.Find("UIRoot"), ("rightArrowButton", panelController.OnRightArrowButtonClick), ("leftArrowButton", panelController.OnLeftArrowButtonClick),
+                ("closeButton", panelController.OnCloseButtonClick));
             GameObject item = UnityHost.NewPrefab("ContentWindowItem");
             GameObject itemView = new GameObject("UIRoot");
             itemView.transform.SetParent(item.transform, false);
@@ -249,7 +277,8 @@ namespace VRMeeting.Start
                 icons[i] = Sprite.Create(new Texture2D(1, 1) { name = types[i] }, new Rect(0, 0, 1, 1), Vector2.zero);
             }
             VRMeetingStart.Wire(itemView.AddComponent<ViewerContentWindowItemView>(), "contentIconTextures", icons);
-            item.AddComponent<ViewerContentWindowItemController>();
+            // Clicking the item shows its window.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(itemView.AddComponent<UnityEngine.UI.Button>().onClick, item.AddComponent<ViewerContentWindowItemController>().OnItemClick);
             VRMeetingStart.Wire(panelController, "contentWindowItemPrefab", item);
             foreach (string root in new[] { "browserViewRootObject", "contentViewRootObject" })
             {

@@ -69,7 +69,7 @@ namespace VRMeeting.Tests.Viewer
                     Assert.True(UnityHost.RunUntil(() => (menu = Object.FindObjectOfType<ViewerRequestToJoinMenuController>()) != null, 300), "no request menu");
                     Assert.Equal("RequestToJoinMenuRoot", menu.transform.parent.name);
                     Assert.Contains(menu.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == "Bob");
-                    if (accept) menu.OnAcceptButtonClicked(); else menu.OnDenyButtonClicked();
+                    menu.transform.Find(accept ? "UIRoot/acceptButton" : "UIRoot/denyButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.True(UnityHost.RunUntil(() => accepted == accept, 300), "knock not answered");
                 }
                 finally
@@ -132,7 +132,7 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(ownerOnline, UnityHost.RunUntil(() => knocked == true, 300));
                 if (!ownerOnline)
                 {
-                    page.OnBackButtonClick();
+                    page.transform.Find("UIRoot/backButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("RtmPersonOfficeState -> NewLobbyLandingState"), 100), "not back in the lobby");
                 }
                 else
