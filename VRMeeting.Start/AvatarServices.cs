@@ -93,7 +93,7 @@ namespace VRMeeting.Start
         }
 
         /// <summary>Adds the menu's VR buttons (children named as given); returns the menu's transform, their holder.</summary>
-        private static Transform Buttons(GameObject menu, params string[] names)
+        internal static Transform Buttons(GameObject menu, params string[] names)
         {
             foreach (string name in names)
             {

@@ -25,7 +25,7 @@ namespace VRMeeting.Start
             FillConfirmMenu(common.confirmOrCancelMessageMenuWithCheckBoxPrefab);
             WebpageLegalInfoMenuController legalPage = common.webpageLegalInfoMenuPrefab.AddComponent<WebpageLegalInfoMenuController>();
             // The legal page's close button.
-            VRMeetingStart.WireClicks(Buttons(common.webpageLegalInfoMenuPrefab, "closeButton"), ("closeButton", legalPage.OnCloseButtonClicked));
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(common.webpageLegalInfoMenuPrefab, "closeButton"), ("closeButton", legalPage.OnCloseButtonClicked));
             common.thirdPartyLegalInfoMenuPrefab.AddComponent<ThirdPartyLegalInfoMenuController>();
 
             LobbyPrefabSettings.MenuPrefabs lobby = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").MenuPrefabsCategory;
@@ -45,10 +45,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("KeepAccountCheckBox").gameObject);
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("SignInBtn", login.OnConfirmClicked), ("KeepAccountCheckBox", login.OnKeepViveportIDCheckboxClicked));
             SelectAccountMenuController account = lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
-            VRMeetingStart.WireClicks(Buttons(lobby.selectAccountMenuPrefab, "viveportLoginButton", "anotherAccountButton"),
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.selectAccountMenuPrefab, "viveportLoginButton", "anotherAccountButton"),
                 ("viveportLoginButton", account.OnViveportLoginButtonClicked), ("anotherAccountButton", account.OnAnotherAccountButtonClicked));
             ThirdPartyLegalConfirmMenuController legalConfirm = lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
-            VRMeetingStart.WireClicks(Buttons(lobby.thirdPartyLegalConfirmMenuPrefab, "agreeButton", "declineButton"),
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.thirdPartyLegalConfirmMenuPrefab, "agreeButton", "declineButton"),
                 ("agreeButton", legalConfirm.OnAgreeButtonClicked), ("declineButton", legalConfirm.OnDeclineButtonClicked));
             lobby.loginMenuPrefab.AddComponent<LoginMenuController>();
             lobby.lobbySettingMenuPrefab.AddComponent<LobbySettingMenuController>();
@@ -69,17 +69,6 @@ namespace VRMeeting.Start
             office.officeRtmGhostHandlerPrefab.AddComponent<UserRole.UserRoleRtmGhostHandler>();
         }
 
-        /// <summary>Adds the menu's VR buttons (children named as given); returns the menu's transform, their holder.</summary>
-        private static Transform Buttons(GameObject menu, params string[] names)
-        {
-            foreach (string name in names)
-            {
-                GameObject button = new GameObject(name);
-                button.transform.SetParent(menu.transform, false);
-                VRMeetingStart.Button(button);
-            }
-            return menu.transform;
-        }
 
         /// <summary>
         /// The lobby's landing menu (VRMeetingPrefabManager's own prefab): its view and controller, and under it the
@@ -91,7 +80,7 @@ namespace VRMeeting.Start
             GameObject languageMenu = prefabManager.MenuPrefabsCategory.languageSelectionMenu;
             foreach (string language in new[] { "en-US", "zh-TW", "zh-CN", "fr-FR", "de-DE", "ja-JP", "ko-KR", "ru-RU", "cs-CZ", "da-DK" })
             {
-                VRMeetingStart.WireClick<string>(Buttons(languageMenu, language).gameObject, language, languageMenu.GetComponent<NewLobby.NewLobbyLanguageSelectionMenuController>().OnLanguageButtonClicked, language);
+                VRMeetingStart.WireClick<string>(AvatarServices.Buttons(languageMenu, language).gameObject, language, languageMenu.GetComponent<NewLobby.NewLobbyLanguageSelectionMenuController>().OnLanguageButtonClicked, language);
             }
             GameObject landing = prefabManager.NewLobbyMenuPrefabsCategory.landingPrefab;
             NewLobby.NewLobbyLandingView landingView = landing.AddComponent<NewLobby.NewLobbyLandingView>();
