@@ -17,13 +17,7 @@ namespace VRMeeting.Start
             GameObject setupWay = common.TBDPrefabsCategory.avatarSetupWayMenuPrefab;
             AvatarSetupWayMenuController way = setupWay.AddComponent<AvatarSetupWayMenuController>();
             // Its custom avatar and preset avatar buttons.
-            foreach (string button in new[] { "customAvatarBtn", "presetAvatarBtn" })
-            {
-                GameObject buttonObject = new GameObject(button);
-                buttonObject.transform.SetParent(setupWay.transform, false);
-                VRMeetingStart.Button(buttonObject);
-            }
-            VRMeetingStart.WireClicks(setupWay.transform, ("customAvatarBtn", way.OnCustomAvatarBtnClick), ("presetAvatarBtn", way.OnPresetAvatarBtnClick));
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(setupWay, "customAvatarBtn", "presetAvatarBtn"), ("customAvatarBtn", way.OnCustomAvatarBtnClick), ("presetAvatarBtn", way.OnPresetAvatarBtnClick));
             InitPrefabSettings init = Resources.Load<InitPrefabSettings>("PrefabSettings/InitPrefabSettings");
             init.MenuPrefabsCategory.sranipalConfirmMessageMenuPrefab.AddComponent<SRanipalConfirmMessageMenuController>();
             init.MenuPrefabsCategory.sranipalConfirmOrCancelMessageMenuPrefab.AddComponent<SRanipalConfirmMessageMenuController>();

@@ -59,13 +59,7 @@ namespace VRMeeting.Start
             LobbyPrefabSettings.OfficePrefabs office = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").OfficePrefabsCategory;
             NewLobby.OfficePrepareMenuController prepare = office.officePreparePrefab.AddComponent<NewLobby.OfficePrepareMenuController>();
             // Its request button knocks on the office, its cancel button goes back to the lobby.
-            foreach (string button in new[] { "requestButton", "cancelButton" })
-            {
-                GameObject buttonObject = new GameObject(button);
-                buttonObject.transform.SetParent(office.officePreparePrefab.transform, false);
-                VRMeetingStart.Button(buttonObject);
-            }
-            VRMeetingStart.WireClicks(office.officePreparePrefab.transform, ("requestButton", prepare.OnRequestButtonClicked), ("cancelButton", prepare.OnCancelButtonClicked));
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(office.officePreparePrefab, "requestButton", "cancelButton"), ("requestButton", prepare.OnRequestButtonClicked), ("cancelButton", prepare.OnCancelButtonClicked));
             office.officeRtmGhostHandlerPrefab.AddComponent<UserRole.UserRoleRtmGhostHandler>();
         }
 

@@ -17,13 +17,7 @@ namespace VRMeeting.Start
             GameObject menu = PrivateTalkPrefabs.MenuWithAvatarIcon<RequestToJoinMenuView>("RequestToJoinMenu");
             RequestToJoinMenuController request = menu.AddComponent<RequestToJoinMenuController>();
             // Its accept and deny buttons answer the knock.
-            foreach (string button in new[] { "acceptButton", "denyButton" })
-            {
-                GameObject buttonObject = new GameObject(button);
-                buttonObject.transform.SetParent(menu.transform, false);
-                VRMeetingStart.Button(buttonObject);
-            }
-            VRMeetingStart.WireClicks(menu.transform, ("acceptButton", request.OnAcceptButtonClicked), ("denyButton", request.OnDenyButtonClicked));
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(menu, "acceptButton", "denyButton"), ("acceptButton", request.OnAcceptButtonClicked), ("denyButton", request.OnDenyButtonClicked));
             GameObject blank = (GameObject)typeof(UserRoleDevice).GetField("requestToJoinMenuPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(device);
             VRMeetingStart.Wire(device, "requestToJoinMenuPrefab", menu);
             // The blank object the engine made for the unwired field goes (the prefab never wakes to drop it).
