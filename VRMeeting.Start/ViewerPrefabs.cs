@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using VRMeeting.InitPrefabs;
 using VRMeeting.Menu;
 using VRMeeting.NoneVR;
@@ -155,6 +157,21 @@ namespace VRMeeting.Start
                 ("bluetoothButton", controller.OnBluetoothBtnClicked), ("bluetoothWarningButton", controller.OnBluetoothWarningBtnClicked),
                 ("emojiButton", controller.OnEmojiRootButtonClick), ("settingsButton", controller.OnSettingsButtonClick),
                 ("contentWindowsButton", controller.OnContentWindowIconClick));
+            // The pointer on a button shows its hint text until it leaves, as the prefab's event triggers do.
+            foreach (var (button, enter, exit) in new (string, UnityAction, UnityAction)[] {
+                ("muteButton", controller.OnMuteButtonHoverEnter, controller.OnMuteButtonHoverExit), ("quitButton", controller.OnQuitButtonHoverEnter, controller.OnQuitButtonHoverExit),
+                ("switchCameraButton", controller.OnSwitchCameraButtonHoverEnter, controller.OnSwitchCameraButtonHoverExit), ("sendLogButton", controller.OnSendLogButtonHoverEnter, controller.OnSendLogButtonHoverExit),
+                ("standSitButton", controller.OnStandSitButtonHoverEnter, controller.OnStandSitButtonHoverExit), ("contentWindowsButton", controller.OnContentWindowButtonHoverEnter, controller.OnContentWindowButtonHoverExit),
+                ("settingsButton", controller.OnSettingsButtonHoverEnter, controller.OnSettingsButtonHoverExit), ("actionTutorialButton", controller.OnActionTutorialButtonHoverEnter, controller.OnActionTutorialButtonHoverExit) })
+            {
+                EventTrigger trigger = uiRoot.transform.Find(button).gameObject.AddComponent<EventTrigger>();
+                foreach (var (id, call) in new[] { (EventTriggerType.PointerEnter, enter), (EventTriggerType.PointerExit, exit) })
+                {
+                    var entry = new EventTrigger.Entry { eventID = id };
+                    UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(entry.callback, call);
+                    trigger.triggers.Add(entry);
+                }
+            }
             GameObject moveObject = new GameObject("AvatarMoveController");
             moveObject.transform.SetParent(canvas.transform, false);
             NoneLanneVoMoveController move = moveObject.AddComponent<NoneLanneVoMoveController>();

@@ -40,6 +40,14 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.viewerModeActionTutorial);
                 actionTutorial.transform.Find("cancelBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.False(actionTutorial.activeSelf);
+                // The mouse on the mute button shows its hint text until it leaves.
+                GameObject muteHint = canvas.transform.Find("UIRoot/muteTextUGUI").gameObject;
+                Assert.False(muteHint.activeSelf);
+                var mouse = new UnityEngine.EventSystems.PointerEventData(null);
+                canvas.transform.Find("UIRoot/muteButton").GetComponent<UnityEngine.EventSystems.EventTrigger>().OnPointerEnter(mouse);
+                Assert.True(muteHint.activeSelf);
+                canvas.transform.Find("UIRoot/muteButton").GetComponent<UnityEngine.EventSystems.EventTrigger>().OnPointerExit(mouse);
+                Assert.False(muteHint.activeSelf);
                 // The emoji button opens the emoji list (closed on entering) once her room avatar is made.
                 Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar != null, 100), "no self avatar");
                 canvas.OnEmojiRootButtonClick();
