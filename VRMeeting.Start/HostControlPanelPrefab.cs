@@ -92,14 +92,18 @@ namespace VRMeeting.Start
             AddPanelTemplate(prefabManager, panel);
         }
 
-        /// <summary>A user's row: the user's lock buttons and the row's script.</summary>
+        /// <summary>A user's row: the user's lock buttons, the user's icon (its press assigns or removes a co-host) and the row's script.</summary>
         private static PDSHostControlHostItem UserRow(GameObject row)
         {
             foreach (HostControlCommand command in UserLocks)
             {
                 LockButton<PDSPanelHostControlLockBtn>(row, command);
             }
-            return row.AddComponent<PDSHostControlHostItem>();
+            PDSHostControlHostItem item = row.AddComponent<PDSHostControlHostItem>();
+            VRMeeting.Menu.InteractionMenu.InteractButton icon = VRMeetingStart.Button(Child(row, "userBtn"));
+            VRMeetingStart.Wire(item, "userBtn", icon);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(icon.OnPressedEvent, item.OnUserIconClick);
+            return item;
         }
 
         /// <summary>The user's own row in a list of the panel (a list the view shows or hides with its mode).</summary>

@@ -253,9 +253,13 @@ namespace VRMeeting.Tests.Collab
         public void PressingBobsIconMakesHimCoHostWithAnnsHostCode()
         {
             room.Record<VRMeetingMultiplayerHostControlBeAssignedCoHostEvent>();
+            // Bob is an enterprise user: his row shows his icon.
+            VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob").UserPaidType = ESyncPaidType.Enterprise;
             OpenPanelAsHost();
             room.Events.Clear();
-            Row("bob").OnUserIconClick();
+            InteractButton icon = Row("bob").transform.Find("userBtn").GetComponent<InteractButton>();
+            Assert.True(icon.gameObject.activeSelf && icon.IsEnable);
+            icon.OnPressDown(Hand.RIGHT, new InputInfo());
             Assert.Equal("host-7", Received<VRMeetingMultiplayerHostControlBeAssignedCoHostEvent>(e => e.senderPlayerId == "ann").HostCode);
         }
 
