@@ -24,14 +24,19 @@ namespace VRMeeting.Tests.Voice
                 VRMeetingVoiceChatManager voice = VRMeetingVoiceChatManager.instance;
                 bool aec = voice.IsAECEnabled(), ns = voice.IsNoiseSuppressionEnabled(), agc = voice.IsAGCEnabled();
 
-                debug.ToggleAECButtonClick();
-                debug.ToggleNoiseSuppressionButtonClick();
-                debug.ToggleAGCButtonClick();
+                Click(debug, "aecButton");
+                Click(debug, "noiseSuppressionButton");
+                Click(debug, "agcButton");
                 Assert.Equal((!aec, !ns, !agc), (voice.IsAECEnabled(), voice.IsNoiseSuppressionEnabled(), voice.IsAGCEnabled()));
-                debug.ToggleAECButtonClick();
+                Click(debug, "aecButton");
                 Assert.Equal(aec, voice.IsAECEnabled());
             }
             PhotonServerStandIn.Reset();
+        }
+
+        private static void Click(CommonDebugInfo2DController debug, string button)
+        {
+            debug.transform.Find("UIRoot/DebugRoot/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         }
     }
 }
