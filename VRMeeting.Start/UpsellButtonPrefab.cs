@@ -18,6 +18,7 @@ namespace VRMeeting.Start
             GameObject button = new GameObject("PublishBtnForUpSell");
             button.transform.SetParent(view.transform, false);
             VRMeetingStart.Wire(view, "publishBtnForUpSell", VRMeetingStart.Button(button));
+            VRMeetingStart.WireClicks(view.transform, ("PublishBtnForUpSell", window.GetComponent<PDSContentWindowBaseController>().StatusBar.OnPublishBtnForUpSellClick));
             GameObject hover = new GameObject("UpsellBtnHandler");
             hover.transform.SetParent(button.transform, false);
             VRMeetingUpsellBtnHandler handler = hover.AddComponent<VRMeetingUpsellBtnHandler>();

@@ -37,10 +37,12 @@ namespace VRMeeting.Tests.Shell
                     Assert.True(hint.activeSelf);
 
                     // The press opens the upsell dialog inside the window, once.
-                    window.StatusBar.OnPublishBtnForUpSellClick();
+                    InteractButton press = upsellButton.GetComponentInParent<InteractButton>();
+                    Assert.True(press.gameObject.activeInHierarchy && press.IsEnable);
+                    press.OnPressDown(Hand.RIGHT, new InputInfo());
                     RectTransform panelRoot = Field<RectTransform>(window.StatusBar, "panelRoot");
                     Assert.Equal(1, panelRoot.childCount);
-                    window.StatusBar.OnPublishBtnForUpSellClick();
+                    press.OnPressDown(Hand.RIGHT, new InputInfo());
                     Assert.Equal(1, panelRoot.childCount);
                 }
                 finally
