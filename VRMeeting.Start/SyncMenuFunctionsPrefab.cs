@@ -20,7 +20,10 @@ namespace VRMeeting.Start
             GameObject roomInfo = Child(view, "RoomInfoFunction");
             PDSRoomInfoFunction roomInfoFunction = roomInfo.AddComponent<PDSRoomInfoFunction>();
             VRMeetingStart.Wire(roomInfoFunction, "normalStateObject", Child(roomInfo.transform, "normal"));
-            VRMeetingStart.Wire(roomInfoFunction, "colliderObject", Child(roomInfo.transform, "collider"));
+            GameObject roomInfoButton = Child(roomInfo.transform, "collider");
+            VRMeetingStart.Wire(roomInfoFunction, "colliderObject", roomInfoButton);
+            // The pointer's press on it shows the room information.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(roomInfoButton).OnPressedEvent, roomInfoFunction.ShowRoomInfoDialog);
             VRMeetingStart.Wire(roomInfoFunction, "disabledStateObject", Child(roomInfo.transform, "disabled"));
             VRMeetingStart.Wire(roomInfoFunction, "hintText", Child(roomInfo.transform, "hintText").AddComponent<TextMeshProUGUI>());
 

@@ -64,7 +64,7 @@ namespace VRMeeting.Tests.Shell
                 PDSSyncMenuController menu = UnityEngine.Object.FindObjectOfType<PDSSyncMenuController>();
                 Assert.Equal("Room information", Text(UnityEngine.Object.FindObjectOfType<PDSRoomInfoFunction>(), "hintText"));
 
-                UnityEngine.Object.FindObjectOfType<PDSRoomInfoFunction>().ShowRoomInfoDialog();
+                UnityEngine.Object.FindObjectOfType<PDSRoomInfoFunction>().transform.Find("collider").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 UnityHost.Run(60);
                 Assert.False(menu.gameObject.activeSelf);
                 string shown = Text(app.OpenDialog, "messageText");
