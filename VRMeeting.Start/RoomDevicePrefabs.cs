@@ -41,7 +41,11 @@ namespace VRMeeting.Start
             }
             GameObject settings = new GameObject("SettingsFunction");
             settings.transform.SetParent(view.transform, false);
-            settings.AddComponent<PDSSettingsFunction>();
+            PDSSettingsFunction settingsFunction = settings.AddComponent<PDSSettingsFunction>();
+            // The pointer's press on it opens the settings menu.
+            GameObject settingsButton = new GameObject("collider");
+            settingsButton.transform.SetParent(settings.transform, false);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(settingsButton).OnPressedEvent, settingsFunction.CreateSettingsMenu);
 
             GameObject optionButton = UnityHost.NewPrefab("PDSFloatingOptionButton");
             optionButton.AddComponent<PDSFloatingOptionButtonController>();

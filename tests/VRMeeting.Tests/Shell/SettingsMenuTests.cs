@@ -35,7 +35,7 @@ namespace VRMeeting.Tests.Shell
                 PDSSettingsFunction settingsButton = Object.FindObjectOfType<PDSSettingsFunction>();
                 Assert.Equal("Settings", Text(settingsButton, "hintText"));
 
-                settingsButton.CreateSettingsMenu();
+                settingsButton.transform.Find("collider").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 UnityHost.Run(30);
                 PDSGlobalSettingsMenuController settings = Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
                 Assert.True(settings.gameObject.activeInHierarchy);
