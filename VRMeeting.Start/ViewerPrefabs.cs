@@ -41,18 +41,13 @@ namespace VRMeeting.Start
             LoadPersonalResourceStateCanvasController legalController = Fill<LoadPersonalResourceStateCanvasView, LoadPersonalResourceStateCanvasController>(legal, "UIRoot");
             legalController.UIRoot.SetActive(false);
             // Its agree and disagree buttons answer the terms.
-            foreach (string button in new[] { "agreeButton", "disagreeButton" })
-            {
-                new GameObject(button, typeof(UnityEngine.UI.Button)).transform.SetParent(legalController.UIRoot.transform, false);
-            }
-            VRMeetingStart.WireClicks(legalController.UIRoot.transform, ("agreeButton", legalController.OnAgreeClick), ("disagreeButton", legalController.OnDisagreeClick));
+            VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "agreeButton", "disagreeButton"), ("agreeButton", legalController.OnAgreeClick), ("disagreeButton", legalController.OnDisagreeClick));
             Resources.Register("UIPrefab/LoadPersonalResourceStateCanvas", legal);
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).
             RTMPersonalOfficeStateCanvasController office = RegisterCanvas<RTMPersonalOfficeStateCanvasView, RTMPersonalOfficeStateCanvasController>("RTMPersonalOfficeStateCanvas", "uiRootObject");
             // Its back button leaves the page for the lobby.
-            new GameObject("backButton", typeof(UnityEngine.UI.Button)).transform.SetParent(office.transform.Find("UIRoot"), false);
-            VRMeetingStart.WireClicks(office.transform.Find("UIRoot"), ("requestButton", office.OnRequestButtonClick), ("backButton", office.OnBackButtonClick));
+            VRMeetingStart.WireClicks(Buttons(office.transform.Find("UIRoot"), "backButton"), ("requestButton", office.OnRequestButtonClick), ("backButton", office.OnBackButtonClick));
             // The select-account canvas: its view's root (shown when the account has to be chosen again) under the view.
             GameObject account = UnityHost.NewPrefab("SelectAccountStateCanvas");
             GameObject accountView = new GameObject("UIRoot");
@@ -62,11 +57,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(accountView.AddComponent<SelectAccountStateView>(), "uiRoot", accountRoot);
             SelectAccountStateController accountController = account.AddComponent<SelectAccountStateController>();
             // Its buttons: sign in with the machine's Viveport account, or with another account.
-            foreach (string button in new[] { "viveportAccountButton", "anotherAccountButton" })
-            {
-                new GameObject(button, typeof(UnityEngine.UI.Button)).transform.SetParent(accountRoot.transform, false);
-            }
-            VRMeetingStart.WireClicks(accountRoot.transform, ("viveportAccountButton", accountController.OnViveportAccountClicked), ("anotherAccountButton", accountController.OnAnotherAccountClicked));
+            VRMeetingStart.WireClicks(Buttons(accountRoot.transform, "viveportAccountButton", "anotherAccountButton"), ("viveportAccountButton", accountController.OnViveportAccountClicked), ("anotherAccountButton", accountController.OnAnotherAccountClicked));
             Resources.Register("UIPrefab/SelectAccountStateCanvas", account);
 #if AVATAR_ROOM
             RegisterOnlineRoomCanvas();
@@ -81,6 +72,16 @@ namespace VRMeeting.Start
             TController controller = Fill<TView, TController>(canvas, uiRootField);
             Resources.Register("UIPrefab/" + name, canvas);
             return controller;
+        }
+
+        /// <summary>Adds the canvas's 2D buttons (children named as given) under the holder; returns the holder.</summary>
+        private static Transform Buttons(Transform holder, params string[] names)
+        {
+            foreach (string name in names)
+            {
+                new GameObject(name, typeof(UnityEngine.UI.Button)).transform.SetParent(holder, false);
+            }
+            return holder;
         }
 
         private static void AddCanvas<TView, TController>(GameObject parent, string name)
@@ -212,11 +213,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(requestView.GetComponent<ViewerRequestToJoinMenuView>(), "avatarIconImage", requestIcon);
             ViewerRequestToJoinMenuController requestController = requestToJoin.AddComponent<ViewerRequestToJoinMenuController>();
             // Its accept and deny buttons answer the knock.
-            foreach (string button in new[] { "acceptButton", "denyButton" })
-            {
-                new GameObject(button, typeof(UnityEngine.UI.Button)).transform.SetParent(requestView.transform, false);
-            }
-            VRMeetingStart.WireClicks(requestView.transform, ("acceptButton", requestController.OnAcceptButtonClicked), ("denyButton", requestController.OnDenyButtonClicked));
+            VRMeetingStart.WireClicks(Buttons(requestView.transform, "acceptButton", "denyButton"), ("acceptButton", requestController.OnAcceptButtonClicked), ("denyButton", requestController.OnDenyButtonClicked));
             GameObject requestRoot = new GameObject("RequestToJoinMenuRoot");
             requestRoot.transform.SetParent(canvas.transform, false);
             VRMeetingStart.Wire(controller, "requestToJoinMenuPrefab", requestToJoin);
@@ -248,9 +245,7 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "emojiListDialog", uiRoot);
             VRMeetingStart.WireHidden(controller, "actionTutorialUI", canvas);
             // The tutorial (the canvas's last child) has a cancel button that closes it.
-            GameObject tutorialCancel = new GameObject("cancelBtn", typeof(UnityEngine.UI.Button));
-            tutorialCancel.transform.SetParent(canvas.transform.GetChild(canvas.transform.childCount - 1), false);
-            VRMeetingStart.WireClicks(tutorialCancel.transform.parent, ("cancelBtn", controller.OnActionTutorialCancelBtnClicked));
+            VRMeetingStart.WireClicks(Buttons(canvas.transform.GetChild(canvas.transform.childCount - 1), "cancelBtn"), ("cancelBtn", controller.OnActionTutorialCancelBtnClicked));
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 
@@ -263,8 +258,7 @@ namespace VRMeeting.Start
             GameObject panel = AddCanvasUnder<ViewerContentWindowPanelView, ViewerContentWindowPanelController>(canvas, controller, "contentWindowPanel");
             ViewerContentWindowPanelController panelController = panel.GetComponent<ViewerContentWindowPanelController>();
             // Its close button leaves the window shown for the room's view.
-            new GameObject("closeButton", typeof(UnityEngine.UI.Button)).transform.SetParent(panel.transform.Find("UIRoot"), false);
-            VRMeetingStart.WireClicks(panel.transform.Find("UIRoot"), ("rightArrowButton", panelController.OnRightArrowButtonClick), ("leftArrowButton", panelController.OnLeftArrowButtonClick),
+            VRMeetingStart.WireClicks(Buttons(panel.transform.Find("UIRoot"), "closeButton"), ("rightArrowButton", panelController.OnRightArrowButtonClick), ("leftArrowButton", panelController.OnLeftArrowButtonClick),
                 ("closeButton", panelController.OnCloseButtonClick));
             GameObject item = UnityHost.NewPrefab("ContentWindowItem");
             GameObject itemView = new GameObject("UIRoot");
