@@ -5,6 +5,7 @@ using VRMeeting.Events.AppEvents;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDSBigScreen;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -106,13 +107,6 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(previews, "previewAnimators", previewAnimators);
             root.SetActive(true);
             screens = root;
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

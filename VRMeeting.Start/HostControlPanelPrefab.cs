@@ -4,6 +4,7 @@ using UnityEngine;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.PDS.UI.Panel.HostControl;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -126,13 +127,6 @@ namespace VRMeeting.Start
         private static void LockButton<T>(GameObject parent, HostControlCommand command) where T : PDSPanelHostControlLockBtn
         {
             VRMeetingStart.Wire(Child(parent, command.ToString()).AddComponent<T>(), "triggerCommand", command);
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -247,13 +248,6 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(window, "statusBar", controller);
             // The co-owner icon on the bar is the bar's own.
             VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

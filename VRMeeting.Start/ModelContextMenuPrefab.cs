@@ -2,6 +2,7 @@ using TMPro;
 using UnityEngine;
 using VRMeeting.Menu;
 using VRMeeting.Menu.ContextMenu;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -28,13 +29,6 @@ namespace VRMeeting.Start
 
             GameObject device = prefabManager.DevicePrefabsCategory.modelViewingDevicePrefab;
             VRMeetingStart.Wire(device.AddComponent<VRMeetingModelContextMenuManager>(), "contextMenuPrefab", menu);
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using VRMeeting.CommonPrefabs;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -35,13 +36,6 @@ namespace VRMeeting.Start
 
             CommonPrefabSettings common = Resources.Load<CommonPrefabSettings>("PrefabSettings/CommonPrefabSettings");
             common.TBDPrefabsCategory.modelLoadingMenuPrefab = prefabManager.MenuPrefabsCategory.modelLoadingMenuPrefab;
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

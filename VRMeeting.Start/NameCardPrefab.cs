@@ -2,6 +2,7 @@ using TMPro;
 using UnityEngine;
 using VRMeeting.CommonPrefabs;
 using VRMeeting.Menu;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -35,13 +36,6 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "brbStateView", Child(view.gameObject, "BrbStateView"));
             // The recording icon shows only while the user records (a muted user's card shows it instead of the mute icon).
             VRMeetingStart.WireHidden(view, "defaultRecordingIcon", view.gameObject);
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -29,13 +30,6 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(view, "volumeSlider", volumeBar);
             VRMeetingStart.Wire(controller, "menuView", view);
             VRMeetingStart.Wire(controller, "displayer", Child(window, "Displayer").AddComponent<PDSFileDisplayerForPpt>());
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

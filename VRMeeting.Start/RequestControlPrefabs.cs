@@ -2,6 +2,7 @@ using TMPro;
 using UnityEngine;
 using VRMeeting.InMeetingPrefabs;
 using VRMeeting.PDS.UI;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -32,13 +33,6 @@ namespace VRMeeting.Start
             PDSWaitingRequestWindowControlUiView waitingView = waiting.AddComponent<PDSWaitingRequestWindowControlUiView>();
             VRMeetingStart.Wire(waitingView, "descText", Child(waiting, "DescText").AddComponent<TextMeshPro>());
             waiting.AddComponent<PDSWaitingRequestWindowControlUiController>();
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

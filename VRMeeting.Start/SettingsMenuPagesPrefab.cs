@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using VRMeeting.CommonPrefabs;
 using VRMeeting.Menu;
 using VRMeeting.SyncUiObj;
+using static VRMeeting.Start.SyncMenuFunctionsPrefab;
 
 namespace VRMeeting.Start
 {
@@ -93,13 +94,6 @@ namespace VRMeeting.Start
             UnityEventTools.AddPersistentListener(helper.dropDown.onValueChanged, onPick);
             UnityEventTools.AddPersistentListener(helper.dropDown.onValueChanged, helper.OnDropDownValueChanged);
             return helper;
-        }
-
-        private static GameObject Child(Transform parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent, false);
-            return child;
         }
     }
 }

@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using VRMeeting.SyncMenu.Sharing360VideoShortCut;
+using static VRMeeting.Start.SyncMenuFunctionsPrefab;
 
 namespace VRMeeting.Start
 {
@@ -28,13 +29,6 @@ namespace VRMeeting.Start
             PDSSharing360VideoShortCut function = shortCut.AddComponent<PDSSharing360VideoShortCut>();
             VRMeetingStart.Wire(function, "sharing360VideoShortCutPrefab", shortCutPrefab);
             VRMeetingStart.Wire(function, "sharing360VideoSpawnTransform", Child(shortCut.transform, "Spawn").transform);
-        }
-
-        private static GameObject Child(Transform parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent, false);
-            return child;
         }
     }
 }

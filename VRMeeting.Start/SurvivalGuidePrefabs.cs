@@ -1,6 +1,7 @@
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -52,13 +53,6 @@ namespace VRMeeting.Start
             // The blank object the engine made for the unwired field goes (the prefab never wakes to drop it).
             UnityEngine.Object.DestroyImmediate((GameObject)info.GetValue(device));
             info.SetValue(device, part);
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

@@ -44,7 +44,7 @@ namespace VRMeeting.Start
             return syncMenu.GetComponentInChildren<PDSSyncMenuView>(true).transform;
         }
 
-        private static GameObject Child(Transform parent, string name)
+        internal static GameObject Child(Transform parent, string name)
         {
             GameObject child = new GameObject(name);
             child.transform.SetParent(parent, false);

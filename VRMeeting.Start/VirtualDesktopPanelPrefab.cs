@@ -1,6 +1,7 @@
 using UnityEngine;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -35,13 +36,6 @@ namespace VRMeeting.Start
 
             // The panel factory's templates get the virtual desktop panel.
             HostControlPanelPrefab.AddPanelTemplate(prefabManager, panel);
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

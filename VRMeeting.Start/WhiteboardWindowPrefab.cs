@@ -2,6 +2,7 @@ using UnityEngine;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Whiteboard;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -58,13 +59,6 @@ namespace VRMeeting.Start
             // button closes the board.
             VRMeetingStart.WireClicks(window.transform.Find("StatusBar"), ("publishBtn", controller.OnPublishBtnClick), ("unPublishBtn", controller.OnUnPublishBtnClick),
                 ("closeBtn", controller.OnCloseBoardBtnClick));
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

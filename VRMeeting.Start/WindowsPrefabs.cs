@@ -194,7 +194,7 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(view, "loadingCircle", view.gameObject);
         }
 
-        private static GameObject Child(GameObject parent, string name)
+        internal static GameObject Child(GameObject parent, string name)
         {
             GameObject child = new GameObject(name);
             child.transform.SetParent(parent.transform, false);
