@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using CommonComponent;
-using CommonComponent.Multiplayer;
 using Photon.Realtime;
 using Photon.Voice.PUN;
 using TelemetryCollector;
@@ -10,22 +9,12 @@ using VRMeeting.Events.Multiplayer;
 using VRMeeting.Multiplayer;
 using VRMeeting.SyncMenu.CentralFunction;
 using VRMeeting.Tests.Start;
-using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Voice
 {
     public class SyncMenuMuteTests
     {
-        private static void Join(VRMeetingMultiplayerManager client, string id)
-        {
-            VRMeetingDataManager.instance.UsersData.AddUser(id, id, UserStatus.Available, UserRelationship.Myself);
-            client.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1"));
-            Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
-            client.JoinOrCreateRoom("meeting", true, 10, 1);
-            Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), id + " not in room");
-        }
-
         [Fact]
         public void TheSyncMenuMuteButtonMutesTheMicAndTheOthersSeeIt()
         {
@@ -39,8 +28,8 @@ namespace VRMeeting.Tests.Voice
                 {
                     VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
                     var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-                    Join(bob, "bob");
-                    Join(VRMeetingMultiplayerManager.instance, "ann");
+                    Collab.CollabRoom.Join(bob, "bob", "meeting");
+                    Collab.CollabRoom.Join(VRMeetingMultiplayerManager.instance, "ann", "meeting");
                     EventBus.StartListeningEvent(onSeen);
                     // Created as VRMeetingOnlineRoomState creates them in the room.
                     var devices = VRMeetingPrefabManager.instance.DevicePrefabsCategory;

@@ -5,7 +5,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using CommonComponent;
-using CommonComponent.Multiplayer;
 using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Events.PDS.UI.Panel;
@@ -56,14 +55,14 @@ namespace VRMeeting.Tests.Windows
                 App.EnterMeetingRoom();
                 // The state creates the room's devices a frame apart: the content-window device comes after the big screen's.
                 Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.PDS.PDSStackUiDevice>() != null, 600));
-                Join(Bob, "bob", "520001_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation() + room.token);
+                Collab.CollabRoom.Join(Bob, "bob", "520001_" + ManagerComponent<WebRequestManager>.Instance.GetCurrentSelectedLoginServerLocation() + room.token);
                 SignIn("ann");
                 UnityHost.RealTime = true;
             }
             else
             {
-                Join(Bob, "bob");
-                Join(VRMeetingMultiplayerManager.instance, "ann");
+                Collab.CollabRoom.Join(Bob, "bob", "520001");
+                Collab.CollabRoom.Join(VRMeetingMultiplayerManager.instance, "ann", "520001");
             }
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
             if (!inThroughRoomStates)
@@ -87,15 +86,6 @@ namespace VRMeeting.Tests.Windows
             SocialManager.instance.AddAccount(mail, "secret1", "ann", "ann");
             SocialManager.instance.SigninByMailAsync(mail, "secret1", null);
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = SocialManager.instance.GetAccessToken();
-        }
-
-        private static void Join(VRMeetingMultiplayerManager client, string id, string roomName = "520001")
-        {
-            SignIn(id);
-            client.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_Local, "127.0.0.1", 5055, false, "1"));
-            Assert.True(UnityHost.RunUntil(() => client.IsConnected(), 100), id + " not connected");
-            client.JoinOrCreateRoom(roomName, true, 10, 1);
-            Assert.True(UnityHost.RunUntil(() => client.IsInRoom(), 100), id + " not in room");
         }
 
         /// <summary>Opens the file browser, as the sync menu's file button does (a second press would close it).</summary>
