@@ -41,13 +41,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(barController, "parentUiStackObj", controller);
             VRMeetingStart.Wire(barController, "statusBarView", bar.AddComponent<PDSStatusBarBaseView>());
             UnityHost.LeaveUnassigned(barController.StatusBarView, "castToScreenSubMenu");   // a panel casts nothing
-            WindowsPrefabs.BarPieces(barController, barController.StatusBarView);
+            WindowsPrefabs.BarPieces(barController, barController.StatusBarView, controller);
             VRMeetingStart.WireClicks(bar.transform, ("closeBtn", controller.OnCloseBtnPressUp));
-            FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
-            VRMeetingStart.Wire(dragger, "dragTarget", panel.transform);
-            VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);
-            VRMeetingStart.Wire(controller, "statusBar", barController);
-            VRMeetingStart.Wire(barController.CoOwnerIcon, "statusBarController", barController);
 
             // The room's buttons: lock all, the room tools, and the users' locks for everyone (these show a partial lock).
             GameObject roomButtons = Child(panel, "RoomButtons");

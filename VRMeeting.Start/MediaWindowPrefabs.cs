@@ -236,18 +236,12 @@ namespace VRMeeting.Start
             TController controller = bar.AddComponent<TController>();
             VRMeetingStart.Wire(controller, "parentUiStackObj", window);
             VRMeetingStart.Wire(controller, "statusBarView", view);
-            WindowsPrefabs.BarPieces(controller, view);
+            WindowsPrefabs.BarPieces(controller, view, window);
             // The publish button tells the bar, then turns the view's look (a virtual desktop's view keeps it once, after a
             // publish its bar refused); the unpublish and request control buttons turn the view's look and tell the bar.
             VRMeetingStart.WireClicks(bar.transform, ("publishBtn", controller.OnPublishBtnClick), ("publishBtn", view.OnPublishBtnClick),
                 ("unPublishBtn", view.OnUnPublishBtnClick), ("unPublishBtn", controller.OnUnPublishBtnClick), ("requestControlBtn", view.OnRequestControlBtnClick),
                 ("requestControlBtn", controller.OnRequestControlBtnClick), ("unRequestControlBtn", view.OnUnRequestControlBtnClick), ("unRequestControlBtn", controller.OnUnrequestControlBtnClick));
-            FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
-            VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
-            VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
-            VRMeetingStart.Wire(window, "statusBar", controller);
-            // The co-owner icon on the bar is the bar's own.
-            VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);
         }
     }
 }

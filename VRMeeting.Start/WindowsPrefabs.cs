@@ -130,7 +130,7 @@ namespace VRMeeting.Start
             // No cast sub menu on the bar: BigScreens.FillCastMenus gives the windows that cast theirs.
             UnityHost.LeaveUnassigned(view, "castToScreenSubMenu");
             StatusBarStyle.Fill(view);
-            BarPieces(controller, view);
+            BarPieces(controller, view, window);
             // The publish and request control buttons turn the view's look and tell the bar (the plain bar publishes nothing).
             if (typeof(TController) != typeof(PDSStatusBarBaseController))
             {
@@ -139,18 +139,11 @@ namespace VRMeeting.Start
             }
             VRMeetingStart.WireClicks(bar.transform, ("requestControlBtn", view.OnRequestControlBtnClick),
                 ("requestControlBtn", controller.OnRequestControlBtnClick), ("unRequestControlBtn", view.OnUnRequestControlBtnClick), ("unRequestControlBtn", controller.OnUnrequestControlBtnClick));
-            // The bar drags the whole window, facing the user.
-            FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
-            VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
-            VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
-            VRMeetingStart.Wire(window, "statusBar", controller);
-            // The co-owner icon on the bar is the bar's own.
-            VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);
         }
 
         // The bar's scale menu, the bar a user asking for control sees instead of the controls, and the cursor shown
         // while the bar drags the window: hidden until the bar shows them.
-        internal static void BarPieces(PDSStatusBarBaseController controller, PDSStatusBarBaseView view)
+        internal static void BarPieces(PDSStatusBarBaseController controller, PDSStatusBarBaseView view, Component window)
         {
             VRMeetingStart.WireHidden(view, "scaleMenu", view.gameObject);
             VRMeetingStart.WireHidden(view, "barForRequester", view.gameObject);
@@ -176,6 +169,12 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(view.transform, ("shareBtn", view.OnOpenCastToBigScreenSubMenuClick), ("unShareBtn", view.OnCloseCastToBigScreenSubMenuClick),
                 ("openScaleMenuBtn", view.OnOpenScaleMenuBtnClick), ("closeScaleMenuBtn", view.OnCloseScaleMenuBtnClick), ("openTutorialCardBtnGo", controller.OnOpenTutorialCardBtnClick),
                 ("closeBtn", controller.OnCloseBtnClick));
+            // The bar drags the whole window (or panel), facing the user. The co-owner icon on the bar is the bar's own.
+            FaceHmdDraggable dragger = controller.gameObject.AddComponent<FaceHmdDraggable>();
+            VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
+            VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
+            VRMeetingStart.Wire(window, "statusBar", controller);
+            VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);
         }
 
         // The window's (or panel's) look: its focus frame is off until it is focused, its blocker and the blocker's loading
