@@ -356,13 +356,7 @@ namespace VRMeeting
             data.m_Api = p_api;
             data.m_Method = WEB_REQUEST_METHOD.Post;
             data.m_UseJson = true;
-            if (null != VRMeetingDataManager.instance &&
-                null != VRMeetingDataManager.instance.UsersData &&
-                null != VRMeetingDataManager.instance.UsersData.Me &&
-                VRMeetingDataManager.instance.UsersData.Me.Profile != null)
-            {
-                data.m_AuthToken = VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken;
-            }
+            data.m_AuthToken = GetAuthToken();
             data.m_Data = p_data;
             data.m_Cb = p_cb;
             data.m_ErrorCb = p_errorCb;
