@@ -135,7 +135,7 @@ namespace VRMeeting.Tests.Avatar
 
                 // The user speaks (the microphone hears speech from 2.0 s to 4.6 s): the own avatar talks with its body too.
                 var talking = VRMeetingAvatarManager.instance.SelfAvatar.avatarController.GetComponent<LanneVo.LanneVoPoseModifier>().TalkingAnimationController;
-                System.Environment.SetEnvironmentVariable("UNITY_MIC_WAV", System.IO.Path.Combine(Here(), "..", "Voice", "speech_then_silence.wav"));
+                System.Environment.SetEnvironmentVariable("UNITY_MIC_WAV", System.IO.Path.Combine(Voice.MicrophoneRecordingTests.Here(), "..", "Voice", "speech_then_silence.wav"));
                 UnityHost.RealTime = true;
                 try
                 {
@@ -152,11 +152,6 @@ namespace VRMeeting.Tests.Avatar
                     UnityHost.RealTime = false;
                 }
             }
-        }
-
-        private static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "")
-        {
-            return System.IO.Path.GetDirectoryName(path);
         }
     }
 }

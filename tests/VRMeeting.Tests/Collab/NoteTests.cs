@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using CommonComponent;
 using CommonComponent.MicrophoneRecording;
 using UnityEngine;
@@ -34,7 +33,7 @@ namespace VRMeeting.Tests.Collab
         [Fact]
         public void ANoteOpenedFromTheGenieWritesWhatAnnDictatesAndKeepsItWhenSaved()
         {
-            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "..", "Voice", "speech_then_silence.wav"));
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Voice.MicrophoneRecordingTests.Here(), "..", "Voice", "speech_then_silence.wav"));
             Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "ship the release on friday");
             MicrophoneRecordingManager.StopRecording();
             SpeechToTextNoteSaveEvent saved = null;
@@ -71,11 +70,6 @@ namespace VRMeeting.Tests.Collab
                 }
             }
             Assert.Equal("ship the release on friday", saved.text);
-        }
-
-        private static string Here([CallerFilePath] string path = "")
-        {
-            return Path.GetDirectoryName(path);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using CommonComponent;
 using CommonComponent.MicrophoneRecording;
 using UnityEngine;
@@ -20,7 +19,7 @@ namespace VRMeeting.Tests.Voice
         [Fact]
         public void DictationOnTheSignInKeyboardFillsTheFieldAndTheEngKeyEndsIt()
         {
-            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(MicrophoneRecordingTests.Here(), "speech_then_silence.wav"));
             Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "ann");
             MicrophoneRecordingManager.StopRecording();
             using (var world = new LoginWorld())
@@ -69,11 +68,6 @@ namespace VRMeeting.Tests.Voice
                     Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", null);
                 }
             }
-        }
-
-        private static string Here([CallerFilePath] string path = "")
-        {
-            return Path.GetDirectoryName(path);
         }
     }
 }

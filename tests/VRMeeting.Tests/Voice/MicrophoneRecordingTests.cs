@@ -56,7 +56,7 @@ namespace VRMeeting.Tests.Voice
             return peak;
         }
 
-        private static string Here([CallerFilePath] string path = "")
+        internal static string Here([CallerFilePath] string path = "")
         {
             return Path.GetDirectoryName(path);
         }

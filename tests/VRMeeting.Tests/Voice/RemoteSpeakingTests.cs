@@ -3,7 +3,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using CommonComponent;
 using CommonComponent.Multiplayer;
 using Photon.Realtime;
@@ -84,7 +83,7 @@ namespace VRMeeting.Tests.Voice
         {
             PhotonServerStandIn.Reset();
             // What the microphone hears (both clients of this process): silence, speech from 2.0 s to 4.6 s, silence.
-            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(MicrophoneRecordingTests.Here(), "speech_then_silence.wav"));
             try
             {
                 using (var app = new AppRun(new string[0], "Vive"))
@@ -121,11 +120,6 @@ namespace VRMeeting.Tests.Voice
             GameObject bobVoiceObject;
             NetworkManager.instance.InstantiateNetworkObject("PhotonVoice", out bobVoiceObject);
             return speaking;
-        }
-
-        private static string Here([CallerFilePath] string path = "")
-        {
-            return Path.GetDirectoryName(path);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using CommonComponent;
 using CommonComponent.MicrophoneRecording;
 using UnityEngine;
@@ -22,7 +21,7 @@ namespace VRMeeting.Tests.Voice
         {
             var started = new List<float>();
             var stopped = new List<float>();
-            DetectLocalSpeaking(Path.Combine(Here(), "speech_then_silence.wav"), started, stopped);
+            DetectLocalSpeaking(Path.Combine(MicrophoneRecordingTests.Here(), "speech_then_silence.wav"), started, stopped);
 
             // one speaking stretch: it starts inside the speech, and ends after the speech (the detector looks ~1 s ahead)
             Assert.Single(started);
@@ -35,7 +34,7 @@ namespace VRMeeting.Tests.Voice
         public void LocalSpeechAfterTheMicrophonesDigitalSilenceIsDetected()
         {
             // the microphone gives exact zeros (a muted device) until the speech
-            byte[] wav = File.ReadAllBytes(Path.Combine(Here(), "speech_then_silence.wav"));
+            byte[] wav = File.ReadAllBytes(Path.Combine(MicrophoneRecordingTests.Here(), "speech_then_silence.wav"));
             Array.Clear(wav, 44, (int)(SpeechStart * 16000) * 2);
             string path = Path.Combine(Path.GetTempPath(), "digital_silence_then_speech.wav");
             File.WriteAllBytes(path, wav);
@@ -74,11 +73,6 @@ namespace VRMeeting.Tests.Voice
                 UnityHost.RealTime = false;
                 UnityHost.Reset();
             }
-        }
-
-        private static string Here([CallerFilePath] string path = "")
-        {
-            return Path.GetDirectoryName(path);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using CommonComponent;
 using CommonComponent.MicrophoneRecording;
 using UnityEngine;
@@ -19,7 +18,7 @@ namespace VRMeeting.Tests.Voice
         [Fact]
         public void DictatedUtteranceReachesTheListenerAsFinalTextWithItsKeyword()
         {
-            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Here(), "speech_then_silence.wav"));
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(MicrophoneRecordingTests.Here(), "speech_then_silence.wav"));
             Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "hello everyone welcome to the meeting");
             MicrophoneRecordingManager.StopRecording();
             UnityHost.Reset();
@@ -51,11 +50,6 @@ namespace VRMeeting.Tests.Voice
             Assert.Equal("hello everyone welcome to the meeting", result.alternatives[0].text);
             Assert.True(result.keywordExist);
             Assert.Equal("Meeting", Assert.Single(result.keywords).text);
-        }
-
-        private static string Here([CallerFilePath] string path = "")
-        {
-            return Path.GetDirectoryName(path);
         }
     }
 }
