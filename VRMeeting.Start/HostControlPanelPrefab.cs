@@ -4,6 +4,7 @@ using UnityEngine;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.PDS.UI.Panel.HostControl;
+using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
 {
@@ -40,13 +41,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(barController, "parentUiStackObj", controller);
             VRMeetingStart.Wire(barController, "statusBarView", bar.AddComponent<PDSStatusBarBaseView>());
             UnityHost.LeaveUnassigned(barController.StatusBarView, "castToScreenSubMenu");   // a panel casts nothing
-            WindowsPrefabs.BarPieces(barController, barController.StatusBarView);
+            WindowsPrefabs.BarPieces(barController, barController.StatusBarView, controller);
             VRMeetingStart.WireClicks(bar.transform, ("closeBtn", controller.OnCloseBtnPressUp));
-            FaceHmdDraggable dragger = bar.AddComponent<FaceHmdDraggable>();
-            VRMeetingStart.Wire(dragger, "dragTarget", panel.transform);
-            VRMeetingStart.Wire(barController, "faceHmdDragger", dragger);
-            VRMeetingStart.Wire(controller, "statusBar", barController);
-            VRMeetingStart.Wire(barController.CoOwnerIcon, "statusBarController", barController);
 
             // The room's buttons: lock all, the room tools, and the users' locks for everyone (these show a partial lock).
             GameObject roomButtons = Child(panel, "RoomButtons");
@@ -130,13 +126,6 @@ namespace VRMeeting.Start
         private static void LockButton<T>(GameObject parent, HostControlCommand command) where T : PDSPanelHostControlLockBtn
         {
             VRMeetingStart.Wire(Child(parent, command.ToString()).AddComponent<T>(), "triggerCommand", command);
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }
