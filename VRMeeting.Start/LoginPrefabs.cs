@@ -3,6 +3,7 @@ using VRMeeting.CommonPrefabs;
 using VRMeeting.InitPrefabs;
 using VRMeeting.LobbyPrefabs;
 using VRMeeting.Menu;
+using VRMeeting.NewLobby.Events.UI;
 
 namespace VRMeeting.Start
 {
@@ -82,6 +83,12 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(landingView, "upsellPanel", landing);
             VRMeetingStart.WireHidden(landingView, "roomLoadingPanel", landing);
             landing.AddComponent<NewLobby.NewLobbyLandingController>();
+            // The landing's buttons the landing state acts on, each named for its button type.
+            foreach (var type in new[] { NewLobbyLandingBtnType.SignOutBtn, NewLobbyLandingBtnType.SettingBtn, NewLobbyLandingBtnType.AvatarCreatorBtn,
+                NewLobbyLandingBtnType.RecalibrateBtn, NewLobbyLandingBtnType.EditHeightBtn, NewLobbyLandingBtnType.AudioSettingBtn })
+            {
+                VRMeetingStart.WireClick(AvatarServices.Buttons(landing, type.ToString()).gameObject, type.ToString(), landingView.OnLandingBtnClicked, type);
+            }
             // The landing's other information part: the warning icon, shown while the service is newer than the app, opens the update board.
             GameObject otherInfo = new GameObject("OtherInfo");
             otherInfo.transform.SetParent(landing.transform, false);

@@ -32,10 +32,10 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
             world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
 
-            EventBus.TriggerEvent(new NewLobbyBtnClickedEvent(NewLobbyLandingBtnType.SettingBtn));
+            SignInTests.Press(UnityEngine.Object.FindObjectOfType<NewLobbyLandingController>(), "SettingBtn");
             Assert.True(UnityHost.RunUntil(() => PDSSettingsMenuHelper.IsSettingsMenuExist(), 100));
 
-            EventBus.TriggerEvent(new NewLobbyBtnClickedEvent(NewLobbyLandingBtnType.RecalibrateBtn));
+            SignInTests.Press(UnityEngine.Object.FindObjectOfType<NewLobbyLandingController>(), "RecalibrateBtn");
             Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyCalibrationState, 600), "stuck in " + world.App.State);
         }
 
@@ -47,7 +47,7 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
             world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
 
-            EventBus.TriggerEvent(new NewLobbyBtnClickedEvent(NewLobbyLandingBtnType.EditHeightBtn));
+            SignInTests.Press(UnityEngine.Object.FindObjectOfType<NewLobbyLandingController>(), "EditHeightBtn");
             HeightInformationMenuController height = null;
             Assert.True(UnityHost.RunUntil(() => (height = UnityEngine.Object.FindObjectOfType<HeightInformationMenuController>()) != null, 100));
             Assert.Equal(VRMeetingStateEnum.EditHeightState, world.App.State);

@@ -132,7 +132,7 @@ namespace VRMeeting.Tests.Login
             int seen = world.App.StateChanges.Count();
 
             // The landing's sign-out button, then the sign-out dialog's check box (not ticked until pressed) and confirm.
-            EventBus.TriggerEvent(new VRMeeting.NewLobby.Events.UI.NewLobbyBtnClickedEvent(VRMeeting.NewLobby.Events.UI.NewLobbyLandingBtnType.SignOutBtn));
+            SignInTests.Press(UnityEngine.Object.FindObjectOfType<VRMeeting.NewLobby.NewLobbyLandingController>(), "SignOutBtn");
             CommonConfirmMessageMenuController dialog = WaitForDialog("Sign out");
             Assert.False(dialog.transform.Find("checkBoxChecked").gameObject.activeSelf);
             SignInTests.Press(dialog, "checkBox");

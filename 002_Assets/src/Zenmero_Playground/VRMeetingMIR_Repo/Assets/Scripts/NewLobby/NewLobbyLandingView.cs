@@ -45,6 +45,12 @@ namespace VRMeeting.NewLobby
             EventBus.TriggerEvent(new NewLobbySelectDateEvent(DateTime.Today));
         }
 
+        // A landing button (sign out, settings, avatar creator, recalibrate, edit height, audio settings): the landing state acts on it.
+        public void OnLandingBtnClicked(NewLobbyLandingBtnType btnType)
+        {
+            EventBus.TriggerEvent(new NewLobbyBtnClickedEvent(btnType));
+        }
+
         public void OnReceiveUpsellBtnClicked(bool isOn)
         {
             upsellPanel.SetActive(isOn);
