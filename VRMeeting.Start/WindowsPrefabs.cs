@@ -113,7 +113,12 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "previewSlot", previewSlot);
 
             GameObject singleFile = UnityHost.NewPrefab("PDSPanelFileBrowserSingleFile");
-            VRMeetingStart.Wire(controller, "singleFileTemplate", singleFile.AddComponent<PDSPanelFileBrowserSingleFileController>());
+            PDSPanelFileBrowserSingleFileController file = singleFile.AddComponent<PDSPanelFileBrowserSingleFileController>();
+            VRMeetingStart.Wire(controller, "singleFileTemplate", file);
+            // A press on a file selects it and shows its preview (its press down and up).
+            UnityEngine.Events.UnityEvent press = VRMeetingStart.Button(singleFile).OnPressedEvent;
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(press, file.OnPressDown);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(press, file.OnPressUp);
             // A file's selected frame shows once it is pressed.
             singleFile.transform.Find("view/selectedFrame").gameObject.SetActive(false);
             return fileBrowser;

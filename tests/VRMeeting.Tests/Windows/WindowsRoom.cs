@@ -127,8 +127,7 @@ namespace VRMeeting.Tests.Windows
             {
                 UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserCategorySlot>().transform.Find("Tab_" + list.Category).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             }
-            file.OnPressDown();
-            file.OnPressUp();
+            file.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             UnityHost.Run(2);
         }
 
