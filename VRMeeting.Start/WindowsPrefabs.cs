@@ -158,6 +158,10 @@ namespace VRMeeting.Start
         internal static void BarPieces(PDSStatusBarBaseController controller, PDSStatusBarBaseView view)
         {
             VRMeetingStart.WireHidden(view, "scaleMenu", view.gameObject);
+            // The scale menu's ratio buttons (0.5x to 8x): each scales the window and closes the menu.
+            Transform scaleMenu = AvatarServices.Buttons(view.transform.Find("scaleMenu").gameObject, "05XBtn", "1XBtn", "2XBtn", "4XBtn", "8XBtn");
+            VRMeetingStart.WireClicks(scaleMenu, ("05XBtn", view.On05XBtnClick), ("05XBtn", controller.On05XBtnClick), ("1XBtn", view.On1XBtnClick), ("1XBtn", controller.On1XBtnClick),
+                ("2XBtn", view.On2XBtnClick), ("2XBtn", controller.On2XBtnClick), ("4XBtn", view.On4XBtnClick), ("4XBtn", controller.On4XBtnClick), ("8XBtn", view.On8XBtnClick), ("8XBtn", controller.On8XBtnClick));
             VRMeetingStart.WireHidden(view, "barForRequester", view.gameObject);
             VRMeetingStart.WireHidden(controller, "customCursorForDragging", controller.gameObject);
             // The buttons a bar shows once its window is published, locked, offered to a free user, its menus opened or

@@ -35,10 +35,14 @@ namespace VRMeeting.Tests.Windows
                 VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone = true;
                 window.StatusBar.transform.Find("openTutorialCardBtnGo").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.False(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone);
-                window.StatusBar.On8XBtnClick();
-                room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>(e => e.scaleX == 8f);
-                window.StatusBar.On05XBtnClick();
-                room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>(e => e.scaleX == 0.5f);
+                // The scale menu's ratio buttons scale it and close the menu.
+                foreach (var (ratio, scale) in new[] { ("8XBtn", 8f), ("05XBtn", 0.5f) })
+                {
+                    window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                    window.StatusBar.transform.Find("scaleMenu/" + ratio).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                    Assert.False(Field(window.StatusBar.StatusBarView, "scaleMenu").activeSelf);
+                    room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>(e => e.scaleX == scale);
+                }
                 Assert.Equal(0.5f, window.transform.localScale.x);
 
                 // Ann grabs the bar with the right controller and moves the controller 1 m to the right.
