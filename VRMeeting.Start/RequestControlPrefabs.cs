@@ -31,7 +31,9 @@ namespace VRMeeting.Start
             GameObject waiting = inMeeting.MenuPrefabsCategory.waitingRequestWindowControlUiPrefab;
             PDSWaitingRequestWindowControlUiView waitingView = waiting.AddComponent<PDSWaitingRequestWindowControlUiView>();
             VRMeetingStart.Wire(waitingView, "descText", Child(waiting, "DescText").AddComponent<TextMeshPro>());
-            waiting.AddComponent<PDSWaitingRequestWindowControlUiController>();
+            PDSWaitingRequestWindowControlUiController waitingController = waiting.AddComponent<PDSWaitingRequestWindowControlUiController>();
+            // Its cancel button (the view's cancel text is its label) takes the request back.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(waiting, "cancelBtn"), ("cancelBtn", waitingController.OnCancelBtnClick));
         }
 
         private static GameObject Child(GameObject parent, string name)

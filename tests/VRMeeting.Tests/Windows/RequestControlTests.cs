@@ -143,7 +143,7 @@ namespace VRMeeting.Tests.Windows
                 PDSWaitingRequestWindowControlUiController waiting = window.GetComponentInChildren<PDSWaitingRequestWindowControlUiController>();
                 Assert.True(waiting.gameObject.activeSelf);
 
-                waiting.OnCancelBtnClick();
+                waiting.transform.Find("cancelBtn").GetComponent<InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCancelRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.False(waiting.gameObject.activeSelf);
 
