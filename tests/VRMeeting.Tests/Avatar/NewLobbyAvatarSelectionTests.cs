@@ -4,7 +4,6 @@ using CommonComponent;
 using System.Linq;
 using UnityEngine;
 using VRMeeting.NewLobby;
-using VRMeeting.NewLobby.Events.UI;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -60,7 +59,7 @@ namespace VRMeeting.Tests.Avatar
                 Assert.True(UnityHost.RunUntil(() => bobsKept, 600));
 
                 // The landing's avatar button: the user's avatar comes back from the avatar service; the kept head and clothes are selected.
-                EventBus.TriggerEvent(new NewLobbyBtnClickedEvent(NewLobbyLandingBtnType.AvatarCreatorBtn));
+                VRMeeting.Tests.Login.SignInTests.Press(Object.FindObjectOfType<NewLobbyLandingController>(), "AvatarCreatorBtn");
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyAvatarSelectionState, 600), "stuck in " + app.State);
                 Assert.True(app.Reached(VRMeetingStateEnum.NewLobbyForceUpdateAvatarState));
                 Assert.Equal(annsAvatar, me.AvatarId);

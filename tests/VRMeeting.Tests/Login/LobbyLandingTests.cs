@@ -87,7 +87,7 @@ namespace VRMeeting.Tests.Login
             Assert.Equal(later.ToString("D", new System.Globalization.CultureInfo(SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode)), plan().transform.parent.GetComponentInChildren<TextMeshProUGUI>().text);
 
             // In another language the day's title keeps that date (not the night shift's start, the evening before).
-            EventBus.TriggerEvent(new NewLobbyBtnClickedEvent(NewLobbyLandingBtnType.SettingBtn));
+            SignInTests.Press(landing, "SettingBtn");
             Assert.True(UnityHost.RunUntil(() => PDSSettingsMenuHelper.IsSettingsMenuExist(), 100));
             UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>().OnLanguageSettingPressed();
             UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>().OnZhTwSelected();
