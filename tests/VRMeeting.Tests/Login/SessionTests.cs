@@ -91,7 +91,7 @@ namespace VRMeeting.Tests.Login
 
             // As VRMeetingLoadPersonalResourceState does once signed in.
             VRMeetingUserLoginManager.instance.DoDeviceRegister();
-            WaitForDialog("Kick other device").OnConfirmButtonClicked();
+            SignInTests.Press(WaitForDialog("Kick other device"), "confirmButton");
 
             Assert.True(UnityHost.RunUntil(() => registered, 100));
             Assert.Equal(new[] { BusinessProfileUtils.devId }, Devices().Select(d => d.SN));
@@ -137,7 +137,7 @@ namespace VRMeeting.Tests.Login
             Assert.False(dialog.transform.Find("checkBoxChecked").gameObject.activeSelf);
             SignInTests.Press(dialog, "checkBox");
             Assert.True(dialog.transform.Find("checkBoxChecked").gameObject.activeSelf);
-            dialog.OnConfirmButtonClicked();
+            SignInTests.Press(dialog, "confirmButton");
 
             Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Skip(seen).Any(c => c.EndsWith("-> CheckSSOState")), 600), "stuck in " + world.App.State);
             Assert.False(SocialManager.instance.IsSignInAccount("ann-1"));

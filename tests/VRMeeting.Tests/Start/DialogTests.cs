@@ -37,7 +37,7 @@ namespace VRMeeting.Tests.Start
                 app.OpenDialog.OnConfirmButtonClicked();
                 UnityHost.Run(2);
                 Assert.Equal("info one", Shown("messageText"));
-                app.OpenDialog.OnCancelButtonClicked();
+                app.OpenDialog.transform.Find("cancelButton").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 UnityHost.Run(2);
                 Assert.Equal("info two", Shown("messageText"));
                 app.OpenDialog.OnConfirmButtonClicked();
