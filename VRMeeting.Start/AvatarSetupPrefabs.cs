@@ -19,8 +19,11 @@ namespace VRMeeting.Start
             // Its custom avatar and preset avatar buttons.
             VRMeetingStart.WireClicks(AvatarServices.Buttons(setupWay, "customAvatarBtn", "presetAvatarBtn"), ("customAvatarBtn", way.OnCustomAvatarBtnClick), ("presetAvatarBtn", way.OnPresetAvatarBtnClick));
             InitPrefabSettings init = Resources.Load<InitPrefabSettings>("PrefabSettings/InitPrefabSettings");
-            init.MenuPrefabsCategory.sranipalConfirmMessageMenuPrefab.AddComponent<SRanipalConfirmMessageMenuController>();
-            init.MenuPrefabsCategory.sranipalConfirmOrCancelMessageMenuPrefab.AddComponent<SRanipalConfirmMessageMenuController>();
+            // The facial tracker's result dialogs, with the common dialog's confirm and cancel buttons.
+            foreach (GameObject dialog in new[] { init.MenuPrefabsCategory.sranipalConfirmMessageMenuPrefab, init.MenuPrefabsCategory.sranipalConfirmOrCancelMessageMenuPrefab })
+            {
+                VRMeetingStart.DialogButtons(dialog, dialog.AddComponent<SRanipalConfirmMessageMenuController>());
+            }
         }
     }
 }

@@ -32,7 +32,7 @@ namespace VRMeeting.Tests.Avatar
                 SRanipalConfirmMessageMenuController result = null;
                 Assert.True(UnityHost.RunUntil(() => (result = Object.FindObjectOfType<SRanipalConfirmMessageMenuController>()) != null, 100), "no result");
                 Assert.Equal(SRanipal_Lip_Framework.FrameworkStatus.ERROR, SRanipal_Lip_Framework.Status);
-                result.OnConfirmButtonClicked();
+                VRMeeting.Tests.Login.SignInTests.Press(result, "confirmButton");
                 Assert.True(UnityHost.RunUntil(() => app.State != VRMeetingStateEnum.CheckFacialTrackingState, 100), "stuck in the check");
             }
             finally
