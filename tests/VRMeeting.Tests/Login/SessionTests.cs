@@ -91,7 +91,7 @@ namespace VRMeeting.Tests.Login
 
             // As VRMeetingLoadPersonalResourceState does once signed in.
             VRMeetingUserLoginManager.instance.DoDeviceRegister();
-            WaitForDialog("Kick other device").OnConfirmButtonClicked();
+            SignInTests.Press(WaitForDialog("Kick other device"), "confirmButton");
 
             Assert.True(UnityHost.RunUntil(() => registered, 100));
             Assert.Equal(new[] { BusinessProfileUtils.devId }, Devices().Select(d => d.SN));
@@ -132,12 +132,12 @@ namespace VRMeeting.Tests.Login
             int seen = world.App.StateChanges.Count();
 
             // The landing's sign-out button, then the sign-out dialog's check box (not ticked until pressed) and confirm.
-            EventBus.TriggerEvent(new VRMeeting.NewLobby.Events.UI.NewLobbyBtnClickedEvent(VRMeeting.NewLobby.Events.UI.NewLobbyLandingBtnType.SignOutBtn));
+            SignInTests.Press(UnityEngine.Object.FindObjectOfType<VRMeeting.NewLobby.NewLobbyLandingController>(), "SignOutBtn");
             CommonConfirmMessageMenuController dialog = WaitForDialog("Sign out");
             Assert.False(dialog.transform.Find("checkBoxChecked").gameObject.activeSelf);
             SignInTests.Press(dialog, "checkBox");
             Assert.True(dialog.transform.Find("checkBoxChecked").gameObject.activeSelf);
-            dialog.OnConfirmButtonClicked();
+            SignInTests.Press(dialog, "confirmButton");
 
             Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Skip(seen).Any(c => c.EndsWith("-> CheckSSOState")), 600), "stuck in " + world.App.State);
             Assert.False(SocialManager.instance.IsSignInAccount("ann-1"));
