@@ -47,6 +47,9 @@ namespace VRMeeting.Start
             SelectAccountMenuController account = lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
             VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.selectAccountMenuPrefab, "viveportLoginButton", "anotherAccountButton"),
                 ("viveportLoginButton", account.OnViveportLoginButtonClicked), ("anotherAccountButton", account.OnAnotherAccountButtonClicked));
+            GameObject userName = new GameObject("userNameText");
+            userName.transform.SetParent(lobby.selectAccountMenuPrefab.transform, false);
+            VRMeetingStart.Wire(account, "userNameText", userName.AddComponent<TMPro.TextMeshProUGUI>());
             ThirdPartyLegalConfirmMenuController legalConfirm = lobby.thirdPartyLegalConfirmMenuPrefab.AddComponent<ThirdPartyLegalConfirmMenuController>();
             VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.thirdPartyLegalConfirmMenuPrefab, "agreeButton", "declineButton"),
                 ("agreeButton", legalConfirm.OnAgreeButtonClicked), ("declineButton", legalConfirm.OnDeclineButtonClicked));

@@ -33,6 +33,8 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void ChoosingTheViveportAccountSignsItInAndLoadsThePersonalResources()
         {
+            // The menu names the account it offers.
+            Assert.Equal("Cat", menu.transform.Find("userNameText").GetComponent<TMPro.TextMeshProUGUI>().text);
             menu.OnViveportLoginButtonClicked();
 
             Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.SelectAccountState, 1800));

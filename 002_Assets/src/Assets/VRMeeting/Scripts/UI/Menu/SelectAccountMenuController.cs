@@ -1,13 +1,18 @@
 using System;
+using TMPro;
+using UnityEngine;
 
 namespace VRMeeting.Menu
 {
     /// <summary>
     /// The menu offering the Viveport account signed in on this machine or another account: its two buttons call
-    /// the callbacks the login manager sets.
+    /// the callbacks the login manager sets; it shows the name of the Viveport account it offers.
     /// </summary>
     public class SelectAccountMenuController : MenuController
     {
+        [SerializeField]
+        private TextMeshProUGUI userNameText;
+
         private string userName = "";
 
         public Action ViveportLoginCallback { get; set; }
@@ -25,6 +30,7 @@ namespace VRMeeting.Menu
         public void SetUserName(string name)
         {
             userName = string.IsNullOrEmpty(name) ? "" : name;
+            userNameText.text = userName;
         }
 
         public void OnViveportLoginButtonClicked()
