@@ -27,9 +27,10 @@ namespace VRMeeting.Start
 
             VRMeetingPrefabManager.PDSStackUiPrefabs windows = prefabManager.PDSStackUiPrefabsCategory;
             StatusBar<PDSStatusBarForPicWindowController, PDSStatusBarForPicWindowView>(windows.pdsStackUiCntWinPicTemplate.AddComponent<PDSContentWindowPicMenuController>());
-            // The picture bar's zoom buttons zoom the picture.
+            // The picture bar's zoom buttons zoom the picture, its reset button puts it back to its first size and place.
             PDSStatusBarForPicWindowController picBar = windows.pdsStackUiCntWinPicTemplate.GetComponentInChildren<PDSStatusBarForPicWindowController>(true);
-            VRMeetingStart.WireClicks(picBar.transform, ("zoomInBtn", picBar.OnZoomInBtnClick), ("zoomOutBtn", picBar.OnZoomOutBtnClick));
+            VRMeetingStart.Button(Child(picBar.gameObject, "resetMoveAndZoomBtn"));
+            VRMeetingStart.WireClicks(picBar.transform, ("zoomInBtn", picBar.OnZoomInBtnClick), ("zoomOutBtn", picBar.OnZoomOutBtnClick), ("resetMoveAndZoomBtn", picBar.OnResetMoveAndZoomBtnClick));
             StatusBar<PDSStatusBarForPdfWindowController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
             StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
             // The PDF and slides bars' page buttons turn the page; the slides bar's reload plays the slide again.

@@ -35,6 +35,9 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(30f, moved.x);
                 Assert.Equal(-10f, moved.y);
                 Assert.Equal(1.5f, moved.scaleY);
+                // Her bar's reset button puts the picture back to its first size and place.
+                window.StatusBar.transform.Find("resetMoveAndZoomBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+                Assert.Equal(1f, window.transform.Find("displayer/displayImg").localScale.x);
 
                 // Bob (a co-owner) zooms it to 2x: Ann's picture follows.
                 room.Bob.SendPDSContentWindowUpdateImageMoveZoomMessage(moved.guid, 12f, 7f, 2f, 2f);
