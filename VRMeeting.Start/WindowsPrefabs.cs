@@ -109,6 +109,8 @@ namespace VRMeeting.Start
             {
                 VRMeetingStart.WireClicks(displayer.transform, ("openBtn", (UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), displayer, "OnOpenBtnClick")));
             }
+            // The movie's "open as 360 video" button (shown for a 360 movie) opens it in 360 mode.
+            VRMeetingStart.WireClicks(displayers[2].transform, ("openAs360VideoBtn", ((PDSFileDisplayerForMov)displayers[2]).OnOpenAs360BtnClick));
             PDSPanelFileBrowserPreviewSlot previewSlot = preview.AddComponent<PDSPanelFileBrowserPreviewSlot>();
             VRMeetingStart.Wire(previewSlot, "fileDisplayers", displayers);
             VRMeetingStart.Wire(controller, "previewSlot", previewSlot);

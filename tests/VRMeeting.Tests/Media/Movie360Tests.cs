@@ -49,5 +49,31 @@ namespace VRMeeting.Tests.Media
                 PDSContentWindowMovMenuController.Force360Video = false;
             }
         }
+
+        /// <summary>The file browser's preview of a 360 movie: its "open as 360 video" button opens the movie on the sphere.</summary>
+        [Fact]
+        public void ThePreviewsOpenAs360ButtonOpensTheMovieOnTheSphere()
+        {
+            PDSContentWindowMovMenuController.Force360Video = true;
+            try
+            {
+                using (var server = MovieWindowTests.ServePlaylist("dive.mp4", "#EXTM3U\n#EXTINF:20.0,\na.ts\n#EXT-X-ENDLIST\n", out string url))
+                using (var room = new WindowsRoom())
+                {
+                    MeetingServices.Server.MediaServiceUrl = url;
+                    MeetingServices.Server.AddUserFile("ann", "dive.mp4", new byte[] { 0, 0, 0, 24 });
+                    PDSPanelFileBrowserController browser = room.OpenFileBrowser();
+                    room.PressFile("dive.mp4");
+                    Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
+                    browser.GetComponentInChildren<PDSFileDisplayerForMov>(true).transform.Find("openAs360VideoBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
+                    Assert.True(UnityHost.RunUntil(() => Video360SphereManager.Instance != null && Video360SphereManager.Instance.IsShow, 600));
+                    Assert.Equal("dive.mp4", Video360SphereManager.Instance.FileName);
+                }
+            }
+            finally
+            {
+                PDSContentWindowMovMenuController.Force360Video = false;
+            }
+        }
     }
 }
