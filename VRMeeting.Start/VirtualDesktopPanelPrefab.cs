@@ -33,6 +33,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(view.transform.Find("TeamsBtn").gameObject);
             VRMeetingStart.Button(view.transform.Find("ZoomBtn").gameObject);
             VRMeetingStart.WireClicks(conCall.transform, ("TeamsBtn", conCallController.OnTeamsBtnClick), ("ZoomBtn", conCallController.OnZoomBtnClick));
+            // The dialog's yes button starts the call on a published monitor's window, its "not right now" button closes it.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(dialog, "YesBtn", "NotRightNowBtn"), ("YesBtn", conCallController.OnDialogYesBtnClick), ("NotRightNowBtn", conCallController.OnDialogNotRightNowBtnClick));
 
             // The panel factory's templates get the virtual desktop panel.
             HostControlPanelPrefab.AddPanelTemplate(prefabManager, panel);

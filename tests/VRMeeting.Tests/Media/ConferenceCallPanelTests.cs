@@ -3,6 +3,7 @@ using CommonComponent;
 using UnityEngine;
 using uWindowCapture;
 using VRMeeting.ConferenceCall;
+using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.Events.PDS.UI.Panel;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
@@ -48,6 +49,24 @@ namespace VRMeeting.Tests.Media
                 UnityHost.Run(3);
                 Assert.Equal(ConferenceType.Zoom, VRMeetingConferenceCallManager.instance.CurrentConCall);
                 Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>().CloseImp();
+
+                // With her only monitor published, Teams asks first: "not right now" closes the question, yes starts the call.
+                VRMeetingDataManager.instance.UsersData.Me.UserPaidType = ESyncPaidType.XR_Suite;
+                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
+                UnityHost.Run(2);
+                var desktop = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                desktop.StatusBar.OnPublishBtnClick();
+                Assert.True(UnityHost.RunUntil(() => desktop.IsPublished, 600));
+                EventBus.TriggerEvent(new PDSOpenVirtualDesktopPanelEvent(Hand.RIGHT, null));
+                UnityHost.Run(2);
+                PDSPanelConferenceCallView view = Object.FindObjectOfType<PDSPanelConferenceCallView>();
+                foreach (string button in new[] { "TeamsBtn", "WarningDialog/NotRightNowBtn", "TeamsBtn", "WarningDialog/YesBtn" })
+                {
+                    Assert.Equal(button != "TeamsBtn", view.IsWarningDialogShown);
+                    view.transform.Find(button).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                }
+                UnityHost.Run(3);
+                Assert.Equal(ConferenceType.Teams, VRMeetingConferenceCallManager.instance.CurrentConCall);
                 DesktopStandIn.Desktops.Clear();
             }
         }
