@@ -11,7 +11,7 @@ namespace VRMeeting.Start
     /// The host control panel of the content-window system (the stack UI device's panel factory instantiates it when
     /// the sync menu's host control button is pressed): the controller and view, the room's lock buttons (room tools,
     /// and mute, teleport, share and seat for everyone), the row prefab of a user with the user's own lock buttons, the
-    /// room setting part with the host's setting button, and the host code dialog.
+    /// room setting part with the host's setting button, and the host code button and dialog.
     /// </summary>
     internal static class HostControlPanelPrefab
     {
@@ -87,6 +87,14 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(hostCodeDialogView, "overlayGo", hostCodeDialogView.gameObject);
             VRMeetingStart.Wire(hostCodeDialogController, "dialogView", hostCodeDialogView);
             VRMeetingStart.Wire(controller, "hostCodeDialogController", hostCodeDialogController);
+            // An enterprise guest's host code button opens the dialog; its buttons check the typed code, cancel, and confirm becoming a host.
+            VRMeeting.Menu.InteractionMenu.InteractButton hostCodeBtn = VRMeetingStart.Button(Child(panel, "hostCodeDialogBtn"));
+            VRMeetingStart.Wire(view, "hostCodeDialogBtn", hostCodeBtn);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(hostCodeBtn.OnPressedEvent, hostCodeDialogController.OnOpenHostCodeDialogBtnClick);
+            Transform inputDialog = AvatarServices.Buttons(hostCodeDialogView.transform.Find("inputCodeDialogGo").gameObject, "confirmHostCodeBtn", "cancelHostCodeBtn");
+            Transform confirmDialog = AvatarServices.Buttons(hostCodeDialogView.transform.Find("confirmHostDialogGo").gameObject, "confirmBtn");
+            VRMeetingStart.WireClicks(inputDialog, ("confirmHostCodeBtn", hostCodeDialogController.OnConfirmHostCodeBtnClick), ("cancelHostCodeBtn", hostCodeDialogController.OnCancelHostCodeBtnClick));
+            VRMeetingStart.WireClicks(confirmDialog, ("confirmBtn", hostCodeDialogController.OnConfirmBtnClick));
 
             // The panel factory's templates get the host control panel.
             AddPanelTemplate(prefabManager, panel);

@@ -67,15 +67,16 @@ namespace VRMeeting.Tests.Collab
             room.Bob.SendHostControlLockTeleportAllMessage("all", true);
             Assert.True(UnityHost.RunUntil(() => self.IsLocked(HostControlCommand.LockTeleport), 600));
 
-            dialog.OnOpenHostCodeDialogBtnClick();
+            VRMeeting.Tests.Login.SignInTests.Press(panel, "hostCodeDialogBtn");
+            Assert.True(dialog.transform.Find("dialogView/inputCodeDialogGo").gameObject.activeSelf);
             TMP_InputField code = dialog.GetComponentInChildren<TMP_InputField>(true);
             code.text = "host-8";
-            dialog.OnConfirmHostCodeBtnClick();
+            VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/inputCodeDialogGo/confirmHostCodeBtn");
             Assert.True(UnityHost.RunUntil(() => dialog.transform.Find("dialogView/errorMsgGo").gameObject.activeSelf, 600));
             code.text = "host-7";
-            dialog.OnConfirmHostCodeBtnClick();
+            VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/inputCodeDialogGo/confirmHostCodeBtn");
             Assert.True(UnityHost.RunUntil(() => dialog.transform.Find("dialogView/confirmHostDialogGo").gameObject.activeSelf, 600));
-            dialog.OnConfirmBtnClick();
+            VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/confirmHostDialogGo/confirmBtn");
             Assert.True(VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.IsHost);
         }
 
