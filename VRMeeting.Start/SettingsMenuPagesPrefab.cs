@@ -67,9 +67,10 @@ namespace VRMeeting.Start
                 VRMeetingStart.Button(help.transform.Find(toggle + "Pressed").gameObject);
                 VRMeetingStart.WireClicks(help.transform, (toggle, press), (toggle + "Pressed", press));
             }
-            // Its FAQ, send log, privacy policy, EULA and reset buttons.
-            foreach (var (button, press) in new (string, UnityAction)[] { ("faqButton", help.OnFaqPressed), ("sendLogButton", help.OnSendLogPressed),
-                ("privacyPolicyButton", help.OnPrivacyPolicyPressed), ("eulaButton", help.OnEulaPressed), ("resetButton", help.OnResetPressed) })
+            // Its FAQ, user guide, send log, third party, privacy policy, EULA, service agreement, reset and first-time tutorial cards buttons.
+            foreach (var (button, press) in new (string, UnityAction)[] { ("faqButton", help.OnFaqPressed), ("userGuideButton", help.OnUserGuidePressed), ("sendLogButton", help.OnSendLogPressed),
+                ("thirdPartyButton", help.OnThirdPartyPressed), ("privacyPolicyButton", help.OnPrivacyPolicyPressed), ("eulaButton", help.OnEulaPressed),
+                ("serviceAgreementButton", help.OnServiceAgreementPressed), ("resetButton", help.OnResetPressed), ("enableFirstTimeTutorialCardButton", help.OnEnableFirstTimeTutorialCardPressed) })
             {
                 VRMeetingStart.Button(Child(help.transform, button));
                 VRMeetingStart.WireClicks(help.transform, (button, press));

@@ -36,6 +36,13 @@ namespace VRMeeting.Tests.Media
 
             Assert.True(UnityHost.RunUntil(() => dialog.GetWebView().CurrentSetUrl == "https://help.example/sections/faq", 100));
             Assert.True(dialog.gameObject.activeInHierarchy);
+            // Its user guide, third party and service agreement open theirs in the same dialog.
+            foreach (var (button, url) in new[] { ("userGuideButton", "https://help.example/articles/user-guide"),
+                ("thirdPartyButton", "https://sync.vive.example/third-party-notices"), ("serviceAgreementButton", "https://sync.vive.example/en/terms-of-use") })
+            {
+                Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>(), button);
+                Assert.True(UnityHost.RunUntil(() => dialog.GetWebView().CurrentSetUrl == url, 100));
+            }
         }
 
         [Fact]

@@ -83,6 +83,10 @@ namespace VRMeeting.Tests.Shell
             bool tutorialOn = help.Find("guidedTutorialButtonPressed").gameObject.activeSelf;
             help.Find(tutorialOn ? "guidedTutorialButtonPressed" : "guidedTutorialButton").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.Equal(!tutorialOn, help.Find("guidedTutorialButtonPressed").gameObject.activeSelf);
+            // Its first-time tutorial cards button shows the cards again.
+            VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone = true;
+            Login.SignInTests.Press(help, "enableFirstTimeTutorialCardButton");
+            Assert.False(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone);
             Login.SignInTests.Press(help, "resetButton");
             Assert.Equal(byDefault, PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
             // Only the settings go back: her height stays.
