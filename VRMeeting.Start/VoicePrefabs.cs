@@ -31,9 +31,16 @@ namespace VRMeeting.Start
             keyView.transform.SetParent(keyboard.transform, false);
             keyView.AddComponent<VRMeeting.Menu.MultiLanguageKeyboardBaseView>();
             Component votKeyboard = keyboard.AddComponent<VRMeeting.Menu.MultiLangKeyboard.VOTKeyboardController>();
-            // The keyboard's own buttons (language, settings, voice, close, clear, show/hide password, esc); close closes it.
+            // The keyboard's own buttons (language, settings, voice, close, clear, show/hide password, esc); close closes it, clear
+            // clears the typed text, esc sends the Esc key, and the password's eye (shown hidden or shown) shows or hides it.
             VRMeeting.Menu.KeyboardControlBtnController controlButtons = keyboard.AddComponent<VRMeeting.Menu.KeyboardControlBtnController>();
-            VRMeetingStart.WireClicks(keyboard.transform, ("closeBtn", controlButtons.OnCloseBtnClicked));
+            var keys = (VRMeeting.Menu.MultiLanguageKeyboardBaseController)votKeyboard;
+            VRMeetingStart.WireClicks(keyboard.transform, ("closeBtn", controlButtons.OnCloseBtnClicked), ("clearStringBtn", keys.ClearInputString), ("escBtn", keys.OnESCKeyPressed));
+            foreach (var (eye, show) in new[] { ("inVisibleBtn", true), ("visibleBtn", false) })
+            {
+                VRMeetingStart.WireClick<bool>(keyboard, eye, keys.SetIsShowPrivateText, show);
+                VRMeetingStart.WireClick<bool>(keyboard, eye, controlButtons.SetVisible, show);
+            }
             Type spaceViewType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView");
             Type spaceControllerType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceController");
             if (spaceViewType != null && spaceControllerType != null)

@@ -107,6 +107,14 @@ namespace VRMeeting.Tests.Login
             Press(menu, "KeepAccountCheckBox");
             Assert.True(menu.transform.Find("KeepAccountCheckBoxChecked").gameObject.activeSelf);
 
+            // The password shows as stars on the keyboard; its eye shows it.
+            Press(menu, "PasswordField");
+            MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+            keyboard.OnKeyEnter("s");
+            TMPro.TMP_Text shown = keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>().transform.Find("currentText").GetComponent<TMPro.TMP_Text>();
+            Assert.Equal("*", shown.text);
+            Press(keyboard, "inVisibleBtn");
+            Assert.Equal("s", shown.text);
             SignIn(menu, "ann@example.com", "wrong");
             SignIn(menu, "bob@example.com", "secret1");
             Assert.Equal(new[] { "User login login failed email", "User login login failed email" }, errors);

@@ -93,9 +93,14 @@ namespace VRMeeting.Tests.Media
                 MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
                 Assert.True(keyboard.gameObject.activeSelf);
                 keyboard.SwitchToLowerCase();
+                // A slip cleared with the keyboard's clear button; its Esc button presses Esc on the PC.
+                keyboard.OnKeyEnter("x");
+                Login.SignInTests.Press(keyboard, "clearStringBtn");
                 foreach (char c in "hi") keyboard.OnKeyEnter(c.ToString());
                 keyboard.OnEnterKeyPressed();
                 Assert.Contains("Text hi", DesktopStandIn.InputLog);
+                Login.SignInTests.Press(keyboard, "escBtn");
+                Assert.Contains("Key ESCAPE", DesktopStandIn.InputLog);
                 DesktopStandIn.Desktops.Clear();
             }
         }
