@@ -28,7 +28,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(whiteboardDevice, "linesHelper", whiteboard.AddComponent<WhiteboardDrawLinesHelper>());
             VRMeetingStart.Wire(whiteboardDevice, "deviceHelper", whiteboard.AddComponent<PDSDraw3DDeviceHelper>());
             GameObject whiteboardOptionMenu = UnityHost.NewPrefab("PDSWhiteboardOptionMenu");
-            whiteboardOptionMenu.AddComponent<PDSWhiteboardOptionMenuController>();
+            PDSWhiteboardOptionMenuController whiteboardOptions = whiteboardOptionMenu.AddComponent<PDSWhiteboardOptionMenuController>();
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(whiteboardOptionMenu, "eraserBtn"), ("eraserBtn", whiteboardOptions.OnEraserBtnClick));
             VRMeetingStart.Wire(whiteboardDevice, "optionMenuPrefab", whiteboardOptionMenu);
             VRMeetingStart.Wire(whiteboardDevice, "whiteboardPenToolButtonMenuController", whiteboard.AddComponent<PDSWhiteboardPenButtonMenuController>());
         }

@@ -131,7 +131,7 @@ namespace VRMeeting.Tests.Collab
             opened.whiteboardController.transform.Find("optionMenuOffBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             PDSWhiteboardOptionMenuController menu = UnityEngine.Object.FindObjectOfType<PDSWhiteboardOptionMenuController>();
             room.Record<WhiteboardSyncDeleteLineEvent>();
-            menu.OnEraserBtnClick();
+            menu.transform.Find("eraserBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             DrawALine(opened);
             Assert.Equal(opened.boardId, room.WaitFor<WhiteboardSyncDeleteLineEvent>().boardId);
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
