@@ -33,7 +33,10 @@ namespace VRMeeting.Start
             // The panel and the error menu show only on a download and on its error.
             downloadRoot.transform.Find("resourceDownloadPanel").gameObject.SetActive(false);
             downloadRoot.transform.Find("errorMenu").gameObject.SetActive(false);
-            download.AddComponent<ViewerResourceDownloadController>();
+            ViewerResourceDownloadController downloadController = download.AddComponent<ViewerResourceDownloadController>();
+            // The error menu's retry and quit buttons.
+            VRMeetingStart.WireClicks(Buttons(downloadRoot.transform.Find("errorMenu"), "errorConfirmBtn", "errorCancelBtn"),
+                ("errorConfirmBtn", downloadController.OnErrorConfirmdClick), ("errorCancelBtn", downloadController.OnErrorCancelClick));
             AddMessageDialog(menu2D);
 
             RegisterCanvas<SelectVRNonVRModeStateCanvasView, SelectVRNonVRModeStateCanvasController>("SelectVRNonVRModeStateCanvas", "uiRootObject");

@@ -83,6 +83,9 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Contains("42%", texts);
                 Assert.Contains("Download assets failed", texts);
                 Assert.Contains("Download assets retry", texts);
+                // Its retry button downloads again and takes the error menu away.
+                view.transform.Find("errorMenu/errorConfirmBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Assert.False(view.transform.Find("errorMenu").gameObject.activeSelf);
             }
         }
 
