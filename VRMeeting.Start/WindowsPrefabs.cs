@@ -155,7 +155,11 @@ namespace VRMeeting.Start
         {
             VRMeetingStart.WireHidden(view, "scaleMenu", view.gameObject);
             // The scale menu's ratio buttons (0.5x to 8x): each scales the window and closes the menu.
-            Transform scaleMenu = AvatarServices.Buttons(view.transform.Find("scaleMenu").gameObject, "05XBtn", "1XBtn", "2XBtn", "4XBtn", "8XBtn");
+            string[] ratios = { "05XBtn", "1XBtn", "2XBtn", "4XBtn", "8XBtn" };
+            Transform scaleMenu = AvatarServices.Buttons(view.transform.Find("scaleMenu").gameObject, ratios);
+            // The window's ratio shows as its button's selected look (hidden until then) in place of the button.
+            VRMeetingStart.Wire(view, "scaleRatioBtns", System.Array.ConvertAll(ratios, ratio => scaleMenu.Find(ratio).gameObject));
+            VRMeetingStart.Wire(view, "scaleRatioSelecteds", System.Array.ConvertAll(ratios, ratio => { GameObject selected = Child(scaleMenu.gameObject, ratio + "Selected"); selected.SetActive(false); return selected; }));
             VRMeetingStart.WireClicks(scaleMenu, ("05XBtn", view.On05XBtnClick), ("05XBtn", controller.On05XBtnClick), ("1XBtn", view.On1XBtnClick), ("1XBtn", controller.On1XBtnClick),
                 ("2XBtn", view.On2XBtnClick), ("2XBtn", controller.On2XBtnClick), ("4XBtn", view.On4XBtnClick), ("4XBtn", controller.On4XBtnClick), ("8XBtn", view.On8XBtnClick), ("8XBtn", controller.On8XBtnClick));
             VRMeetingStart.WireHidden(view, "barForRequester", view.gameObject);

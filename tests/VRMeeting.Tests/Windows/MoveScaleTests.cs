@@ -41,6 +41,7 @@ namespace VRMeeting.Tests.Windows
                     window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                     window.StatusBar.transform.Find("scaleMenu/" + ratio).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                     Assert.False(Field(window.StatusBar.StatusBarView, "scaleMenu").activeSelf);
+                    Assert.False(window.StatusBar.transform.Find("scaleMenu/" + ratio).gameObject.activeSelf);   // shown as the selected ratio
                     room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>(e => e.scaleX == scale);
                 }
                 Assert.Equal(0.5f, window.transform.localScale.x);
