@@ -250,13 +250,7 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(debugView, "roots", new[] { debugRoot });
             CommonDebugInfo2DController debugController = debug.AddComponent<CommonDebugInfo2DController>();
             // Its voice processing switches: echo cancellation, noise suppression, gain control.
-            foreach (string name in new[] { "aecButton", "noiseSuppressionButton", "agcButton" })
-            {
-                GameObject button = new GameObject(name);
-                button.transform.SetParent(debugRoot.transform, false);
-                button.AddComponent<UnityEngine.UI.Button>();
-            }
-            VRMeetingStart.WireClicks(debugRoot.transform, ("aecButton", debugController.ToggleAECButtonClick),
+            VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "aecButton", "noiseSuppressionButton", "agcButton"), ("aecButton", debugController.ToggleAECButtonClick),
                 ("noiseSuppressionButton", debugController.ToggleNoiseSuppressionButtonClick), ("agcButton", debugController.ToggleAGCButtonClick));
             // The view's row of function icons (showing and hiding the icons moves the row's layout padding).
             GameObject iconRow = new GameObject("FunctionIconLayoutRoot");
