@@ -73,7 +73,8 @@ namespace VRMeeting.Tests.Media
                 window.StatusBar.OnPublishBtnClick();
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
-                window.StatusBar.On2XBtnClick();
+                window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                window.StatusBar.transform.Find("scaleMenu/2XBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 window.OnSearchBtnClicked(null, new WebViewContentHandler.WebViewData(url + "budget"));
                 Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerScaleContentWindowEvent>().Any()
                     && room.Events.OfType<VRMeetingMultiplayerPublishNewContentWindowEvent>().Any(), 600), "told: " + string.Join(", ", room.Events.Select(e => e.GetType().Name)));
@@ -123,7 +124,8 @@ namespace VRMeeting.Tests.Media
                 PDSContentWindowWebPageMenuController window = null;
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowWebPageMenuController>()) != null, 600));
 
-                window.StatusBar.On2XBtnClick();
+                window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                window.StatusBar.transform.Find("scaleMenu/2XBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>();
                 PublishedContentWindowData kept = PublishTests.RoomWindows().Single();
                 Assert.Equal((2f, "bob", "Bob"), (kept.scaleX, kept.ownerId, kept.ownerName));
