@@ -89,7 +89,8 @@ namespace VRMeeting.Tests.Media
                 window.StatusBar.OnPublishBtnClick();
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
 
-                window.StatusBar.On2XBtnClick();
+                window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                window.StatusBar.transform.Find("scaleMenu/2XBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 window.OnPlayPauseBtnClicked();
                 Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerScaleContentWindowEvent>().Any()
                     && room.Events.OfType<VRMeetingMultiplayerPublishNewContentWindowEvent>().Any(), 600), "told: " + string.Join(", ", room.Events.Select(e => e.GetType().Name)));
