@@ -103,7 +103,8 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal((guid, 2), (told.guid, told.page));
 
                 // Her scale from the bar is kept by the service and reaches Bob.
-                window.StatusBar.On8XBtnClick();
+                window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
+                window.StatusBar.transform.Find("scaleMenu/8XBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal((guid, 8f), (room.WaitFor<VRMeetingMultiplayerScaleContentWindowEvent>().guid, window.transform.localScale.x));
 
                 room.Bob.SendPdfContentWindowChangePageMessage(guid, 3);
