@@ -64,7 +64,7 @@ namespace VRMeeting.Tests.Viewer
                 legal.transform.Find("UIRoot/agreeButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1200), "stuck in " + app.State);
                 app.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
-                EventBus.TriggerEvent(new NewLobby.Events.UI.NewLobbyBtnClickedEvent(NewLobby.Events.UI.NewLobbyLandingBtnType.SettingBtn));
+                Login.SignInTests.Press(Object.FindObjectOfType<NewLobby.NewLobbyLandingController>(), "SettingBtn");
                 Menu.PDSGlobalSettingsMenuController settings = null;
                 Assert.True(UnityHost.RunUntil(() => (settings = Object.FindObjectOfType<Menu.PDSGlobalSettingsMenuController>()) != null, 100));
                 settings.OnGeneralSettingPressed();
