@@ -28,7 +28,7 @@ namespace VRMeeting.Tests.Login
                 PhotonServerStandIn.Reachable = false;
                 PhotonServerStandIn.DropConnection(Photon.Pun.PhotonNetwork.NetworkingClient);
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_ErrorHandling_Network_ExceptionOnConnect.")), 200), "no error dialog");
-                app.OpenDialog.OnConfirmButtonClicked();
+                SignInTests.Press(app.OpenDialog, "confirmButton");
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.NewLobbyLandingState), 2000), "stuck in " + app.State);
                 Assert.Equal(new[] { "RoomDisconnectionState -> UnloadRoomResourceState", "UnloadRoomResourceState -> LoadLobbySceneState",
                     "LoadLobbySceneState -> WaitVrState", "WaitVrState -> IntroduceState", "IntroduceState -> NewLobbyLandingState" },
