@@ -38,7 +38,7 @@ namespace VRMeeting.Tests.Login
 
                 CommonConfirmMessageMenuController start = null;
                 Assert.True(UnityHost.RunUntil(() => (start = app.OpenDialog) != null && Texts(start).Contains("personal office welcome"), 900), "no tutorial dialog");
-                start.OnConfirmButtonClicked();
+                SignInTests.Press(start, "confirmButton");
                 Assert.True(PersonalOfficeSurvivalGuideDevice.IsLockSyncMenu());
                 InteractButton next = NextButton("TutorialPersonalOffice");
                 Assert.True(UnityHost.RunUntil(() => next.IsEnable, 300), "first step's next stays off");
@@ -50,7 +50,7 @@ namespace VRMeeting.Tests.Login
                 Assert.True(UnityHost.RunUntil(() => next.IsEnable, 300), "opening the sync menu does not let the step go on");
 
                 next.transform.parent.parent.Find("BtLeft/SkipBt").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
-                app.OpenDialog.OnConfirmButtonClicked();
+                SignInTests.Press(app.OpenDialog, "confirmButton");
                 Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialPassed);
                 Assert.False(PersonalOfficeSurvivalGuideDevice.IsLockSyncMenu());
                 // Kept on the server: her other devices do not offer it again.
