@@ -64,7 +64,7 @@ namespace VRMeeting.Tests.Login
 
             SocialManager.instance.SuspendAccount(Mail);
             UnityHost.Run(35);
-            WaitForDialog("User login refresh token failed").OnConfirmButtonClicked();
+            SignInTests.Press(WaitForDialog("User login refresh token failed"), "confirmButton");
             Assert.True(UnityHost.QuitRequested);
         }
 
@@ -118,7 +118,7 @@ namespace VRMeeting.Tests.Login
             Assert.Equal(2, answers);
 
             VRMeetingUserLoginManager.instance.OpenUpSellMenu();
-            WaitForDialog("Upgrade").OnConfirmButtonClicked();
+            SignInTests.Press(WaitForDialog("Upgrade"), "confirmButton");
             Assert.Contains(BusinessProfileUtils.PricingPageUrl, Application.OpenedURLs);
         }
 
