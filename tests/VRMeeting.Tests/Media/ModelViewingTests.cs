@@ -151,7 +151,7 @@ namespace VRMeeting.Tests.Media
             Assert.Contains(dialog.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.StartsWith("large.obj\n"));
             UnityHost.Run(10);
             Assert.Empty(ModelControl.modelControls);
-            dialog.OnConfirmButtonClicked();
+            Login.SignInTests.Press(dialog, "confirmButton");
             Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
         }
 
@@ -166,7 +166,7 @@ namespace VRMeeting.Tests.Media
             CommonConfirmMessageMenuController dialog = null;
             Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<CommonConfirmMessageMenuController>()) != null, 600));
             Assert.Empty(ModelControl.modelControls);
-            dialog.OnConfirmButtonClicked();
+            Login.SignInTests.Press(dialog, "confirmButton");
             Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
         }
     }
