@@ -207,7 +207,7 @@ namespace VRMeeting.Tests.Multiplayer
             PhotonServerStandIn.Reachable = false;
             PhotonServerStandIn.DropConnection(annClient);
             Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_ErrorHandling_Network_ExceptionOnConnect.")), 200), "no error dialog");
-            app.OpenDialog.OnConfirmButtonClicked();
+            Login.SignInTests.Press(app.OpenDialog, "confirmButton");
             Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
         }
 
@@ -254,7 +254,7 @@ namespace VRMeeting.Tests.Multiplayer
             UnityHost.Run(2);
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_WebRequestTimeout"), app.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
 
-            app.OpenDialog.OnConfirmButtonClicked();
+            Login.SignInTests.Press(app.OpenDialog, "confirmButton");
             UnityHost.Run(10);
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Timeout"), app.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
         }
@@ -330,7 +330,7 @@ namespace VRMeeting.Tests.Multiplayer
                 // She is asked whether to leave or stay; she leaves.
                 Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null, 100), "no suspend dialog");
                 Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
-                app.OpenDialog.OnConfirmButtonClicked();
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
                 Assert.Equal(ForceLeaveRoomReason.SuspendTimeout, VRMeetingMultiplayerManager.instance.LastForceLeaveRoomReason);
             }
@@ -579,7 +579,7 @@ namespace VRMeeting.Tests.Multiplayer
                 }
                 // This device is told at its next check and quits on the notice's confirm.
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_Business_Menu_Content_KickByOtherDevice.")), 2000), "no notice");
-                app.OpenDialog.OnConfirmButtonClicked();
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 Assert.True(UnityHost.RunUntil(() => UnityHost.QuitRequested, 200));
             }
             finally
