@@ -96,7 +96,7 @@ namespace VRMeeting.Tests.Shell
             Login.SignInTests.Press(settings, "closeButton");
             Assert.True(UnityHost.RunUntil(() => world.App.OpenDialog != null, 300));
             Assert.Equal("Apply settings", world.App.OpenDialog.transform.Find("titleText").GetComponent<TMPro.TextMeshProUGUI>().text);
-            world.App.OpenDialog.OnConfirmButtonClicked();
+            Login.SignInTests.Press(world.App.OpenDialog, "confirmButton");
             Assert.True(UnityHost.QuitRequested);
         }
 
@@ -109,10 +109,10 @@ namespace VRMeeting.Tests.Shell
             settings.OnCloseButtonPressed();
             Assert.True(UnityHost.RunUntil(() => world.App.OpenDialog != null, 300));
 
-            world.App.OpenDialog.OnCancelButtonClicked();
+            Login.SignInTests.Press(world.App.OpenDialog, "cancelButton");
             Assert.True(UnityHost.RunUntil(() => world.App.OpenDialog != null
                 && world.App.OpenDialog.transform.Find("titleText").GetComponent<TMPro.TextMeshProUGUI>().text == "Settings saved", 300));
-            world.App.OpenDialog.OnConfirmButtonClicked();
+            Login.SignInTests.Press(world.App.OpenDialog, "confirmButton");
             UnityHost.Run(30);
             Assert.False(UnityHost.QuitRequested);
         }
