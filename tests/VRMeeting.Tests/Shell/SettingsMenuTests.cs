@@ -90,7 +90,7 @@ namespace VRMeeting.Tests.Shell
                 VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialPassed = true;
                 Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null && Text(app.OpenDialog, "titleText") == "New feature", 300));
 
-                app.OpenDialog.OnConfirmButtonClicked();
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
 
                 PDSPrivacySettingsMenuController privacy = Object.FindObjectOfType<PDSPrivacySettingsMenuController>();
                 Assert.True(privacy.gameObject.activeInHierarchy);
