@@ -72,7 +72,7 @@ namespace VRMeeting.Tests.Shell
                 Assert.Contains("123456", shown);
                 Assert.DoesNotContain("999999", shown);
 
-                app.OpenDialog.OnCancelButtonClicked();
+                Login.SignInTests.Press(app.OpenDialog, "cancelButton");
                 UnityHost.Run(10);
                 shown = Text(app.OpenDialog, "messageText");
                 Assert.Contains("777001", shown);
