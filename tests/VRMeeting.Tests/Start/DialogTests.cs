@@ -34,13 +34,13 @@ namespace VRMeeting.Tests.Start
                 UnityHost.Run(2);
                 Assert.Equal("warning", Shown("messageText"));
 
-                app.OpenDialog.OnConfirmButtonClicked();
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 UnityHost.Run(2);
                 Assert.Equal("info one", Shown("messageText"));
                 app.OpenDialog.transform.Find("cancelButton").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 UnityHost.Run(2);
                 Assert.Equal("info two", Shown("messageText"));
-                app.OpenDialog.OnConfirmButtonClicked();
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 UnityHost.Run(2);
                 Assert.Null(app.OpenDialog);
                 Assert.Equal(new[] { "warning", "info2" }, answers);
@@ -53,10 +53,10 @@ namespace VRMeeting.Tests.Start
                 UnityHost.Run(2);
                 Assert.Equal("Web request timeout", Shown("titleText"));
                 Assert.True(BackdropUiManager.instance.IsShown);
-                app.OpenDialog.OnConfirmButtonClicked();
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 UnityHost.Run(2);
                 Assert.Equal("Web request generic error", Shown("messageText"));
-                app.OpenDialog.OnConfirmButtonClicked();
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 UnityHost.Run(2);
                 Assert.Null(app.OpenDialog);
                 Assert.False(BackdropUiManager.instance.IsShown);
