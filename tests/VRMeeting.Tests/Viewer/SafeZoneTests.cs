@@ -110,22 +110,22 @@ namespace VRMeeting.Tests.Viewer
                 // The table seats her (she keeps the safe zone off) and lets her go.
                 EventBus.TriggerEvent(new VRMeeting.Events.TableEvents.RequestTeleportEnterSeatEvent("ann", 0, Vector3.forward));
                 UnityHost.Run(2);
-                app.OpenDialog.OnConfirmButtonClicked();
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 EventBus.TriggerEvent(new VRMeeting.Events.TableEvents.RequestTeleportExitSeatEvent("ann", 0));
                 UnityHost.Run(2);
                 // She is the host: her room information has the host code button too.
                 VRMeetingDataManager.instance.UsersData.Me.IsHost = true;
                 EventBus.TriggerEvent(new VRMeeting.Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
                 UnityHost.Run(30);
-                Object.FindObjectOfType<VRMeeting.SyncMenu.CentralFunction.PDSRoomInfoFunction>().ShowRoomInfoDialog();
+                Object.FindObjectOfType<VRMeeting.SyncMenu.CentralFunction.PDSRoomInfoFunction>().transform.Find("collider").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 UnityHost.Run(2);
 
                 VRMeeting.Menu.CommonConfirmMessageMenuController safeZoneDialog = app.OpenDialog;
-                safeZoneDialog.OnConfirmButtonClicked();
+                Login.SignInTests.Press(safeZoneDialog, "confirmButton");
                 UnityHost.Run(2);
                 VRMeeting.Menu.CommonConfirmMessageMenuController roomInfo = app.OpenDialog;
                 Assert.NotSame(safeZoneDialog, roomInfo);
-                roomInfo.OnConfirmButtonClicked();
+                Login.SignInTests.Press(roomInfo, "confirmButton");
                 UnityHost.Run(2);
                 Assert.False(roomInfo.gameObject.activeSelf);
             }
