@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Voice
                     // Once rejoining has given up, the voice error dialog.
                     Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null, 10));
                     Assert.Contains(app.Log, l => l.Contains("message key: STRING_ErrorHandling_Voice_TimeoutDisconnect"));
-                    app.OpenDialog.OnConfirmButtonClicked();
+                    Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                     Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
                 }
                 finally
