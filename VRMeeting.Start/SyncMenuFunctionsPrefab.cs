@@ -49,9 +49,7 @@ namespace VRMeeting.Start
 
         internal static GameObject Child(Transform parent, string name)
         {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent, false);
-            return child;
+            return WindowsPrefabs.Child(parent.gameObject, name);
         }
     }
 }
