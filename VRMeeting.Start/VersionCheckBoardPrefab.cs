@@ -27,12 +27,13 @@ namespace VRMeeting.Start
                 VRMeetingStart.Wire(controller, text, label.AddComponent<TextMeshProUGUI>());
             }
             // The "don't show again" box sits beside its text (hidden with it); the confirm button (its text's element)
-            // passes on whether it is ticked.
+            // passes on whether it is ticked and hides the board (its openers keep no hold of it).
             UnityEngine.UI.Toggle box = new GameObject("dontShowAgainToggle").AddComponent<UnityEngine.UI.Toggle>();
             box.transform.SetParent(board.transform.Find("dontShowAgainTextElement"), false);
             VRMeetingStart.Wire(controller, "dontShowAgainToggle", box);
             VRMeetingStart.Button(board.transform.Find("confirmButtonTextElement").gameObject);
             VRMeetingStart.WireClicks(board.transform, ("confirmButtonTextElement", controller.OnConfirmBtnClicked));
+            VRMeetingStart.WireClick<bool>(board, "confirmButtonTextElement", board.SetActive, false);
         }
     }
 }

@@ -24,6 +24,7 @@ namespace VRMeeting.Tests.Login
                     Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>()) != null, 1800), "stuck in " + world.App.State);
                     board.GetComponentInChildren<UnityEngine.UI.Toggle>().isOn = true;
                     SignInTests.Press(board, "confirmButtonTextElement");
+                    Assert.False(board.gameObject.activeSelf);
                     Assert.False(PDSSettingsUtils.GetAlwaysAskVersionCheck());
                     Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
                     world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
