@@ -42,11 +42,15 @@ namespace VRMeeting.Start
             playback.transform.SetParent(audio.transform, false);
             playback.playOnAwake = false;
             VRMeetingStart.Wire(audio.GetComponent<PDSAudioSettingsMenuView>(), "afterRecordingVoiceAudioSource", playback);
-            // The environment sound volume slider goes over the volume in percent and sets it when it moves.
+            // The environment sound volume slider goes over the volume in percent and sets it when it moves; let go after
+            // a drag (its event trigger), it keeps the volume in the user's settings.
             Slider volumeSlider = new GameObject("environmentSoundVolumeSlider").AddComponent<Slider>();
             volumeSlider.transform.SetParent(audio.transform, false);
             VRMeetingStart.Wire(volumeSlider, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeSlider.onValueChanged, audio.OnSliderValueChanged);
+            var release = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.EndDrag };
+            UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(release.callback, audio.OnSliderValueStopChange);
+            volumeSlider.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>().triggers.Add(release);
             VRMeetingStart.Wire(audio, "environmentSoundVolumeSlider", volumeSlider);
             // The voice test's button starts and stops the test; the environment sound's mute status buttons (the one of the
             // state shown) switch it.

@@ -50,7 +50,7 @@ namespace VRMeeting.Tests.Shell
                 UnityEngine.UI.Slider volume = audio.GetComponentInChildren<UnityEngine.UI.Slider>();
                 volume.value = 40;
                 Assert.False(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
-                audio.OnSliderValueStopChange();
+                volume.GetComponent<UnityEngine.EventSystems.EventTrigger>().OnEndDrag(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.Equal(40, PDSSettingsUtils.GetEnvironmentSoundVolume());
 
                 // Ann records a voice test and stops it: the recording plays back; leaving the page stops it, and it does not play again when she comes back.
