@@ -32,10 +32,12 @@ namespace VRMeeting.Start
             keyView.AddComponent<VRMeeting.Menu.MultiLanguageKeyboardBaseView>();
             Component votKeyboard = keyboard.AddComponent<VRMeeting.Menu.MultiLangKeyboard.VOTKeyboardController>();
             // The keyboard's own buttons (language, settings, voice, close, clear, show/hide password, esc); close closes it, clear
-            // clears the typed text, esc sends the Esc key, and the password's eye (shown hidden or shown) shows or hides it.
+            // clears the typed text, esc sends the Esc key, voice puts the voice typing panel in place of the English keys, and
+            // the password's eye (shown hidden or shown) shows or hides it.
             VRMeeting.Menu.KeyboardControlBtnController controlButtons = keyboard.AddComponent<VRMeeting.Menu.KeyboardControlBtnController>();
             var keys = (VRMeeting.Menu.MultiLanguageKeyboardBaseController)votKeyboard;
-            VRMeetingStart.WireClicks(keyboard.transform, ("closeBtn", controlButtons.OnCloseBtnClicked), ("clearStringBtn", keys.ClearInputString), ("escBtn", keys.OnESCKeyPressed));
+            VRMeetingStart.WireClicks(keyboard.transform, ("closeBtn", controlButtons.OnCloseBtnClicked), ("clearStringBtn", keys.ClearInputString), ("escBtn", keys.OnESCKeyPressed),
+                ("voiceBtn", keys.OnSwitchVOTBtnClicked));
             foreach (var (eye, show) in new[] { ("inVisibleBtn", true), ("visibleBtn", false) })
             {
                 VRMeetingStart.WireClick<bool>(keyboard, eye, keys.SetIsShowPrivateText, show);

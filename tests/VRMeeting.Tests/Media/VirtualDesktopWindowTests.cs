@@ -101,6 +101,10 @@ namespace VRMeeting.Tests.Media
                 Assert.Contains("Text hi", DesktopStandIn.InputLog);
                 Login.SignInTests.Press(keyboard, "escBtn");
                 Assert.Contains("Key ESCAPE", DesktopStandIn.InputLog);
+                // Its voice button puts the voice typing panel in place of the English keys.
+                Login.SignInTests.Press(keyboard, "voiceBtn");
+                Assert.False(keyboard.transform.Find("engKeysPanel").gameObject.activeSelf);
+                Assert.True(keyboard.transform.Find("votPanel").gameObject.activeSelf);
                 DesktopStandIn.Desktops.Clear();
             }
         }
