@@ -123,6 +123,12 @@ namespace VRMeeting.Tests.Avatar
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.StartsWith("[VRMeetingAvatar::InitAvatarCoroutine] InitAvatarCoroutine finished")), 600), "avatar set-up stopped");
                 Animator hands = VRMeetingAvatarManager.instance.SelfAvatar.avatarController.GetComponent<Animator>();
 
+                // The user steps sideways: the mirror slides with him, in front of his head.
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                head.position += Vector3.right * 0.5f;
+                UnityHost.Run(2);
+                Assert.Equal(head.position.x, Object.FindObjectOfType<VRMeetingMirror>().transform.position.x, 3);
+
                 // The grip of the right controller (the middle mouse button here) held, then let go.
                 Input.SetMouseButton(2, true);
                 UnityHost.Run(2);
