@@ -65,6 +65,28 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
+        public void WithTenPrivatePdfsOpenAnnsPublishedPdfsUnpublishButtonIsOff()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                PDSContentWindowPdfMenuController shared = PublishTests.OpenPdfWindow(room);
+                shared.StatusBar.OnPublishBtnClick();
+                room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == shared.MyPublishedContentWindowData?.guid);
+                for (int i = 0; i < 10; i++)
+                {
+                    PublishTests.OpenPdfWindow(room);
+                }
+                // Unpublished it would be an eleventh private PDF: its press does nothing, the bar keeps the unpublish button.
+                InteractButton unpublish = shared.StatusBar.StatusBarView.transform.Find("unPublishBtn").GetComponent<InteractButton>();
+                Assert.False(unpublish.IsEnable);
+                unpublish.OnPressDown(CommonComponent.Hand.RIGHT, null);
+                Assert.True(unpublish.gameObject.activeSelf);
+                Assert.True(shared.IsPublished);
+            }
+        }
+
+        [Fact]
         public void WithOneSlideShowPublishedASecondDecksPublishButtonIsOff()
         {
             using (var room = new WindowsRoom())

@@ -162,13 +162,19 @@ namespace VRMeeting.PDS.UI.ContentWindow
             new VrMeetingWebServiceHelper().DeleteContentWindowDataRequest(tempData, tempDone, tempDone, true);
         }
 
-        // A private window is not published past the published PDF limit.
+        // A private window is not published past the published PDF limit, nor one's own published window unpublished past
+        // the private PDF limit (as the picture and PPT windows).
         protected override void OnPDSContentWindowNumChangedEvent(PDSContentWindowNumChangedEvent inEvent)
         {
             base.OnPDSContentWindowNumChangedEvent(inEvent);
             if (!IsPublished && null != statusBar)
             {
                 statusBar.StatusBarView.SetPublishBtnEnable(!VRMeetingPDSContentWindowNumManager.Instance.IsOverPublishedPdfNumberLimit());
+            }
+            else if (null != statusBar && null != myPublishedContentWindowData
+                && (myPublishedContentWindowData.ownerId == VRMeetingDataManager.instance.UsersData.Me.Profile.Id || string.IsNullOrEmpty(myPublishedContentWindowData.ownerId)))
+            {
+                statusBar.StatusBarView.SetUnPublishBtnEnable(!VRMeetingPDSContentWindowNumManager.Instance.IsOverPrivatePdfNumberLimit());
             }
         }
 
