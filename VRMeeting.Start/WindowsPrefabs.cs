@@ -31,6 +31,8 @@ namespace VRMeeting.Start
             PDSStatusBarForPicWindowController picBar = windows.pdsStackUiCntWinPicTemplate.GetComponentInChildren<PDSStatusBarForPicWindowController>(true);
             VRMeetingStart.Button(Child(picBar.gameObject, "resetMoveAndZoomBtn"));
             VRMeetingStart.WireClicks(picBar.transform, ("zoomInBtn", picBar.OnZoomInBtnClick), ("zoomOutBtn", picBar.OnZoomOutBtnClick), ("resetMoveAndZoomBtn", picBar.OnResetMoveAndZoomBtnClick));
+            // The zoom helper moves and zooms the shown picture (the displayer's image, which the others' zoom sets too).
+            VRMeetingStart.Wire(windows.pdsStackUiCntWinPicTemplate.GetComponentInChildren<PDSUiZoomHelper>(true), "controlledTransform", windows.pdsStackUiCntWinPicTemplate.transform.Find("displayer/displayImg"));
             StatusBar<PDSStatusBarForPdfWindowController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
             StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
             // The PDF and slides bars' page buttons turn the page; the slides bar's reload plays the slide again.

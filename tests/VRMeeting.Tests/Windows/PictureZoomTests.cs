@@ -12,6 +12,22 @@ namespace VRMeeting.Tests.Windows
     public class PictureZoomTests
     {
         [Fact]
+        public void ZoomingInAPrivatePictureShowsItBiggerUpToFourTimesWhereTheZoomInButtonGoes()
+        {
+            using (var room = new WindowsRoom())
+            {
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                InteractButton zoomIn = window.StatusBar.transform.Find("zoomInBtn").GetComponent<InteractButton>();
+                for (int i = 0; i < 6; i++)
+                {
+                    zoomIn.OnPressDown(Hand.RIGHT, null);
+                }
+                Assert.Equal(4f, window.transform.Find("displayer/displayImg").localScale.x);
+                Assert.False(zoomIn.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
         public void ZoomingAndPanningAPublishedPictureReachesBob()
         {
             using (var room = new WindowsRoom())
