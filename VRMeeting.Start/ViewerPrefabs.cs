@@ -269,6 +269,14 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(controller, "actionTutorialUI", canvas);
             // The tutorial (the canvas's last child) has a cancel button that closes it.
             VRMeetingStart.WireClicks(Buttons(canvas.transform.GetChild(canvas.transform.childCount - 1), "cancelBtn"), ("cancelBtn", controller.OnActionTutorialCancelBtnClicked));
+            // The hint shown while a 360 video surrounds the viewer (its root, the hint's last child, hidden until then) has a
+            // leave button that takes the viewer out of the video.
+            GameObject hint = new GameObject("viewer360HintController");
+            hint.transform.SetParent(canvas.transform, false);
+            Viewer360HintController hintController = hint.AddComponent<Viewer360HintController>();
+            VRMeetingStart.Wire(controller, "viewer360HintController", hintController);
+            VRMeetingStart.WireHidden(hintController, "uiRoot", hint);
+            VRMeetingStart.WireClicks(Buttons(hint.transform.GetChild(hint.transform.childCount - 1), "leaveButton"), ("leaveButton", hintController.OnLeaveButtonClick));
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 

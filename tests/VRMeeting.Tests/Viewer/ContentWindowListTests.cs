@@ -70,14 +70,52 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        // Bob's picture window, published at the given size (a big screen's size, not one of the scale menu's, is cast).
-        private static void Publish(VRMeetingMultiplayerManager bob, string guid, float scale = 1f)
+        /// <summary>Job 2: Bob shares his movie in 360 mode; the viewer chooses it in the window list: the 360 video
+        /// surrounds her with the hint whose leave button takes her out of it.</summary>
+        [Fact]
+        public void ViewerChoosesBobs360MovieAndLeavesItFromTheHint()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
+                OnlineRoomStateCanvasController canvas = null;
+                Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                ViewerContentWindowPanelController list = canvas.GetComponentInChildren<ViewerContentWindowPanelController>(true);
+                VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false);
+                bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
+                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+                Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob") != null, 600), "bob not online");
+                Publish(bob, "bob-dive", 1f, "mov", JsonUtility.ToJson(new VRMeeting.Data.MovieHlsData { filename = "dive.mp4", hlsUrl = "http://127.0.0.1:1/dive.m3u8", totalVideoDuration = 20 }),
+                    JsonUtility.ToJson(new VRMeeting.PDS.UI.ContentWindow.PDSContentWindowMovExtraData { state = "pause", volume = 50, is360VideoMode = true, hdData = new VRMeeting.Data.MovieHlsData() }));
+                HTCMoviePlayer.Video360SphereManager sphere = HTCMoviePlayer.Video360SphereManager.Instance;
+                ViewerContentWindowItemController movie = null;
+                Assert.True(UnityHost.RunUntil(() => (movie = list.GetComponentsInChildren<ViewerContentWindowItemController>().FirstOrDefault(i => i.ItemType == "mov")) != null && sphere.IsPublishShow, 600), "360 movie not listed");
+
+                canvas.transform.Find("UIRoot/contentWindowsButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                movie.GetComponentInChildren<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Assert.True(sphere.IsShow);
+                UnityEngine.UI.Button leave = canvas.GetComponentInChildren<Viewer360HintController>(true).GetComponentInChildren<UnityEngine.UI.Button>(true);
+                Assert.True(leave.gameObject.activeInHierarchy);
+                leave.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Assert.False(sphere.IsShow);
+                Assert.False(leave.gameObject.activeInHierarchy);
+                // Bob's movie leaves the room's windows (the service keeps them for the process).
+                bool dropped = false;
+                new VrMeetingWebServiceHelper().DeleteContentWindowDataRequest(new UpdatePublishedContentWindowInputData { guid = "bob-dive" }, r => dropped = true, e => { }, true);
+                Assert.True(UnityHost.RunUntil(() => dropped, 600), "window not dropped");
+            }
+            PhotonServerStandIn.Reset();
+        }
+
+        // Bob's window (a picture unless given), published at the given size (a big screen's size, not one of the scale menu's, is cast).
+        private static void Publish(VRMeetingMultiplayerManager bob, string guid, float scale = 1f, string type = "pic", string generic = null, string extra = null)
         {
             bool kept = false;
             new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(new UpdatePublishedContentWindowInputData
             {
-                guid = guid, ownerId = "bob", ownerName = "Bob", contentType = "pic", belongRoomToken = "", scaleX = scale, scaleY = scale, scaleZ = scale,
-                genericData = JsonUtility.ToJson(new SingleFileData { name = "cat.png" }),
+                guid = guid, ownerId = "bob", ownerName = "Bob", contentType = type, belongRoomToken = "", scaleX = scale, scaleY = scale, scaleZ = scale,
+                genericData = generic ?? JsonUtility.ToJson(new SingleFileData { name = "cat.png" }), extraData = extra,
             }, r => kept = true, e => { }, true);
             Assert.True(UnityHost.RunUntil(() => kept, 600), "window not kept");
             bob.SendPublishNewContentWindowMessage(guid);
