@@ -24,6 +24,9 @@ namespace VRMeeting.Start
             menu2D.AddComponent<DesktopViewer2DMenuController>();
             // The version check canvas stays under the 2D menu and opens on a version check.
             AddCanvas<VersionCheckCavnasView, VersionCheckCavnasController>(menu2D, "VersionCheckCanvas");
+            // Its confirm button (OK, or close for a too old app) answers the notice; its link opens the download page.
+            VersionCheckCavnasController versionCheck = menu2D.transform.Find("VersionCheckCanvas").GetComponent<VersionCheckCavnasController>();
+            VRMeetingStart.WireClicks(Buttons(versionCheck.transform.Find("UIRoot"), "confirmButton", "linkButton"), ("confirmButton", versionCheck.OnConfirmdClick), ("linkButton", versionCheck.OnLinkClick));
             // The resource download panel stays under the 2D menu and shows the common resources' download and its errors.
             GameObject download = new GameObject("ViewerResourceDownloadCanvas");
             download.transform.SetParent(menu2D.transform, false);

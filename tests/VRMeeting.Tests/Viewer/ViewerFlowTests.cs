@@ -117,6 +117,41 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
+        /// <summary>Job 2: with the service newer than the app, the viewer signing in gets the update notice on the 2D
+        /// menu; its link opens the download page, its OK closes it and the sign-in goes on to the legal terms.</summary>
+        [Fact]
+        public void NewerServiceNoticeOfTheViewerClosesOnItsOKAndTheSignInGoesOn()
+        {
+            MeetingWebService.MeetingWebServer.ServerVersion = "1.1.0";
+            string vera = "vera-" + System.Guid.NewGuid().ToString("N");
+            ViveMagnetHelper.AddSignedInUser(new AccountProfile { Mail = vera + "@example.com", PublicName = "Vera", PublicId = vera });
+            UnityHost.RealTime = true;
+            try
+            {
+                using (var app = new AppRun(new[] { "--ViewerMode" }))
+                {
+                    SelectAccountStateController account = null;
+                    Assert.True(UnityHost.RunUntil(() => (account = Object.FindObjectOfType<SelectAccountStateController>()) != null, 2000), "no select-account canvas in " + app.State);
+                    UnityHost.Run(2);
+                    account.transform.Find("UIRoot/AccountRoot/viveportAccountButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    GameObject notice = Object.FindObjectOfType<VersionCheckCavnasController>().transform.Find("UIRoot").gameObject;
+                    Assert.True(UnityHost.RunUntil(() => notice.activeSelf, 1200), "no update notice in " + app.State);
+                    notice.transform.Find("linkButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    Assert.Contains(UrlUtils.VersionCheckDownloadGeneralLink, Application.OpenedURLs);
+                    notice.transform.Find("confirmButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    Assert.False(notice.activeSelf);
+                    Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<LoadPersonalResourceStateCanvasController>()?.transform.Find("UIRoot").gameObject.activeSelf == true, 1200), "no legal terms in " + app.State);
+                    SocialManager.instance.AccountSignOut();
+                }
+            }
+            finally
+            {
+                UnityHost.RealTime = false;
+                ViveMagnetHelper.ClearSignedInUsers();
+                MeetingWebService.MeetingWebServer.ServerVersion = "1.0.0";
+            }
+        }
+
             /// <summary>The host's microphone lock toast replaces the self-mute toast, keeps it away while shown and goes after 5 s.</summary>
         [Fact]
         public void HostMicrophoneLockToastHidesSelfMuteAndTimesOut()
