@@ -24,6 +24,9 @@ namespace VRMeeting.Start
             menu2D.AddComponent<DesktopViewer2DMenuController>();
             // The version check canvas stays under the 2D menu and opens on a version check.
             AddCanvas<VersionCheckCavnasView, VersionCheckCavnasController>(menu2D, "VersionCheckCanvas");
+            // Its confirm button (OK, or close for a too old app) answers the notice; its link opens the download page.
+            VersionCheckCavnasController versionCheck = menu2D.transform.Find("VersionCheckCanvas").GetComponent<VersionCheckCavnasController>();
+            VRMeetingStart.WireClicks(Buttons(versionCheck.transform.Find("UIRoot"), "confirmButton", "linkButton"), ("confirmButton", versionCheck.OnConfirmdClick), ("linkButton", versionCheck.OnLinkClick));
             // The resource download panel stays under the 2D menu and shows the common resources' download and its errors.
             GameObject download = new GameObject("ViewerResourceDownloadCanvas");
             download.transform.SetParent(menu2D.transform, false);
@@ -269,6 +272,14 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(controller, "actionTutorialUI", canvas);
             // The tutorial (the canvas's last child) has a cancel button that closes it.
             VRMeetingStart.WireClicks(Buttons(canvas.transform.GetChild(canvas.transform.childCount - 1), "cancelBtn"), ("cancelBtn", controller.OnActionTutorialCancelBtnClicked));
+            // The hint shown while a 360 video surrounds the viewer (its root, the hint's last child, hidden until then) has a
+            // leave button that takes the viewer out of the video.
+            GameObject hint = new GameObject("viewer360HintController");
+            hint.transform.SetParent(canvas.transform, false);
+            Viewer360HintController hintController = hint.AddComponent<Viewer360HintController>();
+            VRMeetingStart.Wire(controller, "viewer360HintController", hintController);
+            VRMeetingStart.WireHidden(hintController, "uiRoot", hint);
+            VRMeetingStart.WireClicks(Buttons(hint.transform.GetChild(hint.transform.childCount - 1), "leaveButton"), ("leaveButton", hintController.OnLeaveButtonClick));
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);
         }
 
