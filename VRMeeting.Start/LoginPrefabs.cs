@@ -32,11 +32,12 @@ namespace VRMeeting.Start
             LobbyPrefabSettings.MenuPrefabs lobby = Resources.Load<LobbyPrefabSettings>(settingsFolder + PrefabSourceType.LobbyPrefab + "Settings").MenuPrefabsCategory;
             lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuView>();
             ViveportUserLoginMenuController login = lobby.viveportLoginMenuPrefab.AddComponent<ViveportUserLoginMenuController>();
-            // The privacy and account terms buttons (their press part) open their pages.
+            // The privacy, account terms and legal (EULA) buttons (their press part) open their pages.
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("PrivacyInBtn").gameObject);
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("AccountsTermAndConditionsBtn").gameObject);
+            VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("LegalBtn").gameObject);
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("PrivacyInBtn", login.OnPrivacyBtnClicked),
-                ("AccountsTermAndConditionsBtn", login.OnAccountTermsAndConditionsBtnClicked));
+                ("AccountsTermAndConditionsBtn", login.OnAccountTermsAndConditionsBtnClicked), ("LegalBtn", login.OnEULABtnClicked));
             // The mail and password fields (their press part) open the keyboard for them.
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("UsernameField").gameObject);
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("PasswordField").gameObject);

@@ -33,6 +33,11 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
             Assert.False(page.IsShow());
             Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
+
+            // The legal button beside it opens the EULA.
+            login.transform.Find("LegalBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+            Assert.True(UnityHost.RunUntil(() => legal.gameObject.activeSelf, 100));
+            Assert.Equal("<u>EULA</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
         }
 
         [Fact]
