@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using VRMeeting.PDS;
 using VRMeeting.PDS.UI;
@@ -45,6 +46,10 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(pdfBar.transform, ("nextPageBtn", pdfBar.OnNextPageBtnClick), ("previousPageBtn", pdfBar.OnPreviousPageBtnClick));
             VRMeetingStart.WireClicks(pptBar.transform, ("nextPageBtn", pptBar.OnNextPageBtnClick), ("previousPageBtn", pptBar.OnPreviousPageBtnClick),
                 ("reloadPageBtn", pptBar.OnReloadPageBtnClick));
+            // The bars' controls that change a published window for everyone: one who does not control it gets the bar for requesters instead.
+            ControlBars(picBar, "zoomInBtn", "zoomOutBtn", "resetMoveAndZoomBtn");
+            ControlBars(pdfBar, "nextPageBtn", "previousPageBtn");
+            ControlBars(pptBar, "nextPageBtn", "previousPageBtn", "reloadPageBtn");
             View(windows.pdsStackUiCntWinPicTemplate.GetComponent<PDSUiStackObj>());
             View(windows.pdsStackUiCntWinPdfTemplate.GetComponent<PDSUiStackObj>());
             View(windows.pdsStackUiCntWinPptTemplate.GetComponent<PDSUiStackObj>());
@@ -125,6 +130,11 @@ namespace VRMeeting.Start
             // A file's selected frame shows once it is pressed.
             singleFile.transform.Find("view/selectedFrame").gameObject.SetActive(false);
             return fileBrowser;
+        }
+
+        private static void ControlBars(PDSStatusBarBaseController bar, params string[] controls)
+        {
+            VRMeetingStart.Wire(bar.StatusBarView, "controlBars", System.Array.ConvertAll(controls, control => bar.transform.Find(control).gameObject).Append(bar.transform.Find("openScaleMenuBtn").gameObject).ToArray());
         }
 
         // The window's status bar: its controller and view on one object, the controller knowing the window.

@@ -137,6 +137,8 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>()) != null, 600));
                 // Publishing is Bob's alone: her bar shows no publish button that would make his window hers.
                 Assert.False(window.StatusBar.StatusBarView.transform.Find("publishBtn").gameObject.activeSelf);
+                // Nor the page and scale buttons that would turn or scale his window for everyone before she has control.
+                Assert.False(window.StatusBar.transform.Find("nextPageBtn").gameObject.activeSelf || window.StatusBar.transform.Find("openScaleMenuBtn").gameObject.activeSelf);
 
                 window.StatusBar.StatusBarView.transform.Find("requestControlBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
