@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using VRMeeting.PDS;
 using VRMeeting.PDS.UI;
@@ -46,7 +47,7 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(pdfBar.transform, ("nextPageBtn", pdfBar.OnNextPageBtnClick), ("previousPageBtn", pdfBar.OnPreviousPageBtnClick));
             VRMeetingStart.WireClicks(pptBar.transform, ("nextPageBtn", pptBar.OnNextPageBtnClick), ("previousPageBtn", pptBar.OnPreviousPageBtnClick),
                 ("reloadPageBtn", pptBar.OnReloadPageBtnClick));
-            // The bars' controls that change a published window for everyone: one who does not control it gets the bar for requesters instead.
+            // The bars' other controls that change a published window for everyone (with the scale menu's button).
             ControlBars(picBar, "zoomInBtn", "zoomOutBtn", "resetMoveAndZoomBtn");
             ControlBars(pdfBar, "nextPageBtn", "previousPageBtn");
             ControlBars(pptBar, "nextPageBtn", "previousPageBtn", "reloadPageBtn");
@@ -134,7 +135,8 @@ namespace VRMeeting.Start
 
         private static void ControlBars(PDSStatusBarBaseController bar, params string[] controls)
         {
-            VRMeetingStart.Wire(bar.StatusBarView, "controlBars", System.Array.ConvertAll(controls, control => bar.transform.Find(control).gameObject).Append(bar.transform.Find("openScaleMenuBtn").gameObject).ToArray());
+            GameObject[] scale = (GameObject[])typeof(PDSStatusBarBaseView).GetField("controlBars", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar.StatusBarView);
+            VRMeetingStart.Wire(bar.StatusBarView, "controlBars", scale.Concat(controls.Select(control => bar.transform.Find(control).gameObject)).ToArray());
         }
 
         // The window's status bar: its controller and view on one object, the controller knowing the window.
@@ -173,6 +175,8 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(scaleMenu, ("05XBtn", view.On05XBtnClick), ("05XBtn", controller.On05XBtnClick), ("1XBtn", view.On1XBtnClick), ("1XBtn", controller.On1XBtnClick),
                 ("2XBtn", view.On2XBtnClick), ("2XBtn", controller.On2XBtnClick), ("4XBtn", view.On4XBtnClick), ("4XBtn", controller.On4XBtnClick), ("8XBtn", view.On8XBtnClick), ("8XBtn", controller.On8XBtnClick));
             VRMeetingStart.WireHidden(view, "barForRequester", view.gameObject);
+            // The scale menu's button is a control of the bar: a user who does not control a published window gets the bar for requesters instead.
+            VRMeetingStart.Wire(view, "controlBars", new[] { view.transform.Find("openScaleMenuBtn").gameObject });
             VRMeetingStart.WireHidden(controller, "customCursorForDragging", controller.gameObject);
             // The buttons a bar shows once its window is published, locked, offered to a free user, its menus opened or
             // control asked for: hidden until then, as the bar's prefab holds them.
