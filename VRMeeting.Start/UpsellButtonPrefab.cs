@@ -27,7 +27,12 @@ namespace VRMeeting.Start
             // hidden until then, as the window prefab holds them.
             foreach (string piece in new[] { "lockObj", "castLimitedMsg", "castLimitedMsgWhenSharing", "oriBtnHint" })
             {
-                VRMeetingStart.WireHidden(handler, piece, hover);
+                GameObject shown = VRMeetingStart.WireHidden(handler, piece, hover);
+                // Each quota message holds its text, shown and hidden with it.
+                if (piece.StartsWith("castLimitedMsg"))
+                {
+                    VRMeetingStart.Wire(handler, piece + "Text", WindowsPrefabs.Child(shown, piece + "Text").AddComponent<TMPro.TextMeshProUGUI>());
+                }
             }
         }
     }

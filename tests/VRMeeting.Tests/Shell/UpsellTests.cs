@@ -71,6 +71,9 @@ namespace VRMeeting.Tests.Shell
                     upsellButton.OnEverySingleHandHoverEnter(Hand.RIGHT, new InputInfo());
                     Assert.True(Field<GameObject>(upsellButton, "castLimitedMsgWhenSharing").activeSelf);
                     Assert.EndsWith("30:00 left in your trial", Field<TMPro.TextMeshProUGUI>(upsellButton, "castLimitedMsgWhenSharingText").text);
+                    // The hover ends: the message goes, its text with it.
+                    upsellButton.OnEverySingleHandHoverExit(Hand.RIGHT, new InputInfo());
+                    Assert.False(Field<TMPro.TextMeshProUGUI>(upsellButton, "castLimitedMsgWhenSharingText").gameObject.activeInHierarchy);
                 }
                 finally
                 {
