@@ -267,6 +267,12 @@ namespace VRMeeting.Start
             // not had it (or on the tutorial button): both closed until asked for, as the canvas prefab holds them.
             VRMeetingStart.WireHidden(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), "emojiListDialog", uiRoot);
             VRMeetingStart.WireHidden(controller, "actionTutorialUI", canvas);
+            // The meeting minutes warning and the power save mask hold their texts, shown and hidden with them.
+            foreach (var (piece, text) in new[] { ("meetingMinutesWarningObject", "meetingMinutesWarningText"), ("powerSaveMaskObject", "powerSaveDescriptionText") })
+            {
+                GameObject shown = VRMeetingStart.WireHidden(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), piece, uiRoot);
+                VRMeetingStart.Wire(uiRoot.GetComponent<OnlineRoomStateCanvasView>(), text, WindowsPrefabs.Child(shown, text).AddComponent<TMPro.TextMeshProUGUI>());
+            }
             // The tutorial (the canvas's last child) has a cancel button that closes it.
             VRMeetingStart.WireClicks(Buttons(canvas.transform.GetChild(canvas.transform.childCount - 1), "cancelBtn"), ("cancelBtn", controller.OnActionTutorialCancelBtnClicked));
             Resources.Register("UIPrefab/OnlineRoomStateCanvas", canvas);

@@ -40,6 +40,8 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.viewerModeActionTutorial);
                 actionTutorial.transform.Find("cancelBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.False(actionTutorial.activeSelf);
+                // Nothing is recorded and the view is awake: the recording warning's and the power save's texts are not shown.
+                Assert.DoesNotContain(canvas.GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.name == "meetingMinutesWarningText" || t.name == "powerSaveDescriptionText");
                 // The mouse on the mute button shows its hint text until it leaves.
                 GameObject muteHint = canvas.transform.Find("UIRoot/muteTextUGUI").gameObject;
                 Assert.False(muteHint.activeSelf);
