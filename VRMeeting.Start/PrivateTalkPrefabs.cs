@@ -40,10 +40,12 @@ namespace VRMeeting.Start
                 viewerView.transform.SetParent(viewerMenu.transform, false);
                 viewerView.AddComponent<ViewerPrivateTalkMenuView>();
                 ViewerPrivateTalkMenuController viewerTalk = viewerMenu.AddComponent<ViewerPrivateTalkMenuController>();
-                // Its accept/hold, decline/end and cancel buttons, as the prefab's inspector wires them.
+                // Its accept/hold, decline/end and cancel buttons, as the prefab's inspector wires them, each holding its label.
                 foreach (string button in new[] { "confirmButton", "cancelButton", "cancelOnlyButton" })
                 {
-                    viewerView.transform.Find(button).gameObject.AddComponent<UnityEngine.UI.Button>();
+                    GameObject buttonObject = viewerView.transform.Find(button).gameObject;
+                    buttonObject.AddComponent<UnityEngine.UI.Button>();
+                    VRMeetingStart.Wire(viewerView.GetComponent<ViewerPrivateTalkMenuView>(), button + "Text", WindowsPrefabs.Child(buttonObject, button + "Text").AddComponent<TMPro.TextMeshProUGUI>());
                 }
                 VRMeetingStart.WireClicks(viewerView.transform, ("confirmButton", viewerTalk.OnConfirmButtonClicked),
                     ("cancelButton", viewerTalk.OnCancelButtonClicked), ("cancelOnlyButton", viewerTalk.OnCancelButtonClicked));

@@ -79,6 +79,8 @@ namespace VRMeeting.Tests.Collab
                         }
                     }
                     ViewerPrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
+                    // Waiting for Bob: only her cancel shows, with its label.
+                    Assert.Equal(new[] { "cancelOnlyButtonText" }, annMenu.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.name).Where(n => n.EndsWith("ButtonText")));
                     // Its minimize button keeps the full menu on the PC viewer (it minimizes on phones and tablets only).
                     annMenu.OnMinimumButtonClick();
                     Assert.True(annMenu.transform.Find("generalViewRoot").gameObject.activeSelf);
