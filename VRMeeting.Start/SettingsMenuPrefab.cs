@@ -54,6 +54,11 @@ namespace VRMeeting.Start
             {
                 VRMeetingStart.Button(audio.transform.Find(button).gameObject);
             }
+            // The voice test's two start buttons (the disabled one shown while the recording plays) each hold their label.
+            foreach (var (button, label) in new[] { ("enabledStartStopButton", "startText"), ("disabledStartStopButton", "disableButtonStartText") })
+            {
+                VRMeetingStart.Wire(audio.GetComponent<PDSAudioSettingsMenuView>(), label, WindowsPrefabs.Child(audio.transform.Find(button).gameObject, label).AddComponent<TMPro.TextMeshProUGUI>());
+            }
             VRMeetingStart.WireClicks(audio.transform, ("enabledStartStopButton", audio.OnTestVoiceQualityButtonPressed),
                 ("muteStatusButton", audio.OnEnvironmentSoundMutePressed), ("unmuteStatusButton", audio.OnEnvironmentSoundUnmutePressed));
             VRMeetingStart.Wire(controller, "audioSettingsMenuController", audio);

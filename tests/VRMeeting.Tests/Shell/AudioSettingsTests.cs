@@ -1,3 +1,4 @@
+using System.Linq;
 using CommonComponent.LogManager;
 using Photon.Voice.PUN;
 using UnityEngine;
@@ -29,6 +30,8 @@ namespace VRMeeting.Tests.Shell
                 UnityHost.Run(5);
                 Assert.True(LogManager.instance.IsRecordingVoiceLog());
                 Assert.False(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
+                // The test's button shows its label; the disabled button's is hidden with it.
+                Assert.Equal(new[] { "startText" }, audio.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.name).Where(n => n == "startText" || n == "disableButtonStartText"));
 
                 // To the help page.
                 settings.OnHelpSettingPressed();
