@@ -49,6 +49,10 @@ namespace VRMeeting.Start
                 }
                 VRMeetingStart.WireClicks(viewerView.transform, ("confirmButton", viewerTalk.OnConfirmButtonClicked),
                     ("cancelButton", viewerTalk.OnCancelButtonClicked), ("cancelOnlyButton", viewerTalk.OnCancelButtonClicked));
+                // Its minimized view (phones and tablets) holds the other user's name and icon, hidden with it.
+                GameObject minimum = VRMeetingStart.WireHidden(viewerTalk, "minimumViewRoot", viewerMenu);
+                VRMeetingStart.Wire(viewerView.GetComponent<ViewerPrivateTalkMenuView>(), "minimumNameText", WindowsPrefabs.Child(minimum, "minimumNameText").AddComponent<TMPro.TextMeshProUGUI>());
+                VRMeetingStart.Wire(viewerView.GetComponent<ViewerPrivateTalkMenuView>(), "minimumAvatarIconImage", WindowsPrefabs.Child(minimum, "minimumAvatarIconImage").AddComponent<UnityEngine.UI.Image>());
                 VRMeetingStart.Wire(canvas.GetComponent<OnlineRoomStateCanvasController>(), "viewerPrivateTalkMenuPrefab", viewerMenu);
             }
         }

@@ -84,6 +84,7 @@ namespace VRMeeting.Tests.Collab
                     // Its minimize button keeps the full menu on the PC viewer (it minimizes on phones and tablets only).
                     annMenu.OnMinimumButtonClick();
                     Assert.True(annMenu.transform.Find("generalViewRoot").gameObject.activeSelf);
+                    Assert.DoesNotContain("minimumNameText", annMenu.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.name));
 
                     CollabRoom.SignIn("bob");
                     Click(Menu(PrivateTalkStatus.ReceivedInvite), "confirmButton");
