@@ -79,6 +79,8 @@ namespace VRMeeting.Start
             GameObject webBrowse = UnityHost.NewPrefab("WebViewDialog");
             VRMeetingWebViewDialogController webDialog = LoginPrefabs.FillWebView<VRMeetingWebViewDialogController>(webBrowse);
             VRMeetingStart.Wire(webDialog, "actionsController", webDialog.GetWebView().GetComponent<SelteRen.WebViewActionsController>());
+            // The web dialog's close button (its view names the button's text) closes it.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(webBrowse, "closeBtn"), ("closeBtn", webDialog.OnCloseBtnClicked));
             VRMeetingStart.Wire(help, "webBrowsePrefab", webBrowse);
         }
 

@@ -43,6 +43,9 @@ namespace VRMeeting.Tests.Media
                 Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>(), button);
                 Assert.True(UnityHost.RunUntil(() => dialog.GetWebView().CurrentSetUrl == url, 100));
             }
+            // Its close button closes it.
+            Login.SignInTests.Press(dialog, "closeBtn");
+            Assert.False(dialog.gameObject.activeSelf);
         }
 
         [Fact]
