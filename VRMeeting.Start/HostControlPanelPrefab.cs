@@ -91,6 +91,9 @@ namespace VRMeeting.Start
             Transform confirmDialog = AvatarServices.Buttons(hostCodeDialogView.transform.Find("confirmHostDialogGo").gameObject, "confirmBtn");
             VRMeetingStart.WireClicks(inputDialog, ("confirmHostCodeBtn", hostCodeDialogController.OnConfirmHostCodeBtnClick), ("cancelHostCodeBtn", hostCodeDialogController.OnCancelHostCodeBtnClick));
             VRMeetingStart.WireClicks(confirmDialog, ("confirmBtn", hostCodeDialogController.OnConfirmBtnClick));
+            // The code field (its press part) opens the keyboard again once it was closed.
+            VRMeetingStart.Button(hostCodeDialogView.transform.Find("hostCodeInputField").gameObject);
+            VRMeetingStart.WireClicks(hostCodeDialogView.transform, ("hostCodeInputField", hostCodeDialogController.OnInputClick));
 
             // The panel factory's templates get the host control panel.
             AddPanelTemplate(prefabManager, panel);

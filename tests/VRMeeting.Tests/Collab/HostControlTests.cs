@@ -69,6 +69,12 @@ namespace VRMeeting.Tests.Collab
 
             VRMeeting.Tests.Login.SignInTests.Press(panel, "hostCodeDialogBtn");
             Assert.True(dialog.transform.Find("dialogView/inputCodeDialogGo").gameObject.activeSelf);
+            // Her keyboard closed, a press on the code field opens it again.
+            MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+            VRMeeting.Tests.Login.SignInTests.Press(keyboard, "closeBtn");
+            Assert.True(UnityHost.RunUntil(() => !keyboard.gameObject.activeSelf, 60));
+            VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/hostCodeInputField");
+            Assert.True(keyboard.gameObject.activeSelf);
             TMP_InputField code = dialog.GetComponentInChildren<TMP_InputField>(true);
             code.text = "host-8";
             VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/inputCodeDialogGo/confirmHostCodeBtn");
