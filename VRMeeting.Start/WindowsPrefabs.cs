@@ -63,6 +63,8 @@ namespace VRMeeting.Start
             PDSPanelFileBrowserHintController hint = fileBrowser.GetComponentInChildren<PDSPanelFileBrowserHintController>(true);
             VRMeetingStart.Button(hint.transform.Find("hintText").gameObject);
             VRMeetingStart.WireClicks(hint.transform, ("hintText", hint.OnHintTextClick));
+            // Its close button closes it for good.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(hint.gameObject, "closeHintBtn"), ("closeHintBtn", hint.OnCloseHintBtnClick));
 
             PDSPanelFileBrowserFileListSlot[] lists = new PDSPanelFileBrowserFileListSlot[FileCategories.Length];
             for (int i = 0; i < FileCategories.Length; i++)

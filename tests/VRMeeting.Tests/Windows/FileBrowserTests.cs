@@ -31,6 +31,19 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
+        public void TheUploadHintsCloseButtonClosesItForGood()
+        {
+            using (var room = new WindowsRoom())
+            {
+                VRMeetingDataManager.instance.PersonalSavedData.TotalData.ClosedUploadFileHint = false;
+                PDSPanelFileBrowserHintController hint = room.OpenFileBrowser().GetComponentInChildren<PDSPanelFileBrowserHintController>();
+                Login.SignInTests.Press(hint, "closeHintBtn");
+                Assert.True(UnityHost.RunUntil(() => !hint.gameObject.activeSelf, 300));
+                Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.ClosedUploadFileHint);
+            }
+        }
+
+        [Fact]
         public void PressingAFileShowsItsPreviewAndOpenMakesAPictureWindow()
         {
             using (var room = new WindowsRoom())
