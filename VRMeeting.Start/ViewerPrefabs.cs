@@ -179,6 +179,10 @@ namespace VRMeeting.Start
             GameObject moveObject = new GameObject("AvatarMoveController");
             moveObject.transform.SetParent(canvas.transform, false);
             NoneLanneVoMoveController move = moveObject.AddComponent<NoneLanneVoMoveController>();
+            // A click on the view goes to the move controller through the prefab's event trigger (a double click moves the viewer).
+            var click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(click.callback, move.OnPointerClick);
+            moveObject.AddComponent<EventTrigger>().triggers.Add(click);
             VRMeetingStart.Wire(move, "nonVrRoomStateController", controller);
             VRMeetingStart.Wire(controller, "avatarMoveController", move);
             GameObject toasts = AddCanvasUnder<ToastNotificationView, ToastNotificationController>(canvas, controller, "toastController");

@@ -47,7 +47,7 @@ namespace VRMeeting.Tests.Collab
                     UnityHost.Run(1);
                     for (int click = 1; click <= 2; click++)
                     {
-                        move.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { clickCount = click, clickTime = Time.unscaledTime, position = Input.mousePosition });
+                        move.GetComponent<UnityEngine.EventSystems.EventTrigger>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { clickCount = click, clickTime = Time.unscaledTime, position = Input.mousePosition });
                     }
                     Input.SetMousePosition(Vector3.zero);
                     UnityHost.Run(2);
