@@ -206,6 +206,9 @@ namespace VRMeeting.Start
             sendButton.transform.SetParent(sendLogView.Find("beforeSendPanel"), false);
             sendButton.AddComponent<UnityEngine.UI.Button>();
             VRMeetingStart.WireClicks(sendButton.transform.parent, ("sendBtn", sendLog.GetComponent<SendLogCanvasController>().OnSendLogSendBtnClick));
+            // Its cancel on that page and its done on the page after sending take the viewer back to the room.
+            VRMeetingStart.WireClicks(Buttons(sendLogView.Find("beforeSendPanel"), "cancelBtn"), ("cancelBtn", sendLog.GetComponent<SendLogCanvasController>().OnSendLogCancelButtonClick));
+            VRMeetingStart.WireClicks(Buttons(sendLogView.Find("afterSentPanel"), "doneBtn"), ("doneBtn", sendLog.GetComponent<SendLogCanvasController>().OnSendLogDoneButtonClick));
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
             AddContentWindowPanel(canvas, controller);

@@ -140,6 +140,10 @@ namespace VRMeeting.Tests.Viewer
                     canvas.OnSendLogIconBtnClicked();
                     SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
                     Assert.True(page.gameObject.activeInHierarchy);
+                    // Cancel takes him back to the room; he opens the page again.
+                    page.transform.Find("UIRoot/beforeSendPanel/cancelBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    Assert.False(page.gameObject.activeInHierarchy);
+                    canvas.OnSendLogIconBtnClicked();
                     LogUploadedEvent sent = null;
                     EventBus.StartListeningEvent<LogUploadedEvent>(e => sent = e);
                     page.OnSendLogSendBtnClick();
@@ -147,6 +151,9 @@ namespace VRMeeting.Tests.Viewer
                     Assert.Equal("/upload", uploaded);
                     Assert.True(sent.ticketNumber > 0);
                     Assert.StartsWith("meeting", sent.roomId);
+                    // Done, on the page after sending, takes him back to the room.
+                    page.transform.Find("UIRoot/afterSentPanel/doneBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    Assert.False(page.gameObject.activeInHierarchy);
                 }
                 finally
                 {
