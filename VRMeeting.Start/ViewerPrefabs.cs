@@ -259,6 +259,8 @@ namespace VRMeeting.Start
             // Its voice processing switches: echo cancellation, noise suppression, gain control.
             VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "aecButton", "noiseSuppressionButton", "agcButton"), ("aecButton", debugController.ToggleAECButtonClick),
                 ("noiseSuppressionButton", debugController.ToggleNoiseSuppressionButtonClick), ("agcButton", debugController.ToggleAGCButtonClick));
+            // Its hide button closes it.
+            VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "hideButton"), ("hideButton", debugController.HideDebugInfoButtonClick));
             // The view's row of function icons (showing and hiding the icons moves the row's layout padding).
             GameObject iconRow = new GameObject("FunctionIconLayoutRoot");
             iconRow.transform.SetParent(uiRoot.transform, false);

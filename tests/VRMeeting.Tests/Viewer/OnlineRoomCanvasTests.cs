@@ -300,6 +300,9 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(opened, "no debug panel after the long press");
                 UnityHost.Run(30);
                 Assert.Contains(Object.FindObjectOfType<CommonDebugInfo2DView>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.StartsWith("FPS: "));
+                // Its hide button closes it.
+                panel.transform.Find("hideButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Assert.False(panel.activeSelf);
             }
             PhotonServerStandIn.Reset();
         }
