@@ -47,6 +47,9 @@ namespace VRMeeting.Start
             legalController.UIRoot.SetActive(false);
             // Its agree and disagree buttons answer the terms.
             VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "agreeButton", "disagreeButton"), ("agreeButton", legalController.OnAgreeClick), ("disagreeButton", legalController.OnDisagreeClick));
+            // Its privacy policy and service agreement texts open those pages.
+            VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "privacyPolicyText", "serviceAgreementText"),
+                ("privacyPolicyText", legalController.OnPrivacyPolicyTextClick), ("serviceAgreementText", legalController.OnServiceAgreementTextClick));
             Resources.Register("UIPrefab/LoadPersonalResourceStateCanvas", legal);
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).

@@ -61,6 +61,12 @@ namespace VRMeeting.Tests.Viewer
                     && legal.transform.Find("UIRoot").gameObject.activeSelf, 1200), "no legal terms in " + app.State);
                 // The canvas's Viveport account button signed in the machine's account.
                 Assert.Equal("Dan", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
+                // Its privacy policy and service agreement texts open those pages.
+                foreach (string link in new[] { "privacyPolicyText", "serviceAgreementText" })
+                {
+                    legal.transform.Find("UIRoot/" + link).GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                }
+                Assert.Equal(new[] { UrlUtils.PrivacyEN, UrlUtils.ViewerTermsOfUseEN }, Application.OpenedURLs.TakeLast(2));
                 legal.transform.Find("UIRoot/agreeButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1200), "stuck in " + app.State);
                 app.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
