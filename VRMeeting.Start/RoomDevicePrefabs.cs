@@ -39,6 +39,9 @@ namespace VRMeeting.Start
                 buttonObject.SetActive(button == "muteButtonObject");
                 VRMeetingStart.Wire(muteMicFunction, button, buttonObject);
             }
+            // The pointer's press on the mute button mutes the microphone, on the unmute button turns it on again.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(muteMic.transform.Find("muteButtonObject").gameObject).OnPressedEvent, muteMicFunction.MuteSelfMic);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(muteMic.transform.Find("unmuteButtonObject").gameObject).OnPressedEvent, muteMicFunction.UnmuteSelfMic);
             GameObject settings = new GameObject("SettingsFunction");
             settings.transform.SetParent(view.transform, false);
             PDSSettingsFunction settingsFunction = settings.AddComponent<PDSSettingsFunction>();

@@ -45,10 +45,10 @@ namespace VRMeeting.Tests.Voice
                         Assert.False(((GameObject)typeof(PDSMuteMicFunction).GetField(shown, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(muteButton)).activeInHierarchy, shown);
                     }
 
-                    muteButton.MuteSelfMic();
+                    Login.SignInTests.Press(muteButton, "muteButtonObject");
                     UnityHost.Run(5);
                     Assert.False(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
-                    muteButton.UnmuteSelfMic();
+                    Login.SignInTests.Press(muteButton, "unmuteButtonObject");
                     UnityHost.Run(5);
                     Assert.True(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
                 }
