@@ -50,6 +50,9 @@ namespace VRMeeting.Start
             legalController.UIRoot.SetActive(false);
             // Its agree and disagree buttons answer the terms.
             VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "agreeButton", "disagreeButton"), ("agreeButton", legalController.OnAgreeClick), ("disagreeButton", legalController.OnDisagreeClick));
+            // Its privacy policy and service agreement texts open those pages.
+            VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "privacyPolicyText", "serviceAgreementText"),
+                ("privacyPolicyText", legalController.OnPrivacyPolicyTextClick), ("serviceAgreementText", legalController.OnServiceAgreementTextClick));
             Resources.Register("UIPrefab/LoadPersonalResourceStateCanvas", legal);
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).
@@ -182,6 +185,10 @@ namespace VRMeeting.Start
             GameObject moveObject = new GameObject("AvatarMoveController");
             moveObject.transform.SetParent(canvas.transform, false);
             NoneLanneVoMoveController move = moveObject.AddComponent<NoneLanneVoMoveController>();
+            // A click on the view goes to the move controller through the prefab's event trigger (a double click moves the viewer).
+            var click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(click.callback, move.OnPointerClick);
+            moveObject.AddComponent<EventTrigger>().triggers.Add(click);
             VRMeetingStart.Wire(move, "nonVrRoomStateController", controller);
             VRMeetingStart.Wire(controller, "avatarMoveController", move);
             GameObject toasts = AddCanvasUnder<ToastNotificationView, ToastNotificationController>(canvas, controller, "toastController");
@@ -205,6 +212,9 @@ namespace VRMeeting.Start
             sendButton.transform.SetParent(sendLogView.Find("beforeSendPanel"), false);
             sendButton.AddComponent<UnityEngine.UI.Button>();
             VRMeetingStart.WireClicks(sendButton.transform.parent, ("sendBtn", sendLog.GetComponent<SendLogCanvasController>().OnSendLogSendBtnClick));
+            // Its cancel on that page and its done on the page after sending take the viewer back to the room.
+            VRMeetingStart.WireClicks(Buttons(sendLogView.Find("beforeSendPanel"), "cancelBtn"), ("cancelBtn", sendLog.GetComponent<SendLogCanvasController>().OnSendLogCancelButtonClick));
+            VRMeetingStart.WireClicks(Buttons(sendLogView.Find("afterSentPanel"), "doneBtn"), ("doneBtn", sendLog.GetComponent<SendLogCanvasController>().OnSendLogDoneButtonClick));
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
             AddContentWindowPanel(canvas, controller);
@@ -255,6 +265,8 @@ namespace VRMeeting.Start
             // Its voice processing switches: echo cancellation, noise suppression, gain control.
             VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "aecButton", "noiseSuppressionButton", "agcButton"), ("aecButton", debugController.ToggleAECButtonClick),
                 ("noiseSuppressionButton", debugController.ToggleNoiseSuppressionButtonClick), ("agcButton", debugController.ToggleAGCButtonClick));
+            // Its hide button closes it.
+            VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "hideButton"), ("hideButton", debugController.HideDebugInfoButtonClick));
             // The view's row of function icons (showing and hiding the icons moves the row's layout padding).
             GameObject iconRow = new GameObject("FunctionIconLayoutRoot");
             iconRow.transform.SetParent(uiRoot.transform, false);

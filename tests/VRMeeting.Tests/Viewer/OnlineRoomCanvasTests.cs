@@ -142,6 +142,10 @@ namespace VRMeeting.Tests.Viewer
                     canvas.OnSendLogIconBtnClicked();
                     SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
                     Assert.True(page.gameObject.activeInHierarchy);
+                    // Cancel takes him back to the room; he opens the page again.
+                    page.transform.Find("UIRoot/beforeSendPanel/cancelBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    Assert.False(page.gameObject.activeInHierarchy);
+                    canvas.OnSendLogIconBtnClicked();
                     LogUploadedEvent sent = null;
                     EventBus.StartListeningEvent<LogUploadedEvent>(e => sent = e);
                     page.OnSendLogSendBtnClick();
@@ -149,6 +153,9 @@ namespace VRMeeting.Tests.Viewer
                     Assert.Equal("/upload", uploaded);
                     Assert.True(sent.ticketNumber > 0);
                     Assert.StartsWith("meeting", sent.roomId);
+                    // Done, on the page after sending, takes him back to the room.
+                    page.transform.Find("UIRoot/afterSentPanel/doneBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    Assert.False(page.gameObject.activeInHierarchy);
                 }
                 finally
                 {
@@ -211,7 +218,7 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(1);
                 for (int click = 1; click <= 2; click++)
                 {
-                    move.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { clickCount = click, clickTime = Time.unscaledTime, position = Input.mousePosition });
+                    move.GetComponent<UnityEngine.EventSystems.EventTrigger>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { clickCount = click, clickTime = Time.unscaledTime, position = Input.mousePosition });
                 }
                 Input.SetMousePosition(Vector3.zero);
                 Assert.Equal(teleportable, teleported);
@@ -295,6 +302,9 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(opened, "no debug panel after the long press");
                 UnityHost.Run(30);
                 Assert.Contains(Object.FindObjectOfType<CommonDebugInfo2DView>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.StartsWith("FPS: "));
+                // Its hide button closes it.
+                panel.transform.Find("hideButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Assert.False(panel.activeSelf);
             }
             PhotonServerStandIn.Reset();
         }
