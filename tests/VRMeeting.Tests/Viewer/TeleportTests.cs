@@ -39,15 +39,15 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
-        /// <summary>Job 3: the arc aimed down at the room's floor (a teleportable object) ends on it; letting go of the
-        /// touchpad puts the user where the arc ended.</summary>
+        /// <summary>Job 3: in a room the arc aimed down at the room's floor (a teleportable object the start lays) ends on
+        /// it; letting go of the touchpad puts the user where the arc ended.</summary>
         [Fact]
         public void ArcAimedAtTheTeleportableFloorPutsTheUserWhereItEnds()
         {
-            using (new AppRun(new string[0], "Vive"))
+            using (var app = new AppRun(new string[0], "Vive"))
             {
+                SafeZoneTests.EnterTheRoom(app);
                 TeleporterUp();
-                TheRoomsFloor();
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
                 LineRenderer arc = AimTheArcAhead();
                 Vector3 end = arc.GetPosition(arc.positionCount - 1);
@@ -191,13 +191,19 @@ namespace VRMeeting.Tests.Viewer
         }
 
         // The room's floor as the room scene holds it: a teleport area on the teleport layer, its top at the rig's feet.
+        // In a room it is the one the start lays (RoomFloor.cs), given the tag.
         internal static void TheRoomsFloor(TeleportingTag tag = TeleportingTag.Valid)
         {
-            GameObject floor = new GameObject("Floor");
-            floor.layer = LayerMask.NameToLayer("Teleport");
-            floor.transform.position = VRSystem.instance.CameraRigRoot.transform.position - Vector3.up * 0.05f;
-            floor.AddComponent<BoxCollider>().size = new Vector3(40f, 0.1f, 40f);
-            floor.AddComponent<TeleportableObject>().CurrentTeleportingTag = tag;
+            GameObject floor = GameObject.Find("RoomFloor");
+            if (floor == null)
+            {
+                floor = new GameObject("Floor");
+                floor.layer = LayerMask.NameToLayer("Teleport");
+                floor.transform.position = VRSystem.instance.CameraRigRoot.transform.position - Vector3.up * 0.05f;
+                floor.AddComponent<BoxCollider>().size = new Vector3(40f, 0.1f, 40f);
+                floor.AddComponent<TeleportableObject>();
+            }
+            floor.GetComponent<TeleportableObject>().CurrentTeleportingTag = tag;
         }
 
         /// <summary>Job 3: a tracked hand's pinch held for half a second starts aiming the teleport (the arc shows);
