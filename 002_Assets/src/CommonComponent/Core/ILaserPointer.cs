@@ -4,7 +4,8 @@ namespace CommonComponent
 {
     /// <summary>
     /// The laser pointer of a controller (a child of the controller object, shown by IControllerManager.EnableLaserPointer).
-    /// All pointers aim at the same layers (the raycast mask) and are drawn on one layer.
+    /// All pointers aim at the same layers (the raycast mask) and are drawn on one layer. The nearest object the ray hits
+    /// on those layers is hovered by the pointer's hand while the ray stays on it.
     /// </summary>
     public class ILaserPointer : MonoBehaviour
     {
@@ -48,9 +49,48 @@ namespace CommonComponent
             }
         }
 
+        private HoverInteractable hovered;
+        private Hand hoveringHand;
+        private InputInfo hoverInfo;
+
         private void OnEnable()
         {
             ApplyMeshRendererLayer();
+        }
+
+        private void OnDisable()
+        {
+            Hover(null, new RaycastHit());
+        }
+
+        private void Update()
+        {
+            RaycastHit hit;
+            bool isHit = Physics.Raycast(transform.position, transform.forward, out hit, float.PositiveInfinity, raycastLayerMask);
+            Hover(isHit ? hit.collider.GetComponent<HoverInteractable>() : null, hit);
+        }
+
+        private void Hover(HoverInteractable target, RaycastHit hit)
+        {
+            if (target == hovered)
+            {
+                return;
+            }
+            if (hovered != null)
+            {
+                hovered.HoverExit(hoveringHand, hoverInfo);
+            }
+            hovered = target;
+            if (hovered == null)
+            {
+                return;
+            }
+            hoveringHand = VRSystem.instance.LeftControllerManager.Pointer == this ? Hand.LEFT : Hand.RIGHT;
+            hoverInfo = new InputInfo();
+            ControllerInfo control = hoveringHand == Hand.LEFT ? hoverInfo.LeftControl : hoverInfo.RightControl;
+            control.controlManager = hoveringHand == Hand.LEFT ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
+            control.raycastHit = hit;
+            hovered.HoverEnter(hoveringHand, hoverInfo);
         }
 
         private void ApplyMeshRendererLayer()

@@ -1,17 +1,20 @@
+using System.Collections.Generic;
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events;
 using VRMeeting.Events.NameCard;
 
 namespace VRMeeting.NameCard
 {
     /// <summary>
     /// On another user's body collider: pointing at the body forces that user's name card to show, pointing away lets
-    /// it follow its visibility mode again.
+    /// it follow its visibility mode again; a trigger press while pointing at it opens the interaction menu for that user.
     /// </summary>
     public class NameCardInteraction : MonoBehaviour
     {
         private string userId;
         private HoverInteractable interactable;
+        private readonly List<Hand> pointingHands = new List<Hand>();
 
         public void SetUserId(string userId)
         {
@@ -23,6 +26,20 @@ namespace VRMeeting.NameCard
             this.interactable = interactable;
             interactable.onHoverEnter.AddListener(OnHoverEnter);
             interactable.onHoverExit.AddListener(OnHoverExit);
+            interactable.everySingleHandHoverEnterEvents.AddListener(OnHandHoverEnter);
+            interactable.everySingleHandHoverExitEvents.AddListener(OnHandHoverExit);
+        }
+
+        private void Update()
+        {
+            foreach (Hand hand in pointingHands)
+            {
+                if (VRSystem.instance.Input.GetPressDown(ButtonId.TRIGGER, hand))
+                {
+                    EventBus.TriggerEvent(new InteractionMenuEvent(userId, hand, true));
+                    return;
+                }
+            }
         }
 
         private void OnDestroy()
@@ -30,6 +47,8 @@ namespace VRMeeting.NameCard
             if (interactable != null) {
                 interactable.onHoverEnter.RemoveListener(OnHoverEnter);
                 interactable.onHoverExit.RemoveListener(OnHoverExit);
+                interactable.everySingleHandHoverEnterEvents.RemoveListener(OnHandHoverEnter);
+                interactable.everySingleHandHoverExitEvents.RemoveListener(OnHandHoverExit);
             }
         }
 
@@ -41,6 +60,16 @@ namespace VRMeeting.NameCard
         private void OnHoverExit()
         {
             EventBus.TriggerEvent(new UnforceShowNameCardEvent(userId));
+        }
+
+        private void OnHandHoverEnter(Hand hand, InputInfo info)
+        {
+            pointingHands.Add(hand);
+        }
+
+        private void OnHandHoverExit(Hand hand, InputInfo info)
+        {
+            pointingHands.Remove(hand);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -27,5 +28,35 @@ namespace CommonComponent
         public BothHoverEvent bothHandHoverStayEvents = new BothHoverEvent();
         public HoverEvent firstHandHoverExitEvents = new HoverEvent();
         public HoverEvent lastHandHoverExitEvents = new HoverEvent();
+
+        private readonly HashSet<Hand> hoveringHands = new HashSet<Hand>();
+
+        /// <summary>The hand's pointer came onto the object.</summary>
+        public void HoverEnter(Hand hand, InputInfo info)
+        {
+            if (!hoveringHands.Add(hand))
+            {
+                return;
+            }
+            everySingleHandHoverEnterEvents.Invoke(hand, info);
+            if (hoveringHands.Count == 1)
+            {
+                onHoverEnter.Invoke();
+            }
+        }
+
+        /// <summary>The hand's pointer left the object.</summary>
+        public void HoverExit(Hand hand, InputInfo info)
+        {
+            if (!hoveringHands.Remove(hand))
+            {
+                return;
+            }
+            everySingleHandHoverExitEvents.Invoke(hand, info);
+            if (hoveringHands.Count == 0)
+            {
+                onHoverExit.Invoke();
+            }
+        }
     }
 }

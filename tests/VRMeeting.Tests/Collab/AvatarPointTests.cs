@@ -1,0 +1,40 @@
+using System.Linq;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.NameCard;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.Menu.PrivateTalk;
+using VRMeeting.PrivateTalk;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Collab
+{
+    /// <summary>
+    /// In the meeting room (entered through the room states, so Bob has an avatar) Ann points her right controller's laser
+    /// at Bob's avatar: his name card shows; her trigger press opens the interaction menu, whose private talk button invites him.
+    /// </summary>
+    public class AvatarPointTests
+    {
+        [Fact]
+        public void AnnPointsAtBobsAvatarAndPressesTheInteractionMenuOpensAndItsPrivateTalkButtonInvitesBob()
+        {
+            using (var room = new WindowsRoom(true))
+            {
+                Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600));
+                Transform body = VRMeetingAvatarManager.instance.OtherPlayersAvatars["bob"].hmd.Find("BodyCollider");
+                IInputManager.DisableInput(false);
+                room.Record<ForceShowNameCardEvent>();
+                VRSystem.instance.RightControllerManager.ControllerObj.transform.SetPositionAndRotation(body.position + Vector3.forward, Quaternion.LookRotation(Vector3.back));
+                Assert.Equal("bob", room.WaitFor<ForceShowNameCardEvent>().targetUserId);
+
+                Input.SetMouseButton(0, true);
+                UnityHost.Run(2);
+                Input.SetMouseButton(0, false);
+                Object.FindObjectOfType<InteractionMenuController>().transform.Find("privateTalkButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                Assert.Single(Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.WaitingForResponse);
+            }
+        }
+    }
+}
