@@ -5,6 +5,7 @@ using VRMeeting.Events.AppEvents;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDSBigScreen;
+using VRMeeting.Teleport;
 using static VRMeeting.Start.WindowsPrefabs;
 
 namespace VRMeeting.Start
@@ -13,7 +14,9 @@ namespace VRMeeting.Start
     /// The big screens a window is cast to. In Unity the room scene holds a big screen controller per screen (its
     /// presenter name and the index preview animators), which register with the big screen device the online room state
     /// creates. The room states here enter the online room without loading a room scene, so this script on the app root
-    /// builds the screens as the online room state is entered and takes them away when it is left. FillCastMenus gives
+    /// builds the screens as the online room state is entered and takes them away when it is left, and with them the
+    /// room's floor that the teleport arc (TeleporterIdleState) and the viewer's double click (NoneLanneVoMoveController)
+    /// land on: a teleport area on the teleport layer, its top at the ground. FillCastMenus gives
     /// the picture, PDF, PPT, movie, desktop and web page windows' status bars the cast sub menu: a cast and an uncast button per screen.
     /// </summary>
     public class BigScreens : MonoBehaviour
@@ -105,6 +108,11 @@ namespace VRMeeting.Start
                 previewAnimators[i].runtimeAnimatorController = new RuntimeAnimatorController();
             }
             VRMeetingStart.Wire(previews, "previewAnimators", previewAnimators);
+            GameObject floor = Child(root, "RoomFloor");
+            floor.layer = LayerMask.NameToLayer("Teleport");
+            floor.transform.position = Vector3.down * 0.05f;
+            floor.AddComponent<BoxCollider>().size = new Vector3(40f, 0.1f, 40f);
+            floor.AddComponent<TeleportableObject>().CurrentTeleportingTag = TeleportingTag.Valid;
             root.SetActive(true);
             screens = root;
         }

@@ -191,7 +191,7 @@ namespace VRMeeting.Tests.Viewer
         }
 
         // The room's floor as the room scene holds it: a teleport area on the teleport layer, its top at the rig's feet.
-        // In a room it is the one the start lays (RoomFloor.cs), given the tag.
+        // In a room it is the one the start lays with the big screens (BigScreens.cs), given the tag.
         internal static void TheRoomsFloor(TeleportingTag tag = TeleportingTag.Valid)
         {
             GameObject floor = GameObject.Find("RoomFloor");
