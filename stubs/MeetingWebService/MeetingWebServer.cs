@@ -273,7 +273,6 @@ namespace MeetingWebService
                                 string id = (nextRoomId++).ToString();
                                 office = NewRoom(id, NewCode(), NewCode(), owner, 0, long.MaxValue / 2, "");
                                 office["isPersonalOffice"] = true;
-                                office["isPersonal"] = true;
                                 office["ownerName"] = Str(req, "ownerName");
                                 roomsById[id] = office;
                             }

@@ -35,6 +35,8 @@ namespace VRMeeting.Tests.Login
             Assert.Contains("NewLobbyLandingState -> RtmPersonOfficeState", world.App.StateChanges);
             FileRoomData room = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData;
             Assert.True(room.isPersonalOffice && room.creator == "ann-1");
+            // An office is not her personal space (isPersonal: the lo-fi room whose windows are never published).
+            Assert.False(room.isPersonal);
             Assert.Equal(VRMeeting.Multiplayer.RoomUserRole.Owner, VRMeeting.Multiplayer.VRMeetingMultiplayerManager.instance.CurrentRoomUserRole);
         }
 
