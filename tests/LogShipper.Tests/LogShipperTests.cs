@@ -115,7 +115,7 @@ namespace LogShipper.Tests
 			Assert.Contains("Add upload task to queue, files: " + log + ", " + log2 + ", ", output);
 			Assert.Contains("Start to upload, file count: 2", output);
 			Assert.Contains("Finish. Response: Stored 2 file(s)", output);
-			string stored = Path.Combine(Directory.GetDirectories(store, user + "_*").Single(), "Common");
+			string stored = Path.Combine(Directory.GetDirectories(store, user + "_*").Single(), "Video");
 			Assert.True(File.Exists(Path.Combine(stored, "app.log.zip")));
 			Assert.Equal(new[] { "ProtocolVersion=2", "AppName=Sync", "RoomId=room9", "Platform=Windows", "DestPath=" + Path.GetRelativePath(store, stored) },
 				File.ReadAllLines(Path.Combine(stored, "fields.txt")));

@@ -317,7 +317,7 @@ namespace LogShipper
 			
 			string destRootPath = string.Empty;
 			string timestamp2 = DateTime.Now.ToString("HH-mm-ss");
-			destRootPath = Path.Combine(userIDName + "_" + timestamp2, "Common");
+			destRootPath = Path.Combine(userIDName + "_" + timestamp2, category);
 
 			uploadQueue.Enqueue(new LogData(serverUrl, Definition.appName, roomData, Definition.platform, destRootPath, filePaths));
 		}
