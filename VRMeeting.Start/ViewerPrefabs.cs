@@ -27,6 +27,11 @@ namespace VRMeeting.Start
             // Its confirm button (OK, or close for a too old app) answers the notice; its link opens the download page.
             VersionCheckCavnasController versionCheck = menu2D.transform.Find("VersionCheckCanvas").GetComponent<VersionCheckCavnasController>();
             VRMeetingStart.WireClicks(Buttons(versionCheck.transform.Find("UIRoot"), "confirmButton", "linkButton"), ("confirmButton", versionCheck.OnConfirmdClick), ("linkButton", versionCheck.OnLinkClick));
+            // Its "don't show again" box tells the controller whether it is ticked (the confirm then saves not to ask again).
+            UnityEngine.UI.Toggle dontShowAgain = new GameObject("dontShowAgainToggle").AddComponent<UnityEngine.UI.Toggle>();
+            dontShowAgain.transform.SetParent(versionCheck.transform.Find("UIRoot"), false);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(dontShowAgain.onValueChanged, (UnityAction<bool>)System.Delegate.CreateDelegate(typeof(UnityAction<bool>), versionCheck, "set_IsToggleChecked"));
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(dontShowAgain.onValueChanged, versionCheck.OnCheckBoxSelect);
             // The resource download panel stays under the 2D menu and shows the common resources' download and its errors.
             GameObject download = new GameObject("ViewerResourceDownloadCanvas");
             download.transform.SetParent(menu2D.transform, false);

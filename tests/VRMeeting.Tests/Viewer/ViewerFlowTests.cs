@@ -118,7 +118,8 @@ namespace VRMeeting.Tests.Viewer
         }
 
         /// <summary>Job 2: with the service newer than the app, the viewer signing in gets the update notice on the 2D
-        /// menu; its link opens the download page, its OK closes it and the sign-in goes on to the legal terms.</summary>
+        /// menu; its link opens the download page, its OK (with "don't show again" ticked) closes it, saving not to ask again,
+        /// and the sign-in goes on to the legal terms.</summary>
         [Fact]
         public void NewerServiceNoticeOfTheViewerClosesOnItsOKAndTheSignInGoesOn()
         {
@@ -138,8 +139,11 @@ namespace VRMeeting.Tests.Viewer
                     Assert.True(UnityHost.RunUntil(() => notice.activeSelf, 1200), "no update notice in " + app.State);
                     notice.transform.Find("linkButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.Contains(UrlUtils.VersionCheckDownloadGeneralLink, Application.OpenedURLs);
+                    // Ticked "don't show again": its OK saves not to ask about the version again.
+                    notice.transform.Find("dontShowAgainToggle").GetComponent<UnityEngine.UI.Toggle>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     notice.transform.Find("confirmButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.False(notice.activeSelf);
+                    Assert.False(PDSSettingsUtils.GetAlwaysAskVersionCheck());
                     Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<LoadPersonalResourceStateCanvasController>()?.transform.Find("UIRoot").gameObject.activeSelf == true, 1200), "no legal terms in " + app.State);
                     SocialManager.instance.AccountSignOut();
                 }
