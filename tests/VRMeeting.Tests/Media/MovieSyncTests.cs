@@ -119,6 +119,8 @@ namespace VRMeeting.Tests.Media
                 Assert.False(((GameObject)typeof(PDSUiStackObjView).GetField("focusFrame", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look)).activeSelf);
                 // At his volume: the window (at the room's origin) is in no subregion, as Ann.
                 Assert.Equal(50f, player.GetVolume());
+                // Her bar (she does not control his window) has no scale menu button.
+                Assert.False(Object.FindObjectOfType<PDSContentWindowMovMenuController>().StatusBar.transform.Find("openScaleMenuBtn").gameObject.activeSelf);
                 // Her bar's request control button asks Bob for control (and shows the waiting panel of the room's prefabs).
                 room.Record<VRMeetingMultiplayerRequestControlContentWindowEvent>();
                 VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
