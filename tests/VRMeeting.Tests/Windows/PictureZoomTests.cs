@@ -51,9 +51,13 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(30f, moved.x);
                 Assert.Equal(-10f, moved.y);
                 Assert.Equal(1.5f, moved.scaleY);
-                // Her bar's reset button puts the picture back to its first size and place.
+                // Her bar's reset button puts the picture back to its first size and place, Bob's too.
                 window.StatusBar.transform.Find("resetMoveAndZoomBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.Equal(1f, window.transform.Find("displayer/displayImg").localScale.x);
+                var reset = room.WaitFor<VRMeetingMultiplayerPDSContentWindowUpdateImageMoveZoomEvent>();
+                Assert.Equal(0f, reset.x);
+                Assert.Equal(0f, reset.y);
+                Assert.Equal(1f, reset.scaleX);
 
                 // Bob (a co-owner) zooms it to 2x: Ann's picture follows.
                 room.Bob.SendPDSContentWindowUpdateImageMoveZoomMessage(moved.guid, 12f, 7f, 2f, 2f);

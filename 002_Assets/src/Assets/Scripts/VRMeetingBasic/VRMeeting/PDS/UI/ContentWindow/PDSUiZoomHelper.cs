@@ -6,6 +6,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
     // Moves and zooms the inner content of a window (a picture): dragging with a pointer moves it, the zoom buttons
     // scale it in steps between the zoom min and max. Each change is reported to the window with the content's
     // position and scale (x, y, scaleX, scaleY), so the window can keep and sync them. Nothing moves while not allowed.
+    // The window's reset zooms to 1 (ZoomTo) then moves back (MoveTo): the move reports the zoom update, with both.
     public class PDSUiZoomHelper : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public delegate void MoveZoomDelegate(float inX, float inY, float inScaleX, float inScaleY);
@@ -43,26 +44,27 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void MoveTo(float inX, float inY)
         {
-            Vector3 tempPos = Controlled.localPosition;
-            Controlled.localPosition = new Vector3(inX, inY, tempPos.z);
+            Move(inX, inY);
+            Report(zoomUpdateCb);
         }
 
         public void ZoomTo(float inScaleX, float inScaleY)
         {
             Controlled.localScale = new Vector3(Mathf.Clamp(inScaleX, zoomMin, zoomMax), Mathf.Clamp(inScaleY, zoomMin, zoomMax), Controlled.localScale.z);
-            Report(zoomUpdateCb);
         }
 
         public void ZoomInStep()
         {
             Vector3 tempScale = Controlled.localScale;
             ZoomTo(tempScale.x + zoomStep, tempScale.y + zoomStep);
+            Report(zoomUpdateCb);
         }
 
         public void ZoomOutStep()
         {
             Vector3 tempScale = Controlled.localScale;
             ZoomTo(tempScale.x - zoomStep, tempScale.y - zoomStep);
+            Report(zoomUpdateCb);
         }
 
         public void OnBeginDrag(PointerEventData eventData)
@@ -77,7 +79,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
                 return;
 
             Vector3 tempPos = Controlled.localPosition;
-            MoveTo(tempPos.x + eventData.delta.x, tempPos.y + eventData.delta.y);
+            Move(tempPos.x + eventData.delta.x, tempPos.y + eventData.delta.y);
             Report(draggingUpdateCb);
         }
 
@@ -85,6 +87,12 @@ namespace VRMeeting.PDS.UI.ContentWindow
         {
             if (Allow)
                 Report(draggingEndCb);
+        }
+
+        private void Move(float inX, float inY)
+        {
+            Vector3 tempPos = Controlled.localPosition;
+            Controlled.localPosition = new Vector3(inX, inY, tempPos.z);
         }
 
         private void Report(MoveZoomDelegate inCb)
