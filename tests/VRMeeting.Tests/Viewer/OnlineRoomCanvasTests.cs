@@ -364,7 +364,7 @@ namespace VRMeeting.Tests.Viewer
         }
 
         /// <summary>Job 4: Bob, the host, locks the viewer to her seat: the room canvas sits her avatar down and shows
-        /// the host's lock-to-seat toast; his mute shows the microphone lock toast (job 1).</summary>
+        /// the host's lock-to-seat toast; his mute shows the microphone lock toast and his unmute its unlock (job 1).</summary>
         [Fact]
         public void HostLocksTheViewerToHerSeat()
         {
@@ -388,6 +388,10 @@ namespace VRMeeting.Tests.Viewer
                 // his mute locks her microphone with its toast
                 bob.SendHostControlMuteSingleUserMessage("ann", true);
                 Assert.True(UnityHost.RunUntil(() => canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 100), "no microphone lock toast");
+                // once that toast went, his unmute shows her the microphone's unlock on it
+                Assert.True(UnityHost.RunUntil(() => !canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 600), "lock toast stays");
+                bob.SendHostControlMuteSingleUserMessage("ann", false);
+                Assert.True(UnityHost.RunUntil(() => canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 100), "no microphone unlock toast");
             }
             PhotonServerStandIn.Reset();
         }

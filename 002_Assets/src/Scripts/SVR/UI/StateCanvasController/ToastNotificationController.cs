@@ -131,7 +131,7 @@ namespace VRMeeting.NoneVR.UICanvas
             this.hostMicrophoneLockTimer = this.NOTIFY_DISPLAY_DURATION;
             this.toastNotificationView.UpdateNotifyText(ToastNotify.HostMicrophoneLock, false);
             this.toastNotificationView.UpdateSelfMuteText(false);
-            this.SetNotifyVisible(ToastNotify.HostMicrophoneLock, false);
+            this.SetNotifyVisible(ToastNotify.HostMicrophoneLock, true);
         }
 
         public void DisplayHostTeleportLockNotification()
