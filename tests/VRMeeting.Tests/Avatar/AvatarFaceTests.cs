@@ -33,6 +33,7 @@ namespace VRMeeting.Tests.Avatar
                 // The voice plays at once (SALSA's audio source); while it plays the open mouth shows, after it the mouth rests.
                 UnityHost.Run(2);
                 Assert.Equal(8.6f, rig.BlendShape("FacialExpression.Detect_Mouth_Upper_Overturn"), 1);
+                Assert.Equal(72f, rig.BlendShape("FacialExpression.Detect_Jaw_Open"), 1); // the open mouth's jaw, at its own maximum
                 voice.Stop();
                 UnityHost.Run(2);
                 Assert.Equal(0f, rig.BlendShape("FacialExpression.Detect_Mouth_Upper_Overturn"));

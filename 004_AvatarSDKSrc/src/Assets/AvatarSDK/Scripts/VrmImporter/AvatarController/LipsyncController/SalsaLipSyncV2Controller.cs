@@ -247,7 +247,7 @@ namespace LanneVo
             {
 				viseme.controllerVars.Add(new InspectorControllerHelperData());
 				viseme.components.Add(new ExpressionComponent());
-				AddExpression(viseme, comName, meshRenderer, bindex, 1.0f);
+				AddExpression(viseme, comName, meshRenderer, bindex, maxShapeValue);
             }
 		}
 
