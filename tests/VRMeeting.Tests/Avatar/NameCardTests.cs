@@ -25,6 +25,8 @@ namespace VRMeeting.Tests.Avatar
             {
                 // Ann is in the room, as the room states take her there from the lobby.
                 Viewer.SafeZoneTests.EnterTheRoom(app);
+                // The microphone is muted before Bob comes (one microphone in this process): Bob joins muted.
+                EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
 
                 // Bob's client (a Vive headset) joins the room.
                 var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
@@ -45,9 +47,12 @@ namespace VRMeeting.Tests.Avatar
                 Assert.False(card.transform.Find("PurePcIcon").gameObject.activeSelf);
                 Assert.True(card.transform.Find("HostIcon").gameObject.activeSelf);
 
-                // Bob mutes his microphone (his client is the one whose user is "me" then): his card shows it muted.
-                Assert.False(card.transform.Find("MuteIcon").gameObject.activeSelf);
+                // Bob came muted: his card shows it from the start.
+                Assert.True(card.transform.Find("MuteIcon").gameObject.activeSelf, "no mute icon for bob who came muted");
+                // Bob unmutes, then mutes his microphone (his client is the one whose user is "me" then): his card follows.
                 VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                EventBus.TriggerEvent(new LocalMicUnmuteEvent(LocalMicMuteRequester.Self));
+                Assert.True(UnityHost.RunUntil(() => !card.transform.Find("MuteIcon").gameObject.activeSelf, 300), "still a mute icon");
                 EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
                 Assert.True(UnityHost.RunUntil(() => card.transform.Find("MuteIcon").gameObject.activeSelf, 300), "no mute icon");
                 Assert.NotEqual(Vector3.zero, card.transform.Find("MuteIcon").localScale);

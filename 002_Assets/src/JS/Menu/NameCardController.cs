@@ -88,7 +88,7 @@ namespace VRMeeting.Menu
 
         public void InitializeMuteStatue()
         {
-            isMute = VRMeetingVoiceChatManager.instance != null && VRMeetingVoiceChatManager.instance.IsRemotePlayerMute(userId);
+            isMute = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.instance != null && VRMeeting.Multiplayer.VRMeetingMultiplayerManager.instance.IsPlayerMute(userId);
             View?.SetMuteIconVisible(isMute);
         }
 

@@ -179,6 +179,26 @@ namespace CommonComponent.Multiplayer
             return false;
         }
 
+        /// <summary>
+        /// Whether a player of the room has his microphone muted (the mute flag of his player information).
+        /// </summary>
+        public bool IsPlayerMute(string playerId)
+        {
+            if (!IsInRoom())
+            {
+                return false;
+            }
+            foreach (Player player in client.CurrentRoom.Players.Values)
+            {
+                PlayerInfo playerInfo = PhotonNetworkUtility.GetPlayerInfoFromPhotonPlayer(player);
+                if (playerInfo != null && playerInfo.playerId == playerId)
+                {
+                    return playerInfo.isMute;
+                }
+            }
+            return false;
+        }
+
         #endregion
 
         #region Room
