@@ -198,13 +198,26 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "avatarMoveController", move);
             GameObject toasts = AddCanvasUnder<ToastNotificationView, ToastNotificationController>(canvas, controller, "toastController");
             GameObject[] notifyObjects = new GameObject[System.Enum.GetValues(typeof(ToastNotificationController.ToastNotify)).Length];
+            // Each toast holds its text: the one while on (muted, locked, started) and the one after (unlocked, stopped);
+            // the self mute toast's text says whether the host muted the viewer.
+            UnityEngine.UI.Text[] notifyTexts = new UnityEngine.UI.Text[notifyObjects.Length];
             for (int i = 0; i < notifyObjects.Length; i++)
             {
                 notifyObjects[i] = new GameObject(((ToastNotificationController.ToastNotify)i).ToString());
                 notifyObjects[i].transform.SetParent(toasts.transform, false);
                 notifyObjects[i].SetActive(false);
+                notifyTexts[i] = WindowsPrefabs.Child(notifyObjects[i], "Text").AddComponent<UnityEngine.UI.Text>();
             }
-            VRMeetingStart.Wire(toasts.GetComponentInChildren<ToastNotificationView>(true), "notifyObjects", notifyObjects);
+            ToastNotificationView toastView = toasts.GetComponentInChildren<ToastNotificationView>(true);
+            VRMeetingStart.Wire(toastView, "notifyObjects", notifyObjects);
+            VRMeetingStart.Wire(toastView, "notifyTexts", notifyTexts);
+            VRMeetingStart.Wire(toastView, "onTextKeys", new[] { "STRING_Viewer_InRoom_Toast_SelfMute", "STRING_Viewer_InRoom_Toast_HostMicrophoneLock",
+                "STRING_Viewer_InRoom_Toast_HostTeleportLock", "STRING_Viewer_InRoom_Toast_HostLockToSeat", "STRING_Viewer_InRoom_Toast_HostStartMeetingMinutes" });
+            VRMeetingStart.Wire(toastView, "offTextKeys", new[] { "STRING_Viewer_InRoom_Toast_SelfMute", "STRING_Viewer_InRoom_Toast_HostMicrophoneUnlock",
+                "STRING_Viewer_InRoom_Toast_HostTeleportUnlock", "STRING_Viewer_InRoom_Toast_HostUnlockSeat", "STRING_Viewer_InRoom_Toast_HostStopMeetingMinutes" });
+            VRMeetingStart.Wire(toastView, "selfMuteText", notifyTexts[(int)ToastNotificationController.ToastNotify.selfMute]);
+            VRMeetingStart.Wire(toastView, "selfMuteTextKey", "STRING_Viewer_InRoom_Toast_SelfMute");
+            VRMeetingStart.Wire(toastView, "selfMuteByHostTextKey", "STRING_Viewer_InRoom_Toast_SelfMuteByHost");
             GameObject sendLog = AddCanvasUnder<SendLogCanvasView, SendLogCanvasController>(canvas, controller, "sendLogController");
             // The description and the error shown in its place are on the page before sending.
             Transform sendLogView = sendLog.transform.Find("UIRoot");

@@ -388,10 +388,12 @@ namespace VRMeeting.Tests.Viewer
                 // his mute locks her microphone with its toast
                 bob.SendHostControlMuteSingleUserMessage("ann", true);
                 Assert.True(UnityHost.RunUntil(() => canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 100), "no microphone lock toast");
+                Assert.Equal("The host locked your microphone", canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").GetComponentInChildren<UnityEngine.UI.Text>(true).text);
                 // once that toast went, his unmute shows her the microphone's unlock on it
                 Assert.True(UnityHost.RunUntil(() => !canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 600), "lock toast stays");
                 bob.SendHostControlMuteSingleUserMessage("ann", false);
                 Assert.True(UnityHost.RunUntil(() => canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 100), "no microphone unlock toast");
+                Assert.Equal("The host unlocked your microphone", canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").GetComponentInChildren<UnityEngine.UI.Text>(true).text);
             }
             PhotonServerStandIn.Reset();
         }
