@@ -182,6 +182,7 @@ namespace VRMeeting.Tests.Collab
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockToSpecificSeatEvent>();
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockToSeatEvent>();
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestMuteEvent>();
             OpenPanelAsHost();
             PDSHostControlHostItem bob = Row("bob");
 
@@ -196,6 +197,8 @@ namespace VRMeeting.Tests.Collab
 
             Press(bob, HostControlCommand.LockShare);
             Received<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>(e => e.SlaveUserId == "bob" && e.Lock);
+            Press(bob, HostControlCommand.LockUseMic);
+            Received<VRMeetingMultiplayerHostControlBeRequestMuteEvent>(e => e.SlaveUserId == "bob" && e.Mute);
         }
 
         [Fact]
@@ -203,6 +206,7 @@ namespace VRMeeting.Tests.Collab
         {
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>();
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestMuteEvent>();
             Transform roomButtons = OpenPanelAsHost();
             PDSHostControlHostItem bob = Row("bob");
 
@@ -210,6 +214,8 @@ namespace VRMeeting.Tests.Collab
             Received<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>(e => e.SlaveUserId == "all" && e.Lock);
             Press(roomButtons, HostControlCommand.LockShare);
             Received<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>(e => e.SlaveUserId == "all" && e.Lock);
+            Press(roomButtons, HostControlCommand.LockUseMic);
+            Received<VRMeetingMultiplayerHostControlBeRequestMuteEvent>(e => e.SlaveUserId == "all" && e.Mute);
             Assert.True(bob.IsLocked(HostControlCommand.LockTeleport) && bob.IsLocked(HostControlCommand.LockShare));
         }
 
