@@ -22,6 +22,7 @@ namespace VRMeeting.Start
                 foreach (PDSFileDisplayerForModel preview in panel.GetComponentsInChildren<PDSFileDisplayerForModel>(true))
                 {
                     VRMeetingStart.Wire(preview, "openBtn", VRMeetingStart.Button(Child(preview.gameObject, "OpenBtn")));
+                    VRMeetingStart.WireClicks(preview.transform, ("OpenBtn", preview.OnOpenBtnClick));
                 }
             }
 

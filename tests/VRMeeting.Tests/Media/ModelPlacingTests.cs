@@ -27,7 +27,6 @@ namespace VRMeeting.Tests.Media
                 // Ann presses the preview's open button with her right controller (the button calls OnOpenBtnClick).
                 var preview = browser.GetComponentInChildren<PDSFileDisplayerForModel>(true);
                 preview.GetComponentInChildren<VRMeeting.Menu.InteractionMenu.InteractButton>(true).OnPressDown(Hand.RIGHT, null);
-                preview.OnOpenBtnClick();
                 UnityHost.Run(2);
                 ModelPlacingMenuView placing = Object.FindObjectOfType<ModelPlacingMenuView>();
                 Assert.NotNull(placing);
