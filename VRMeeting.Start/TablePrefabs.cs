@@ -50,7 +50,11 @@ namespace VRMeeting.Start
             view.transform.SetParent(menu.transform, false);
             view.AddComponent<PrototypeTableMenuView>();
             menu.AddComponent<TableFunctions>();
-            menu.AddComponent<PrototypeTableMenuController>();
+            PrototypeTableMenuController controller = menu.AddComponent<PrototypeTableMenuController>();
+            // The menu's size buttons and its preview, share and close buttons.
+            VRMeetingStart.WireClicks(view.transform, ("smallBtn", controller.OnSmallButtonClicked), ("mediumBtn", controller.OnMediumButtonClicked),
+                ("largeBtn", controller.OnLargeButtonClicked), ("auditoriumBtn", controller.OnAuditoriumButtonClicked), ("previewTableBtn", controller.OnPreviewTableButtonClicked),
+                ("shareTableBtn", controller.OnShareTableButtonClicked), ("closeTableBtn", controller.OnCloseTableButtonClicked));
         }
     }
 }

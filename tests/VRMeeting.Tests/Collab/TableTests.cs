@@ -39,8 +39,8 @@ namespace VRMeeting.Tests.Collab
             PrototypeTableMenuController menu = device.GetComponentInChildren<PrototypeTableMenuController>(true);
             menu.Open(null);
             Assert.True(TableDevice.IsTableExisting);
-            menu.OnLargeButtonClicked();
-            menu.OnShareTableButtonClicked();
+            Login.SignInTests.Press(menu, "PrototypeTableMenuView/largeBtn");
+            Login.SignInTests.Press(menu, "PrototypeTableMenuView/shareTableBtn");
             Assert.Equal("ann", room.WaitFor<ShareTableEvent>().ownerId);
             Assert.True(TableDevice.IsTableSharing);
 
@@ -181,7 +181,7 @@ namespace VRMeeting.Tests.Collab
             menu.OnShareTableButtonClicked();
             Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
 
-            menu.OnCloseTableButtonClicked();
+            Login.SignInTests.Press(menu, "PrototypeTableMenuView/closeTableBtn");
             Assert.True(TableDevice.IsTableExisting && !TableDevice.IsTableSharing);
             // What a later comer gets from the web service: no table.
             TableData[] tables = null;
