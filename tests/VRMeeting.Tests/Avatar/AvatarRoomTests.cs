@@ -99,6 +99,8 @@ namespace VRMeeting.Tests.Avatar
             app.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
             Assert.Null(avatars.SelfAvatar);
             Assert.True(annBody == null);
+            // Bob's pen went with his avatar: the laser pen device goes without touching it.
+            Assert.DoesNotContain(app.Log, l => l.StartsWith("MissingReferenceException: The object of type 'LineRenderer'"));
         }
 
         [Fact]

@@ -56,7 +56,11 @@ namespace VRMeeting.LaserPen
             foreach (KeyValuePair<string, LineRenderer> pen in otherPens)
             {
                 EventBus.TriggerEvent(new DestroyMirrorCursorEvent(pen.Value.GetInstanceID()));
-                Destroy(pen.Value.gameObject);
+                // A pen at another's avatar hand went with that avatar.
+                if (pen.Value != null)
+                {
+                    Destroy(pen.Value.gameObject);
+                }
             }
             otherPens.Clear();
         }
