@@ -138,6 +138,8 @@ namespace VRMeeting.Tests.Login
             SignInTests.Press(dialog, "checkBox");
             Assert.True(dialog.transform.Find("checkBoxChecked").gameObject.activeSelf);
             SignInTests.Press(dialog, "confirmButton");
+            // The general settings' "always ask when quitting the app" is that dialog's check box: now off.
+            Assert.False(PDSSettingsUtils.GetAlwaysAskWhenQuittingApp());
 
             Assert.True(UnityHost.RunUntil(() => world.App.StateChanges.Skip(seen).Any(c => c.EndsWith("-> CheckSSOState")), 600), "stuck in " + world.App.State);
             Assert.False(SocialManager.instance.IsSignInAccount("ann-1"));

@@ -246,15 +246,16 @@ namespace VRMeeting
             Changed(SettingsItemId.AlwaysAskWhenLeaveMeeting, value);
         }
 
+        // Kept as the don't-show-again answer of the sign-out dialog, which that dialog's check box sets.
         public static bool GetAlwaysAskWhenQuittingApp()
         {
-            return CurrentSetting.alwaysAskWhenQuittingApp;
+            string option;
+            return !VRMeetingDialogManager.instance.GetDontShowAgain(VRMeetingDialogManager.DialogIdQuitAppAndSignOut, out option);
         }
 
         public static void SaveAlwaysAskWhenQuittingApp(bool value, bool saveToServer)
         {
-            CurrentSetting.alwaysAskWhenQuittingApp = value;
-            Saved(saveToServer);
+            SaveDialogSettings(VRMeetingDialogManager.DialogIdQuitAppAndSignOut, value, "", saveToServer, null);
             Changed(SettingsItemId.AlwaysAskWhenQuittingApp, value);
         }
 
