@@ -167,10 +167,10 @@ namespace VRMeeting.Menu
                 if (waitSaveCompleted)
                 {
                     // The callback runs once the choice is kept on the server.
-                    SaveCheckBox(saved => confirmedCallback?.Invoke());
+                    SaveCheckBox(saved => confirmedCallback?.Invoke(), VRMeetingDialogManager.DialogOptionOk);
                     return;
                 }
-                SaveCheckBox(null);
+                SaveCheckBox(null, VRMeetingDialogManager.DialogOptionOk);
             }
             confirmedCallback?.Invoke();
         }
@@ -180,14 +180,16 @@ namespace VRMeeting.Menu
             canceledCallback?.Invoke();
         }
 
-        private void SaveCheckBox(Action<bool> onSaved)
+        // option: the button pressed (DialogOptionOk), with which VRMeetingDialogManager.OpenDialog answers an option
+        // dialog kept with its box.
+        private void SaveCheckBox(Action<bool> onSaved, string option = "")
         {
             if (string.IsNullOrEmpty(dialogId) || VRMeetingDialogManager.instance == null)
             {
                 onSaved?.Invoke(false);
                 return;
             }
-            VRMeetingDialogManager.instance.SaveDontShowAgain(dialogId, isChecked, "", onSaved);
+            VRMeetingDialogManager.instance.SaveDontShowAgain(dialogId, isChecked, option, onSaved);
         }
     }
 }

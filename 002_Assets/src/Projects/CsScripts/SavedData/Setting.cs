@@ -38,7 +38,6 @@ namespace VRMeeting.SavedData
         public int viewerPowerSavePeriod = 300;
         public bool alwaysAskVersionCheck = true;
         public bool alwaysAskWhenLeaveMeeting = true;
-        public bool alwaysAskWhenDetectDifferentHeight = true;
         public bool alwaysAskWhenDeleteWhiteboard = true;
         public int location = (int)LocationSettingOption.Pending;
 

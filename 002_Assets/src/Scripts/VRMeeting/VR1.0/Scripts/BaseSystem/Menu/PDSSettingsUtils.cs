@@ -259,15 +259,16 @@ namespace VRMeeting
             Changed(SettingsItemId.AlwaysAskWhenQuittingApp, value);
         }
 
+        // Kept as the don't-show-again answer of the height change dialog, which that dialog reads.
         public static bool GetAlwaysAskWhenDetectDifferentHeight()
         {
-            return CurrentSetting.alwaysAskWhenDetectDifferentHeight;
+            string option;
+            return !VRMeetingDialogManager.instance.GetDontShowAgain(VRMeetingDialogManager.DialogIdDetectDifferentHeight, out option);
         }
 
         public static void SaveAlwaysAskWhenDetectDifferentHeight(bool value, bool saveToServer)
         {
-            CurrentSetting.alwaysAskWhenDetectDifferentHeight = value;
-            Saved(saveToServer);
+            SaveDialogSettings(VRMeetingDialogManager.DialogIdDetectDifferentHeight, value, "", saveToServer, null);
         }
 
         // Kept as the don't-show-again answer of the whiteboard's clear dialog, which that dialog reads.
