@@ -28,10 +28,7 @@ namespace VRMeeting.Tests.Login
                     UnityHost.Run(2);
 
                     // The height change dialog: she ticks its box and confirms, so it goes to the calibration.
-                    EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.NewLobbyCheckCalibrationDataState));
-                    CommonConfirmMessageMenuController dialog = null;
-                    Assert.True(UnityHost.RunUntil(() => (dialog = Object.FindObjectsOfType<CommonConfirmMessageMenuController>()
-                        .FirstOrDefault(d => d.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Height change"))) != null, 600), "stuck in " + world.App.State);
+                    CommonConfirmMessageMenuController dialog = OpenDialog(world);
                     SignInTests.Press(dialog, "checkBox");
                     SignInTests.Press(dialog, "confirmButton");
                     Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyCalibrationState, 600), "stuck in " + world.App.State);
@@ -41,12 +38,33 @@ namespace VRMeeting.Tests.Login
                     // Checked again, the kept answer goes to the calibration with no dialog.
                     world.App.GoThrough(VRMeetingStateEnum.NewLobbyCheckCalibrationDataState, VRMeetingStateEnum.NewLobbyCalibrationState);
                     Assert.DoesNotContain(Object.FindObjectsOfType<CommonConfirmMessageMenuController>(), d => d.gameObject.activeInHierarchy && d.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Height change"));
+
+                    // The toggle turned on asks again; the box ticked with cancel keeps that answer: the landing, not asked.
+                    PDSSettingsUtils.SaveAlwaysAskWhenDetectDifferentHeight(true, false);
+                    dialog = OpenDialog(world);
+                    if (!dialog.transform.Find("checkBoxChecked").gameObject.activeSelf)
+                    {
+                        SignInTests.Press(dialog, "checkBox");
+                    }
+                    SignInTests.Press(dialog, "cancelButton");
+                    Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + world.App.State);
+                    world.App.GoThrough(VRMeetingStateEnum.NewLobbyCheckCalibrationDataState, VRMeetingStateEnum.NewLobbyLandingState);
                 }
                 finally
                 {
                     SocialManager.instance.AccountSignOut();
                 }
             }
+        }
+
+        // The calibration check, which opens the height change dialog.
+        private static CommonConfirmMessageMenuController OpenDialog(LoginWorld world)
+        {
+            EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.NewLobbyCheckCalibrationDataState));
+            CommonConfirmMessageMenuController dialog = null;
+            Assert.True(UnityHost.RunUntil(() => (dialog = Object.FindObjectsOfType<CommonConfirmMessageMenuController>()
+                .FirstOrDefault(d => d.gameObject.activeInHierarchy && d.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Height change"))) != null, 600), "stuck in " + world.App.State);
+            return dialog;
         }
     }
 }

@@ -177,11 +177,16 @@ namespace VRMeeting.Menu
 
         public void OnCancelButtonClicked()
         {
+            // An option dialog's box keeps the cancel answer too.
+            if (checkBox.activeSelf && !applyCheckboxValueImmediately && dialogType == VRMeetingDialogManager.DialogType.ConfirmCancelWithCheckBoxOption)
+            {
+                SaveCheckBox(null, VRMeetingDialogManager.DialogOptionCancel);
+            }
             canceledCallback?.Invoke();
         }
 
-        // option: the button pressed (DialogOptionOk), with which VRMeetingDialogManager.OpenDialog answers an option
-        // dialog kept with its box.
+        // option: the button pressed (DialogOptionOk or DialogOptionCancel), with which VRMeetingDialogManager.OpenDialog
+        // answers an option dialog kept with its box.
         private void SaveCheckBox(Action<bool> onSaved, string option = "")
         {
             if (string.IsNullOrEmpty(dialogId) || VRMeetingDialogManager.instance == null)
