@@ -18,8 +18,10 @@ namespace VRMeeting.Tests.Login
             {
                 try
                 {
-                    SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
-                    SignInTests.SignIn(SignInTests.WaitForLoginMenu(), "ann@example.com", "secret1");
+                    // Her own account: the answers she keeps stay on the web service for the test process.
+                    string ann = "ann-" + System.Guid.NewGuid().ToString("N");
+                    SocialManager.instance.AddAccount(ann + "@example.com", "secret1", "Ann", ann);
+                    SignInTests.SignIn(SignInTests.WaitForLoginMenu(), ann + "@example.com", "secret1");
                     Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
                     // Ann calibrated before; the headset now is at the rig's floor, a height no one stands or sits at.
                     VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight = 1.7f;
