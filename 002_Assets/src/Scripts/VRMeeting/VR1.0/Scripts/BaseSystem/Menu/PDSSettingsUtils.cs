@@ -246,27 +246,29 @@ namespace VRMeeting
             Changed(SettingsItemId.AlwaysAskWhenLeaveMeeting, value);
         }
 
+        // Kept as the don't-show-again answer of the sign-out dialog, which that dialog's check box sets.
         public static bool GetAlwaysAskWhenQuittingApp()
         {
-            return CurrentSetting.alwaysAskWhenQuittingApp;
+            string option;
+            return !VRMeetingDialogManager.instance.GetDontShowAgain(VRMeetingDialogManager.DialogIdQuitAppAndSignOut, out option);
         }
 
         public static void SaveAlwaysAskWhenQuittingApp(bool value, bool saveToServer)
         {
-            CurrentSetting.alwaysAskWhenQuittingApp = value;
-            Saved(saveToServer);
+            SaveDialogSettings(VRMeetingDialogManager.DialogIdQuitAppAndSignOut, value, "", saveToServer, null);
             Changed(SettingsItemId.AlwaysAskWhenQuittingApp, value);
         }
 
+        // Kept as the don't-show-again answer of the height change dialog, which that dialog reads.
         public static bool GetAlwaysAskWhenDetectDifferentHeight()
         {
-            return CurrentSetting.alwaysAskWhenDetectDifferentHeight;
+            string option;
+            return !VRMeetingDialogManager.instance.GetDontShowAgain(VRMeetingDialogManager.DialogIdDetectDifferentHeight, out option);
         }
 
         public static void SaveAlwaysAskWhenDetectDifferentHeight(bool value, bool saveToServer)
         {
-            CurrentSetting.alwaysAskWhenDetectDifferentHeight = value;
-            Saved(saveToServer);
+            SaveDialogSettings(VRMeetingDialogManager.DialogIdDetectDifferentHeight, value, "", saveToServer, null);
         }
 
         // Kept as the don't-show-again answer of the whiteboard's clear dialog, which that dialog reads.
