@@ -35,6 +35,13 @@ namespace VRMeeting.Start
             PDSLanguageSettingsMenuController language = menu.transform.Find("LanguageSettings").GetComponent<PDSLanguageSettingsMenuController>();
             language.languageDropDown = DropDown(language.transform, "LanguageDropDown", language.OnLanguageDropDownValueChanged);
             language.stickyNoteLanguageDropDown = DropDown(language.transform, "StickyNoteLanguageDropDown", language.OnStickyNoteLanguageDropDownValueChanged);
+            // The keyboard language check boxes, shown unchecked or checked, switch Zhuyin and Pinyin.
+            foreach (var (box, press) in new (string, UnityAction)[] { ("ZhuyinCheckbox", language.OnKeyboardZhuyinPressed), ("PinyinCheckbox", language.OnKeyboardPinyinPressed) })
+            {
+                VRMeetingStart.Button(language.transform.Find(box + "Unchecked").gameObject);
+                VRMeetingStart.Button(language.transform.Find(box + "Checked").gameObject);
+                VRMeetingStart.WireClicks(language.transform, (box + "Unchecked", press), (box + "Checked", press));
+            }
 
             PDSGeneralSettingsMenuController general = menu.transform.Find("GeneralSettings").GetComponent<PDSGeneralSettingsMenuController>();
             general.nameCardDropDown = DropDown(general.transform, "NameCardDropDown", general.OnNameplateCardSettingChanged);

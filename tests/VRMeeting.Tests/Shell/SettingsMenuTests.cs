@@ -73,6 +73,12 @@ namespace VRMeeting.Tests.Shell
                 Assert.False(dropDown.effectButton.IsForcePressed);
                 dropDown.dropDown.value = dropDown.dropDown.options.FindIndex(o => o.text == "简体中文");
                 Assert.Equal("设置", Text(settings, "titleGlobalSettingsText"));
+                // Her press on the keyboard's Zhuyin check box, shown as the setting is, switches the setting and the box.
+                bool zhuyin = (PDSSettingsUtils.GetKeyboardLanguage() & (int)KeyboardLanguageType.ChineseZhuyin) != 0;
+                Assert.True(language.transform.Find(zhuyin ? "ZhuyinCheckboxChecked" : "ZhuyinCheckboxUnchecked").gameObject.activeSelf);
+                Login.SignInTests.Press(language, zhuyin ? "ZhuyinCheckboxChecked" : "ZhuyinCheckboxUnchecked");
+                Assert.Equal(!zhuyin, (PDSSettingsUtils.GetKeyboardLanguage() & (int)KeyboardLanguageType.ChineseZhuyin) != 0);
+                Assert.True(language.transform.Find(zhuyin ? "ZhuyinCheckboxUnchecked" : "ZhuyinCheckboxChecked").gameObject.activeSelf);
                 settings.OnHelpSettingPressed();
                 Assert.False(dropDown.IsExpanded());
             }
