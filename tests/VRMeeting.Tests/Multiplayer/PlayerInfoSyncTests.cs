@@ -20,7 +20,7 @@ namespace VRMeeting.Tests.Multiplayer
             bob.ConnectUsingSettings(settings);
 
             VRMeetingPlayerInfo aliceInfo = new VRMeetingPlayerInfo("alice", "Alice", 0, 0, 0, true, false, 3, AvatarPoseState.SitState,
-                1.6f, 1.2f, 0.7f, avatarClothColorR: 0.5f, paidType: ESyncPaidType.Enterprise, isRoomOwner: true);
+                1.6f, 1.2f, 0.7f, avatarClothColorR: 0.5f, isHost: true, paidType: ESyncPaidType.Enterprise, isRoomOwner: true);
             alice.LocalPlayer.SetCustomProperties(PhotonNetworkUtility.CreatePlayerProperties(aliceInfo.ToPlayerInfo()));
             alice.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = "meeting" });
             bob.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = "meeting" });
@@ -30,7 +30,7 @@ namespace VRMeeting.Tests.Multiplayer
 
             Assert.Equal(("alice", "Alice", false, 3), (received.playerId, received.playerName, received.isLocal, received.vrHeadSetDevice));
             Assert.Equal((AvatarPoseState.SitState, 1.2f, 0.5f), (received.avatarPoseState, received.sitPoseHmdHeight, received.avatarClothColor[0]));
-            Assert.Equal((ESyncPaidType.Enterprise, true), (received.paidType, received.isRoomOwner));
+            Assert.Equal((ESyncPaidType.Enterprise, true, true), (received.paidType, received.isRoomOwner, received.isHost));
         }
     }
 }
