@@ -174,14 +174,17 @@ namespace VRMeeting.Tests.Multiplayer
             // Bob's client sends his head at the origin, then 2 m away (as his avatar manager would): it glides there.
             Transform head = VRMeetingAvatarManager.instance.OtherPlayersAvatars["bob"].hmd;
             Vector3 target = new Vector3(2f, 1.6f, 3f);
-            Action<Vector3> send = p => bob.SendMessageUnreliable(new MessageInfo(NetworkTargets.OTHERS, 41,
-                new MultiplayerSyncPlayerTransformMessage("bob", new TransformData(), new TransformData(p, Quaternion.identity, Vector3.one), null, null).PackDataToBytes()));
-            send(Vector3.zero);
+            Action<Vector3, Quaternion> send = (p, r) => bob.SendMessageUnreliable(new MessageInfo(NetworkTargets.OTHERS, 41,
+                new MultiplayerSyncPlayerTransformMessage("bob", new TransformData(), new TransformData(p, r, Vector3.one), null, null).PackDataToBytes()));
+            send(Vector3.zero, Quaternion.identity);
             Assert.True(UnityHost.RunUntil(() => head.position.x == 0f, 100), "first pose not shown");
-            send(target);
+            // ... and turned 90 degrees: it turns there too.
+            Quaternion turned = Quaternion.Euler(0f, 90f, 0f);
+            send(target, turned);
             Assert.True(UnityHost.RunUntil(() => head.position.x > 0f, 100), "head not moved");
             Assert.True(head.position.x < 1.9f, "jumped " + head.position);
-            Assert.True(UnityHost.RunUntil(() => Vector3.Distance(head.position, target) < 0.01f, 300), "head never arrived");
+            Assert.True(Quaternion.Angle(head.rotation, turned) > 1f, "turned at once");
+            Assert.True(UnityHost.RunUntil(() => Vector3.Distance(head.position, target) < 0.01f && Quaternion.Angle(head.rotation, turned) < 1f, 300), "head never arrived");
         }
 
         [Fact]
