@@ -40,6 +40,13 @@ namespace VRMeeting.Tests.Login
             {
                 Assert.Equal(users.Me.Profile.Name, data.personalData.userName);
             }
+            // Another device of hers loads the name from the server.
+            var otherDevice = new GameObject("Other").AddComponent<VRMeeting.SavedData.PersonalSavedDataHandler>();
+            bool? loaded = null;
+            otherDevice.LoadDataCallback = ok => loaded = ok;
+            otherDevice.LoadDataFromServer();
+            Assert.True(UnityHost.RunUntil(() => loaded != null, 1800) && loaded.Value);
+            Assert.All(otherDevice.TotalData.data.Values, data => Assert.StartsWith("Bob Lee, Harbor", data.personalData.userName));
         }
     }
 }
