@@ -32,6 +32,8 @@ namespace VRMeeting.Tests.Avatar
                 SRanipalConfirmMessageMenuController result = null;
                 Assert.True(UnityHost.RunUntil(() => (result = Object.FindObjectOfType<SRanipalConfirmMessageMenuController>()) != null, 100), "no result");
                 Assert.Equal(SRanipal_Lip_Framework.FrameworkStatus.ERROR, SRanipal_Lip_Framework.Status);
+                var lipResult = (TMPro.TextMeshProUGUI)typeof(SRanipalConfirmMessageMenuController).GetField("lipResultText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(result);
+                Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_SRanipalStatus_Failed"), lipResult.text);
                 VRMeeting.Tests.Login.SignInTests.Press(result, "confirmButton");
                 Assert.True(UnityHost.RunUntil(() => app.State != VRMeetingStateEnum.CheckFacialTrackingState, 100), "stuck in the check");
             }
