@@ -87,6 +87,16 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
+        public void TheHostsGroupTeleportSentToAnnIsHandedToHerTeleporter()
+        {
+            room.Record<HostControlBeRequestedToGroupTeleportEvent>();
+            CollabRoom.SignIn("bob");
+            room.Bob.SendHostControlGroupTeleportSingleUserMessage("ann", new Vector3(3f, 0f, 4f), new Vector3(0f, 90f, 0f), "Stage");
+            HostControlBeRequestedToGroupTeleportEvent teleport = room.WaitFor<HostControlBeRequestedToGroupTeleportEvent>();
+            Assert.Equal((3f, 4f, 90f, "Stage"), (teleport.posX, teleport.posZ, teleport.rotY, teleport.regionName));
+        }
+
+        [Fact]
         public void AnnAsCoHostMutesBobAndTheMuteIsKeptForHim()
         {
             CollabRoom.SignIn("ann");
