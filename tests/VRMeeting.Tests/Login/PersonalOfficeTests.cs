@@ -79,8 +79,13 @@ namespace VRMeeting.Tests.Login
                 UnityHost.FrameTime = 1f;
                 Assert.True(UnityHost.RunUntil(() => cancelled == true, 60), "knock not cancelled");
                 string noResponse = SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Title_PersonalOffice_NoResponse");
-                Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectsOfType<NewLobbyCommonDailogController>()
-                    .Any(d => d.gameObject.activeInHierarchy && d.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == noResponse)), 10), "no timeout dialog");
+                NewLobbyCommonDailogController timeout = null;
+                Assert.True(UnityHost.RunUntil(() => (timeout = UnityEngine.Object.FindObjectsOfType<NewLobbyCommonDailogController>()
+                    .FirstOrDefault(d => d.gameObject.activeInHierarchy && d.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == noResponse))) != null, 10), "no timeout dialog");
+                // Its send again button knocks on his door again.
+                cancelled = null;
+                timeout.OnConfirmBtnClicked();
+                Assert.True(UnityHost.RunUntil(() => cancelled == false, 300), "knock not sent again");
             }
             finally
             {
