@@ -15,6 +15,7 @@ namespace CommonComponent
             ReturnCodeSuccess = 1,
             ReturnCodeFailed = 2,
             LoginCheckFailed_EmailError = 12,
+            LoginCheckFailed_AccountNotFound = 13,
             LoginCheckFailed_PhoneNumberError = 14,
             ReturnCodeAccountSuspended = 17,
         }
@@ -124,8 +125,11 @@ namespace CommonComponent
                     result = Result(ReturnCode.LoginCheckFailed_EmailError, current, AccountBaseResult._DefaultLoginError);
                 else if (mail.All(char.IsDigit))
                     result = Result(ReturnCode.LoginCheckFailed_PhoneNumberError, current, AccountBaseResult._DefaultPhoneNumberError);
-                // Like the account service, an unknown mail is not told apart from a wrong password.
-                else if (!accounts.TryGetValue(mail, out a) || a.Password != pwd)
+                // An unknown mail is told apart from a wrong password, as the program's account handler
+                // (ViveAccountHandler: the service's "can't find the mail" is 13) answers it.
+                else if (!accounts.TryGetValue(mail, out a))
+                    result = Result(ReturnCode.LoginCheckFailed_AccountNotFound, current, AccountBaseResult._DefaultLoginError);
+                else if (a.Password != pwd)
                     result = Result(ReturnCode.LoginCheckFailed_EmailError, current, AccountBaseResult._DefaultLoginError);
                 else if (a.Suspended)
                     result = Result(ReturnCode.ReturnCodeAccountSuspended, current, AccountBaseResult._DefaultLoginError);

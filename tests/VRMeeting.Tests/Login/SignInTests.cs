@@ -116,8 +116,11 @@ namespace VRMeeting.Tests.Login
             Press(keyboard, "inVisibleBtn");
             Assert.Equal("s", shown.text);
             SignIn(menu, "ann@example.com", "wrong");
+            // An unknown account is not a wrong password: the sign-in is tried again (three times, 2 s apart), then the menu
+            // says it failed as any other failure.
             SignIn(menu, "bob@example.com", "secret1");
-            Assert.Equal(new[] { "User login login failed email", "User login login failed email" }, errors);
+            Assert.True(UnityHost.RunUntil(() => errors.Count == 2, 1800));
+            Assert.Equal(new[] { "User login login failed email", "Network exception" }, errors);
             Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
 
             SignIn(menu, "ann@example.com", "secret1");
