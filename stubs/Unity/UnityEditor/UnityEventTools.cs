@@ -16,6 +16,11 @@ namespace UnityEditor.Events
             unityEvent.AddPersistentCall(call);
         }
 
+        public static void AddPersistentListener<T0, T1>(UnityEvent<T0, T1> unityEvent, UnityAction<T0, T1> call)
+        {
+            unityEvent.AddPersistentCall(call);
+        }
+
         // A call of a method without arguments on an event of one (the inspector's "no parameter" choice).
         public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call)
         {

@@ -46,8 +46,9 @@ namespace VRMeeting.Tests.Media
         }
 
         /// <summary>
-        /// Ann's pointer takes the monitor window's mouse (trigger), rests on a quarter of its width and three quarters of
-        /// its height: the PC's cursor goes there; her grip right-clicks there.
+        /// Ann points her right controller at the monitor window's screen, a quarter of its width and three quarters of its
+        /// height, and pulls the trigger: her pointer takes the window's mouse and the PC's cursor goes there; her grip
+        /// right-clicks there.
         /// </summary>
         [Fact]
         public void ThePointerOnTheMonitorWindowDrivesThePcsMouse()
@@ -58,15 +59,22 @@ namespace VRMeeting.Tests.Media
                 UnityHost.Run(2);
                 EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
                 UnityHost.Run(2);
-                VirtualDesktopMouseControl mouse = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>().virtualDesktopMouseControl;
-
-                var input = new InputInfo();
-                input.RightControl.raycastHit = new RaycastHit { textureCoord = new Vector2(0.25f, 0.75f) };
-                mouse.OnTriggerPressed(Hand.RIGHT, input);
-                mouse.OnLaserPointerStay(Hand.RIGHT, input);
+                Transform screen = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>().virtualDesktopMouseControl.transform;
+                IInputManager.DisableInput(false);
+                // Her right controller's pointer aims at a quarter of the screen's width and three quarters of its height.
+                Transform controller = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+                controller.rotation = Quaternion.LookRotation(screen.forward);
+                controller.position += screen.TransformPoint(new Vector3(-0.25f, 0.25f, -1f)) - controller.GetComponentInChildren<ILaserPointer>().transform.position;
+                UnityHost.Run(2);
+                Input.SetMouseButton(0, true);
+                UnityHost.Run(2);
+                Input.SetMouseButton(0, false);
+                UnityHost.Run(2);
                 Assert.Equal((500, 250), (DesktopStandIn.Cursor.x, DesktopStandIn.Cursor.y));
-                mouse.OnGripPressDown(Hand.RIGHT, input);
-                mouse.OnGripPresseUp(Hand.RIGHT, input);
+                Input.SetMouseButton(2, true);
+                UnityHost.Run(2);
+                Input.SetMouseButton(2, false);
+                UnityHost.Run(2);
                 Assert.Equal(new[] { "RightDown 500,250", "RightUp 500,250" }, DesktopStandIn.InputLog.Skip(DesktopStandIn.InputLog.Count - 2));
                 DesktopStandIn.Desktops.Clear();
             }

@@ -5,7 +5,7 @@ namespace CommonComponent
     /// <summary>
     /// The laser pointer of a controller (a child of the controller object, shown by IControllerManager.EnableLaserPointer).
     /// All pointers aim at the same layers (the raycast mask) and are drawn on one layer. The nearest object the ray hits
-    /// on those layers is hovered by the pointer's hand while the ray stays on it.
+    /// on those layers is hovered by the pointer's hand while the ray stays on it (each frame with where the ray hits it).
     /// </summary>
     public class ILaserPointer : MonoBehaviour
     {
@@ -74,6 +74,11 @@ namespace CommonComponent
         {
             if (target == hovered)
             {
+                if (hovered != null)
+                {
+                    (hoveringHand == Hand.LEFT ? hoverInfo.LeftControl : hoverInfo.RightControl).raycastHit = hit;
+                    hovered.HoverStay(hoveringHand, hoverInfo);
+                }
                 return;
             }
             if (hovered != null)

@@ -10,6 +10,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
 
-        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
+        public void Invoke(T0 arg0, T1 arg1) { InvokePersistentCalls(arg0, arg1); foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
     }
 }

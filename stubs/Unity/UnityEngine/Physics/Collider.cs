@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Collider (Unity engine): a collision shape; its world bounds come from the shape and the
-// transform, and a ray is tested against the shape's box turned and scaled with the transform (Physics queries use it).
+// transform, and a ray is tested against the shape's box turned and scaled with the transform (Physics queries use it);
+// a hit gives the shape's texture coordinate there.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -64,7 +65,11 @@ namespace UnityEngine
             hitInfo.normal = transform.rotation * normal;
             hitInfo.distance = tEnter;
             hitInfo.collider = this;
+            hitInfo.textureCoord = TextureCoord(o + d * tEnter);
             return true;
         }
+
+        /// <summary>The texture coordinate at a local point on the shape (none for the base shape).</summary>
+        internal virtual Vector2 TextureCoord(Vector3 localPoint) { return Vector2.zero; }
     }
 }

@@ -5,8 +5,8 @@ using UnityEngine.Events;
 namespace CommonComponent
 {
     /// <summary>
-    /// An object a pointer or a hand can hover: raises its enter event when the first pointer comes in and its exit
-    /// event when the last one leaves.
+    /// An object a pointer or a hand can hover: raises its enter events when the first pointer (and each) comes in, its
+    /// stay events each frame a pointer is on it (single or both hands), and its exit events when each (and the last) leaves.
     /// </summary>
     public class HoverInteractable : MonoBehaviour
     {
@@ -42,6 +42,29 @@ namespace CommonComponent
             if (hoveringHands.Count == 1)
             {
                 onHoverEnter.Invoke();
+                firstHandHoverEnterEvents.Invoke(hand, info);
+            }
+            else
+            {
+                lastHandHoverEnterEvents.Invoke(hand, info);
+            }
+        }
+
+        /// <summary>The hand's pointer is still on the object (each frame), with where it hits now.</summary>
+        public void HoverStay(Hand hand, InputInfo info)
+        {
+            if (!hoveringHands.Contains(hand))
+            {
+                return;
+            }
+            everySingleHandHoverStayEvents.Invoke(hand, info);
+            if (hoveringHands.Count == 1)
+            {
+                singleHandHoverStayEvents.Invoke(hand, info);
+            }
+            else
+            {
+                bothHandHoverStayEvents.Invoke(info);
             }
         }
 
@@ -56,6 +79,11 @@ namespace CommonComponent
             if (hoveringHands.Count == 0)
             {
                 onHoverExit.Invoke();
+                lastHandHoverExitEvents.Invoke(hand, info);
+            }
+            else
+            {
+                firstHandHoverExitEvents.Invoke(hand, info);
             }
         }
     }

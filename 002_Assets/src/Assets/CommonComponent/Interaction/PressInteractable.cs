@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace CommonComponent
+{
+    /// <summary>
+    /// Beside a HoverInteractable (its hover stay wired to OnHoverStay): raises the press events of a hand's trigger and
+    /// grip while that hand's pointer is on the object, with the pointer's input.
+    /// </summary>
+    public class PressInteractable : MonoBehaviour
+    {
+        public HoverEvent triggerPressDownEvents = new HoverEvent();
+        public HoverEvent gripPressDownEvents = new HoverEvent();
+        public HoverEvent gripPressUpEvents = new HoverEvent();
+
+        public void OnHoverStay(Hand hand, InputInfo info)
+        {
+            if (VRSystem.instance.Input.GetPressDown(ButtonId.TRIGGER, hand))
+            {
+                triggerPressDownEvents.Invoke(hand, info);
+            }
+            if (VRSystem.instance.Input.GetPressDown(ButtonId.GRIP, hand))
+            {
+                gripPressDownEvents.Invoke(hand, info);
+            }
+            if (VRSystem.instance.Input.GetPressUp(ButtonId.GRIP, hand))
+            {
+                gripPressUpEvents.Invoke(hand, info);
+            }
+        }
+    }
+}
