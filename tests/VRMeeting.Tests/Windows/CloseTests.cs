@@ -28,8 +28,12 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
                 Assert.True(UnityHost.RunUntil(() => window == null, 60));
 
-                // The host locks sharing (the host control device passes the host's lock on): a new window cannot be published.
-                EventBus.TriggerEvent(new HostControlBeRequestedToLockShareEvent(true));
+                // Bob, the host, locks Ann's sharing: her room's host control device passes his lock on, and a new window
+                // cannot be published.
+                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
+                UnityHost.Run(2);
+                room.Bob.SendHostControlLockShareSingleUserMessage("ann", true);
+                UnityHost.Run(2);
                 window = room.OpenPictureWindow("dog.png");
                 Transform bar = window.StatusBar.StatusBarView.transform;
                 Assert.False(bar.Find("publishBtn").gameObject.activeSelf);
