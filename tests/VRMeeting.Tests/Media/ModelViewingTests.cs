@@ -109,6 +109,8 @@ namespace VRMeeting.Tests.Media
         public void OnAPhoneAModelPastThePolygonLimitIsRefused()
         {
             UnityHost.Platform = RuntimePlatform.Android;
+            // In the room, as VRMeetingRoomConnectionState starts it: the room's errors are shown as dialogs.
+            VRMeeting.VRMeetingErrorHandlingManager.instance.StartInRoomErrorHandling();
             string error = null;
             EventBus.StartListeningEvent<FileRequestErrorEvent>(e => error = e.msg);
             file = Obj(100000);
@@ -117,6 +119,9 @@ namespace VRMeeting.Tests.Media
             Assert.True(UnityHost.RunUntil(() => error != null, 600));
             Assert.Equal("STRING_TooManyPolygons", error);
             Assert.Empty(ModelControl.modelControls);
+            // Ann is told why.
+            Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null, 60), "no dialog");
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_TooManyPolygons"), app.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
         }
 
         // The file's size is asked first (a HEAD request); past the size limit the phone refuses it without downloading it.
