@@ -84,19 +84,21 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void AnotherRegisteredDeviceIsKickedAfterTheNoticeAndThisOneLeavesOnQuit()
         {
-            SignIn();
+            // Ann's other PC signed in before and registered itself.
+            SocialManager.instance.SigninByMailAsync(Mail, "secret1", null);
             SocialManager.instance.RegisterDeviceAsync(new RegisterDeviceData { SN = "other-pc", Name = "Other PC", Type = BusinessProfileUtils.devType }, null);
-            bool registered = false;
-            VRMeetingUserLoginManager.instance.RegisterDeviceCallback += () => registered = true;
+            SocialManager.instance.AccountSignOut();
 
-            // As VRMeetingLoadPersonalResourceState does once signed in.
-            VRMeetingUserLoginManager.instance.DoDeviceRegister();
+            // Signed in here, her personal resources' device check finds it and tells her it will be signed out.
+            SignInTests.SignIn(SignInTests.WaitForLoginMenu(), Mail, "secret1");
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.LoadPersonalResourceState), 1800), "stuck in " + world.App.State);
             SignInTests.Press(WaitForDialog("Kick other device"), "confirmButton");
 
-            Assert.True(UnityHost.RunUntil(() => registered, 100));
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
             Assert.Equal(new[] { BusinessProfileUtils.devId }, Devices().Select(d => d.SN));
+            bool registered = false;
+            VRMeetingUserLoginManager.instance.RegisterDeviceCallback += () => registered = true;
             // Signed in again with this device still registered (the last session ended without quitting): it goes on.
-            registered = false;
             VRMeetingUserLoginManager.instance.DoDeviceRegister();
             Assert.True(UnityHost.RunUntil(() => registered, 100), "this device's second sign-in waits");
             Application.Quit();
