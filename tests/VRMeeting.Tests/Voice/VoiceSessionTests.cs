@@ -41,6 +41,7 @@ namespace VRMeeting.Tests.Voice
                     // Once rejoining has given up, the voice error dialog.
                     Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null, 10));
                     Assert.Contains(app.Log, l => l.Contains("message key: STRING_ErrorHandling_Voice_TimeoutDisconnect"));
+                    Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Voice_TimeoutDisconnect"), app.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
                     Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                     Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
                 }
