@@ -149,6 +149,14 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCancelRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.False(waiting.gameObject.activeSelf);
 
+                // She asks again and Bob rejects it: her wait ends.
+                window.StatusBar.OnRequestControlBtnClick();
+                room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>(e => e.guid == guid);
+                waiting = window.GetComponentInChildren<PDSWaitingRequestWindowControlUiController>();
+                Assert.True(waiting.gameObject.activeSelf);
+                room.Bob.SendPDSRejectRequestControlContentWindowMessage(guid, "bob", "ann", "");
+                Assert.True(UnityHost.RunUntil(() => !waiting.gameObject.activeSelf, 300), "still waiting");
+
                 // She asks again and the host locks sharing while she waits: her request is cancelled to Bob and the
                 // button is off until the unlock.
                 window.StatusBar.OnRequestControlBtnClick();
