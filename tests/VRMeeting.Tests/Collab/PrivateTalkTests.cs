@@ -104,6 +104,8 @@ namespace VRMeeting.Tests.Collab
             CollabRoom.SignIn("bob");
             Menu(PrivateTalkStatus.ReceivedInvite).OnCancelButtonClicked();
             Assert.Equal(PrivateTalkStatus.RejectedPrivateTalk, annMenu.Status);
+            string rejected = SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_PrivateTalk_RejectedPrivateTalk");
+            Assert.Contains(annMenu.GetComponentsInChildren<TMPro.TMP_Text>(true), t => t.text == rejected);
             Assert.Equal(0, VoiceGroup);
             Assert.Empty(room.Events.OfType<PrivateTalkStartEvent>());
             // The refusal shows for a while, then the menu closes.
