@@ -581,6 +581,8 @@ namespace VRMeeting.Tests.Multiplayer
                 }
                 // This device is told at its next check and quits on the notice's confirm.
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_Business_Menu_Content_KickByOtherDevice.")), 2000), "no notice");
+                Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null, 10));
+                Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_Business_Menu_Content_KickByOtherDevice"), app.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
                 Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 Assert.True(UnityHost.RunUntil(() => UnityHost.QuitRequested, 200));
             }
