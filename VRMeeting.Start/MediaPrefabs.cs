@@ -14,11 +14,16 @@ namespace VRMeeting.Start
     /// </summary>
     internal static class MediaPrefabs
     {
-        // A handle of the gizmo: its transform control and the draggable the pointer or hand drags it with.
-        private static void AddHandle<T>(GameObject gizmo, string name) where T : TransformControl
+        // A handle of the gizmo: its transform control and the draggable the pointer or hand drags it with; a small box at
+        // its place on the gizmo (in units of the gizmo's size, inside the box the hand's ray must stay in for the gizmo to
+        // show), on the UI layer the laser pointers hit, is what they hover.
+        private static void AddHandle<T>(GameObject gizmo, string name, Vector3 place) where T : TransformControl
         {
             GameObject handle = new GameObject(name);
             handle.transform.SetParent(gizmo.transform, false);
+            handle.transform.localPosition = place;
+            handle.layer = LayerMask.NameToLayer("UI");
+            handle.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
             handle.AddComponent<T>();
             handle.AddComponent<GizmoHandleDraggable>();
         }
@@ -27,9 +32,10 @@ namespace VRMeeting.Start
         {
             GameObject gizmo = UnityHost.NewPrefab("Gizmo3D");
             gizmo.AddComponent<GizmoManager>();
-            AddHandle<PositionPoint>(gizmo, "MovePoint");
-            AddHandle<RotatePoint>(gizmo, "RotatePoint");
-            AddHandle<ScalePoint>(gizmo, "ScalePoint");
+            // The move arrow's tip on the right (+x), the rotate handle on top (+y), the scale box at the top right corner.
+            AddHandle<PositionPoint>(gizmo, "MovePoint", new Vector3(0.4f, 0f, 0f));
+            AddHandle<RotatePoint>(gizmo, "RotatePoint", new Vector3(0f, 0.4f, 0f));
+            AddHandle<ScalePoint>(gizmo, "ScalePoint", new Vector3(0.4f, 0.4f, 0f));
 
             GameObject modelControl = UnityHost.NewPrefab("ModelControl");
             VRMeetingStart.Wire(modelControl.AddComponent<ModelControl>(), "gizmoPrefab", gizmo);

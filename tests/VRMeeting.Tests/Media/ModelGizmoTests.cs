@@ -12,12 +12,13 @@ namespace VRMeeting.Tests.Media
     /// </summary>
     public class ModelGizmoTests
     {
-        // The pointer's hover on the handle is raised as the pointer's raycaster would (nothing in the tree raises it).
+        // Her right controller's pointer aims at the handle from a metre in front of it; she holds the trigger while she
+        // moves the controller by the given offset.
         private static void Drag<T>(ModelControl model, Transform hand, Vector3 by) where T : TransformControl
         {
-            var input = new InputInfo();
-            input.RightControl.controlManager = VRSystem.instance.RightControllerManager;
-            model.gizmoManager.GetComponentInChildren<T>().GetComponent<HoverInteractable>().everySingleHandHoverEnterEvents.Invoke(Hand.RIGHT, input);
+            Transform handle = model.gizmoManager.GetComponentInChildren<T>().transform;
+            hand.position += handle.position - hand.forward - hand.GetComponentInChildren<ILaserPointer>().transform.position;
+            UnityHost.Run(2);
             Input.SetMouseButton(0, true);
             UnityHost.Run(2);
             hand.position += by;
