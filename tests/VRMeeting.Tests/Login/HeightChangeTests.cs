@@ -51,6 +51,10 @@ namespace VRMeeting.Tests.Login
                     SignInTests.Press(dialog, "cancelButton");
                     Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + world.App.State);
                     world.App.GoThrough(VRMeetingStateEnum.NewLobbyCheckCalibrationDataState, VRMeetingStateEnum.NewLobbyLandingState);
+
+                    // Turned off in the general settings (no answer of the dialog's), the check goes on as confirmed.
+                    PDSSettingsUtils.SaveAlwaysAskWhenDetectDifferentHeight(false, false);
+                    world.App.GoThrough(VRMeetingStateEnum.NewLobbyCheckCalibrationDataState, VRMeetingStateEnum.NewLobbyCalibrationState);
                 }
                 finally
                 {

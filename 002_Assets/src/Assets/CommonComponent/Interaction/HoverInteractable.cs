@@ -42,29 +42,15 @@ namespace CommonComponent
             if (hoveringHands.Count == 1)
             {
                 onHoverEnter.Invoke();
-                firstHandHoverEnterEvents.Invoke(hand, info);
-            }
-            else
-            {
-                lastHandHoverEnterEvents.Invoke(hand, info);
             }
         }
 
         /// <summary>The hand's pointer is still on the object (each frame), with where it hits now.</summary>
         public void HoverStay(Hand hand, InputInfo info)
         {
-            if (!hoveringHands.Contains(hand))
+            if (hoveringHands.Contains(hand))
             {
-                return;
-            }
-            everySingleHandHoverStayEvents.Invoke(hand, info);
-            if (hoveringHands.Count == 1)
-            {
-                singleHandHoverStayEvents.Invoke(hand, info);
-            }
-            else
-            {
-                bothHandHoverStayEvents.Invoke(info);
+                everySingleHandHoverStayEvents.Invoke(hand, info);
             }
         }
 
@@ -79,11 +65,6 @@ namespace CommonComponent
             if (hoveringHands.Count == 0)
             {
                 onHoverExit.Invoke();
-                lastHandHoverExitEvents.Invoke(hand, info);
-            }
-            else
-            {
-                firstHandHoverExitEvents.Invoke(hand, info);
             }
         }
     }

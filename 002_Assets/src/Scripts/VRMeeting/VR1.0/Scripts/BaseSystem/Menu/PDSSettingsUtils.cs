@@ -266,9 +266,10 @@ namespace VRMeeting
             return !VRMeetingDialogManager.instance.GetDontShowAgain(VRMeetingDialogManager.DialogIdDetectDifferentHeight, out option);
         }
 
+        // Turned off here, the height change dialog is not shown and the check goes on as confirmed.
         public static void SaveAlwaysAskWhenDetectDifferentHeight(bool value, bool saveToServer)
         {
-            SaveDialogSettings(VRMeetingDialogManager.DialogIdDetectDifferentHeight, value, "", saveToServer, null);
+            SaveDialogSettings(VRMeetingDialogManager.DialogIdDetectDifferentHeight, value, value ? "" : VRMeetingDialogManager.DialogOptionOk, saveToServer, null);
         }
 
         // Kept as the don't-show-again answer of the whiteboard's clear dialog, which that dialog reads.
