@@ -44,6 +44,21 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(window.transform.Find("optionMenuOnBtn").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("optionMenuOffBtn", controller.OnOptionMenuBtnClick), ("optionMenuOnBtn", controller.OnOptionMenuBtnClick));
             VRMeetingStart.Wire(controller, "uiView", view);
+            // The pen button, shown off or on (the pen on the board; on hidden until the view shows it), below the board:
+            // a box on the UI layer the laser pointers hit, whose trigger press turns the pen on the board on or off for
+            // the pressing hand.
+            window.transform.Find("penToolOnBtn").gameObject.SetActive(false);
+            foreach (string button in new[] { "penToolOffBtn", "penToolOnBtn" })
+            {
+                GameObject pen = window.transform.Find(button).gameObject;
+                pen.transform.localPosition = new Vector3(0f, -0.6f, 0f);
+                pen.layer = LayerMask.NameToLayer("UI");
+                pen.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.01f);
+                CommonComponent.HoverInteractable hover = pen.AddComponent<CommonComponent.HoverInteractable>();
+                CommonComponent.PressInteractable press = pen.AddComponent<CommonComponent.PressInteractable>();
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverStayEvents, press.OnHoverStay);
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressDownEvents, controller.OnDrawingPenBtnClick);
+            }
 
             WhiteboardCaptureHelper captureHelper = board.AddComponent<WhiteboardCaptureHelper>();
             VRMeetingStart.Wire(captureHelper, "snapshotCamera", Child(board, "SnapshotCamera").AddComponent<Camera>());

@@ -248,7 +248,7 @@ namespace VRMeeting.Tests.Collab
             EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
             WhiteboardWindowOpenEvent second = room.WaitFor<WhiteboardWindowOpenEvent>();
             second.whiteboardController.transform.position += Vector3.right * 3f;
-            second.whiteboardController.OnDrawingPenBtnClick(Hand.RIGHT, new InputInfo());
+            PressThePenButton(second);
             first.whiteboardController.OnCloseBoardBtnClick();
             Assert.True(UnityHost.RunUntil(() => first.whiteboardController == null, 100));
             DrawALine(second);
@@ -265,9 +265,25 @@ namespace VRMeeting.Tests.Collab
             room.Record<WhiteboardWindowOpenEvent>();
             EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
             WhiteboardWindowOpenEvent opened = room.WaitFor<WhiteboardWindowOpenEvent>();
-            // The window's pen button.
-            opened.whiteboardController.OnDrawingPenBtnClick(Hand.RIGHT, new InputInfo());
+            PressThePenButton(opened);
             return opened;
+        }
+
+        // The right controller's pointer on the window's pen button, its trigger pulled: the button shows the pen on.
+        private static void PressThePenButton(WhiteboardWindowOpenEvent opened)
+        {
+            Transform pen = opened.whiteboardController.transform.Find("penToolOffBtn");
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            IInputManager.DisableInput(false);
+            hand.rotation = Quaternion.LookRotation(pen.forward);
+            hand.position += pen.position - pen.forward - hand.GetComponentInChildren<ILaserPointer>().transform.position;
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, true);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, false);
+            UnityHost.Run(2);
+            Assert.True(opened.whiteboardController.transform.Find("penToolOnBtn").gameObject.activeSelf);
+            Assert.False(pen.gameObject.activeSelf);
         }
 
         // The right controller's pen put on the board (above its middle by the given height), slid across it and lifted off.
