@@ -46,6 +46,7 @@ namespace VRMeeting.Start
 
             // The room's buttons: lock all, the room tools, and the users' locks for everyone (these show a partial lock).
             GameObject roomButtons = Child(panel, "RoomButtons");
+            roomButtons.transform.localPosition = new Vector3(0f, 0.3f, 0f);   // above the users' rows
             LockButton<PDSPanelHostControlLockAllBtn>(roomButtons, HostControlCommand.LockAll);
             foreach (HostControlCommand command in RoomToolLocks)
             {
@@ -136,7 +137,19 @@ namespace VRMeeting.Start
 
         private static void LockButton<T>(GameObject parent, HostControlCommand command) where T : PDSPanelHostControlLockBtn
         {
-            VRMeetingStart.Wire(Child(parent, command.ToString()).AddComponent<T>(), "triggerCommand", command);
+            T button = Child(parent, command.ToString()).AddComponent<T>();
+            VRMeetingStart.Wire(button, "triggerCommand", command);
+            // The button's collider (off while the button is disabled): a box on the UI layer the laser pointers hit, one
+            // place per command along its row, whose trigger press presses the button for the pressing hand.
+            button.gameObject.layer = LayerMask.NameToLayer("UI");
+            button.transform.localPosition = new Vector3(0.1f * (int)command, 0f, 0f);
+            BoxCollider box = button.gameObject.AddComponent<BoxCollider>();
+            box.size = new Vector3(0.08f, 0.08f, 0.01f);
+            VRMeetingStart.Wire(button, "btnCollider", box);
+            CommonComponent.HoverInteractable hover = button.gameObject.AddComponent<CommonComponent.HoverInteractable>();
+            CommonComponent.PressInteractable press = button.gameObject.AddComponent<CommonComponent.PressInteractable>();
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverStayEvents, press.OnHoverStay);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressDownEvents, button.OnPressDown);
         }
     }
 }

@@ -171,6 +171,22 @@ namespace VRMeeting.Tests.Collab
             UnityHost.Run(1);
         }
 
+        /// <summary>Ann points her right controller at a lock button of the room and pulls the trigger: it shows locked.</summary>
+        private static void PointAndPress(Transform buttons, HostControlCommand command)
+        {
+            PDSPanelHostControlLockBtn button = buttons.GetComponentsInChildren<PDSPanelHostControlLockBtn>().First(b => b.TriggerCommand == command);
+            Assert.True(UnityHost.RunUntil(() => button.GetComponentInChildren<Collider>(true).enabled, 600), command + " stays blocked");
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            IInputManager.DisableInput(false);
+            hand.rotation = Quaternion.LookRotation(button.transform.forward);
+            hand.position += button.transform.position - button.transform.forward - hand.GetComponentInChildren<ILaserPointer>().transform.position;
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, true);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, false);
+            Assert.True(UnityHost.RunUntil(() => button.IsLocked, 300), command + " not locked");
+        }
+
         private static PDSHostControlHostItem Row(string name)
         {
             PDSHostControlHostItem row = null;
@@ -241,7 +257,7 @@ namespace VRMeeting.Tests.Collab
             foreach (HostControlCommand tool in new[] { HostControlCommand.LockLaser, HostControlCommand.LockDrawing,
                 HostControlCommand.LockTeamNote, HostControlCommand.LockCamera, HostControlCommand.LockEmoji })
             {
-                Press(roomButtons, tool);
+                PointAndPress(roomButtons, tool);
             }
             Assert.True(roomButtons.parent.GetComponentInChildren<MeetingMinutesMenuController>(true).transform.Find("meetingMinutesBtn").gameObject.activeSelf);
             // The host's room setting button shows.
