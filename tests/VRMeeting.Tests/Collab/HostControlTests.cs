@@ -171,7 +171,8 @@ namespace VRMeeting.Tests.Collab
             UnityHost.Run(1);
         }
 
-        /// <summary>Ann points her right controller at a lock button of the room and pulls the trigger: it shows locked.</summary>
+        /// <summary>Ann points her right controller at a lock button of the room (it shows hovered) and pulls the trigger:
+        /// it shows locked.</summary>
         private static void PointAndPress(Transform buttons, HostControlCommand command)
         {
             PDSPanelHostControlLockBtn button = buttons.GetComponentsInChildren<PDSPanelHostControlLockBtn>().First(b => b.TriggerCommand == command);
@@ -181,6 +182,8 @@ namespace VRMeeting.Tests.Collab
             hand.rotation = Quaternion.LookRotation(button.transform.forward);
             hand.position += button.transform.position - button.transform.forward - hand.GetComponentInChildren<ILaserPointer>().transform.position;
             UnityHost.Run(2);
+            // It shows hovered.
+            Assert.True(button.transform.Find("hoverStateObj").gameObject.activeSelf);
             Input.SetMouseButton(0, true);
             UnityHost.Run(2);
             Input.SetMouseButton(0, false);
