@@ -40,6 +40,21 @@ namespace VRMeeting.Start
             AltatroPortalRingHoverBehaviorHelper ringHover = ring.AddComponent<AltatroPortalRingHoverBehaviorHelper>();
             VRMeetingStart.Wire(ringHover, "closeBehaviorHelper", ringCloser);
             VRMeetingStart.Wire(ringCloser, "ringHoverHelper", ringHover);
+            // What the laser pointers hit of the ring (on the UI layer, a flat box across the portal behind its preview,
+            // the ring a metre out): their hover shows the grab icon on the ring, their trigger press grabs it.
+            GameObject ringCollider = new GameObject("PortalRingCollider");
+            ringCollider.transform.SetParent(ring.transform, false);
+            ringCollider.layer = LayerMask.NameToLayer("UI");
+            ringCollider.AddComponent<BoxCollider>().size = new Vector3(2.2f, 2.2f, 0.02f);
+            VRMeetingStart.Wire(ringHover, "portalRingCollider", ringCollider.GetComponent<BoxCollider>());
+            VRMeetingStart.Wire(ringHover, "ringRadius", 1f);
+            CommonComponent.HoverInteractable ringHoverable = ringCollider.AddComponent<CommonComponent.HoverInteractable>();
+            CommonComponent.PressInteractable ringPress = ringCollider.AddComponent<CommonComponent.PressInteractable>();
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(ringHoverable.everySingleHandHoverEnterEvents, ringHover.OnPortalRingHoverEnter);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(ringHoverable.everySingleHandHoverStayEvents, ringHover.OnPortalRingHoverStay);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(ringHoverable.everySingleHandHoverStayEvents, ringPress.OnHoverStay);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(ringHoverable.everySingleHandHoverExitEvents, ringHover.OnPortalRingHoverExit);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(ringPress.triggerPressDownEvents, ringCloser.OnPortalRingPress);
 
             AltatroPortalDevice device = devicePrefabs.altatroPortalDevicePrefab.AddComponent<AltatroPortalDevice>();
             VRMeetingStart.Wire(device, "podPrefab", podController);

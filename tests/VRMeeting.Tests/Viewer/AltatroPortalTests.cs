@@ -34,16 +34,20 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(podSpot.z, portal.transform.position.z, 2);
                 Assert.Equal(head.position.y - 0.1f, portal.transform.position.y, 2);
 
-                // The user grabs the portal's ring with the right controller's trigger and pulls it in toward the
-                // middle: the portal closes and the pod is back in front of the user.
+                // The user points the right controller at the portal's ring (the grab icon shows on the ring), grabs
+                // it with the trigger and pulls it in toward the middle: the portal closes and the pod is back in
+                // front of the user.
                 Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
                 hand.position = head.position;
                 hand.rotation = Quaternion.LookRotation(portal.transform.position + portal.transform.right - hand.position);
-                UnityHost.Run(1);
-                portal.GetComponentInChildren<AltatroPortalCloseBehaviorHelper>().OnPortalRingPress(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                Transform grabIcon = portal.GetComponentInChildren<AltatroPortalRingHoverBehaviorHelper>().transform.Find("grabIconGoRoot");
+                Assert.Equal(1f, Vector3.Distance(grabIcon.position, portal.transform.position), 1);
+                Input.SetMouseButton(0, true);
                 UnityHost.Run(2);
                 hand.rotation = Quaternion.LookRotation(portal.transform.position + portal.transform.right * 0.2f - hand.position);
                 Assert.True(UnityHost.RunUntil(() => portal == null && Object.FindObjectOfType<AltatroPodController>() != null, 200), "portal not closed");
+                Input.SetMouseButton(0, false);
             }
             PhotonServerStandIn.Reset();
         }
