@@ -24,6 +24,14 @@ namespace VRMeeting.Start
             interactionView.AddComponent<InteractionMenuView>();
             InteractionMenuController interaction = interactionMenu.AddComponent<InteractionMenuController>();
             VRMeetingStart.WireClicks(interactionMenu.transform, ("privateTalkButton", interaction.ShowPrivateTalkMenu));
+            // What the laser pointers hit of the menu (on the UI layer): while one is on it the menu stays open, when it
+            // leaves the menu closes a moment later.
+            interactionView.layer = LayerMask.NameToLayer("UI");
+            interactionView.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.01f);
+            CommonComponent.HoverInteractable menuHover = interactionView.AddComponent<CommonComponent.HoverInteractable>();
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(menuHover.everySingleHandHoverEnterEvents, interaction.OnHoverEnterMenu);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(menuHover.everySingleHandHoverStayEvents, interaction.OnHoverStayMenu);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(menuHover.everySingleHandHoverExitEvents, interaction.OnHoverExitMenu);
             VRMeetingStart.Wire(root.AddComponent<VRMeetingInteractionMenuManager>(), "interactionMenuPrefab", interactionMenu);
 
             GameObject privateTalkMenu = MenuWithAvatarIcon<PrivateTalkMenuView>("PrivateTalkMenu");

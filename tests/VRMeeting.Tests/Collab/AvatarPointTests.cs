@@ -24,6 +24,8 @@ namespace VRMeeting.Tests.Collab
                 Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600));
                 Transform body = VRMeetingAvatarManager.instance.OtherPlayersAvatars["bob"].hmd.Find("BodyCollider");
                 IInputManager.DisableInput(false);
+                // Ann stands two metres in front of Bob.
+                VRSystem.instance.CameraRigRoot.transform.position = new Vector3(0f, 0f, -2f);
                 room.Record<ForceShowNameCardEvent>();
                 VRSystem.instance.RightControllerManager.ControllerObj.transform.SetPositionAndRotation(body.position + Vector3.forward, Quaternion.LookRotation(Vector3.back));
                 Assert.Equal("bob", room.WaitFor<ForceShowNameCardEvent>().targetUserId);
@@ -31,6 +33,13 @@ namespace VRMeeting.Tests.Collab
                 Input.SetMouseButton(0, true);
                 UnityHost.Run(2);
                 Input.SetMouseButton(0, false);
+                // The menu opens between her and Bob; it stays open while her pointer is on it.
+                InteractionMenuController menu = Object.FindObjectOfType<InteractionMenuController>();
+                Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+                hand.position = VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
+                hand.rotation = Quaternion.LookRotation(menu.transform.position - hand.position);
+                UnityHost.Run(150);
+                Assert.True(menu.gameObject.activeSelf);
                 Object.FindObjectOfType<InteractionMenuController>().transform.Find("privateTalkButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 UnityHost.Run(2);
                 Assert.Single(Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.WaitingForResponse);
