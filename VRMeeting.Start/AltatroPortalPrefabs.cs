@@ -18,6 +18,14 @@ namespace VRMeeting.Start
             podAnimation.AddClip(new AnimationClip { length = 0.5f }, "PodClose");
             VRMeetingStart.Wire(podController, "podCloseAndIdleAnimation", podAnimation);
             VRMeetingStart.Wire(podController, "closeAnimName", "PodClose");
+            // What the laser pointers hit of the pod (on the UI layer): letting go of the trigger pressed on it opens the portal.
+            pod.layer = LayerMask.NameToLayer("UI");
+            pod.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+            CommonComponent.HoverInteractable podHover = pod.AddComponent<CommonComponent.HoverInteractable>();
+            CommonComponent.PressInteractable podPress = pod.AddComponent<CommonComponent.PressInteractable>();
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(podHover.everySingleHandHoverStayEvents, podPress.OnHoverStay);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressDownEvents, podController.OnPodPressDown);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressUpEvents, podController.OnPodPressUp);
 
             GameObject portal = UnityHost.NewPrefab("AltatroPortal");
             AltatroPortalTransitionHelper portalController = portal.AddComponent<AltatroPortalTransitionHelper>();

@@ -78,14 +78,20 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        // The user presses the pod the portal device shows in front of them: the portal opens where it stood.
+        // The user points the right controller at the pod the portal device shows in front of them and presses and
+        // lets go of the trigger: the portal opens where it stood.
         private static AltatroPortalTransitionHelper OpenThePortal(out Vector3 podSpot)
         {
             AltatroPodController pod = null;
             Assert.True(UnityHost.RunUntil(() => (pod = Object.FindObjectOfType<AltatroPodController>()) != null, 200), "no pod");
             podSpot = pod.transform.position;
-            pod.OnPodPressDown(Hand.RIGHT, null);
-            pod.OnPodPressUp(Hand.RIGHT, null);
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            hand.position = VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
+            hand.rotation = Quaternion.LookRotation(podSpot - hand.position);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, true);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, false);
             AltatroPortalTransitionHelper portal = null;
             Assert.True(UnityHost.RunUntil(() => (portal = Object.FindObjectOfType<AltatroPortalTransitionHelper>()) != null, 200), "no portal");
             UnityHost.Run(2);

@@ -9,6 +9,7 @@ namespace CommonComponent
     public class PressInteractable : MonoBehaviour
     {
         public HoverEvent triggerPressDownEvents = new HoverEvent();
+        public HoverEvent triggerPressUpEvents = new HoverEvent();
         public HoverEvent gripPressDownEvents = new HoverEvent();
         public HoverEvent gripPressUpEvents = new HoverEvent();
 
@@ -17,6 +18,10 @@ namespace CommonComponent
             if (VRSystem.instance.Input.GetPressDown(ButtonId.TRIGGER, hand))
             {
                 triggerPressDownEvents.Invoke(hand, info);
+            }
+            if (VRSystem.instance.Input.GetPressUp(ButtonId.TRIGGER, hand))
+            {
+                triggerPressUpEvents.Invoke(hand, info);
             }
             if (VRSystem.instance.Input.GetPressDown(ButtonId.GRIP, hand))
             {
