@@ -34,16 +34,20 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(podSpot.z, portal.transform.position.z, 2);
                 Assert.Equal(head.position.y - 0.1f, portal.transform.position.y, 2);
 
-                // The user grabs the portal's ring with the right controller's trigger and pulls it in toward the
-                // middle: the portal closes and the pod is back in front of the user.
+                // The user points the right controller at the portal's ring (the grab icon shows on the ring), grabs
+                // it with the trigger and pulls it in toward the middle: the portal closes and the pod is back in
+                // front of the user.
                 Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
                 hand.position = head.position;
                 hand.rotation = Quaternion.LookRotation(portal.transform.position + portal.transform.right - hand.position);
-                UnityHost.Run(1);
-                portal.GetComponentInChildren<AltatroPortalCloseBehaviorHelper>().OnPortalRingPress(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                Transform grabIcon = portal.GetComponentInChildren<AltatroPortalRingHoverBehaviorHelper>().transform.Find("grabIconGoRoot");
+                Assert.Equal(1f, Vector3.Distance(grabIcon.position, portal.transform.position), 1);
+                Input.SetMouseButton(0, true);
                 UnityHost.Run(2);
                 hand.rotation = Quaternion.LookRotation(portal.transform.position + portal.transform.right * 0.2f - hand.position);
                 Assert.True(UnityHost.RunUntil(() => portal == null && Object.FindObjectOfType<AltatroPodController>() != null, 200), "portal not closed");
+                Input.SetMouseButton(0, false);
             }
             PhotonServerStandIn.Reset();
         }
@@ -74,14 +78,20 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        // The user presses the pod the portal device shows in front of them: the portal opens where it stood.
+        // The user points the right controller at the pod the portal device shows in front of them and presses and
+        // lets go of the trigger: the portal opens where it stood.
         private static AltatroPortalTransitionHelper OpenThePortal(out Vector3 podSpot)
         {
             AltatroPodController pod = null;
             Assert.True(UnityHost.RunUntil(() => (pod = Object.FindObjectOfType<AltatroPodController>()) != null, 200), "no pod");
             podSpot = pod.transform.position;
-            pod.OnPodPressDown(Hand.RIGHT, null);
-            pod.OnPodPressUp(Hand.RIGHT, null);
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            hand.position = VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
+            hand.rotation = Quaternion.LookRotation(podSpot - hand.position);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, true);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, false);
             AltatroPortalTransitionHelper portal = null;
             Assert.True(UnityHost.RunUntil(() => (portal = Object.FindObjectOfType<AltatroPortalTransitionHelper>()) != null, 200), "no portal");
             UnityHost.Run(2);
