@@ -206,6 +206,17 @@ namespace VRMeeting.Start
             // The bar drags the whole window (or panel), facing the user. The co-owner icon on the bar is the bar's own.
             FaceHmdDraggable dragger = controller.gameObject.AddComponent<FaceHmdDraggable>();
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
+            // Its drag handle, below the window's content (and the whiteboard's pen button): a thin box on the UI layer the
+            // laser pointers hit, the trigger pressed on it starting the drag and released ending it.
+            controller.gameObject.layer = LayerMask.NameToLayer("UI");
+            BoxCollider handle = controller.gameObject.AddComponent<BoxCollider>();
+            handle.center = new Vector3(0f, -0.7f, 0f);
+            handle.size = new Vector3(1f, 0.05f, 0.01f);
+            CommonComponent.HoverInteractable hover = controller.gameObject.AddComponent<CommonComponent.HoverInteractable>();
+            CommonComponent.PressInteractable press = controller.gameObject.AddComponent<CommonComponent.PressInteractable>();
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverStayEvents, press.OnHoverStay);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressDownEvents, dragger.OnPressDown);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressUpEvents, dragger.OnPressUp);
             VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
             VRMeetingStart.Wire(window, "statusBar", controller);
             VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);

@@ -46,16 +46,21 @@ namespace VRMeeting.Tests.Windows
                 }
                 Assert.Equal(0.5f, window.transform.localScale.x);
 
-                // Ann grabs the bar with the right controller and moves the controller 1 m to the right.
-                var input = new InputInfo();
-                input.RightControl.controlManager = VRSystem.instance.RightControllerManager;
+                // Ann points the right controller at the bar's drag handle (below the window), holds the trigger, moves
+                // the controller 1 m to the right and lets go.
                 Transform controller = VRSystem.instance.RightControllerManager.ControllerObj.transform;
-                FaceHmdDraggable bar = window.StatusBar.GetComponent<FaceHmdDraggable>();
+                Transform bar = window.StatusBar.transform;
                 Vector3 start = window.transform.position;
-                bar.OnPressDown(Hand.RIGHT, input);
+                IInputManager.DisableInput(false);
+                controller.rotation = Quaternion.LookRotation(bar.forward);
+                controller.position += bar.TransformPoint(new Vector3(0f, -0.7f, 0f)) - bar.forward - controller.GetComponentInChildren<ILaserPointer>().transform.position;
+                UnityHost.Run(2);
+                Input.SetMouseButton(0, true);
+                UnityHost.Run(2);
                 controller.position += Vector3.right;
                 UnityHost.Run(2);
-                bar.OnPressUp(Hand.RIGHT, input);
+                Input.SetMouseButton(0, false);
+                UnityHost.Run(2);
                 var moved = room.WaitFor<VRMeetingMultiplayerEndDragContentWindowEvent>();
                 Assert.Equal(start.x + 1f, moved.posX, 3);
                 Assert.Equal(window.transform.position.x, moved.posX, 3);
