@@ -12,7 +12,8 @@ namespace VRMeeting.Tests.Collab
 {
     /// <summary>
     /// In the meeting room (entered through the room states, so Bob has an avatar) Ann points her right controller's laser
-    /// at Bob's avatar: his name card shows; her trigger press opens the interaction menu, whose private talk button invites him.
+    /// at Bob's avatar: his name card shows; her trigger press opens the interaction menu; pointing at its private talk button
+    /// (the menu stays open) and pulling the trigger invites him.
     /// </summary>
     public class AvatarPointTests
     {
@@ -40,7 +41,15 @@ namespace VRMeeting.Tests.Collab
                 hand.rotation = Quaternion.LookRotation(menu.transform.position - hand.position);
                 UnityHost.Run(150);
                 Assert.True(menu.gameObject.activeSelf);
-                Object.FindObjectOfType<InteractionMenuController>().transform.Find("privateTalkButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+                // She points at its private talk button (the menu stays open) and pulls the trigger.
+                Transform button = menu.transform.Find("privateTalkButton");
+                hand.rotation = Quaternion.LookRotation(button.forward);
+                hand.position += button.position - button.forward - hand.GetComponentInChildren<ILaserPointer>().transform.position;
+                UnityHost.Run(150);
+                Assert.True(menu.gameObject.activeSelf);
+                Input.SetMouseButton(0, true);
+                UnityHost.Run(2);
+                Input.SetMouseButton(0, false);
                 UnityHost.Run(2);
                 Assert.Single(Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.WaitingForResponse);
             }
