@@ -19,11 +19,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(podController, "podCloseAndIdleAnimation", podAnimation);
             VRMeetingStart.Wire(podController, "closeAnimName", "PodClose");
             // What the laser pointers hit of the pod (on the UI layer): letting go of the trigger pressed on it opens the portal.
-            pod.layer = LayerMask.NameToLayer("UI");
             pod.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
-            CommonComponent.HoverInteractable podHover = pod.AddComponent<CommonComponent.HoverInteractable>();
-            CommonComponent.PressInteractable podPress = pod.AddComponent<CommonComponent.PressInteractable>();
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(podHover.everySingleHandHoverStayEvents, podPress.OnHoverStay);
+            CommonComponent.PressInteractable podPress = VRMeetingStart.Pointable(pod).press;
             UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressDownEvents, podController.OnPodPressDown);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressUpEvents, podController.OnPodPressUp);
 
@@ -52,15 +49,12 @@ namespace VRMeeting.Start
             // the ring a metre out): their hover shows the grab icon on the ring, their trigger press grabs it.
             GameObject ringCollider = new GameObject("PortalRingCollider");
             ringCollider.transform.SetParent(ring.transform, false);
-            ringCollider.layer = LayerMask.NameToLayer("UI");
             ringCollider.AddComponent<BoxCollider>().size = new Vector3(2.2f, 2.2f, 0.02f);
             VRMeetingStart.Wire(ringHover, "portalRingCollider", ringCollider.GetComponent<BoxCollider>());
             VRMeetingStart.Wire(ringHover, "ringRadius", 1f);
-            CommonComponent.HoverInteractable ringHoverable = ringCollider.AddComponent<CommonComponent.HoverInteractable>();
-            CommonComponent.PressInteractable ringPress = ringCollider.AddComponent<CommonComponent.PressInteractable>();
+            (CommonComponent.HoverInteractable ringHoverable, CommonComponent.PressInteractable ringPress) = VRMeetingStart.Pointable(ringCollider);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(ringHoverable.everySingleHandHoverEnterEvents, ringHover.OnPortalRingHoverEnter);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(ringHoverable.everySingleHandHoverStayEvents, ringHover.OnPortalRingHoverStay);
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(ringHoverable.everySingleHandHoverStayEvents, ringPress.OnHoverStay);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(ringHoverable.everySingleHandHoverExitEvents, ringHover.OnPortalRingHoverExit);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(ringPress.triggerPressDownEvents, ringCloser.OnPortalRingPress);
 

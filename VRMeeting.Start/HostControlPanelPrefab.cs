@@ -142,16 +142,13 @@ namespace VRMeeting.Start
             // The button's collider (off while the button is disabled): a box on the UI layer the laser pointers hit, one
             // place per command along its row, whose hover shows the button hovered and whose trigger press presses the
             // button for the pressing hand.
-            button.gameObject.layer = LayerMask.NameToLayer("UI");
             button.transform.localPosition = new Vector3(0.1f * (int)command, 0f, 0f);
             BoxCollider box = button.gameObject.AddComponent<BoxCollider>();
             box.size = new Vector3(0.08f, 0.08f, 0.01f);
             VRMeetingStart.Wire(button, "btnCollider", box);
-            CommonComponent.HoverInteractable hover = button.gameObject.AddComponent<CommonComponent.HoverInteractable>();
-            CommonComponent.PressInteractable press = button.gameObject.AddComponent<CommonComponent.PressInteractable>();
+            (CommonComponent.HoverInteractable hover, CommonComponent.PressInteractable press) = VRMeetingStart.Pointable(button.gameObject);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverEnterEvents, button.OnEverySingleHandHoverEnter);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverExitEvents, button.OnEverySingleHandHoverExit);
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverStayEvents, press.OnHoverStay);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressDownEvents, button.OnPressDown);
         }
     }

@@ -167,18 +167,15 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller.virtualDesktopKeyboardControl, "virtualDesktopMenuController", controller);
             // The screen the laser pointers hit (a quad on the UI layer, its uv across the monitor's image): their hover,
             // with where they hit, and their trigger and grip presses on it drive the mouse control.
-            screen.layer = LayerMask.NameToLayer("UI");
             screen.AddComponent<MeshCollider>().sharedMesh = controller.meshFilter.sharedMesh = new Mesh
             {
                 vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) },
                 uv = new[] { Vector2.zero, new Vector2(1f, 0f), new Vector2(0f, 1f), Vector2.one },
                 triangles = new[] { 0, 2, 1, 2, 3, 1 },
             };
-            CommonComponent.HoverInteractable hover = screen.AddComponent<CommonComponent.HoverInteractable>();
-            CommonComponent.PressInteractable press = screen.AddComponent<CommonComponent.PressInteractable>();
+            (CommonComponent.HoverInteractable hover, CommonComponent.PressInteractable press) = VRMeetingStart.Pointable(screen);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverEnterEvents, controller.virtualDesktopMouseControl.OnLaserPointerEnter);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverStayEvents, controller.virtualDesktopMouseControl.OnLaserPointerStay);
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverStayEvents, press.OnHoverStay);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverExitEvents, controller.virtualDesktopMouseControl.OnLaserPointerLeave);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressDownEvents, controller.virtualDesktopMouseControl.OnTriggerPressed);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(press.gripPressDownEvents, controller.virtualDesktopMouseControl.OnGripPressDown);

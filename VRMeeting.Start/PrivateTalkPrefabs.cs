@@ -36,19 +36,16 @@ namespace VRMeeting.Start
             // button is disabled) whose hover shows the button hovered and keeps the menu open, and whose trigger press
             // presses the button for the pressing hand.
             InteractButton privateTalk = interactionMenu.transform.Find("privateTalkButton").GetComponent<InteractButton>();
-            privateTalk.gameObject.layer = LayerMask.NameToLayer("UI");
             privateTalk.transform.localPosition = new Vector3(0f, -0.08f, -0.01f);
             BoxCollider privateTalkBox = privateTalk.gameObject.AddComponent<BoxCollider>();
             privateTalkBox.size = new Vector3(0.16f, 0.06f, 0.01f);
             VRMeetingStart.Wire(privateTalk, "btnCollider", privateTalkBox);
-            CommonComponent.HoverInteractable buttonHover = privateTalk.gameObject.AddComponent<CommonComponent.HoverInteractable>();
-            CommonComponent.PressInteractable buttonPress = privateTalk.gameObject.AddComponent<CommonComponent.PressInteractable>();
+            (CommonComponent.HoverInteractable buttonHover, CommonComponent.PressInteractable buttonPress) = VRMeetingStart.Pointable(privateTalk.gameObject);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(buttonHover.everySingleHandHoverEnterEvents, privateTalk.OnEverySingleHandHoverEnter);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(buttonHover.everySingleHandHoverExitEvents, privateTalk.OnEverySingleHandHoverExit);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(buttonHover.everySingleHandHoverEnterEvents, interaction.OnHoverEnterButton);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(buttonHover.everySingleHandHoverStayEvents, interaction.OnHoverStayButton);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(buttonHover.everySingleHandHoverExitEvents, interaction.OnHoverExitButton);
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(buttonHover.everySingleHandHoverStayEvents, buttonPress.OnHoverStay);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(buttonPress.triggerPressDownEvents, privateTalk.OnPressDown);
             VRMeetingStart.Wire(root.AddComponent<VRMeetingInteractionMenuManager>(), "interactionMenuPrefab", interactionMenu);
 

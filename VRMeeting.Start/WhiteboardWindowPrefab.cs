@@ -52,12 +52,8 @@ namespace VRMeeting.Start
             {
                 GameObject pen = window.transform.Find(button).gameObject;
                 pen.transform.localPosition = new Vector3(0f, -0.6f, 0f);
-                pen.layer = LayerMask.NameToLayer("UI");
                 pen.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.01f);
-                CommonComponent.HoverInteractable hover = pen.AddComponent<CommonComponent.HoverInteractable>();
-                CommonComponent.PressInteractable press = pen.AddComponent<CommonComponent.PressInteractable>();
-                UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverStayEvents, press.OnHoverStay);
-                UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressDownEvents, controller.OnDrawingPenBtnClick);
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(pen).press.triggerPressDownEvents, controller.OnDrawingPenBtnClick);
             }
 
             WhiteboardCaptureHelper captureHelper = board.AddComponent<WhiteboardCaptureHelper>();

@@ -208,13 +208,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(dragger, "dragTarget", window.transform);
             // Its drag handle, below the window's content (and the whiteboard's pen button): a thin box on the UI layer the
             // laser pointers hit, the trigger pressed on it starting the drag and released ending it.
-            controller.gameObject.layer = LayerMask.NameToLayer("UI");
             BoxCollider handle = controller.gameObject.AddComponent<BoxCollider>();
             handle.center = new Vector3(0f, -0.7f, 0f);
             handle.size = new Vector3(1f, 0.05f, 0.01f);
-            CommonComponent.HoverInteractable hover = controller.gameObject.AddComponent<CommonComponent.HoverInteractable>();
-            CommonComponent.PressInteractable press = controller.gameObject.AddComponent<CommonComponent.PressInteractable>();
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverStayEvents, press.OnHoverStay);
+            CommonComponent.PressInteractable press = VRMeetingStart.Pointable(controller.gameObject).press;
             UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressDownEvents, dragger.OnPressDown);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressUpEvents, dragger.OnPressUp);
             VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
