@@ -70,6 +70,15 @@ namespace VRMeeting.Tests.Login
             // Her meeting among today's (other tests of the process keep theirs on the service).
             Assert.True(UnityHost.RunUntil(() => (meeting = landing.GetComponentsInChildren<MeetingsController>().FirstOrDefault(m => m.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == "Design review"))) != null, 1800));
 
+            // She drags the list (the right touchpad pressed, on the PC the middle mouse button): its meetings take no press;
+            // let go, the list's check each second gives the meetings in its visible area their press again.
+            BoxCollider pressArea = meeting.transform.Find("buttonCollider").GetComponent<BoxCollider>();
+            Input.SetMouseButton(2, true);
+            UnityHost.Run(1);
+            Assert.False(pressArea.enabled);
+            Input.SetMouseButton(2, false);
+            Assert.True(UnityHost.RunUntil(() => pressArea.enabled, 120));
+
             // She stays in the lobby past the half-hourly token refresh (its schedule's call): the service still knows her by the new token.
             string listedWith = VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken;
             VRMeetingUserLoginManager.instance.RefreshToken();

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Collider (Unity engine): a collision shape; its world bounds come from the shape and the
-// transform, and a ray is tested against the shape's box turned and scaled with the transform (Physics queries use it);
-// a hit gives the shape's texture coordinate there.
+// transform (an empty box while it is disabled or its object inactive), and a ray is tested against the shape's box
+// turned and scaled with the transform (Physics queries use it); a hit gives the shape's texture coordinate there.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -17,6 +17,8 @@ namespace UnityEngine
             {
                 Bounds local = LocalBounds();
                 if (transform == null) return local;
+                // As in the engine, a disabled collider, or one of an inactive object, has an empty box.
+                if (!enabled || !gameObject.activeInHierarchy) return new Bounds();
                 Matrix4x4 m = transform.localToWorldMatrix;
                 Vector3 e = local.extents;
                 Vector3 ax = m.MultiplyVector(new Vector3(e.x, 0f, 0f));

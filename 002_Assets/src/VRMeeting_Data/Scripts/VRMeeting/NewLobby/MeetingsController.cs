@@ -144,6 +144,8 @@ namespace VRMeeting.NewLobby
         public void CheckColliderBoundary(BoxCollider boundary)
         {
             Bounds visible = boundary.bounds;
+            // A disabled collider's bounds are empty: the button's is switched on to be measured.
+            buttonCollider.enabled = true;
             Bounds own = buttonCollider.bounds;
             buttonCollider.enabled = visible.Contains(own.min) && visible.Contains(own.max);
         }
