@@ -181,6 +181,48 @@ namespace VRMeeting.Tests.Avatar
             Assert.True(UnityHost.RunUntil(() => avatars.OtherPlayersAvatars.ContainsKey("bob") && avatars.OtherPlayersAvatars["bob"].avatarObj != null, 600), "bob's avatar not made");
             Assert.Contains(app.Log, l => l.Contains("Fallback to generate default avatar") && l.Contains("does not exist"));
         }
+
+        [Fact]
+        public void BobsOwnAvatarFromTheServiceIsMadeWearingItsGlassesOnItsHead()
+        {
+            // Bob's own avatar in the avatar service, with the glasses his avatar creator gave it; their model is in the local
+            // avatar assets (the test supplies it: the clothing models are not in the tree).
+            VRMeetingMultiplayerManager bob = BobJoins(() =>
+            {
+                TextAsset ids = Resources.Load<TextAsset>("AvatarPrefabs/avatar_deco_id_path");
+                Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset(ids.text.TrimEnd('}') + ",\"glasses_01\":\"AvatarPrefabs/Glasses/\"}"));
+                Resources.Register("AvatarPrefabs/Glasses/deco_settings", new TextAsset("{\"ModelLod1Path\":\"glasses_01\"}"));
+                GameObject glasses = UnityHost.NewPrefab("glasses_01");
+                var marker = glasses.AddComponent<LanneVo.Model.ModelPrefabStructureMarker>();
+                marker.boneRoot = new GameObject("GlassesBone").transform;
+                marker.boneRoot.SetParent(glasses.transform, false);
+                marker.modelRoot = new GameObject("GlassesModel").transform;
+                marker.modelRoot.SetParent(glasses.transform, false);
+                new GameObject("Lens").AddComponent<MeshRenderer>().transform.SetParent(marker.modelRoot, false);
+                Resources.Register("AvatarPrefabs/Glasses/glasses_01", glasses);
+
+                var avatarData = VRMeetingAvatarCreatorManager.instance.GetComponent<LanneVo.AvatarData.AvatarDataManager>();
+                LanneVo.AvatarData.LanneVoData annsOwn = avatarData.CurrentAvatarData;
+                avatarData.CurrentAvatarData = new LanneVo.AvatarData.LanneVoData(LanneVo.AvatarCreator.AvatarType.Stylized,
+                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1, glassesStyle = "glasses_01" }));
+                bool uploaded = false;
+                avatarData.UploadCurrentAvatarData("bob-token", () => uploaded = true, e => throw new Exception(e));
+                Assert.True(UnityHost.RunUntil(() => uploaded, 600));
+                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = avatarData.CurrentAvatarData.Id.Value.ToString();
+                avatarData.CurrentAvatarData = annsOwn;
+            });
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "ann-token";
+
+            // Ann's program makes Bob's avatar from his avatar data: the glasses are on its model, their bones on its head.
+            VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
+            VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
+            Assert.True(UnityHost.RunUntil(() => avatars.OtherPlayersAvatars.ContainsKey("bob") && avatars.OtherPlayersAvatars["bob"].avatarObj != null, 600), "bob's avatar not made");
+            GameObject bobs = avatars.OtherPlayersAvatars["bob"].avatarObj;
+            var body = bobs.GetComponent<LanneVo.AvatarCreator.AvatarBase>();
+            Transform worn = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.Glasses);
+            Assert.True(worn != null && worn.parent == body.ModelRoot, "no glasses worn");
+            Assert.NotNull(bobs.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).Find("GlassesBone"));
+        }
     }
 }
 #endif

@@ -7,7 +7,7 @@ namespace LanneVo.AvatarCreator
 {
     /// <summary>
     /// Makes an avatar in the scene from its data: a copy of the avatar body prefab (skeleton, animator, controller),
-    /// dressed by the decorator with the data's skin, hair, upper body, lower body and feet.
+    /// dressed by the decorator with the data's skin, hair, glasses, upper body, lower body and feet.
     /// </summary>
     public class AvatarGenerator : MonoBehaviour
     {
@@ -44,6 +44,10 @@ namespace LanneVo.AvatarCreator
                 if (!string.IsNullOrEmpty(modelData.hairStyle))
                 {
                     decorator.SetHair(avatarBase, modelData);
+                }
+                if (!string.IsNullOrEmpty(modelData.glassesStyle))
+                {
+                    decorator.SetGlasses(avatarBase, modelData);
                 }
                 if (!string.IsNullOrEmpty(modelData.upperBodyStyle))
                 {
