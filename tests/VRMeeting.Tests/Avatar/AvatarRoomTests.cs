@@ -183,6 +183,22 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
+        public void BobSittingShowsHisAvatarSittingOnAChairUnderIt()
+        {
+            // Bob's client joins sitting (his avatar's pose state in his player information).
+            BobJoins(() => VRMeetingDataManager.instance.UsersData.SetMyAvatarPoseState(LanneVo.AvatarPoseState.SitState));
+
+            VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
+            VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
+            Assert.True(UnityHost.RunUntil(() => avatars.OtherPlayersAvatars.ContainsKey("bob") && avatars.OtherPlayersAvatars["bob"].avatarObj != null, 600), "bob's avatar not made");
+            LanneVo.LanneVoController bobs = avatars.OtherPlayersAvatars["bob"].avatarController;
+            Assert.True(UnityHost.RunUntil(() => bobs.AvatarPoseState == LanneVo.AvatarPoseState.SitState || bobs.AvatarPoseState == LanneVo.AvatarPoseState.SitIdleState, 600), "not sitting: " + bobs.AvatarPoseState);
+            GameObject chair = bobs.GetComponent<LanneVo.LanneVoPoseModifier>().ChairContainer.ChairObj;
+            Assert.NotNull(chair);
+            Assert.Equal(bobs.transform.position, chair.transform.position);
+        }
+
+        [Fact]
         public void BobsOwnAvatarFromTheServiceIsMadeWearingItsGlassesOnItsHead()
         {
             // Bob's own avatar in the avatar service, with the glasses his avatar creator gave it; their model is in the local
