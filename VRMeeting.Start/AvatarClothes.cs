@@ -38,6 +38,8 @@ namespace VRMeeting.Start
             }
             Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{" + string.Join(",", ids) + "}"));
             Resources.Register("AvatarPrefabs/avatar_nft_deco_id_path", new TextAsset("{}"));
+            // The compute shader the decorator composes a stylized avatar's face texture with (skin, beard, brows, make-up, lips).
+            Resources.Register("ComputeShader/FaceTextureCreation", new ComputeShader { name = "FaceTextureCreation" });
         }
     }
 }

@@ -199,10 +199,10 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
-        public void BobsOwnAvatarFromTheServiceIsMadeWearingItsGlassesOnItsHead()
+        public void BobsOwnAvatarFromTheServiceIsMadeWithItsFaceAndItsGlassesOnItsHead()
         {
-            // Bob's own avatar in the avatar service, with the glasses his avatar creator gave it; their model is in the local
-            // avatar assets (the test supplies it: the clothing models are not in the tree).
+            // Bob's own avatar in the avatar service, with the glasses, skin colour and face (its binary data) his avatar creator
+            // gave it; the glasses' model is in the local avatar assets (the test supplies it: the clothing models are not in the tree).
             VRMeetingMultiplayerManager bob = BobJoins(() =>
             {
                 TextAsset ids = Resources.Load<TextAsset>("AvatarPrefabs/avatar_deco_id_path");
@@ -220,10 +220,14 @@ namespace VRMeeting.Tests.Avatar
                 var avatarData = VRMeetingAvatarCreatorManager.instance.GetComponent<LanneVo.AvatarData.AvatarDataManager>();
                 LanneVo.AvatarData.LanneVoData annsOwn = avatarData.CurrentAvatarData;
                 avatarData.CurrentAvatarData = new LanneVo.AvatarData.LanneVoData(LanneVo.AvatarCreator.AvatarType.Stylized,
-                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1, glassesStyle = "glasses_01" }));
+                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1, glassesStyle = "glasses_01", skinColor = "FFE0BD", skinTone = "FFE0BD" }));
                 bool uploaded = false;
                 avatarData.UploadCurrentAvatarData("bob-token", () => uploaded = true, e => throw new Exception(e));
                 Assert.True(UnityHost.RunUntil(() => uploaded, 600));
+                avatarData.CurrentAvatarData.BinaryData = new Texture2D(64, 64).EncodeToPNG();
+                bool faceSent = false;
+                avatarData.UploadAvatarBinaryData("bob-token", "face.png", avatarData.CurrentAvatarData, d => faceSent = true, e => throw new Exception(e));
+                Assert.True(UnityHost.RunUntil(() => faceSent, 600));
                 VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = avatarData.CurrentAvatarData.Id.Value.ToString();
                 avatarData.CurrentAvatarData = annsOwn;
             });
@@ -238,6 +242,9 @@ namespace VRMeeting.Tests.Avatar
             Transform worn = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.Glasses);
             Assert.True(worn != null && worn.parent == body.ModelRoot, "no glasses worn");
             Assert.NotNull(bobs.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).Find("GlassesBone"));
+            // His face: the face texture his avatar creator uploaded, composed with his skin colour.
+            Texture face = body.HeadModelRoot.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture;
+            Assert.True(face != null && face.width == 64, "no face texture");
         }
     }
 }
