@@ -106,8 +106,29 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
+        /// <summary>Bob, muted, is in the room before the viewer Ann comes: her participant list shows him muted.</summary>
+        [Fact]
+        public void BobMutedInTheRoomBeforeTheViewerComesIsListedMuted()
+        {
+            PhotonServerStandIn.Reset();
+            using (var app = new AppRun(new[] { "--ViewerMode" }))
+            {
+                // The microphone is muted before Bob comes (one microphone in this process): Bob joins muted.
+                VRMeetingVoiceChatManager.instance.MuteLocalPlayer(true);
+                EnterTheRoomAsViewer(app, bobFirst: true);
+                Assert.True(UnityHost.RunUntil(() => VRMeetingMultiplayerManager.instance.IsInRoom(), 600), "not in the room");
+                Assert.True(VRMeetingMultiplayerManager.instance.IsPlayerMute("bob"));
+                UserProfile2DView bobsItem = null;
+                Assert.True(UnityHost.RunUntil(() => (bobsItem = Object.FindObjectsOfType<UserProfile2DView>(true)
+                    .FirstOrDefault(v => v.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text == "bob"))) != null, 600), "bob not listed");
+                GameObject muteIcon = (GameObject)typeof(UserProfile2DView).GetField("muteIcon", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(bobsItem);
+                Assert.True(muteIcon.activeSelf, "bob's item not muted");
+            }
+            PhotonServerStandIn.Reset();
+        }
+
         // The viewer Ann, signed in (no headset: the mode state takes the viewer mode), joins a meeting room.
-        internal static void EnterTheRoomAsViewer(AppRun app, FileRoomData room = null)
+        internal static void EnterTheRoomAsViewer(AppRun app, FileRoomData room = null, bool bobFirst = false)
         {
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
@@ -118,7 +139,7 @@ namespace VRMeeting.Tests.Viewer
             Assert.True(VRSystem.instance.IsNonVRMode);
             // The room login state, which the room is left for (its exit drops the set-up avatar).
             app.GoTo(VRMeetingStateEnum.WaitLoginState, VRMeetingStateEnum.WaitLoginState);
-            SafeZoneTests.JoinTheMeetingRoom(app, room);
+            SafeZoneTests.JoinTheMeetingRoom(app, room, bobFirst);
         }
 
         /// <summary>Job 1: in the room the viewer's send-log page uploads the log to the log server under the room's

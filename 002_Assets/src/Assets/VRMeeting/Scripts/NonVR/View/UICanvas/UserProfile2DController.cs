@@ -3,6 +3,7 @@ using UnityEngine;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.VoiceChat;
 using VRMeeting.Menu;
+using VRMeeting.Multiplayer;
 using VRMeeting.Users;
 
 namespace VRMeeting.NoneVR.UICanvas
@@ -24,6 +25,8 @@ namespace VRMeeting.NoneVR.UICanvas
             userId = user.Profile.Id;
             profileView.SetName(user.Profile.Name);
             profileView.SetupAvatarTexture(user, defaultAvatarIcon);
+            // His mute from the start (his room player information's mute flag), as his name card shows it.
+            profileView.SetMuteIconVisible(VRMeetingMultiplayerManager.instance.IsPlayerMute(userId));
         }
 
         public void SetPresenter(bool isPresenter)
