@@ -233,6 +233,8 @@ namespace VRMeeting.Start
             // Its cancel on that page and its done on the page after sending take the viewer back to the room.
             VRMeetingStart.WireClicks(Buttons(sendLogView.Find("beforeSendPanel"), "cancelBtn"), ("cancelBtn", sendLog.GetComponent<SendLogCanvasController>().OnSendLogCancelButtonClick));
             VRMeetingStart.WireClicks(Buttons(sendLogView.Find("afterSentPanel"), "doneBtn"), ("doneBtn", sendLog.GetComponent<SendLogCanvasController>().OnSendLogDoneButtonClick));
+            // Its cancel on the page while sending stops the upload and takes the viewer back to the room too.
+            VRMeetingStart.WireClicks(Buttons(sendLogView.Find("sendingPanel"), "cancelBtn"), ("cancelBtn", sendLog.GetComponent<SendLogCanvasController>().OnCancelSendingLogButtonClick));
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
             AddContentWindowPanel(canvas, controller);

@@ -79,7 +79,9 @@ namespace VRMeeting.Tests.Shell
             string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
             string before = System.Environment.GetEnvironmentVariable("VRMEETING_LOG_SERVER_URL");
             bool accept = false;
-            using (var server = LoopbackServer.Start(url, path => accept ? System.Text.Encoding.UTF8.GetBytes("Stored 1 file(s)") : null))
+            var answer = new ManualResetEventSlim(true);
+            bool held = false;
+            using (var server = LoopbackServer.Start(url, path => { held = !answer.IsSet; answer.Wait(); return accept ? System.Text.Encoding.UTF8.GetBytes("Stored 1 file(s)") : null; }))
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
                 System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", url);
@@ -111,10 +113,33 @@ namespace VRMeeting.Tests.Shell
                     page.OnSendLogSendBtnClick();
                     Assert.True(UnityHost.RunUntil(() => sent, 600), "not sent");
                     Assert.False(error.gameObject.activeInHierarchy);
+
+                    // A send the server does not answer yet: the page while sending has a cancel, which stops the upload
+                    // (the server's later answer gives it no ticket) and takes her back to the room.
+                    answer.Reset();
+                    status = null;
+                    sent = false;
+                    Thread.Sleep(1000);
+                    // (done takes her back to the room; the icon opens the page again)
+                    page.transform.Find("UIRoot/afterSentPanel/doneBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    canvas.OnSendLogIconBtnClicked();
+                    page.transform.Find("UIRoot/beforeSendPanel/sendBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    Assert.True(page.transform.Find("UIRoot/sendingPanel").gameObject.activeSelf);
+                    Assert.True(SpinWait.SpinUntil(() => held, 5000), "not sent");
+                    page.transform.Find("UIRoot/sendingPanel/cancelBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    Assert.False(page.gameObject.activeInHierarchy);
+                    answer.Set();
+                    Thread.Sleep(500);
+                    UnityHost.Run(10);
+                    Assert.Null(status);
+                    Assert.False(sent);
                 }
                 finally
                 {
                     System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", before);
+                    // (a send still held goes with the server)
+                    server.Stop();
+                    answer.Set();
                 }
             }
             PhotonServerStandIn.Reset();
