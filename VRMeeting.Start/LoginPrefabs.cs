@@ -46,6 +46,8 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("SignInBtn").gameObject);
             VRMeetingStart.Button(lobby.viveportLoginMenuPrefab.transform.Find("KeepAccountCheckBox").gameObject);
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("SignInBtn", login.OnConfirmClicked), ("KeepAccountCheckBox", login.OnKeepViveportIDCheckboxClicked));
+            // The forget password button opens the account site and tells the user so (its OK closes the notice).
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.viveportLoginMenuPrefab, "ForgetPasswordBtn"), ("ForgetPasswordBtn", login.OnForgetPasswordClicked));
             SelectAccountMenuController account = lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
             VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.selectAccountMenuPrefab, "viveportLoginButton", "anotherAccountButton"),
                 ("viveportLoginButton", account.OnViveportLoginButtonClicked), ("anotherAccountButton", account.OnAnotherAccountButtonClicked));

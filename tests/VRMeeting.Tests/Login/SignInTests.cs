@@ -122,6 +122,14 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => errors.Count == 2, 1800));
             Assert.Equal(new[] { "User login login failed email", "Network exception" }, errors);
             Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, world.App.State);
+            // Forget password opens the account site and says so; its OK closes the notice.
+            Press(menu, "ForgetPasswordBtn");
+            Assert.Contains("https://accounts.example/", Application.OpenedURLs);
+            VRMeeting.NewLobby.NewLobbyCommonDailogController notice = UnityEngine.Object.FindObjectOfType<VRMeeting.NewLobby.NewLobbyCommonDailogController>();
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_UserLogin_Content_ForgetPassword"), notice.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Press(notice, "confirmButton");
+            UnityHost.Run(1);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<VRMeeting.NewLobby.NewLobbyCommonDailogController>());
 
             SignIn(menu, "ann@example.com", "secret1");
             Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.CheckAndWaitViveportState, 1800));
