@@ -18,10 +18,15 @@ namespace VRMeeting.Tests.Login
                 using (var world = new LoginWorld())
                 {
                     SocialManager.instance.AddAccount(id + "@example.com", "secret1", "Vera", id);
+                    // Her machine's language is Traditional Chinese.
+                    SmartLocalization.LanguageManager.Instance.ChangeLanguage("zh-TW");
                     SignInTests.SignIn(SignInTests.WaitForLoginMenu(), id + "@example.com", "secret1");
                     // Signed in, she is told of the update first, ticks "don't show again" and goes on by its OK.
                     NewLobby.NewLobbyVersionCheckDialogController board = null;
                     Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>()) != null, 1800), "stuck in " + world.App.State);
+                    Assert.Equal("有新版本", board.transform.Find("titleTextElement/titleText").GetComponent<TMPro.TextMeshProUGUI>().text);
+                    // Texts not translated yet are the English ones.
+                    Assert.Equal("Don't show again", board.transform.Find("dontShowAgainTextElement/dontShowAgainText").GetComponent<TMPro.TextMeshProUGUI>().text);
                     board.GetComponentInChildren<UnityEngine.UI.Toggle>().isOn = true;
                     SignInTests.Press(board, "confirmButtonTextElement");
                     Assert.False(board.gameObject.activeSelf);
@@ -40,6 +45,7 @@ namespace VRMeeting.Tests.Login
             }
             finally
             {
+                SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");
                 MeetingWebService.MeetingWebServer.ServerVersion = "1.0.0";
             }
         }

@@ -41,6 +41,8 @@ namespace VRMeeting.Tests.Start
                 Callback<NewLobbyVersionCheckEvent> onCheck = e => checks.Add(e);
                 EventBus.StartListeningEvent(onCheck);
                 MeetingServices.Server.LatestClientVersion = "9.0.0";
+                // Her machine's language is Simplified Chinese.
+                SmartLocalization.LanguageManager.Instance.ChangeLanguage("zh-CN");
                 try
                 {
                     app.GoTo(VRMeetingStateEnum.CheckSSOState, VRMeetingStateEnum.CheckSSOState);
@@ -54,12 +56,16 @@ namespace VRMeeting.Tests.Start
                     UnityHost.RealTime = false;
                     MeetingServices.Server.LatestClientVersion = "1.0.0";
                     EventBus.StopListeningEvent(onCheck);
+                    SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");
                 }
 
                 Assert.Equal(VersionCheckOverlayDisplayType.ClientVersion, checks[0].overlayDisplayType);
                 Assert.Equal(VersionCheckOverlayDisplayMethod.Open, checks[0].overlayDisplayMethod);
                 Assert.Equal(VRMeetingStateEnum.CheckSSOState, app.State);
-                Assert.NotNull(UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>());
+                NewLobby.NewLobbyVersionCheckDialogController board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyVersionCheckDialogController>();
+                // Texts not translated yet are the English ones.
+                Assert.Equal("Version error", board.transform.Find("titleTextElement/titleText").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.Equal("Close", board.transform.Find("confirmButtonTextElement/confirmButtonText").GetComponent<TMPro.TextMeshProUGUI>().text);
             }
         }
     }
