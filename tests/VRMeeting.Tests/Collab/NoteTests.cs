@@ -56,8 +56,11 @@ namespace VRMeeting.Tests.Collab
                     Assert.True(note.gameObject.activeSelf);
                     Assert.Equal("ann", note.OwnerId);
 
+                    // Ann speaks Japanese in meetings (her settings' speech-to-text language).
+                    PDSSettingsUtils.SaveStickyLanguage("ja_JP", false);
                     // Ann presses the note's record button and speaks (from 2 s on); she saves the note before she ends.
                     note.StartRecognizing();
+                    Assert.Contains("[LocalSpeechToTextDevice][StartRecognizing] language: ja_JP, started: True", app.Log);
                     float start = Time.realtimeSinceStartup;
                     UnityHost.RunUntil(() => Time.realtimeSinceStartup - start > 2.8f, 5000);
                     note.OnSaveBtnClick();

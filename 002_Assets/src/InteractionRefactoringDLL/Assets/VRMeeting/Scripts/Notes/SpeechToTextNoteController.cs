@@ -1,9 +1,11 @@
+using System;
 using CommonComponent;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.SpeechToText;
 using VRMeeting.Menu;
+using VRPrototype.VoiceRecognition.Definitions;
 
 namespace VRMeeting.Note
 {
@@ -90,7 +92,10 @@ namespace VRMeeting.Note
             }
             isRecognizing = true;
             EventBus.TriggerEvent(new NoteStartRecordingEvent(gameObject));
-            EventBus.TriggerEvent(new LocalStartSpeechToTextEvent());
+            // In the speech language of the settings (the sticky note language).
+            LanguageCode language;
+            Enum.TryParse(PDSSettingsUtils.GetStickyLanguage(), out language);
+            EventBus.TriggerEvent(new LocalStartSpeechToTextEvent(language));
         }
 
         public void StopRecognizing()
