@@ -48,6 +48,11 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("SignInBtn", login.OnConfirmClicked), ("KeepAccountCheckBox", login.OnKeepViveportIDCheckboxClicked));
             // The forget password button opens the account site and tells the user so (its OK closes the notice).
             VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.viveportLoginMenuPrefab, "ForgetPasswordBtn"), ("ForgetPasswordBtn", login.OnForgetPasswordClicked));
+            // The create account button opens the account site and tells the user so, the terms of use button and the service
+            // agreement text open their pages, the quit button quits the app.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.viveportLoginMenuPrefab, "CreateNewAccountBtn", "TermsOfUseBtn", "ServiceAgreementText", "QuitBtn"),
+                ("CreateNewAccountBtn", login.OnCreateNewAccountClicked), ("TermsOfUseBtn", login.OnTermsOfUseBtnClicked),
+                ("ServiceAgreementText", login.OnServiceAgreementTextClick), ("QuitBtn", login.OnApplicationQuitButtonClicked));
             SelectAccountMenuController account = lobby.selectAccountMenuPrefab.AddComponent<SelectAccountMenuController>();
             VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.selectAccountMenuPrefab, "viveportLoginButton", "anotherAccountButton"),
                 ("viveportLoginButton", account.OnViveportLoginButtonClicked), ("anotherAccountButton", account.OnAnotherAccountButtonClicked));

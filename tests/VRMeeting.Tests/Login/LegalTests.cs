@@ -38,6 +38,24 @@ namespace VRMeeting.Tests.Login
             login.transform.Find("LegalBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.True(UnityHost.RunUntil(() => legal.gameObject.activeSelf, 100));
             Assert.Equal("<u>EULA</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+            SignInTests.Press(legal, "closeButton");
+            Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
+
+            // The terms of use button and the service agreement text open theirs.
+            SignInTests.Press(login, "TermsOfUseBtn");
+            Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl == UrlUtils.VRTermsOfUseCHT, 100));
+            Assert.Equal("<u>VIVE Sync 使用條款</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+            SignInTests.Press(legal, "closeButton");
+            Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
+            SignInTests.Press(login, "ServiceAgreementText");
+            Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl.Contains("business.vendor.example/documents/"), 100));
+            Assert.Equal("<u>SERVICE AGREEMENT</u>", legal.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+            SignInTests.Press(legal, "closeButton");
+            Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
+
+            // The quit button quits the app.
+            SignInTests.Press(login, "QuitBtn");
+            Assert.True(UnityHost.QuitRequested);
         }
 
         [Fact]

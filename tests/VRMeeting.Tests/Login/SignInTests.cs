@@ -130,6 +130,14 @@ namespace VRMeeting.Tests.Login
             Press(notice, "confirmButton");
             UnityHost.Run(1);
             Assert.Null(UnityEngine.Object.FindObjectOfType<VRMeeting.NewLobby.NewLobbyCommonDailogController>());
+            // Create account opens the account site's sign-in page and says so; its OK closes the notice.
+            Press(menu, "CreateNewAccountBtn");
+            Assert.Contains("https://accounts.example/login", Application.OpenedURLs);
+            notice = UnityEngine.Object.FindObjectOfType<VRMeeting.NewLobby.NewLobbyCommonDailogController>();
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_UserLogin_Content_CreateNewAccount_VR"), notice.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Press(notice, "confirmButton");
+            UnityHost.Run(1);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<VRMeeting.NewLobby.NewLobbyCommonDailogController>());
 
             SignIn(menu, "ann@example.com", "secret1");
             Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.CheckAndWaitViveportState, 1800));
