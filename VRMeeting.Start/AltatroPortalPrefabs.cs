@@ -18,11 +18,13 @@ namespace VRMeeting.Start
             podAnimation.AddClip(new AnimationClip { length = 0.5f }, "PodClose");
             VRMeetingStart.Wire(podController, "podCloseAndIdleAnimation", podAnimation);
             VRMeetingStart.Wire(podController, "closeAnimName", "PodClose");
-            // What the laser pointers hit of the pod (on the UI layer): letting go of the trigger pressed on it opens the portal.
+            // What the laser pointers hit of the pod (on the UI layer): letting go of the trigger pressed on it opens the portal
+            // (also with the pointer moved off the pod).
             pod.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
             CommonComponent.PressInteractable podPress = VRMeetingStart.Pointable(pod).press;
             UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressDownEvents, podController.OnPodPressDown);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressUpEvents, podController.OnPodPressUp);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressUpNoMatterHoverEvents, podController.OnPodPressUpNoMatterHover);
 
             GameObject portal = UnityHost.NewPrefab("AltatroPortal");
             AltatroPortalTransitionHelper portalController = portal.AddComponent<AltatroPortalTransitionHelper>();

@@ -48,6 +48,9 @@ namespace VRMeeting.Tests.Viewer
                 hand.rotation = Quaternion.LookRotation(portal.transform.position + portal.transform.right * 0.2f - hand.position);
                 Assert.True(UnityHost.RunUntil(() => portal == null && Object.FindObjectOfType<AltatroPodController>() != null, 200), "portal not closed");
                 Input.SetMouseButton(0, false);
+
+                // She presses the pod again but turns the controller away from it before letting go: the portal opens.
+                Assert.NotNull(OpenThePortal(out podSpot, () => hand.rotation = Quaternion.LookRotation(hand.position - podSpot)));
             }
             PhotonServerStandIn.Reset();
         }
@@ -79,8 +82,8 @@ namespace VRMeeting.Tests.Viewer
         }
 
         // The user points the right controller at the pod the portal device shows in front of them and presses and
-        // lets go of the trigger: the portal opens where it stood.
-        private static AltatroPortalTransitionHelper OpenThePortal(out Vector3 podSpot)
+        // lets go of the trigger (after turnAway, if given): the portal opens where it stood.
+        private static AltatroPortalTransitionHelper OpenThePortal(out Vector3 podSpot, System.Action turnAway = null)
         {
             AltatroPodController pod = null;
             Assert.True(UnityHost.RunUntil(() => (pod = Object.FindObjectOfType<AltatroPodController>()) != null, 200), "no pod");
@@ -91,6 +94,11 @@ namespace VRMeeting.Tests.Viewer
             UnityHost.Run(2);
             Input.SetMouseButton(0, true);
             UnityHost.Run(2);
+            if (turnAway != null)
+            {
+                turnAway();
+                UnityHost.Run(2);
+            }
             Input.SetMouseButton(0, false);
             AltatroPortalTransitionHelper portal = null;
             Assert.True(UnityHost.RunUntil(() => (portal = Object.FindObjectOfType<AltatroPortalTransitionHelper>()) != null, 200), "no portal");
