@@ -55,9 +55,10 @@ namespace VRMeeting.Start
             legalController.UIRoot.SetActive(false);
             // Its agree and disagree buttons answer the terms.
             VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "agreeButton", "disagreeButton"), ("agreeButton", legalController.OnAgreeClick), ("disagreeButton", legalController.OnDisagreeClick));
-            // Its privacy policy and service agreement texts open those pages.
-            VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "privacyPolicyText", "serviceAgreementText"),
-                ("privacyPolicyText", legalController.OnPrivacyPolicyTextClick), ("serviceAgreementText", legalController.OnServiceAgreementTextClick));
+            // Its privacy policy, service agreement and HTC privacy policy texts open those pages.
+            VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "privacyPolicyText", "serviceAgreementText", "htcPrivacyPolicyText"),
+                ("privacyPolicyText", legalController.OnPrivacyPolicyTextClick), ("serviceAgreementText", legalController.OnServiceAgreementTextClick),
+                ("htcPrivacyPolicyText", legalController.OnHtcPrivacyPolicyTextClick));
             Resources.Register("UIPrefab/LoadPersonalResourceStateCanvas", legal);
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).

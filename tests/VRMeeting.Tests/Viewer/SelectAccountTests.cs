@@ -61,12 +61,12 @@ namespace VRMeeting.Tests.Viewer
                     && legal.transform.Find("UIRoot").gameObject.activeSelf, 1200), "no legal terms in " + app.State);
                 // The canvas's Viveport account button signed in the machine's account.
                 Assert.Equal("Dan", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
-                // Its privacy policy and service agreement texts open those pages.
-                foreach (string link in new[] { "privacyPolicyText", "serviceAgreementText" })
+                // Its privacy policy, service agreement and HTC privacy policy texts open those pages.
+                foreach (string link in new[] { "privacyPolicyText", "serviceAgreementText", "htcPrivacyPolicyText" })
                 {
                     legal.transform.Find("UIRoot/" + link).GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 }
-                Assert.Equal(new[] { UrlUtils.PrivacyEN, UrlUtils.ViewerTermsOfUseEN }, Application.OpenedURLs.TakeLast(2));
+                Assert.Equal(new[] { UrlUtils.PrivacyEN, UrlUtils.ViewerTermsOfUseEN, UrlUtils.PrivacyEN }, Application.OpenedURLs.TakeLast(3));
                 legal.transform.Find("UIRoot/agreeButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1200), "stuck in " + app.State);
                 app.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
