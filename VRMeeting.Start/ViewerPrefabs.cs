@@ -135,6 +135,8 @@ namespace VRMeeting.Start
             // Its buttons' clicks, as the prefab's inspector wires them (the confirm's argument is only logged).
             UnityEditor.Events.UnityEventTools.AddPersistentListener(controller.confirmBtn.GetComponent<UnityEngine.UI.Button>().onClick, controller.OnConfirmClick, false);
             VRMeetingStart.WireClicks(controller.UIRoot.transform, ("cancelBtn", controller.OnCancelClick));
+            // A click on the dark overlay behind it answers as its only button (or its cancel) does.
+            VRMeetingStart.WireClicks(Buttons(controller.UIRoot.transform, "blackCanvas"), ("blackCanvas", controller.OnBlackCanvasClick));
             // The "don't show again" check box, on the view's check box line: its toggle tells the dialog.
             UnityEngine.UI.Toggle check = new GameObject("extendCheckToggle").AddComponent<UnityEngine.UI.Toggle>();
             check.transform.SetParent(controller.UIRoot.transform.Find("extendField"), false);

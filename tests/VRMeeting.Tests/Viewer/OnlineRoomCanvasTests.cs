@@ -357,6 +357,13 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(30);
                 Assert.False(dialog.IsDialogDisplaying);
                 Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
+                // she clicks quit again and then beside the dialog, on its dark overlay: it closes, she stays
+                quit.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Assert.True(dialog.IsDialogDisplaying);
+                dialog.UIRoot.transform.Find("blackCanvas").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                UnityHost.Run(30);
+                Assert.False(dialog.IsDialogDisplaying);
+                Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
                 quit.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(dialog.IsDialogDisplaying);
                 Assert.Equal("Leave meeting", dialog.title.text);
