@@ -290,6 +290,23 @@ namespace VRMeeting.Start
                 ("noiseSuppressionButton", debugController.ToggleNoiseSuppressionButtonClick), ("agcButton", debugController.ToggleAGCButtonClick));
             // Its hide button closes it.
             VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "hideButton"), ("hideButton", debugController.HideDebugInfoButtonClick));
+            // Its debug buttons: the visual quality, the personal data reset (then it quits), the microphone list, the audio
+            // source restart, the bluetooth microphone, the version warnings, and (up and down) the voice detection threshold
+            // and the view's rotate sensitivity.
+            VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "qualityHighButton", "qualityMidButton", "qualityLowButton", "resetPersonalInfoButton", "micListButton",
+                "restartAudioSourceButton", "bluetoothToggleButton", "serverVersionWarningButton", "clientVersionWarningButton", "iconVersionWarningButton"),
+                ("qualityHighButton", debugController.OnDebugQualityHighClick), ("qualityMidButton", debugController.OnDebugQualityMidClick),
+                ("qualityLowButton", debugController.OnDebugQualityLowClick), ("resetPersonalInfoButton", debugController.OnResetPersonalInfoButtonClick),
+                ("micListButton", debugController.OnMicListButtonClick), ("restartAudioSourceButton", debugController.OnRestartAudioSourceButtonClick),
+                ("bluetoothToggleButton", debugController.OnBluetoothToggleButtonClick), ("serverVersionWarningButton", debugController.OnServerVersionWarningButtonClick),
+                ("clientVersionWarningButton", debugController.OnClientVersionWarningButtonClick), ("iconVersionWarningButton", debugController.OnIconVersionWarningButtonClick));
+            foreach (var (button, change, isIncrease) in new (string, UnityAction<bool>, bool)[] {
+                ("voiceDetectThresholdUpButton", debugController.OnChangeVoiceDetectThresholdButtonClick, true), ("voiceDetectThresholdDownButton", debugController.OnChangeVoiceDetectThresholdButtonClick, false),
+                ("rotateHorizontalSensitivityUpButton", debugController.OnRotateHorizontalSensitivityButtonClick, true), ("rotateHorizontalSensitivityDownButton", debugController.OnRotateHorizontalSensitivityButtonClick, false),
+                ("rotateVerticalSensitivityUpButton", debugController.OnRotateVerticalSensitivityButtonClick, true), ("rotateVerticalSensitivityDownButton", debugController.OnRotateVerticalSensitivityButtonClick, false) })
+            {
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(Buttons(debugRoot.transform, button).Find(button).GetComponent<UnityEngine.UI.Button>().onClick, change, isIncrease);
+            }
             // The view's row of function icons (showing and hiding the icons moves the row's layout padding).
             GameObject iconRow = new GameObject("FunctionIconLayoutRoot");
             iconRow.transform.SetParent(uiRoot.transform, false);

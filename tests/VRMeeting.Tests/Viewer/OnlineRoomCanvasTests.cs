@@ -303,7 +303,8 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
         }
 
-        /// <summary>Job 2: in the room a long press (over 2 s) in the lower left corner opens the debug panel with the frame rate.</summary>
+        /// <summary>Job 2: in the room a long press (over 2 s) in the lower left corner opens the debug panel with the frame rate;
+        /// its debug buttons work.</summary>
         [Fact]
         public void LongPressInTheCornerOpensTheDebugPanel()
         {
@@ -323,6 +324,55 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(opened, "no debug panel after the long press");
                 UnityHost.Run(30);
                 Assert.Contains(Object.FindObjectOfType<CommonDebugInfo2DView>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.StartsWith("FPS: "));
+                System.Action<string> click = button => panel.transform.Find(button).GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                // Its quality buttons set the visual quality.
+                foreach (VisualQuality quality in new[] { VisualQuality.Low, VisualQuality.Mid, VisualQuality.High })
+                {
+                    click("quality" + quality + "Button");
+                    Assert.Equal(quality, QualityUtils.GetCurrentVisualQuality());
+                }
+                // Its microphone list shows the microphones; its restart restarts the audio source.
+                click("micListButton");
+                Assert.Contains(Object.FindObjectOfType<CommonDebugInfo2DView>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.Contains(Microphone.devices[0]));
+                click("restartAudioSourceButton");
+                Assert.Contains("[CommonDebugInfo2DController::OnRestartAudioSourceButtonClick]", app.Log);
+                // Its threshold buttons raise and lower the recorder's voice detection threshold (from 0.07).
+                click("voiceDetectThresholdUpButton");
+                Assert.Equal(0.08f, Photon.Voice.PUN.PhotonVoiceNetwork.Instance.PrimaryRecorder.VoiceDetectionThreshold, 3);
+                click("voiceDetectThresholdDownButton");
+                Assert.Equal(0.07f, Photon.Voice.PUN.PhotonVoiceNetwork.Instance.PrimaryRecorder.VoiceDetectionThreshold, 3);
+                // Its bluetooth button takes the bluetooth headset's microphone.
+                bool bluetooth = false;
+                EventBus.StartListeningEvent<VRMeeting.Events.MobileNative.BluetoothHeadsetActiveEvent>(e => bluetooth = e.isActive);
+                click("bluetoothToggleButton");
+                Assert.True(bluetooth);
+                // Its sensitivity buttons change the view's rotate sensitivity.
+                NoneLanneVoMoveController move = Object.FindObjectOfType<NoneLanneVoMoveController>();
+                float sensitivityX = move.RotateSensitivityX, sensitivityY = move.RotateSensitivityY;
+                click("rotateHorizontalSensitivityUpButton");
+                click("rotateVerticalSensitivityDownButton");
+                Assert.Equal(sensitivityX + 0.2f, move.RotateSensitivityX, 3);
+                Assert.Equal(sensitivityY - 0.2f, move.RotateSensitivityY, 3);
+                click("rotateHorizontalSensitivityDownButton");
+                click("rotateVerticalSensitivityUpButton");
+                Assert.Equal((sensitivityX, sensitivityY), (move.RotateSensitivityX, move.RotateSensitivityY));
+                // Its version warning buttons open the version notice (the server's and the icon's close with OK).
+                GameObject notice = Object.FindObjectOfType<VersionCheckCavnasController>().transform.Find("UIRoot").gameObject;
+                foreach (string warning in new[] { "serverVersionWarningButton", "iconVersionWarningButton", "clientVersionWarningButton" })
+                {
+                    Assert.False(notice.activeSelf);
+                    click(warning);
+                    Assert.True(notice.activeSelf, warning);
+                    if (warning != "clientVersionWarningButton")
+                    {
+                        notice.transform.Find("confirmButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    }
+                }
+                // Its reset button resets the user's saved data (the upload hint closed for good shows again) and saves it
+                // (then quits, once saved: this viewer, not signed in to the web service, stays).
+                VRMeetingDataManager.instance.PersonalSavedData.TotalData.ClosedUploadFileHint = true;
+                click("resetPersonalInfoButton");
+                Assert.False(VRMeetingDataManager.instance.PersonalSavedData.TotalData.ClosedUploadFileHint);
                 // Its hide button closes it.
                 panel.transform.Find("hideButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.False(panel.activeSelf);
