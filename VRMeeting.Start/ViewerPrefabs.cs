@@ -55,9 +55,10 @@ namespace VRMeeting.Start
             legalController.UIRoot.SetActive(false);
             // Its agree and disagree buttons answer the terms.
             VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "agreeButton", "disagreeButton"), ("agreeButton", legalController.OnAgreeClick), ("disagreeButton", legalController.OnDisagreeClick));
-            // Its privacy policy and service agreement texts open those pages.
-            VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "privacyPolicyText", "serviceAgreementText"),
-                ("privacyPolicyText", legalController.OnPrivacyPolicyTextClick), ("serviceAgreementText", legalController.OnServiceAgreementTextClick));
+            // Its privacy policy, service agreement and HTC privacy policy texts open those pages.
+            VRMeetingStart.WireClicks(Buttons(legalController.UIRoot.transform, "privacyPolicyText", "serviceAgreementText", "htcPrivacyPolicyText"),
+                ("privacyPolicyText", legalController.OnPrivacyPolicyTextClick), ("serviceAgreementText", legalController.OnServiceAgreementTextClick),
+                ("htcPrivacyPolicyText", legalController.OnHtcPrivacyPolicyTextClick));
             Resources.Register("UIPrefab/LoadPersonalResourceStateCanvas", legal);
             RegisterCanvas<ReleaseNoteStateCanvasView, ReleaseNoteStateCanvasController>("ReleaseNoteStateCanvas", "uiRootObject");
             // The page before entering someone's personal office (the 2D menu loads it in the RTM personal office state).
@@ -134,6 +135,8 @@ namespace VRMeeting.Start
             // Its buttons' clicks, as the prefab's inspector wires them (the confirm's argument is only logged).
             UnityEditor.Events.UnityEventTools.AddPersistentListener(controller.confirmBtn.GetComponent<UnityEngine.UI.Button>().onClick, controller.OnConfirmClick, false);
             VRMeetingStart.WireClicks(controller.UIRoot.transform, ("cancelBtn", controller.OnCancelClick));
+            // A click on the dark overlay behind it answers as its only button (or its cancel) does.
+            VRMeetingStart.WireClicks(Buttons(controller.UIRoot.transform, "blackCanvas"), ("blackCanvas", controller.OnBlackCanvasClick));
             // The "don't show again" check box, on the view's check box line: its toggle tells the dialog.
             UnityEngine.UI.Toggle check = new GameObject("extendCheckToggle").AddComponent<UnityEngine.UI.Toggle>();
             check.transform.SetParent(controller.UIRoot.transform.Find("extendField"), false);
@@ -287,6 +290,23 @@ namespace VRMeeting.Start
                 ("noiseSuppressionButton", debugController.ToggleNoiseSuppressionButtonClick), ("agcButton", debugController.ToggleAGCButtonClick));
             // Its hide button closes it.
             VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "hideButton"), ("hideButton", debugController.HideDebugInfoButtonClick));
+            // Its debug buttons: the visual quality, the personal data reset (then it quits), the microphone list, the audio
+            // source restart, the bluetooth microphone, the version warnings, and (up and down) the voice detection threshold
+            // and the view's rotate sensitivity.
+            VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "qualityHighButton", "qualityMidButton", "qualityLowButton", "resetPersonalInfoButton", "micListButton",
+                "restartAudioSourceButton", "bluetoothToggleButton", "serverVersionWarningButton", "clientVersionWarningButton", "iconVersionWarningButton"),
+                ("qualityHighButton", debugController.OnDebugQualityHighClick), ("qualityMidButton", debugController.OnDebugQualityMidClick),
+                ("qualityLowButton", debugController.OnDebugQualityLowClick), ("resetPersonalInfoButton", debugController.OnResetPersonalInfoButtonClick),
+                ("micListButton", debugController.OnMicListButtonClick), ("restartAudioSourceButton", debugController.OnRestartAudioSourceButtonClick),
+                ("bluetoothToggleButton", debugController.OnBluetoothToggleButtonClick), ("serverVersionWarningButton", debugController.OnServerVersionWarningButtonClick),
+                ("clientVersionWarningButton", debugController.OnClientVersionWarningButtonClick), ("iconVersionWarningButton", debugController.OnIconVersionWarningButtonClick));
+            foreach (var (button, change, isIncrease) in new (string, UnityAction<bool>, bool)[] {
+                ("voiceDetectThresholdUpButton", debugController.OnChangeVoiceDetectThresholdButtonClick, true), ("voiceDetectThresholdDownButton", debugController.OnChangeVoiceDetectThresholdButtonClick, false),
+                ("rotateHorizontalSensitivityUpButton", debugController.OnRotateHorizontalSensitivityButtonClick, true), ("rotateHorizontalSensitivityDownButton", debugController.OnRotateHorizontalSensitivityButtonClick, false),
+                ("rotateVerticalSensitivityUpButton", debugController.OnRotateVerticalSensitivityButtonClick, true), ("rotateVerticalSensitivityDownButton", debugController.OnRotateVerticalSensitivityButtonClick, false) })
+            {
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(Buttons(debugRoot.transform, button).Find(button).GetComponent<UnityEngine.UI.Button>().onClick, change, isIncrease);
+            }
             // The view's row of function icons (showing and hiding the icons moves the row's layout padding).
             GameObject iconRow = new GameObject("FunctionIconLayoutRoot");
             iconRow.transform.SetParent(uiRoot.transform, false);
