@@ -71,10 +71,16 @@ namespace VRMeeting.Tests.Collab
             Assert.True(dialog.transform.Find("dialogView/inputCodeDialogGo").gameObject.activeSelf);
             // Her keyboard closed, a press on the code field opens it again.
             MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+            // She types English only: her keyboard offers no language change.
+            Assert.False(keyboard.transform.Find("changeLanguageBtn").GetComponent<InteractButton>().IsEnable);
             VRMeeting.Tests.Login.SignInTests.Press(keyboard, "closeBtn");
             Assert.True(UnityHost.RunUntil(() => !keyboard.gameObject.activeSelf, 60));
+            // She ticks the Zhuyin keyboard on the settings' language page: the keyboard opened again offers the change.
+            PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.Language, LaunchSettingsMenuMethod.Manually);
+            VRMeeting.Tests.Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>(), "ZhuyinCheckboxUnchecked");
             VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/hostCodeInputField");
             Assert.True(keyboard.gameObject.activeSelf);
+            Assert.True(keyboard.transform.Find("changeLanguageBtn").GetComponent<InteractButton>().IsEnable);
             TMP_InputField code = dialog.GetComponentInChildren<TMP_InputField>(true);
             code.text = "host-8";
             VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/inputCodeDialogGo/confirmHostCodeBtn");

@@ -1,23 +1,22 @@
-using CommonComponent;
-
 namespace VRMeeting.Menu
 {
     public static class NORVATECSettingsUtils
     {
         /// <summary>
-        /// The keyboard layout the user types with (the language chosen on the app's keyboard).
+        /// The user's keyboard language besides English (the Chinese keyboard kept in the user's settings), EN when none.
         /// </summary>
         public static KeyboardController.KeyboardLanguageType GetKeyboardLanguage()
         {
-            switch (ManagerComponent<MultiLanguageKeyboardManager>.Instance.GetKeyboardLanguage())
+            int languages = PDSSettingsUtils.GetKeyboardLanguage();
+            if ((languages & (int)KeyboardLanguageType.ChineseZhuyin) > 0)
             {
-                case KeyboardLanguageType.ChineseZhuyin:
-                    return KeyboardController.KeyboardLanguageType.Zhuyin;
-                case KeyboardLanguageType.ChinesePinyin:
-                    return KeyboardController.KeyboardLanguageType.Pinyin;
-                default:
-                    return KeyboardController.KeyboardLanguageType.EN;
+                return KeyboardController.KeyboardLanguageType.Zhuyin;
             }
+            if ((languages & (int)KeyboardLanguageType.ChinesePinyin) > 0)
+            {
+                return KeyboardController.KeyboardLanguageType.Pinyin;
+            }
+            return KeyboardController.KeyboardLanguageType.EN;
         }
     }
 }
