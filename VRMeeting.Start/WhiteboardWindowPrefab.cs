@@ -43,6 +43,9 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(window.transform.Find("optionMenuOffBtn").gameObject);
             VRMeetingStart.Button(window.transform.Find("optionMenuOnBtn").gameObject);
             VRMeetingStart.WireClicks(window.transform, ("optionMenuOffBtn", controller.OnOptionMenuBtnClick), ("optionMenuOnBtn", controller.OnOptionMenuBtnClick));
+            // The scale button doubles the board, or gives an enlarged one back its first size.
+            VRMeetingStart.Button(Child(window, "scaleBoardBtn"));
+            VRMeetingStart.WireClicks(window.transform, ("scaleBoardBtn", controller.OnScaleBoardBtnClick));
             VRMeetingStart.Wire(controller, "uiView", view);
             // The pen button, shown off or on (the pen on the board; on hidden until the view shows it), below the board:
             // a box on the UI layer the laser pointers hit, whose trigger press turns the pen on the board on or off for

@@ -55,12 +55,18 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
         }
 
-        /// <summary>Ann presses Publish on her board's status bar: the board is published, and only then
-        /// does the bar show Unpublish.</summary>
+        /// <summary>Ann scales her board with its scale button, then presses Publish on its status bar: the board is
+        /// published, and only then does the bar show Unpublish.</summary>
         [Fact]
         public void PublishOnAnnsBoardsStatusBarPublishesIt()
         {
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-window-token");
+            // Her board's scale button takes the board (opened at twice its size) to its size; pressed again, it doubles it.
+            Assert.Equal(2f, opened.whiteboardController.transform.localScale.x);
+            Login.SignInTests.Press(opened.whiteboardController, "scaleBoardBtn");
+            Assert.Equal(1f, opened.whiteboardController.transform.localScale.x);
+            Login.SignInTests.Press(opened.whiteboardController, "scaleBoardBtn");
+            Assert.Equal(2f, opened.whiteboardController.transform.localScale.x);
             Transform publish = opened.whiteboardController.GetComponentInChildren<VRMeeting.PDS.UI.PDSStatusBarBaseView>(true).transform.Find("publishBtn");
             publish.GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.True(publish.gameObject.activeSelf);
