@@ -96,6 +96,9 @@ namespace VRMeeting.Start
             SyncImage.SyncImageRenderer renderer = ImageRenderer(window);
             renderer.gameObject.AddComponent<SelteRen.CursorPresenter>();
             VRMeetingStart.Wire(controller, "webViewRenderer", renderer);
+            // A click on an other's streamed page (shown in place of the web view) focuses the window.
+            VRMeetingStart.Button(renderer.gameObject);
+            VRMeetingStart.WireClicks(window.transform, ("ImageRenderer", controller.OnWebViewStreamingModeClicked));
             // The warning that the windows are at their number limit: hidden until the window shows it.
             VRMeetingStart.WireHidden(controller, "numberLimitWarningMsgGo", window);
             StatusBar<PDSStatusBarForWebPageController, PDSStatusBarForWebPageWindowView>(controller);

@@ -103,6 +103,10 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => surface.Texture != null, 300));
                 Assert.Equal((4, 2), (surface.Texture.width, surface.Texture.height));
                 Assert.Equal(200, ((Color32)surface.Texture.GetPixel(0, 0)).r);
+                // A click on his streamed page focuses its window (its focus frame shows).
+                window.IsFocus = false;
+                Login.SignInTests.Press(window, "ImageRenderer");
+                Assert.True(window.transform.Find("View/focusFrame").gameObject.activeSelf);
             }
         }
 
