@@ -59,16 +59,35 @@ namespace VRMeeting.Tests.Windows
                 UnityHost.Run(2);
                 controller.position += Vector3.right;
                 UnityHost.Run(2);
+                // While she drags it, a swipe across the left touchpad does not turn her; once she lets go, it does.
+                Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                Vector3 facing = Vector3.ProjectOnPlane(head.forward, Vector3.up);
+                SwipeLeftTouchpad();
+                Assert.Equal(0f, Vector3.SignedAngle(facing, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 1);
                 Input.SetMouseButton(0, false);
                 UnityHost.Run(2);
                 var moved = room.WaitFor<VRMeetingMultiplayerEndDragContentWindowEvent>();
                 Assert.Equal(start.x + 1f, moved.posX, 3);
                 Assert.Equal(window.transform.position.x, moved.posX, 3);
+                SwipeLeftTouchpad();
+                Assert.Equal(45f, Vector3.SignedAngle(facing, Vector3.ProjectOnPlane(head.forward, Vector3.up), Vector3.up), 1);
 
                 // Bob (a co-owner) scales it to 2x: Ann's window follows.
                 room.Bob.SendScaleContentWindowMessage(moved.guid, 2f, 2f, 2f);
                 Assert.True(UnityHost.RunUntil(() => window.transform.localScale.x == 2f, 300));
             }
+        }
+
+        private static void SwipeLeftTouchpad()
+        {
+            VRMeeting.Start.HeadsetInput pad = (VRMeeting.Start.HeadsetInput)VRSystem.instance.Input;
+            foreach (float x in new[] { -0.6f, 0f, 0.6f })
+            {
+                pad.Touch(Hand.LEFT, new Vector2(x, 0.1f));
+                UnityHost.Run(2);
+            }
+            pad.Touch(Hand.LEFT, null);
+            UnityHost.Run(2);
         }
 
         private static GameObject Field(object owner, string name)

@@ -63,6 +63,8 @@ namespace VRMeeting.PDS.UI
             {
                 startDraggingCbs[i](hand);
             }
+            EventBus.TriggerEvent(new VRMeeting.Events.UI.UiStartDragEvent(hand, Target.gameObject));
+            EventBus.TriggerEvent(new VRMeeting.Events.PDS.PDSStartDragUiEvent(hand));
         }
 
         // The drag ends when the press is released (not while it is still down)
@@ -79,12 +81,21 @@ namespace VRMeeting.PDS.UI
             {
                 endDraggingCbs[i](hand);
             }
+            EventBus.TriggerEvent(new VRMeeting.Events.UI.UiStopDragEvent(hand, Target.gameObject));
+            EventBus.TriggerEvent(new VRMeeting.Events.PDS.PDSEndDragUiEvent(hand));
         }
 
         private void Update()
         {
             if (!isDragging || null == draggingController)
             {
+                return;
+            }
+            // The pointer that pressed on the object is hidden while it drags (PDSStartDragUiEvent): the drag ends
+            // once the hand's trigger is no longer held, wherever it points
+            if (!VRSystem.instance.Input.GetPress(ButtonId.TRIGGER, draggingHand))
+            {
+                OnPressUp(draggingHand, null);
                 return;
             }
 
