@@ -6,7 +6,7 @@ namespace VRMeeting.Start
     /// <summary>
     /// Stands in for the input of the headset's controllers (the VR SDK's buttons and touchpads): the buttons are the
     /// PC's mouse as without a headset; a touchpad reports a finger on it and where (x and y from -1 to 1), which the
-    /// PC has no device for, so a test puts the finger on the pad and lifts it.
+    /// PC has no device for, so a test puts the finger on the pad and lifts it; the trigger's pull is full while it is held.
     /// </summary>
     public class HeadsetInput : MacOSInputManager
     {
@@ -71,6 +71,12 @@ namespace VRMeeting.Start
         public override Vector2 GetTouchPadAxisWithoutPressCheck(Hand handId)
         {
             return fingers[(int)handId] ?? Vector2.zero;
+        }
+
+        // The trigger held (the mouse button, which has no half pull) is the trigger pulled all the way.
+        public override float GetTriggerValue(Hand handId)
+        {
+            return GetPress(ButtonId.TRIGGER, handId) ? 1f : 0f;
         }
     }
 }

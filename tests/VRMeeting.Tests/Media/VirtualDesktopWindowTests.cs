@@ -47,8 +47,8 @@ namespace VRMeeting.Tests.Media
 
         /// <summary>
         /// Ann points her right controller at the monitor window's screen, a quarter of its width and three quarters of its
-        /// height, and pulls the trigger: her pointer takes the window's mouse and the PC's cursor goes there; her grip
-        /// right-clicks there.
+        /// height, and pulls the trigger: her pointer takes the window's mouse, the PC's cursor goes there; her next pull
+        /// left-clicks there, her grip right-clicks there.
         /// </summary>
         [Fact]
         public void ThePointerOnTheMonitorWindowDrivesThePcsMouse()
@@ -71,6 +71,12 @@ namespace VRMeeting.Tests.Media
                 Input.SetMouseButton(0, false);
                 UnityHost.Run(2);
                 Assert.Equal((500, 250), (DesktopStandIn.Cursor.x, DesktopStandIn.Cursor.y));
+                // Her pointer has the mouse: the next pull left-clicks.
+                Input.SetMouseButton(0, true);
+                UnityHost.Run(2);
+                Input.SetMouseButton(0, false);
+                UnityHost.Run(2);
+                Assert.Equal(new[] { "LeftDown 500,250", "LeftUp 500,250" }, DesktopStandIn.InputLog.Skip(DesktopStandIn.InputLog.Count - 2));
                 Input.SetMouseButton(2, true);
                 UnityHost.Run(2);
                 Input.SetMouseButton(2, false);
