@@ -343,11 +343,18 @@ namespace MeetingWebService
                         }
                     case "publishedcontentwindow/updatecontentwindowdata":
                         {
-                            // A window published the first time has no guid yet: the service gives it one. The answer is
-                            // the window's data as kept.
+                            // A window published the first time has no guid yet: the service gives it one, and marks it
+                            // published by the room's creator when the caller (its AuthKey) is the creator of the room it
+                            // belongs to; later updates keep that mark. The answer is the window's data as kept.
                             var win = (JsonObject)req.DeepClone();
                             if (Str(win, "guid") == "")
+                            {
                                 win["guid"] = Guid.NewGuid().ToString("N");
+                                JsonObject belongs = roomsById.Values.FirstOrDefault(r => Str(r, "token") == Str(win, "belongRoomToken"));
+                                win["isPublishedByRoomCreator"] = belongs != null && userByAuth.TryGetValue(auth, out string publisher) && publisher == Str(belongs, "creator");
+                            }
+                            else if (contentWindows.TryGetValue(Str(win, "guid"), out JsonObject published))
+                                win["isPublishedByRoomCreator"] = published["isPublishedByRoomCreator"]?.DeepClone();
                             contentWindows[Str(win, "guid")] = win;
                             return (200, Envelope(win.DeepClone()));
                         }

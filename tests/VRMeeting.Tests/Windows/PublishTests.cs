@@ -39,6 +39,23 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
+        public void AWindowTheOwnerPublishesInHerOfficeStaysPublishedWhenSheLeavesIt()
+        {
+            using (var room = new WindowsRoom(inOwnOffice: true))
+            {
+                room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                window.StatusBar.OnPublishBtnClick();
+                string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
+
+                // She leaves her office: her window device goes with the room; her window stays in the office.
+                Object.Destroy(Object.FindObjectOfType<VRMeeting.PDS.PDSStackUiDevice>());
+                UnityHost.Run(30);
+                Assert.Equal(guid, RoomWindows().Single().guid);
+            }
+        }
+
+        [Fact]
         public void APublishedPdfWindowReachesBobWithItsFileAndUnpublishingTakesItBack()
         {
             using (var room = new WindowsRoom())

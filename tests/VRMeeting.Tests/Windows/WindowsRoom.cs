@@ -32,15 +32,26 @@ namespace VRMeeting.Tests.Windows
         /// <param name="inThroughRoomStates">Ann enters the room through the program's room states, whose online room state
         /// creates the room's devices (as in RoomFlowTests); otherwise her client joins and the content-window device is
         /// made as that state makes it.</param>
-        public WindowsRoom(bool inThroughRoomStates = false)
+        /// <param name="inOwnOffice">The room is Ann's personal office, as the lobby gets it from the web service (which
+        /// makes it the first time it is asked for) and joins it with its host code.</param>
+        public WindowsRoom(bool inThroughRoomStates = false, bool inOwnOffice = false)
         {
             PhotonServerStandIn.Reset();
             App = new AppRun(new string[0], "Vive");
             Assert.True(!inThroughRoomStates || UnityHost.RunUntil(() => App.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
             UnityHost.RealTime = !inThroughRoomStates;
             MeetingServices.Server.AddRoom("520001", "host-5", "guest-5", "ann");
+            var enter = new EnterContentRoomData { roomId = "520001", password = "guest-5" };
+            if (inOwnOffice)
+            {
+                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
+                VRMeeting.NewLobby.MeetingRoomInfo office = null;
+                new VRMeeting.NewLobby.WebServiceRoomManagementHelper().GetPersonalOfficeList("", r => office = ((List<VRMeeting.NewLobby.MeetingRoomInfo>)r.GetResultObject())[0]);
+                Assert.True(UnityHost.RunUntil(() => office != null, 600));
+                enter = new EnterContentRoomData { roomId = office.roomId, password = office.hostCode };
+            }
             FileRoomData room = null;
-            new VrMeetingWebServiceHelper().JoinFileRoomRequest(new EnterContentRoomData { roomId = "520001", password = "guest-5" }, d => room = d, e => { });
+            new VrMeetingWebServiceHelper().JoinFileRoomRequest(enter, d => room = d, e => { });
             Assert.True(UnityHost.RunUntil(() => room != null, 600));
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(room);
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("520001", "guest-5", MultiplayerServer.OfficialServer);
