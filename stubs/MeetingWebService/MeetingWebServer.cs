@@ -381,7 +381,7 @@ namespace MeetingWebService
                     case "meetingroom/updatecontentroommultiplemodelowneriddata":
                     case "meetingroom/removecontentroommultiplemodeldata":
                     case "meetingroom/forceremovecontentroommultiplemodeldata":
-                        return ModelRoute(api, req);
+                        return ModelRoute(api, auth, req);
                     case "multiplelogincheck/checkvalidlogin":
                         {
                             // The device that signed in last stays valid; an earlier device of the account is told 401.

@@ -1,8 +1,8 @@
 // Stand-in for the meeting web service (continued): the 3D models shared in a content room, found by the room's
 // token. Each model gets an id from the service and keeps the model state JSON the client sends (owner, file, blob
 // info, transform) and its co-owner ids. Answers are the room-data answers the client reads: {success, data, utcTime}
-// with data the string {"models":[{id, coOwnerIds, data, isPublishedByRoomCreator}]}. The requests carry no user id
-// the service could match with the room's creator, so isPublishedByRoomCreator stays false.
+// with data the string {"models":[{id, coOwnerIds, data, isPublishedByRoomCreator}]}. A model added by the room's creator
+// (the caller known by its AuthKey, as joinroombytoken knows the host) is marked published by the room's creator.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -14,7 +14,7 @@ namespace MeetingWebService
         readonly Dictionary<string, List<JsonObject>> modelsByToken = new Dictionary<string, List<JsonObject>>();
         long nextModelId = 1;
 
-        (int, string) ModelRoute(string api, JsonObject req)
+        (int, string) ModelRoute(string api, string auth, JsonObject req)
         {
             string token = Str(req, "token");
             if (!modelsByToken.TryGetValue(token, out List<JsonObject> models))
@@ -23,7 +23,9 @@ namespace MeetingWebService
                 return ModelAnswer(models);
             if (api == "meetingroom/addcontentroommultiplemodeldata")
             {
-                var added = new JsonObject { ["id"] = nextModelId++, ["coOwnerIds"] = "", ["data"] = Str(req, "data"), ["isPublishedByRoomCreator"] = false };
+                JsonObject room = RoomByToken(token);
+                bool byCreator = room != null && userByAuth.TryGetValue(auth, out string publisher) && publisher == Str(room, "creator");
+                var added = new JsonObject { ["id"] = nextModelId++, ["coOwnerIds"] = "", ["data"] = Str(req, "data"), ["isPublishedByRoomCreator"] = byCreator };
                 models.Add(added);
                 return ModelAnswer(new[] { added });
             }

@@ -45,5 +45,19 @@ namespace VRMeeting.Tests.Media
                 RoomModel.LeaveDevice();
             }
         }
+
+        [Fact]
+        public void TheRoomCreatorGetsBackTheModelSheSharedInHerRoomWhenItsModelsAreFetched()
+        {
+            using (var room = new WindowsRoom(inOwnOffice: true))
+            {
+                // A model Ann shared in her office, owned since by Carl, who is not in it: fetching the room's models,
+                // her device gives it back to her (and so it shows).
+                ModelControl model = RoomModel.ShareAnnsQuad(room, "carl");
+                string ann = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+                Assert.True(UnityHost.RunUntil(() => model.modelControlOwner == ann, 300), "owner " + model.modelControlOwner);
+                RoomModel.LeaveDevice();
+            }
+        }
     }
 }

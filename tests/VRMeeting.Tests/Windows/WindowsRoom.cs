@@ -33,7 +33,7 @@ namespace VRMeeting.Tests.Windows
         /// creates the room's devices (as in RoomFlowTests); otherwise her client joins and the content-window device is
         /// made as that state makes it.</param>
         /// <param name="inOwnOffice">The room is Ann's personal office, as the lobby gets it from the web service (which
-        /// makes it the first time it is asked for) and joins it with its host code.</param>
+        /// makes it the first time it is asked for) and joins it with its host code, Ann signed in to her account.</param>
         public WindowsRoom(bool inThroughRoomStates = false, bool inOwnOffice = false)
         {
             PhotonServerStandIn.Reset();
@@ -45,6 +45,8 @@ namespace VRMeeting.Tests.Windows
             if (inOwnOffice)
             {
                 VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
+                SignInWithToken();
+                signedIn = true;
                 VRMeeting.NewLobby.MeetingRoomInfo office = null;
                 new VRMeeting.NewLobby.WebServiceRoomManagementHelper().GetPersonalOfficeList("", r => office = ((List<VRMeeting.NewLobby.MeetingRoomInfo>)r.GetResultObject())[0]);
                 Assert.True(UnityHost.RunUntil(() => office != null, 600));
@@ -76,6 +78,11 @@ namespace VRMeeting.Tests.Windows
                 Collab.CollabRoom.Join(VRMeetingMultiplayerManager.instance, "ann", "520001");
             }
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
+            if (signedIn)
+            {
+                // Her requests go on carrying her account's token.
+                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = SocialManager.instance.GetAccessToken();
+            }
             if (!inThroughRoomStates)
             {
                 // As VRMeetingOnlineRoomState.CreatePdsStackUiDevice does when the room is entered.
@@ -215,8 +222,14 @@ namespace VRMeeting.Tests.Windows
             return guid;
         }
 
+        private readonly bool signedIn;
+
         public void Dispose()
         {
+            if (signedIn)
+            {
+                SocialManager.instance.AccountSignOut();
+            }
             UnityHost.RealTime = false;
             App.Dispose();
             PhotonServerStandIn.Reset();
