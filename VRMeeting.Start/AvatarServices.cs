@@ -125,10 +125,13 @@ namespace VRMeeting.Start
             }
             root.AddComponent<Animator>();
             AvatarBase avatarBase = root.AddComponent<AvatarBase>();
-            // The model: the head model's skinned mesh (with the material its face texture goes on) is the skeleton the decorator binds clothes to.
+            // The model: the head model's skinned mesh (with the material its face texture goes on, and its mesh, whose blend
+            // shapes the body shape looks up) is the skeleton the decorator binds clothes to.
             Transform modelRoot = Bone("Model", root.transform, 0f, 0f, 0f);
             Transform headModel = Bone("HeadModel", modelRoot, 0f, 0f, 0f);
-            Bone("HeadMesh", headModel, 0f, 0f, 0f).gameObject.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            SkinnedMeshRenderer headMesh = Bone("HeadMesh", headModel, 0f, 0f, 0f).gameObject.AddComponent<SkinnedMeshRenderer>();
+            headMesh.sharedMaterial = new Material(Shader.Find("Standard"));
+            headMesh.sharedMesh = new Mesh();
             // The model's LOD group (one level here): the decorator adds the renderers of the parts it puts on.
             modelRoot.gameObject.AddComponent<LODGroup>().SetLODs(new[] { new LOD(0.5f, new Renderer[0]) });
             VRMeetingStart.Wire(avatarBase, "modelRoot", modelRoot);

@@ -199,14 +199,18 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
-        public void BobsOwnAvatarFromTheServiceIsMadeWithItsFaceAndItsGlassesOnItsHead()
+        public void BobsOwnAvatarFromTheServiceIsMadeWithItsFaceItsGlassesOnItsHeadAndItsBodyShape()
         {
-            // Bob's own avatar in the avatar service, with the glasses, skin colour and face (its binary data) his avatar creator
-            // gave it; the glasses' model is in the local avatar assets (the test supplies it: the clothing models are not in the tree).
+            // Bob's own avatar in the avatar service, with the glasses, clothes, body shape, skin colour and face (its binary data)
+            // his avatar creator gave it; the glasses' and clothes' models are in the local avatar assets (the test supplies them:
+            // the clothing models are not in the tree).
             VRMeetingMultiplayerManager bob = BobJoins(() =>
             {
                 TextAsset ids = Resources.Load<TextAsset>("AvatarPrefabs/avatar_deco_id_path");
-                Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset(ids.text.TrimEnd('}') + ",\"glasses_01\":\"AvatarPrefabs/Glasses/\"}"));
+                Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset(ids.text.TrimEnd('}') + ",\"glasses_01\":\"AvatarPrefabs/Glasses/\","
+                    + "\"upperbody_male_id_9\":\"AvatarPrefabs/Top/\",\"lowerbody_male_id_6\":\"AvatarPrefabs/Pants/\"}"));
+                RegisterBodyPart("Top", "Upper.");
+                RegisterBodyPart("Pants", "Lower.");
                 Resources.Register("AvatarPrefabs/Glasses/deco_settings", new TextAsset("{\"ModelLod1Path\":\"glasses_01\"}"));
                 GameObject glasses = UnityHost.NewPrefab("glasses_01");
                 var marker = glasses.AddComponent<LanneVo.Model.ModelPrefabStructureMarker>();
@@ -220,7 +224,8 @@ namespace VRMeeting.Tests.Avatar
                 var avatarData = VRMeetingAvatarCreatorManager.instance.GetComponent<LanneVo.AvatarData.AvatarDataManager>();
                 LanneVo.AvatarData.LanneVoData annsOwn = avatarData.CurrentAvatarData;
                 avatarData.CurrentAvatarData = new LanneVo.AvatarData.LanneVoData(LanneVo.AvatarCreator.AvatarType.Stylized,
-                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1, glassesStyle = "glasses_01", skinColor = "FFE0BD", skinTone = "FFE0BD" }));
+                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1, glassesStyle = "glasses_01", skinColor = "FFE0BD", skinTone = "FFE0BD",
+                        upperBodyStyle = "upperbody_male_id_9", lowerBodyStyle = "lowerbody_male_id_6", bodyTypeFatRate = -40f, bodyTypeMuscleRate = 30f }));
                 bool uploaded = false;
                 avatarData.UploadCurrentAvatarData("bob-token", () => uploaded = true, e => throw new Exception(e));
                 Assert.True(UnityHost.RunUntil(() => uploaded, 600));
@@ -245,6 +250,31 @@ namespace VRMeeting.Tests.Avatar
             // His face: the face texture his avatar creator uploaded, composed with his skin colour.
             Texture face = body.HeadModelRoot.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture;
             Assert.True(face != null && face.width == 64, "no face texture");
+            // His body shape: skinny (a negative fat rate) and strong, on his top and his pants.
+            foreach (var part in new[] { LanneVo.AvatarCreator.AvatarPartsType.UpperBody, LanneVo.AvatarCreator.AvatarPartsType.LowerBody })
+            {
+                SkinnedMeshRenderer clothes = body.GetAvatarPartsModelRoot(part).GetComponentInChildren<SkinnedMeshRenderer>();
+                Assert.Equal(new[] { 0f, 40f, 30f }, new[] { clothes.GetBlendShapeWeight(0), clothes.GetBlendShapeWeight(1), clothes.GetBlendShapeWeight(2) });
+            }
+        }
+
+        // A body part's settings and model (its renderer named NAME_LOD1, its mesh with the body type blend shapes) in the local avatar assets.
+        private static void RegisterBodyPart(string name, string prefix)
+        {
+            Resources.Register("AvatarPrefabs/" + name + "/deco_settings", new TextAsset("{\"ModelLod1Path\":\"" + name + "\"}"));
+            GameObject part = UnityHost.NewPrefab(name);
+            Transform renderers = new GameObject(name + "Renderers").transform;
+            renderers.SetParent(part.transform, false);
+            var mesh = new Mesh();
+            foreach (string shape in new[] { "BodyType_Fat", "BodyType_Skinny", "BodyType_Strong" })
+            {
+                mesh.AddBlendShapeFrame(prefix + shape, 100f, null, null, null);
+            }
+            var renderer = new GameObject(name + "_LOD1").AddComponent<SkinnedMeshRenderer>();
+            renderer.sharedMesh = mesh;
+            renderer.transform.SetParent(renderers, false);
+            part.AddComponent<LanneVo.Model.ModelPrefabStructureMarker>().rendererRoot = renderers;
+            Resources.Register("AvatarPrefabs/" + name + "/" + name, part);
         }
     }
 }

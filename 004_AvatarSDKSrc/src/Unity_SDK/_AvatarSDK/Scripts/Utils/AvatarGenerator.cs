@@ -7,7 +7,7 @@ namespace LanneVo.AvatarCreator
 {
     /// <summary>
     /// Makes an avatar in the scene from its data: a copy of the avatar body prefab (skeleton, animator, controller),
-    /// dressed by the decorator with the data's skin, hair, glasses, upper body, lower body and feet.
+    /// dressed by the decorator with the data's skin, hair, glasses, upper body, lower body, feet and body shape.
     /// </summary>
     public class AvatarGenerator : MonoBehaviour
     {
@@ -60,6 +60,12 @@ namespace LanneVo.AvatarCreator
                 if (!string.IsNullOrEmpty(modelData.feetStyle))
                 {
                     decorator.SetFeet(avatarBase, modelData);
+                }
+                // The body shape (the data's fat/thin and muscle rates), as the decorator's GenerateAllParts ends: on the
+                // head and the worn upper and lower body.
+                if (avatarBase.GetAvatarPartsModelRoot(AvatarPartsType.UpperBody) != null && avatarBase.GetAvatarPartsModelRoot(AvatarPartsType.LowerBody) != null)
+                {
+                    decorator.SetFatThinAndMuscleRateFromData(avatarBase, modelData);
                 }
             }
             onSucceeded?.Invoke(avatarBase);
