@@ -141,6 +141,13 @@ namespace VRMeeting.Start
             Child(device, "AgoraEngineInstance").AddComponent<SyncImage.AgoraEngineInstance>();
             GameObject manager = Child(device, "PDSVirtualDesktopManager");
             VRMeetingStart.Wire(manager.AddComponent<PDSVirtualDesktopManager>(), "customUwcWindowTextureManager", manager.AddComponent<CustomUwcWindowTextureManager>());
+            // The room's remote desktop module (its scene object), which a remote PC's window asks for the PC's screen and
+            // sends the mouse and keys through.
+            GameObject remoteDesktop = Child(device, "RemoteDesktopManager");
+            VRMeeting.RemoteDesktop.RemoteDesktopManager remoteDesktopManager = remoteDesktop.AddComponent<VRMeeting.RemoteDesktop.RemoteDesktopManager>();
+            VRMeetingStart.Wire(remoteDesktopManager, "rtmCore", remoteDesktop.AddComponent<VRMeeting.RemoteDesktop.SyncRTMCore>());
+            VRMeetingStart.Wire(remoteDesktopManager, "rtmDiscoverCannelCtrl", remoteDesktop.AddComponent<VRMeeting.RemoteDesktop.SyncRTMDiscoverChannelCtrl>());
+            VRMeetingStart.Wire(remoteDesktopManager, "rtmControlCannelCtrl", remoteDesktop.AddComponent<VRMeeting.RemoteDesktop.SyncRTMControlChannelCtrl>());
 
             // The room's window (the NORVATEC one), which its keyboard control makes the focused window.
             PDSContentWindowVirtualDesktopMenuController controller = window.AddComponent<VRMeeting.NORVATEC.UI.ContentWindow.NORVATECContentWindowVirtualDesktopMenuController>();
