@@ -8,8 +8,8 @@ using VRMeeting.SyncMenu.Tool;
 namespace VRMeeting.Start
 {
     /// <summary>
-    /// The sync menu's room information button, clock and drawing pen button on its view (beside the mute and settings
-    /// functions).
+    /// The sync menu's room information button, clock, drawing pen button and camera button on its view (beside the mute
+    /// and settings functions).
     /// </summary>
     internal static class SyncMenuFunctionsPrefab
     {
@@ -36,6 +36,7 @@ namespace VRMeeting.Start
             time.AddComponent<PDSTimeMenuController>();
 
             VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "drawingPenToolButtonMenuController", Child(view, "DrawingPenToolButton").AddComponent<PDSDrawingPenToolButtonMenuController>());
+            VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "cameraToolButtonMenuController", Child(view, "CameraToolButton").AddComponent<PDSCameraToolButtonMenuController>());
         }
 
         /// <summary>The sync menu prefab's view, which the sync menu's functions sit on.</summary>

@@ -2,9 +2,12 @@ using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.ScreenCapture;
+using VRMeeting.Events.SyncMenu;
 using VRMeeting.Note;
 using VRMeeting.ScreenCapture;
 using VRMeeting.ScreenCapture.NetworkView;
+using VRMeeting.SyncMenu;
+using VRMeeting.SyncMenu.Tool;
 using Xunit;
 
 namespace VRMeeting.Tests.Collab
@@ -24,11 +27,14 @@ namespace VRMeeting.Tests.Collab
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.noteDevicePrefab);
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.screenCaptureNetworkDevice);
+                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
                 UnityHost.Run(2);
                 room.Record<ScreenCaptureNoteSaveEvent>();
 
                 // The sync menu's camera button puts the camera in Ann's right hand; Bob's program shows it in her hand.
-                EventBus.TriggerEvent(new CreateScreenCaptureToolEvent(Hand.RIGHT));
+                EventBus.TriggerEvent(new PDSOpenSyncMenuEvent(Hand.RIGHT));
+                UnityHost.Run(30);
+                Object.FindObjectOfType<PDSSyncMenuView>().CameraToolButtonMenuController.SelectOnTool(Hand.RIGHT);
                 ScreenCaptureNetworkViewController seen = null;
                 Assert.True(UnityHost.RunUntil(() => (seen = Object.FindObjectOfType<ScreenCaptureNetworkViewController>()) != null, 300));
                 Assert.Equal(("ann", Hand.RIGHT), (seen.TargetUserID, seen.TargetHand));
@@ -51,6 +57,13 @@ namespace VRMeeting.Tests.Collab
                 note.OnSaveBtnClick();
                 Texture2D photo = room.WaitFor<ScreenCaptureNoteSaveEvent>().texture2D;
                 Assert.Equal((1920, 1080), (photo.width, photo.height));
+
+                // Her next press on the camera button puts the camera away; the one after gives it back.
+                PDSIToolButtonMenuController cameraButton = Object.FindObjectOfType<PDSSyncMenuView>().CameraToolButtonMenuController;
+                cameraButton.SelectOnTool(Hand.RIGHT);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<ScreenCaptureTool>() == null, 60));
+                cameraButton.SelectOnTool(Hand.RIGHT);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<ScreenCaptureTool>() != null && Object.FindObjectOfType<ScreenCaptureNetworkViewController>() != null, 300));
 
                 // The host locks the room's cameras: Ann's goes from her hand and from Bob's view.
                 room.Bob.SendHostControlLockSnapshotRoomMessage(true);
