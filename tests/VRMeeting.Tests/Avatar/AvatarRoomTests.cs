@@ -247,7 +247,7 @@ namespace VRMeeting.Tests.Avatar
             Transform worn = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.Glasses);
             Assert.True(worn != null && worn.parent == body.ModelRoot, "no glasses worn");
             Assert.NotNull(bobs.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).Find("GlassesBone"));
-            // His face: the face texture his avatar creator uploaded, composed with his skin colour.
+            // His face: the face texture his avatar creator uploaded, put on by the face compute shader (blank here: no GPU).
             Texture face = body.HeadModelRoot.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture;
             Assert.True(face != null && face.width == 64, "no face texture");
             // His body shape: skinny (a negative fat rate) and strong, on his top and his pants.

@@ -49,7 +49,7 @@ namespace VRMeeting.Tests.Windows
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
 
                 // She leaves her office: her window device goes with the room; her window stays in the office.
-                Object.Destroy(Object.FindObjectOfType<VRMeeting.PDS.PDSStackUiDevice>());
+                Object.Destroy(Object.FindObjectOfType<VRMeeting.PDS.PDSStackUiDevice>().gameObject);
                 UnityHost.Run(30);
                 Assert.Equal(guid, RoomWindows().Single().guid);
             }
