@@ -99,6 +99,21 @@ namespace VRMeeting.Start
             PDSUGUIDropDownHelper helper = holder.AddComponent<PDSUGUIDropDownHelper>();
             helper.refreshTargetRectTransform = holder.AddComponent<RectTransform>();
             helper.dropDown = Child(holder.transform, "Dropdown").AddComponent<TMP_Dropdown>();
+            // Its list's template: a canvas drawn over the page (its canvas helper), a viewport bounding the items the
+            // pointer reaches and the item (its helper), whose VR button turns the item's toggle on.
+            RectTransform template = Child(helper.dropDown.transform, "Template").AddComponent<RectTransform>();
+            template.gameObject.SetActive(false);
+            template.gameObject.AddComponent<PDSUGUIDropDownCanvasHelper>().targetCanvas = template.gameObject.AddComponent<Canvas>();
+            GameObject viewport = Child(template, "Viewport");
+            GameObject item = Child(viewport.transform, "Item");
+            PDSUGUIDropDownItemHelper itemHelper = item.AddComponent<PDSUGUIDropDownItemHelper>();
+            itemHelper.boundaryCollider = viewport.AddComponent<BoxCollider>();
+            itemHelper.itemCollider = item.AddComponent<BoxCollider>();
+            itemHelper.toggle = item.AddComponent<Toggle>();
+            Child(item.transform, "Item Label").AddComponent<TextMeshProUGUI>();
+            VRMeetingStart.Button(item);
+            VRMeetingStart.WireClicks(viewport.transform, ("Item", itemHelper.OnDropDownItemSelected));
+            helper.dropDown.template = template;
             helper.effectButton = VRMeetingStart.Button(Child(holder.transform, "Button"));
             VRMeetingStart.WireClicks(holder.transform, ("Button", helper.OnDropDownPressed));
             UnityEventTools.AddPersistentListener(helper.dropDown.onValueChanged, onPick);

@@ -1,5 +1,8 @@
 // Stand-in for TMPro.TMP_Dropdown (TextMesh Pro): a list of options and the chosen index, as UnityEngine.UI.Dropdown
 // (setting value raises onValueChanged when it changes; SetValueWithoutNotify does not; Show/Hide open/close it).
+// With a template, Show makes its list ("Dropdown List", a copy of the template) under the dropdown: a copy of the
+// template's item (the object of its first Toggle) per option, showing the option's text, on for the chosen one;
+// an item's toggle turned on chooses its option and closes the list.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -35,7 +38,9 @@ namespace TMPro
         private OptionDataList m_Options = new OptionDataList();
         private int m_Value;
         private bool m_Expanded;
+        private GameObject m_Dropdown;
 
+        public RectTransform template { get; set; }
         public TMP_Text captionText { get; set; }
         public Image captionImage { get; set; }
         public Graphic placeholder { get; set; }
@@ -94,9 +99,42 @@ namespace TMPro
         {
             if (!IsActive() || !IsInteractable()) return;
             m_Expanded = true;
+            if (template == null || m_Dropdown != null) return;
+            m_Dropdown = Instantiate(template.gameObject, transform);
+            m_Dropdown.name = "Dropdown List";
+            m_Dropdown.SetActive(true);
+            Toggle itemToggle = m_Dropdown.GetComponentInChildren<Toggle>(true);
+            if (itemToggle == null) return;
+            GameObject itemTemplate = itemToggle.gameObject;
+            itemTemplate.SetActive(false);
+            for (int i = 0; i < options.Count; i++)
+            {
+                GameObject item = Instantiate(itemTemplate, itemTemplate.transform.parent);
+                item.name = "Item " + i + ": " + options[i].text;
+                item.SetActive(true);
+                TMP_Text text = item.GetComponentInChildren<TMP_Text>(true);
+                if (text != null) text.text = options[i].text;
+                Toggle toggle = item.GetComponent<Toggle>();
+                toggle.SetIsOnWithoutNotify(i == m_Value);
+                int index = i;
+                toggle.onValueChanged.AddListener(on =>
+                {
+                    if (!on) return;
+                    value = index;
+                    Hide();
+                });
+            }
         }
 
-        public void Hide() { m_Expanded = false; }
+        public void Hide()
+        {
+            m_Expanded = false;
+            if (m_Dropdown != null)
+            {
+                Destroy(m_Dropdown);
+                m_Dropdown = null;
+            }
+        }
 
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
     }

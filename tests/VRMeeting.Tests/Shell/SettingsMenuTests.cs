@@ -63,14 +63,18 @@ namespace VRMeeting.Tests.Shell
                 PDSUGUIDropDownHelper dropDown = language.languageDropDown;
                 Assert.Equal("English", dropDown.dropDown.options[dropDown.dropDown.value].text);
 
-                // Her press on the dropdown's button opens its list.
+                // Her press on the dropdown's button opens its list, drawn over the page, an item for each language.
                 Login.SignInTests.Press(dropDown, "Button");
                 Assert.True(dropDown.IsExpanded());
-                // The pick (the dropdown's value change calls the page and the helper).
-                dropDown.dropDown.value = dropDown.dropDown.options.FindIndex(o => o.text == "繁體中文");
+                Transform list = dropDown.dropDown.transform.Find("Dropdown List");
+                Assert.Equal(5, list.GetComponent<Canvas>().sortingOrder);
+                // Her press on an item picks it (the dropdown's value change calls the page and the helper) and closes the list.
+                int zhTw = dropDown.dropDown.options.FindIndex(o => o.text == "繁體中文");
+                Login.SignInTests.Press(list.Find("Viewport"), "Item " + zhTw + ": 繁體中文");
 
                 Assert.Equal("設定", Text(settings, "titleGlobalSettingsText"));
                 Assert.False(dropDown.effectButton.IsForcePressed);
+                Assert.False(dropDown.IsExpanded());
                 dropDown.dropDown.value = dropDown.dropDown.options.FindIndex(o => o.text == "简体中文");
                 Assert.Equal("设置", Text(settings, "titleGlobalSettingsText"));
                 // Her press on the keyboard's Zhuyin check box, shown as the setting is, switches the setting and the box.
