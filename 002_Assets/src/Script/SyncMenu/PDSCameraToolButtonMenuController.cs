@@ -1,7 +1,6 @@
 using CommonComponent;
 using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Events.TelemetryEvents;
-using VRMeeting.Menu;
 
 namespace VRMeeting.SyncMenu.Tool
 {
@@ -10,27 +9,15 @@ namespace VRMeeting.SyncMenu.Tool
     /// </summary>
     public class PDSCameraToolButtonMenuController : PDSIToolButtonMenuController
     {
-        protected override void SetMenuView(MenuView view)
+        protected override void Take(Hand hand)
         {
+            EventBus.TriggerEvent(new TelemetryOpenToolFromSyncMenuEvent(TelemetryOpenToolFromSyncMenuEvent.ToolName.Camera));
+            EventBus.TriggerEvent(new CreateScreenCaptureToolEvent(hand));
         }
 
-        protected override void CreateMenuModel()
+        protected override void PutAway(Hand hand)
         {
-        }
-
-        public override void SelectOnTool(Hand hand, InputInfo info)
-        {
-            base.SelectOnTool(hand, info);
-            PDSIToolButtonMenuController selected = hand == Hand.LEFT ? leftSelectedToolMenuController : rightSelectedToolMenuController;
-            if (selected == this)
-            {
-                EventBus.TriggerEvent(new TelemetryOpenToolFromSyncMenuEvent(TelemetryOpenToolFromSyncMenuEvent.ToolName.Camera));
-                EventBus.TriggerEvent(new CreateScreenCaptureToolEvent(hand));
-            }
-            else
-            {
-                EventBus.TriggerEvent(new DestroyScreenCaptureToolEvent());
-            }
+            EventBus.TriggerEvent(new DestroyScreenCaptureToolEvent());
         }
     }
 }

@@ -1,7 +1,6 @@
 using CommonComponent;
 using VRMeeting.Events.Draw3D;
 using VRMeeting.Events.TelemetryEvents;
-using VRMeeting.Menu;
 
 namespace VRMeeting.SyncMenu.Tool
 {
@@ -11,27 +10,15 @@ namespace VRMeeting.SyncMenu.Tool
     /// </summary>
     public class PDSDrawingPenToolButtonMenuController : PDSIToolButtonMenuController
     {
-        protected override void SetMenuView(MenuView view)
+        protected override void Take(Hand hand)
         {
+            EventBus.TriggerEvent(new TelemetryOpenToolFromSyncMenuEvent(TelemetryOpenToolFromSyncMenuEvent.ToolName.DrawingPen));
+            EventBus.TriggerEvent(new PDSDraw3DDeviceEnableEvent(true, hand));
         }
 
-        protected override void CreateMenuModel()
+        protected override void PutAway(Hand hand)
         {
-        }
-
-        public override void SelectOnTool(Hand hand, InputInfo info)
-        {
-            base.SelectOnTool(hand, info);
-            PDSIToolButtonMenuController selected = hand == Hand.LEFT ? leftSelectedToolMenuController : rightSelectedToolMenuController;
-            if (selected == this)
-            {
-                EventBus.TriggerEvent(new TelemetryOpenToolFromSyncMenuEvent(TelemetryOpenToolFromSyncMenuEvent.ToolName.DrawingPen));
-                EventBus.TriggerEvent(new PDSDraw3DDeviceEnableEvent(true, hand));
-            }
-            else
-            {
-                EventBus.TriggerEvent(new PDSDraw3DDeviceEnableEvent(false, hand));
-            }
+            EventBus.TriggerEvent(new PDSDraw3DDeviceEnableEvent(false, hand));
         }
     }
 }

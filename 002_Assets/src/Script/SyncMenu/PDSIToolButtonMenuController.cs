@@ -24,12 +24,26 @@ namespace VRMeeting.SyncMenu.Tool
         /// </summary>
         public bool IsProhibited { get; protected set; }
 
+        protected override void SetMenuView(MenuView view)
+        {
+        }
+
+        protected override void CreateMenuModel()
+        {
+        }
+
+        /// <summary>The tool is put in the hand.</summary>
+        protected abstract void Take(Hand hand);
+
+        /// <summary>The tool in the hand is put away.</summary>
+        protected abstract void PutAway(Hand hand);
+
         public void SelectOnTool(Hand hand)
         {
             SelectOnTool(hand, new InputInfo());
         }
 
-        public virtual void SelectOnTool(Hand hand, InputInfo info)
+        public void SelectOnTool(Hand hand, InputInfo info)
         {
             bool isLeft = hand == Hand.LEFT;
             PDSIToolButtonMenuController selected = isLeft ? leftSelectedToolMenuController : rightSelectedToolMenuController;
@@ -45,6 +59,7 @@ namespace VRMeeting.SyncMenu.Tool
                 {
                     rightPreviousToolMenuController = this;
                 }
+                PutAway(hand);
                 return;
             }
             if (selected != null)
@@ -59,6 +74,7 @@ namespace VRMeeting.SyncMenu.Tool
                 SetSelected(!isLeft, null);
             }
             EventBus.TriggerEvent(new PDSToolButtonSelectedEvent());
+            Take(hand);
         }
 
         private static void SetSelected(bool isLeft, PDSIToolButtonMenuController tool)

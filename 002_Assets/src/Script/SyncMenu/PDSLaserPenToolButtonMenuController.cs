@@ -1,7 +1,6 @@
 using CommonComponent;
 using VRMeeting.Events.LaserPen;
 using VRMeeting.Events.TelemetryEvents;
-using VRMeeting.Menu;
 
 namespace VRMeeting.SyncMenu.Tool
 {
@@ -10,27 +9,15 @@ namespace VRMeeting.SyncMenu.Tool
     /// </summary>
     public class PDSLaserPenToolButtonMenuController : PDSIToolButtonMenuController
     {
-        protected override void SetMenuView(MenuView view)
+        protected override void Take(Hand hand)
         {
+            EventBus.TriggerEvent(new TelemetryOpenToolFromSyncMenuEvent(TelemetryOpenToolFromSyncMenuEvent.ToolName.LaserPen));
+            EventBus.TriggerEvent(new CreateSelfLaserPenEvent(hand));
         }
 
-        protected override void CreateMenuModel()
+        protected override void PutAway(Hand hand)
         {
-        }
-
-        public override void SelectOnTool(Hand hand, InputInfo info)
-        {
-            base.SelectOnTool(hand, info);
-            PDSIToolButtonMenuController selected = hand == Hand.LEFT ? leftSelectedToolMenuController : rightSelectedToolMenuController;
-            if (selected == this)
-            {
-                EventBus.TriggerEvent(new TelemetryOpenToolFromSyncMenuEvent(TelemetryOpenToolFromSyncMenuEvent.ToolName.LaserPen));
-                EventBus.TriggerEvent(new CreateSelfLaserPenEvent(hand));
-            }
-            else
-            {
-                EventBus.TriggerEvent(new DestroySelfLaserPenEvent());
-            }
+            EventBus.TriggerEvent(new DestroySelfLaserPenEvent());
         }
     }
 }
