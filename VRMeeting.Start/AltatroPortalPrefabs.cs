@@ -47,6 +47,11 @@ namespace VRMeeting.Start
             AltatroPortalRingHoverBehaviorHelper ringHover = ring.AddComponent<AltatroPortalRingHoverBehaviorHelper>();
             VRMeetingStart.Wire(ringHover, "closeBehaviorHelper", ringCloser);
             VRMeetingStart.Wire(ringCloser, "ringHoverHelper", ringHover);
+            // The ring's glow, which a pointer on the ring lights (its material's _AdditionalGlow).
+            GameObject ringGlow = new GameObject("RingGlow");
+            ringGlow.transform.SetParent(ring.transform, false);
+            ringGlow.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            VRMeetingStart.Wire(ringHover, "ringGlowRenderer", ringGlow.GetComponent<MeshRenderer>());
             // What the laser pointers hit of the ring (on the UI layer, a flat box across the portal behind its preview,
             // the ring a metre out): their hover shows the grab icon on the ring, their trigger press grabs it.
             GameObject ringCollider = new GameObject("PortalRingCollider");

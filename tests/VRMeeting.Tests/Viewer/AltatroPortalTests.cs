@@ -34,7 +34,7 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(podSpot.z, portal.transform.position.z, 2);
                 Assert.Equal(head.position.y - 0.1f, portal.transform.position.y, 2);
 
-                // The user points the right controller at the portal's ring (the grab icon shows on the ring), grabs
+                // The user points the right controller at the portal's ring (it glows, the grab icon shows on it), grabs
                 // it with the trigger and pulls it in toward the middle: the portal closes and the pod is back in
                 // front of the user.
                 Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
@@ -43,6 +43,7 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(2);
                 Transform grabIcon = portal.GetComponentInChildren<AltatroPortalRingHoverBehaviorHelper>().transform.Find("grabIconGoRoot");
                 Assert.Equal(1f, Vector3.Distance(grabIcon.position, portal.transform.position), 1);
+                Assert.True(grabIcon.parent.Find("RingGlow").GetComponent<Renderer>().material.HasProperty("_AdditionalGlow"), "the ring does not glow");
                 Input.SetMouseButton(0, true);
                 UnityHost.Run(2);
                 hand.rotation = Quaternion.LookRotation(portal.transform.position + portal.transform.right * 0.2f - hand.position);
