@@ -213,7 +213,7 @@ namespace VRMeeting.Start
             handle.size = new Vector3(1f, 0.05f, 0.01f);
             CommonComponent.PressInteractable press = VRMeetingStart.Pointable(controller.gameObject).press;
             UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressDownEvents, dragger.OnPressDown);
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressUpEvents, dragger.OnPressUp);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressUpNoMatterHoverEvents, dragger.OnPressUpNoMatterHover);
             VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
             VRMeetingStart.Wire(window, "statusBar", controller);
             VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);

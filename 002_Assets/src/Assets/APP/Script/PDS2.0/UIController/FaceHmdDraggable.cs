@@ -85,17 +85,17 @@ namespace VRMeeting.PDS.UI
             EventBus.TriggerEvent(new VRMeeting.Events.PDS.PDSEndDragUiEvent(hand));
         }
 
+        // The release of the trigger that pressed on the object, wherever its pointer is then (the pointer is hidden
+        // while it drags: PDSStartDragUiEvent)
+        public void OnPressUpNoMatterHover(Hand hand)
+        {
+            OnPressUp(hand, null);
+        }
+
         private void Update()
         {
             if (!isDragging || null == draggingController)
             {
-                return;
-            }
-            // The pointer that pressed on the object is hidden while it drags (PDSStartDragUiEvent): the drag ends
-            // once the hand's trigger is no longer held, wherever it points
-            if (!VRSystem.instance.Input.GetPress(ButtonId.TRIGGER, draggingHand))
-            {
-                OnPressUp(draggingHand, null);
                 return;
             }
 
