@@ -29,6 +29,8 @@ namespace VRMeeting.Tests.Media
                     extraData = JsonUtility.ToJson(new PDSContentWindowMovExtraData { state = "pause", volume = 50, is360VideoMode = true, hdData = new MovieHlsData() }),
                 });
                 Assert.True(UnityHost.RunUntil(() => room.App.OpenDialog != null, 600), "no enter 360 dialog");
+                // It names who shares.
+                Assert.Contains("Bob", room.App.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
                 Login.SignInTests.Press(room.App.OpenDialog, "cancelButton");
                 Video360SphereManager sphere = Video360SphereManager.Instance;
                 Assert.False(sphere.IsShow);
