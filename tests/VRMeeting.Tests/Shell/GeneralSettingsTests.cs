@@ -89,6 +89,8 @@ namespace VRMeeting.Tests.Shell
             Assert.False(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone);
             Login.SignInTests.Press(help, "resetButton");
             Assert.Equal(byDefault, PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting());
+            // The environment sound goes back to full volume, which the mixer keeps (in the player prefs) in percent as the audio page's slider gives it.
+            Assert.Contains("\"EnvironmentSoundVolume\":\"f:100\"", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
             // Only the settings go back: her height stays.
             Assert.Equal(1.7f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight);
             Assert.Null(world.App.OpenDialog);

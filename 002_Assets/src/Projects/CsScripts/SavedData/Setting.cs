@@ -21,7 +21,7 @@ namespace VRMeeting.SavedData
         public bool viewerModeActionTutorial;
         public bool alwaysShowTutorial;
         public bool environmentSoundMute;
-        public float environmentSoundVolume = 1.0f;
+        public float environmentSoundVolume = 100f;
         public List<DialogSetting> dialogSettings = new List<DialogSetting>();
         public string stickyLanguage = "en_US";
         public int screenshotResolution = (int)ScreenshotResolutionType._1080P;

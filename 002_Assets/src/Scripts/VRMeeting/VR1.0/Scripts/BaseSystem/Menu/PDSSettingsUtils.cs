@@ -313,16 +313,16 @@ namespace VRMeeting
 
         #region Audio
         /// <summary>
-        /// Volume of the environment sound in percent (it is kept as a 0..1 factor).
+        /// Volume of the environment sound in percent (kept so, as the audio page's slider gives it to the mixer).
         /// </summary>
         public static int GetEnvironmentSoundVolume()
         {
-            return (int)Math.Round(CurrentSetting.environmentSoundVolume * 100f);
+            return (int)Math.Round(CurrentSetting.environmentSoundVolume);
         }
 
         public static void SaveEnvironmentSoundVolume(int value, bool saveToServer)
         {
-            CurrentSetting.environmentSoundVolume = value / 100f;
+            CurrentSetting.environmentSoundVolume = value;
             Saved(saveToServer);
         }
 
