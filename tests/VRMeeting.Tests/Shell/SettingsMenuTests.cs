@@ -105,7 +105,8 @@ namespace VRMeeting.Tests.Shell
                 PDSPrivacySettingsMenuController privacy = Object.FindObjectOfType<PDSPrivacySettingsMenuController>();
                 Assert.True(privacy.gameObject.activeInHierarchy);
                 Assert.Null(Object.FindObjectOfType<PDSGeneralSettingsMenuController>());
-                Assert.Equal(0.4f, privacy.GetComponentInChildren<UnityEngine.UI.ScrollRect>().verticalNormalizedPosition, 3);
+                // The page is scrolled so that the section's top (1200 down the content) is at the top of the view.
+                Assert.Equal(1200f, privacy.GetComponentInChildren<UnityEngine.UI.ScrollRect>().content.anchoredPosition.y, 1);
                 Assert.True(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.progress.progressInMeetingSafeZone);
             }
             Photon.Realtime.PhotonServerStandIn.Reset();

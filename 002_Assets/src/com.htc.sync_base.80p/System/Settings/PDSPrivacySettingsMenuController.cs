@@ -28,9 +28,11 @@ namespace VRMeeting.Menu
             {
                 return;
             }
-            float contentHeight = scrollRect.content.rect.height;
+            // The content scrolls by its height less the view's: the section's top goes to the view's top.
+            RectTransform view = scrollRect.viewport != null ? scrollRect.viewport : (RectTransform)scrollRect.transform;
+            float scrollHeight = scrollRect.content.rect.height - view.rect.height;
             float sectionTop = -safeZoneSection.anchoredPosition.y;
-            scrollRect.verticalNormalizedPosition = contentHeight <= 0 ? 1f : Mathf.Clamp01(1f - sectionTop / contentHeight);
+            scrollRect.verticalNormalizedPosition = scrollHeight <= 0 ? 1f : Mathf.Clamp01(1f - sectionTop / scrollHeight);
         }
 
         public void SetLaunchSettingsMenuMethod(LaunchSettingsMenuMethod method)
