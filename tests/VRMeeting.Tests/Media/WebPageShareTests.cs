@@ -17,6 +17,7 @@ namespace VRMeeting.Tests.Media
     /// Bob is told of the window, whose published data is a web page holding the page's url, and the page's image goes
     /// out on the video stream channel named after her user id (an id of a real account's length: the sender's log masks the channel name's middle).
     /// Bob publishes his: Ann's program opens the window, whose receiver shows the frames his stream sender sends.
+    /// Her unpublish button takes her page back from the others.
     /// </summary>
     public class WebPageShareTests
     {
@@ -50,6 +51,12 @@ namespace VRMeeting.Tests.Media
                 string channel = JsonUtility.FromJson<PDSContentWindowWebPageExtraData>(window.MyPublishedContentWindowData.extraData).window;
                 bobView.AddComponent<SyncImage.AgoraDecodeReceiver>().Setup(channel, published.guid, bobView);
                 Assert.True(UnityHost.RunUntil(() => bobView.GetComponent<agora_gaming_rtc.VideoSurface>()?.Texture != null, 300));
+
+                // Her unpublish button makes the page hers alone again: the others are told to drop it.
+                room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
+                Login.SignInTests.Press(window.StatusBar.StatusBarView, "unPublishBtn");
+                Assert.Equal(published.guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
+                Assert.False(window.IsPublished);
             }
         }
 
