@@ -48,7 +48,7 @@ namespace VRMeeting.Tests.Media
         /// <summary>
         /// Ann points her right controller at the monitor window's screen, a quarter of its width and three quarters of its
         /// height, and pulls the trigger: her pointer takes the window's mouse, the PC's cursor goes there; her next pull
-        /// left-clicks there, her grip right-clicks there.
+        /// left-clicks there, her grip right-clicks there, and her touchpad's upper half scrolls up there.
         /// </summary>
         [Fact]
         public void ThePointerOnTheMonitorWindowDrivesThePcsMouse()
@@ -82,6 +82,15 @@ namespace VRMeeting.Tests.Media
                 Input.SetMouseButton(2, false);
                 UnityHost.Run(2);
                 Assert.Equal(new[] { "RightDown 500,250", "RightUp 500,250" }, DesktopStandIn.InputLog.Skip(DesktopStandIn.InputLog.Count - 2));
+                // Pressing her touchpad's upper half turns the PC's mouse wheel up there.
+                var pad = (VRMeeting.Start.HeadsetInput)VRSystem.instance.Input;
+                pad.Touch(Hand.RIGHT, new Vector2(0f, 0.8f));
+                Input.SetMouseButton(2, true);
+                UnityHost.Run(2);
+                Input.SetMouseButton(2, false);
+                pad.Touch(Hand.RIGHT, null);
+                UnityHost.Run(2);
+                Assert.Contains("WheelUp 500,250", DesktopStandIn.InputLog);
                 DesktopStandIn.Desktops.Clear();
             }
         }
