@@ -24,6 +24,10 @@ namespace VRMeeting.Tests.Windows
                 }
                 Assert.Equal(4f, window.transform.Find("displayer/displayImg").localScale.x);
                 Assert.False(zoomIn.gameObject.activeSelf);
+                // The zoom out button shows it a step smaller again.
+                window.StatusBar.transform.Find("zoomOutBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+                Assert.Equal(3.5f, window.transform.Find("displayer/displayImg").localScale.x);
+                Assert.True(zoomIn.gameObject.activeSelf);
             }
         }
 
