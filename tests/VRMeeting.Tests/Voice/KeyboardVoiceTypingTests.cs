@@ -61,6 +61,17 @@ namespace VRMeeting.Tests.Voice
                     SignInTests.Press(space, "stopVotBtn");
                     keyboard.OnEnterKeyPressed();
                     Assert.Equal("ann@ ann", menu.GetLoginModel().ViveportId);
+
+                    // voice typing stopped while the user still speaks: his last words are recognized and fill the field
+                    SignInTests.Type(menu.OnViveportIdTextboxClicked, "");
+                    menu.OnViveportIdTextboxClicked();
+                    MicrophoneRecordingManager.StopRecording();
+                    SignInTests.Press(space, "startVotBtn");
+                    VRMeetingMulKbInputSpaceController dictation = space.GetComponent<VRMeetingMulKbInputSpaceController>();
+                    Assert.True(UnityHost.RunUntil(() => dictation.CurrentSpeechToTextProcStatus == SpeechToTextHandlerProcessingStatus.VoiceDetected, 5000));
+                    Assert.Equal("", keyboard.CurrentInputString);
+                    SignInTests.Press(space, "stopVotBtn");
+                    Assert.Equal("ann", keyboard.CurrentInputString);
                 }
                 finally
                 {
