@@ -17,7 +17,7 @@ namespace VRMeeting.Start
     /// builds the screens as the online room state is entered and takes them away when it is left, and with them the
     /// room's floor that the teleport arc (TeleporterIdleState) and the viewer's double click (NoneLanneVoMoveController)
     /// land on: a teleport area on the teleport layer, its top at the ground. FillCastMenus gives
-    /// the picture, PDF, PPT, movie, desktop and web page windows' status bars the cast sub menu: a cast and an uncast button per screen.
+    /// the picture, PDF, PPT, movie, desktop, web page and whiteboard windows' status bars the cast sub menu: a cast and an uncast button per screen.
     /// </summary>
     public class BigScreens : MonoBehaviour
     {
@@ -27,7 +27,7 @@ namespace VRMeeting.Start
         internal static void FillCastMenus(VRMeetingPrefabManager prefabManager)
         {
             VRMeetingPrefabManager.PDSStackUiPrefabs windows = prefabManager.PDSStackUiPrefabsCategory;
-            foreach (GameObject window in new[] { windows.pdsStackUiCntWinPicTemplate, windows.pdsStackUiCntWinPdfTemplate, windows.pdsStackUiCntWinPptTemplate, windows.pdsStackUiCntWinMovTemplate, windows.pdsStackUiCntWinVirtualDesktopTemplate, windows.pdsStackUiCntWinWebPageTemplate })
+            foreach (GameObject window in new[] { windows.pdsStackUiCntWinPicTemplate, windows.pdsStackUiCntWinPdfTemplate, windows.pdsStackUiCntWinPptTemplate, windows.pdsStackUiCntWinMovTemplate, windows.pdsStackUiCntWinVirtualDesktopTemplate, windows.pdsStackUiCntWinWebPageTemplate, windows.pdsStackUiCntWinWhiteboardTemplate })
             {
                 PDSContentWindowBaseController windowController = window.GetComponent<PDSContentWindowBaseController>();
                 PDSStatusBarBaseView barView = windowController.StatusBar.StatusBarView;

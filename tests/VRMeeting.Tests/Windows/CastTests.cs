@@ -88,5 +88,26 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(UnityHost.RunUntil(() => !screens.IsBigScreenSharing(1), 300));
             }
         }
+        [Fact]
+        public void AnnsWhiteboardCastToBigScreen2SitsOnIt()
+        {
+            using (var room = new WindowsRoom(true))
+            {
+                room.Record<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>();
+                room.Record<VRMeeting.Events.Whiteboard.WhiteboardWindowOpenEvent>();
+                // The whiteboard dashboard's create button opens her new board's window (her requests carry her token).
+                VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "ann-cast-token";
+                EventBus.TriggerEvent(new VRMeeting.Events.Whiteboard.WhiteboardCreateEvent(null, 1));
+                PDSContentWindowWhiteboardController board = room.WaitFor<VRMeeting.Events.Whiteboard.WhiteboardWindowOpenEvent>().whiteboardController;
+                var screens = VRMeetingPDSBigScreenManager.instance;
+
+                // The board bar's share button opens its cast sub menu; its screen 2 button casts the board there.
+                board.StatusBar.transform.Find("shareBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+                board.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1).GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+                Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 1).senderPlayerId);
+                Assert.True(UnityHost.RunUntil(() => screens.IsBigScreenSharing(1), 300));
+                Assert.Equal(screens.GetBigScreenSlotTransform(1).localScale, board.transform.localScale);
+            }
+        }
     }
 }
