@@ -81,11 +81,14 @@ namespace VRMeeting.Tests.Collab
             VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/hostCodeInputField");
             Assert.True(keyboard.gameObject.activeSelf);
             Assert.True(keyboard.transform.Find("changeLanguageBtn").GetComponent<InteractButton>().IsEnable);
-            TMP_InputField code = dialog.GetComponentInChildren<TMP_InputField>(true);
-            code.text = "host-8";
+            // She types the code on the keyboard (its Enter hands the whole code to the field).
+            VRMeeting.Tests.Login.SignInTests.Type(() => VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/hostCodeInputField"), "host-8");
+            Assert.Equal("host-8", dialog.GetComponentInChildren<TMP_InputField>(true).text);
             VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/inputCodeDialogGo/confirmHostCodeBtn");
             Assert.True(UnityHost.RunUntil(() => dialog.transform.Find("dialogView/errorMsgGo").gameObject.activeSelf, 600));
-            code.text = "host-7";
+            // Typing again takes the error message away.
+            VRMeeting.Tests.Login.SignInTests.Type(() => VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/hostCodeInputField"), "host-7");
+            Assert.False(dialog.transform.Find("dialogView/errorMsgGo").gameObject.activeSelf);
             VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/inputCodeDialogGo/confirmHostCodeBtn");
             Assert.True(UnityHost.RunUntil(() => dialog.transform.Find("dialogView/confirmHostDialogGo").gameObject.activeSelf, 600));
             VRMeeting.Tests.Login.SignInTests.Press(dialog, "dialogView/confirmHostDialogGo/confirmBtn");
