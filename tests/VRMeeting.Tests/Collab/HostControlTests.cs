@@ -282,6 +282,39 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
+        public void TheRoomsLockAllButtonLocksTheToolsAndEveryonesMicrophoneTeleportAndSharing()
+        {
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>();
+            room.Record<VRMeetingMultiplayerHostControlBeRequestMuteEvent>();
+            Transform roomButtons = OpenPanelAsHost();
+            // Ann's messages reach Bob's client once her lock-all has sent them all, as over a network (here they would
+            // come within the send, and the process's one host control device would take them as Bob's amid her press).
+            FieldInfo held = typeof(PhotonServerStandIn).GetField("flushing", BindingFlags.Static | BindingFlags.NonPublic);
+            held.SetValue(null, true);
+            PointAndPress(roomButtons, HostControlCommand.LockAll);
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("[SendHostControlLockShareAllMessage]"))
+                && room.App.Log.Exists(l => l.Contains("[SendHostControlLockEmojiRoomMessage]")), 600));
+            held.SetValue(null, false);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>(e => e.SlaveUserId == "all" && e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>(e => e.SlaveUserId == "all" && e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestMuteEvent>(e => e.SlaveUserId == "all" && e.Mute);
+            // The room's tool buttons show locked.
+            Assert.True(roomButtons.GetComponentsInChildren<PDSPanelHostControlLockBtn>().Where(b => b.TriggerCommand == HostControlCommand.LockLaser
+                || b.TriggerCommand == HostControlCommand.LockEmoji).All(b => b.IsLocked));
+        }
+
+        [Fact]
         public void TheHostsMeetingMinutesButtonTellsBobTheRecordingStartsAndPressedAgainThatItStops()
         {
             room.Record<MeetingMinutesBeRequestToStartRecordingEvent>();
