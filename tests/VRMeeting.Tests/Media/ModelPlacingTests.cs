@@ -46,6 +46,8 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal("ann", ModelControl.modelControls[0].modelControlOwner);
                 Assert.Equal(target.x, ModelControl.modelControls[0].transform.position.x, 2);
                 Assert.Equal(target.z, ModelControl.modelControls[0].transform.position.z, 2);
+                // The placing pointer gone, her right hand's laser pointer is back (the file browser still has focus).
+                Assert.True(CommonComponent.VRSystem.instance.RightControllerManager.Pointer.gameObject.activeSelf);
                 RoomModel.LeaveDevice();
             }
         }

@@ -52,6 +52,8 @@ public class ModelPlacingManager : MonoBehaviour
         {
             menus.Remove(hand);
             Destroy(menu.gameObject);
+            // The hand's laser pointer, hidden while the placing pointer was shown, comes back.
+            EventBus.TriggerEvent(new ModelPlacingMenuDisabledEvent(hand));
         }
     }
 }
