@@ -51,6 +51,8 @@ namespace VRMeeting.Start
             webViewPrefab.AddComponent<SelteRen.WebViewActionsController>();
             webViewPrefab.AddComponent<SelteRen.CursorPresenter>();
             webViewPrefab.AddComponent<SelteRen.ScreenContentDraggable>();
+            // The YouTube page handler: a YouTube video page is shared by its url (the others open it and follow its play).
+            webViewPrefab.AddComponent<SelteRen.YoutubeWebViewActionHandler>();
 
             PDSContentWindowWebPageMenuController controller = window.AddComponent<PDSContentWindowWebPageMenuController>();
             VRMeetingStart.Wire(controller, "menuView", menuView);

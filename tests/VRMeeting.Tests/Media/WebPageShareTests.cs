@@ -117,6 +117,28 @@ namespace VRMeeting.Tests.Media
             }
         }
 
+        /// <summary>Bob shares a YouTube video page: Ann's program opens its url in the window's own web view (a video
+        /// page goes by url sync, the others following its play) and starts no stream receiver.</summary>
+        [Fact]
+        public void AnOthersSharedVideoPageOpensItsUrl()
+        {
+            using (var room = new WindowsRoom())
+            {
+                const string video = "https://www.youtube.com/watch?v=dQw4w9WgXcQ";
+                room.BobPublishes(new UpdatePublishedContentWindowInputData
+                {
+                    ownerName = "Bob", contentType = "webpage",
+                    genericData = JsonUtility.ToJson(new WebViewContentHandler.SerialWebPageData { url = video }),
+                    extraData = JsonUtility.ToJson(new PDSContentWindowWebPageExtraData { window = "bob-52e0d17c", isPlay = true }),
+                });
+                PDSContentWindowWebPageMenuController window = null;
+                Assert.True(UnityHost.RunUntil(() => (window = Object.FindObjectOfType<PDSContentWindowWebPageMenuController>()) != null, 600));
+                WebView page = null;
+                Assert.True(UnityHost.RunUntil(() => (page = window.GetComponentInChildren<WebView>(true)) != null && page.CurrentSetUrl == video, 300));
+                Assert.False(window.GetComponentInChildren<SyncImage.SyncImageRenderer>(true).IsStarted());
+            }
+        }
+
         /// <summary>Bob's window's stream sender, as his capture starts it, sends a 4x2 frame (its first red 200) on the
         /// channel once it has joined.</summary>
         /// <summary>Ann, a co-owner of Bob's shared page, scales its window: the web service still keeps it as Bob's window.</summary>
