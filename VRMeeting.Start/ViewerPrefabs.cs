@@ -241,6 +241,12 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
             AddContentWindowPanel(canvas, controller);
+            // The settings panel the settings button opens, hidden until then as the canvas prefab holds it; its back button closes it.
+            ViewerSettingsPanelController settingsPanel = new GameObject("settingsPanel").AddComponent<ViewerSettingsPanelController>();
+            settingsPanel.transform.SetParent(canvas.transform, false);
+            GameObject settingsRoot = VRMeetingStart.WireHidden(settingsPanel, "panelRoot", settingsPanel.gameObject);
+            VRMeetingStart.WireClicks(Buttons(settingsRoot.transform, "backButton"), ("backButton", settingsPanel.OnBackButtonClick));
+            VRMeetingStart.Wire(controller, "settingsPanel", settingsPanel);
             // The participant list and its item prefab (an item controller with its view), one item a user in the room.
             GameObject profiles = new GameObject("userProfileScrollViewer");
             profiles.transform.SetParent(canvas.transform, false);

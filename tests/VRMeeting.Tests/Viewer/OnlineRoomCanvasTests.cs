@@ -40,6 +40,16 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.viewerModeActionTutorial);
                 actionTutorial.transform.Find("cancelBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.False(actionTutorial.activeSelf);
+                // Her click on the settings button opens the settings panel (closed on entering) over the view, whose camera
+                // stops meanwhile; the panel's back button closes it and the camera goes on.
+                ViewerSettingsPanelController settingsPanel = canvas.GetComponentInChildren<ViewerSettingsPanelController>(true);
+                Assert.False(settingsPanel.IsSettingsUiVisible);
+                canvas.transform.Find("UIRoot/settingsButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Assert.True(settingsPanel.IsSettingsUiVisible);
+                Assert.False(canvas.ViewCamera.enabled);
+                settingsPanel.transform.Find("panelRoot/backButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Assert.False(settingsPanel.IsSettingsUiVisible);
+                Assert.True(canvas.ViewCamera.enabled);
                 // Nothing is recorded and the view is awake: the recording warning's and the power save's texts are not shown.
                 Assert.DoesNotContain(canvas.GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.name == "meetingMinutesWarningText" || t.name == "powerSaveDescriptionText");
                 // The mouse on the mute button shows its hint text until it leaves.
