@@ -18,10 +18,20 @@ namespace VRMeeting.Start
             podAnimation.AddClip(new AnimationClip { length = 0.5f }, "PodClose");
             VRMeetingStart.Wire(podController, "podCloseAndIdleAnimation", podAnimation);
             VRMeetingStart.Wire(podController, "closeAnimName", "PodClose");
+            // Its model's normal, hover and pressed animations (a pointer coming onto the pod plays its hover, the last one leaving its normal one).
+            Animation podModelAnimation = WindowsPrefabs.Child(pod, "PodModel").AddComponent<Animation>();
+            foreach (var (field, clip) in new[] { ("normalAnimName", "PodNormal"), ("hoverAnimName", "PodHover"), ("pressedAnimName", "PodPressed") })
+            {
+                podModelAnimation.AddClip(new AnimationClip { length = 1f }, clip);
+                VRMeetingStart.Wire(podController, field, clip);
+            }
+            VRMeetingStart.Wire(podController, "podNormalAndHoverAnimation", podModelAnimation);
             // What the laser pointers hit of the pod (on the UI layer): letting go of the trigger pressed on it opens the portal
             // (also with the pointer moved off the pod).
             pod.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
-            CommonComponent.PressInteractable podPress = VRMeetingStart.Pointable(pod).press;
+            var (podHover, podPress) = VRMeetingStart.Pointable(pod);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(podHover.firstHandHoverEnterEvents, podController.OnFirstHandHoverEnter);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(podHover.lastHandHoverExitEvents, podController.OnLastHandHoverExit);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressDownEvents, podController.OnPodPressDown);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressUpEvents, podController.OnPodPressUp);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(podPress.triggerPressUpNoMatterHoverEvents, podController.OnPodPressUpNoMatterHover);

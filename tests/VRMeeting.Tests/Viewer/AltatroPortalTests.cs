@@ -93,8 +93,12 @@ namespace VRMeeting.Tests.Viewer
             hand.position = VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
             hand.rotation = Quaternion.LookRotation(podSpot - hand.position);
             UnityHost.Run(2);
+            // The pointer on the pod plays its hover animation, the trigger pressed on it its pressed one.
+            Animation podAnimation = pod.transform.Find("PodModel").GetComponent<Animation>();
+            Assert.True(podAnimation.IsPlaying("PodHover"));
             Input.SetMouseButton(0, true);
             UnityHost.Run(2);
+            Assert.True(podAnimation.IsPlaying("PodPressed"));
             if (turnAway != null)
             {
                 turnAway();

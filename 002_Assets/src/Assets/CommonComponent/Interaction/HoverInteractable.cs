@@ -42,6 +42,7 @@ namespace CommonComponent
             if (hoveringHands.Count == 1)
             {
                 onHoverEnter.Invoke();
+                firstHandHoverEnterEvents.Invoke(hand, info);
             }
         }
 
@@ -65,6 +66,7 @@ namespace CommonComponent
             if (hoveringHands.Count == 0)
             {
                 onHoverExit.Invoke();
+                lastHandHoverExitEvents.Invoke(hand, info);
             }
         }
     }
