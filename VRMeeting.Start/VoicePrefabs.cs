@@ -43,6 +43,19 @@ namespace VRMeeting.Start
                 VRMeetingStart.WireClick<bool>(keyboard, eye, keys.SetIsShowPrivateText, show);
                 VRMeetingStart.WireClick<bool>(keyboard, eye, controlButtons.SetVisible, show);
             }
+            // The English keys (the key view's children): each letter, digit or symbol key types its own (wired as it is made: the
+            // "/" key's name is no path to find it by), the others do as named.
+            foreach (char key in "1234567890abcdefghijklmnopqrstuvwxyz@.-_/:")
+            {
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(WindowsPrefabs.Child(keyView, "Key_" + key)).OnPressedEvent, keys.OnKeyEnter, key.ToString());
+            }
+            var namedKeys = new (string, UnityEngine.Events.UnityAction)[] { ("SpaceKey", keys.OnSpaceEnter), ("BackKey", keys.OnBackEnter), ("EnterKey", keys.OnEnterKeyPressed),
+                ("LeftKey", keys.OnMoveCursorPreviousPressed), ("RightKey", keys.OnMoveCursorNextPressed), ("UpperCaseKey", keys.SwitchToUpperCase), ("LowerCaseKey", keys.SwitchToLowerCase) };
+            foreach (var (key, _) in namedKeys)
+            {
+                VRMeetingStart.Button(WindowsPrefabs.Child(keyView, key));
+            }
+            VRMeetingStart.WireClicks(keyView.transform, namedKeys);
             Type spaceViewType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView");
             Type spaceControllerType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceController");
             if (spaceViewType != null && spaceControllerType != null)

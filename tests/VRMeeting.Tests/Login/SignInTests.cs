@@ -41,23 +41,24 @@ namespace VRMeeting.Tests.Login
         {
             clickTextBox();
             MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+            MultiLanguageKeyboardBaseView keys = keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>();
             // The keyboard keeps the case it was left in: the user types in lower case.
-            keyboard.SwitchToLowerCase();
+            Press(keys, "LowerCaseKey");
             int shown = keyboard.CurrentInputString.Length;
             for (int i = 0; i < shown; i++)
             {
-                keyboard.OnMoveCursorNextPressed();
+                Press(keys, "RightKey");
             }
             for (int i = 0; i < shown; i++)
             {
-                keyboard.OnBackEnter();
+                Press(keys, "BackKey");
             }
             foreach (char c in text)
             {
-                keyboard.OnKeyEnter(c.ToString());
+                Press(keys, "Key_" + c);
             }
             Assert.Equal(text, keyboard.CurrentInputString);
-            keyboard.OnEnterKeyPressed();
+            Press(keys, "EnterKey");
         }
 
         /// <summary>Presses a VR button of a menu (its child of that name).</summary>

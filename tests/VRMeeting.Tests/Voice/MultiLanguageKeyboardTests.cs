@@ -12,7 +12,7 @@ namespace VRMeeting.Tests.Voice
         [Fact]
         public void PrivateTextTypedWithCaseCursorAndZhuyinIsHiddenAndOutputOnEnter()
         {
-            UnityHost.Reset();
+            var world = new VRMeeting.Tests.Login.LoginWorld();
             var keys = new List<string>();
             try
             {
@@ -24,23 +24,25 @@ namespace VRMeeting.Tests.Voice
                 UnityHost.Step();
 
                 MultiLanguageKeyboardBaseController keyboard = manager.Keyboard;
-                keyboard.OnKeyEnter("a");
-                keyboard.SwitchToUpperCase();
-                keyboard.OnKeyEnter("b");
-                keyboard.OnMoveCursorPreviousPressed();
+                MultiLanguageKeyboardBaseView keyView = keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>();
+                VRMeeting.Tests.Login.SignInTests.Press(keyView, "Key_a");
+                VRMeeting.Tests.Login.SignInTests.Press(keyView, "UpperCaseKey");
+                VRMeeting.Tests.Login.SignInTests.Press(keyView, "Key_b");
+                VRMeeting.Tests.Login.SignInTests.Press(keyView, "LeftKey");
                 manager.SetKeyboardLanguage(KeyboardLanguageType.ChineseZhuyin);
+                // (the Zhuyin keys are not in the first commit)
                 keyboard.OnKeyEnter("ㄅ");
                 Assert.Equal("aㄅB", manager.GetText());
                 Assert.Equal("***", keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>().transform.Find("currentText").GetComponent<TMPro.TMP_Text>().text);
 
-                keyboard.OnBackEnter();
-                keyboard.OnEnterKeyPressed();
+                VRMeeting.Tests.Login.SignInTests.Press(keyView, "BackKey");
+                VRMeeting.Tests.Login.SignInTests.Press(keyView, "EnterKey");
                 // another menu takes the keyboard over: the first is told its keyboard closed
                 manager.CreateOrReOpenKeyboard(8, Vector3.zero, Vector3.one, Vector3.zero, CurrentKeyboardPlace.Room, true, null, null, null);
             }
             finally
             {
-                UnityHost.Reset();
+                world.Dispose();
             }
 
             Assert.Equal(new[] { "CHAR:a", "CHAR:B", "CHAR:ㄅ", "BACKSPACE:", "OUTPUT:aB", "closed" }, keys);
@@ -57,8 +59,9 @@ namespace VRMeeting.Tests.Voice
                 // A long dictation (as the speech results reach the keyboard's voice typing space) passes the 128 letters.
                 string dictated = string.Join(" ", System.Linq.Enumerable.Repeat("book the large room", 8));
                 manager.Keyboard.GetComponentInChildren<VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView>().AppendContentText(dictated);
-                manager.Keyboard.OnKeyEnter("x");
-                manager.Keyboard.OnSpaceEnter();
+                MultiLanguageKeyboardBaseView keyView = manager.Keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>();
+                VRMeeting.Tests.Login.SignInTests.Press(keyView, "Key_x");
+                VRMeeting.Tests.Login.SignInTests.Press(keyView, "SpaceKey");
                 Assert.Equal(dictated, manager.GetText());
             }
         }
