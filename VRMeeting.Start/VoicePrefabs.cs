@@ -56,6 +56,7 @@ namespace VRMeeting.Start
                 VRMeetingStart.Button(WindowsPrefabs.Child(keyView, key));
             }
             VRMeetingStart.WireClicks(keyView.transform, namedKeys);
+            VRMeetingStart.Wire(keyView.GetComponent<VRMeeting.Menu.MultiLanguageKeyboardBaseView>(), "whiteSpaceBtn", keyView.transform.Find("SpaceKey").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>());
             Type spaceViewType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView");
             Type spaceControllerType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceController");
             if (spaceViewType != null && spaceControllerType != null)

@@ -114,6 +114,9 @@ namespace VRMeeting.Tests.Login
             keyboard.OnKeyEnter("s");
             TMPro.TMP_Text shown = keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>().transform.Find("currentText").GetComponent<TMPro.TMP_Text>();
             Assert.Equal("*", shown.text);
+            // A mail or password has no spaces: the sign-in keyboard's space key is off.
+            Press(keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>(), "SpaceKey");
+            Assert.Equal("s", keyboard.CurrentInputString);
             Press(keyboard, "inVisibleBtn");
             Assert.Equal("s", shown.text);
             SignIn(menu, "ann@example.com", "wrong");

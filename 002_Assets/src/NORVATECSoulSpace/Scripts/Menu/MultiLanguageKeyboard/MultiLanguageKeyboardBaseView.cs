@@ -14,6 +14,9 @@ namespace VRMeeting.Menu
         [SerializeField]
         private TMP_Text currentText;
 
+        [SerializeField]
+        private InteractionMenu.InteractButton whiteSpaceBtn;
+
         private string text = string.Empty;
         private int maxTextLen = 10;
         private uint cursorPosition = 0;
@@ -86,6 +89,7 @@ namespace VRMeeting.Menu
         public void SetWhiteSpaceBtnEnabled(bool enabled)
         {
             isWhiteSpaceBtnEnabled = enabled;
+            whiteSpaceBtn.SetBtnEnable(enabled);
         }
 
         public bool IsWhiteSpaceBtnEnabled()
