@@ -43,20 +43,21 @@ namespace VRMeeting.Start
                 VRMeetingStart.WireClick<bool>(keyboard, eye, keys.SetIsShowPrivateText, show);
                 VRMeetingStart.WireClick<bool>(keyboard, eye, controlButtons.SetVisible, show);
             }
-            // The English keys (the key view's children): each letter, digit or symbol key types its own (wired as it is made: the
+            // The English keys (on the keyboard's English keys panel, which voice typing hides): each letter, digit or symbol key types its own (wired as it is made: the
             // "/" key's name is no path to find it by), the others do as named.
+            GameObject engKeys = keyboard.transform.Find("engKeysPanel").gameObject;
             foreach (char key in "1234567890abcdefghijklmnopqrstuvwxyz@.-_/:")
             {
-                UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(WindowsPrefabs.Child(keyView, "Key_" + key)).OnPressedEvent, keys.OnKeyEnter, key.ToString());
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(WindowsPrefabs.Child(engKeys, "Key_" + key)).OnPressedEvent, keys.OnKeyEnter, key.ToString());
             }
             var namedKeys = new (string, UnityEngine.Events.UnityAction)[] { ("SpaceKey", keys.OnSpaceEnter), ("BackKey", keys.OnBackEnter), ("EnterKey", keys.OnEnterKeyPressed),
                 ("LeftKey", keys.OnMoveCursorPreviousPressed), ("RightKey", keys.OnMoveCursorNextPressed), ("UpperCaseKey", keys.SwitchToUpperCase), ("LowerCaseKey", keys.SwitchToLowerCase) };
             foreach (var (key, _) in namedKeys)
             {
-                VRMeetingStart.Button(WindowsPrefabs.Child(keyView, key));
+                VRMeetingStart.Button(WindowsPrefabs.Child(engKeys, key));
             }
-            VRMeetingStart.WireClicks(keyView.transform, namedKeys);
-            VRMeetingStart.Wire(keyView.GetComponent<VRMeeting.Menu.MultiLanguageKeyboardBaseView>(), "whiteSpaceBtn", keyView.transform.Find("SpaceKey").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>());
+            VRMeetingStart.WireClicks(engKeys.transform, namedKeys);
+            VRMeetingStart.Wire(keyView.GetComponent<VRMeeting.Menu.MultiLanguageKeyboardBaseView>(), "whiteSpaceBtn", engKeys.transform.Find("SpaceKey").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>());
             Type spaceViewType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView");
             Type spaceControllerType = FindType("VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceController");
             if (spaceViewType != null && spaceControllerType != null)

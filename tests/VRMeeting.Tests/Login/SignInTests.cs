@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Login
         {
             clickTextBox();
             MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
-            MultiLanguageKeyboardBaseView keys = keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>();
+            Transform keys = keyboard.transform.Find("engKeysPanel");
             // The keyboard keeps the case it was left in: the user types in lower case.
             Press(keys, "LowerCaseKey");
             int shown = keyboard.CurrentInputString.Length;
@@ -115,7 +115,7 @@ namespace VRMeeting.Tests.Login
             TMPro.TMP_Text shown = keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>().transform.Find("currentText").GetComponent<TMPro.TMP_Text>();
             Assert.Equal("*", shown.text);
             // A mail or password has no spaces: the sign-in keyboard's space key is off.
-            Press(keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>(), "SpaceKey");
+            Press(keyboard.transform.Find("engKeysPanel"), "SpaceKey");
             Assert.Equal("s", keyboard.CurrentInputString);
             Press(keyboard, "inVisibleBtn");
             Assert.Equal("s", shown.text);

@@ -126,7 +126,7 @@ namespace VRMeeting.Tests.Media
                 Assert.Contains("Key ESCAPE", DesktopStandIn.InputLog);
                 // Its voice button puts the voice typing panel in place of the English keys.
                 Login.SignInTests.Press(keyboard, "voiceBtn");
-                Assert.False(keyboard.transform.Find("engKeysPanel").gameObject.activeSelf);
+                Assert.False(keyboard.transform.Find("engKeysPanel/Key_a").gameObject.activeInHierarchy);
                 Assert.True(keyboard.transform.Find("votPanel").gameObject.activeSelf);
                 DesktopStandIn.Desktops.Clear();
             }

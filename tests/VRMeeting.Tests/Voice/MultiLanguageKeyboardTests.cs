@@ -24,7 +24,7 @@ namespace VRMeeting.Tests.Voice
                 UnityHost.Step();
 
                 MultiLanguageKeyboardBaseController keyboard = manager.Keyboard;
-                MultiLanguageKeyboardBaseView keyView = keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>();
+                Transform keyView = keyboard.transform.Find("engKeysPanel");
                 VRMeeting.Tests.Login.SignInTests.Press(keyView, "Key_a");
                 VRMeeting.Tests.Login.SignInTests.Press(keyView, "UpperCaseKey");
                 VRMeeting.Tests.Login.SignInTests.Press(keyView, "Key_b");
@@ -59,7 +59,7 @@ namespace VRMeeting.Tests.Voice
                 // A long dictation (as the speech results reach the keyboard's voice typing space) passes the 128 letters.
                 string dictated = string.Join(" ", System.Linq.Enumerable.Repeat("book the large room", 8));
                 manager.Keyboard.GetComponentInChildren<VRMeeting.Menu.MultiLangKeyboard.VRMeetingMulKbInputSpaceView>().AppendContentText(dictated);
-                MultiLanguageKeyboardBaseView keyView = manager.Keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>();
+                Transform keyView = manager.Keyboard.transform.Find("engKeysPanel");
                 VRMeeting.Tests.Login.SignInTests.Press(keyView, "Key_x");
                 VRMeeting.Tests.Login.SignInTests.Press(keyView, "SpaceKey");
                 Assert.Equal(dictated, manager.GetText());
