@@ -18,13 +18,6 @@ namespace VRMeeting.Menu.ScreenCapture
         [SerializeField] private GameObject imagePreviewGo;
         [SerializeField] private Camera previewCamera;
 
-        public ScreenCaptureMode CaptureModeShown { get; private set; } = ScreenCaptureMode.NormalMode;
-        public ScreenCaptureMode PreviewCameraMode { get; private set; } = ScreenCaptureMode.NormalMode;
-        public string FovDegreeText { get; private set; } = string.Empty;
-        public float PreviewCameraFov { get; private set; }
-        public string ResolutionText { get; private set; } = string.Empty;
-        public bool IsImagePreviewVisible { get; private set; }
-
         public void ChangeLanguage()
         {
             if (titleText != null)
@@ -35,7 +28,6 @@ namespace VRMeeting.Menu.ScreenCapture
 
         public void ChangeCaptureModeButton(ScreenCaptureMode mode)
         {
-            CaptureModeShown = mode;
             if (normalModeBtnGo != null)
             {
                 normalModeBtnGo.SetActive(mode == ScreenCaptureMode.NormalMode);
@@ -48,7 +40,6 @@ namespace VRMeeting.Menu.ScreenCapture
 
         public void SetPreviewCameraMode(ScreenCaptureMode mode)
         {
-            PreviewCameraMode = mode;
             if (previewCamera != null)
             {
                 // a selfie looks back at the user
@@ -58,7 +49,6 @@ namespace VRMeeting.Menu.ScreenCapture
 
         public void SetFovDegreeText(string text)
         {
-            FovDegreeText = text;
             if (fovDegreeText != null)
             {
                 fovDegreeText.text = text;
@@ -67,7 +57,6 @@ namespace VRMeeting.Menu.ScreenCapture
 
         public void SetPreviewCameraFov(float fov)
         {
-            PreviewCameraFov = fov;
             if (previewCamera != null)
             {
                 previewCamera.fieldOfView = fov;
@@ -76,7 +65,6 @@ namespace VRMeeting.Menu.ScreenCapture
 
         public void SetResolutionText(string text)
         {
-            ResolutionText = text;
             if (resolutionText != null)
             {
                 resolutionText.text = text;
@@ -85,7 +73,6 @@ namespace VRMeeting.Menu.ScreenCapture
 
         public void SetImagePreviewVisible(bool visible)
         {
-            IsImagePreviewVisible = visible;
             if (imagePreviewGo != null)
             {
                 imagePreviewGo.SetActive(visible);

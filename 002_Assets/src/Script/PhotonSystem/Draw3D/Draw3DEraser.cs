@@ -19,9 +19,6 @@ namespace Draw3D
         // The line the eraser touches (SelectLine), to be erased on the trigger
         public Draw3DLine SelectedLine { get; private set; }
 
-        // The eraser of the hand drawing now is shown solid, the other one faded
-        public bool IsSolid { get; private set; }
-
         private readonly HashSet<GameObject> refObjects = new HashSet<GameObject>();
 
         public bool IsEnable
@@ -29,9 +26,9 @@ namespace Draw3D
             get { return isToolEnable; }
         }
 
+        // The eraser of the hand drawing now is shown solid, the other one faded
         public void SetSolid(bool isSolid)
         {
-            IsSolid = isSolid;
         }
 
         public void SelectLine()

@@ -41,11 +41,8 @@ namespace Draw3D
         }
 
         // The pen of the hand drawing now is shown solid, the other one faded
-        public bool IsSolid { get; private set; }
-
         public void SetSolid(bool isSolid)
         {
-            IsSolid = isSolid;
         }
 
         public void SetColor(Color color)

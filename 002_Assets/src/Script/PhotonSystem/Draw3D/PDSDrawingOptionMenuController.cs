@@ -9,12 +9,10 @@ namespace Draw3D
     public class PDSDrawingOptionMenuController : MenuController
     {
         private Color selectedColor = Color.white;
-        private bool isEraserOn;
 
         public bool IsEraserOn
         {
-            get { return isEraserOn; }
-            set { isEraserOn = value; }
+            set { }
         }
 
         public void InitialMenuStatus(Color penColor)

@@ -16,7 +16,6 @@ namespace VRMeeting.Whiteboard
 
         public bool IsEraserOn
         {
-            get { return isEraserOn; }
             set { isEraserOn = value; }
         }
 

@@ -7,10 +7,6 @@ namespace LanneVo
     {
         private readonly Animator animator;
         private readonly LanneVoAnimationController animationController;
-        private GestureType leftGesture;
-        private GestureType rightGesture;
-        private ControllerPose leftControllerPose;
-        private ControllerPose rightControllerPose;
 
         public LanneVoGestureController(Animator animator, LanneVoAnimationController animationController)
         {
@@ -20,40 +16,32 @@ namespace LanneVo
 
         public GestureType LeftGesture
         {
-            get => leftGesture;
             set
             {
-                leftGesture = value;
                 animationController.SetInteger("LeftGesture", (int)value);
             }
         }
 
         public GestureType RightGesture
         {
-            get => rightGesture;
             set
             {
-                rightGesture = value;
                 animationController.SetInteger("RightGesture", (int)value);
             }
         }
 
         public ControllerPose LeftControllerPose
         {
-            get => leftControllerPose;
             set
             {
-                leftControllerPose = value;
                 SetControllerPose("Left", value);
             }
         }
 
         public ControllerPose RightControllerPose
         {
-            get => rightControllerPose;
             set
             {
-                rightControllerPose = value;
                 SetControllerPose("Right", value);
             }
         }

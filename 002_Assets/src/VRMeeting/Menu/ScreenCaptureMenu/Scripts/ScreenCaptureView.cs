@@ -16,18 +16,14 @@ namespace VRMeeting.Menu
         [SerializeField]
         private GameObject captureScreen = null;
 
-        private RenderTexture displayRenderTexture;
-
         public Transform CameraParentTransform { get { return null != cameraParent ? cameraParent.transform : transform; } }
         public Vector3 CameraLocalPosition { get { return cameraLocalPosition; } }
         public Quaternion CameraLocalQuaternion { get { return Quaternion.Euler(cameraLocalEulerAngles); } }
 
         public RenderTexture DisplayRenderTexture
         {
-            get { return displayRenderTexture; }
             set
             {
-                displayRenderTexture = value;
                 Renderer screen = null != captureScreen ? captureScreen.GetComponent<Renderer>() : null;
                 if (null != screen)
                 {

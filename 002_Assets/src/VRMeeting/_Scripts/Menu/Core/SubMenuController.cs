@@ -10,16 +10,6 @@ namespace VRMeeting.Menu
         /// <summary>The hand the sub menu belongs to.</summary>
         protected Hand hand = Hand.RIGHT;
 
-        public Hand AssignedHand
-        {
-            get { return hand; }
-            set
-            {
-                hand = value;
-                OnHandAssigned(value);
-            }
-        }
-
         public virtual void Init()
         {
         }

@@ -34,15 +34,6 @@ namespace VRMeeting.Menu
 
         private readonly Dictionary<string, Btn> btns = new Dictionary<string, Btn>();
 
-        public Bar ShownBar { get; private set; } = Bar.None;
-        public bool IsOpen { get; private set; }
-        public bool IsLoading { get; private set; }
-        public bool IsAllBtnsVisible { get; private set; } = true;
-        public bool IsBookmarkClicked { get; private set; }
-        public bool IsBookmarkEnable { get; private set; } = true;
-        public bool IsCastClicked { get; private set; }
-        public string PreviewText { get; private set; } = string.Empty;
-
         public void CreateBookmarkBtn(Action onClickCallback, Action onInactiveBtnClickCallback) { CreateBtn("Bookmark", onClickCallback, onInactiveBtnClickCallback); }
         public void CreateCastBtn(Action onClickCallback, Action onInactiveBtnClickCallback) { CreateBtn("Cast", onClickCallback, onInactiveBtnClickCallback); }
         public void CreatePrevPageBtn(Action onClickCallback, Action onInactiveBtnClickCallback) { CreateBtn("PrevPage", onClickCallback, onInactiveBtnClickCallback); }
@@ -93,19 +84,16 @@ namespace VRMeeting.Menu
 
         public void Open()
         {
-            IsOpen = true;
             gameObject.SetActive(true);
         }
 
         public void Close()
         {
-            IsOpen = false;
             gameObject.SetActive(false);
         }
 
         public void SetPreviewText(string text)
         {
-            PreviewText = text;
             if (previewText != null)
             {
                 previewText.text = text;
@@ -114,7 +102,6 @@ namespace VRMeeting.Menu
 
         public void ShowLoading(bool inShow)
         {
-            IsLoading = inShow;
             if (loadingGo != null)
             {
                 loadingGo.SetActive(inShow);
@@ -123,7 +110,6 @@ namespace VRMeeting.Menu
 
         public void SetAllBtnsVisible(bool visible)
         {
-            IsAllBtnsVisible = visible;
         }
 
         public void ShowCastControlBar()
@@ -143,7 +129,6 @@ namespace VRMeeting.Menu
 
         private void ShowBar(Bar bar)
         {
-            ShownBar = bar;
             if (castBarGo != null)
             {
                 castBarGo.SetActive(bar == Bar.Cast);
@@ -161,34 +146,23 @@ namespace VRMeeting.Menu
         public void SetBookmarkButtonActive(bool active)
         {
             SetBtnActive("Bookmark", active);
-            if (!active)
-            {
-                IsBookmarkClicked = false;
-            }
         }
 
         public void SetBookmarkButtonClicked()
         {
-            IsBookmarkClicked = true;
         }
 
         public void SetBookmarkButtonEnable(bool enable)
         {
-            IsBookmarkEnable = enable;
         }
 
         public void SetCastButtonActive(bool active)
         {
             SetBtnActive("Cast", active);
-            if (!active)
-            {
-                IsCastClicked = false;
-            }
         }
 
         public void SetCastButtonClicked()
         {
-            IsCastClicked = true;
         }
 
         public void SetWebViewControlBtnsActive(bool active)
