@@ -77,11 +77,6 @@ namespace VRMeeting.Menu
             keyboardLanguage = language;
         }
 
-        public KeyboardLanguageType GetKeyboardLanguage()
-        {
-            return keyboardLanguage;
-        }
-
         public void SetWhiteSpaceButtonEnabled(bool enabled)
         {
             GetKeyboard().SetWhiteSpaceButtonEnabled(enabled);
