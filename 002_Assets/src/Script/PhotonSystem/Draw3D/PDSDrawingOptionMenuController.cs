@@ -8,8 +8,6 @@ namespace Draw3D
     /// </summary>
     public class PDSDrawingOptionMenuController : MenuController
     {
-        private Color selectedColor = Color.white;
-
         public bool IsEraserOn
         {
             set { }
@@ -17,7 +15,6 @@ namespace Draw3D
 
         public void InitialMenuStatus(Color penColor)
         {
-            selectedColor = penColor;
         }
 
         protected override void SetMenuView(MenuView view)

@@ -11,7 +11,6 @@ namespace VRMeeting.Whiteboard
     /// </summary>
     public class PDSWhiteboardOptionMenuController : MenuController
     {
-        private Color selectedColor = Color.white;
         private bool isEraserOn;
 
         public bool IsEraserOn
@@ -21,12 +20,10 @@ namespace VRMeeting.Whiteboard
 
         public void InitialMenuStatus(Color penColor)
         {
-            selectedColor = penColor;
         }
 
         public void OnColorSelected(Color color)
         {
-            selectedColor = color;
             EventBus.TriggerEvent(new SelectWhiteboardPenColorEvent(color));
         }
 

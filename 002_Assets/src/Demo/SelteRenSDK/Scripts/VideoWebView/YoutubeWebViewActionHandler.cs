@@ -22,8 +22,6 @@ namespace SelteRen
 
         public EventHandler<float> OnPlayTimeChanged { get; set; }
 
-        private bool isPaused = false;
-
         public static bool IsYouTubeVideoPath(string url)
         {
             return !string.IsNullOrEmpty(url) && videoPath.IsMatch(url);
@@ -82,12 +80,10 @@ namespace SelteRen
 
         public void Pause()
         {
-            isPaused = true;
         }
 
         public void Resume()
         {
-            isPaused = false;
         }
     }
 }
