@@ -88,8 +88,14 @@ namespace VRMeeting.Start
             }
             VRMeetingStart.WireClicks(window.transform, ("reloadBtnGo", controller.OnReloadClick), ("zoomInBtnGo", controller.OnZoomInBtnClicked),
                 ("zoomOutBtnGo", controller.OnZoomOutBtnClicked), ("keyboardBtnGo", controller.OnKeyboardBtnClicked));
-            VRMeetingStart.Wire(controller, "searchController", Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>());
-            VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>());
+            PDSContentWindowWabpageSearchController search = Child(window, "Search").AddComponent<PDSContentWindowWabpageSearchController>();
+            VRMeetingStart.Wire(controller, "searchController", search);
+            PSDWebPageKeyBoardSpawner keyboardSpawner = Child(window, "Keyboard").AddComponent<PSDWebPageKeyBoardSpawner>();
+            VRMeetingStart.Wire(controller, "webpageKeyboardSpawner", keyboardSpawner);
+            // The search bar's text box opens the window's keyboard for the bar.
+            VRMeetingStart.Wire(search, "keyboardSpawner", keyboardSpawner);
+            VRMeetingStart.Button(Child(search.gameObject, "SearchTextbox"));
+            VRMeetingStart.WireClicks(search.transform, ("SearchTextbox", search.OnTextboxClicked));
             // A published page's image goes out through the capture's senders; an other's comes in through the renderer's
             // receivers, the cursor shown on it.
             SyncImage.SyncImageCapture capture = ImageCapture(window);

@@ -35,11 +35,18 @@ namespace VRMeeting.Tests.Media
                 WebView page = window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView();
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
 
-                // The second address is typed with the keyboard's capitals on: its scheme in capitals.
+                // The second address is typed in the search bar with the keyboard's capitals on for its scheme, then enter.
                 string second = "HTTP" + url.Substring(4) + "b";
                 var search = window.GetComponentInChildren<PDSContentWindowWabpageSearchController>(true);
-                search.SetInputText(second);
-                search.Search();
+                Login.SignInTests.Press(search, "SearchTextbox");
+                // (The "/" key's name is no path to find it by.)
+                InteractButton[] keys = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard.transform.Find("engKeysPanel").GetComponentsInChildren<InteractButton>(true);
+                void Key(string name) => keys.First(k => k.name == name).OnPressDown(Hand.RIGHT, null);
+                Key("UpperCaseKey");
+                foreach (char c in "http") Key("Key_" + c);
+                Key("LowerCaseKey");
+                foreach (char c in url.Substring(4) + "b") Key("Key_" + c);
+                Key("EnterKey");
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
 
                 Login.SignInTests.Press(window, "prevPageBtnGo");
@@ -144,7 +151,8 @@ namespace VRMeeting.Tests.Media
         }
 
         /// <summary>
-        /// Words typed in the search bar are no address: the browser's search page is asked for them.
+        /// Words typed in the search bar are no address: the browser's search page is asked for them. The keyboard closed
+        /// since, the bar's text box opens it again for the bar.
         /// </summary>
         [Fact]
         public void WordsInTheSearchBarAreSearchedFor()
@@ -161,10 +169,16 @@ namespace VRMeeting.Tests.Media
                     WebView page = OpenPage(url + "start", out PDSContentWindowWebPageMenuController window);
                     Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Results", 600));
                     var bar = window.GetComponentInChildren<PDSContentWindowWabpageSearchController>(true);
-                    bar.SetInputText("team agenda");
-                    bar.Search();
-                    Assert.True(UnityHost.RunUntil(() => page.GetNowUrl() == url + "search?q=team%20agenda", 600));
+                    Login.SignInTests.Type(() => Login.SignInTests.Press(bar, "SearchTextbox"), "agenda");
+                    Assert.True(UnityHost.RunUntil(() => page.GetNowUrl() == url + "search?q=agenda", 600));
                     Assert.Equal("/search", asked);
+
+                    MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+                    Login.SignInTests.Press(keyboard, "closeBtn");
+                    Assert.True(UnityHost.RunUntil(() => !keyboard.gameObject.activeSelf, 600));
+                    Login.SignInTests.Type(() => Login.SignInTests.Press(bar, "SearchTextbox"), "minutes");
+                    Assert.True(keyboard.gameObject.activeSelf);
+                    Assert.True(UnityHost.RunUntil(() => page.GetNowUrl() == url + "search?q=minutes", 600));
                 }
             }
             finally
