@@ -402,8 +402,15 @@ namespace VRMeeting.Tests.Collab
             (bob.IsHost, bob.UserPaidType) = (true, ESyncPaidType.Enterprise);
             // The device has read the room's (empty) host control data.
             Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("[HostControlDevice][OnGetHostControlStatusDataComplete]")), 600));
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("request : hostcontrol/gethostcontroldata")), 600));
 
             // Bob, the host, locks the team note; then he leaves.
+            room.Bob.SendHostControlLockTeamNoteRoomMessage(true);
+            Assert.True(room.WaitFor<HostControlBeRequestedToLockTeamNoteEvent>().isLock);
+            // A master client's program that cleared the room's data tells the others (sent here by Bob's client): Ann's
+            // program drops the lock. Bob locks it again.
+            room.Bob.SendHostControlClearRoomDataMessage();
+            Assert.False(room.WaitFor<HostControlBeRequestedToLockTeamNoteEvent>().isLock);
             room.Bob.SendHostControlLockTeamNoteRoomMessage(true);
             Assert.True(room.WaitFor<HostControlBeRequestedToLockTeamNoteEvent>().isLock);
             room.Bob.DisconnectToServer(true);
