@@ -63,6 +63,10 @@ namespace VRMeeting.Tests.Collab
             // A line Bob's program draws shows for Ann as it is drawn.
             room.Bob.SendDraw3DMessage(annLines.Serialize(annLine).Replace(annLine.lineId, "bob-line"));
             Assert.True(UnityHost.RunUntil(() => annLines.GetLine("bob-line") != null, 100));
+            // Bob's program takes it back (its undo's delete message): it goes for Ann.
+            room.Bob.SendMessage(new MessageInfo(NetworkTargets.OTHERS, (int)VRMeeting.Multiplayer.VRMEETING_MESSAGE_TYPE.DRAW3D_DELETE_DATA,
+                SerializationHelper<VRMeeting.Multiplayer.VRMeetingMultiplayerDraw3DDeleteDataMessage>.SerializeToBytes(new VRMeeting.Multiplayer.VRMeetingMultiplayerDraw3DDeleteDataMessage("bob", room.Bob.GetSendMessageSerialNum(), "bob-line"))));
+            Assert.True(UnityHost.RunUntil(() => annLines.GetLine("bob-line") == null, 100));
 
             // Ann's eraser touches the line: it goes for Bob too.
             CollabRoom.SignIn("ann");
