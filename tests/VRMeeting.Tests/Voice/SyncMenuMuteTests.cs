@@ -48,6 +48,8 @@ namespace VRMeeting.Tests.Voice
                     Login.SignInTests.Press(muteButton, "muteButtonObject");
                     UnityHost.Run(5);
                     Assert.False(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
+                    // Muted, the menu shows the unmute button in its place.
+                    Assert.True(((GameObject)typeof(PDSMuteMicFunction).GetField("unmuteButtonObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(muteButton)).activeInHierarchy);
                     Login.SignInTests.Press(muteButton, "unmuteButtonObject");
                     UnityHost.Run(5);
                     Assert.True(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
