@@ -1,12 +1,10 @@
-using System;
-
 namespace CommonComponent
 {
     /// <summary>
     /// A controller's tracking kind as the hand-held tools compare it (TrackingType.TYPE_3DOF_QUATERNION for a
     /// 3 DoF controller): the controller managers' ControllerTrackingType under the tools' names.
     /// </summary>
-    public struct TrackingType : IEquatable<TrackingType>
+    public struct TrackingType
     {
         public static readonly TrackingType TYPE_3DOF_QUATERNION = new TrackingType(ControllerTrackingType.Tracking3Dof);
 
@@ -32,24 +30,14 @@ namespace CommonComponent
             return a.value != b.value;
         }
 
-        public bool Equals(TrackingType other)
-        {
-            return value == other.value;
-        }
-
         public override bool Equals(object obj)
         {
-            return obj is TrackingType && Equals((TrackingType)obj);
+            return obj is TrackingType && value == ((TrackingType)obj).value;
         }
 
         public override int GetHashCode()
         {
             return (int)value;
-        }
-
-        public override string ToString()
-        {
-            return value.ToString();
         }
     }
 }

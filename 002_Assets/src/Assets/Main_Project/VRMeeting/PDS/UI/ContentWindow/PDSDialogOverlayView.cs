@@ -25,11 +25,8 @@ namespace VRMeeting.PDS.UI.Panel
 
         private readonly Dictionary<UITextType, string> textKeys = new Dictionary<UITextType, string>();
 
-        public bool IsCancelBtnShown { get; private set; } = true;
-
         public void SetCancelBtnShow(bool inShow)
         {
-            IsCancelBtnShown = inShow;
             if (cancelBtnGo != null)
             {
                 cancelBtnGo.SetActive(inShow);

@@ -8,8 +8,6 @@ namespace VRMeeting.PDS.UI
     {
         private bool isNotSwitchToUnPublishOnce = false;
 
-        public bool IsAllBtnsDisabled { get; private set; }
-
         public void SetNotSwitchToUnPublishOnce()
         {
             isNotSwitchToUnPublishOnce = true;
@@ -32,7 +30,6 @@ namespace VRMeeting.PDS.UI
 
         public void SetAllBtnsDisabled()
         {
-            IsAllBtnsDisabled = true;
             SetPublishBtnEnable(false);
             SetUnPublishBtnEnable(false);
             SetCastRootBtnEnable(false);
