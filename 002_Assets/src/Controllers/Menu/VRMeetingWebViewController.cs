@@ -19,7 +19,6 @@ namespace VRMeeting
         public const string VRmeetingWebViewId = "VRMeetingWebView";
 
         private string shareOwnerId = string.Empty;
-        private string sharedUrl = string.Empty;
         private bool isHostLocked = false;
         private bool isStreamingMode = false;
 
@@ -114,7 +113,6 @@ namespace VRMeeting
                 return;
             }
             shareOwnerId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
-            sharedUrl = data.Url;
             if (webView != null)
             {
                 webView.SetUrl(data.Url, true);
@@ -148,7 +146,6 @@ namespace VRMeeting
         private void ClearShare(bool clearWebView)
         {
             shareOwnerId = string.Empty;
-            sharedUrl = string.Empty;
             if (clearWebView && webView != null)
             {
                 webView.SetUrl(WebView.blankURL, true);
@@ -162,7 +159,6 @@ namespace VRMeeting
                 return;
             }
             shareOwnerId = theEvent.senderPlayerId;
-            sharedUrl = theEvent.Url;
             if (webView != null)
             {
                 webView.SetUrl(theEvent.Url, true);

@@ -13,7 +13,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
         [SerializeField] private GameObject conCallUiGo;
 
         private bool isInCall = false;
-        private bool isWebcamAttached = false;
         private bool isDisabled = false;
 
         public void JoinConferenceCall()
@@ -46,22 +45,15 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void AttachVirtualWebcam()
         {
-            if (isDisabled)
-            {
-                return;
-            }
-            isWebcamAttached = true;
         }
 
         public void DetachVirtualWebcam()
         {
-            isWebcamAttached = false;
         }
 
         public void ForceDisable()
         {
             LeaveConferenceCall();
-            DetachVirtualWebcam();
             isDisabled = true;
             if (conCallUiGo != null)
             {

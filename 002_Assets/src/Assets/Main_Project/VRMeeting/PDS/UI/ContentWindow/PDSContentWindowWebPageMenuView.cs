@@ -53,11 +53,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         private readonly List<WebViewContentHandler.WebViewData> bookmarks = new List<WebViewContentHandler.WebViewData>();
 
-        private bool isPlayBtnShown = true;
-        private bool isMute = false;
-        private bool isBookmarkActive = false;
-        private bool isPlaylistActive = false;
-        private bool isPlaylistMenuEnable = false;
         private bool canGoPrev = false;
         private bool canGoNext = false;
         private int videoPlayTime = 0;
@@ -198,12 +193,10 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void SetBookmarkButtonActive(bool inActive)
         {
-            isBookmarkActive = inActive;
         }
 
         public void SetBookmarkButtonClicked()
         {
-            isBookmarkActive = true;
         }
 
         public void SetPlaylistButtonShow(bool inShow)
@@ -218,17 +211,14 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void SetPlaylistMenuButtonEnable(bool inEnable)
         {
-            isPlaylistMenuEnable = inEnable;
         }
 
         public void SetPlaylistButtonActive(bool inActive)
         {
-            isPlaylistActive = inActive;
         }
 
         public void SetPlaylistButtonClicked()
         {
-            isPlaylistActive = true;
         }
 
         public void ShowPlaylistBtnHint()
@@ -253,7 +243,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void ShowPlayBtn(bool inShow)
         {
-            isPlayBtnShown = inShow;
             SetActive(playBtnGo, inShow);
             SetActive(pauseBtnGo, !inShow);
         }
@@ -293,7 +282,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void SetMute(bool inMute)
         {
-            isMute = inMute;
         }
 
         private static string ToTimeText(int seconds)

@@ -22,8 +22,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
         [SerializeField] private UnityEngine.UI.Slider volumeBar;
 
         private float currentPlayTime = 0f;
-        private bool isMute = false;
-        private bool isPlayPauseEnable = true;
         private bool isPlaying = false;
 
         public GameObject MoviePlane { get { return moviePlane; } }
@@ -71,7 +69,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void SetMute(bool inMute)
         {
-            isMute = inMute;
         }
 
         public void SetBtnState(MovieTexture.State state)
@@ -83,13 +80,11 @@ namespace VRMeeting.PDS.UI.ContentWindow
 
         public void SetPlayPauseBtnStateEnable(MovieTexture.State state)
         {
-            isPlayPauseEnable = true;
             SetBtnState(state);
         }
 
         public void SetPlayPauseBtnStateDisable()
         {
-            isPlayPauseEnable = false;
         }
 
         public void SetBlockerActive(bool inActive)
