@@ -15,8 +15,6 @@ namespace CommonComponent
 
         protected internal VRHeadSetDevice headsetDevice = VRHeadSetDevice.invalid;
 
-        private bool isDesktopMenuDeactive;
-
         public GameObject CameraHeadObj
         {
             get { return cameraHeadObj; }
@@ -34,8 +32,7 @@ namespace CommonComponent
 
         public bool IsDesktopMenuDeactive
         {
-            get { return isDesktopMenuDeactive; }
-            set { isDesktopMenuDeactive = value; }
+            set { }
         }
 
         public abstract bool IsWearingHeadset();

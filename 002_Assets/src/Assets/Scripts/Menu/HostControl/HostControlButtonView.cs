@@ -14,14 +14,10 @@ namespace VRMeeting.Menu.HostControl
         [SerializeField]
         private GameObject disabledLookGo = default;
 
-        private bool canClick = true;
-
         public bool CanClick
         {
-            get { return canClick; }
             set
             {
-                canClick = value;
                 if (null != buttonColliders)
                 {
                     for (int i = 0; i < buttonColliders.Length; i++)

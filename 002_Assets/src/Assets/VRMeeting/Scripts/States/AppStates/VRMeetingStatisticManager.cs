@@ -24,8 +24,8 @@ namespace VRMeeting.UsersStatistic
         }
         #endregion Singleton
 
-        public bool EnableNetworkStatVisualizer { get; set; }
+        public bool EnableNetworkStatVisualizer { set { } }
 
-        public bool EnableVoiceChatStatVisualizer { get; set; }
+        public bool EnableVoiceChatStatVisualizer { set { } }
     }
 }

@@ -14,7 +14,6 @@ namespace LanneVo
         /// <summary>The avatar's LanneVoController.</summary>
         public MonoBehaviour AvatarController
         {
-            get { return avatarController; }
             set { avatarController = value as LanneVoController; }
         }
 
