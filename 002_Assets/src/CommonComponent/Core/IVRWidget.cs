@@ -8,11 +8,8 @@ namespace CommonComponent
     /// </summary>
     public class IVRWidget : MonoBehaviour
     {
-        private bool hideCursor;
-
         public void SetHideCursor(bool inHide)
         {
-            hideCursor = inHide;
         }
     }
 }

@@ -37,8 +37,6 @@ namespace CommonComponent.HandTracking
 
         private bool isLaserPointerEnabled;
 
-        private HandLaserPointerStyle laserPointerStyle;
-
         /// <summary>Whether the hand's laser pointer is on (it shows while the hand is seen).</summary>
         public bool IsLaserPointerEnabled
         {
@@ -47,7 +45,6 @@ namespace CommonComponent.HandTracking
 
         public void EnableLaserPointer(HandLaserPointerStyle style)
         {
-            laserPointerStyle = style;
             isLaserPointerEnabled = true;
             if (handRayObj != null)
             {
