@@ -8,7 +8,8 @@ namespace VRMeeting.Tests.Media
 {
     /// <summary>
     /// Ann points her right controller at her shared model (its gizmo shows), puts the pointer on a handle and drags it
-    /// with the trigger held: the move handle takes the model along, the rotate handle turns it, the scale handle grows it.
+    /// with the trigger held: the move handle takes the model along, the rotate handle turns it, the scale handle grows it
+    /// (her laser pointer hides while she holds a handle: the handle raises the drag start and end).
     /// </summary>
     public class ModelGizmoTests
     {
@@ -21,10 +22,13 @@ namespace VRMeeting.Tests.Media
             UnityHost.Run(2);
             Input.SetMouseButton(0, true);
             UnityHost.Run(2);
+            // The menu laser pointer of the dragging hand hides while it holds the handle.
+            Assert.False(hand.Find("LaserPointer").gameObject.activeSelf);
             hand.position += by;
             UnityHost.Run(2);
             Input.SetMouseButton(0, false);
             UnityHost.Run(2);
+            Assert.True(hand.Find("LaserPointer").gameObject.activeSelf);
         }
 
         [Fact]

@@ -1,4 +1,6 @@
+using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.Gizmo3D;
 
 namespace VRMeeting.Gizmo3D
 {
@@ -33,6 +35,10 @@ namespace VRMeeting.Gizmo3D
             if (isMoving && null != gizmoManager && gizmoManager.IsDragging)
             {
                 gizmoManager.EndDrag();
+            }
+            if (WhichHand.None != currentDragHand)
+            {
+                EventBus.TriggerEvent(new EndDragGizmoHandleEvent((Hand)currentDragHand));
             }
             currentDragHand = WhichHand.None;
             isMoving = false;
@@ -82,6 +88,7 @@ namespace VRMeeting.Gizmo3D
                 startObjectScale = gizmoManager.ObjectScale;
                 gizmoManager.StartDrag();
             }
+            EventBus.TriggerEvent(new StartDragGizmoHandleEvent((Hand)hand));
             StartMove();
         }
 
