@@ -1,3 +1,5 @@
+using CommonComponent;
+using CommonComponent.Events.HandTracking;
 using CommonComponent.HandTracking;
 
 namespace VRMeeting.Start
@@ -8,7 +10,22 @@ namespace VRMeeting.Start
     /// </summary>
     public class HeadsetHand : IHandTrackingHandManager
     {
-        public bool Detected { get; set; }
+        private bool detected;
+
+        /// <summary>The hand is seen (a test says so): the tracking tells whether it sees the user's hands now.</summary>
+        public bool Detected
+        {
+            get { return detected; }
+            set
+            {
+                bool was = HandTrackingSystem.instance.IsDetectedHandTracking;
+                detected = value;
+                if (was != HandTrackingSystem.instance.IsDetectedHandTracking)
+                {
+                    EventBus.TriggerEvent(new DetectedHandTrackingEvent(HandTrackingSystem.instance.IsDetectedHandTracking));
+                }
+            }
+        }
 
         /// <summary>The hand pinches (a test says so).</summary>
         public bool Pinching { get; set; }

@@ -36,6 +36,9 @@ namespace VRMeeting.Tests.Collab
             Assert.False(((GameObject)typeof(VRMeeting.PDS.UI.PDSUiStackObjView).GetField("blocker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look)).activeSelf);
             room.Record<WhiteboardSyncLineDataEvent>();
             DrawALine(opened);
+            // Her controller shakes as its pen touches the board.
+            int shakes = room.App.Log.Count(l => l.Contains("::ControllerVibrate]"));
+            Assert.True(shakes > 0);
             // Bob's client gets the line as it is drawn.
             string sent = room.WaitFor<WhiteboardSyncLineDataEvent>().lineData;
             Assert.Contains("\"boardId\":" + opened.boardId, sent);
@@ -47,6 +50,10 @@ namespace VRMeeting.Tests.Collab
             // A line Bob's program draws on her board shows on it.
             room.Bob.SendWhiteboardAddLineMessage(sent.Replace(lines[0].lineId, "bob-line"));
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 2, 100));
+            // Once the headset sees her hand, the board no longer shakes her controller.
+            ((VRMeeting.Start.HeadsetHand)CommonComponent.HandTracking.HandTrackingSystem.instance.RightHandManager).Detected = true;
+            DrawALine(opened, 0.1f);
+            Assert.Equal(shakes, room.App.Log.Count(l => l.Contains("::ControllerVibrate]")));
 
             // The window's close button: her board's snapshot is uploaded, then the window closes.
             room.Record<WhiteboardUploadSnapshotEvent>();
