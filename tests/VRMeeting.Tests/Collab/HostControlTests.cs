@@ -257,14 +257,29 @@ namespace VRMeeting.Tests.Collab
             Assert.True(bob.IsLocked(HostControlCommand.LockTeleport) && bob.IsLocked(HostControlCommand.LockShare));
         }
 
-        [Fact]
-        public void TheRoomsToolsLockedByTheHostAreLockedForBob()
+        /// <summary>Records the room tools' lock events (laser, 3D drawing, team note, snapshot, emoji) Bob's client gets.</summary>
+        private void RecordToolLocks()
         {
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>();
             room.Record<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>();
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>();
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>();
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>();
+        }
+
+        private void ReceivedToolLocks()
+        {
+            Received<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>(e => e.Lock);
+            Received<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>(e => e.Lock);
+        }
+
+        [Fact]
+        public void TheRoomsToolsLockedByTheHostAreLockedForBob()
+        {
+            RecordToolLocks();
             Transform roomButtons = OpenPanelAsHost();
             foreach (HostControlCommand tool in new[] { HostControlCommand.LockLaser, HostControlCommand.LockDrawing,
                 HostControlCommand.LockTeamNote, HostControlCommand.LockCamera, HostControlCommand.LockEmoji })
@@ -274,21 +289,13 @@ namespace VRMeeting.Tests.Collab
             Assert.True(roomButtons.parent.GetComponentInChildren<MeetingMinutesMenuController>(true).transform.Find("meetingMinutesBtn").gameObject.activeSelf);
             // The host's room setting button shows.
             Assert.True(((InteractButton)typeof(PDSPanelRoomSettingView).GetField("settingBtn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(roomButtons.parent.GetComponentInChildren<PDSPanelRoomSettingView>(true))).gameObject.activeInHierarchy);
-            Received<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>(e => e.Lock);
-            Received<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>(e => e.Lock);
-            Received<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>(e => e.Lock);
-            Received<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>(e => e.Lock);
-            Received<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>(e => e.Lock);
+            ReceivedToolLocks();
         }
 
         [Fact]
         public void TheRoomsLockAllButtonLocksTheToolsAndEveryonesMicrophoneTeleportAndSharing()
         {
-            room.Record<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>();
-            room.Record<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>();
-            room.Record<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>();
-            room.Record<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>();
-            room.Record<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>();
+            RecordToolLocks();
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>();
             room.Record<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>();
             room.Record<VRMeetingMultiplayerHostControlBeRequestMuteEvent>();
@@ -301,11 +308,7 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("[SendHostControlLockShareAllMessage]"))
                 && room.App.Log.Exists(l => l.Contains("[SendHostControlLockEmojiRoomMessage]")), 600));
             held.SetValue(null, false);
-            Received<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>(e => e.Lock);
-            Received<VRMeetingMultiplayerHostControlBeRequestLock3dDrawEvent>(e => e.Lock);
-            Received<VRMeetingMultiplayerHostControlBeRequestLockTeamNoteEvent>(e => e.Lock);
-            Received<VRMeetingMultiplayerHostControlBeRequestLockSnapshotEvent>(e => e.Lock);
-            Received<VRMeetingMultiplayerHostControlBeRequestLockEmojiEvent>(e => e.Lock);
+            ReceivedToolLocks();
             Received<VRMeetingMultiplayerHostControlBeRequestLockTeleportEvent>(e => e.SlaveUserId == "all" && e.Lock);
             Received<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>(e => e.SlaveUserId == "all" && e.Lock);
             Received<VRMeetingMultiplayerHostControlBeRequestMuteEvent>(e => e.SlaveUserId == "all" && e.Mute);
