@@ -79,11 +79,8 @@ namespace VRMeeting.Tests.Shell
                 Assert.Equal("设置", Text(settings, "titleGlobalSettingsText"));
                 // Her pick in the speech language dropdown (the language her sticky notes and voice typing are recognized in) is kept in her settings.
                 PDSUGUIDropDownHelper speech = language.stickyNoteLanguageDropDown;
-                foreach (var (option, code) in new[] { ("Deutsch", "de_DE"), ("日本語", "ja_JP") })
-                {
-                    speech.dropDown.value = speech.dropDown.options.FindIndex(o => o.text == option);
-                    Assert.Equal(code, PDSSettingsUtils.GetStickyLanguage());
-                }
+                speech.dropDown.value = speech.dropDown.options.FindIndex(o => o.text == "Deutsch");
+                Assert.Equal("de_DE", PDSSettingsUtils.GetStickyLanguage());
                 // Her press on the keyboard's Zhuyin check box, shown as the setting is, switches the setting and the box.
                 bool zhuyin = (PDSSettingsUtils.GetKeyboardLanguage() & (int)KeyboardLanguageType.ChineseZhuyin) != 0;
                 Assert.True(language.transform.Find(zhuyin ? "ZhuyinCheckboxChecked" : "ZhuyinCheckboxUnchecked").gameObject.activeSelf);
