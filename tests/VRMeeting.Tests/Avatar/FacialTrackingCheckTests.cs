@@ -27,7 +27,7 @@ namespace VRMeeting.Tests.Avatar
                 app.GoTo(VRMeetingStateEnum.CheckFacialTrackingState, VRMeetingStateEnum.CheckFacialTrackingState);
                 NewLobbyCommonDailogController ask = null;
                 Assert.True(UnityHost.RunUntil(() => (ask = Object.FindObjectOfType<NewLobbyCommonDailogController>()) != null, 100), "no question");
-                ask.OnConfirmBtnClicked();
+                VRMeeting.Tests.Login.SignInTests.Press(ask, "confirmButton");
 
                 SRanipalConfirmMessageMenuController result = null;
                 Assert.True(UnityHost.RunUntil(() => (result = Object.FindObjectOfType<SRanipalConfirmMessageMenuController>()) != null, 100), "no result");

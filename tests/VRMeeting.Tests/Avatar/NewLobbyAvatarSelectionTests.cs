@@ -38,8 +38,8 @@ namespace VRMeeting.Tests.Avatar
                 Assert.False(outfits[7].gameObject.activeSelf);
                 Assert.True(outfits[15].gameObject.activeSelf);
                 // Her blazer with tie in grey (the pants go grey with it), and sneakers.
-                outfits[14].OnClick();
-                feet[1].OnClick();
+                outfits[14].GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                feet[1].GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 VRMeeting.Tests.Login.SignInTests.Press(creator, "confirmBtn");
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
                 UserAvatarInfo me = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo;
@@ -89,7 +89,7 @@ namespace VRMeeting.Tests.Avatar
                 // The avatar is made wearing the preset's shirt; the casual top takes its place.
                 Assert.NotNull(body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.UpperBody).Find("Shirt_LOD1"));
 
-                outfits[7].OnClick();
+                outfits[7].GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.Equal("upperbody_male_id_7", VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData.upperBodyStyle);
                 UnityHost.Run(1);
                 Transform top = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.UpperBody);

@@ -35,7 +35,7 @@ namespace VRMeeting.Tests.Login
         {
             // The menu names the account it offers.
             Assert.Equal("Cat", menu.transform.Find("userNameText").GetComponent<TMPro.TextMeshProUGUI>().text);
-            menu.OnViveportLoginButtonClicked();
+            SignInTests.Press(menu, "viveportLoginButton");
 
             Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.SelectAccountState, 1800));
             Assert.Equal(VRMeetingStateEnum.LoadPersonalResourceState, world.App.State);
@@ -46,7 +46,7 @@ namespace VRMeeting.Tests.Login
             // through the sign-in check to the calibration data check.
             ThirdPartyLegalConfirmMenuController legal = null;
             Assert.True(UnityHost.RunUntil(() => (legal = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>()) != null, 1800));
-            legal.OnAgreeButtonClicked();
+            SignInTests.Press(legal, "agreeButton");
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
             Assert.Contains("LoadPersonalResourceState -> CheckEmailLoginState", world.App.StateChanges);
             Assert.Contains("CheckEmailLoginState -> CheckCalibrationDataState", world.App.StateChanges);

@@ -84,7 +84,7 @@ namespace VRMeeting.Tests.Login
                     .FirstOrDefault(d => d.gameObject.activeInHierarchy && d.GetComponentsInChildren<TextMeshProUGUI>(true).Any(t => t.text == noResponse))) != null, 10), "no timeout dialog");
                 // Its send again button knocks on his door again.
                 cancelled = null;
-                timeout.OnConfirmBtnClicked();
+                SignInTests.Press(timeout, "confirmButton");
                 Assert.True(UnityHost.RunUntil(() => cancelled == false, 300), "knock not sent again");
             }
             finally
@@ -117,7 +117,7 @@ namespace VRMeeting.Tests.Login
                 UnityHost.Run(10);
                 Assert.Single(knocks);
 
-                dialog.OnConfirmBtnClicked();
+                SignInTests.Press(dialog, "confirmButton");
                 menu.OnRequestButtonClicked();
                 Assert.True(UnityHost.RunUntil(() => knocks.Count == 2, 300), "no second knock");
 

@@ -46,7 +46,10 @@ namespace VRMeeting.Tests.Login
 
                 next = NextButton("TutorialSyncButton");
                 Assert.False(next.IsEnable);
-                EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
+                // The app menu button (the right mouse button): the sync menu opens once the double click period has passed.
+                Input.SetMouseButton(1, true);
+                UnityHost.Run(1);
+                Input.SetMouseButton(1, false);
                 Assert.True(UnityHost.RunUntil(() => next.IsEnable, 300), "opening the sync menu does not let the step go on");
 
                 next.transform.parent.parent.Find("BtLeft/SkipBt").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);

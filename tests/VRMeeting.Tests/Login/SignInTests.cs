@@ -96,7 +96,7 @@ namespace VRMeeting.Tests.Login
                 ThirdPartyLegalConfirmMenuController legal = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>();
                 if (legal != null && legal.gameObject.activeSelf)
                 {
-                    legal.OnAgreeButtonClicked();
+                    Press(legal, "agreeButton");
                 }
             }
         }
@@ -111,7 +111,7 @@ namespace VRMeeting.Tests.Login
             // The password shows as stars on the keyboard; its eye shows it.
             Press(menu, "PasswordField");
             MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
-            keyboard.OnKeyEnter("s");
+            Press(keyboard.transform.Find("engKeysPanel"), "Key_s");
             TMPro.TMP_Text shown = keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>().transform.Find("currentText").GetComponent<TMPro.TMP_Text>();
             Assert.Equal("*", shown.text);
             // A mail or password has no spaces: the sign-in keyboard's space key is off.

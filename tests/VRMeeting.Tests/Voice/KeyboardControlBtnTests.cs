@@ -16,7 +16,7 @@ namespace VRMeeting.Tests.Voice
             using (var world = new LoginWorld())
             {
                 ViveportUserLoginMenuController menu = SignInTests.WaitForLoginMenu();
-                menu.OnPasswordTextboxClicked();
+                SignInTests.Press(menu, "PasswordField");
                 MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
                 KeyboardControlBtnController buttons = keyboard.GetComponent<KeyboardControlBtnController>();
 
@@ -28,7 +28,7 @@ namespace VRMeeting.Tests.Voice
                 Assert.False(Button(buttons, "clearStringBtn").gameObject.activeSelf);
                 Assert.True(Button(buttons, "inVisibleBtn").gameObject.activeSelf);
 
-                keyboard.OnKeyEnter("x");
+                SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "Key_x");
                 var errors = new List<string>();
                 Application.LogCallback onLog = (message, stackTrace, type) => { if (type == LogType.Error) errors.Add(message); };
                 Application.logMessageReceived += onLog;

@@ -30,8 +30,8 @@ namespace VRMeeting.Tests.Voice
                     // the room's speech-to-text device (the online room state instantiates it)
                     new GameObject("LocalSpeechToTextDevice").AddComponent<LocalSpeechToTextDevice>();
                     // The field may show the mail an earlier sign-in kept (the sign-in service's keep box): the user deletes it.
-                    SignInTests.Type(menu.OnViveportIdTextboxClicked, "");
-                    menu.OnViveportIdTextboxClicked();
+                    SignInTests.Type(() => SignInTests.Press(menu, "UsernameField"), "");
+                    SignInTests.Press(menu, "UsernameField");
                     MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
                     VRMeetingMulKbInputSpaceView space = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceView>();
 
@@ -51,7 +51,7 @@ namespace VRMeeting.Tests.Voice
                     // the stop button: typing on the English keys again
                     SignInTests.Press(space, "stopVotBtn");
                     Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsRecording);
-                    keyboard.OnKeyEnter("@");
+                    SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "Key_@");
 
                     // voice typing again (the user speaks again): the words follow the typed text
                     MicrophoneRecordingManager.StopRecording();
@@ -59,12 +59,12 @@ namespace VRMeeting.Tests.Voice
                     Assert.True(UnityHost.RunUntil(() => keyboard.CurrentInputString.Length > 4, 5000));
                     Assert.Equal("ann@ ann", keyboard.CurrentInputString);
                     SignInTests.Press(space, "stopVotBtn");
-                    keyboard.OnEnterKeyPressed();
+                    SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "EnterKey");
                     Assert.Equal("ann@ ann", menu.GetLoginModel().ViveportId);
 
                     // voice typing stopped while the user still speaks: his last words are recognized and fill the field
-                    SignInTests.Type(menu.OnViveportIdTextboxClicked, "");
-                    menu.OnViveportIdTextboxClicked();
+                    SignInTests.Type(() => SignInTests.Press(menu, "UsernameField"), "");
+                    SignInTests.Press(menu, "UsernameField");
                     MicrophoneRecordingManager.StopRecording();
                     SignInTests.Press(space, "startVotBtn");
                     VRMeetingMulKbInputSpaceController dictation = space.GetComponent<VRMeetingMulKbInputSpaceController>();
