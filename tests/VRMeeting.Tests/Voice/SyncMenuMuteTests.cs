@@ -24,7 +24,7 @@ namespace VRMeeting.Tests.Voice
             Callback<VRMeetingMultiplayerOtherPlayerMuteStateChangedEvent> onSeen = seen.Add;
             try
             {
-                using (new AppRun(new string[0]))
+                using (new AppRun(new string[0], "Vive"))
                 {
                     VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
                     var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
@@ -36,7 +36,9 @@ namespace VRMeeting.Tests.Voice
                     Object.Instantiate(devices.localMicDevicePrefab);
                     Object.Instantiate(devices.syncMenuDevicePrefab);
                     UnityHost.Run(1);
-                    EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
+                    Input.SetMouseButton(1, true);
+                    UnityHost.Run(1);
+                    Input.SetMouseButton(1, false);
                     UnityHost.Run(30);
                     PDSMuteMicFunction muteButton = Object.FindObjectOfType<PDSMuteMicFunction>();
                     // With the microphone on the menu shows only the mute button (not the unmute or the host-locked one).
