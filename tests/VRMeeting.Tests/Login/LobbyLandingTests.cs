@@ -89,7 +89,7 @@ namespace VRMeeting.Tests.Login
             // In another language the day's title keeps that date (not the night shift's start, the evening before).
             SignInTests.Press(landing, "SettingBtn");
             Assert.True(UnityHost.RunUntil(() => PDSSettingsMenuHelper.IsSettingsMenuExist(), 100));
-            UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>().OnLanguageSettingPressed();
+            SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>(), "languageSettingsButton");
             UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>().OnZhTwSelected();
             Assert.Equal(later.ToString("D", new System.Globalization.CultureInfo("zh-TW")), plan().transform.parent.GetComponentInChildren<TextMeshProUGUI>().text);
             SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");

@@ -57,7 +57,7 @@ namespace VRMeeting.Tests.Login
             SignInTests.Press(calibration, "confirmBtn");
             NewLobbyAvatarCreatorMenuController avatar = null;
             Assert.True(UnityHost.RunUntil(() => (avatar = UnityEngine.Object.FindObjectOfType<NewLobbyAvatarCreatorMenuController>()) != null, 600), "stuck in " + world.App.State);
-            avatar.OnConfirmBtnClick();
+            SignInTests.Press(avatar, "confirmBtn");
             NewLobbyLandingController landing = null;
             Assert.True(UnityHost.RunUntil(() => (landing = UnityEngine.Object.FindObjectOfType<NewLobbyLandingController>()) != null, 1800), "stuck in " + world.App.State);
             Assert.Equal(VRMeetingStateEnum.NewLobbyLandingState, world.App.State);
