@@ -127,6 +127,10 @@ namespace VRMeeting.Start
             UnityEngine.UI.Slider volumeBar = window.transform.Find("volumeBar").GetComponent<UnityEngine.UI.Slider>();
             VRMeetingStart.Wire(volumeBar, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
+            // Below the movie, the laser pointers hit it (a UI-layer box); the trigger let go on it tells the others the volume.
+            volumeBar.transform.localPosition = new Vector3(0.3f, -0.6f, 0f);
+            volumeBar.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.05f, 0.01f);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(volumeBar.gameObject).press.triggerPressUpEvents, controller.OnVolumeBarPressUp);
             // The play and pause buttons play or pause the movie, the audio button mutes or unmutes it.
             VRMeetingStart.Button(window.transform.Find("playBtnGo").gameObject);
             VRMeetingStart.Button(window.transform.Find("pauseBtnGo").gameObject);

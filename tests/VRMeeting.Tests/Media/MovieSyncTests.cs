@@ -21,6 +21,23 @@ namespace VRMeeting.Tests.Media
     /// </summary>
     public class MovieSyncTests
     {
+        // Ann points her right controller at a window's volume bar, pulls the trigger, drags the bar to the volume (the
+        // window's volume follows) and lets go.
+        internal static void DragVolumeBar(UnityEngine.UI.Slider bar, float volume)
+        {
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            IInputManager.DisableInput(false);
+            hand.rotation = Quaternion.LookRotation(bar.transform.forward);
+            hand.position += bar.transform.position - bar.transform.forward - hand.GetComponentInChildren<ILaserPointer>().transform.position;
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, true);
+            UnityHost.Run(2);
+            bar.value = volume;
+            Assert.Equal(volume, Object.FindObjectOfType<MovieTexture>().GetVolume());
+            Input.SetMouseButton(0, false);
+            UnityHost.Run(2);
+        }
+
         [Fact]
         public void PlayPauseSeekAndVolumeReachBob()
         {
@@ -55,9 +72,7 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(30000, JsonUtility.FromJson<MovieHlsData>(Fetch(guid).genericData).currentTime);
 
                 // Ann drags the volume bar to 40 and lets go.
-                window.OnVolumeChanged(40f);
-                Assert.Equal(40f, Object.FindObjectOfType<MovieTexture>().GetVolume());
-                window.OnVolumeBarPressUp(Hand.RIGHT, new InputInfo());
+                DragVolumeBar(window.transform.Find("volumeBar").GetComponent<UnityEngine.UI.Slider>(), 40f);
                 Reached(room, guid);
                 Assert.Equal(40, JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).volume);
                 Assert.Equal(40f, Object.FindObjectOfType<MovieTexture>().GetVolume());

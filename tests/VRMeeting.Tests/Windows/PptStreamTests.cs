@@ -84,8 +84,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(75f, UnityEngine.Object.FindObjectOfType<MovieTexture>().GetVolume());
 
                 // Ann drags the volume bar to 40 and lets it go.
-                volumeBar.value = 40f;
-                window.OnVolumeBarPressUp(CommonComponent.Hand.RIGHT, new CommonComponent.InputInfo());
+                Media.MovieSyncTests.DragVolumeBar(volumeBar, 40f);
                 Assert.Equal(40, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>().volume);
 
                 // Bob (a co-owner) sets the volume to 30: Ann's volume bar follows.
