@@ -30,8 +30,8 @@ namespace VRMeeting.Tests.Media
                 UnityHost.Run(2);
                 var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
 
-                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
+                Login.SignInTests.Press(window.StatusBar.StatusBarView, "shareBtn");
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 0).senderPlayerId);
                 UnityHost.Run(2);
                 Assert.True(VRMeetingPDSBigScreenManager.instance.IsBigScreenSharing(0));

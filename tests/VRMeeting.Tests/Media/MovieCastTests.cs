@@ -26,8 +26,8 @@ namespace VRMeeting.Tests.Media
                 var duration = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText");
                 Assert.True(UnityHost.RunUntil(() => duration.text.Contains("01:15"), 600), duration.text);
 
-                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnCastToScreenBtnClick();
+                Login.SignInTests.Press(window.StatusBar.StatusBarView, "shareBtn");
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.Equal("ann", room.WaitFor<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 1).senderPlayerId);
                 UnityHost.Run(2);
                 Assert.True(window.IsCastingToBigScreen(1));
@@ -38,10 +38,11 @@ namespace VRMeeting.Tests.Media
                 room.Bob.SendPDSRequestControlContentWindowMessage(window.MyPublishedContentWindowData.guid, "ann", "bob");
                 PDSRequestWindowControlUiController panel = null;
                 Assert.True(UnityHost.RunUntil(() => (panel = window.GetComponentInChildren<PDSRequestWindowControlUiController>()) != null && panel.gameObject.activeSelf, 300));
-                panel.OnAcceptBtnClick();
+                Login.SignInTests.Press(panel, "acceptBtn");
                 Assert.True(UnityHost.RunUntil(() => window.MyPublishedContentWindowData.HasCoOwnerId("bob"), 300));
-                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnUnCastToScreenBtnClick();
+                Assert.True(window.StatusBar.StatusBarView.transform.Find("shareBtn").gameObject.activeInHierarchy);
+                Login.SignInTests.Press(window.StatusBar.StatusBarView, "shareBtn");
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 Assert.True(UnityHost.RunUntil(() => !window.MyPublishedContentWindowData.HasCoOwnerId("bob"), 300));
                 Assert.Empty(PublishTests.RoomWindows().Single().coOwnerIds ?? "");
             }

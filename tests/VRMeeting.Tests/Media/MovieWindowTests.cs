@@ -38,7 +38,7 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("not find hd movie data")), 600));
                 Assert.DoesNotContain(room.App.Log, l => l.Contains("Retry web API"));
 
-                window.StatusBar.OnCloseBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "closeBtn");
                 Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
         }
@@ -59,7 +59,7 @@ namespace VRMeeting.Tests.Media
             PDSPanelFileBrowserController browser = room.OpenFileBrowser();
             room.PressFile(name);
             Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSFileDisplayerForMov][OnMovieHlsComplete]")), 300));
-            browser.GetComponentInChildren<PDSFileDisplayerForMov>(true).OnOpenBtnClick();
+            Login.SignInTests.Press(browser.GetComponentInChildren<PDSFileDisplayerForMov>(true), "openBtn");
             PDSContentWindowMovMenuController window = null;
             Assert.True(UnityHost.RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<PDSContentWindowMovMenuController>()) != null, 600));
             return window;

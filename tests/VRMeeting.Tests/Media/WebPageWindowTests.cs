@@ -67,7 +67,7 @@ namespace VRMeeting.Tests.Media
                 Login.SignInTests.Press(window, "audioBtn");
                 Assert.True(UnityHost.RunUntil(() => window.GetComponent<PDSContentWindowWebPageMenuView>().GetAudioVolume() == 0f, 120));
 
-                window.StatusBar.OnCloseBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "closeBtn");
                 Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
         }

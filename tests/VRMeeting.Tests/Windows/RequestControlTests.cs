@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(icon.gameObject.activeSelf);
                 Assert.Equal("PresetAvatar0Head", icon.GetComponent<SpriteRenderer>().material.GetTexture("_TiledTex").name);
 
-                panel.OnRejectBtnClick();
+                Login.SignInTests.Press(panel, "cancelBtn");
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerRejectRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.False(panel.gameObject.activeSelf);
                 Assert.False(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
