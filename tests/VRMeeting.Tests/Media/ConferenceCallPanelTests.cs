@@ -39,7 +39,7 @@ namespace VRMeeting.Tests.Media
                 PDSContentWindowConCallController conCall = window.GetComponentInChildren<PDSContentWindowConCallController>(true);
                 Assert.True(((GameObject)typeof(PDSContentWindowConCallController).GetField("conCallUiGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(conCall)).activeSelf);
 
-                window.CloseImp();
+                Login.SignInTests.Press(window.StatusBar, "closeBtn");
                 Assert.Equal(ConferenceType.None, VRMeetingConferenceCallManager.instance.CurrentConCall);
 
                 // The panel again: its Zoom button.
@@ -48,7 +48,7 @@ namespace VRMeeting.Tests.Media
                 Object.FindObjectOfType<PDSPanelConferenceCallView>().transform.Find("ZoomBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 UnityHost.Run(3);
                 Assert.Equal(ConferenceType.Zoom, VRMeetingConferenceCallManager.instance.CurrentConCall);
-                Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>().CloseImp();
+                Login.SignInTests.Press(Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>().StatusBar, "closeBtn");
 
                 // With her only monitor published, Teams asks first: "not right now" closes the question, yes starts the call.
                 VRMeetingDataManager.instance.UsersData.Me.UserPaidType = ESyncPaidType.XR_Suite;

@@ -148,7 +148,7 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
             // Bob invites Ann, she accepts and his program opens their voice group.
             asBob(() => bob.SendPrivateTalkInviteMessage("ann"));
-            invitation().OnConfirmButtonClicked();
+            invitation().GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "confirmButton").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             asBob(() => bob.SendPrivateTalkEstablishMessage("ann", 5));
             Assert.Equal(5, Photon.Voice.PUN.PhotonVoiceNetwork.Instance.PrimaryRecorder.InterestGroup);
 
@@ -238,7 +238,7 @@ namespace VRMeeting.Tests.Multiplayer
 
                 // (her headset also shows the room's error notice)
                 UnityHost.Run(5);
-                dialog.OnConfirmClick(true);
+                dialog.confirmBtn.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
                 // the notice went with it
                 Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<VRMeeting.Menu.CommonConfirmMessageMenuController>(), m => m.gameObject.activeInHierarchy);
@@ -474,7 +474,7 @@ namespace VRMeeting.Tests.Multiplayer
             NewLobby.NewLobbyCommonDailogController board = null;
             Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.RoomConnectionState && (board = UnityEngine.Object.FindObjectOfType<NewLobby.NewLobbyCommonDailogController>()) != null, 2000), "no error menu in " + app.State);
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Exception"), board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
-            board.OnConfirmBtnClicked();
+            Login.SignInTests.Press(board, "confirmButton");
             Assert.False(VRMeetingMultiplayerManager.instance.IsConnected());
         }
 
