@@ -127,7 +127,16 @@ namespace VRMeeting.Start
             UnityEngine.UI.Slider volumeBar = window.transform.Find("volumeBar").GetComponent<UnityEngine.UI.Slider>();
             VRMeetingStart.Wire(volumeBar, "m_MaxValue", 100f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
-            // Below the movie, the laser pointers hit it (a UI-layer box); the trigger let go on it tells the others the volume.
+            // The time bar (0 to 1 of the movie) below the movie, hit by the laser pointers (a UI-layer box): the trigger pressed on it
+            // holds the time there, a drag moves it, and let go (wherever the pointer is) the movie seeks to it.
+            UnityEngine.UI.Slider playTimeBar = window.transform.Find("playTimeBar").GetComponent<UnityEngine.UI.Slider>();
+            playTimeBar.transform.localPosition = new Vector3(0f, -0.5f, 0f);
+            playTimeBar.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.05f, 0.01f);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(playTimeBar.onValueChanged, view.OnPlayTimeBarValueChanged);
+            CommonComponent.PressInteractable timePress = VRMeetingStart.Pointable(playTimeBar.gameObject).press;
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(timePress.triggerPressDownEvents, controller.OnPlayTimeBarPressDown);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(timePress.triggerPressUpNoMatterHoverEvents, controller.OnPlayTimeBarPressUp);
+            // The volume bar, below the movie, is hit by the laser pointers (a UI-layer box); the trigger let go on it tells the others the volume.
             volumeBar.transform.localPosition = new Vector3(0.3f, -0.6f, 0f);
             volumeBar.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.05f, 0.01f);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(volumeBar.gameObject).press.triggerPressUpEvents, controller.OnVolumeBarPressUp);

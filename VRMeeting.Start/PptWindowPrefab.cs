@@ -27,7 +27,7 @@ namespace VRMeeting.Start
             Slider volumeBar = Child(window, "VolumeBar").AddComponent<Slider>();
             VRMeetingStart.Wire(volumeBar, "m_MaxValue", 100f);
             UnityEventTools.AddPersistentListener(volumeBar.onValueChanged, controller.OnVolumeChanged);
-            // Below the slide, the laser pointers hit it (a UI-layer box); the trigger let go on it tells the others the volume.
+            // The volume bar, below the slide, is hit by the laser pointers (a UI-layer box); the trigger let go on it tells the others the volume.
             volumeBar.transform.localPosition = new Vector3(0.3f, -0.6f, 0f);
             volumeBar.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.05f, 0.01f);
             UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(volumeBar.gameObject).press.triggerPressUpEvents, controller.OnVolumeBarPressUp);

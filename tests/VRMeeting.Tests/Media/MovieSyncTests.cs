@@ -21,9 +21,9 @@ namespace VRMeeting.Tests.Media
     /// </summary>
     public class MovieSyncTests
     {
-        // Ann points her right controller at a window's volume bar, pulls the trigger, drags the bar to the volume (the
-        // window's volume follows) and lets go.
-        internal static void DragVolumeBar(UnityEngine.UI.Slider bar, float volume)
+        // Ann points her right controller at a bar of a window, pulls the trigger, drags the bar to the value, holds it there a
+        // few frames and lets go.
+        internal static void DragBar(UnityEngine.UI.Slider bar, float value)
         {
             Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
             IInputManager.DisableInput(false);
@@ -32,8 +32,8 @@ namespace VRMeeting.Tests.Media
             UnityHost.Run(2);
             Input.SetMouseButton(0, true);
             UnityHost.Run(2);
-            bar.value = volume;
-            Assert.Equal(volume, Object.FindObjectOfType<MovieTexture>().GetVolume());
+            bar.value = value;
+            UnityHost.Run(10);
             Input.SetMouseButton(0, false);
             UnityHost.Run(2);
         }
@@ -64,15 +64,12 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal("play", JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).state);
 
                 // Ann drags the time bar to 0:30 and holds it there a few frames while the movie plays.
-                window.OnPlayTimeBarPressDown(Hand.RIGHT, new InputInfo());
-                window.GetComponent<PDSContentWindowMovMenuView>().SetCurrentPlayTime(30f);
-                UnityHost.Run(10);
-                window.OnPlayTimeBarPressUp(Hand.RIGHT);
+                DragBar(window.transform.Find("playTimeBar").GetComponent<UnityEngine.UI.Slider>(), 30f / 75f);
                 Reached(room, guid);
                 Assert.Equal(30000, JsonUtility.FromJson<MovieHlsData>(Fetch(guid).genericData).currentTime);
 
                 // Ann drags the volume bar to 40 and lets go.
-                DragVolumeBar(window.transform.Find("volumeBar").GetComponent<UnityEngine.UI.Slider>(), 40f);
+                DragBar(window.transform.Find("volumeBar").GetComponent<UnityEngine.UI.Slider>(), 40f);
                 Reached(room, guid);
                 Assert.Equal(40, JsonUtility.FromJson<PDSContentWindowMovExtraData>(Fetch(guid).extraData).volume);
                 Assert.Equal(40f, Object.FindObjectOfType<MovieTexture>().GetVolume());

@@ -84,7 +84,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal(75f, UnityEngine.Object.FindObjectOfType<MovieTexture>().GetVolume());
 
                 // Ann drags the volume bar to 40 and lets it go.
-                Media.MovieSyncTests.DragVolumeBar(volumeBar, 40f);
+                Media.MovieSyncTests.DragBar(volumeBar, 40f);
                 Assert.Equal(40, room.WaitFor<VRMeetingMultiplayerPptContentWindowChangeVolumeEvent>().volume);
 
                 // Bob (a co-owner) sets the volume to 30: Ann's volume bar follows.

@@ -19,9 +19,11 @@ namespace VRMeeting.PDS.UI.ContentWindow
         [SerializeField] private TMPro.TextMeshProUGUI videoErrorInfoText;
         [SerializeField] private TMPro.TextMeshProUGUI currentTimeText;
         [SerializeField] private TMPro.TextMeshProUGUI durationText;
+        [SerializeField] private UnityEngine.UI.Slider playTimeBar;
         [SerializeField] private UnityEngine.UI.Slider volumeBar;
 
         private float currentPlayTime = 0f;
+        private float duration = 0f;
         private bool isPlaying = false;
 
         public GameObject MoviePlane { get { return moviePlane; } }
@@ -46,10 +48,27 @@ namespace VRMeeting.PDS.UI.ContentWindow
             {
                 currentTimeText.text = ToTimeText(currentPlayTime);
             }
+            if (playTimeBar != null && duration > 0f)
+            {
+                playTimeBar.SetValueWithoutNotify(currentPlayTime / duration);
+            }
+        }
+
+        /// <summary>
+        /// The user drags the time bar (0 to 1 of the duration): the play time it stands at follows.
+        /// </summary>
+        public void OnPlayTimeBarValueChanged(float value)
+        {
+            currentPlayTime = value * duration;
+            if (currentTimeText != null)
+            {
+                currentTimeText.text = ToTimeText(currentPlayTime);
+            }
         }
 
         public void SetDuration(float seconds)
         {
+            duration = seconds;
             if (durationText != null)
             {
                 durationText.text = ToTimeText(seconds);
