@@ -38,7 +38,9 @@ namespace VRMeeting.Start
         public static void BuildNotes(VRMeetingPrefabManager.NotePrefabs notes)
         {
             notes.textNotePrefab.AddComponent<SpeechToTextNoteController>();
-            notes.imgaeNotePrefab.AddComponent<ScreenCaptureNoteController>();
+            ScreenCaptureNoteController imageNote = notes.imgaeNotePrefab.AddComponent<ScreenCaptureNoteController>();
+            // Its save button keeps the photo as a note.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(notes.imgaeNotePrefab, "saveBtn"), ("saveBtn", imageNote.OnSaveBtnClick));
         }
     }
 }

@@ -54,7 +54,7 @@ namespace VRMeeting.Tests.Collab
                 Input.SetMouseButton(0, false);
                 ScreenCaptureNoteController note = null;
                 Assert.True(UnityHost.RunUntil(() => (note = Object.FindObjectOfType<ScreenCaptureNoteController>()) != null, 60));
-                note.OnSaveBtnClick();
+                Login.SignInTests.Press(note, "saveBtn");
                 Texture2D photo = room.WaitFor<ScreenCaptureNoteSaveEvent>().texture2D;
                 Assert.Equal((1920, 1080), (photo.width, photo.height));
 
