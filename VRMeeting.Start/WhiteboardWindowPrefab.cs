@@ -65,6 +65,8 @@ namespace VRMeeting.Start
             GameObject dialog = Child(window, "ClearCanvasDialog");
             PDSContentWindowWhiteboardDialogController dialogController = dialog.AddComponent<PDSContentWindowWhiteboardDialogController>();
             VRMeetingStart.Wire(dialogController, "dialogRoot", dialog);
+            // Its confirm and cancel buttons.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(dialog, "confirmBtn", "cancelBtn"), ("confirmBtn", dialogController.OnConfirmBtnClick), ("cancelBtn", dialogController.OnCancelBtnClick));
             VRMeetingStart.Wire(controller, "dialogController", dialogController);
 
             // The status bar: titles the window and drags it, facing the user.

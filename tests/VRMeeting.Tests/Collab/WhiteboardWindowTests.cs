@@ -108,10 +108,15 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
             WhiteboardLine line = opened.whiteboardController.GetAllLines()[0];
 
-            // The window's clear button, confirmed in its dialog: the lines go at the web service, then on the board.
+            // The window's clear button, cancelled in its dialog: the dialog goes, the line stays.
+            Login.SignInTests.Press(opened.whiteboardController, "CanvasButtons/clearCanvasBtn");
+            Login.SignInTests.Press(opened.whiteboardController, "ClearCanvasDialog/cancelBtn");
+            Assert.False(opened.whiteboardController.transform.Find("ClearCanvasDialog").gameObject.activeSelf);
+            Assert.Single(opened.whiteboardController.GetAllLines());
+            // Confirmed in its dialog: the lines go at the web service, then on the board.
             room.Record<WhiteboardClearCanvasEvent>();
             Login.SignInTests.Press(opened.whiteboardController, "CanvasButtons/clearCanvasBtn");
-            opened.whiteboardController.GetComponentInChildren<PDSContentWindowWhiteboardDialogController>(true).OnConfirmBtnClick();
+            Login.SignInTests.Press(opened.whiteboardController, "ClearCanvasDialog/confirmBtn");
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
             // Nothing of the line is left drawn.
             Assert.Null(line.lineRenderer);
