@@ -30,6 +30,11 @@ namespace VRMeeting.Start
             GameObject whiteboardOptionMenu = UnityHost.NewPrefab("PDSWhiteboardOptionMenu");
             PDSWhiteboardOptionMenuController whiteboardOptions = whiteboardOptionMenu.AddComponent<PDSWhiteboardOptionMenuController>();
             VRMeetingStart.WireClicks(AvatarServices.Buttons(whiteboardOptionMenu, "eraserBtn"), ("eraserBtn", whiteboardOptions.OnEraserBtnClick));
+            // Its colour buttons (three colours of our choosing) pick the pen's colour.
+            AvatarServices.Buttons(whiteboardOptionMenu, "blackBtn", "redBtn", "blueBtn");
+            VRMeetingStart.WireClick(whiteboardOptionMenu, "blackBtn", whiteboardOptions.OnColorSelected, Color.black);
+            VRMeetingStart.WireClick(whiteboardOptionMenu, "redBtn", whiteboardOptions.OnColorSelected, Color.red);
+            VRMeetingStart.WireClick(whiteboardOptionMenu, "blueBtn", whiteboardOptions.OnColorSelected, Color.blue);
             VRMeetingStart.Wire(whiteboardDevice, "optionMenuPrefab", whiteboardOptionMenu);
             VRMeetingStart.Wire(whiteboardDevice, "whiteboardPenToolButtonMenuController", whiteboard.AddComponent<PDSWhiteboardPenButtonMenuController>());
         }

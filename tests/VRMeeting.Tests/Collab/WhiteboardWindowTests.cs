@@ -224,8 +224,9 @@ namespace VRMeeting.Tests.Collab
         public void TheColourAnnPicksInThePenMenuIsTheColourOfHerNextLineAlsoForBob()
         {
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-colour-token");
-            opened.whiteboardController.OnOptionMenuBtnClick();
-            UnityEngine.Object.FindObjectOfType<PDSWhiteboardOptionMenuController>().OnColorSelected(Color.red);
+            // The window's option button opens the pen's menu; its red button.
+            Login.SignInTests.Press(opened.whiteboardController, "optionMenuOffBtn");
+            Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSWhiteboardOptionMenuController>(), "redBtn");
             room.Record<WhiteboardSyncLineDataEvent>();
             DrawALine(opened);
 
