@@ -359,7 +359,7 @@ namespace VRMeeting.Tests.Collab
             PrototypeTableMenuController menu = UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.tableDevice)
                 .GetComponentInChildren<PrototypeTableMenuController>(true);
             menu.Open(null);
-            menu.OnShareTableButtonClicked();
+            VRMeeting.Tests.Login.SignInTests.Press(menu, "PrototypeTableMenuView/shareTableBtn");
             Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 600));
             EventBus.TriggerEvent(new RequestTeleportEnterSeatEvent("bob", 2, Vector3.forward));
             Transform roomButtons = OpenPanelAsHost();

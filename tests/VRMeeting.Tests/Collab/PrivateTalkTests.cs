@@ -80,16 +80,16 @@ namespace VRMeeting.Tests.Collab
 
             // Ann holds the talk (both speak to the room again), then resumes it.
             CollabRoom.SignIn("ann");
-            annMenu.OnConfirmButtonClicked();
+            Login.SignInTests.Press(annMenu, "PrivateTalkMenuView/confirmButton");
             Assert.Equal((PrivateTalkStatus.HoldPrivateTalk, PrivateTalkStatus.HoldPrivateTalk), (annMenu.Status, bobMenu.Status));
             Assert.Equal(0, VoiceGroup);
             CollabRoom.SignIn("ann");
-            annMenu.OnConfirmButtonClicked();
+            Login.SignInTests.Press(annMenu, "PrivateTalkMenuView/confirmButton");
             Assert.Equal(PrivateTalkStatus.StartPrivateTalk, bobMenu.Status);
             Assert.Equal(annMenu.VoiceGroupId, VoiceGroup);
 
             CollabRoom.SignIn("bob");
-            bobMenu.OnCancelButtonClicked();
+            Login.SignInTests.Press(bobMenu, "PrivateTalkMenuView/cancelButton");
             Assert.Equal(PrivateTalkStatus.ChannelDisconnected, annMenu.Status);
             Assert.Equal(0, VoiceGroup);
             Assert.False(VRMeetingPrivateTalkManager.instance.IsPrivateTalking());
@@ -102,7 +102,7 @@ namespace VRMeeting.Tests.Collab
             PrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
 
             CollabRoom.SignIn("bob");
-            Menu(PrivateTalkStatus.ReceivedInvite).OnCancelButtonClicked();
+            Login.SignInTests.Press(Menu(PrivateTalkStatus.ReceivedInvite), "PrivateTalkMenuView/cancelButton");
             Assert.Equal(PrivateTalkStatus.RejectedPrivateTalk, annMenu.Status);
             string rejected = SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_PrivateTalk_RejectedPrivateTalk");
             Assert.Contains(annMenu.GetComponentsInChildren<TMPro.TMP_Text>(true), t => t.text == rejected);
@@ -119,7 +119,7 @@ namespace VRMeeting.Tests.Collab
             CollabRoom.Join(carol, "carol");
             CollabRoom.SignIn("bob");
             EventBus.TriggerEvent(new InteractionMenuEvent("ann", Hand.RIGHT, true));
-            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().ShowPrivateTalkMenu();
+            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().transform.Find("privateTalkButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
             PrivateTalkMenuController bobMenu = Menu(PrivateTalkStatus.WaitingForResponse);
             CollabRoom.SignIn("carol");
             carol.SendPrivateTalkInviteMessage("ann");
@@ -127,8 +127,8 @@ namespace VRMeeting.Tests.Collab
             Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>().Count(m => m.Status == PrivateTalkStatus.ReceivedInvite));
 
             CollabRoom.SignIn("ann");
-            UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>().Single(m => m.Status == PrivateTalkStatus.ReceivedInvite
-                && m.GetComponentsInChildren<TMPro.TMP_Text>(true).Any(t => t.text == "carol")).OnConfirmButtonClicked();
+            Login.SignInTests.Press(UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>().Single(m => m.Status == PrivateTalkStatus.ReceivedInvite
+                && m.GetComponentsInChildren<TMPro.TMP_Text>(true).Any(t => t.text == "carol")), "PrivateTalkMenuView/confirmButton");
             UnityHost.Run(10);
             Assert.Equal(PrivateTalkStatus.RejectedPrivateTalk, bobMenu.Status);
             // Bob's invitation menu is closed; Carol's waits for her program to open their voice group.
@@ -140,7 +140,7 @@ namespace VRMeeting.Tests.Collab
         {
             AnnInvitesBob();
             CollabRoom.SignIn("bob");
-            Menu(PrivateTalkStatus.ReceivedInvite).OnConfirmButtonClicked();
+            Login.SignInTests.Press(Menu(PrivateTalkStatus.ReceivedInvite), "PrivateTalkMenuView/confirmButton");
             VRMeeting.Multiplayer.VRMeetingMultiplayerManager carol = new GameObject("CarolClient").AddComponent<VRMeeting.Multiplayer.VRMeetingMultiplayerManager>();
             CollabRoom.Join(carol, "carol");
             room.Record<VRMeetingPrivateTalkResponseEvent>();
@@ -151,7 +151,7 @@ namespace VRMeeting.Tests.Collab
 
             CollabRoom.SignIn("ann");
             EventBus.TriggerEvent(new InteractionMenuEvent("carol", Hand.RIGHT, true));
-            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().ShowPrivateTalkMenu();
+            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().transform.Find("privateTalkButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.WaitingForResponse);
         }
     }

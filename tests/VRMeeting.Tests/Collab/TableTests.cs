@@ -178,7 +178,7 @@ namespace VRMeeting.Tests.Collab
             CollabRoom.SignIn("ann");
             PrototypeTableMenuController menu = EnterRoomWithTableDevice().GetComponentInChildren<PrototypeTableMenuController>(true);
             menu.Open(null);
-            menu.OnShareTableButtonClicked();
+            Login.SignInTests.Press(menu, "PrototypeTableMenuView/shareTableBtn");
             Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
 
             Login.SignInTests.Press(menu, "PrototypeTableMenuView/closeTableBtn");

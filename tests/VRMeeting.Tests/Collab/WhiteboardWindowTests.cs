@@ -95,7 +95,7 @@ namespace VRMeeting.Tests.Collab
                 remove.Headers.Add("AuthKey", "ann-gone-token");
                 http.Send(remove);
             }
-            opened.whiteboardController.OnCloseBoardBtnClick();
+            Login.SignInTests.Press(opened.whiteboardController, "StatusBar/closeBtn");
             // The snapshot upload is refused; the window closes all the same.
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 300));
         }
@@ -134,7 +134,7 @@ namespace VRMeeting.Tests.Collab
             UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>().OnAlwaysAskWhenClearWhiteboardCanvasPressed();
             PDSSettingsMenuHelper.CloseSettingsMenu();
 
-            opened.whiteboardController.OnOpenClearCanvasDialogClick();
+            Login.SignInTests.Press(opened.whiteboardController, "CanvasButtons/clearCanvasBtn");
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines().Count == 0, 600));
         }
 
@@ -168,8 +168,8 @@ namespace VRMeeting.Tests.Collab
             // A second line, erased at once: the board sends its lines every 3 s, so it is not kept yet.
             DrawALine(opened);
             Assert.Equal(WhiteboardLine.InvalidId, opened.whiteboardController.GetAllLines()[1].assignedId);
-            opened.whiteboardController.OnOptionMenuBtnClick();
-            UnityEngine.Object.FindObjectOfType<PDSWhiteboardOptionMenuController>().OnEraserBtnClick();
+            Login.SignInTests.Press(opened.whiteboardController, "optionMenuOffBtn");
+            Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSWhiteboardOptionMenuController>(), "eraserBtn");
             DrawALine(opened);
             Assert.Single(opened.whiteboardController.GetAllLines());
 
@@ -194,7 +194,7 @@ namespace VRMeeting.Tests.Collab
             WhiteboardWindowOpenEvent opened = OpenNewBoard("ann-quick-close-token");
             DrawALine(opened);
             // Closed before the board's 3-second upload gave the line its id: the web service keeps it all the same.
-            opened.whiteboardController.OnCloseBoardBtnClick();
+            Login.SignInTests.Press(opened.whiteboardController, "StatusBar/closeBtn");
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
             float until = Time.time + 7f;
             UnityHost.RunUntil(() => Time.time > until, 100000);
@@ -268,7 +268,7 @@ namespace VRMeeting.Tests.Collab
             WhiteboardWindowOpenEvent second = room.WaitFor<WhiteboardWindowOpenEvent>();
             second.whiteboardController.transform.position += Vector3.right * 3f;
             PressThePenButton(second);
-            first.whiteboardController.OnCloseBoardBtnClick();
+            Login.SignInTests.Press(first.whiteboardController, "StatusBar/closeBtn");
             Assert.True(UnityHost.RunUntil(() => first.whiteboardController == null, 100));
             DrawALine(second);
             Assert.Single(second.whiteboardController.GetAllLines());
