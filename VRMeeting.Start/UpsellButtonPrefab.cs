@@ -23,6 +23,10 @@ namespace VRMeeting.Start
             hover.transform.SetParent(button.transform, false);
             VRMeetingUpsellBtnHandler handler = hover.AddComponent<VRMeetingUpsellBtnHandler>();
             VRMeetingStart.Wire(handler, "baseController", window.GetComponent<PDSContentWindowBaseController>());
+            // The pointer on the button raises the handler's hover.
+            CommonComponent.HoverInteractable pointed = button.AddComponent<CommonComponent.HoverInteractable>();
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(pointed.everySingleHandHoverEnterEvents, handler.OnEverySingleHandHoverEnter);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(pointed.everySingleHandHoverExitEvents, handler.OnEverySingleHandHoverExit);
             // The lock, the quota messages and the button's own hint the handler shows on a reached limit or a hover:
             // hidden until then, as the window prefab holds them.
             foreach (string piece in new[] { "lockObj", "castLimitedMsg", "castLimitedMsgWhenSharing", "oriBtnHint" })

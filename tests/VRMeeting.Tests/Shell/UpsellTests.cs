@@ -32,8 +32,8 @@ namespace VRMeeting.Tests.Shell
                     }
                     Assert.False(Field<GameObject>(upsellButton.GetComponentInParent<InteractButton>(), "hintObjWhenDisabled").activeInHierarchy);
 
-                    // A free user's hover shows the button's own hint (an XR Suite user's would show his sharing quota instead).
-                    upsellButton.OnEverySingleHandHoverEnter(Hand.RIGHT, new InputInfo());
+                    // A free user's pointer on the button shows its own hint (an XR Suite user's would show his sharing quota instead).
+                    upsellButton.transform.parent.GetComponent<HoverInteractable>().HoverEnter(Hand.RIGHT, new InputInfo());
                     Assert.True(hint.activeSelf);
 
                     // The press opens the upsell dialog inside the window, once.
@@ -65,14 +65,14 @@ namespace VRMeeting.Tests.Shell
                 {
                     PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
                     VRMeetingUpsellBtnHandler upsellButton = window.GetComponentInChildren<VRMeetingUpsellBtnHandler>(true);
-                    window.StatusBar.OnPublishBtnClick();
+                    window.GetComponentInChildren<PDSStatusBarBaseView>(true).transform.Find("publishBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, new InputInfo());
                     Assert.True(UnityHost.RunUntil(() => window.IsPublished, 60));
 
-                    upsellButton.OnEverySingleHandHoverEnter(Hand.RIGHT, new InputInfo());
+                    upsellButton.transform.parent.GetComponent<HoverInteractable>().HoverEnter(Hand.RIGHT, new InputInfo());
                     Assert.True(Field<GameObject>(upsellButton, "castLimitedMsgWhenSharing").activeSelf);
                     Assert.EndsWith("30:00 left in your trial", Field<TMPro.TextMeshProUGUI>(upsellButton, "castLimitedMsgWhenSharingText").text);
                     // The hover ends: the message goes, its text with it.
-                    upsellButton.OnEverySingleHandHoverExit(Hand.RIGHT, new InputInfo());
+                    upsellButton.transform.parent.GetComponent<HoverInteractable>().HoverExit(Hand.RIGHT, new InputInfo());
                     Assert.False(Field<TMPro.TextMeshProUGUI>(upsellButton, "castLimitedMsgWhenSharingText").gameObject.activeInHierarchy);
                 }
                 finally
