@@ -241,11 +241,13 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(controller, "SendLogUI", sendLog);
             sendLog.SetActive(false);
             AddContentWindowPanel(canvas, controller);
-            // The settings panel the settings button opens, hidden until then as the canvas prefab holds it; its back button closes it.
+            // The settings panel the settings button opens, hidden until then as the canvas prefab holds it; its back button closes it,
+            // its send log and tutorial buttons open the send-log page and the action tutorial.
             ViewerSettingsPanelController settingsPanel = new GameObject("settingsPanel").AddComponent<ViewerSettingsPanelController>();
             settingsPanel.transform.SetParent(canvas.transform, false);
             GameObject settingsRoot = VRMeetingStart.WireHidden(settingsPanel, "panelRoot", settingsPanel.gameObject);
-            VRMeetingStart.WireClicks(Buttons(settingsRoot.transform, "backButton"), ("backButton", settingsPanel.OnBackButtonClick));
+            VRMeetingStart.WireClicks(Buttons(settingsRoot.transform, "backButton", "sendLogButton", "tutorialButton"), ("backButton", settingsPanel.OnBackButtonClick),
+                ("sendLogButton", settingsPanel.OnSendLogButtonClick), ("tutorialButton", settingsPanel.OnTutorialButtonClick));
             VRMeetingStart.Wire(controller, "settingsPanel", settingsPanel);
             // The participant list and its item prefab (an item controller with its view), one item a user in the room.
             GameObject profiles = new GameObject("userProfileScrollViewer");

@@ -90,7 +90,7 @@ namespace VRMeeting.Tests.Shell
                     OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
                     OnlineRoomStateCanvasController canvas = null;
                     Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
-                    canvas.OnSendLogIconBtnClicked();
+                    OnlineRoomCanvasTests.OpenSendLogPage(canvas);
                     SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
                     UnityEngine.UI.Text error = page.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(t => t.name == "errorMsgText");
                     Assert.False(error.gameObject.activeSelf);
@@ -110,7 +110,7 @@ namespace VRMeeting.Tests.Shell
                     // after sending shows no error.
                     accept = true;
                     Thread.Sleep(1000);
-                    page.OnSendLogSendBtnClick();
+                    page.transform.Find("UIRoot/beforeSendPanel/sendBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                     Assert.True(UnityHost.RunUntil(() => sent, 600), "not sent");
                     Assert.False(error.gameObject.activeInHierarchy);
 
@@ -122,7 +122,7 @@ namespace VRMeeting.Tests.Shell
                     Thread.Sleep(1000);
                     // (done takes her back to the room; the icon opens the page again)
                     page.transform.Find("UIRoot/afterSentPanel/doneBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                    canvas.OnSendLogIconBtnClicked();
+                    OnlineRoomCanvasTests.OpenSendLogPage(canvas);
                     page.transform.Find("UIRoot/beforeSendPanel/sendBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                     Assert.True(page.transform.Find("UIRoot/sendingPanel").gameObject.activeSelf);
                     Assert.True(SpinWait.SpinUntil(() => held, 5000), "not sent");

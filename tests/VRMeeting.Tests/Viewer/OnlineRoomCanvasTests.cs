@@ -50,6 +50,12 @@ namespace VRMeeting.Tests.Viewer
                 settingsPanel.transform.Find("panelRoot/backButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.False(settingsPanel.IsSettingsUiVisible);
                 Assert.True(canvas.ViewCamera.enabled);
+                // The panel's tutorial button shows the action tutorial again and closes the panel.
+                canvas.transform.Find("UIRoot/settingsButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                settingsPanel.transform.Find("panelRoot/tutorialButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Assert.True(actionTutorial.activeSelf);
+                Assert.False(settingsPanel.IsSettingsUiVisible);
+                actionTutorial.transform.Find("cancelBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 // Nothing is recorded and the view is awake: the recording warning's and the power save's texts are not shown.
                 Assert.DoesNotContain(canvas.GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.name == "meetingMinutesWarningText" || t.name == "powerSaveDescriptionText");
                 // The mouse on the mute button shows its hint text until it leaves.
@@ -71,7 +77,7 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(speakingWave.activeSelf);
                 int requester = 0;
                 EventBus.StartListeningEvent<LocalMicMuteEvent>(e => requester = e.requester);
-                canvas.OnMuteButtonClick();
+                canvas.transform.Find("UIRoot/muteButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.Equal((int)LocalMicMuteEvent.Requester.Ui, requester);
                 UnityHost.Run(5);
                 Assert.False(speakingWave.activeSelf);
@@ -152,6 +158,17 @@ namespace VRMeeting.Tests.Viewer
             SafeZoneTests.JoinTheMeetingRoom(app, room, bobFirst);
         }
 
+        /// <summary>The viewer closes the first-time action tutorial and opens the send-log page with the send log button of the
+        /// room canvas's settings panel (the canvas's own send log button stays hidden); the panel closes.</summary>
+        internal static void OpenSendLogPage(OnlineRoomStateCanvasController canvas)
+        {
+            canvas.OnActionTutorialCancelBtnClicked();
+            canvas.transform.Find("UIRoot/settingsButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            ViewerSettingsPanelController settings = canvas.GetComponentInChildren<ViewerSettingsPanelController>(true);
+            settings.transform.Find("panelRoot/sendLogButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            Assert.False(settings.IsSettingsUiVisible);
+        }
+
         /// <summary>Job 1: in the room the viewer's send-log page uploads the log to the log server under the room's
         /// name and tells the ticket.</summary>
         [Fact]
@@ -170,16 +187,16 @@ namespace VRMeeting.Tests.Viewer
                     EnterTheRoomAsViewer(app);
                     OnlineRoomStateCanvasController canvas = null;
                     Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
-                    canvas.OnSendLogIconBtnClicked();
+                    OpenSendLogPage(canvas);
                     SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
                     Assert.True(page.gameObject.activeInHierarchy);
                     // Cancel takes him back to the room; he opens the page again.
                     page.transform.Find("UIRoot/beforeSendPanel/cancelBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.False(page.gameObject.activeInHierarchy);
-                    canvas.OnSendLogIconBtnClicked();
+                    OpenSendLogPage(canvas);
                     LogUploadedEvent sent = null;
                     EventBus.StartListeningEvent<LogUploadedEvent>(e => sent = e);
-                    page.OnSendLogSendBtnClick();
+                    page.transform.Find("UIRoot/beforeSendPanel/sendBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.True(UnityHost.RunUntil(() => sent != null, 600), "log not sent");
                     Assert.Equal("/upload", uploaded);
                     Assert.True(sent.ticketNumber > 0);
