@@ -22,7 +22,7 @@ namespace VRMeeting.Tests.Shell
                 // Ann opens the settings and their audio page.
                 PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.PreviousOpened, LaunchSettingsMenuMethod.Manually);
                 PDSGlobalSettingsMenuController settings = Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
-                settings.OnAudioSettingPressed();
+                SignInTests.Press(settings, "audioSettingsButton");
                 UnityHost.Run(1);
                 PDSAudioSettingsMenuController audio = Object.FindObjectOfType<PDSAudioSettingsMenuController>();
 
@@ -34,7 +34,7 @@ namespace VRMeeting.Tests.Shell
                 Assert.Equal(new[] { "startText" }, audio.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.name).Where(n => n == "startText" || n == "disableButtonStartText"));
 
                 // To the help page.
-                settings.OnHelpSettingPressed();
+                SignInTests.Press(settings, "helpSettingsButton");
                 Assert.False(LogManager.instance.IsRecordingVoiceLog());
                 Assert.True(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
 
@@ -43,7 +43,7 @@ namespace VRMeeting.Tests.Shell
 
                 // Back on the audio page, the mute status shown: Ann presses it to unmute the environment sound, and the unmute
                 // status to mute it again.
-                settings.OnAudioSettingPressed();
+                SignInTests.Press(settings, "audioSettingsButton");
                 SignInTests.Press(audio, "muteStatusButton");
                 Assert.False(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
                 Assert.True(audio.transform.Find("unmuteStatusButton").gameObject.activeSelf);
@@ -57,18 +57,18 @@ namespace VRMeeting.Tests.Shell
                 Assert.Equal(40, PDSSettingsUtils.GetEnvironmentSoundVolume());
 
                 // Ann records a voice test and stops it: the recording plays back; leaving the page stops it, and it does not play again when she comes back.
-                audio.OnTestVoiceQualityButtonPressed();
+                SignInTests.Press(audio, "enabledStartStopButton");
                 UnityHost.Run(5);
-                audio.OnTestVoiceQualityButtonPressed();
+                SignInTests.Press(audio, "enabledStartStopButton");
                 AudioSource playback = audio.GetComponentInChildren<AudioSource>();
                 Assert.True(UnityHost.RunUntil(() => playback.isPlaying, 30));
-                settings.OnHelpSettingPressed();
-                settings.OnAudioSettingPressed();
+                SignInTests.Press(settings, "helpSettingsButton");
+                SignInTests.Press(settings, "audioSettingsButton");
                 UnityHost.Run(1);
                 Assert.False(playback.isPlaying);
 
                 // Ann lets a voice test run to its end (a minute): her mic is open to the others again.
-                audio.OnTestVoiceQualityButtonPressed();
+                SignInTests.Press(audio, "enabledStartStopButton");
                 UnityHost.Run(5);
                 Assert.False(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
                 Assert.True(UnityHost.RunUntil(() => !LogManager.instance.IsRecordingVoiceLog(), 4000));

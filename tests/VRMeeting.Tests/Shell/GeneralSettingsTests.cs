@@ -34,7 +34,7 @@ namespace VRMeeting.Tests.Shell
             UnityHost.Run(1);
             EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
             UnityHost.Run(30);
-            UnityEngine.Object.FindObjectOfType<PDSSettingsFunction>().CreateSettingsMenu();
+            Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSSettingsFunction>(), "collider");
             UnityHost.Run(30);
             return UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
         }
@@ -71,13 +71,13 @@ namespace VRMeeting.Tests.Shell
         public void ResetOnTheHelpPagePutsTheSettingsBackAndClosingTheSettingsAsksToRestart()
         {
             PDSGlobalSettingsMenuController settings = OpenSettingsInTheRoom();
-            settings.OnGeneralSettingPressed();
+            Login.SignInTests.Press(settings, "generalSettingsButton");
             bool byDefault = PDSSettingsUtils.GetAlwaysAskWhenLeaveMeeting();
-            UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>().OnAlwaysAskWhenLeaveMeetingPressed();
+            Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>(), byDefault ? "alwaysAskWhenLeaveMeetingButtonPressed" : "alwaysAskWhenLeaveMeetingButton");
             // Ann calibrated her height earlier.
             VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight = 1.7f;
 
-            settings.OnHelpSettingPressed();
+            Login.SignInTests.Press(settings, "helpSettingsButton");
             // The help page's guided tutorial toggle, shown on (pressed) or off, switches with a press.
             Transform help = UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().transform;
             bool tutorialOn = help.Find("guidedTutorialButtonPressed").gameObject.activeSelf;
@@ -106,9 +106,9 @@ namespace VRMeeting.Tests.Shell
         public void LaterOnTheRestartQuestionKeepsTheAppRunningAndSaysTheSettingsApplyNextTime()
         {
             PDSGlobalSettingsMenuController settings = OpenSettingsInTheRoom();
-            settings.OnHelpSettingPressed();
-            UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>().OnResetPressed();
-            settings.OnCloseButtonPressed();
+            Login.SignInTests.Press(settings, "helpSettingsButton");
+            Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>(), "resetButton");
+            Login.SignInTests.Press(settings, "closeButton");
             Assert.True(UnityHost.RunUntil(() => world.App.OpenDialog != null, 300));
 
             Login.SignInTests.Press(world.App.OpenDialog, "cancelButton");
@@ -122,7 +122,7 @@ namespace VRMeeting.Tests.Shell
         [Fact]
         public void TheHelpPagesPrivacyPolicyAndEulaOpenTheirPagesAndClosingThePolicyTakesItsBackdropAway()
         {
-            OpenSettingsInTheRoom().OnHelpSettingPressed();
+            Login.SignInTests.Press(OpenSettingsInTheRoom(), "helpSettingsButton");
             PDSHelpSettingsMenuController help = UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>();
 
             Login.SignInTests.Press(help, "privacyPolicyButton");
@@ -130,7 +130,7 @@ namespace VRMeeting.Tests.Shell
             Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl == UrlUtils.PrivacyEN, 100));
             Assert.True(BackdropUiManager.instance.IsShown);
             WebpageLegalInfoMenuController legal = UnityEngine.Object.FindObjectOfType<WebpageLegalInfoMenuController>();
-            legal.OnCloseButtonClicked();
+            Login.SignInTests.Press(legal, "closeButton");
             Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
             Assert.False(BackdropUiManager.instance.IsShown);
 
@@ -143,7 +143,7 @@ namespace VRMeeting.Tests.Shell
         public void SendLogOnTheHelpPageOpensTheUploadLogMenuBeforeTheUserAndClosesTheSettings()
         {
             PDSGlobalSettingsMenuController settings = OpenSettingsInTheRoom();
-            settings.OnHelpSettingPressed();
+            Login.SignInTests.Press(settings, "helpSettingsButton");
 
             Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSHelpSettingsMenuController>(), "sendLogButton");
             UnityHost.Run(2);
@@ -159,7 +159,7 @@ namespace VRMeeting.Tests.Shell
         [Fact]
         public void TheGeneralPagesScrollBarJumpsWhereThePointerPressesItAndItsHandleFollowsTheDraggingPointer()
         {
-            OpenSettingsInTheRoom().OnGeneralSettingPressed();
+            Login.SignInTests.Press(OpenSettingsInTheRoom(), "generalSettingsButton");
             UnityHost.Run(2);
             PDSGeneralSettingsMenuController general = UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>();
             UnityEngine.UI.Scrollbar bar = general.GetComponentInChildren<UnityEngine.UI.Scrollbar>();

@@ -42,7 +42,7 @@ namespace VRMeeting.Tests.Shell
                 Assert.Equal("Settings", Text(settings, "titleGlobalSettingsText"));
                 Assert.False(settingsButton.gameObject.activeInHierarchy);
 
-                settings.OnLanguageSettingPressed();
+                Login.SignInTests.Press(settings, "languageSettingsButton");
                 Object.FindObjectOfType<PDSLanguageSettingsMenuController>().OnZhTwSelected();
 
                 Assert.Equal("設定", Text(settings, "titleGlobalSettingsText"));
@@ -87,7 +87,7 @@ namespace VRMeeting.Tests.Shell
                 Login.SignInTests.Press(language, zhuyin ? "ZhuyinCheckboxChecked" : "ZhuyinCheckboxUnchecked");
                 Assert.Equal(!zhuyin, (PDSSettingsUtils.GetKeyboardLanguage() & (int)KeyboardLanguageType.ChineseZhuyin) != 0);
                 Assert.True(language.transform.Find(zhuyin ? "ZhuyinCheckboxUnchecked" : "ZhuyinCheckboxChecked").gameObject.activeSelf);
-                settings.OnHelpSettingPressed();
+                Login.SignInTests.Press(settings, "helpSettingsButton");
                 Assert.False(dropDown.IsExpanded());
             }
         }

@@ -43,9 +43,9 @@ namespace VRMeeting.Tests.Shell
                 Assert.Matches(@"^\d\d:\d\d$", Text(clock, "timeTextField"));
                 Assert.Equal(DateTime.Now.ToString("D", new CultureInfo("en-US")), Text(clock, "dateTextField"));
 
-                UnityEngine.Object.FindObjectOfType<PDSSettingsFunction>().CreateSettingsMenu();
+                Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSSettingsFunction>(), "collider");
                 UnityHost.Run(30);
-                UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>().OnLanguageSettingPressed();
+                Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>(), "languageSettingsButton");
                 UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>().OnZhTwSelected();
                 EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
                 UnityHost.Run(30);

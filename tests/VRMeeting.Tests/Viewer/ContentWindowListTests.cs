@@ -38,7 +38,7 @@ namespace VRMeeting.Tests.Viewer
                 Publish(bob, "bob-cat");
 
                 Assert.True(UnityHost.RunUntil(() => list.ItemsCount == 1, 600), "window not listed");
-                canvas.OnContentWindowIconClick();
+                canvas.transform.Find("UIRoot/contentWindowsButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 list.GetComponentInChildren<ViewerContentWindowItemController>().GetComponentInChildren<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(list.IsContentViewUiVisible);
                 Assert.NotNull(list.SelectedContentWindowGameObject);
@@ -53,10 +53,10 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(1);
                 Assert.True(((GameObject)typeof(UserProfile2DView).GetField("presenterIcon", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(bobsItem)).activeSelf);
                 GameObject cat = list.SelectedContentWindowGameObject;
-                list.OnRightArrowButtonClick();
+                list.transform.Find("UIRoot/rightArrowButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.NotEqual(cat, list.SelectedContentWindowGameObject);
                 Assert.NotNull(list.SelectedContentWindowGameObject);
-                list.OnLeftArrowButtonClick();
+                list.transform.Find("UIRoot/leftArrowButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.Equal(cat, list.SelectedContentWindowGameObject);
                 list.transform.Find("UIRoot/closeButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.False(list.IsContentViewUiVisible);

@@ -73,7 +73,7 @@ namespace VRMeeting.Tests.Viewer
                 Login.SignInTests.Press(Object.FindObjectOfType<NewLobby.NewLobbyLandingController>(), "SettingBtn");
                 Menu.PDSGlobalSettingsMenuController settings = null;
                 Assert.True(UnityHost.RunUntil(() => (settings = Object.FindObjectOfType<Menu.PDSGlobalSettingsMenuController>()) != null, 100));
-                settings.OnGeneralSettingPressed();
+                Login.SignInTests.Press(settings, "generalSettingsButton");
                 Object.FindObjectOfType<Menu.PDSGeneralSettingsMenuController>().OnVisualQualityChanged((int)VisualQuality.Low);
                 UnityHost.Run(60);
                 // He keeps the second preset as his active avatar on the avatar service.
@@ -87,7 +87,7 @@ namespace VRMeeting.Tests.Viewer
                 SocialManager.instance.AccountSignOut();
                 app = app.StartAgain(new[] { "--ViewerMode" });
                 UnityHost.RealTime = true;
-                TheCanvas(app).OnViveportAccountClicked();
+                TheCanvas(app).transform.Find("UIRoot/AccountRoot/viveportAccountButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1200), "stuck in " + app.State);
                 Assert.Null(Object.FindObjectOfType<LoadPersonalResourceStateCanvasController>());
                 Assert.Equal(VisualQuality.Low, PDSSettingsUtils.GetVisualQuality());
