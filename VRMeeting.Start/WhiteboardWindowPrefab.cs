@@ -62,7 +62,9 @@ namespace VRMeeting.Start
             WhiteboardCaptureHelper captureHelper = board.AddComponent<WhiteboardCaptureHelper>();
             VRMeetingStart.Wire(captureHelper, "snapshotCamera", Child(board, "SnapshotCamera").AddComponent<Camera>());
             VRMeetingStart.Wire(controller, "captureHelper", captureHelper);
+            // The clear-canvas dialog, hidden until the clear button opens it.
             GameObject dialog = Child(window, "ClearCanvasDialog");
+            dialog.SetActive(false);
             PDSContentWindowWhiteboardDialogController dialogController = dialog.AddComponent<PDSContentWindowWhiteboardDialogController>();
             VRMeetingStart.Wire(dialogController, "dialogRoot", dialog);
             // Its confirm and cancel buttons.

@@ -108,10 +108,13 @@ namespace VRMeeting.Tests.Collab
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
             WhiteboardLine line = opened.whiteboardController.GetAllLines()[0];
 
-            // The window's clear button, cancelled in its dialog: the dialog goes, the line stays.
+            // The window's clear button opens its dialog (hidden until then); cancelled, the dialog goes, the line stays.
+            GameObject dialog = opened.whiteboardController.transform.Find("ClearCanvasDialog").gameObject;
+            Assert.False(dialog.activeSelf);
             Login.SignInTests.Press(opened.whiteboardController, "CanvasButtons/clearCanvasBtn");
+            Assert.True(dialog.activeSelf);
             Login.SignInTests.Press(opened.whiteboardController, "ClearCanvasDialog/cancelBtn");
-            Assert.False(opened.whiteboardController.transform.Find("ClearCanvasDialog").gameObject.activeSelf);
+            Assert.False(dialog.activeSelf);
             Assert.Single(opened.whiteboardController.GetAllLines());
             // Confirmed in its dialog: the lines go at the web service, then on the board.
             room.Record<WhiteboardClearCanvasEvent>();
