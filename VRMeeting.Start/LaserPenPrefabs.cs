@@ -20,9 +20,7 @@ namespace VRMeeting.Start
             GameObject syncMenu = (GameObject)typeof(PDSSyncMenuPocDevice)
                 .GetField("syncMenuPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(syncMenuDevice);
             PDSSyncMenuView view = syncMenu.GetComponentInChildren<PDSSyncMenuView>(true);
-            GameObject button = new GameObject("LaserPenToolButton");
-            button.transform.SetParent(view.transform, false);
-            VRMeetingStart.Wire(view, "laserPenToolButtonMenuController", button.AddComponent<PDSLaserPenToolButtonMenuController>());
+            VRMeetingStart.Wire(view, "laserPenToolButtonMenuController", SyncMenuFunctionsPrefab.ToolButton<PDSLaserPenToolButtonMenuController>(view.transform, "LaserPenToolButton", 0f));
         }
     }
 }

@@ -35,8 +35,22 @@ namespace VRMeeting.Start
             }
             time.AddComponent<PDSTimeMenuController>();
 
-            VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "drawingPenToolButtonMenuController", Child(view, "DrawingPenToolButton").AddComponent<PDSDrawingPenToolButtonMenuController>());
-            VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "cameraToolButtonMenuController", Child(view, "CameraToolButton").AddComponent<PDSCameraToolButtonMenuController>());
+            VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "drawingPenToolButtonMenuController", ToolButton<PDSDrawingPenToolButtonMenuController>(view, "DrawingPenToolButton", -0.1f));
+            VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "cameraToolButtonMenuController", ToolButton<PDSCameraToolButtonMenuController>(view, "CameraToolButton", 0.1f));
+        }
+
+        /// <summary>
+        /// A tool button of the sync menu, in the menu's row of tools: a box on the UI layer the laser pointers hit, whose
+        /// trigger press selects the tool for the pressing hand.
+        /// </summary>
+        internal static T ToolButton<T>(Transform view, string name, float x) where T : PDSIToolButtonMenuController
+        {
+            GameObject button = Child(view, name);
+            button.transform.localPosition = new Vector3(x, 0f, 0f);
+            button.AddComponent<BoxCollider>().size = new Vector3(0.08f, 0.08f, 0.01f);
+            T tool = button.AddComponent<T>();
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(button).press.triggerPressDownEvents, tool.SelectOnTool);
+            return tool;
         }
 
         /// <summary>The sync menu prefab's view, which the sync menu's functions sit on.</summary>

@@ -34,7 +34,7 @@ namespace VRMeeting.Tests.Collab
                 // The sync menu's camera button puts the camera in Ann's right hand; Bob's program shows it in her hand.
                 EventBus.TriggerEvent(new PDSOpenSyncMenuEvent(Hand.RIGHT));
                 UnityHost.Run(30);
-                Object.FindObjectOfType<PDSSyncMenuView>().CameraToolButtonMenuController.SelectOnTool(Hand.RIGHT);
+                Shell.SyncMenuTests.PointAndPress(Object.FindObjectOfType<PDSSyncMenuView>().CameraToolButtonMenuController);
                 ScreenCaptureNetworkViewController seen = null;
                 Assert.True(UnityHost.RunUntil(() => (seen = Object.FindObjectOfType<ScreenCaptureNetworkViewController>()) != null, 300));
                 Assert.Equal(("ann", Hand.RIGHT), (seen.TargetUserID, seen.TargetHand));

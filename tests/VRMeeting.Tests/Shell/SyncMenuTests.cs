@@ -54,11 +54,11 @@ namespace VRMeeting.Tests.Shell
             {
                 VRMeeting.SyncMenu.Tool.PDSIToolButtonMenuController pen = OpenTheSyncMenuBesideThe3DPen(out Draw3D.PDSDraw3DDevice drawing);
 
-                pen.SelectOnTool(CommonComponent.Hand.RIGHT);
+                PointAndPress(pen);
                 Assert.True(drawing.IsDrawModeOn);
                 Assert.Equal(CommonComponent.Hand.RIGHT, drawing.myDrawTool.activeHand);
 
-                pen.SelectOnTool(CommonComponent.Hand.RIGHT);
+                PointAndPress(pen);
                 Assert.False(drawing.IsDrawModeOn);
             }
         }
@@ -99,6 +99,20 @@ namespace VRMeeting.Tests.Shell
                 Assert.True(drawing.IsDrawModeOn);
                 Assert.False(laser.activeSelf);
             }
+        }
+
+        // The right controller's pointer on a button of the sync menu, its trigger pulled.
+        internal static void PointAndPress(Component button)
+        {
+            CommonComponent.IInputManager.DisableInput(false);
+            Transform hand = CommonComponent.VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            hand.rotation = Quaternion.LookRotation(button.transform.forward);
+            hand.position += button.transform.position - button.transform.forward * 0.5f - hand.GetComponentInChildren<CommonComponent.ILaserPointer>().transform.position;
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, true);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, false);
+            UnityHost.Run(2);
         }
 
         // In the room, as VRMeetingOnlineRoomState does when the room is entered: the 3D pen and the sync menu devices;
