@@ -8,7 +8,8 @@ namespace VRMeeting.Start
     /// <summary>
     /// What the room's device prefabs hold (the prefabs VRMeetingOnlineRoomState instantiates for a room): the sync menu
     /// device with its sync menu prefab (controller, view, close animation, mute and settings buttons) and floating option button
-    /// prefab, and the local mic device.
+    /// prefab, and the local mic device. The sync menu's wedges (closed until their buttons open them) beside its view: the
+    /// left one holds the tool buttons, the right one the panel buttons (SyncMenuFunctionsPrefab).
     /// </summary>
     internal static class RoomDevicePrefabs
     {
@@ -21,7 +22,7 @@ namespace VRMeeting.Start
         private static void FillSyncMenuDevice(GameObject devicePrefab)
         {
             GameObject syncMenu = UnityHost.NewPrefab("PDSSyncMenu");
-            syncMenu.AddComponent<PDSSyncMenuController>();
+            PDSSyncMenuController controller = syncMenu.AddComponent<PDSSyncMenuController>();
             GameObject view = new GameObject("PDSSyncMenuView");
             view.transform.SetParent(syncMenu.transform, false);
             PDSSyncMenuView syncMenuView = view.AddComponent<PDSSyncMenuView>();
@@ -49,6 +50,16 @@ namespace VRMeeting.Start
             GameObject settingsButton = new GameObject("collider");
             settingsButton.transform.SetParent(settings.transform, false);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Button(settingsButton).OnPressedEvent, settingsFunction.CreateSettingsMenu);
+            foreach (var (wedge, x, openClose) in new (string, float, UnityEngine.Events.UnityAction<CommonComponent.Hand, CommonComponent.InputInfo>)[]
+                { ("leftWedge", -1f, controller.OpenCloseLeftWedge), ("rightWedge", 1f, controller.OpenCloseRightWedge) })
+            {
+                GameObject wedgeObject = new GameObject(wedge);
+                wedgeObject.transform.SetParent(view.transform, false);
+                wedgeObject.transform.localPosition = new Vector3(0.35f * x, 0f, 0f);
+                wedgeObject.SetActive(false);
+                VRMeetingStart.Wire(controller, wedge, wedgeObject);
+                SyncMenuFunctionsPrefab.PressButton(view.transform, wedge + "Button", 0.15f * x, openClose);
+            }
 
             GameObject optionButton = UnityHost.NewPrefab("PDSFloatingOptionButton");
             optionButton.AddComponent<PDSFloatingOptionButtonController>();

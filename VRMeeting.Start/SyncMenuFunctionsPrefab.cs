@@ -1,6 +1,8 @@
 using System.Reflection;
+using CommonComponent;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using VRMeeting.SyncMenu;
 using VRMeeting.SyncMenu.CentralFunction;
 using VRMeeting.SyncMenu.Tool;
@@ -9,7 +11,7 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// The sync menu's room information button, clock, drawing pen button and camera button on its view (beside the mute
-    /// and settings functions).
+    /// and settings functions), and the file browser, virtual desktop and host control panel buttons in its right wedge.
     /// </summary>
     internal static class SyncMenuFunctionsPrefab
     {
@@ -37,20 +39,36 @@ namespace VRMeeting.Start
 
             VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "drawingPenToolButtonMenuController", ToolButton<PDSDrawingPenToolButtonMenuController>(view, "DrawingPenToolButton", -0.1f));
             VRMeetingStart.Wire(view.GetComponent<PDSSyncMenuView>(), "cameraToolButtonMenuController", ToolButton<PDSCameraToolButtonMenuController>(view, "CameraToolButton", 0.1f));
+
+            PDSSyncMenuController syncMenu = view.parent.GetComponent<PDSSyncMenuController>();
+            Transform panels = view.Find("rightWedge");
+            PressButton(panels, "FileBrowserPanelButton", -0.1f, syncMenu.OpenFileBrowserPanel);
+            PressButton(panels, "VirtualDesktopPanelButton", 0f, syncMenu.OpenVirtualDesktopPanel);
+            PressButton(panels, "HostControlPanelButton", 0.1f, syncMenu.OpenHostControlPanel);
         }
 
         /// <summary>
-        /// A tool button of the sync menu, in the menu's row of tools: a box on the UI layer the laser pointers hit, whose
-        /// trigger press selects the tool for the pressing hand.
+        /// A tool button of the sync menu, in the row of tools of its left wedge: a box on the UI layer the laser pointers
+        /// hit, whose trigger press selects the tool for the pressing hand.
         /// </summary>
         internal static T ToolButton<T>(Transform view, string name, float x) where T : PDSIToolButtonMenuController
         {
-            GameObject button = Child(view, name);
+            GameObject button = Child(view.Find("leftWedge"), name);
             button.transform.localPosition = new Vector3(x, 0f, 0f);
             button.AddComponent<BoxCollider>().size = new Vector3(0.08f, 0.08f, 0.01f);
             T tool = button.AddComponent<T>();
             UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(button).press.triggerPressDownEvents, tool.SelectOnTool);
             return tool;
+        }
+
+        /// <summary>A button of the sync menu in a row: a box on the UI layer the laser pointers hit, whose trigger press
+        /// calls press with the pressing hand.</summary>
+        internal static void PressButton(Transform row, string name, float x, UnityAction<Hand, InputInfo> press)
+        {
+            GameObject button = Child(row, name);
+            button.transform.localPosition = new Vector3(x, 0f, 0f);
+            button.AddComponent<BoxCollider>().size = new Vector3(0.08f, 0.08f, 0.01f);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(button).press.triggerPressDownEvents, press);
         }
 
         /// <summary>The sync menu prefab's view, which the sync menu's functions sit on.</summary>

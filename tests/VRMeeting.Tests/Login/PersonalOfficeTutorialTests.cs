@@ -16,8 +16,9 @@ namespace VRMeeting.Tests.Login
     public class PersonalOfficeTutorialTests
     {
         /// <summary>Ann enters her own office in VR for the first time: the office tutorial offers itself, she starts it,
-        /// goes on from the first step once its voice-over has played, opens the sync menu as the next step asks, then
-        /// skips the rest; her saved data marks the tutorial passed and the sync menu is free again.</summary>
+        /// goes on from the first step once its voice-over has played, opens the sync menu as the next step asks, opens
+        /// both its wedges and closes one as the sync menu step asks, then skips the rest; her saved data marks the tutorial
+        /// passed and the sync menu is free again.</summary>
         [Fact]
         public void OwnerStartsTheOfficeTutorialGoesThroughItsFirstStepsAndSkipsTheRest()
         {
@@ -51,6 +52,14 @@ namespace VRMeeting.Tests.Login
                 UnityHost.Run(1);
                 Input.SetMouseButton(1, false);
                 Assert.True(UnityHost.RunUntil(() => next.IsEnable, 300), "opening the sync menu does not let the step go on");
+                next.OnPressDown(Hand.RIGHT, null);
+
+                NextButton("TutorialSyncMenu");
+                Transform syncMenu = Object.FindObjectOfType<VRMeeting.SyncMenu.PDSSyncMenuView>().transform;
+                Shell.SyncMenuTests.PointAndPress(syncMenu.Find("leftWedgeButton"));
+                Shell.SyncMenuTests.PointAndPress(syncMenu.Find("rightWedgeButton"));
+                Shell.SyncMenuTests.PointAndPress(syncMenu.Find("leftWedgeButton"));
+                next = NextButton("TutorialCloseSyncMenu");
 
                 next.transform.parent.parent.Find("BtLeft/SkipBt").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 SignInTests.Press(app.OpenDialog, "confirmButton");

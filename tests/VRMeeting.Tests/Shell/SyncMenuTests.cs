@@ -101,9 +101,35 @@ namespace VRMeeting.Tests.Shell
             }
         }
 
-        // The right controller's pointer on a button of the sync menu, its trigger pulled.
+        [Fact]
+        public void TheSyncMenusRightWedgeOpensWithItsButtonAndItsFileBrowserButtonOpensTheFileBrowser()
+        {
+            // With a headset, in a room with the content-window device.
+            using (new Windows.WindowsRoom())
+            {
+                CommonComponent.IInputManager.DisableInput(false);
+                Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
+                UnityHost.Run(1);
+                PDSSyncMenuController menu = Object.FindObjectOfType<PDSSyncMenuController>(true);
+                ClickAppMenuButton();
+                Assert.True(UnityHost.RunUntil(() => menu.gameObject.activeSelf, 120));
+
+                Transform wedge = menu.transform.Find("PDSSyncMenuView/rightWedge");
+                PointAndPress(wedge.parent.Find("rightWedgeButton"));
+                Assert.True(wedge.gameObject.activeSelf);
+                PointAndPress(wedge.Find("FileBrowserPanelButton"));
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting.PDS.UI.Panel.PDSPanelFileBrowserController>() != null, 60));
+            }
+        }
+
+        // The right controller's pointer on a button of the sync menu, its trigger pulled (a button of a closed wedge
+        // after the wedge's button beside it).
         internal static void PointAndPress(Component button)
         {
+            if (!button.gameObject.activeInHierarchy)
+            {
+                PointAndPress(button.transform.parent.parent.Find(button.transform.parent.name + "Button"));
+            }
             CommonComponent.IInputManager.DisableInput(false);
             Transform hand = CommonComponent.VRSystem.instance.RightControllerManager.ControllerObj.transform;
             hand.rotation = Quaternion.LookRotation(button.transform.forward);

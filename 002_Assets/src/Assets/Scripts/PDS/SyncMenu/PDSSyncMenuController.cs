@@ -1,15 +1,23 @@
 using System;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.PDS.UI.Panel;
+using VRMeeting.Events.SyncMenu;
 using VRMeeting.Menu;
 
 namespace VRMeeting.SyncMenu
 {
     /// <summary>
-    /// The sync menu (the in-room main menu): opens facing the user's head and closes with its close animation.
+    /// The sync menu (the in-room main menu): opens facing the user's head and closes with its close animation. Its left
+    /// wedge holds the tool buttons, its right wedge the panel buttons; each wedge's button opens or closes it.
     /// </summary>
     public class PDSSyncMenuController : MenuController
     {
         public bool useAudio = true;
         public AudioUiController.AudioType audioType = AudioUiController.AudioType.SyncMenu;
+
+        [SerializeField] private GameObject leftWedge;
+        [SerializeField] private GameObject rightWedge;
 
         private PDSSyncMenuView syncMenuView;
 
@@ -29,6 +37,48 @@ namespace VRMeeting.SyncMenu
                 syncMenuView.FaceHmd();
             }
             base.Open(openCompleteCallback);
+        }
+
+        public void OpenCloseLeftWedge(Hand hand, InputInfo info)
+        {
+            leftWedge.SetActive(!leftWedge.activeSelf);
+            if (leftWedge.activeSelf)
+            {
+                EventBus.TriggerEvent(new PDSOpenLeftWedgeEvent());
+            }
+            else
+            {
+                EventBus.TriggerEvent(new PDSCloseLeftWedgeEvent());
+            }
+        }
+
+        public void OpenCloseRightWedge(Hand hand, InputInfo info)
+        {
+            rightWedge.SetActive(!rightWedge.activeSelf);
+            if (rightWedge.activeSelf)
+            {
+                EventBus.TriggerEvent(new PDSOpenRightWedgeEvent());
+            }
+            else
+            {
+                EventBus.TriggerEvent(new PDSCloseRightWedgeEvent());
+            }
+        }
+
+        // The right wedge's panel buttons: the panel opens (or closes) beside the sync menu.
+        public void OpenFileBrowserPanel(Hand hand, InputInfo info)
+        {
+            EventBus.TriggerEvent(new PDSOpenFileBrowserPanelEvent(hand, gameObject));
+        }
+
+        public void OpenVirtualDesktopPanel(Hand hand, InputInfo info)
+        {
+            EventBus.TriggerEvent(new PDSOpenVirtualDesktopPanelEvent(hand, gameObject));
+        }
+
+        public void OpenHostControlPanel(Hand hand, InputInfo info)
+        {
+            EventBus.TriggerEvent(new PDSOpenHostControlPanelEvent(hand, gameObject));
         }
     }
 }
