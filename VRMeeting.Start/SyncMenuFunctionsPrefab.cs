@@ -11,7 +11,7 @@ namespace VRMeeting.Start
 {
     /// <summary>
     /// The sync menu's room information button, clock, drawing pen button and camera button on its view (beside the mute
-    /// and settings functions), and the file browser, virtual desktop and host control panel buttons in its right wedge.
+    /// and settings functions), and the file browser, virtual desktop, host control and whiteboard panel buttons in its right wedge.
     /// </summary>
     internal static class SyncMenuFunctionsPrefab
     {
@@ -45,6 +45,7 @@ namespace VRMeeting.Start
             PressButton(panels, "FileBrowserPanelButton", -0.1f, syncMenu.OpenFileBrowserPanel);
             PressButton(panels, "VirtualDesktopPanelButton", 0f, syncMenu.OpenVirtualDesktopPanel);
             PressButton(panels, "HostControlPanelButton", 0.1f, syncMenu.OpenHostControlPanel);
+            PressButton(panels, "WhiteboardPanelButton", 0.2f, syncMenu.OpenWhiteboardPanel);
         }
 
         /// <summary>

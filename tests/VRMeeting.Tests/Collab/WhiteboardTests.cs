@@ -3,6 +3,8 @@ using System.Linq;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.Whiteboard;
+using VRMeeting.PDS.UI.Panel;
+using VRMeeting.SyncMenu;
 using VRMeeting.Whiteboard;
 using Xunit;
 
@@ -18,36 +20,53 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
-        public void AnnsNewWhiteboardIsKeptInTheFirstFreeSlotUntilSheDeletesIt()
+        public void AnnsWhiteboardPanelCreatesABoardInItsFirstSlotKeepsItAndDeletesIt()
         {
             CollabRoom.SignIn("ann");
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "ann-token";
-            room.Record<WhiteboardCreateResultEvent>();
+            room.Record<WhiteboardWindowOpenEvent>();
             room.Record<WhiteboardDeleteResultEvent>();
-            room.Record<RetrieveWhiteboardListEvent>();
-            // As VRMeetingOnlineRoomState.CreateWhiteboardDevice does when the room is entered.
-            UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.whiteboardDevicePrefab);
+            // As VRMeetingOnlineRoomState does when the room is entered: the content-window, whiteboard and sync menu devices.
+            var devices = VRMeetingPrefabManager.instance.DevicePrefabsCategory;
+            UnityEngine.Object.Instantiate(devices.pdsStackUiDevicePrefab);
+            UnityEngine.Object.Instantiate(devices.whiteboardDevicePrefab);
+            UnityEngine.Object.Instantiate(devices.syncMenuDevicePrefab);
+            UnityHost.Run(1);
+            // With her headset she opens the sync menu, its right wedge and its whiteboard button: the whiteboard panel.
+            IInputManager.DisableInput(false);
+            Shell.SyncMenuTests.ClickAppMenuButton();
+            PDSSyncMenuController menu = UnityEngine.Object.FindObjectOfType<PDSSyncMenuController>(true);
+            Assert.True(UnityHost.RunUntil(() => menu.gameObject.activeSelf, 120));
+            Transform whiteboardButton = menu.transform.Find("PDSSyncMenuView/rightWedge/WhiteboardPanelButton");
+            PDSPanelWhiteboardController panel = OpenPanel(whiteboardButton);
 
-            // The whiteboard dashboard's create button (first slot).
-            EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
-            long boardId = room.WaitFor<WhiteboardCreateResultEvent>().whiteboardData.id;
-            SingleWhiteboardData board = null;
-            Assert.True(UnityHost.RunUntil(() =>
-            {
-                EventBus.TriggerEvent(new GetWhiteboardListEvent());
-                WhiteboardDataSet list = room.Events.OfType<RetrieveWhiteboardListEvent>().Last().whiteboardDataSet;
-                board = list == null ? null : list.whiteboards.FirstOrDefault(b => b.id == boardId);
-                return board != null && board.CustomData.index == 1;
-            }, 600));
+            // The first slot's create button: her new board's window opens.
+            Assert.True(panel.transform.Find("Slot1/createBtn").gameObject.activeSelf);
+            Login.SignInTests.Press(panel, "Slot1/createBtn");
+            long boardId = room.WaitFor<WhiteboardWindowOpenEvent>().boardId;
+            // The panel, opened again once the web service keeps the board's slot, shows the board there.
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.Contains("OnGetSelfWhiteboardListSucc")) >= 2, 600));
+            Shell.SyncMenuTests.PointAndPress(whiteboardButton);
+            Assert.True(UnityHost.RunUntil(() => panel == null, 60));
+            panel = OpenPanel(whiteboardButton);
+            Assert.True(panel.transform.Find("Slot1/openBtn").gameObject.activeSelf);
+            Assert.False(panel.transform.Find("Slot1/createBtn").gameObject.activeSelf);
 
-            // The dashboard's delete button: the board is gone from her list.
-            EventBus.TriggerEvent(new WhiteboardDeleteEvent(boardId));
-            Assert.True(room.WaitFor<WhiteboardDeleteResultEvent>().isSucc);
-            Assert.True(UnityHost.RunUntil(() =>
-            {
-                EventBus.TriggerEvent(new GetWhiteboardListEvent());
-                return room.Events.OfType<RetrieveWhiteboardListEvent>().Last().whiteboardDataSet.whiteboards.Length == 0;
-            }, 600));
+            // Its delete button: the board is gone, its slot free again.
+            Login.SignInTests.Press(panel, "Slot1/deleteBtn");
+            WhiteboardDeleteResultEvent deleted = room.WaitFor<WhiteboardDeleteResultEvent>();
+            Assert.True(deleted.isSucc);
+            Assert.Equal(boardId, deleted.boardId);
+            Assert.True(panel.transform.Find("Slot1/createBtn").gameObject.activeSelf);
+            Assert.False(panel.transform.Find("Slot1/openBtn").gameObject.activeSelf);
+        }
+
+        private static PDSPanelWhiteboardController OpenPanel(Transform whiteboardButton)
+        {
+            Shell.SyncMenuTests.PointAndPress(whiteboardButton);
+            PDSPanelWhiteboardController panel = null;
+            Assert.True(UnityHost.RunUntil(() => (panel = UnityEngine.Object.FindObjectOfType<PDSPanelWhiteboardController>()) != null, 60));
+            return panel;
         }
     }
 }

@@ -8,7 +8,7 @@ namespace VRMeeting.Tests.Shell
     public class SyncMenuTests
     {
         // The PC's app menu button is the right mouse button.
-        private static void ClickAppMenuButton()
+        internal static void ClickAppMenuButton()
         {
             Input.SetMouseButton(1, true);
             UnityHost.Run(1);

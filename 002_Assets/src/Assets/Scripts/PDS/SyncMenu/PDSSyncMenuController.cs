@@ -80,5 +80,10 @@ namespace VRMeeting.SyncMenu
         {
             EventBus.TriggerEvent(new PDSOpenHostControlPanelEvent(hand, gameObject));
         }
+
+        public void OpenWhiteboardPanel(Hand hand, InputInfo info)
+        {
+            EventBus.TriggerEvent(new PDSOpenWhiteboardPanelEvent(hand, gameObject));
+        }
     }
 }
