@@ -41,27 +41,24 @@ namespace VRMeeting.SyncMenu
 
         public void OpenCloseLeftWedge(Hand hand, InputInfo info)
         {
-            leftWedge.SetActive(!leftWedge.activeSelf);
-            if (leftWedge.activeSelf)
-            {
-                EventBus.TriggerEvent(new PDSOpenLeftWedgeEvent());
-            }
-            else
-            {
-                EventBus.TriggerEvent(new PDSCloseLeftWedgeEvent());
-            }
+            OpenCloseWedge<PDSOpenLeftWedgeEvent, PDSCloseLeftWedgeEvent>(leftWedge);
         }
 
         public void OpenCloseRightWedge(Hand hand, InputInfo info)
         {
-            rightWedge.SetActive(!rightWedge.activeSelf);
-            if (rightWedge.activeSelf)
+            OpenCloseWedge<PDSOpenRightWedgeEvent, PDSCloseRightWedgeEvent>(rightWedge);
+        }
+
+        private static void OpenCloseWedge<TOpen, TClose>(GameObject wedge) where TOpen : new() where TClose : new()
+        {
+            wedge.SetActive(!wedge.activeSelf);
+            if (wedge.activeSelf)
             {
-                EventBus.TriggerEvent(new PDSOpenRightWedgeEvent());
+                EventBus.TriggerEvent(new TOpen());
             }
             else
             {
-                EventBus.TriggerEvent(new PDSCloseRightWedgeEvent());
+                EventBus.TriggerEvent(new TClose());
             }
         }
 
