@@ -1,5 +1,4 @@
 using UnityEngine;
-using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
 using static VRMeeting.Start.WindowsPrefabs;
 
@@ -14,11 +13,8 @@ namespace VRMeeting.Start
     {
         internal static void Fill(VRMeetingPrefabManager prefabManager)
         {
-            GameObject panel = UnityHost.NewPrefab("PDSPanelVirtualDesktop");
-            PDSPanelVirtualDesktopController controller = panel.AddComponent<PDSPanelVirtualDesktopController>();
-            WindowsPrefabs.StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
-            VRMeetingStart.WireClicks(panel.transform.Find("StatusBar"), ("closeBtn", controller.OnCloseBtnPressUp));
-            WindowsPrefabs.View(controller);
+            PDSPanelVirtualDesktopController controller = Panel<PDSPanelVirtualDesktopController>("PDSPanelVirtualDesktop", c => c.OnCloseBtnPressUp);
+            GameObject panel = controller.gameObject;
 
             GameObject conCall = Child(panel, "ConferenceCall");
             PDSPanelConferenceCallView view = conCall.AddComponent<PDSPanelConferenceCallView>();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.Whiteboard;
 using static VRMeeting.Start.WindowsPrefabs;
@@ -15,11 +14,8 @@ namespace VRMeeting.Start
     {
         internal static void Fill(VRMeetingPrefabManager prefabManager)
         {
-            GameObject panel = UnityHost.NewPrefab("PDSPanelWhiteboard");
-            PDSPanelWhiteboardController controller = panel.AddComponent<PDSPanelWhiteboardController>();
-            WindowsPrefabs.StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
-            VRMeetingStart.WireClicks(panel.transform.Find("StatusBar"), ("closeBtn", controller.OnCloseBtnPressUp));
-            WindowsPrefabs.View(controller);
+            PDSPanelWhiteboardController controller = Panel<PDSPanelWhiteboardController>("PDSPanelWhiteboard", c => c.OnCloseBtnPressUp);
+            GameObject panel = controller.gameObject;
 
             GameObject[] slots = new GameObject[WhiteboardDevice.MaxWhiteboardNumber];
             for (int i = 0; i < slots.Length; i++)

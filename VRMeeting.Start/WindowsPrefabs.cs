@@ -61,12 +61,8 @@ namespace VRMeeting.Start
 
         private static GameObject FileBrowser()
         {
-            GameObject fileBrowser = UnityHost.NewPrefab("PDSPanelFileBrowser");
-            PDSPanelFileBrowserController controller = fileBrowser.AddComponent<PDSPanelFileBrowserController>();
-            StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
-            // A panel's close button closes the panel (its plain bar's close does nothing).
-            VRMeetingStart.WireClicks(fileBrowser.transform.Find("StatusBar"), ("closeBtn", controller.OnCloseBtnPressUp));
-            View(controller);
+            PDSPanelFileBrowserController controller = Panel<PDSPanelFileBrowserController>("PDSPanelFileBrowser", c => c.OnCloseBtnPressUp);
+            GameObject fileBrowser = controller.gameObject;
             // The upload hint's text is its link: a press opens a web page window beside the browser.
             PDSPanelFileBrowserHintController hint = fileBrowser.GetComponentInChildren<PDSPanelFileBrowserHintController>(true);
             VRMeetingStart.Button(hint.transform.Find("hintText").gameObject);
@@ -221,6 +217,17 @@ namespace VRMeeting.Start
 
         // The window's (or panel's) look: its focus frame is off until it is focused, its blocker and the blocker's loading
         // circle until it waits for something.
+        /// <summary>A panel of the content-window system: its prefab with the controller, a plain status bar whose close button
+        /// closes the panel (the plain bar's own close does nothing), and its view.</summary>
+        internal static T Panel<T>(string name, System.Func<T, UnityEngine.Events.UnityAction> close) where T : PDSUiStackObj
+        {
+            T controller = UnityHost.NewPrefab(name).AddComponent<T>();
+            StatusBar<PDSStatusBarBaseController, PDSStatusBarBaseView>(controller);
+            VRMeetingStart.WireClicks(controller.transform.Find("StatusBar"), ("closeBtn", close(controller)));
+            View(controller);
+            return controller;
+        }
+
         internal static void View(PDSUiStackObj window)
         {
             PDSUiStackObjView view = Child(window.gameObject, "View").AddComponent<PDSUiStackObjView>();
