@@ -58,7 +58,7 @@ namespace VRMeeting.Start
                 wedgeObject.transform.localPosition = new Vector3(0.35f * x, 0f, 0f);
                 wedgeObject.SetActive(false);
                 VRMeetingStart.Wire(controller, wedge, wedgeObject);
-                SyncMenuFunctionsPrefab.PressButton(view.transform, wedge + "Button", 0.15f * x, openClose);
+                SyncMenuFunctionsPrefab.PressButton(view.transform, wedge + "Button", 0.15f * x, _ => openClose);
             }
 
             GameObject optionButton = UnityHost.NewPrefab("PDSFloatingOptionButton");

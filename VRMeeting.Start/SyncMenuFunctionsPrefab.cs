@@ -42,10 +42,10 @@ namespace VRMeeting.Start
 
             PDSSyncMenuController syncMenu = view.parent.GetComponent<PDSSyncMenuController>();
             Transform panels = view.Find("rightWedge");
-            PressButton(panels, "FileBrowserPanelButton", -0.1f, syncMenu.OpenFileBrowserPanel);
-            PressButton(panels, "VirtualDesktopPanelButton", 0f, syncMenu.OpenVirtualDesktopPanel);
-            PressButton(panels, "HostControlPanelButton", 0.1f, syncMenu.OpenHostControlPanel);
-            PressButton(panels, "WhiteboardPanelButton", 0.2f, syncMenu.OpenWhiteboardPanel);
+            PressButton(panels, "FileBrowserPanelButton", -0.1f, _ => syncMenu.OpenFileBrowserPanel);
+            PressButton(panels, "VirtualDesktopPanelButton", 0f, _ => syncMenu.OpenVirtualDesktopPanel);
+            PressButton(panels, "HostControlPanelButton", 0.1f, _ => syncMenu.OpenHostControlPanel);
+            PressButton(panels, "WhiteboardPanelButton", 0.2f, _ => syncMenu.OpenWhiteboardPanel);
         }
 
         /// <summary>
@@ -54,22 +54,19 @@ namespace VRMeeting.Start
         /// </summary>
         internal static T ToolButton<T>(Transform view, string name, float x) where T : PDSIToolButtonMenuController
         {
-            GameObject button = Child(view.Find("leftWedge"), name);
-            button.transform.localPosition = new Vector3(x, 0f, 0f);
-            button.AddComponent<BoxCollider>().size = new Vector3(0.08f, 0.08f, 0.01f);
-            T tool = button.AddComponent<T>();
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(button).press.triggerPressDownEvents, tool.SelectOnTool);
-            return tool;
+            return PressButton(view.Find("leftWedge"), name, x, button => button.AddComponent<T>().SelectOnTool).GetComponent<T>();
         }
 
         /// <summary>A button of the sync menu in a row: a box on the UI layer the laser pointers hit, whose trigger press
-        /// calls press with the pressing hand.</summary>
-        internal static void PressButton(Transform row, string name, float x, UnityAction<Hand, InputInfo> press)
+        /// calls what press gives for the button, with the pressing hand.</summary>
+        internal static GameObject PressButton(Transform row, string name, float x, System.Func<GameObject, UnityAction<Hand, InputInfo>> press)
         {
             GameObject button = Child(row, name);
             button.transform.localPosition = new Vector3(x, 0f, 0f);
             button.AddComponent<BoxCollider>().size = new Vector3(0.08f, 0.08f, 0.01f);
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(button).press.triggerPressDownEvents, press);
+            UnityAction<Hand, InputInfo> pressed = press(button);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(button).press.triggerPressDownEvents, pressed);
+            return button;
         }
 
         /// <summary>The sync menu prefab's view, which the sync menu's functions sit on.</summary>
