@@ -187,6 +187,8 @@ namespace MeetingWebService
                 ["guestCode"] = partCode,
                 ["area"] = "local",
                 ["areaAddress"] = BaseUrl,
+                // The areas the room can be reached in (one here), which the room login checks for speed (health/checkspeed).
+                ["areaList"] = new JsonArray(new JsonObject { ["area"] = "local", ["address"] = BaseUrl }),
             };
         }
 

@@ -78,6 +78,8 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.WaitState), 1800), "stuck in " + world.App.State);
             Assert.Contains("IntroduceState -> WaitState", world.App.StateChanges);
             Assert.Equal("777001", VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
+            // The join's area list is checked for speed: downloads go to the fastest area, the room's one.
+            Assert.True(UnityHost.RunUntil(() => ((VRMeetingWebRequestManager)world.Web).GetFastAreaKey() == "local", 600), "no area chosen");
         }
 
         [Fact]
