@@ -3,6 +3,7 @@ using System.Linq;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.Whiteboard;
+using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.Panel;
 using VRMeeting.SyncMenu;
 using VRMeeting.Whiteboard;
@@ -43,7 +44,8 @@ namespace VRMeeting.Tests.Collab
             // The first slot's create button: her new board's window opens.
             Assert.True(panel.transform.Find("Slot1/createBtn").gameObject.activeSelf);
             Login.SignInTests.Press(panel, "Slot1/createBtn");
-            long boardId = room.WaitFor<WhiteboardWindowOpenEvent>().boardId;
+            WhiteboardWindowOpenEvent opened = room.WaitFor<WhiteboardWindowOpenEvent>();
+            long boardId = opened.boardId;
             // The panel, opened again once the web service keeps the board's slot, shows the board there.
             Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.Contains("OnGetSelfWhiteboardListSucc")) >= 2, 600));
             Shell.SyncMenuTests.PointAndPress(whiteboardButton);
@@ -51,6 +53,15 @@ namespace VRMeeting.Tests.Collab
             panel = OpenPanel(whiteboardButton);
             Assert.True(panel.transform.Find("Slot1/openBtn").gameObject.activeSelf);
             Assert.False(panel.transform.Find("Slot1/createBtn").gameObject.activeSelf);
+            // Its open button while the board's window is open opens no second window of it; once closed, it opens it again.
+            Login.SignInTests.Press(panel, "Slot1/openBtn");
+            UnityHost.Run(10);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<PDSContentWindowWhiteboardController>());
+            Login.SignInTests.Press(opened.whiteboardController, "StatusBar/closeBtn");
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
+            Login.SignInTests.Press(panel, "Slot1/openBtn");
+            Assert.Equal(boardId, room.WaitFor<WhiteboardWindowOpenEvent>().boardId);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<PDSContentWindowWhiteboardController>());
 
             // Its delete button: the board is gone, its slot free again.
             Login.SignInTests.Press(panel, "Slot1/deleteBtn");

@@ -13,6 +13,7 @@ namespace VRMeeting.PDS.UI.Panel
     {
         [SerializeField] private GameObject[] slots;
         private long[] boardIds = new long[WhiteboardDevice.MaxWhiteboardNumber];
+        private bool[] boardOpened = new bool[WhiteboardDevice.MaxWhiteboardNumber];
         private int creatingIdx = WhiteboardDevice.InvalidId;
 
         private void Awake()
@@ -48,8 +49,14 @@ namespace VRMeeting.PDS.UI.Panel
             EventBus.TriggerEvent(new WhiteboardCreateEvent(gameObject, boardIdx));
         }
 
+        // A board whose window is open (the device's list marks it, as its debug menu offers no open button for it) is not opened again.
         public void OnOpenBtnClick(int boardIdx)
         {
+            EventBus.TriggerEvent(new GetWhiteboardListEvent());
+            if (boardOpened[boardIdx - 1])
+            {
+                return;
+            }
             WhiteboardDataPackage pack = new WhiteboardDataPackage(boardIdx, boardIds[boardIdx - 1], 2f);
             EventBus.TriggerEvent(new PDSCreateWhiteboardWindowEvent(Hand.RIGHT, gameObject, pack));
         }
@@ -64,6 +71,7 @@ namespace VRMeeting.PDS.UI.Panel
             for (int i = 0; i < boardIds.Length; ++i)
             {
                 boardIds[i] = WhiteboardDevice.InvalidId;
+                boardOpened[i] = false;
             }
             if (inEvent.whiteboardDataSet != null && inEvent.whiteboardDataSet.whiteboards != null)
             {
@@ -72,6 +80,7 @@ namespace VRMeeting.PDS.UI.Panel
                     if (board.CustomData != null && board.CustomData.index >= 1 && board.CustomData.index <= boardIds.Length)
                     {
                         boardIds[board.CustomData.index - 1] = board.id;
+                        boardOpened[board.CustomData.index - 1] = board.IsOpened;
                     }
                 }
             }
