@@ -136,9 +136,10 @@ namespace VRMeeting.Start
             modelRoot.gameObject.AddComponent<LODGroup>().SetLODs(new[] { new LOD(0.5f, new Renderer[0]) });
             VRMeetingStart.Wire(avatarBase, "modelRoot", modelRoot);
             VRMeetingStart.Wire(avatarBase, "headModelRoot", headModel);
-            // The head bone and its top, which worn glasses (and hair) hang on.
+            // The head bone and its top, which worn glasses (and hair) hang on; the head bone is the hair's bone root too.
             VRMeetingStart.Wire(avatarBase, "headBone", head);
             VRMeetingStart.Wire(avatarBase, "headTopBone", Bone("HeadTop", head, 0f, 0.2f, 0f));
+            VRMeetingStart.Wire(avatarBase, "hairBoneRoot", head);
             avatarBase.Type = AvatarType.Stylized;
             LanneVoController controller = root.AddComponent<LanneVoController>();
             controller.AvatarData.EyeCenterOffset = new Vector3(0f, 0.1f, 0.08f);

@@ -199,7 +199,7 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
-        public void BobsOwnAvatarFromTheServiceIsMadeWithItsFaceItsGlassesOnItsHeadAndItsBodyShape()
+        public void BobsOwnAvatarFromTheServiceIsMadeWithItsFaceItsGlassesAndHairOnItsHeadAndItsBodyShape()
         {
             // Bob's own avatar in the avatar service, with the glasses, clothes, body shape, skin colour and face (its binary data)
             // his avatar creator gave it; the glasses' and clothes' models are in the local avatar assets (the test supplies them:
@@ -208,7 +208,7 @@ namespace VRMeeting.Tests.Avatar
             {
                 TextAsset ids = Resources.Load<TextAsset>("AvatarPrefabs/avatar_deco_id_path");
                 Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset(ids.text.TrimEnd('}') + ",\"glasses_01\":\"AvatarPrefabs/Glasses/\","
-                    + "\"upperbody_male_id_9\":\"AvatarPrefabs/Top/\",\"lowerbody_male_id_6\":\"AvatarPrefabs/Pants/\"}"));
+                    + "\"upperbody_male_id_9\":\"AvatarPrefabs/Top/\",\"lowerbody_male_id_6\":\"AvatarPrefabs/Pants/\",\"hair_01\":\"AvatarPrefabs/Hair/\"}"));
                 RegisterBodyPart("Top", "Upper.");
                 RegisterBodyPart("Pants", "Lower.");
                 Resources.Register("AvatarPrefabs/Glasses/deco_settings", new TextAsset("{\"ModelLod1Path\":\"glasses_01\"}"));
@@ -220,11 +220,21 @@ namespace VRMeeting.Tests.Avatar
                 marker.modelRoot.SetParent(glasses.transform, false);
                 new GameObject("Lens").AddComponent<MeshRenderer>().transform.SetParent(marker.modelRoot, false);
                 Resources.Register("AvatarPrefabs/Glasses/glasses_01", glasses);
+                // A hair (its model root gives its place on the hair bone, its renderer root holds its renderer).
+                Resources.Register("AvatarPrefabs/Hair/deco_settings", new TextAsset("{\"ModelLod1Path\":\"hair_01\"}"));
+                GameObject hair = UnityHost.NewPrefab("hair_01");
+                var hairMarker = hair.AddComponent<LanneVo.Model.ModelPrefabStructureMarker>();
+                hairMarker.modelRoot = new GameObject("HairModel").transform;
+                hairMarker.modelRoot.SetParent(hair.transform, false);
+                hairMarker.rendererRoot = new GameObject("HairRenderers").transform;
+                hairMarker.rendererRoot.SetParent(hair.transform, false);
+                new GameObject("Hair").AddComponent<SkinnedMeshRenderer>().transform.SetParent(hairMarker.rendererRoot, false);
+                Resources.Register("AvatarPrefabs/Hair/hair_01", hair);
 
                 var avatarData = VRMeetingAvatarCreatorManager.instance.GetComponent<LanneVo.AvatarData.AvatarDataManager>();
                 LanneVo.AvatarData.LanneVoData annsOwn = avatarData.CurrentAvatarData;
                 avatarData.CurrentAvatarData = new LanneVo.AvatarData.LanneVoData(LanneVo.AvatarCreator.AvatarType.Stylized,
-                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1, glassesStyle = "glasses_01", skinColor = "FFE0BD", skinTone = "FFE0BD",
+                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1, glassesStyle = "glasses_01", hairStyle = "hair_01", skinColor = "FFE0BD", skinTone = "FFE0BD",
                         upperBodyStyle = "upperbody_male_id_9", lowerBodyStyle = "lowerbody_male_id_6", bodyTypeFatRate = -40f, bodyTypeMuscleRate = 30f }));
                 bool uploaded = false;
                 avatarData.UploadCurrentAvatarData("bob-token", () => uploaded = true, e => throw new Exception(e));
@@ -247,6 +257,9 @@ namespace VRMeeting.Tests.Avatar
             Transform worn = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.Glasses);
             Assert.True(worn != null && worn.parent == body.ModelRoot, "no glasses worn");
             Assert.NotNull(bobs.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).Find("GlassesBone"));
+            // His hair is on his head.
+            Transform hairWorn = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.Hair);
+            Assert.True(hairWorn != null && hairWorn.parent == body.HeadBone, "no hair worn");
             // His face: the face texture his avatar creator uploaded, put on by the face compute shader (blank here: no GPU).
             Texture face = body.HeadModelRoot.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture;
             Assert.True(face != null && face.width == 64, "no face texture");
