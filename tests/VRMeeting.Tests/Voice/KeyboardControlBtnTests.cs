@@ -16,9 +16,20 @@ namespace VRMeeting.Tests.Voice
             using (var world = new LoginWorld())
             {
                 ViveportUserLoginMenuController menu = SignInTests.WaitForLoginMenu();
-                SignInTests.Press(menu, "PasswordField");
+                // The mail's keyboard (the field emptied of a mail an earlier sign-in kept): its clear button is on only
+                // while there is text to clear.
+                SignInTests.Type(() => SignInTests.Press(menu, "UsernameField"), "");
+                SignInTests.Press(menu, "UsernameField");
                 MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
                 KeyboardControlBtnController buttons = keyboard.GetComponent<KeyboardControlBtnController>();
+                Assert.False(Button(buttons, "clearStringBtn").IsEnable);
+                SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "Key_a");
+                Assert.True(Button(buttons, "clearStringBtn").IsEnable);
+                Button(buttons, "clearStringBtn").OnPressDown(Hand.RIGHT, null);
+                Assert.Equal("", keyboard.CurrentInputString);
+                Assert.False(Button(buttons, "clearStringBtn").IsEnable);
+
+                SignInTests.Press(menu, "PasswordField");
 
                 // In the lobby: no voice typing, language change or settings; a password hides its text.
                 Assert.False(Button(buttons, "voiceBtn").IsEnable);

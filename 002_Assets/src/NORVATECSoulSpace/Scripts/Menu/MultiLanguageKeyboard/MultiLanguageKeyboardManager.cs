@@ -155,6 +155,8 @@ namespace VRMeeting.Menu
             }
             controlBtns.ClearOnCloseBtnClickedCallback();
             controlBtns.AddOnCloseBtnClickedCallback(OnCloseBtnClicked);
+            // The clear button is on while there is text to clear.
+            GetKeyboard().SetCurrentInputEmptyCallback(controlBtns.SetClearStringBtnEnabled);
         }
 
         private void OnCloseBtnClicked()
