@@ -1,0 +1,60 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the room states need the avatar managers.
+using System;
+using System.IO;
+using CommonComponent;
+using CommonComponent.MicrophoneRecording;
+using UnityEngine;
+using uWindowCapture;
+using VRMeeting.Events.PDS.UI.ContentWindow;
+using VRMeeting.Menu;
+using VRMeeting.Menu.MultiLangKeyboard;
+using VRMeeting.PDS.UI.ContentWindow;
+using VRMeeting.Tests.Login;
+using VRMeeting.Tests.Windows;
+using Xunit;
+
+namespace VRMeeting.Tests.Voice
+{
+    [Collection("Microphone")]
+    public class RoomVoiceTypingTests
+    {
+        [Fact]
+        public void InTheRoomTheMonitorWindowsKeyboardVoiceButtonDictatesWhatAnnSaysOntoThePc()
+        {
+            Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(MicrophoneRecordingTests.Here(), "speech_then_silence.wav"));
+            Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "ann");
+            try
+            {
+                using (var room = new WindowsRoom(inThroughRoomStates: true))
+                {
+                    DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
+                    UnityHost.Run(2);
+                    EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
+                    UnityHost.Run(2);
+                    var window = UnityEngine.Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                    SignInTests.Press(window.virtualDesktopKeyboardControl, "keyboardBtn");
+                    MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
+                    VRMeetingMulKbInputSpaceView space = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceView>();
+
+                    SignInTests.Press(keyboard, "voiceBtn");
+                    // the user speaks from now on
+                    MicrophoneRecordingManager.StopRecording();
+                    SignInTests.Press(space, "startVotBtn");
+                    Assert.True(UnityHost.RunUntil(() => keyboard.CurrentInputString.Length > 0, 5000));
+                    Assert.Equal("ann", keyboard.CurrentInputString);
+                    SignInTests.Press(space, "stopVotBtn");
+                    SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "EnterKey");
+                    Assert.Contains("Text ann", DesktopStandIn.InputLog);
+                    DesktopStandIn.Desktops.Clear();
+                }
+            }
+            finally
+            {
+                MicrophoneRecordingManager.StopRecording();
+                Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", null);
+            }
+        }
+    }
+}
+#endif
