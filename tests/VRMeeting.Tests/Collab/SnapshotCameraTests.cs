@@ -68,6 +68,11 @@ namespace VRMeeting.Tests.Collab
                 // The host locks the room's cameras: Ann's goes from her hand and from Bob's view.
                 room.Bob.SendHostControlLockSnapshotRoomMessage(true);
                 Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<ScreenCaptureTool>() == null && Object.FindObjectOfType<ScreenCaptureNetworkViewController>() == null, 300));
+                // Once he unlocks them, her first press on the camera button gives her the camera again.
+                room.Bob.SendHostControlLockSnapshotRoomMessage(false);
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("[HostControlDevice][OnHostControlBeRequestLockSnapshotEvent][Enter] lock : False")), 300));
+                cameraButton.SelectOnTool(Hand.RIGHT);
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<ScreenCaptureTool>() != null, 60));
             }
         }
 #if AVATAR_ROOM

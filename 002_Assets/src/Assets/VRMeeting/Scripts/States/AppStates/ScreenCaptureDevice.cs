@@ -1,6 +1,8 @@
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.HostControl;
 using VRMeeting.Events.ScreenCapture;
+using VRMeeting.SyncMenu.Tool;
 
 namespace VRMeeting.ScreenCapture
 {
@@ -16,12 +18,14 @@ namespace VRMeeting.ScreenCapture
         public ScreenCaptureMode CurrentScreenCaptureMode { get; private set; } = ScreenCaptureMode.NormalMode;
 
         private ScreenCaptureTool tool;
+        private Hand toolHand;
 
         private void OnEnable()
         {
             EventBus.StartListeningEvent<CreateScreenCaptureToolEvent>(OnCreateScreenCaptureTool);
             EventBus.StartListeningEvent<DestroyScreenCaptureToolEvent>(OnDestroyScreenCaptureTool);
             EventBus.StartListeningEvent<ChangeScreenCaptureModeEvent>(OnScreenCaptureModeChanged);
+            EventBus.StartListeningEvent<HostControlBeRequestedToLockSnapshotEvent>(OnHostControlBeRequestedToLockSnapshot);
         }
 
         private void OnDisable()
@@ -29,6 +33,7 @@ namespace VRMeeting.ScreenCapture
             EventBus.StopListeningEvent<CreateScreenCaptureToolEvent>(OnCreateScreenCaptureTool);
             EventBus.StopListeningEvent<DestroyScreenCaptureToolEvent>(OnDestroyScreenCaptureTool);
             EventBus.StopListeningEvent<ChangeScreenCaptureModeEvent>(OnScreenCaptureModeChanged);
+            EventBus.StopListeningEvent<HostControlBeRequestedToLockSnapshotEvent>(OnHostControlBeRequestedToLockSnapshot);
             // The tool is in the hand, which outlives the room: it goes with the device.
             OnDestroyScreenCaptureTool(null);
         }
@@ -39,6 +44,7 @@ namespace VRMeeting.ScreenCapture
             IControllerManager controller = theEvent.targetHand == Hand.LEFT ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
             tool = Instantiate(Resources.Load<GameObject>(ToolPrefabPath), controller.ControllerObj.transform, false).GetComponent<ScreenCaptureTool>();
             tool.CurrentHoldHand = theEvent.targetHand;
+            toolHand = theEvent.targetHand;
         }
 
         private void OnDestroyScreenCaptureTool(DestroyScreenCaptureToolEvent theEvent)
@@ -46,6 +52,17 @@ namespace VRMeeting.ScreenCapture
             if (tool != null)
             {
                 Destroy(tool.gameObject);
+            }
+        }
+
+        private void OnHostControlBeRequestedToLockSnapshot(HostControlBeRequestedToLockSnapshotEvent theEvent)
+        {
+            // The tool takes itself away on the host's lock; the sync menu's button holding it puts it away too, so that
+            // the button's next press after the unlock takes the camera again.
+            PDSIToolButtonMenuController button = toolHand == Hand.LEFT ? PDSIToolButtonMenuController.leftSelectedToolMenuController : PDSIToolButtonMenuController.rightSelectedToolMenuController;
+            if (theEvent.isLock && button is PDSCameraToolButtonMenuController)
+            {
+                button.SelectOnTool(toolHand);
             }
         }
 
