@@ -81,6 +81,11 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal((int)LocalMicMuteEvent.Requester.Ui, requester);
                 UnityHost.Run(5);
                 Assert.False(speakingWave.activeSelf);
+                // Muted, she still speaks: the self mute toast tells her she is muted.
+                ToastNotificationView toasts = canvas.GetComponentInChildren<ToastNotificationView>(true);
+                EventBus.TriggerEvent(new VoiceChatLocalPlayerStartedSpeakingEvent());
+                UnityHost.Run(40);
+                Assert.True(toasts.IsNotifyVisible(ToastNotificationController.ToastNotify.selfMute), "no self mute toast");
             }
             PhotonServerStandIn.Reset();
         }
@@ -499,6 +504,16 @@ namespace VRMeeting.Tests.Viewer
                 bob.SendHostControlMuteSingleUserMessage("ann", false);
                 Assert.True(UnityHost.RunUntil(() => canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 100), "no microphone unlock toast");
                 Assert.Equal("The host unlocked your microphone", canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").GetComponentInChildren<UnityEngine.UI.Text>(true).text);
+                // his meeting minutes' recording shows her its toast and the recording warning until he stops it
+                GameObject minutesToast = canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMeetingMinutes").gameObject;
+                GameObject recording = (GameObject)typeof(OnlineRoomStateCanvasView).GetField("meetingMinutesWarningObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .GetValue(canvas.GetComponentInChildren<OnlineRoomStateCanvasView>());
+                Assert.False(recording.activeSelf);
+                bob.SendStartRecordingMeetingMinutesMessage();
+                Assert.True(UnityHost.RunUntil(() => minutesToast.activeSelf && recording.activeSelf, 100), "no recording toast or warning");
+                bob.SendStopRecordingMeetingMinutesMessage();
+                Assert.True(UnityHost.RunUntil(() => !recording.activeSelf, 100), "recording warning stays");
+                Assert.True(minutesToast.activeSelf, "no recording stopped toast");
             }
             PhotonServerStandIn.Reset();
         }
