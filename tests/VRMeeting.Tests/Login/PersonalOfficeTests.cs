@@ -200,7 +200,7 @@ namespace VRMeeting.Tests.Login
             }
 
             [Fact]
-            public void TheOwnerInHerOfficeSeesAKnockInFrontOfHerDeniesItAndAWithdrawnKnockGoes()
+            public void TheOwnerInHerOfficeSeesAKnockInFrontOfHerDeniesItAWithdrawnKnockGoesAndSheLetsTheNextIn()
             {
                 SignInAndPickOffice(world, "office-ann", "ann-1", "Ann");
                 System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
@@ -234,6 +234,16 @@ namespace VRMeeting.Tests.Login
                     Assert.True(UnityHost.RunUntil(() => menu.gameObject.activeSelf, 300), "second knock not shown");
                     calls.CancelLocalInvitation(knock);
                     Assert.True(UnityHost.RunUntil(() => !menu.gameObject.activeSelf, 300), "menu stays after the knock is withdrawn");
+
+                    // He knocks once more and she lets him in.
+                    accepted = null;
+                    knock = calls.CreateLocalCallInvitation("ann-1");
+                    knock.SetContent("bob-2,Bob,bob-guid,0,");
+                    calls.SendLocalInvitation(knock);
+                    Assert.True(UnityHost.RunUntil(() => menu.gameObject.activeSelf, 300), "third knock not shown");
+                    SignInTests.Press(menu, "acceptButton");
+                    Assert.True(UnityHost.RunUntil(() => accepted == true, 300), "knock not accepted");
+                    Assert.False(menu.gameObject.activeSelf);
                 }
             }
         }
