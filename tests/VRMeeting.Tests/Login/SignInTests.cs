@@ -154,7 +154,7 @@ namespace VRMeeting.Tests.Login
         }
 
         [Fact]
-        public void SignedInByMailHerDataSavedOnTheServiceIsLoadedNotAskedAgainAndKept()
+        public void SignedInByMailHerDataSavedOnTheServiceIsLoadedNotAskedAgainAndKeptAndTheNextStartKeepsHerSignedIn()
         {
             // Eve agreed to the legal terms and calibrated on an earlier sign-in: the web service keeps it.
             SocialManager.instance.AddAccount("eve@example.com", "secret5", "Eve", "eve-5");
@@ -171,6 +171,15 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
             Assert.Equal(1.7f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight);
             Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.AgreeLegalInformation);
+
+            // The app started again while her sign-in is still valid: she is signed in without the menu, her data loaded again.
+            using (var again = new LoginWorld())
+            {
+                Assert.True(UnityHost.RunUntil(() => again.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + again.App.State);
+                Assert.Contains("CheckAndWaitViveportState -> LoadPersonalResourceState", again.App.StateChanges);
+                Assert.Equal("eve-5", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
+                Assert.Equal(1.7f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight);
+            }
         }
     }
 }
