@@ -298,6 +298,10 @@ namespace VRMeeting.Start
                 ("noiseSuppressionButton", debugController.ToggleNoiseSuppressionButtonClick), ("agcButton", debugController.ToggleAGCButtonClick));
             // Its hide button closes it.
             VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "hideButton"), ("hideButton", debugController.HideDebugInfoButtonClick));
+            // Its camera buttons: the camera count, and the headset's and the view's camera switched off and on.
+            VRMeetingStart.WireClicks(Buttons(debugRoot.transform, "findCamerasButton", "cameraRigCameraButton", "viewerModeUguiCameraButton"),
+                ("findCamerasButton", debugController.FindCamerasButtonClick), ("cameraRigCameraButton", debugController.ToggleCameraRigCameraButtonClick),
+                ("viewerModeUguiCameraButton", debugController.ToggleViewerModeUguiCameraButtonClick));
             // Its debug buttons: the visual quality, the personal data reset (then it quits), the microphone list, the audio
             // source restart, the bluetooth microphone, the version warnings, and (up and down) the voice detection threshold
             // and the view's rotate sensitivity.

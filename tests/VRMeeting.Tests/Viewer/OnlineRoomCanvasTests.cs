@@ -363,6 +363,20 @@ namespace VRMeeting.Tests.Viewer
                     click("quality" + quality + "Button");
                     Assert.Equal(quality, QualityUtils.GetCurrentVisualQuality());
                 }
+                // Its camera buttons count the cameras (all of them, the enabled ones) and switch the headset's and the view's camera off and on.
+                click("findCamerasButton");
+                Camera[] cameras = Object.FindObjectsOfType<Camera>();
+                Assert.Contains(Object.FindObjectOfType<CommonDebugInfo2DView>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == "Cameras: " + cameras.Length + "-" + cameras.Count(c => c.enabled));
+                Camera headCamera = VRSystem.instance.HmdManager.CameraHeadObj.GetComponentInChildren<Camera>();
+                Camera viewCamera = Object.FindObjectOfType<OnlineRoomStateCanvasController>().ViewCamera;
+                foreach (var (button, camera) in new[] { ("cameraRigCameraButton", headCamera), ("viewerModeUguiCameraButton", viewCamera) })
+                {
+                    bool enabled = camera.enabled;
+                    click(button);
+                    Assert.NotEqual(enabled, camera.enabled);
+                    click(button);
+                    Assert.Equal(enabled, camera.enabled);
+                }
                 // Its microphone list shows the microphones; its restart restarts the audio source.
                 click("micListButton");
                 Assert.Contains(Object.FindObjectOfType<CommonDebugInfo2DView>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.Contains(Microphone.devices[0]));
