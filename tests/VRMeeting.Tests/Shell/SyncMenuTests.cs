@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using VRMeeting.SyncMenu;
 using VRMeeting.Tests.Start;
@@ -102,7 +103,7 @@ namespace VRMeeting.Tests.Shell
         }
 
         [Fact]
-        public void TheSyncMenusRightWedgeOpensWithItsButtonAndItsFileBrowserButtonOpensTheFileBrowser()
+        public void TheSyncMenusRightWedgeOpensWithItsButtonAndItsPanelButtonsOpenTheirPanels()
         {
             // With a headset, in a room with the content-window device.
             using (new Windows.WindowsRoom())
@@ -117,8 +118,20 @@ namespace VRMeeting.Tests.Shell
                 Transform wedge = menu.transform.Find("PDSSyncMenuView/rightWedge");
                 PointAndPress(wedge.parent.Find("rightWedgeButton"));
                 Assert.True(wedge.gameObject.activeSelf);
+                int before = TelemetryCollector.Collector.Received().Count;
                 PointAndPress(wedge.Find("FileBrowserPanelButton"));
                 Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting.PDS.UI.Panel.PDSPanelFileBrowserController>() != null, 60));
+                // The opening is reported (the BI "Enable file panel" data point); the press closing the panel is not.
+                PointAndPress(wedge.Find("FileBrowserPanelButton"));
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting.PDS.UI.Panel.PDSPanelFileBrowserController>() == null, 60));
+                Assert.Single(TelemetryCollector.Collector.Received().Skip(before), r => r.Kind == "bi" && r.Fields["ev"] == "Enable file panel");
+                // Its virtual desktop and host control buttons open their panels, each opening reported.
+                PointAndPress(wedge.Find("VirtualDesktopPanelButton"));
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting.PDS.UI.Panel.PDSPanelVirtualDesktopController>() != null, 60));
+                PointAndPress(wedge.Find("HostControlPanelButton"));
+                Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<VRMeeting.PDS.UI.Panel.PDSPanelHostControlController>() != null, 60));
+                Assert.Equal(new[] { "Enable file panel", "Enable virtual desktop", "Enable host control" },
+                    TelemetryCollector.Collector.Received().Skip(before).Where(r => r.Kind == "bi" && r.Fields["ev"].StartsWith("Enable ")).Select(r => r.Fields["ev"]));
             }
         }
 

@@ -3,7 +3,9 @@ using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.PDS.UI.Panel;
 using VRMeeting.Events.SyncMenu;
+using VRMeeting.Events.TelemetryEvents;
 using VRMeeting.Menu;
+using VRMeeting.PDS.UI.Panel;
 
 namespace VRMeeting.SyncMenu
 {
@@ -65,22 +67,36 @@ namespace VRMeeting.SyncMenu
         // The right wedge's panel buttons: the panel opens (or closes) beside the sync menu.
         public void OpenFileBrowserPanel(Hand hand, InputInfo info)
         {
+            CountOpening<PDSPanelFileBrowserController>(TelemetryOpenPanelFromSyncMenuEvent.PanelType.File);
             EventBus.TriggerEvent(new PDSOpenFileBrowserPanelEvent(hand, gameObject));
         }
 
         public void OpenVirtualDesktopPanel(Hand hand, InputInfo info)
         {
+            CountOpening<PDSPanelVirtualDesktopController>(TelemetryOpenPanelFromSyncMenuEvent.PanelType.VirtualDesktop);
             EventBus.TriggerEvent(new PDSOpenVirtualDesktopPanelEvent(hand, gameObject));
         }
 
         public void OpenHostControlPanel(Hand hand, InputInfo info)
         {
+            // The telemetry counts the host control panel's opening under RoomInfo (its "Enable host control" data point).
+            CountOpening<PDSPanelHostControlController>(TelemetryOpenPanelFromSyncMenuEvent.PanelType.RoomInfo);
             EventBus.TriggerEvent(new PDSOpenHostControlPanelEvent(hand, gameObject));
         }
 
         public void OpenWhiteboardPanel(Hand hand, InputInfo info)
         {
+            CountOpening<PDSPanelWhiteboardController>(TelemetryOpenPanelFromSyncMenuEvent.PanelType.Whiteboard);
             EventBus.TriggerEvent(new PDSOpenWhiteboardPanelEvent(hand, gameObject));
+        }
+
+        // A press opening its panel (not closing the one open) is reported to the telemetry.
+        private static void CountOpening<TPanel>(TelemetryOpenPanelFromSyncMenuEvent.PanelType panel) where TPanel : PDSPanelBaseController
+        {
+            if (FindObjectOfType<TPanel>() == null)
+            {
+                EventBus.TriggerEvent(new TelemetryOpenPanelFromSyncMenuEvent(panel));
+            }
         }
     }
 }
