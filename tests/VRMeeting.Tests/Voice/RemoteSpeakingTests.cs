@@ -33,12 +33,16 @@ namespace VRMeeting.Tests.Voice
                 Assert.True(UnityHost.RunUntil(() => speaking.activeSelf, 600), "bob's card never showed speaking");
                 Assert.True(card.activeSelf);
                 Assert.InRange(Time.unscaledTime - heard, 2.0f, 4.6f);
+                // His avatar talks with its body too.
+                var talking = VRMeetingAvatarManager.instance.OtherPlayersAvatars["bob"].avatarController.GetComponent<LanneVo.LanneVoPoseModifier>().TalkingAnimationController;
+                Assert.Equal(LanneVo.TalkingPose.TalkingM, talking.TalkingPose);
                 // His voice plays from his avatar's head (the avatar manager tracks his voice's audio source).
                 var bobSpeaker = UnityEngine.Object.FindObjectsOfType<Speaker>().Single(s => s.IsPlaying && s.Actor.UserId == "bob");
                 Assert.NotNull(bobSpeaker.transform.parent);
                 Assert.NotSame(VRMeetingVoiceChatManager.instance.transform, bobSpeaker.transform.parent);
                 Assert.True(UnityHost.RunUntil(() => !speaking.activeSelf, 600), "bob's card kept showing speaking");
                 Assert.False(card.activeSelf);
+                Assert.Equal(LanneVo.TalkingPose.None, talking.TalkingPose);
                 Assert.InRange(Time.unscaledTime - heard, 4.6f, 5.6f);
             });
         }
