@@ -35,6 +35,11 @@ namespace VRMeeting.Start
             VRMeetingStart.WireHidden(menuView, "playlistBtnHintGo", window);
             // The video buttons: hidden until the page plays a video.
             VRMeetingStart.WireHidden(menuView, "videoModeBtnsGo", window);
+            // A bookmark menu's item: a button with the bookmark's title.
+            GameObject bookmarkItem = UnityHost.NewPrefab("WebPageBookmarkItem");
+            VRMeetingStart.Button(bookmarkItem);
+            Child(bookmarkItem, "Title").AddComponent<TextMeshProUGUI>();
+            VRMeetingStart.Wire(menuView, "bookmarkItemPrefab", bookmarkItem);
             Parts(menuView, window);
             // The bookmark and playlist menu buttons show or hide their menus.
             VRMeetingStart.Button(window.transform.Find("bookmarkMenuBtnGo").gameObject);
@@ -112,6 +117,8 @@ namespace VRMeeting.Start
             StatusBar<PDSStatusBarForWebPageController, PDSStatusBarForWebPageWindowView>(controller);
             PDSStatusBarForWebPageWindowView barView = controller.GetComponentInChildren<PDSStatusBarForWebPageWindowView>(true);
             VRMeetingStart.WireHidden(barView, "videoModeBtnsGo", barView.gameObject);
+            // The bookmark items are in the bar's bookmark menu.
+            VRMeetingStart.Wire(menuView, "bookmarkItemRoot", barView.transform.Find("bookmarkMenuGo"));
         }
 
         private static void MovieWindow(GameObject window)

@@ -57,7 +57,7 @@ namespace VRMeeting.Tests.Media
 
                 var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
                 Login.SignInTests.Press(window, "bookmarkBtnGo");
-                WebViewContentHandler.WebViewData mark = menu.Bookmarks.Single(b => b.Url == second);
+                Assert.Contains(menu.Bookmarks, b => b.Url == second);
                 // The page is no YouTube video: the playlist button tells it cannot go in the playlist.
                 Login.SignInTests.Press(window, "playlistBtnGo");
                 Assert.Equal("Music_Alert", window.transform.Find("remaindText").GetComponent<TMPro.TextMeshProUGUI>().text);
@@ -67,7 +67,7 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
                 menu.transform.Find("bookmarkMenuBtnGo").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.True(((VRMeeting.PDS.UI.PDSStatusBarForWebPageWindowView)window.StatusBar.StatusBarView).IsBookmarkMenuEnable);
-                menu.OnBookmarkItemClick(mark);
+                PressBookmark(window, "Page/b");
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/b", 600));
 
                 int before = fetched;
@@ -82,6 +82,13 @@ namespace VRMeeting.Tests.Media
                 Assert.DoesNotContain(menu.Bookmarks, b => b.Url == second);
                 Assert.False(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
             }
+        }
+
+        // Ann presses the item of the window's bookmark menu (in its status bar) that shows the bookmark's title.
+        private static void PressBookmark(PDSContentWindowWebPageMenuController window, string title)
+        {
+            Transform bookmarkMenu = window.StatusBar.transform.Find("bookmarkMenuGo");
+            bookmarkMenu.GetComponentsInChildren<InteractButton>(true).Single(item => item.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text == title).OnPressDown(Hand.RIGHT, null);
         }
 
         private static WebView OpenPage(string url, out PDSContentWindowWebPageMenuController window)
@@ -111,7 +118,7 @@ namespace VRMeeting.Tests.Media
                 window.OnBookmarkClick();
                 var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
                 menu.transform.Find("bookmarkMenuBtnGo").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
-                menu.OnBookmarkItemClick(menu.Bookmarks.Single(b => b.Url == url + "form"));
+                PressBookmark(window, "Form");
                 IWebView engine = page.GetComponentInChildren<IWebView>(true);
                 engine.onNodeEditableChanged.Invoke("INPUT", true, false);
                 MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
@@ -145,7 +152,7 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/other", 600));
                 var menu = later.GetComponent<PDSContentWindowWebPageMenuView>();
                 menu.transform.Find("bookmarkMenuBtnGo").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
-                menu.OnBookmarkItemClick(menu.Bookmarks.Single(b => b.Url == url + "kept"));
+                PressBookmark(later, "Page/kept");
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/kept", 600));
             }
         }

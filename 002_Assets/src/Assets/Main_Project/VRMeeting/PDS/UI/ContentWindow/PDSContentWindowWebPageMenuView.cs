@@ -45,6 +45,8 @@ namespace VRMeeting.PDS.UI.ContentWindow
         [SerializeField] private TMPro.TextMeshProUGUI remaindText;
         [SerializeField] private TMPro.TextMeshProUGUI playTimeText;
         [SerializeField] private TMPro.TextMeshProUGUI durationText;
+        [SerializeField] private GameObject bookmarkItemPrefab;
+        [SerializeField] private Transform bookmarkItemRoot;
 
         private Action<WebViewContentHandler.WebViewData> onClickBookmark;
         private Action onShowHideBookmarkMenu;
@@ -52,6 +54,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
         private Action onShowHidePlaylistMenu;
 
         private readonly List<WebViewContentHandler.WebViewData> bookmarks = new List<WebViewContentHandler.WebViewData>();
+        private readonly List<GameObject> bookmarkItems = new List<GameObject>();
 
         private bool canGoPrev = false;
         private bool canGoNext = false;
@@ -66,6 +69,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
         {
             bookmarks.Clear();
             bookmarks.AddRange(VRMeetingWebViewBookmarkManager.instance.GetBookmarks());
+            ShowBookmarkItems();
             EventBus.StartListeningEvent<WebViewBookmarkDataAddEvent>(OnBookmarkAdded);
             EventBus.StartListeningEvent<WebViewBookmarkDataRemoveEvent>(OnBookmarkRemoved);
         }
@@ -80,11 +84,30 @@ namespace VRMeeting.PDS.UI.ContentWindow
         {
             bookmarks.RemoveAll(b => b.Url == theEvent.Data.Url);
             bookmarks.Add(theEvent.Data);
+            ShowBookmarkItems();
         }
 
         private void OnBookmarkRemoved(WebViewBookmarkDataRemoveEvent theEvent)
         {
             bookmarks.RemoveAll(b => b.Url == theEvent.Data.Url);
+            ShowBookmarkItems();
+        }
+
+        // The bookmark menu's items: a button a bookmark showing its title, its press opening the bookmark.
+        private void ShowBookmarkItems()
+        {
+            foreach (GameObject item in bookmarkItems)
+            {
+                Destroy(item);
+            }
+            bookmarkItems.Clear();
+            foreach (WebViewContentHandler.WebViewData bookmark in bookmarks)
+            {
+                GameObject item = Instantiate(bookmarkItemPrefab, bookmarkItemRoot);
+                item.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text = bookmark.Title;
+                item.GetComponent<VRMeeting.Menu.IVRButton>().OnPressedEvent.AddListener(() => OnBookmarkItemClick(bookmark));
+                bookmarkItems.Add(item);
+            }
         }
 
         public void SetClickBookmarkAction(Action<WebViewContentHandler.WebViewData> action)
