@@ -207,9 +207,11 @@ namespace VRMeeting.Start
             BoxCollider handle = controller.gameObject.AddComponent<BoxCollider>();
             handle.center = new Vector3(0f, -0.7f, 0f);
             handle.size = new Vector3(1f, 0.05f, 0.01f);
-            CommonComponent.PressInteractable press = VRMeetingStart.Pointable(controller.gameObject).press;
+            (CommonComponent.HoverInteractable hover, CommonComponent.PressInteractable press) = VRMeetingStart.Pointable(controller.gameObject);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressDownEvents, dragger.OnPressDown);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(press.triggerPressUpNoMatterHoverEvents, dragger.OnPressUpNoMatterHover);
+            // While it drags, the dragging hand's pointer on the handle puts the bar's dragging cursor where it hits.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(hover.everySingleHandHoverStayEvents, controller.OnEverySingleHandHoverStay);
             VRMeetingStart.Wire(controller, "faceHmdDragger", dragger);
             VRMeetingStart.Wire(window, "statusBar", controller);
             VRMeetingStart.Wire(controller.CoOwnerIcon, "statusBarController", controller);

@@ -59,6 +59,10 @@ namespace VRMeeting.Tests.Windows
                 UnityHost.Run(2);
                 controller.position += Vector3.right;
                 UnityHost.Run(2);
+                // The dragging cursor (the pointer's own is hidden) shows where her pointer hits the handle.
+                GameObject cursor = Field(window.StatusBar, "customCursorForDragging");
+                Assert.True(cursor.activeSelf);
+                Assert.Equal(bar.TransformPoint(new Vector3(0f, -0.7f, 0f)).y, cursor.transform.position.y, 3);
                 // While she drags it, a swipe across the left touchpad does not turn her; once she lets go, it does.
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
                 Vector3 facing = Vector3.ProjectOnPlane(head.forward, Vector3.up);
