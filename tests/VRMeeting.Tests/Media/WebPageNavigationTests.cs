@@ -88,7 +88,9 @@ namespace VRMeeting.Tests.Media
         private static void PressBookmark(PDSContentWindowWebPageMenuController window, string title)
         {
             Transform bookmarkMenu = window.StatusBar.transform.Find("bookmarkMenuGo");
-            bookmarkMenu.GetComponentsInChildren<InteractButton>(true).Single(item => item.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text == title).OnPressDown(Hand.RIGHT, null);
+            InteractButton item = bookmarkMenu.GetComponentsInChildren<InteractButton>(true).Single(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text == title);
+            Assert.True(item.gameObject.activeInHierarchy);
+            item.OnPressDown(Hand.RIGHT, null);
         }
 
         private static WebView OpenPage(string url, out PDSContentWindowWebPageMenuController window)
@@ -116,8 +118,7 @@ namespace VRMeeting.Tests.Media
                 WebView page = OpenPage(url + "form", out PDSContentWindowWebPageMenuController window);
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Form", 600));
                 window.OnBookmarkClick();
-                var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
-                menu.transform.Find("bookmarkMenuBtnGo").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+                // A new window shows its bookmark menu.
                 PressBookmark(window, "Form");
                 IWebView engine = page.GetComponentInChildren<IWebView>(true);
                 engine.onNodeEditableChanged.Invoke("INPUT", true, false);
@@ -150,8 +151,6 @@ namespace VRMeeting.Tests.Media
                 window.OnBookmarkClick();
                 WebView page = OpenPage(url + "other", out PDSContentWindowWebPageMenuController later);
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/other", 600));
-                var menu = later.GetComponent<PDSContentWindowWebPageMenuView>();
-                menu.transform.Find("bookmarkMenuBtnGo").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 PressBookmark(later, "Page/kept");
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/kept", 600));
             }
