@@ -171,6 +171,17 @@ namespace VRMeeting.Tests.Multiplayer
             VRMeetingMultiplayerManager bob = BobInTheRoomFirst();
             app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
+            // Ann's program sends her own head pose to the room: Bob's client gets it where she moves her head.
+            Vector3 annsHead = new Vector3(1f, 1.5f, 2f);
+            bool annsPoseCame = false;
+            bob.RegisterUnreliableMultiplayerMessageProcessor(m =>
+            {
+                var pose = new MultiplayerSyncPlayerTransformMessage();
+                if (m.messageId == 41) pose.UnPackBytesData(m.data);
+                annsPoseCame |= pose.playerId == "ann" && pose.headTransformData.position == annsHead;
+            });
+            VRSystem.instance.HmdManager.CameraHeadObj.transform.position = annsHead;
+            Assert.True(UnityHost.RunUntil(() => annsPoseCame, 100), "her pose not sent");
             // Bob's client sends his head at the origin, then 2 m away (as his avatar manager would): it glides there.
             Transform head = VRMeetingAvatarManager.instance.OtherPlayersAvatars["bob"].hmd;
             Vector3 target = new Vector3(2f, 1.6f, 3f);
