@@ -48,6 +48,8 @@ namespace VRMeeting.Start
             VRMeetingStart.WireClicks(lobby.viveportLoginMenuPrefab.transform, ("SignInBtn", login.OnConfirmClicked), ("KeepAccountCheckBox", login.OnKeepViveportIDCheckboxClicked));
             // The forget password button opens the account site and tells the user so (its OK closes the notice).
             VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.viveportLoginMenuPrefab, "ForgetPasswordBtn"), ("ForgetPasswordBtn", login.OnForgetPasswordClicked));
+            // The need help button opens the upload-log menu (send log) at the menu's send log place.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.viveportLoginMenuPrefab, "NeedHelpBtn"), ("NeedHelpBtn", login.OnNeedHelpBtnClicked));
             // The create account button opens the account site and tells the user so, the terms of use button and the service
             // agreement text open their pages, the quit button quits the app.
             VRMeetingStart.WireClicks(AvatarServices.Buttons(lobby.viveportLoginMenuPrefab, "CreateNewAccountBtn", "TermsOfUseBtn", "ServiceAgreementText", "QuitBtn"),

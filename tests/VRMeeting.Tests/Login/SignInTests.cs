@@ -142,6 +142,11 @@ namespace VRMeeting.Tests.Login
             Press(notice, "confirmButton");
             UnityHost.Run(1);
             Assert.Null(UnityEngine.Object.FindObjectOfType<VRMeeting.NewLobby.NewLobbyCommonDailogController>());
+            // Need help opens the upload-log menu (send log) at the menu's send log place, staying there.
+            Press(menu, "NeedHelpBtn");
+            UploadLogMenuController upload = UnityEngine.Object.FindObjectOfType<UploadLogMenuController>();
+            Assert.Same(menu.transform.Find("SendLogMenuSpawnPostion"), upload.transform.parent);
+            Assert.False(upload.GetComponent<CameraRigTracker>().enabled);
 
             SignIn(menu, "ann@example.com", "secret1");
             Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.CheckAndWaitViveportState, 1800));
