@@ -34,6 +34,10 @@ namespace VRMeeting.Start
             VRMeetingStart.Wire(track, "helper", helper);
             VRMeetingStart.Wire(track, "targetRectTrans", barRect);
             VRMeetingStart.Wire(track, "scrollBar", scrollBar);
+            // The pointers' trigger pressed on the bar jumps it to the pressed place. The settings menu is an overlay menu:
+            // while it is open the pointers hit the overlay UI layer only, the bar's box is on it.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(VRMeetingStart.Pointable(bar).press.triggerPressDownEvents, track.OnPressDown);
+            bar.layer = LayerMask.NameToLayer("OverlayUI");
 
             RectTransform handle = Child(barRect, "Handle", new Vector2(20f, 100f));
             handle.anchoredPosition = new Vector2(0f, -50f);

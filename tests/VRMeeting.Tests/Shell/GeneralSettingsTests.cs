@@ -169,7 +169,7 @@ namespace VRMeeting.Tests.Shell
             // opened closes).
             SignInTests.Press(general.nameCardDropDown, "Button");
             Assert.True(general.nameCardDropDown.IsExpanded());
-            bar.GetComponent<SyncUiObj.VRMeetingUGUIScrollBarColliderHandler>().OnPressDown(Hand.RIGHT, PointAt(bar, -450f));
+            PressWithTheRightPointer(bar, -450f);
             Assert.Equal(0.25f, bar.value, 3);
             Assert.Equal(1050f, content.anchoredPosition.y, 1);
             Assert.False(general.nameCardDropDown.IsExpanded());
@@ -181,6 +181,22 @@ namespace VRMeeting.Tests.Shell
             handle.OnPressUp(Hand.RIGHT, new InputInfo());
             Assert.Equal(0.5f, bar.value, 3);
             Assert.Equal(700f, content.anchoredPosition.y, 1);
+        }
+
+        // The right controller's pointer aimed at the bar the given distance below its top, its trigger (the left mouse
+        // button on the PC) pressed and let go.
+        private static void PressWithTheRightPointer(Component bar, float y)
+        {
+            PointAt(bar, y);
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            hand.rotation = Quaternion.LookRotation(bar.transform.forward);
+            hand.position += bar.transform.TransformPoint(new Vector3(0f, y, 0f)) - bar.transform.forward * 0.5f - hand.GetComponentInChildren<ILaserPointer>().transform.position;
+            IInputManager.DisableInput(false);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, true);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, false);
+            UnityHost.Run(2);
         }
 
         // What the right pointer's ray hits aimed at the bar the given distance below its top.
