@@ -15,7 +15,7 @@ namespace VRMeeting.Tests.Media
     {
         // Her right controller's pointer aims at the handle from a metre in front of it; she holds the trigger while she
         // moves the controller by the given offset.
-        private static void Drag<T>(ModelControl model, Transform hand, Vector3 by) where T : TransformControl
+        internal static void Drag<T>(ModelControl model, Transform hand, Vector3 by) where T : TransformControl
         {
             Transform handle = model.gizmoManager.GetComponentInChildren<T>().transform;
             hand.position += handle.position - hand.forward - hand.GetComponentInChildren<ILaserPointer>().transform.position;
@@ -51,6 +51,8 @@ namespace VRMeeting.Tests.Media
                 Assert.True(Quaternion.Angle(turned, model.transform.rotation) > 45f);
                 Drag<ScalePoint>(model, hand, Vector3.up * 0.5f);
                 Assert.True(model.transform.localScale.x > 1.1f);
+                // A drag is no click: the model's context menu stays closed.
+                Assert.Null(Object.FindObjectOfType<VRMeeting.Menu.ContextMenu.ModelContextMenuView>());
                 RoomModel.LeaveDevice();
             }
         }
