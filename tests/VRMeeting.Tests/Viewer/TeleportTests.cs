@@ -1,5 +1,6 @@
 #if AVATAR_ROOM
 // Built with VRMeeting.Start/AvatarServices.cs: the teleporter's states come in with the avatar room classes (see there).
+using System.Linq;
 using CommonComponent;
 using UnityEngine;
 using CommonComponent.HandTracking;
@@ -44,6 +45,7 @@ namespace VRMeeting.Tests.Viewer
         [Fact]
         public void ArcAimedAtTheTeleportableFloorPutsTheUserWhereItEnds()
         {
+            int before = TelemetryCollector.Collector.Received().Count;
             using (var app = new AppRun(new string[0], "Vive"))
             {
                 SafeZoneTests.EnterTheRoom(app);
@@ -57,6 +59,8 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(2);
                 Assert.Equal(end.x, head.position.x, 2);
                 Assert.Equal(end.z, head.position.z, 2);
+                // The telemetry times the user's first teleport from her spawn in the room.
+                Assert.Single(TelemetryCollector.Collector.Received().Skip(before), r => r.Kind == "timing" && r.Fields["utl"] == "First teleport");
             }
         }
 

@@ -68,6 +68,8 @@ namespace VRMeeting
             {
                 Transform rig = VRSystem.instance.CameraRigRoot.transform;
                 VRMeetingAvatarManager.instance.CreateSelfAvatar(VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarIndex, rig.position, rig.rotation);
+                // The user's spawn, from which the telemetry times her first teleport.
+                EventBus.TriggerEvent(new Events.AvatarEvents.FirstTimeCreateSelfAvatarEvent());
             }
 
             // The players already in the room when we come in: their avatars are there, no appear effect.
