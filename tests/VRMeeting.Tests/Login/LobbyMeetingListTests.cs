@@ -84,6 +84,7 @@ namespace VRMeeting.Tests.Login
             VRMeetingUserLoginManager.instance.RefreshToken();
             Assert.NotEqual(listedWith, VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken);
 
+            int before = TelemetryCollector.Collector.Received().Count;
             // The meeting is on now: the user presses it (the installation ships the Photon app id).
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             meeting.GetComponentInChildren<InteractButton>(true).OnPressDown(Hand.RIGHT, null);
@@ -102,6 +103,8 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.Me.IsHost, 600));
             // The meeting names its room scene: that one is loaded, not the default room.
             Assert.Equal("AuditoriumRoomScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            // Her room entry is reported with the way she gave the room: from the agenda.
+            Assert.Contains(TelemetryCollector.Collector.Received().Skip(before), r => r.Kind == "bi" && r.Fields["ev"] == "Enter room" && r.Fields["a4"] == "Agenda");
         }
     }
 }

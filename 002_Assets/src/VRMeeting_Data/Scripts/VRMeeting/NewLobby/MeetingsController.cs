@@ -2,6 +2,7 @@ using System;
 using CommonComponent;
 using TMPro;
 using UnityEngine;
+using VRMeeting.Events.TelemetryEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu.InteractionMenu;
 
@@ -50,6 +51,8 @@ namespace VRMeeting.NewLobby
                 return;
             }
             Debug.Log("[MeetingsController] Join meeting " + meetingId);
+            // The room info comes from the agenda (the meeting list): the telemetry reports the room entry with it.
+            EventBus.TriggerEvent(new TelemetryInputRoomInfoMethodEvent(TelemetryInputRoomInfoMethodEvent.InputRoomInfoMethod.Agenda));
             EventBus.TriggerEvent(new RecurrentMeetingClickedConfirmEvent(meetingId, isHost ? hostCode : partCode, token));
         }
 
