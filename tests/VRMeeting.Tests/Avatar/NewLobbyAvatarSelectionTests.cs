@@ -40,8 +40,11 @@ namespace VRMeeting.Tests.Avatar
                 // Her blazer with tie in grey (the pants go grey with it), and sneakers.
                 outfits[14].GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 feet[1].GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
+                int before = TelemetryCollector.Collector.Received().Count;
                 VRMeeting.Tests.Login.SignInTests.Press(creator, "confirmBtn");
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
+                // The kept avatar is reported to the telemetry.
+                Assert.Single(TelemetryCollector.Collector.Received().Skip(before), r => r.Kind == "bi" && r.Fields["ev"] == "Avatar customized");
                 UserAvatarInfo me = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo;
                 Assert.Equal(1, me.AvatarIndex);
                 Assert.Equal(("upperbody_female_id_4", "lowerbody_female_id_2", "feet_female_id_1"),

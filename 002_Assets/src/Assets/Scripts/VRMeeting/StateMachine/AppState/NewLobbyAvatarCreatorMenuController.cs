@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using VRMeeting.Events.TelemetryEvents;
 using VRMeeting.Menu;
 
 namespace VRMeeting.NewLobby
@@ -66,6 +67,8 @@ namespace VRMeeting.NewLobby
                 return;
             }
             avatarData.ModelData.CustomizationData = VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.CurrentUsedAvatarData;
+            // The picks kept are reported to the telemetry (the BI "Avatar customized" data point).
+            CommonComponent.EventBus.TriggerEvent(new TelemetryAvatarCustomizedEvent());
             Action<string> onFailed = error =>
             {
                 Debug.LogError("[NewLobbyAvatarCreatorMenuController::OnConfirmBtnClick] Keeping the avatar failed: " + error);
