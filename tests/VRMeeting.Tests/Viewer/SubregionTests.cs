@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using CommonComponent;
@@ -39,6 +40,8 @@ namespace VRMeeting.Tests.Viewer
                 SubregionDevice device = garden.AddComponent<SubregionDevice>();
                 typeof(SubregionDevice).GetField("regionId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(device, "Garden");
                 typeof(SubregionDevice).GetField("regionCollider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(device, area);
+                // The room scene lists the garden among the spatial voice regions.
+                VRMeetingUserSubregionManager.instance.spatialVoiceRegionIds.Add("Garden");
                 garden.SetActive(true);
                 UnityHost.Run(2);
 
@@ -53,11 +56,14 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal("", VRMeetingUserSubregionManager.instance.CurrentSelfRegion);
                 Assert.True(movie.GetVolume() > 0f, "still silent");
 
-                // Leaving the meeting from the garden: the next room starts outside every subregion.
+                // Leaving the meeting from the garden after a second and a half there: the leave record carries the
+                // time stayed in the garden; the next room starts outside every subregion.
                 head.position = garden.transform.position;
-                UnityHost.Run(2);
+                UnityHost.Run(90);
+                int before = TelemetryCollector.Collector.Received().Count;
                 room.App.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
                 Assert.Equal("", VRMeetingUserSubregionManager.instance.CurrentSelfRegion);
+                Assert.Equal("1", TelemetryCollector.Collector.Received().Skip(before).Single(r => r.Kind == "bi" && r.Fields["ev"] == "Leave room").Fields["a10"]);
             }
         }
     }

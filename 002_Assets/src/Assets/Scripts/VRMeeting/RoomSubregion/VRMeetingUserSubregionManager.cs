@@ -50,6 +50,8 @@ namespace VRMeeting
 		private void OnEnterSubregion(Events.RoomSubregion.EnterSubregionEvent theEvent)
 		{
 			CurrentSelfRegion = theEvent.regionId ?? string.Empty;
+			// The telemetry times the user's stays in the presentation and garden regions.
+			CommonComponent.EventBus.TriggerEvent(new Events.TelemetryEvents.TelemetryEnterSubregionEvent(CurrentSelfRegion));
 		}
 
 		public bool IsCastScreenRegion(string regionId)
