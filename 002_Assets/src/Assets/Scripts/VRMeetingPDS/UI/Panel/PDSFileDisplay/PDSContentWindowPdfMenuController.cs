@@ -221,6 +221,8 @@ namespace VRMeeting.PDS.UI.ContentWindow
             displayer.Show(dataPackage.fileData, new PDSDisplayPdfParam(inPageIndex, 0, 0, 1, 1), delegate (object inObj)
             {
                 statusBar.StatusBarView.SetPageText(currentPage, displayer.TotalPageNum);
+                // The PDF is loaded: the telemetry times its opening up to here.
+                EventBus.TriggerEvent(new PdfStatusCompleteEvent());
             });
         }
     }
