@@ -185,6 +185,9 @@ namespace VRMeeting.Start
             {
                 view.transform.Find(piece).gameObject.SetActive(false);
             }
+            // The cast menu's root button, off while a cast (which publishes the window) would pass the published-window limit,
+            // is the share button that opens the menu.
+            VRMeetingStart.Wire(view, "castToScreenRootBtn", view.transform.Find("shareBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>());
             // The publish and unpublish buttons are the owner's alone: the bar hides them on a window someone else published.
             VRMeetingStart.Wire(view, "ownerControlableBtns", new[] { view.transform.Find("publishBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>(),
                 view.transform.Find("unPublishBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>() });

@@ -89,7 +89,7 @@ namespace VRMeeting.Tests.Windows
         [Fact]
         public void WithOneSlideShowPublishedASecondDecksPublishButtonIsOff()
         {
-            using (var room = new WindowsRoom())
+            using (var room = new WindowsRoom(true))
             {
                 PDSContentWindowPptMenuController shared = PptStreamTests.OpenAndPublishDeck(room);
                 PDSPanelFileBrowserController browser = room.OpenFileBrowser();
@@ -100,6 +100,8 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(UnityHost.RunUntil(() => (second = System.Array.Find(Object.FindObjectsOfType<PDSContentWindowPptMenuController>(), w => w != shared)) != null, 300));
                 UnityHost.Run(2);
                 Assert.False(second.StatusBar.StatusBarView.transform.Find("publishBtn").GetComponent<InteractButton>().IsEnable);
+                // Nor can it be cast to a big screen, which would publish it: the button opening its cast menu is off.
+                Assert.False(second.StatusBar.StatusBarView.transform.Find("shareBtn").GetComponent<InteractButton>().IsEnable);
                 Assert.True(shared.IsPublished);
             }
         }
