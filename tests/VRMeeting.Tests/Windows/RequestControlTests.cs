@@ -169,6 +169,22 @@ namespace VRMeeting.Tests.Windows
                 Assert.False(request.IsEnable);
                 CommonComponent.EventBus.TriggerEvent(new VRMeeting.Events.HostControl.HostControlBeRequestedToLockShareEvent(false));
                 Assert.True(request.IsEnable);
+
+                // She asks once more and Bob accepts: her wait ends and she gets the page and scale buttons, with the
+                // button that gives the control back; her page turn reaches Bob.
+                room.Record<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
+                request.OnPressDown(CommonComponent.Hand.RIGHT, null);
+                room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>(e => e.guid == guid);
+                waiting = window.GetComponentInChildren<PDSWaitingRequestWindowControlUiController>();
+                room.Bob.SendPDSAcceptRequestControlContentWindowMessage(guid, "bob", "ann");
+                Assert.True(UnityHost.RunUntil(() => !waiting.gameObject.activeSelf, 300), "still waiting");
+                Assert.True(window.StatusBar.transform.Find("nextPageBtn").gameObject.activeSelf && window.StatusBar.transform.Find("openScaleMenuBtn").gameObject.activeSelf);
+                Assert.True(window.StatusBar.StatusBarView.transform.Find("unRequestControlBtn").gameObject.activeSelf);
+                var displayer = window.GetComponentInChildren<VRMeeting.PDS.UI.Panel.PDSFileDisplayerForPdf>(true);
+                Assert.True(UnityHost.RunUntil(() => displayer.GetTexture()?.width == 101, 300));
+                window.StatusBar.transform.Find("nextPageBtn").GetComponent<InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
+                var turned = room.WaitFor<VRMeetingMultiplayerPdfContentWindowChangePageEvent>();
+                Assert.Equal((guid, 2), (turned.guid, turned.page));
             }
         }
     }
