@@ -79,6 +79,16 @@ namespace VRMeeting.Tests.Windows
                 // Bob (a co-owner) scales it to 2x: Ann's window follows.
                 room.Bob.SendScaleContentWindowMessage(moved.guid, 2f, 2f, 2f);
                 Assert.True(UnityHost.RunUntil(() => window.transform.localScale.x == 2f, 300));
+                // He drags it: while he drags, Ann's copy follows his and she can't drag it; where he lets go, it stays,
+                // hers to drag again.
+                room.Bob.SendStartDragContentWindowMessage(moved.guid, 0, Hand.RIGHT);
+                room.Bob.SendDraggingContentWindowMessage(moved.guid, 1f, 1.5f, 2f, 0f, 30f, 0f);
+                Assert.True(UnityHost.RunUntil(() => window.transform.position == new Vector3(1f, 1.5f, 2f), 300));
+                Assert.False(window.GetComponentInChildren<FaceHmdDraggable>(true).AllowDrag);
+                room.Bob.SendEndDragContentWindowMessage(moved.guid, 0, Hand.RIGHT, 2f, 1.5f, 2f, 0f, 45f, 0f);
+                Assert.True(UnityHost.RunUntil(() => window.transform.position == new Vector3(2f, 1.5f, 2f), 300));
+                Assert.Equal(45f, window.transform.eulerAngles.y, 3);
+                Assert.True(window.GetComponentInChildren<FaceHmdDraggable>(true).AllowDrag);
             }
         }
 
