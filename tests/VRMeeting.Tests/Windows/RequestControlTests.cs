@@ -73,6 +73,16 @@ namespace VRMeeting.Tests.Windows
                 // The others are asked to fetch the window again, which the service keeps without him.
                 room.WaitFor<VRMeetingMultiplayerPDSAskToRefreshPublishedContentWindowDataEvent>();
                 Assert.Empty(PublishTests.RoomWindows().Single().coOwnerIds ?? "");
+
+                // Given the control again, Bob gives it back with his bar's button: he is no longer her window's co-owner.
+                room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
+                Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
+                panel.OnAcceptBtnClick();
+                room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid);
+                Assert.Equal("bob", PublishTests.RoomWindows().Single().coOwnerIds);
+                room.Bob.SendPDSUnrequestControlContentWindowMessage(guid, "ann", "bob");
+                Assert.True(UnityHost.RunUntil(() => !window.MyPublishedContentWindowData.HasCoOwnerId("bob"), 300));
+                Assert.True(UnityHost.RunUntil(() => string.IsNullOrEmpty(PublishTests.RoomWindows().Single().coOwnerIds), 300));
             }
         }
 
