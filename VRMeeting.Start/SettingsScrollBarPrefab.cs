@@ -42,11 +42,18 @@ namespace VRMeeting.Start
             RectTransform handle = Child(barRect, "Handle", new Vector2(20f, 100f));
             handle.anchoredPosition = new Vector2(0f, -50f);
             scrollBar.handleRect = handle;
-            handle.gameObject.AddComponent<BoxCollider>().size = new Vector3(20f, 100f, 1f);
+            // The handle's box stands out of the bar's (deeper) for the pointers to hit it, not the bar, where it is.
+            handle.gameObject.AddComponent<BoxCollider>().size = new Vector3(20f, 100f, 2f);
             VRMeetingUGUIScrollBarHandleColliderHandler drag = handle.gameObject.AddComponent<VRMeetingUGUIScrollBarHandleColliderHandler>();
             VRMeetingStart.Wire(drag, "helper", helper);
             VRMeetingStart.Wire(drag, "scrollbarRectTrans", barRect);
             VRMeetingStart.Wire(drag, "scrollBar", scrollBar);
+            // The pointers' trigger pressed, held and let go on the handle drags it, on the overlay UI layer as the bar.
+            CommonComponent.PressInteractable handlePress = VRMeetingStart.Pointable(handle.gameObject).press;
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(handlePress.triggerPressDownEvents, drag.OnPressDown);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(handlePress.triggerPressStayEvents, drag.OnPress);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(handlePress.triggerPressUpEvents, drag.OnPressUp);
+            handle.gameObject.layer = LayerMask.NameToLayer("OverlayUI");
 
             PDSGeneralSettingsMenuView view = page.GetComponent<PDSGeneralSettingsMenuView>();
             VRMeetingStart.Wire(view, "scrollBar", scrollBar);

@@ -174,13 +174,18 @@ namespace VRMeeting.Tests.Shell
             Assert.Equal(1050f, content.anchoredPosition.y, 1);
             Assert.False(general.nameCardDropDown.IsExpanded());
 
-            // Held on the handle, the pointer moves a quarter of the bar up.
-            var handle = bar.GetComponentInChildren<SyncUiObj.VRMeetingUGUIScrollBarHandleColliderHandler>();
-            handle.OnPressDown(Hand.RIGHT, PointAt(bar, -450f));
-            handle.OnPress(Hand.RIGHT, PointAt(bar, -300f));
-            handle.OnPressUp(Hand.RIGHT, new InputInfo());
-            Assert.Equal(0.5f, bar.value, 3);
-            Assert.Equal(700f, content.anchoredPosition.y, 1);
+            // The right pointer presses the handle (at the bar's top), moves a tenth of the bar up while holding the
+            // trigger and lets go: the page scrolls that much up.
+            AimTheRightPointer(bar, -80f);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, true);
+            UnityHost.Run(2);
+            AimTheRightPointer(bar, -20f);
+            UnityHost.Run(2);
+            Input.SetMouseButton(0, false);
+            UnityHost.Run(2);
+            Assert.Equal(0.35f, bar.value, 3);
+            Assert.Equal(910f, content.anchoredPosition.y, 1);
         }
 
         // The right controller's pointer aimed at the bar the given distance below its top, its trigger (the left mouse
@@ -188,15 +193,21 @@ namespace VRMeeting.Tests.Shell
         private static void PressWithTheRightPointer(Component bar, float y)
         {
             PointAt(bar, y);
-            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
-            hand.rotation = Quaternion.LookRotation(bar.transform.forward);
-            hand.position += bar.transform.TransformPoint(new Vector3(0f, y, 0f)) - bar.transform.forward * 0.5f - hand.GetComponentInChildren<ILaserPointer>().transform.position;
-            IInputManager.DisableInput(false);
+            AimTheRightPointer(bar, y);
             UnityHost.Run(2);
             Input.SetMouseButton(0, true);
             UnityHost.Run(2);
             Input.SetMouseButton(0, false);
             UnityHost.Run(2);
+        }
+
+        // The right controller's pointer aimed at the bar the given distance below its top.
+        private static void AimTheRightPointer(Component bar, float y)
+        {
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            hand.rotation = Quaternion.LookRotation(bar.transform.forward);
+            hand.position += bar.transform.TransformPoint(new Vector3(0f, y, 0f)) - bar.transform.forward * 5f - hand.GetComponentInChildren<ILaserPointer>().transform.position;
+            IInputManager.DisableInput(false);
         }
 
         // What the right pointer's ray hits aimed at the bar the given distance below its top.

@@ -6,12 +6,13 @@ namespace CommonComponent
 {
     /// <summary>
     /// Beside a HoverInteractable (its hover stay wired to OnHoverStay): raises the press events of a hand's trigger and
-    /// grip while that hand's pointer is on the object, with the pointer's input, and the release of a trigger pressed on
-    /// the object wherever the pointer is then.
+    /// grip while that hand's pointer is on the object, with the pointer's input (the trigger's also each frame it is held
+    /// there), and the release of a trigger pressed on the object wherever the pointer is then.
     /// </summary>
     public class PressInteractable : MonoBehaviour
     {
         public HoverEvent triggerPressDownEvents = new HoverEvent();
+        public HoverEvent triggerPressStayEvents = new HoverEvent();
         public HoverEvent triggerPressUpEvents = new HoverEvent();
         public HoverEvent gripPressDownEvents = new HoverEvent();
         public HoverEvent gripPressUpEvents = new HoverEvent();
@@ -25,6 +26,10 @@ namespace CommonComponent
             {
                 triggerPressDownEvents.Invoke(hand, info);
                 triggerPressedHands.Add(hand);
+            }
+            if (VRSystem.instance.Input.GetPress(ButtonId.TRIGGER, hand))
+            {
+                triggerPressStayEvents.Invoke(hand, info);
             }
             if (VRSystem.instance.Input.GetPressUp(ButtonId.TRIGGER, hand))
             {
