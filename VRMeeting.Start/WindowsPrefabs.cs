@@ -34,7 +34,15 @@ namespace VRMeeting.Start
             VRMeetingStart.Button(Child(picBar.gameObject, "resetMoveAndZoomBtn"));
             VRMeetingStart.WireClicks(picBar.transform, ("zoomInBtn", picBar.OnZoomInBtnClick), ("zoomOutBtn", picBar.OnZoomOutBtnClick), ("resetMoveAndZoomBtn", picBar.OnResetMoveAndZoomBtnClick));
             // The zoom helper moves and zooms the shown picture (the displayer's image, which the others' zoom sets too).
-            VRMeetingStart.Wire(windows.pdsStackUiCntWinPicTemplate.GetComponentInChildren<PDSUiZoomHelper>(true), "controlledTransform", windows.pdsStackUiCntWinPicTemplate.transform.Find("displayer/displayImg"));
+            PDSUiZoomHelper zoomHelper = windows.pdsStackUiCntWinPicTemplate.GetComponentInChildren<PDSUiZoomHelper>(true);
+            VRMeetingStart.Wire(zoomHelper, "controlledTransform", windows.pdsStackUiCntWinPicTemplate.transform.Find("displayer/displayImg"));
+            // The picture's box (the window's content, above its bar's drag handle) the laser pointers hit: their trigger
+            // pressed, held and let go on it drags the picture.
+            zoomHelper.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.01f);
+            CommonComponent.PressInteractable picturePress = VRMeetingStart.Pointable(zoomHelper.gameObject).press;
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(picturePress.triggerPressDownEvents, zoomHelper.OnPressDown);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(picturePress.triggerPressStayEvents, zoomHelper.OnPress);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(picturePress.triggerPressUpNoMatterHoverEvents, zoomHelper.OnPressUp);
             StatusBar<PDSStatusBarForPdfWindowController, PDSStatusBarBaseView>(windows.pdsStackUiCntWinPdfTemplate.AddComponent<PDSContentWindowPdfMenuController>());
             StatusBar<PDSStatusBarForPptWindowController, PDSStatusBarForPptWindowView>(windows.pdsStackUiCntWinPptTemplate.AddComponent<PDSContentWindowPptMenuController>());
             // The PDF and slides bars' page buttons turn the page; the slides bar's reload plays the slide again.

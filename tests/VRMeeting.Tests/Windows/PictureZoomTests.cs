@@ -1,6 +1,6 @@
+using System.Linq;
 using CommonComponent;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.PDS.UI.ContentWindow;
@@ -39,22 +39,33 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerPDSContentWindowUpdateImageMoveZoomEvent>();
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
+                int fetched = room.App.Log.Count(l => l.EndsWith("[OnGetContentWindowDataRequestCompleteAndClearNoOwnerWindow]"));
                 window.StatusBar.OnPublishBtnClick();
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
+                // (Once the room's windows, fetched again on the publish, are set up: that puts the picture at its stored size and place.)
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.EndsWith("[OnGetContentWindowDataRequestCompleteAndClearNoOwnerWindow]")) > fetched, 300));
 
                 window.StatusBar.transform.Find("zoomInBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.Equal(1.5f, room.WaitFor<VRMeetingMultiplayerPDSContentWindowUpdateImageMoveZoomEvent>().scaleX);
 
-                // Ann drags the picture inside the window with the laser pointer.
-                PDSUiZoomHelper picture = window.GetComponentInChildren<PDSUiZoomHelper>();
-                var drag = new PointerEventData(EventSystem.current) { delta = new Vector2(30f, -10f) };
-                picture.OnBeginDrag(drag);
-                picture.OnDrag(drag);
-                picture.OnEndDrag(drag);
+                // Ann points the right controller at the picture, holds the trigger, moves the pointer 0.3 m right and
+                // 0.1 m down on it and lets go: the picture moves that far inside the window.
+                Transform controller = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+                IInputManager.DisableInput(false);
+                controller.rotation = Quaternion.LookRotation(window.transform.forward);
+                controller.position += window.transform.position - window.transform.forward - controller.GetComponentInChildren<ILaserPointer>().transform.position;
+                UnityHost.Run(2);
+                Input.SetMouseButton(0, true);
+                UnityHost.Run(2);
+                controller.position += window.transform.right * 0.3f - window.transform.up * 0.1f;
+                UnityHost.Run(2);
+                Input.SetMouseButton(0, false);
+                UnityHost.Run(2);
                 var moved = room.WaitFor<VRMeetingMultiplayerPDSContentWindowUpdateImageMoveZoomEvent>();
-                Assert.Equal(30f, moved.x);
-                Assert.Equal(-10f, moved.y);
+                Assert.Equal(0.3f, moved.x, 3);
+                Assert.Equal(-0.1f, moved.y, 3);
                 Assert.Equal(1.5f, moved.scaleY);
+                Assert.Equal(0.3f, window.transform.Find("displayer/displayImg").localPosition.x, 3);
                 // Her bar's reset button puts the picture back to its first size and place, Bob's too.
                 window.StatusBar.transform.Find("resetMoveAndZoomBtn").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.Equal(1f, window.transform.Find("displayer/displayImg").localScale.x);

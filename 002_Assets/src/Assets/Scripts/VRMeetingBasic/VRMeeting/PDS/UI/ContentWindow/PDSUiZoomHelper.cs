@@ -1,5 +1,7 @@
+using CommonComponent;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using VRMeeting.Menu;
 
 namespace VRMeeting.PDS.UI.ContentWindow
 {
@@ -7,6 +9,8 @@ namespace VRMeeting.PDS.UI.ContentWindow
     // scale it in steps between the zoom min and max. Each change is reported to the window with the content's
     // position and scale (x, y, scaleX, scaleY), so the window can keep and sync them. Nothing moves while not allowed.
     // The window's reset zooms to 1 (ZoomTo) then moves back (MoveTo): the move reports the zoom update, with both.
+    // A laser pointer drags it with its hand's trigger pressed, held and let go on the picture's box (OnPressDown, OnPress,
+    // OnPressUp): the content moves as far as the pointer's hit moves on the box, in the content's own (its parent's) units.
     public class PDSUiZoomHelper : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public delegate void MoveZoomDelegate(float inX, float inY, float inScaleX, float inScaleY);
@@ -20,6 +24,9 @@ namespace VRMeeting.PDS.UI.ContentWindow
         private MoveZoomDelegate draggingUpdateCb;
         private MoveZoomDelegate draggingEndCb;
         private MoveZoomDelegate zoomUpdateCb;
+
+        private Hand? draggingHand;
+        private Vector3 lastHitPos;
 
         public bool Allow { get; set; } = true;
 
@@ -87,6 +94,37 @@ namespace VRMeeting.PDS.UI.ContentWindow
         {
             if (Allow)
                 Report(draggingEndCb);
+        }
+
+        public void OnPressDown(Hand hand, InputInfo info)
+        {
+            draggingHand = hand;
+            lastHitPos = HitPos(hand, info);
+            OnBeginDrag(null);
+        }
+
+        public void OnPress(Hand hand, InputInfo info)
+        {
+            if (hand != draggingHand)
+                return;
+
+            Vector3 tempHitPos = HitPos(hand, info);
+            OnDrag(new PointerEventData(EventSystem.current) { delta = tempHitPos - lastHitPos });
+            lastHitPos = tempHitPos;
+        }
+
+        public void OnPressUp(Hand hand)
+        {
+            if (hand != draggingHand)
+                return;
+
+            draggingHand = null;
+            OnEndDrag(null);
+        }
+
+        private Vector3 HitPos(Hand hand, InputInfo info)
+        {
+            return Controlled.parent.InverseTransformPoint(MenuUtil.GetControlOfHand(hand, info).raycastHit.Value.point);
         }
 
         private void Move(float inX, float inY)
