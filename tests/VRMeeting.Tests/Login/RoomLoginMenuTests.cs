@@ -138,8 +138,11 @@ namespace VRMeeting.Tests.Login
             try
             {
                 // Her office's id and host code: she is its owner there, with the user role device that shows her the knocks.
+                int before = TelemetryCollector.Collector.Received().Count;
                 TypeAndConfirm(OpenTheRoomLogin(), office.roomId, office.hostCode);
                 Assert.True(UnityHost.RunUntil(() => world.App.State == VRMeetingStateEnum.OnlineRoomState, 2400), "stuck in " + world.App.State);
+                // Her room entry is reported with the way she gave the room: typed.
+                Assert.Contains(TelemetryCollector.Collector.Received().Skip(before), r => r.Kind == "bi" && r.Fields["ev"] == "Enter room" && r.Fields["a4"] == "Keyboard");
                 Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.UserRole.UserRoleDevice>() != null, 300), "no user role device");
                 world.App.GoTo(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.NewLobbyLandingState);
 

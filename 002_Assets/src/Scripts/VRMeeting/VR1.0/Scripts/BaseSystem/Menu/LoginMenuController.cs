@@ -3,6 +3,7 @@ using CommonComponent;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using VRMeeting.Events.TelemetryEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu.InteractionMenu;
 
@@ -60,6 +61,8 @@ namespace VRMeeting.Menu
             }
             SetErrorMessageText(string.Empty);
             loginMenuModel.SaveRoomData();
+            // The room info was typed: the telemetry reports the room entry with it.
+            EventBus.TriggerEvent(new TelemetryInputRoomInfoMethodEvent(TelemetryInputRoomInfoMethodEvent.InputRoomInfoMethod.Keyboard));
             ConfirmedCallback?.Invoke();
         }
 
