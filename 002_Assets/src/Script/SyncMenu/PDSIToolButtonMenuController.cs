@@ -77,6 +77,21 @@ namespace VRMeeting.SyncMenu.Tool
             Take(hand);
         }
 
+        /// <summary>
+        /// A tool the host's lock takes away is put away through the button of that kind holding it in the hand (as the
+        /// settings menu puts tools away), so that the button's next press takes it again. False if no such button holds it.
+        /// </summary>
+        public static bool PutAwayFrom<T>(Hand hand) where T : PDSIToolButtonMenuController
+        {
+            PDSIToolButtonMenuController selected = hand == Hand.LEFT ? leftSelectedToolMenuController : rightSelectedToolMenuController;
+            if (!(selected is T))
+            {
+                return false;
+            }
+            selected.SelectOnTool(hand);
+            return true;
+        }
+
         private static void SetSelected(bool isLeft, PDSIToolButtonMenuController tool)
         {
             if (isLeft)

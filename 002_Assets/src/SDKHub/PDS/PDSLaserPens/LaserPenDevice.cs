@@ -119,19 +119,11 @@ namespace VRMeeting.LaserPen
         {
             Debug.Log("[LaserPenDevice][OnHostControlBeRequestedToLockLaser] lock : " + theEvent.isLock);
             isLocked = theEvent.isLock;
-            if (isLocked && penHand.HasValue)
+            // Put away through the sync menu's button holding it, so that the button's next press after the unlock takes
+            // the pen again; a pen no button holds is destroyed.
+            if (isLocked && penHand.HasValue && !PDSIToolButtonMenuController.PutAwayFrom<PDSLaserPenToolButtonMenuController>(penHand.Value))
             {
-                // Put away through the sync menu's button holding it (as the settings menu puts tools away), so that
-                // the button's next press after the unlock takes the pen again.
-                PDSIToolButtonMenuController tool = penHand == Hand.LEFT ? PDSIToolButtonMenuController.leftSelectedToolMenuController : PDSIToolButtonMenuController.rightSelectedToolMenuController;
-                if (tool is PDSLaserPenToolButtonMenuController)
-                {
-                    tool.SelectOnTool(penHand.Value);
-                }
-                else
-                {
-                    EventBus.TriggerEvent(new DestroySelfLaserPenEvent());
-                }
+                EventBus.TriggerEvent(new DestroySelfLaserPenEvent());
             }
         }
 

@@ -59,10 +59,9 @@ namespace VRMeeting.ScreenCapture
         {
             // The tool takes itself away on the host's lock; the sync menu's button holding it puts it away too, so that
             // the button's next press after the unlock takes the camera again.
-            PDSIToolButtonMenuController button = toolHand == Hand.LEFT ? PDSIToolButtonMenuController.leftSelectedToolMenuController : PDSIToolButtonMenuController.rightSelectedToolMenuController;
-            if (theEvent.isLock && button is PDSCameraToolButtonMenuController)
+            if (theEvent.isLock)
             {
-                button.SelectOnTool(toolHand);
+                PDSIToolButtonMenuController.PutAwayFrom<PDSCameraToolButtonMenuController>(toolHand);
             }
         }
 
