@@ -21,20 +21,24 @@ namespace VRMeeting.Tests.Start
                 IControllerManager left = VRSystem.instance.LeftControllerManager;
                 Assert.Null(Pointer(left));
 
-                EventBus.TriggerEvent(new MenuFocusEvent("SettingsMenu"));
-                UnityHost.Run(1);
-                Assert.True(Pointer(left).gameObject.activeSelf);
+                // The boot settles in the Viveport sign-in, whose menu takes the focus once the sign-in check is back.
+                Assert.True(UnityHost.RunUntil(() => Pointer(left) != null && Pointer(left).gameObject.activeSelf, 2000), "no pointer");
+                Assert.Equal(VRMeetingStateEnum.CheckAndWaitViveportState, app.State);
                 Assert.True(Pointer(VRSystem.instance.RightControllerManager).gameObject.activeSelf);
                 Assert.Equal(VRMeetingControllerModelManager.ViveLeftControllerLaserPointerOffset, Pointer(left).localPosition);
 
                 EventBus.TriggerEvent(new StartSearchingTeleportingPointEvent());
                 UnityHost.Run(1);
                 Assert.False(Pointer(left).gameObject.activeSelf);
-
                 EventBus.TriggerEvent(new StopSearchingTeleportingPointEvent());
+                UnityHost.Run(1);
+                Assert.True(Pointer(left).gameObject.activeSelf);
+
+                // Menus are counted: one leaving the focus keeps the pointers while the sign-in menu still has it.
+                EventBus.TriggerEvent(new MenuFocusEvent("SettingsMenu"));
                 EventBus.TriggerEvent(new MenuLeaveFocusEvent("SettingsMenu"));
                 UnityHost.Run(1);
-                Assert.False(Pointer(left).gameObject.activeSelf);
+                Assert.True(Pointer(left).gameObject.activeSelf);
             }
         }
     }
