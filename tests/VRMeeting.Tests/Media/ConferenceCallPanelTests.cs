@@ -55,7 +55,7 @@ namespace VRMeeting.Tests.Media
                 EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
                 UnityHost.Run(2);
                 var desktop = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
-                desktop.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(desktop.StatusBar, "publishBtn");
                 Assert.True(UnityHost.RunUntil(() => desktop.IsPublished, 600));
                 EventBus.TriggerEvent(new PDSOpenVirtualDesktopPanelEvent(Hand.RIGHT, null));
                 UnityHost.Run(2);

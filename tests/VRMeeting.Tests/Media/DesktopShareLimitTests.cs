@@ -33,7 +33,7 @@ namespace VRMeeting.Tests.Media
                 // The message the bar shows when the time is used up.
                 var limitMsg = (GameObject)typeof(PDSStatusBarForVirtualDesktopController).GetField("reachCastLimitedMsg", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.StatusBar);
 
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 Assert.True(UnityHost.RunUntil(() => window.IsPublished && window.MyPublishedContentWindowData?.guid?.Length > 0, 600));
                 Assert.False(limitMsg.activeSelf);
                 float frameTime = UnityHost.FrameTime;

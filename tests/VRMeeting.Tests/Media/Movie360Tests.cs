@@ -39,7 +39,7 @@ namespace VRMeeting.Tests.Media
                     Assert.NotNull(sphere.MovieTexture);
 
                     room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
-                    window.StatusBar.OnPublishBtnClick();
+                    Login.SignInTests.Press(window.StatusBar, "publishBtn");
                     room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
                     Assert.True(JsonUtility.FromJson<PDSContentWindowMovExtraData>(window.MyPublishedContentWindowData.extraData).is360VideoMode);
                 }

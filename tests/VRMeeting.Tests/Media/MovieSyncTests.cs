@@ -98,12 +98,12 @@ namespace VRMeeting.Tests.Media
                 room.Record<VRMeetingMultiplayerScaleContentWindowEvent>();
                 PDSContentWindowMovMenuController window = MovieWindowTests.OpenMovie(room, url, "talk.mp4");
                 Assert.True(UnityHost.RunUntil(() => window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText").text.Contains("01:15"), 600));
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
 
                 window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 window.StatusBar.transform.Find("scaleMenu/2XBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
-                window.OnPlayPauseBtnClicked();
+                Login.SignInTests.Press(window, "playBtnGo");
                 Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerScaleContentWindowEvent>().Any()
                     && room.Events.OfType<VRMeetingMultiplayerPublishNewContentWindowEvent>().Any(), 600), "told: " + string.Join(", ", room.Events.Select(e => e.GetType().Name)));
             }
@@ -160,7 +160,7 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSContentWindowMovMenuController::ClientInitialMovie] state:")), 600));
                 room.Events.Clear();
 
-                Object.FindObjectOfType<PDSContentWindowMovMenuController>().OnPlayPauseBtnClicked();
+                Login.SignInTests.Press(Object.FindObjectOfType<PDSContentWindowMovMenuController>(), "playBtnGo");
                 Reached(room, guid);
                 PublishedContentWindowData kept = Fetch(guid);
                 Assert.Equal(("play", "bob", "Bob"), (JsonUtility.FromJson<PDSContentWindowMovExtraData>(kept.extraData).state, kept.ownerId, kept.ownerName));

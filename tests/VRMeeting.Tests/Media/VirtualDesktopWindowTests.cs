@@ -117,10 +117,10 @@ namespace VRMeeting.Tests.Media
                 Assert.True(keyboard.gameObject.activeSelf);
                 keyboard.SwitchToLowerCase();
                 // A slip cleared with the keyboard's clear button; its Esc button presses Esc on the PC.
-                keyboard.OnKeyEnter("x");
+                Login.SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "Key_x");
                 Login.SignInTests.Press(keyboard, "clearStringBtn");
-                foreach (char c in "hi") keyboard.OnKeyEnter(c.ToString());
-                keyboard.OnEnterKeyPressed();
+                foreach (char c in "hi") Login.SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "Key_" + c);
+                Login.SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "EnterKey");
                 Assert.Contains("Text hi", DesktopStandIn.InputLog);
                 Login.SignInTests.Press(keyboard, "escBtn");
                 Assert.Contains("Key ESCAPE", DesktopStandIn.InputLog);

@@ -63,7 +63,7 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal("Music_Alert", window.transform.Find("remaindText").GetComponent<TMPro.TextMeshProUGUI>().text);
                 Assert.True(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
 
-                window.OnPrevPageClick();
+                Login.SignInTests.Press(window, "prevPageBtnGo");
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
                 menu.transform.Find("bookmarkMenuBtnGo").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.True(((VRMeeting.PDS.UI.PDSStatusBarForWebPageWindowView)window.StatusBar.StatusBarView).IsBookmarkMenuEnable);
@@ -78,7 +78,7 @@ namespace VRMeeting.Tests.Media
                 Login.SignInTests.Press(window, "zoomOutBtnGo");
                 Assert.Equal(1f, page.GetZoom(), 3);
 
-                window.OnBookmarkClick();
+                Login.SignInTests.Press(window, "bookmarkBtnGo");
                 Assert.DoesNotContain(menu.Bookmarks, b => b.Url == second);
                 Assert.False(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
             }
@@ -117,7 +117,7 @@ namespace VRMeeting.Tests.Media
             {
                 WebView page = OpenPage(url + "form", out PDSContentWindowWebPageMenuController window);
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Form", 600));
-                window.OnBookmarkClick();
+                Login.SignInTests.Press(window, "bookmarkBtnGo");
                 // A new window shows its bookmark menu.
                 PressBookmark(window, "Form");
                 IWebView engine = page.GetComponentInChildren<IWebView>(true);
@@ -125,16 +125,16 @@ namespace VRMeeting.Tests.Media
                 MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
                 Assert.True(keyboard.gameObject.activeSelf);
                 keyboard.SwitchToLowerCase();
-                foreach (char c in "hello") keyboard.OnKeyEnter(c.ToString());
-                keyboard.OnEnterKeyPressed();
+                foreach (char c in "hello") Login.SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "Key_" + c);
+                Login.SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "EnterKey");
                 Assert.Equal("hello", engine.TypedText);
 
                 // The window's keyboard button opens the keyboard for its page too, not for a page opened later.
                 OpenPage(url + "other", out _);
                 Login.SignInTests.Press(window, "keyboardBtnGo");
-                keyboard.OnKeyEnter("!");
-                keyboard.OnEnterKeyPressed();
-                Assert.Equal("hello!", engine.TypedText);
+                Login.SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "Key_.");
+                Login.SignInTests.Press(keyboard.transform.Find("engKeysPanel"), "EnterKey");
+                Assert.Equal("hello.", engine.TypedText);
             }
         }
 
@@ -148,7 +148,7 @@ namespace VRMeeting.Tests.Media
             {
                 WebView first = OpenPage(url + "kept", out PDSContentWindowWebPageMenuController window);
                 Assert.True(UnityHost.RunUntil(() => first.CurrentTitle == "Page/kept", 600));
-                window.OnBookmarkClick();
+                Login.SignInTests.Press(window, "bookmarkBtnGo");
                 WebView page = OpenPage(url + "other", out PDSContentWindowWebPageMenuController later);
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/other", 600));
                 PressBookmark(later, "Page/kept");

@@ -77,12 +77,16 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView().CurrentTitle == "Plan", 600));
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerScaleContentWindowEvent>();
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
                 window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 window.StatusBar.transform.Find("scaleMenu/2XBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
-                window.OnSearchBtnClicked(null, new WebViewContentHandler.WebViewData(url + "budget"));
+                // She searches another address: its search bar's text box opens the keyboard, she types it and presses enter.
+                Login.SignInTests.Press(window.GetComponentInChildren<PDSContentWindowWabpageSearchController>(true), "SearchTextbox");
+                // (The "/" key's name is no path to find it by.)
+                VRMeeting.Menu.InteractionMenu.InteractButton[] keys = ManagerComponent<VRMeeting.Menu.MultiLanguageKeyboardManager>.Instance.Keyboard.transform.Find("engKeysPanel").GetComponentsInChildren<VRMeeting.Menu.InteractionMenu.InteractButton>(true);
+                foreach (string key in (url + "budget").Select(c => "Key_" + c).Prepend("LowerCaseKey").Append("EnterKey")) keys.First(k => k.name == key).OnPressDown(Hand.RIGHT, null);
                 Assert.True(UnityHost.RunUntil(() => room.Events.OfType<VRMeetingMultiplayerScaleContentWindowEvent>().Any()
                     && room.Events.OfType<VRMeetingMultiplayerPublishNewContentWindowEvent>().Any(), 600), "told: " + string.Join(", ", room.Events.Select(e => e.GetType().Name)));
             }

@@ -53,7 +53,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.False(otherCastBtns.Single(b => b.ScreenIndex == 1).GetComponent<InteractButton>().IsEnable);
                 Assert.True(otherCastBtns.Single(b => b.ScreenIndex == 0).GetComponent<InteractButton>().IsEnable);
 
-                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
+                Login.SignInTests.Press(window.StatusBar, "shareBtn");
                 window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 room.WaitFor<VRMeetingMultiplayerUnCastPDSScreenWithScreenIndexEvent>(e => e.screenIndex == 1);
                 UnityHost.Run(2);
@@ -78,13 +78,13 @@ namespace VRMeeting.Tests.Windows
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
                 var screens = VRMeetingPDSBigScreenManager.instance;
                 VRMeetingDataManager.instance.UsersData.Me.Profile.Name = "Ann Lee";
-                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnCastToScreenBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "shareBtn");
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 1).GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.True(UnityHost.RunUntil(() => screens.IsBigScreenSharing(1), 300));
                 Assert.Equal("Ann Lee", screens.GetBigScreenObject(1).GetComponentInChildren<TextMeshPro>().text);
 
-                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).OnUnCastToScreenBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "shareBtn");
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSUnCastScreenBtn>().Single(b => b.ScreenIndex == 1).GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
                 Assert.True(UnityHost.RunUntil(() => !screens.IsBigScreenSharing(1), 300));
             }
         }

@@ -21,7 +21,7 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
 
                 window.StatusBar.transform.Find("closeBtn").GetComponent<Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
@@ -49,12 +49,12 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
                 PDSContentWindowPdfMenuController window = PublishTests.OpenPdfWindow(room);
-                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "shareBtn");
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
                 Assert.True(VRMeetingPDSBigScreenManager.instance.IsBigScreenSharing(0));
 
-                window.StatusBar.OnCloseBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "closeBtn");
                 Assert.Equal(guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
                 Assert.True(UnityHost.RunUntil(() => window == null, 120));
                 Assert.False(VRMeetingPDSBigScreenManager.instance.IsBigScreenSharing(0));
@@ -69,8 +69,8 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 // A window cast to a big screen is published too.
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
-                window.StatusBar.StatusBarView.OnOpenCastToBigScreenSubMenuClick();
-                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).OnCastToScreenBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "shareBtn");
+                window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
                 string token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
 
@@ -97,7 +97,7 @@ namespace VRMeeting.Tests.Windows
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
                 Transform pointer = VRSystem.instance.RightControllerManager.ControllerObj.transform.Find("LaserPointer");
                 Assert.True(pointer.gameObject.activeSelf);
-                window.StatusBar.OnCloseBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "closeBtn");
                 Assert.True(UnityHost.RunUntil(() => window == null, 60));
                 UnityHost.Run(1);
                 Assert.True(pointer.gameObject.activeSelf);

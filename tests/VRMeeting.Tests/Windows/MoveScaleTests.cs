@@ -23,7 +23,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.False(Field(window.StatusBar.StatusBarView, "barForRequester").activeSelf);
                 Assert.False(Field(window.StatusBar.StatusBarView, "scaleMenu").activeSelf);
                 Assert.False(Field(window.StatusBar, "customCursorForDragging").activeSelf);
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
                 // The bar's scale buttons open and close its scale menu.

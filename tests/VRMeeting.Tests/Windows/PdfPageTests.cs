@@ -67,7 +67,7 @@ namespace VRMeeting.Tests.Windows
                 room.PressFile("deck.pdf");
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains(Loaded)), 300));
                 int before = TelemetryCollector.Collector.Received().Count;
-                Assert.Equal(101, PageAfter(room, () => browser.GetComponentInChildren<PDSFileDisplayerForPdf>().OnOpenBtnClick()));
+                Assert.Equal(101, PageAfter(room, () => Login.SignInTests.Press(browser.GetComponentInChildren<PDSFileDisplayerForPdf>(), "openBtn")));
                 // The telemetry times the PDF's loading, from the open button to its first page shown.
                 Assert.Single(TelemetryCollector.Collector.Received().Skip(before), r => r.Kind == "timing" && r.Fields["utl"] == "Pdf");
                 PDSContentWindowPdfMenuController window = Object.FindObjectOfType<PDSContentWindowPdfMenuController>();

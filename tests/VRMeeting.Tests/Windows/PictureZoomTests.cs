@@ -40,7 +40,7 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPDSContentWindowUpdateImageMoveZoomEvent>();
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
                 int fetched = room.App.Log.Count(l => l.EndsWith("[OnGetContentWindowDataRequestCompleteAndClearNoOwnerWindow]"));
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 // (Once the room's windows, fetched again on the publish, are set up: that puts the picture at its stored size and place.)
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.EndsWith("[OnGetContentWindowDataRequestCompleteAndClearNoOwnerWindow]")) > fetched, 300));

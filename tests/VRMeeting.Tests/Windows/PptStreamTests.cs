@@ -34,7 +34,7 @@ namespace VRMeeting.Tests.Windows
                 room.Bob.SendPptContentWindowChangePageMessage(window.MyPublishedContentWindowData.guid, 3);
                 Assert.True(UnityHost.RunUntil(() => window.CurrentPage == 3, 300));
                 // Slide 3 is the last: the next button keeps it.
-                ((PDSStatusBarForPptWindowController)window.StatusBar).OnNextPageBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "nextPageBtn");
                 Assert.Equal(3, window.CurrentPage);
 
                 // Previous goes back to slide 2 and reload plays it again, each told to Bob.
@@ -45,7 +45,7 @@ namespace VRMeeting.Tests.Windows
                 // Unpublishing takes it from Bob.
                 string guid = window.MyPublishedContentWindowData.guid;
                 room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
-                window.StatusBar.OnUnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "unPublishBtn");
                 Assert.Equal(guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
             }
         }
@@ -58,7 +58,7 @@ namespace VRMeeting.Tests.Windows
                 PDSContentWindowPptMenuController window = OpenDeck(room);
                 // Not muted: the window offers to mute, not to unmute.
                 Assert.False(window.transform.Find("unMuteBtn").gameObject.activeSelf);
-                window.StatusBar.OnCloseBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "closeBtn");
                 Assert.True(UnityHost.RunUntil(() => window == null, 120));
             }
         }
@@ -97,7 +97,7 @@ namespace VRMeeting.Tests.Windows
         internal static PDSContentWindowPptMenuController OpenAndPublishDeck(WindowsRoom room)
         {
             PDSContentWindowPptMenuController window = OpenDeck(room);
-            window.StatusBar.OnPublishBtnClick();
+            Login.SignInTests.Press(window.StatusBar, "publishBtn");
             // As a user, Ann goes on once the publish is answered (its reply gives the guid) and Bob's client has fetched the
             // window it announced (in this one process that fetch reaches Ann's device too and sets her window's page).
             Assert.True(UnityHost.RunUntil(() => window.MyPublishedContentWindowData?.guid is string g && g != ""

@@ -26,13 +26,13 @@ namespace VRMeeting.Tests.Windows
                 Assert.DoesNotContain(new[] { "unPublishBtn", "publishBtnLock", "castToScreenBtnLock", "unShareBtn", "closeScaleMenuBtn", "requestControlBtn", "unRequestControlBtn" },
                     b => bar.Find(b).gameObject.activeSelf);
 
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 var published = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 Assert.True(window.IsPublished);
                 Assert.Equal("ann", published.senderPlayerId);
                 Assert.Equal(window.MyPublishedContentWindowData.guid, published.guid);
 
-                window.StatusBar.OnUnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "unPublishBtn");
                 Assert.Equal(published.guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
                 Assert.Empty(RoomWindows());
             }
@@ -45,7 +45,7 @@ namespace VRMeeting.Tests.Windows
             {
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 string guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
 
                 // She leaves her office: her window device goes with the room; her window stays in the office.
@@ -64,7 +64,7 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerDelContentWindowEvent>();
                 PDSContentWindowPdfMenuController window = OpenPdfWindow(room);
 
-                window.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 var published = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 Assert.True(window.IsPublished);
                 Assert.Equal(("ann", window.MyPublishedContentWindowData.guid), (published.senderPlayerId, published.guid));
@@ -73,7 +73,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.Equal((published.guid, "pdf", "deck.pdf"), (got.guid, got.contentType, JsonUtility.FromJson<VRMeeting.Events.UI.FileOpUiEvents.SingleFileData>(got.genericData).name));
                 Assert.Single(Object.FindObjectsOfType<PDSContentWindowPdfMenuController>());
 
-                window.StatusBar.OnUnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "unPublishBtn");
                 Assert.Equal(published.guid, room.WaitFor<VRMeetingMultiplayerDelContentWindowEvent>().guid);
                 Assert.False(window.IsPublished);
                 Assert.Empty(RoomWindows());
@@ -88,8 +88,8 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 PDSContentWindowPdfMenuController window = OpenPdfWindow(room);
                 var bar = (PDSStatusBarForPdfWindowController)window.StatusBar;
-                bar.OnNextPageBtnClick();
-                bar.OnPublishBtnClick();
+                Login.SignInTests.Press(bar, "nextPageBtn");
+                Login.SignInTests.Press(bar, "publishBtn");
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 PublishedContentWindowData kept = RoomWindows().Single();
 
@@ -103,7 +103,7 @@ namespace VRMeeting.Tests.Windows
                 PDSUiStackObjView look = bobs.GetComponentInChildren<PDSUiStackObjView>(true);
                 Assert.False(((GameObject)typeof(PDSUiStackObjView).GetField("focusFrame", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(look)).activeSelf);
 
-                bar.OnNextPageBtnClick();
+                Login.SignInTests.Press(bar, "nextPageBtn");
                 for (int i = 0; i < 60 && PageKept(window) != 3; i++)
                     UnityHost.Run(5);
                 Assert.Equal(3, PageKept(window));

@@ -19,7 +19,7 @@ namespace VRMeeting.Tests.Windows
         {
             room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
             PDSContentWindowPicMenuController picture = window = room.OpenPictureWindow("cat.png");
-            window.StatusBar.OnPublishBtnClick();
+            Login.SignInTests.Press(window.StatusBar, "publishBtn");
             guid = room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>().guid;
             room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
             PDSRequestWindowControlUiController panel = null;
@@ -77,7 +77,7 @@ namespace VRMeeting.Tests.Windows
                 // Given the control again, Bob gives it back with his bar's button: he is no longer her window's co-owner.
                 room.Bob.SendPDSRequestControlContentWindowMessage(guid, "ann", "bob");
                 Assert.True(UnityHost.RunUntil(() => panel.gameObject.activeSelf, 300));
-                panel.OnAcceptBtnClick();
+                Login.SignInTests.Press(panel, "acceptBtn");
                 room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid);
                 Assert.Equal("bob", PublishTests.RoomWindows().Single().coOwnerIds);
                 room.Bob.SendPDSUnrequestControlContentWindowMessage(guid, "ann", "bob");
@@ -100,7 +100,7 @@ namespace VRMeeting.Tests.Windows
                 using (var server = Media.LoopbackServer.Start(url, path => { asked = true; return System.Text.Encoding.UTF8.GetBytes("{\"version\":\"1.0.0\",\"data\":null,\"error\":\"InvalidMeetingRoomId\"}"); }))
                 {
                     serverUrl.SetValue(WebRequestManager.Instance, url);
-                    panel.OnAcceptBtnClick();
+                    Login.SignInTests.Press(panel, "acceptBtn");
                     Assert.True(UnityHost.RunUntil(() => asked, 600));
                     UnityHost.Run(10);
                     serverUrl.SetValue(WebRequestManager.Instance, service);
@@ -109,7 +109,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.True(panel.gameObject.activeSelf);
                 Assert.False(window.MyPublishedContentWindowData.HasCoOwnerId("bob"));
 
-                panel.OnAcceptBtnClick();
+                Login.SignInTests.Press(panel, "acceptBtn");
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerAcceptRequestControlContentWindowEvent>(e => e.guid == guid).requesterId);
                 Assert.False(panel.gameObject.activeSelf);
             }
@@ -126,10 +126,10 @@ namespace VRMeeting.Tests.Windows
                 // delete message back to her program, which would close her window): her private window still shows his request.
                 room.Bob.DisconnectToServer(true);
                 UnityHost.Run(10);
-                window.StatusBar.OnUnPublishBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "unPublishBtn");
                 Assert.True(UnityHost.RunUntil(() => window.MyPublishedContentWindowData == null, 300));
                 Assert.True(panel.gameObject.activeSelf);
-                panel.OnRejectBtnClick();
+                Login.SignInTests.Press(panel, "cancelBtn");
                 Assert.False(panel.gameObject.activeSelf);
             }
         }
@@ -160,7 +160,7 @@ namespace VRMeeting.Tests.Windows
                 Assert.False(waiting.gameObject.activeSelf);
 
                 // She asks again and Bob rejects it: her wait ends.
-                window.StatusBar.OnRequestControlBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "requestControlBtn");
                 room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>(e => e.guid == guid);
                 waiting = window.GetComponentInChildren<PDSWaitingRequestWindowControlUiController>();
                 Assert.True(waiting.gameObject.activeSelf);
@@ -169,7 +169,7 @@ namespace VRMeeting.Tests.Windows
 
                 // She asks again and the host locks sharing while she waits: her request is cancelled to Bob and the
                 // button is off until the unlock.
-                window.StatusBar.OnRequestControlBtnClick();
+                Login.SignInTests.Press(window.StatusBar, "requestControlBtn");
                 room.WaitFor<VRMeetingMultiplayerRequestControlContentWindowEvent>(e => e.guid == guid);
                 waiting = window.GetComponentInChildren<PDSWaitingRequestWindowControlUiController>();
                 InteractButton request = window.StatusBar.StatusBarView.transform.Find("requestControlBtn").GetComponent<InteractButton>();

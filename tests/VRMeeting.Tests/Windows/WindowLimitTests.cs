@@ -36,7 +36,7 @@ namespace VRMeeting.Tests.Windows
                 for (int i = 0; i < 5; i++)
                 {
                     PDSContentWindowPicMenuController shared = room.OpenPictureWindow("cat.png");
-                    shared.StatusBar.OnPublishBtnClick();
+                    Login.SignInTests.Press(shared.StatusBar, "publishBtn");
                     room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == shared.MyPublishedContentWindowData?.guid);
                 }
                 PDSContentWindowPicMenuController window = room.OpenPictureWindow("cat.png");
@@ -55,7 +55,7 @@ namespace VRMeeting.Tests.Windows
                 for (int i = 0; i < 5; i++)
                 {
                     PDSContentWindowPdfMenuController shared = PublishTests.OpenPdfWindow(room);
-                    shared.StatusBar.OnPublishBtnClick();
+                    Login.SignInTests.Press(shared.StatusBar, "publishBtn");
                     room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == shared.MyPublishedContentWindowData?.guid);
                 }
                 PDSContentWindowPdfMenuController window = PublishTests.OpenPdfWindow(room);
@@ -71,7 +71,7 @@ namespace VRMeeting.Tests.Windows
             {
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 PDSContentWindowPdfMenuController shared = PublishTests.OpenPdfWindow(room);
-                shared.StatusBar.OnPublishBtnClick();
+                Login.SignInTests.Press(shared.StatusBar, "publishBtn");
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.guid == shared.MyPublishedContentWindowData?.guid);
                 for (int i = 0; i < 10; i++)
                 {
@@ -95,7 +95,7 @@ namespace VRMeeting.Tests.Windows
                 PDSPanelFileBrowserController browser = room.OpenFileBrowser();
                 room.PressFile("deck.pptx");
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Count(l => l.Contains("[OnPptPageIndexImageComplete] File size")) > 1, 300));
-                browser.GetComponentInChildren<PDSFileDisplayerForPpt>().OnOpenBtnClick();
+                Login.SignInTests.Press(browser.GetComponentInChildren<PDSFileDisplayerForPpt>(), "openBtn");
                 PDSContentWindowPptMenuController second = null;
                 Assert.True(UnityHost.RunUntil(() => (second = System.Array.Find(Object.FindObjectsOfType<PDSContentWindowPptMenuController>(), w => w != shared)) != null, 300));
                 UnityHost.Run(2);

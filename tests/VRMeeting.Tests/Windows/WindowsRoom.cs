@@ -144,7 +144,7 @@ namespace VRMeeting.Tests.Windows
         {
             MeetingServices.Server.AddUserFile("ann", name, Png(40, 30));
             var before = UnityEngine.Object.FindObjectsOfType<PDSContentWindowPicMenuController>();
-            PreviewPicture(name).OnOpenBtnClick();
+            Login.SignInTests.Press(PreviewPicture(name), "openBtn");
             UnityHost.Run(2);
             return UnityEngine.Object.FindObjectsOfType<PDSContentWindowPicMenuController>().Single(w => !before.Contains(w));
         }
