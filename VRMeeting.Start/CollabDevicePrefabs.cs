@@ -42,7 +42,9 @@ namespace VRMeeting.Start
         /// <summary>The notes the note device opens: the text note (dictation) and the image note (a snapshot).</summary>
         public static void BuildNotes(VRMeetingPrefabManager.NotePrefabs notes)
         {
-            notes.textNotePrefab.AddComponent<SpeechToTextNoteController>();
+            SpeechToTextNoteController textNote = notes.textNotePrefab.AddComponent<SpeechToTextNoteController>();
+            // Its save button keeps what was dictated.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(notes.textNotePrefab, "saveBtn"), ("saveBtn", textNote.OnSaveBtnClick));
             ScreenCaptureNoteController imageNote = notes.imgaeNotePrefab.AddComponent<ScreenCaptureNoteController>();
             // Its save button keeps the photo as a note.
             VRMeetingStart.WireClicks(AvatarServices.Buttons(notes.imgaeNotePrefab, "saveBtn"), ("saveBtn", imageNote.OnSaveBtnClick));

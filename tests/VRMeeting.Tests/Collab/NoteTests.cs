@@ -63,7 +63,7 @@ namespace VRMeeting.Tests.Collab
                     Assert.Contains("[LocalSpeechToTextDevice][StartRecognizing] language: ja_JP, started: True", app.Log);
                     float start = Time.realtimeSinceStartup;
                     UnityHost.RunUntil(() => Time.realtimeSinceStartup - start > 2.8f, 5000);
-                    note.OnSaveBtnClick();
+                    note.transform.Find("saveBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 }
                 finally
                 {
