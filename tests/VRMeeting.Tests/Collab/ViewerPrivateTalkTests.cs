@@ -61,14 +61,14 @@ namespace VRMeeting.Tests.Collab
                     ViewerModeUserPinEvent pin = null;
                     EventBus.StartListeningEvent<ViewerModeUserPinEvent>(e => pin = e);
                     EventBus.TriggerEvent(new ViewerModeOpenUserActionMenuEvent("bob", "bob", null));
-                    Object.FindObjectOfType<ViewerUserActionMenuController>().OnPinButtonClick();
+                    Object.FindObjectOfType<ViewerUserActionMenuController>().transform.Find("pinButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     Assert.True(pin.userId == "bob" && pin.isPinned);
                     // Bob declines her first invitation with his menu's cancel: his menu closes, hers says so.
                     for (int invite = 0; invite < 2; invite++)
                     {
                         CollabRoom.SignIn("ann");
                         EventBus.TriggerEvent(new ViewerModeOpenUserActionMenuEvent("bob", "bob", null));
-                        Object.FindObjectOfType<ViewerUserActionMenuController>().OnPrivateTalkButtonClick();
+                        Object.FindObjectOfType<ViewerUserActionMenuController>().transform.Find("privateTalkButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                         if (invite == 0)
                         {
                             CollabRoom.SignIn("bob");

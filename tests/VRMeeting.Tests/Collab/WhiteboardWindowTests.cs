@@ -134,7 +134,7 @@ namespace VRMeeting.Tests.Collab
             DrawALine(opened);
             Assert.True(UnityHost.RunUntil(() => opened.whiteboardController.GetAllLines()[0].assignedId != WhiteboardLine.InvalidId, 600));
             PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.General, LaunchSettingsMenuMethod.Manually);
-            UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>().OnAlwaysAskWhenClearWhiteboardCanvasPressed();
+            Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSGeneralSettingsMenuController>(), "alwaysAskWhenClearWhiteboardCanvasButtonPressed");
             PDSSettingsMenuHelper.CloseSettingsMenu();
 
             Login.SignInTests.Press(opened.whiteboardController, "CanvasButtons/clearCanvasBtn");

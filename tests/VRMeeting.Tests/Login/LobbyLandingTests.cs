@@ -90,7 +90,8 @@ namespace VRMeeting.Tests.Login
             SignInTests.Press(landing, "SettingBtn");
             Assert.True(UnityHost.RunUntil(() => PDSSettingsMenuHelper.IsSettingsMenuExist(), 100));
             SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>(), "languageSettingsButton");
-            UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>().OnZhTwSelected();
+            var languages = UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>().languageDropDown.dropDown;
+            languages.value = languages.options.FindIndex(o => o.text == "繁體中文");
             Assert.Equal(later.ToString("D", new System.Globalization.CultureInfo("zh-TW")), plan().transform.parent.GetComponentInChildren<TextMeshProUGUI>().text);
             SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");
         }

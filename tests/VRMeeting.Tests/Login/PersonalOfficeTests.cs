@@ -71,7 +71,7 @@ namespace VRMeeting.Tests.Login
             try
             {
                 OfficePrepareMenuController menu = OpenOfficeMenu("Online");
-                menu.OnRequestButtonClicked();
+                SignInTests.Press(menu, "requestButton");
                 Assert.True(UnityHost.RunUntil(() => cancelled == false, 300), "knock not received");
 
                 // The 30 s wait for the owner's answer passes.
@@ -103,7 +103,7 @@ namespace VRMeeting.Tests.Login
             using (OwnerInOffice("office-di", "di-4", new agora_rtm.RtmCallEventHandler { OnRemoteInvitationReceived = knocks.Add }, out diCalls))
             {
                 OfficePrepareMenuController menu = OpenOfficeMenu("Online");
-                menu.OnRequestButtonClicked();
+                SignInTests.Press(menu, "requestButton");
                 Assert.True(UnityHost.RunUntil(() => knocks.Count == 1, 300), "knock not received");
 
                 // Di denies it, as her user role device answers from the request-to-join menu's deny button.
@@ -113,12 +113,12 @@ namespace VRMeeting.Tests.Login
                 NewLobbyCommonDailogController dialog = null;
                 Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<NewLobbyCommonDailogController>()
                     .FirstOrDefault(d => d.gameObject.activeInHierarchy && d.transform.Find("title/titleText").GetComponent<TextMeshProUGUI>().text == rejected)) != null, 60), "no rejection dialog");
-                menu.OnRequestButtonClicked();
+                SignInTests.Press(menu, "requestButton");
                 UnityHost.Run(10);
                 Assert.Single(knocks);
 
                 SignInTests.Press(dialog, "confirmButton");
-                menu.OnRequestButtonClicked();
+                SignInTests.Press(menu, "requestButton");
                 Assert.True(UnityHost.RunUntil(() => knocks.Count == 2, 300), "no second knock");
 
                 // Di accepts this one: the user goes on into her office.
@@ -137,7 +137,7 @@ namespace VRMeeting.Tests.Login
                 agora_rtm.RtmChannel channel = ed.CreateChannel("office-ed", new agora_rtm.RtmChannelEventHandler());
                 channel.Join();
                 OfficePrepareMenuController menu = OpenOfficeMenu("Online");
-                menu.OnRequestButtonClicked();
+                SignInTests.Press(menu, "requestButton");
                 Assert.True(UnityHost.RunUntil(() => cancelled == false, 300), "knock not received");
 
                 // Ed leaves his office's channel before answering.

@@ -38,12 +38,11 @@ namespace VRMeeting.Tests.Shell
                 Assert.False(LogManager.instance.IsRecordingVoiceLog());
                 Assert.True(PhotonVoiceNetwork.Instance.PrimaryRecorder.TransmitEnabled);
 
-                audio.OnSliderValueChanged(0);
-                Assert.True(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
-
-                // Back on the audio page, the mute status shown: Ann presses it to unmute the environment sound, and the unmute
-                // status to mute it again.
+                // Back on the audio page, Ann drags the environment sound slider down to 0: the sound is muted, the mute status
+                // shown: she presses it to unmute the environment sound, and the unmute status to mute it again.
                 SignInTests.Press(settings, "audioSettingsButton");
+                audio.GetComponentInChildren<UnityEngine.UI.Slider>().value = 0;
+                Assert.True(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
                 SignInTests.Press(audio, "muteStatusButton");
                 Assert.False(VRMeetingAudioMixerManager.instance.IsEnvironmentSoundSettingsMute());
                 Assert.True(audio.transform.Find("unmuteStatusButton").gameObject.activeSelf);

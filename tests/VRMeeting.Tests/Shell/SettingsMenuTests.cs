@@ -43,7 +43,8 @@ namespace VRMeeting.Tests.Shell
                 Assert.False(settingsButton.gameObject.activeInHierarchy);
 
                 Login.SignInTests.Press(settings, "languageSettingsButton");
-                Object.FindObjectOfType<PDSLanguageSettingsMenuController>().OnZhTwSelected();
+                var languages = Object.FindObjectOfType<PDSLanguageSettingsMenuController>().languageDropDown.dropDown;
+                languages.value = languages.options.FindIndex(o => o.text == "繁體中文");
 
                 Assert.Equal("設定", Text(settings, "titleGlobalSettingsText"));
                 Assert.Equal("設定", Text(settingsButton, "hintText"));

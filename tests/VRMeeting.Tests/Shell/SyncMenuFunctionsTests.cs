@@ -46,7 +46,8 @@ namespace VRMeeting.Tests.Shell
                 Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSSettingsFunction>(), "collider");
                 UnityHost.Run(30);
                 Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>(), "languageSettingsButton");
-                UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>().OnZhTwSelected();
+                var languages = UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>().languageDropDown.dropDown;
+                languages.value = languages.options.FindIndex(o => o.text == "繁體中文");
                 EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
                 UnityHost.Run(30);
                 Assert.Equal(DateTime.Now.ToString("D", new CultureInfo("zh-TW")), Text(clock, "dateTextField"));

@@ -167,7 +167,7 @@ namespace VRMeeting.Tests.Viewer
         /// room canvas's settings panel (the canvas's own send log button stays hidden); the panel closes.</summary>
         internal static void OpenSendLogPage(OnlineRoomStateCanvasController canvas)
         {
-            canvas.OnActionTutorialCancelBtnClicked();
+            canvas.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             canvas.transform.Find("UIRoot/settingsButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             ViewerSettingsPanelController settings = canvas.GetComponentInChildren<ViewerSettingsPanelController>(true);
             settings.transform.Find("panelRoot/sendLogButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
@@ -260,7 +260,7 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(5);
                 TeleportTests.TheRoomsFloor(teleportable ? VRMeeting.Teleport.TeleportingTag.Valid : VRMeeting.Teleport.TeleportingTag.NONE);
                 // The first-time viewer closes the action tutorial (the view's icons stay hidden while it shows).
-                Object.FindObjectOfType<OnlineRoomStateCanvasController>().OnActionTutorialCancelBtnClicked();
+                Object.FindObjectOfType<OnlineRoomStateCanvasController>().GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 bool teleported = false;
                 EventBus.StartListeningEvent<ViewerModeAvatarTeleportEvent>(e => teleported = true);
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
@@ -321,7 +321,7 @@ namespace VRMeeting.Tests.Viewer
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 UnityHost.Run(2);
-                canvas.OnActionTutorialCancelBtnClicked();
+                canvas.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 float start = Time.time;
                 for (float x = 100f; Time.time - start < 12f; x += 5f)
                 {

@@ -74,7 +74,7 @@ namespace VRMeeting.Tests.Viewer
                 Menu.PDSGlobalSettingsMenuController settings = null;
                 Assert.True(UnityHost.RunUntil(() => (settings = Object.FindObjectOfType<Menu.PDSGlobalSettingsMenuController>()) != null, 100));
                 Login.SignInTests.Press(settings, "generalSettingsButton");
-                Object.FindObjectOfType<Menu.PDSGeneralSettingsMenuController>().OnVisualQualityChanged((int)VisualQuality.Low);
+                Object.FindObjectOfType<Menu.PDSGeneralSettingsMenuController>().visualQualityDropDown.dropDown.value = (int)VisualQuality.Low;
                 UnityHost.Run(60);
                 // He keeps the second preset as his active avatar on the avatar service.
                 VRMeetingAvatarCreatorManager creator = VRMeetingAvatarCreatorManager.instance;
