@@ -43,8 +43,8 @@ namespace VRMeeting.Start
         public static void BuildNotes(VRMeetingPrefabManager.NotePrefabs notes)
         {
             SpeechToTextNoteController textNote = notes.textNotePrefab.AddComponent<SpeechToTextNoteController>();
-            // Its save button keeps what was dictated.
-            VRMeetingStart.WireClicks(AvatarServices.Buttons(notes.textNotePrefab, "saveBtn"), ("saveBtn", textNote.OnSaveBtnClick));
+            // Its record button starts the dictation; its save button keeps what was dictated.
+            VRMeetingStart.WireClicks(AvatarServices.Buttons(notes.textNotePrefab, "recordBtn", "saveBtn"), ("recordBtn", textNote.StartRecognizing), ("saveBtn", textNote.OnSaveBtnClick));
             ScreenCaptureNoteController imageNote = notes.imgaeNotePrefab.AddComponent<ScreenCaptureNoteController>();
             // Its save button keeps the photo as a note.
             VRMeetingStart.WireClicks(AvatarServices.Buttons(notes.imgaeNotePrefab, "saveBtn"), ("saveBtn", imageNote.OnSaveBtnClick));

@@ -59,7 +59,7 @@ namespace VRMeeting.Tests.Collab
                     // Ann speaks Japanese in meetings (her settings' speech-to-text language).
                     PDSSettingsUtils.SaveStickyLanguage("ja_JP", false);
                     // Ann presses the note's record button and speaks (from 2 s on); she saves the note before she ends.
-                    note.StartRecognizing();
+                    note.transform.Find("recordBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                     Assert.Contains("[LocalSpeechToTextDevice][StartRecognizing] language: ja_JP, started: True", app.Log);
                     float start = Time.realtimeSinceStartup;
                     UnityHost.RunUntil(() => Time.realtimeSinceStartup - start > 2.8f, 5000);
