@@ -1,6 +1,5 @@
 #if AVATAR_ROOM
 // Built with VRMeeting.Start/AvatarServices.cs: the viewer's in-room canvas comes in with the room states.
-using System.Linq;
 using CommonComponent;
 using Photon.Realtime;
 using UnityEngine;
@@ -32,7 +31,7 @@ namespace VRMeeting.Tests.Collab
                     UnityHost.Run(5);
                     Viewer.TeleportTests.TheRoomsFloor();
                     OnlineRoomStateCanvasController canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>();
-                    canvas.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    Viewer.OnlineRoomCanvasTests.CloseActionTutorial(canvas);
 
                     // Bob, the host, locks Ann's teleport; her room's host control device tells her canvas.
                     VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false, joinRoom: true);

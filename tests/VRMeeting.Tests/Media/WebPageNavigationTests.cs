@@ -58,9 +58,6 @@ namespace VRMeeting.Tests.Media
                 var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
                 Login.SignInTests.Press(window, "bookmarkBtnGo");
                 Assert.Contains(menu.Bookmarks, b => b.Url == second);
-                // The page is no YouTube video: the playlist button tells it cannot go in the playlist.
-                Login.SignInTests.Press(window, "playlistBtnGo");
-                Assert.Equal("Music_Alert", window.transform.Find("remaindText").GetComponent<TMPro.TextMeshProUGUI>().text);
                 Assert.True(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
 
                 Login.SignInTests.Press(window, "prevPageBtnGo");

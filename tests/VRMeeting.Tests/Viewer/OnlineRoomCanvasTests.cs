@@ -163,11 +163,17 @@ namespace VRMeeting.Tests.Viewer
             SafeZoneTests.JoinTheMeetingRoom(app, room, bobFirst);
         }
 
+        /// <summary>The first-time viewer closes the action tutorial by its cancel button.</summary>
+        internal static void CloseActionTutorial(OnlineRoomStateCanvasController canvas)
+        {
+            canvas.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        }
+
         /// <summary>The viewer closes the first-time action tutorial and opens the send-log page with the send log button of the
         /// room canvas's settings panel (the canvas's own send log button stays hidden); the panel closes.</summary>
         internal static void OpenSendLogPage(OnlineRoomStateCanvasController canvas)
         {
-            canvas.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            CloseActionTutorial(canvas);
             canvas.transform.Find("UIRoot/settingsButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             ViewerSettingsPanelController settings = canvas.GetComponentInChildren<ViewerSettingsPanelController>(true);
             settings.transform.Find("panelRoot/sendLogButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
@@ -260,7 +266,7 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.Run(5);
                 TeleportTests.TheRoomsFloor(teleportable ? VRMeeting.Teleport.TeleportingTag.Valid : VRMeeting.Teleport.TeleportingTag.NONE);
                 // The first-time viewer closes the action tutorial (the view's icons stay hidden while it shows).
-                Object.FindObjectOfType<OnlineRoomStateCanvasController>().GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                CloseActionTutorial(Object.FindObjectOfType<OnlineRoomStateCanvasController>());
                 bool teleported = false;
                 EventBus.StartListeningEvent<ViewerModeAvatarTeleportEvent>(e => teleported = true);
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
@@ -321,7 +327,7 @@ namespace VRMeeting.Tests.Viewer
                 OnlineRoomStateCanvasController canvas = null;
                 Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
                 UnityHost.Run(2);
-                canvas.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                CloseActionTutorial(canvas);
                 float start = Time.time;
                 for (float x = 100f; Time.time - start < 12f; x += 5f)
                 {
