@@ -36,7 +36,7 @@ namespace VRMeeting.Tests.Collab
             // With her headset she opens the sync menu, its right wedge and its whiteboard button: the whiteboard panel.
             IInputManager.DisableInput(false);
             Shell.SyncMenuTests.ClickAppMenuButton();
-            PDSSyncMenuController menu = UnityEngine.Object.FindObjectOfType<PDSSyncMenuController>(true);
+            PDSSyncMenuController menu = UnityEngine.Object.FindObjectsOfType<PDSSyncMenuController>(true)[0];
             Assert.True(UnityHost.RunUntil(() => menu.gameObject.activeSelf, 120));
             Transform whiteboardButton = menu.transform.Find("PDSSyncMenuView/rightWedge/WhiteboardPanelButton");
             PDSPanelWhiteboardController panel = OpenPanel(whiteboardButton);

@@ -23,7 +23,7 @@ namespace VRMeeting.Tests.Login
             byte[] agenda = Encoding.UTF8.GetBytes("agenda: budget, roadmap");
             var form = new WWWForm();
             form.AddField("viveportId", "u1");
-            form.AddBinaryData("file", agenda, "agenda.txt");
+            form.AddBinaryData("file", agenda, "agenda.txt", "application/octet-stream");
             string answer = null;
             world.Web.UploadFile(new WebRequestData { m_Url = world.Web.LoginServerUrl, m_Api = "meetingroom/uploadwithtokenuseraccstorage", m_AuthToken = "token-1", m_Data = form, m_Cb = s => answer = s });
             Assert.True(UnityHost.RunUntil(() => answer != null, 1800));
@@ -42,7 +42,7 @@ namespace VRMeeting.Tests.Login
         public void AnUploadTheServiceRefusesGivesItsErrorToTheErrorCallback()
         {
             var form = new WWWForm();
-            form.AddBinaryData("file", new byte[] { 1, 2 }, "x.dat");
+            form.AddBinaryData("file", new byte[] { 1, 2 }, "x.dat", "application/octet-stream");
             string error = null;
             world.Web.UploadFile(new WebRequestData { m_Url = world.Web.LoginServerUrl, m_Api = "meetingroom/uploadwithtokenuseraccstorage", m_AuthToken = "token-1", m_Data = form, m_Cb = s => error = "ok", m_ErrorCb = s => error = s });
             Assert.True(UnityHost.RunUntil(() => error != null, 1800));

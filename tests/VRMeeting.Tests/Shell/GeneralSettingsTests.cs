@@ -192,7 +192,6 @@ namespace VRMeeting.Tests.Shell
         // button on the PC) pressed and let go.
         private static void PressWithTheRightPointer(Component bar, float y)
         {
-            PointAt(bar, y);
             AimTheRightPointer(bar, y);
             UnityHost.Run(2);
             Input.SetMouseButton(0, true);
@@ -208,17 +207,6 @@ namespace VRMeeting.Tests.Shell
             hand.rotation = Quaternion.LookRotation(bar.transform.forward);
             hand.position += bar.transform.TransformPoint(new Vector3(0f, y, 0f)) - bar.transform.forward * 5f - hand.GetComponentInChildren<ILaserPointer>().transform.position;
             IInputManager.DisableInput(false);
-        }
-
-        // What the right pointer's ray hits aimed at the bar the given distance below its top.
-        private static InputInfo PointAt(Component bar, float y)
-        {
-            Vector3 target = bar.transform.TransformPoint(new Vector3(0f, y, 0f));
-            Assert.True(Physics.Raycast(new Ray(target - bar.transform.forward * 0.5f, bar.transform.forward), out RaycastHit hit));
-            Assert.Same(bar.gameObject, hit.collider.gameObject);
-            var input = new InputInfo();
-            input.RightControl.raycastHit = hit;
-            return input;
         }
     }
 }

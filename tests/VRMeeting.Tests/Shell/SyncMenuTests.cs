@@ -29,7 +29,7 @@ namespace VRMeeting.Tests.Shell
                 VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", VRMeeting.Multiplayer.MultiplayerServer.OfficialServer);
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
                 UnityHost.Run(1);
-                PDSSyncMenuController menu = Object.FindObjectOfType<PDSSyncMenuController>(true);
+                PDSSyncMenuController menu = Object.FindObjectsOfType<PDSSyncMenuController>(true)[0];
                 Assert.False(menu.gameObject.activeSelf);
 
                 ClickAppMenuButton();
@@ -111,7 +111,7 @@ namespace VRMeeting.Tests.Shell
                 CommonComponent.IInputManager.DisableInput(false);
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.syncMenuDevicePrefab);
                 UnityHost.Run(1);
-                PDSSyncMenuController menu = Object.FindObjectOfType<PDSSyncMenuController>(true);
+                PDSSyncMenuController menu = Object.FindObjectsOfType<PDSSyncMenuController>(true)[0];
                 ClickAppMenuButton();
                 Assert.True(UnityHost.RunUntil(() => menu.gameObject.activeSelf, 120));
 

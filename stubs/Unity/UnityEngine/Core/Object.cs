@@ -138,8 +138,6 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
 
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-
         public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
 
         public static Object FindObjectOfType(Type type, bool includeInactive)

@@ -32,8 +32,6 @@ namespace UnityEngine
             m_Types.Add("text/plain; charset=\"" + e.WebName + "\"");
         }
 
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
         {
             m_ContainsFiles = true;
