@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    public class TMP_Dropdown : Selectable, ISubmitHandler, ICancelHandler
     {
         [Serializable]
         public class OptionData
@@ -135,7 +135,5 @@ namespace TMPro
                 m_Dropdown = null;
             }
         }
-
-        public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
     }
 }

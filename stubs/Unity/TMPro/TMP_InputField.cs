@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_InputField : Selectable, ISubmitHandler, IPointerClickHandler
+    public class TMP_InputField : Selectable, ISubmitHandler
     {
         public enum ContentType
         {
@@ -77,8 +77,6 @@ namespace TMPro
             onEndEdit.Invoke(m_Text);
             onDeselect.Invoke(m_Text);
         }
-
-        public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }
 
         public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); }
     }

@@ -102,7 +102,5 @@ namespace TMPro
         public virtual void ForceMeshUpdate() { ForceMeshUpdate(false, false); }
         public virtual void ForceMeshUpdate(bool ignoreActiveState) { ForceMeshUpdate(ignoreActiveState, false); }
         public virtual void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing) { havePropertiesChanged = false; }
-
-        public virtual void CalculateLayoutInputVertical() { }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.UI.Dropdown (Unity UI): a list of options and the chosen index; setting value (clamped to
-// the options) shows the option in the caption and raises onValueChanged when it changes. Show only opens the list
-// (nothing is drawn).
+// the options) shows the option in the caption and raises onValueChanged when it changes.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -8,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    public class Dropdown : Selectable, ISubmitHandler, ICancelHandler
     {
         [Serializable]
         public class OptionData
@@ -32,7 +31,6 @@ namespace UnityEngine.UI
 
         private OptionDataList m_Options = new OptionDataList();
         private int m_Value;
-        private bool m_Expanded;
 
         public Text captionText { get; set; }
         public Image captionImage { get; set; }
@@ -68,13 +66,5 @@ namespace UnityEngine.UI
                 captionImage.enabled = data.image != null;
             }
         }
-
-        public void Show()
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            m_Expanded = true;
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
     }
 }

@@ -8,7 +8,5 @@ namespace UnityEngine.UI
         float minHeight { get; }
         float preferredHeight { get; }
         int layoutPriority { get; }
-
-        void CalculateLayoutInputVertical();
     }
 }

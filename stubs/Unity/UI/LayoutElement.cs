@@ -12,7 +12,5 @@ namespace UnityEngine.UI
         public virtual float preferredWidth { get; set; } = -1f;
         public virtual float preferredHeight { get; set; } = -1f;
         public virtual int layoutPriority { get; set; } = 1;
-
-        public virtual void CalculateLayoutInputVertical() { }
     }
 }

@@ -7,7 +7,7 @@ using System.Text;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Hash128 : IEquatable<Hash128>, IComparable<Hash128>
+    public struct Hash128 : IEquatable<Hash128>
     {
         private ulong u64_0;
         private ulong u64_1;
@@ -40,11 +40,5 @@ namespace UnityEngine
         public bool Equals(Hash128 other) { return u64_0 == other.u64_0 && u64_1 == other.u64_1; }
         public override bool Equals(object obj) { return obj is Hash128 && Equals((Hash128)obj); }
         public override int GetHashCode() { return u64_0.GetHashCode() ^ u64_1.GetHashCode(); }
-
-        public int CompareTo(Hash128 other)
-        {
-            int c = u64_0.CompareTo(other.u64_0);
-            return c != 0 ? c : u64_1.CompareTo(other.u64_1);
-        }
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class MissingReferenceException : Exception
     {
-        public MissingReferenceException() { }
-
         public MissingReferenceException(string message) : base(message) { }
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class UnityException : Exception
     {
-        public UnityException() { }
-
         public UnityException(string message) : base(message) { }
     }
 }

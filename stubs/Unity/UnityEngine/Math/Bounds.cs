@@ -77,9 +77,6 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
-        public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
-
         public bool Equals(Bounds other) { return center.Equals(other.center) && extents.Equals(other.extents); }
         public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
         public override int GetHashCode() { return center.GetHashCode() ^ (extents.GetHashCode() << 2); }

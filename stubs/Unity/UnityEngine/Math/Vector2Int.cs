@@ -11,9 +11,6 @@ namespace UnityEngine
 
         public Vector2Int(int x, int y) { this.x = x; this.y = y; }
 
-        public static bool operator ==(Vector2Int lhs, Vector2Int rhs) { return lhs.x == rhs.x && lhs.y == rhs.y; }
-        public static bool operator !=(Vector2Int lhs, Vector2Int rhs) { return !(lhs == rhs); }
-
         public bool Equals(Vector2Int other) { return x == other.x && y == other.y; }
         public override bool Equals(object other) { return other is Vector2Int && Equals((Vector2Int)other); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
