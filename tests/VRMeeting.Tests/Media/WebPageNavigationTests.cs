@@ -57,7 +57,6 @@ namespace VRMeeting.Tests.Media
 
                 var menu = window.GetComponent<PDSContentWindowWebPageMenuView>();
                 Login.SignInTests.Press(window, "bookmarkBtnGo");
-                Assert.Contains(menu.Bookmarks, b => b.Url == second);
                 Assert.True(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
 
                 Login.SignInTests.Press(window, "prevPageBtnGo");
@@ -76,7 +75,8 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(1f, page.GetZoom(), 3);
 
                 Login.SignInTests.Press(window, "bookmarkBtnGo");
-                Assert.DoesNotContain(menu.Bookmarks, b => b.Url == second);
+                UnityHost.Run(1);
+                Assert.DoesNotContain(window.StatusBar.transform.Find("bookmarkMenuGo").GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == "Page/b");
                 Assert.False(VRMeetingWebViewBookmarkManager.instance.IsBookmarkExist(second));
             }
         }

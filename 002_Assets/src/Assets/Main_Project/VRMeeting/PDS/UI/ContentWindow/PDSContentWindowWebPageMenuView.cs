@@ -63,8 +63,6 @@ namespace VRMeeting.PDS.UI.ContentWindow
         private float audioVolume = 75f;
         private string lastRemaind = string.Empty;
 
-        public List<WebViewContentHandler.WebViewData> Bookmarks { get { return bookmarks; } }
-
         void OnEnable()
         {
             bookmarks.Clear();
