@@ -62,7 +62,7 @@ namespace VRMeeting.Tests.Media
                 PDSPanelConferenceCallView view = Object.FindObjectOfType<PDSPanelConferenceCallView>();
                 foreach (string button in new[] { "TeamsBtn", "WarningDialog/NotRightNowBtn", "TeamsBtn", "WarningDialog/YesBtn" })
                 {
-                    Assert.Equal(button != "TeamsBtn", view.IsWarningDialogShown);
+                    Assert.Equal(button != "TeamsBtn", view.transform.Find("WarningDialog").gameObject.activeSelf);
                     view.transform.Find(button).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 }
                 UnityHost.Run(3);

@@ -128,11 +128,11 @@ namespace VRMeeting.Tests.Shell
             Login.SignInTests.Press(help, "privacyPolicyButton");
             SelteRen.WebView page = UnityEngine.Object.FindObjectOfType<SelteRen.WebView>();
             Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl == UrlUtils.PrivacyEN, 100));
-            Assert.True(BackdropUiManager.instance.IsShown);
+            Assert.True(BackdropUiManager.instance.transform.Find("Backdrop").gameObject.activeSelf);
             WebpageLegalInfoMenuController legal = UnityEngine.Object.FindObjectOfType<WebpageLegalInfoMenuController>();
             Login.SignInTests.Press(legal, "closeButton");
             Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
-            Assert.False(BackdropUiManager.instance.IsShown);
+            Assert.False(BackdropUiManager.instance.transform.Find("Backdrop").gameObject.activeSelf);
 
             Login.SignInTests.Press(help, "eulaButton");
             Assert.True(UnityHost.RunUntil(() => page.CurrentSetUrl.Contains("EULA"), 100));

@@ -52,14 +52,14 @@ namespace VRMeeting.Tests.Start
                 EventBus.TriggerEvent(new WebRequestGenericErrorEvent());
                 UnityHost.Run(2);
                 Assert.Equal("Web request timeout", Shown("titleText"));
-                Assert.True(BackdropUiManager.instance.IsShown);
+                Assert.True(BackdropUiManager.instance.transform.Find("Backdrop").gameObject.activeSelf);
                 Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 UnityHost.Run(2);
                 Assert.Equal("Web request generic error", Shown("messageText"));
                 Login.SignInTests.Press(app.OpenDialog, "confirmButton");
                 UnityHost.Run(2);
                 Assert.Null(app.OpenDialog);
-                Assert.False(BackdropUiManager.instance.IsShown);
+                Assert.False(BackdropUiManager.instance.transform.Find("Backdrop").gameObject.activeSelf);
             }
         }
     }

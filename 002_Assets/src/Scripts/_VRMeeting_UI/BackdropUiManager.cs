@@ -34,8 +34,6 @@ namespace VRMeeting
             }
         }
 
-        public bool IsShown { get; private set; }
-
         public void ShowBackdropUi(BackdropUiId id)
         {
             ShowBackdropUi((int)id);
@@ -45,13 +43,11 @@ namespace VRMeeting
         {
             backdrop.material.renderQueue = renderQueueOfMenu - 1;
             backdrop.gameObject.SetActive(true);
-            IsShown = true;
         }
 
         public void HideBackdropUi()
         {
             backdrop.gameObject.SetActive(false);
-            IsShown = false;
         }
     }
 }

@@ -12,12 +12,8 @@ namespace VRMeeting.PDS.UI.Panel
         [SerializeField] private GameObject zoomBtnGo;
         [SerializeField] private GameObject warningDialogGo;
 
-        public bool IsConCallButtonEnable { get; private set; } = true;
-        public bool IsWarningDialogShown { get; private set; }
-
         public void SetConCallButtonEnable(bool inEnable)
         {
-            IsConCallButtonEnable = inEnable;
             if (teamsBtnGo != null)
             {
                 teamsBtnGo.SetActive(inEnable);
@@ -30,7 +26,6 @@ namespace VRMeeting.PDS.UI.Panel
 
         public void ShowWarningDialog(bool inShow)
         {
-            IsWarningDialogShown = inShow;
             if (warningDialogGo != null)
             {
                 warningDialogGo.SetActive(inShow);
