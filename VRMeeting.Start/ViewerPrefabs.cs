@@ -254,6 +254,8 @@ namespace VRMeeting.Start
             profiles.transform.SetParent(canvas.transform, false);
             UserProfileScrollViewer scrollViewer = profiles.AddComponent<UserProfileScrollViewer>();
             VRMeetingStart.Wire(controller, "userProfileScrollViewer", scrollViewer);
+            // Its user list button hands the canvas the list's items.
+            VRMeetingStart.WireClicks(Buttons(profiles.transform, "userListButton"), ("userListButton", scrollViewer.OnUserListButtonClick));
             GameObject profile = UnityHost.NewPrefab("UserProfile2DItem");
             GameObject profileView = new GameObject("UIRoot");
             profileView.transform.SetParent(profile.transform, false);

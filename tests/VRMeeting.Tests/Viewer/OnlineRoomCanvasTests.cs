@@ -107,6 +107,9 @@ namespace VRMeeting.Tests.Viewer
                 VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false, joinRoom: true);
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 Assert.True(UnityHost.RunUntil(bobListed, 600), "bob not listed");
+                // Her click on the list's user list button hands the canvas the listed users (Bob).
+                list.transform.Find("userListButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.Contains(app.Log, l => l.Contains("[OnlineRoomStateCanvasController::OnUserListButtonClick] user count:1"));
                 // Once the room's devices are made, Bob mutes (his client's user is "me" then): his item shows it, as his name card does.
                 UserProfile2DView bobsItem = list.GetComponentsInChildren<UserProfile2DView>(true).Single(v => v.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text == "bob"));
                 GameObject muteIcon = (GameObject)typeof(UserProfile2DView).GetField("muteIcon", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(bobsItem);
