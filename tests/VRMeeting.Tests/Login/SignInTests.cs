@@ -149,10 +149,10 @@ namespace VRMeeting.Tests.Login
             Assert.False(upload.GetComponent<CameraRigTracker>().enabled);
 
             SignIn(menu, "ann@example.com", "secret1");
-            Assert.True(UnityHost.RunUntil(() => world.App.State != VRMeetingStateEnum.CheckAndWaitViveportState, 1800));
+            // Her personal resources come from the web service (at a wall-clock time): wait for the check they lead to.
+            Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
             UnityHost.Run(5);
 
-            Assert.True(world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState));
             Assert.False(menu.gameObject.activeSelf);
             Assert.Equal("ann-1", VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId);
             Assert.Equal("Ann ", VRMeetingDataManager.instance.UsersData.Me.Profile.Name);
