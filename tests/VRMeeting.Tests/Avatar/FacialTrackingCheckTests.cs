@@ -22,6 +22,8 @@ namespace VRMeeting.Tests.Avatar
             try
             {
                 Assert.True(UnityHost.RunUntil(() => VRMeetingPrefabManager.instance.InitPrefab != null, 100));
+                // The boot settles in the sign-in first: its SSO check, answered at a wall-clock time, would take the state out of the check.
+                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
                 VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.facialTracking = true;
 
                 app.GoTo(VRMeetingStateEnum.CheckFacialTrackingState, VRMeetingStateEnum.CheckFacialTrackingState);
