@@ -176,6 +176,7 @@ namespace VRMeeting.Tests.Collab
         {
             PDSPanelHostControlLockBtn button = buttons.GetComponentsInChildren<PDSPanelHostControlLockBtn>().First(b => b.TriggerCommand == command);
             Assert.True(UnityHost.RunUntil(() => button.GetComponentInChildren<Collider>(true).enabled, 600), command + " stays blocked");
+            Assert.True(button.gameObject.activeInHierarchy, command + " is hidden: no user can press it");
             button.OnPressDown(Hand.RIGHT, new InputInfo());
             UnityHost.Run(1);
         }

@@ -25,6 +25,7 @@ namespace VRMeeting.Tests.Collab
 
         private static void Click(ViewerPrivateTalkMenuController menu, string button)
         {
+            Assert.True(menu.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.name == button).gameObject.activeInHierarchy, button + " is hidden: no user can press it");
             menu.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == button).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
         }
 

@@ -64,6 +64,7 @@ namespace VRMeeting.Tests.Login
         /// <summary>Presses a VR button of a menu (its child of that name).</summary>
         internal static void Press(Component menu, string button)
         {
+            Assert.True(menu.transform.Find(button).gameObject.activeInHierarchy, button + " is hidden: no user can press it");
             menu.transform.Find(button).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
         }
 

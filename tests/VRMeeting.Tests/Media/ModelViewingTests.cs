@@ -85,6 +85,11 @@ namespace VRMeeting.Tests.Media
             ModelControl control = ModelControl.modelControls[0];
             float scale = control.CurrentRatio;
 
+            // Ann points her right controller at the model: its gizmo shows.
+            IInputManager.DisableInput(false);
+            VRSystem.instance.RightControllerManager.ControllerObj.transform.SetPositionAndRotation(control.transform.position - Vector3.forward, Quaternion.identity);
+            UnityHost.Run(3);
+            Assert.True(control.GizmoObject.activeSelf);
             control.gizmoManager.GetComponentInChildren<ModelContextMenuAvailable>(true).OnPointerClick(null);
             UnityHost.Run(2);
             var menu = UnityEngine.Object.FindObjectOfType<VRMeeting.Menu.ContextMenu.ModelContextMenuView>();

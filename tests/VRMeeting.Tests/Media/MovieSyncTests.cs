@@ -100,6 +100,8 @@ namespace VRMeeting.Tests.Media
                 Assert.True(UnityHost.RunUntil(() => window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Single(t => t.name == "durationText").text.Contains("01:15"), 600));
                 Login.SignInTests.Press(window.StatusBar, "publishBtn");
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>(e => e.senderPlayerId == "ann");
+                // (the play button shows again once the published movie stands paused)
+                Assert.True(UnityHost.RunUntil(() => window.transform.Find("playBtnGo").gameObject.activeSelf, 60), "no play button");
 
                 window.StatusBar.transform.Find("openScaleMenuBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 window.StatusBar.transform.Find("scaleMenu/2XBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);

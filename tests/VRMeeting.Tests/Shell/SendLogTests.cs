@@ -90,6 +90,7 @@ namespace VRMeeting.Tests.Shell
                     OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
                     OnlineRoomStateCanvasController canvas = null;
                     Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                    OnlineRoomCanvasTests.CloseActionTutorial(canvas);
                     OnlineRoomCanvasTests.OpenSendLogPage(canvas);
                     SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
                     UnityEngine.UI.Text error = page.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(t => t.name == "errorMsgText");

@@ -166,17 +166,18 @@ namespace VRMeeting.Tests.Viewer
             SafeZoneTests.JoinTheMeetingRoom(app, room, bobFirst);
         }
 
-        /// <summary>The first-time viewer closes the action tutorial by its cancel button.</summary>
+        /// <summary>The first-time viewer closes the action tutorial, once it shows, by its cancel button.</summary>
         internal static void CloseActionTutorial(OnlineRoomStateCanvasController canvas)
         {
-            canvas.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            UnityEngine.UI.Button cancel = canvas.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.transform.parent.name == "actionTutorialUI");
+            Assert.True(UnityHost.RunUntil(() => cancel.gameObject.activeInHierarchy, 100), "no action tutorial");
+            cancel.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
         }
 
-        /// <summary>The viewer closes the first-time action tutorial and opens the send-log page with the send log button of the
-        /// room canvas's settings panel (the canvas's own send log button stays hidden); the panel closes.</summary>
+        /// <summary>The viewer opens the send-log page with the send log button of the room canvas's settings panel (the
+        /// canvas's own send log button stays hidden); the panel closes.</summary>
         internal static void OpenSendLogPage(OnlineRoomStateCanvasController canvas)
         {
-            CloseActionTutorial(canvas);
             canvas.transform.Find("UIRoot/settingsButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             ViewerSettingsPanelController settings = canvas.GetComponentInChildren<ViewerSettingsPanelController>(true);
             settings.transform.Find("panelRoot/sendLogButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
@@ -201,6 +202,7 @@ namespace VRMeeting.Tests.Viewer
                     EnterTheRoomAsViewer(app);
                     OnlineRoomStateCanvasController canvas = null;
                     Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+                    CloseActionTutorial(canvas);
                     OpenSendLogPage(canvas);
                     SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
                     Assert.True(page.gameObject.activeInHierarchy);

@@ -21,6 +21,13 @@ namespace VRMeeting.Tests.Voice
                 OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
                 CommonDebugInfo2DController debug = null;
                 Assert.True(UnityHost.RunUntil(() => (debug = Object.FindObjectOfType<CommonDebugInfo2DController>()) != null, 100), "no debug panel");
+                // Her long press in the lower left corner opens the panel.
+                Input.SetMousePosition(new Vector3(50f, 50f, 0f));
+                Input.SetMouseButton(0, true);
+                bool opened = UnityHost.RunUntil(() => debug.transform.Find("UIRoot/DebugRoot").gameObject.activeSelf, 300);
+                Input.SetMouseButton(0, false);
+                Input.SetMousePosition(Vector3.zero);
+                Assert.True(opened, "no debug panel after the long press");
                 VRMeetingVoiceChatManager voice = VRMeetingVoiceChatManager.instance;
                 bool aec = voice.IsAECEnabled(), ns = voice.IsNoiseSuppressionEnabled(), agc = voice.IsAGCEnabled();
 
@@ -36,6 +43,7 @@ namespace VRMeeting.Tests.Voice
 
         private static void Click(CommonDebugInfo2DController debug, string button)
         {
+            Assert.True(debug.transform.Find("UIRoot/DebugRoot/" + button).gameObject.activeInHierarchy, button + " is hidden: no user can press it");
             debug.transform.Find("UIRoot/DebugRoot/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         }
     }
