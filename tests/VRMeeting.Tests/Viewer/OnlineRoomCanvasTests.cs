@@ -556,8 +556,9 @@ namespace VRMeeting.Tests.Viewer
                 FileRoomData room = null;
                 service.JoinFileRoomRequest(new Session.EnterContentRoomData { roomId = "530001", password = "guest-3" }, d => room = d, e => { });
                 Assert.True(UnityHost.RunUntil(() => room != null, 600));
-                service.ShareTableRequest(new MeetingTableInputModel { token = room.token, ownerId = "bob", tableShape = Table.TableShape.Universal, tableSize = Table.TableSize.Small, seatCount = 8 }, r => { });
-                UnityHost.Run(20);
+                string shared = null;
+                service.ShareTableRequest(new MeetingTableInputModel { token = room.token, ownerId = "bob", tableShape = Table.TableShape.Universal, tableSize = Table.TableSize.Small, seatCount = 8 }, r => shared = r);
+                Assert.True(UnityHost.RunUntil(() => shared != null, 600), "table not shared");
                 EnterTheRoomAsViewer(app, room);
                 Assert.True(UnityHost.RunUntil(() => Table.TableDevice.IsTableSharing
                     && Object.FindObjectOfType<VRMeeting.HostControl.HostControlDevice>() != null, 600), "no shared table or host control");
@@ -566,8 +567,8 @@ namespace VRMeeting.Tests.Viewer
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
                 bob.SendHostControlLockToSpecificSeatSingleUserMessage("ann", 0, 2);
-                UnityHost.Run(5);
-                Assert.Equal("ann", Table.TableDevice.CurrentTableData.seatsList[2].occupiedUserId);
+                // She takes the seat once the web service has given it to her.
+                Assert.True(UnityHost.RunUntil(() => Table.TableDevice.CurrentTableData.seatsList[2].occupiedUserId == "ann", 600), "seat not taken");
             }
             PhotonServerStandIn.Reset();
         }
