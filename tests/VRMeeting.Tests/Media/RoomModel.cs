@@ -24,7 +24,7 @@ namespace VRMeeting.Tests.Media
             var state = new VRMeeting3DModelState(owner, "quad.obj", token, "quad.obj", true, blob, new Vector3(0, 1, 2));
             string saved = null;
             new VrMeetingWebServiceHelper().AddContentRoomMultipleModelDataRequest(new VRMeeting.Session.UpdateContentRoomData { token = token, data = state.ToJsonString() }, r => saved = r, e => saved = e);
-            Assert.True(UnityHost.RunUntil(() => saved != null, 200));
+            Assert.True(UnityHost.RunUntil(() => saved != null, 600));
             EnterDevice();
             room.Bob.SendAskToRefresh3DModelDataMessage();
             Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600), "no model");

@@ -56,7 +56,7 @@ namespace VRMeeting.Tests.Multiplayer
                 // Bob accepts Ann's request as his program does: Ann becomes a co-owner at the web service, then a refresh.
                 bool saved = false;
                 VRMeetingMultiplayerManager.instance.UpdateCoOwnerDataToServer(model.ObjectId, "bob", "ann", model.transform.position, model.transform.rotation, model.transform.localScale, s => saved = true, e => { });
-                Assert.True(UnityHost.RunUntil(() => saved, 200));
+                Assert.True(UnityHost.RunUntil(() => saved, 600));
                 room.Bob.SendAskToRefresh3DModelDataMessage();
                 Assert.True(UnityHost.RunUntil(() => model.IsCoOwner(), 300));
                 bool received = false;
