@@ -29,6 +29,9 @@ namespace VRMeeting.Tests.Collab
         {
             PhotonServerStandIn.Reset();
             App = new AppRun(new string[0], "Vive");
+            // The boot settles in the Viveport sign-in once the SSO check's answers are back: its menu takes the focus, which
+            // shows (and first makes) the controllers' laser pointers the tools are pointed with.
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.Menu.ViveportUserLoginMenuController>() != null, 2000), "boot stuck in " + App.State);
             UnityHost.RealTime = true;
             // As VRMeetingLoadCommonResourceState does: the production location, which IpConfig.txt points at this machine.
             ManagerComponent<WebRequestManager>.Instance.SelectLoginServerUrl(WebRequestManager.LoginServerLocation.AwsPrdServer);

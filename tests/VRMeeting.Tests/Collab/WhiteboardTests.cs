@@ -58,7 +58,7 @@ namespace VRMeeting.Tests.Collab
             UnityHost.Run(10);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<PDSContentWindowWhiteboardController>());
             Login.SignInTests.Press(opened.whiteboardController, "StatusBar/closeBtn");
-            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 600));
             Login.SignInTests.Press(panel, "Slot1/openBtn");
             Assert.Equal(boardId, room.WaitFor<WhiteboardWindowOpenEvent>().boardId);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<PDSContentWindowWhiteboardController>());

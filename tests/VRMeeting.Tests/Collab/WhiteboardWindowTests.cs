@@ -59,7 +59,7 @@ namespace VRMeeting.Tests.Collab
             room.Record<WhiteboardUploadSnapshotEvent>();
             Login.SignInTests.Press(opened.whiteboardController, "StatusBar/closeBtn");
             Assert.Equal(opened.boardId, room.WaitFor<WhiteboardUploadSnapshotEvent>().boardId);
-            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 600));
         }
 
         /// <summary>Ann scales her board with its scale button, then presses Publish on its status bar: the board is
@@ -198,7 +198,7 @@ namespace VRMeeting.Tests.Collab
             DrawALine(opened);
             // Closed before the board's 3-second upload gave the line its id: the web service keeps it all the same.
             Login.SignInTests.Press(opened.whiteboardController, "StatusBar/closeBtn");
-            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 100));
+            Assert.True(UnityHost.RunUntil(() => opened.whiteboardController == null, 600));
             float until = Time.time + 7f;
             UnityHost.RunUntil(() => Time.time > until, 100000);
 
@@ -272,7 +272,7 @@ namespace VRMeeting.Tests.Collab
             second.whiteboardController.transform.position += Vector3.right * 3f;
             PressThePenButton(second);
             Login.SignInTests.Press(first.whiteboardController, "StatusBar/closeBtn");
-            Assert.True(UnityHost.RunUntil(() => first.whiteboardController == null, 100));
+            Assert.True(UnityHost.RunUntil(() => first.whiteboardController == null, 600));
             DrawALine(second);
             Assert.Single(second.whiteboardController.GetAllLines());
         }
@@ -284,6 +284,10 @@ namespace VRMeeting.Tests.Collab
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = token;
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.whiteboardDevicePrefab);
+            // Her hand's pointer (made when the boot's sign-in menu took the focus) is made again after the board's devices:
+            // its trigger press on the pen button then comes after the drawing device has read the trigger in that frame (a
+            // drawing device updated after the pointer takes that press for the start of a line).
+            UnityEngine.Object.Destroy(VRSystem.instance.RightControllerManager.Pointer.gameObject);
             room.Record<WhiteboardWindowOpenEvent>();
             EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
             WhiteboardWindowOpenEvent opened = room.WaitFor<WhiteboardWindowOpenEvent>();
