@@ -34,7 +34,8 @@ namespace VRMeeting.Tests.Media
                 Assert.Equal(VRMeetingPDSBigScreenManager.instance.GetBigScreenSlotTransform(1).position, window.transform.position);
 
                 // Bob gets control of the cast movie; uncasting it takes the control back (the bar's co-owner icon).
-                Assert.True(UnityHost.RunUntil(() => window.MyPublishedContentWindowData != null, 300));
+                // (Published once the cast's publish is answered: its data has the guid then.)
+                Assert.True(UnityHost.RunUntil(() => !string.IsNullOrEmpty(window.MyPublishedContentWindowData?.guid), 300));
                 room.Bob.SendPDSRequestControlContentWindowMessage(window.MyPublishedContentWindowData.guid, "ann", "bob");
                 PDSRequestWindowControlUiController panel = null;
                 Assert.True(UnityHost.RunUntil(() => (panel = window.GetComponentInChildren<PDSRequestWindowControlUiController>()) != null && panel.gameObject.activeSelf, 300));

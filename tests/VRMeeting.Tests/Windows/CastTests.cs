@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Windows
                 // The cast closed the sub menu and with it the screens' index preview.
                 Assert.Equal(0, screens.GetBigScreenObject(1).GetComponentInChildren<Animator>().GetInteger("PreviewState"));
                 Assert.Equal(screens.GetBigScreenSlotTransform(1).position, window.transform.position);
-                Assert.True(window.IsPublished);
+                Assert.True(UnityHost.RunUntil(() => window.IsPublished, 300));
                 // After a dropped connection her client fetches the window again: at the screen's size, it stays undraggable.
                 PhotonServerStandIn.DropConnection(Photon.Pun.PhotonNetwork.NetworkingClient);
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[PDSStackUiDevice][OnPlayerReJoinedRoomEvent][Leave]")), 300));

@@ -31,7 +31,8 @@ namespace VRMeeting.Tests.Windows
                 // Bob, the host, locks Ann's sharing: her room's host control device passes his lock on, and a new window
                 // cannot be published.
                 Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.hostControlDevicePrefab);
-                UnityHost.Run(2);
+                // (once it has the room's lock states it fetches as it starts: their answer would undo his lock)
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[HostControlDevice][OnGetHostControlIndividualUserLockStatusRequestComplete][Leave]")), 300));
                 room.Bob.SendHostControlLockShareSingleUserMessage("ann", true);
                 UnityHost.Run(2);
                 window = room.OpenPictureWindow("dog.png");

@@ -88,6 +88,8 @@ namespace VRMeeting.Tests.Windows
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 PDSContentWindowPdfMenuController window = OpenPdfWindow(room);
                 var bar = (PDSStatusBarForPdfWindowController)window.StatusBar;
+                // (once the window shows its first page: it has the PDF's page count then)
+                Assert.True(UnityHost.RunUntil(() => window.GetComponentInChildren<PDSFileDisplayerForPdf>(true).GetTexture()?.width == 101, 300));
                 Login.SignInTests.Press(bar, "nextPageBtn");
                 Login.SignInTests.Press(bar, "publishBtn");
                 room.WaitFor<VRMeetingMultiplayerPublishNewContentWindowEvent>();
@@ -128,7 +130,8 @@ namespace VRMeeting.Tests.Windows
                     // She presses the publish button: the view turns to unpublish, the bar publishes.
                     view.transform.Find("publishBtn").GetComponent<InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);
                     Assert.True(UnityHost.RunUntil(() => asked, 600));
-                    UnityHost.Run(10);
+                    // (until the refusal is back: the bar shows the publish button again)
+                    Assert.True(UnityHost.RunUntil(() => view.transform.Find("publishBtn").gameObject.activeSelf, 300));
                     serverUrl.SetValue(WebRequestManager.Instance, service);
                 }
                 Assert.False(window.IsPublished);

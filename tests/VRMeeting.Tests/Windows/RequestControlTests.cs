@@ -102,7 +102,7 @@ namespace VRMeeting.Tests.Windows
                     serverUrl.SetValue(WebRequestManager.Instance, url);
                     Login.SignInTests.Press(panel, "acceptBtn");
                     Assert.True(UnityHost.RunUntil(() => asked, 600));
-                    UnityHost.Run(10);
+                    Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("[OnAcceptBtnClick] UpdateRequesterDataToServer error")), 300));
                     serverUrl.SetValue(WebRequestManager.Instance, service);
                 }
                 // His request is still there to answer.

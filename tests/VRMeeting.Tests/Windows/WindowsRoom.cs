@@ -38,7 +38,10 @@ namespace VRMeeting.Tests.Windows
         {
             PhotonServerStandIn.Reset();
             App = new AppRun(new string[0], "Vive");
-            Assert.True(!inThroughRoomStates || UnityHost.RunUntil(() => App.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            // The boot settles in the sign-in menu (which takes the menu focus) once its sign-in check is back, at a
+            // wall-clock time: before the room, so that it neither lands midway nor finds Ann signed in below.
+            Assert.True(UnityHost.RunUntil(() => App.State == VRMeetingStateEnum.CheckAndWaitViveportState
+                && UnityEngine.Object.FindObjectOfType<VRMeeting.Menu.ViveportUserLoginMenuController>() != null, 2000), "boot stuck");
             UnityHost.RealTime = !inThroughRoomStates;
             MeetingServices.Server.AddRoom("520001", "host-5", "guest-5", "ann");
             var enter = new EnterContentRoomData { roomId = "520001", password = "guest-5" };
@@ -130,7 +133,7 @@ namespace VRMeeting.Tests.Windows
             Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserController>()?.GetComponentsInChildren<PDSPanelFileBrowserFileListSlot>(true) is PDSPanelFileBrowserFileListSlot[] lists
                 && lists.Count(l => l.gameObject.activeSelf) == 1
                 && (list = Array.Find(lists, l => (file = l.GetComponentsInChildren<PDSPanelFileBrowserSingleFileController>(true)
-                    .FirstOrDefault(f => Array.Exists(f.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == name))) != null)) != null, 300), name + " not listed");
+                    .FirstOrDefault(f => Array.Exists(f.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text == name))) != null)) != null, 600), name + " not listed");
             if (!list.gameObject.activeSelf)
             {
                 UnityEngine.Object.FindObjectOfType<PDSPanelFileBrowserCategorySlot>().transform.Find("Tab_" + list.Category).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
