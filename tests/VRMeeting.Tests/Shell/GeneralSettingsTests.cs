@@ -23,6 +23,9 @@ namespace VRMeeting.Tests.Shell
         // Ann in a meeting room (the sync menu device VRMeetingOnlineRoomState creates there) opens the settings from the sync menu.
         private static PDSGlobalSettingsMenuController OpenSettingsInTheRoom()
         {
+            // The boot settles in the sign-in menu (its 2D menu switches the PC's input off) once its sign-in check is back,
+            // at a wall-clock time: before Ann's pointer presses.
+            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<ViveportUserLoginMenuController>() != null, 2000), "boot stuck");
             // The language is process-wide: an earlier test may have left another one.
             SmartLocalization.LanguageManager.Instance.ChangeLanguage("en-US");
             VRMeetingDataManager data = VRMeetingDataManager.instance;

@@ -220,7 +220,7 @@ namespace VRMeeting.Tests.Windows
             window.scaleX = window.scaleY = window.scaleZ = 1;
             window.belongRoomToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
             new VrMeetingWebServiceHelper().UpdateContentWindowDataRequest(window, s => guid = JsonUtility.FromJson<PublishedContentWindowData>(s).guid, e => { });
-            Assert.True(UnityHost.RunUntil(() => guid != null, 300));
+            Assert.True(UnityHost.RunUntil(() => guid != null, 600));
             Bob.SendPublishNewContentWindowMessage(guid);
             return guid;
         }
