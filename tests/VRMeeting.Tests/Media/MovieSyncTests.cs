@@ -21,15 +21,22 @@ namespace VRMeeting.Tests.Media
     /// </summary>
     public class MovieSyncTests
     {
+        // Ann points her right controller at a piece of a window from a metre in front of it; gives the controller.
+        internal static Transform PointAt(Transform target)
+        {
+            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
+            IInputManager.DisableInput(false);
+            hand.rotation = Quaternion.LookRotation(target.forward);
+            hand.position += target.position - target.forward - hand.GetComponentInChildren<ILaserPointer>().transform.position;
+            UnityHost.Run(2);
+            return hand;
+        }
+
         // Ann points her right controller at a bar of a window, pulls the trigger, drags the bar to the value, holds it there a
         // few frames and lets go.
         internal static void DragBar(UnityEngine.UI.Slider bar, float value)
         {
-            Transform hand = VRSystem.instance.RightControllerManager.ControllerObj.transform;
-            IInputManager.DisableInput(false);
-            hand.rotation = Quaternion.LookRotation(bar.transform.forward);
-            hand.position += bar.transform.position - bar.transform.forward - hand.GetComponentInChildren<ILaserPointer>().transform.position;
-            UnityHost.Run(2);
+            PointAt(bar.transform);
             Input.SetMouseButton(0, true);
             UnityHost.Run(2);
             bar.value = value;

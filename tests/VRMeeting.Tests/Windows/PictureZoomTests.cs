@@ -50,11 +50,7 @@ namespace VRMeeting.Tests.Windows
 
                 // Ann points the right controller at the picture, holds the trigger, moves the pointer 0.3 m right and
                 // 0.1 m down on it and lets go: the picture moves that far inside the window.
-                Transform controller = VRSystem.instance.RightControllerManager.ControllerObj.transform;
-                IInputManager.DisableInput(false);
-                controller.rotation = Quaternion.LookRotation(window.transform.forward);
-                controller.position += window.transform.position - window.transform.forward - controller.GetComponentInChildren<ILaserPointer>().transform.position;
-                UnityHost.Run(2);
+                Transform controller = Media.MovieSyncTests.PointAt(window.transform);
                 Input.SetMouseButton(0, true);
                 UnityHost.Run(2);
                 controller.position += window.transform.right * 0.3f - window.transform.up * 0.1f;
