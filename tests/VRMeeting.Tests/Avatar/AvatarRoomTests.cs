@@ -36,7 +36,7 @@ namespace VRMeeting.Tests.Avatar
         // The boot waits at the sign-in; the login gave the meeting room's data and the Photon app id.
         private void BootWithTheMeetingRoom()
         {
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            app.SettleInSignIn();
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
         }

@@ -23,7 +23,7 @@ namespace VRMeeting.Tests.Avatar
             {
                 Assert.True(UnityHost.RunUntil(() => VRMeetingPrefabManager.instance.InitPrefab != null, 100));
                 // The boot settles in the sign-in first: its SSO check, answered at a wall-clock time, would take the state out of the check.
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                app.SettleInSignIn();
                 VRMeetingDataManager.instance.PersonalSavedData.CurrentData.setting.facialTracking = true;
 
                 app.GoTo(VRMeetingStateEnum.CheckFacialTrackingState, VRMeetingStateEnum.CheckFacialTrackingState);

@@ -17,7 +17,7 @@ namespace VRMeeting.Tests.Avatar
         {
             using (var app = new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                app.SettleInSignIn();
                 // Signed in: the avatar service takes the user's token.
                 VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "avatar-token";
                 app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
@@ -78,7 +78,7 @@ namespace VRMeeting.Tests.Avatar
         {
             using (var app = new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                app.SettleInSignIn();
                 // The preset's shirt and the man's casual top in the local avatar assets (the clothes models are not in this build).
                 Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{\"upperbody_male_id_0\":\"AvatarPrefabs/Shirt/\",\"lowerbody_male_id_1\":\"\",\"feet_male_id_0\":\"\",\"upperbody_male_id_7\":\"AvatarPrefabs/Casual/\"}"));
                 RegisterTop("Shirt");
@@ -121,7 +121,7 @@ namespace VRMeeting.Tests.Avatar
         {
             using (var app = new AppRun(new string[0], "Vive"))
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                app.SettleInSignIn();
                 app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.StartsWith("[VRMeetingAvatar::InitAvatarCoroutine] InitAvatarCoroutine finished")), 600), "avatar set-up stopped");
                 Animator hands = VRMeetingAvatarManager.instance.SelfAvatar.avatarController.GetComponent<Animator>();

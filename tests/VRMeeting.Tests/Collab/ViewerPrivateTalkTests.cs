@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Collab
                 {
                     EventBus.StartListeningEvent<VRMeetingPrivateTalkResponseEvent>(PrivateTalkTests.AsReceiver);
                     EventBus.StartListeningEvent<VRMeetingPrivateTalkEstablishEvent>(PrivateTalkTests.AsReceiver);
-                    Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                    app.SettleInSignIn();
                     EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
                     Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAvatarSetupWayState -> CheckCalibrationDataState"), 2000), "mode stuck in " + app.State);
                     UnityHost.Run(30);

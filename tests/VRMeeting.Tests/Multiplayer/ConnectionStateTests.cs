@@ -28,7 +28,7 @@ namespace VRMeeting.Tests.Multiplayer
             PhotonServerStandIn.Reset();
             AppRun app = new AppRun(new string[0]);
             // The boot waits at the sign-in; the login flow then goes on to the server connection.
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            app.SettleInSignIn();
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });

@@ -127,7 +127,7 @@ namespace VRMeeting.Tests.Shell
                 {
                     // The boot's version check answers in wall-clock time.
                     UnityHost.RealTime = true;
-                    Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000));
+                    app.SettleInSignIn();
                     UnityHost.Run(100);
                     UnityHost.RealTime = false;
                     VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);

@@ -70,6 +70,12 @@ namespace VRMeeting.Tests.Start
             return StateChanges.Any(c => c.EndsWith("-> " + state));
         }
 
+        /// <summary>Runs frames until the boot has settled in the sign-in (its SSO check answers at a wall-clock moment).</summary>
+        public void SettleInSignIn()
+        {
+            Assert.True(UnityHost.RunUntil(() => State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "stuck in " + State);
+        }
+
         /// <summary>Asks the state machine for a state and runs frames until it has entered until (it may go on from it).</summary>
         public void GoThrough(VRMeetingStateEnum state, VRMeetingStateEnum until)
         {

@@ -47,7 +47,7 @@ namespace VRMeeting.Tests.Start
 
                 // The SSO check started the error handling: failed web requests are reported one after the other.
                 // (its bulletin board and version requests go to the web service stand-in over HTTP: wait for their answers)
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 600), "stuck in " + app.State);
+                app.SettleInSignIn();
                 EventBus.TriggerEvent(new WebRequestTimeoutErrorEvent());
                 EventBus.TriggerEvent(new WebRequestGenericErrorEvent());
                 UnityHost.Run(2);

@@ -19,7 +19,7 @@ namespace VRMeeting.Tests.Start
             using (var app = new AppRun(new string[0]))
             {
                 // The boot settles in the sign-in first: its SSO check, answered at a wall-clock time, would take the states there mid-way.
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                app.SettleInSignIn();
                 Assert.True(UnityHost.RunUntil(() => VRMeetingPrefabManager.instance.InitPrefab != null, 100));
                 Assert.NotNull(VRMeetingPrefabManager.instance.InitPrefab.DynamicBoardCategory.commonMsgBoard);
 

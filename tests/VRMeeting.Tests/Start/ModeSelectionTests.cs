@@ -26,7 +26,7 @@ namespace VRMeeting.Tests.Start
         {
             using (var app = new AppRun(new string[0]))
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000));
+                app.SettleInSignIn();
                 app.GoTo(VRMeetingStateEnum.LanguageSelectionState, VRMeetingStateEnum.LanguageSelectionState);
                 NewLobbyLanguageSelectionMenuController menu = null;
                 Assert.True(UnityHost.RunUntil(() => (menu = Object.FindObjectOfType<NewLobbyLanguageSelectionMenuController>()) != null, 10));

@@ -154,7 +154,7 @@ namespace VRMeeting.Tests.Viewer
         // The viewer Ann, signed in (no headset: the mode state takes the viewer mode), joins a meeting room.
         internal static void EnterTheRoomAsViewer(AppRun app, FileRoomData room = null, bool bobFirst = false)
         {
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            app.SettleInSignIn();
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
             // Without a headset the mode state takes the viewer mode and goes on to the avatar setup.

@@ -21,7 +21,7 @@ namespace VRMeeting.Tests.Viewer
         /// for its owner.</summary>
         internal static void AnnInHerOfficeInTheViewer(AppRun app)
         {
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            app.SettleInSignIn();
             EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
             Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 2000), "mode stuck in " + app.State);
             UnityHost.Run(30);
@@ -95,7 +95,7 @@ namespace VRMeeting.Tests.Viewer
             using (var cy = new RtmClient("local-rtm-app-id", new RtmClientEventHandler()))
             try
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+                app.SettleInSignIn();
                 EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 2000), "mode stuck in " + app.State);
                 VRMeetingDataManager.instance.UsersData.AddUser("ann-1", "Ann", UserStatus.Available, UserRelationship.Myself);

@@ -45,7 +45,7 @@ namespace VRMeeting.Tests.Viewer
         // Ann enters a meeting room from the lobby (a VR room); the room state makes the safe zone device.
         internal static void EnterTheRoom(AppRun app)
         {
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000), "boot stuck");
+            app.SettleInSignIn();
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             JoinTheMeetingRoom(app);
             Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<SafeZoneDevice>() != null, 200), "no safe zone device");

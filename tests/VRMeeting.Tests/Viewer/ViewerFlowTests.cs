@@ -41,7 +41,7 @@ namespace VRMeeting.Tests.Viewer
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
                 // The boot waits for the sign-in (the SSO check's answers would move on from the release note state).
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 600));
+                app.SettleInSignIn();
                 string noteFolder = System.IO.Path.Combine(Application.streamingAssetsPath, "ReleaseNote");
                 System.IO.Directory.CreateDirectory(noteFolder);
                 System.IO.File.WriteAllText(System.IO.Path.Combine(noteFolder, "ReleaseNote_en-US.txt"), "New: viewer mode");
@@ -95,7 +95,7 @@ namespace VRMeeting.Tests.Viewer
         {
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
-                Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000));
+                app.SettleInSignIn();
                 VersionCheckCavnasController prompt = Object.FindObjectOfType<VersionCheckCavnasController>();
                 GameObject uiRoot = prompt.transform.Find("UIRoot").gameObject;
                 // The 2D menu opening for the sign-in leaves the prompt closed while the client is up to date.
