@@ -47,6 +47,7 @@ namespace VRMeeting.Tests.Login
             ThirdPartyLegalConfirmMenuController legal = null;
             Assert.True(UnityHost.RunUntil(() => (legal = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>()) != null, 1800));
             SignInTests.Press(legal, "agreeButton");
+            Assert.True(UnityHost.RunUntil(() => !legal.gameObject.activeSelf, 100));
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
             Assert.Contains("LoadPersonalResourceState -> CheckEmailLoginState", world.App.StateChanges);
             Assert.Contains("CheckEmailLoginState -> CheckCalibrationDataState", world.App.StateChanges);

@@ -57,24 +57,5 @@ namespace VRMeeting.Tests.Login
             SignInTests.Press(login, "QuitBtn");
             Assert.True(UnityHost.QuitRequested);
         }
-
-        [Fact]
-        public void LegalTermsAgreedBeforeAreNotAskedAgainAndNotAgreedYetAreAskedAndAgreeingIsReported()
-        {
-            Assert.True(UnityHost.RunUntil(() => VRMeetingLegalInfoManager.instance != null, 1800));
-            bool? agreed = null;
-            VRMeetingLegalInfoManager.instance.LegalConfirmCallback += a => agreed = a;
-
-            // Agreed on an earlier sign-in (her saved data says so): reported at once, not asked again.
-            VRMeetingLegalInfoManager.instance.CheckLegalMenuAgreed(true);
-            Assert.True(agreed);
-            agreed = null;
-            VRMeetingLegalInfoManager.instance.CheckLegalMenuAgreed(false);
-            ThirdPartyLegalConfirmMenuController confirm = UnityEngine.Object.FindObjectOfType<ThirdPartyLegalConfirmMenuController>();
-            SignInTests.Press(confirm, "agreeButton");
-
-            Assert.True(agreed);
-            Assert.True(UnityHost.RunUntil(() => !confirm.gameObject.activeSelf, 100));
-        }
     }
 }

@@ -177,6 +177,8 @@ namespace VRMeeting.Tests.Login
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800), "stuck in " + world.App.State);
             Assert.Equal(1.7f, VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData.standingHeight);
             Assert.True(VRMeetingDataManager.instance.PersonalSavedData.TotalData.AgreeLegalInformation);
+            // Agreed before: the legal terms are not asked again.
+            Assert.DoesNotContain("[VRMeetingLegalInfoManager::OpenLegalMenu]", world.App.Log);
 
             // The app started again while her sign-in is still valid: she is signed in without the menu, her data loaded again.
             using (var again = new LoginWorld())
