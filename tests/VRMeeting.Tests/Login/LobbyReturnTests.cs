@@ -1,10 +1,7 @@
 using System.Linq;
-using CommonComponent;
 using Photon.Realtime;
 using UnityEngine;
-using VRMeeting.Multiplayer;
 using VRMeeting.Tests.Start;
-using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Login
@@ -15,16 +12,10 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void TakenOutOfTheRoomByALostConnectionAnnComesBackToTheLobbyLanding()
         {
-            PhotonServerStandIn.Reset();
-            using (var app = new AppRun(new string[0]))
+            // The boot settles in the sign-in first: its SSO check, answered at a wall-clock time, would take the states there mid-way.
+            using (AppRun app = Multiplayer.ConnectionStateTests.StartSignedIn())
             {
-                // The boot settles in the sign-in first: its SSO check, answered at a wall-clock time, would take the states there mid-way.
-                app.SettleInSignIn();
-                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
                 VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportId = "ann";
-                VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-                VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
-                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
                 app.EnterMeetingRoom();
 
                 PhotonServerStandIn.Reachable = false;
