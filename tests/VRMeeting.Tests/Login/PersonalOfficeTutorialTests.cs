@@ -48,9 +48,7 @@ namespace VRMeeting.Tests.Login
                 next = NextButton("TutorialSyncButton");
                 Assert.False(next.IsEnable);
                 // The app menu button (the right mouse button): the sync menu opens once the double click period has passed.
-                Input.SetMouseButton(1, true);
-                UnityHost.Run(1);
-                Input.SetMouseButton(1, false);
+                Shell.SyncMenuTests.ClickAppMenuButton();
                 Assert.True(UnityHost.RunUntil(() => next.IsEnable, 300), "opening the sync menu does not let the step go on");
                 next.OnPressDown(Hand.RIGHT, null);
 

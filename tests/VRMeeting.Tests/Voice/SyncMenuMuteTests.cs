@@ -36,9 +36,7 @@ namespace VRMeeting.Tests.Voice
                     Object.Instantiate(devices.localMicDevicePrefab);
                     Object.Instantiate(devices.syncMenuDevicePrefab);
                     UnityHost.Run(1);
-                    Input.SetMouseButton(1, true);
-                    UnityHost.Run(1);
-                    Input.SetMouseButton(1, false);
+                    Shell.SyncMenuTests.ClickAppMenuButton();
                     UnityHost.Run(30);
                     PDSMuteMicFunction muteButton = Object.FindObjectOfType<PDSMuteMicFunction>();
                     // With the microphone on the menu shows only the mute button (not the unmute or the host-locked one).
