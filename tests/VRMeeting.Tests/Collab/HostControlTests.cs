@@ -106,26 +106,6 @@ namespace VRMeeting.Tests.Collab
         }
 
         [Fact]
-        public void AnnAsCoHostMutesBobAndTheMuteIsKeptForHim()
-        {
-            CollabRoom.SignIn("ann");
-            EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeAssignedCoHostEvent("ann", "host-7"));
-
-            // The message reaches Bob's client within the send: from then on this process is Bob's side.
-            CollabRoom.SignIn("bob");
-            EventBus.TriggerEvent(new HostControlUiTriggerMuteSingleUsersEvent("bob", true));
-            Assert.True(room.WaitFor<HostControlBeRequestedToMuteEvent>().isMute);
-
-            // The lock is kept by the web service, so Bob is still muted when he comes back.
-            string answer = null;
-            new VrMeetingWebServiceHelper().GetHostControlIndividualUserLockStatus(
-                new GetHostControleIndividualInputModel { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token, slaveUserIds = new string[0] },
-                d => answer = d, e => answer = e);
-            Assert.True(UnityHost.RunUntil(() => answer != null, 600));
-            Assert.True(JsonUtility.FromJson<HostControlAllIndUserStatusData>(answer).GetStatusDataByUserId("bob").mute);
-        }
-
-        [Fact]
         public void MuteAllIsKeptAsTheRoomsSettingSoAGuestEnteringLaterIsMuted()
         {
             CollabRoom.SignIn("ann");
@@ -238,6 +218,14 @@ namespace VRMeeting.Tests.Collab
             Received<VRMeetingMultiplayerHostControlBeRequestLockShareEvent>(e => e.SlaveUserId == "bob" && e.Lock);
             Press(bob, HostControlCommand.LockUseMic);
             Received<VRMeetingMultiplayerHostControlBeRequestMuteEvent>(e => e.SlaveUserId == "bob" && e.Mute);
+            // The lock is kept by the web service, so Bob is still muted when he comes back.
+            Assert.True(UnityHost.RunUntil(() => room.App.Log.Exists(l => l.Contains("[OnSetHostControlIndividualUserMuteRequestComplete]")), 600));
+            string answer = null;
+            new VrMeetingWebServiceHelper().GetHostControlIndividualUserLockStatus(
+                new GetHostControleIndividualInputModel { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token, slaveUserIds = new string[0] },
+                d => answer = d, e => answer = e);
+            Assert.True(UnityHost.RunUntil(() => answer != null, 600));
+            Assert.True(JsonUtility.FromJson<HostControlAllIndUserStatusData>(answer).GetStatusDataByUserId("bob").mute);
         }
 
         [Fact]
