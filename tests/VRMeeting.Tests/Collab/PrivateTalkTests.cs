@@ -53,11 +53,11 @@ namespace VRMeeting.Tests.Collab
             get { return PhotonVoiceNetwork.Instance.PrimaryRecorder.InterestGroup; }
         }
 
-        // Ann points at Bob's avatar and presses the interaction menu's private talk button.
-        private static void AnnInvitesBob()
+        // The inviter points at the invitee's avatar and presses the interaction menu's private talk button.
+        private static void Invite(string inviter, string invitee)
         {
-            CollabRoom.SignIn("ann");
-            EventBus.TriggerEvent(new InteractionMenuEvent("bob", Hand.RIGHT, true));
+            CollabRoom.SignIn(inviter);
+            EventBus.TriggerEvent(new InteractionMenuEvent(invitee, Hand.RIGHT, true));
             UnityEngine.Object.FindObjectOfType<InteractionMenuController>().transform.Find("privateTalkButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
             UnityHost.Run(2);
         }
@@ -65,7 +65,7 @@ namespace VRMeeting.Tests.Collab
         [Fact]
         public void BobAcceptsAnnsInvitationTheirVoiceGoesToAGroupOfTheirOwnWhileNotHeldUntilBobEndsTheTalk()
         {
-            AnnInvitesBob();
+            Invite("ann", "bob");
             PrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
             PrivateTalkMenuController bobMenu = Menu(PrivateTalkStatus.ReceivedInvite);
             // The menu follows the head a metre below the eyes (its height offset).
@@ -98,7 +98,7 @@ namespace VRMeeting.Tests.Collab
         [Fact]
         public void BobDeclinesAndAnnsMenuShowsTheRefusalWithoutATalk()
         {
-            AnnInvitesBob();
+            Invite("ann", "bob");
             PrivateTalkMenuController annMenu = Menu(PrivateTalkStatus.WaitingForResponse);
 
             CollabRoom.SignIn("bob");
@@ -117,9 +117,7 @@ namespace VRMeeting.Tests.Collab
         {
             VRMeeting.Multiplayer.VRMeetingMultiplayerManager carol = new GameObject("CarolClient").AddComponent<VRMeeting.Multiplayer.VRMeetingMultiplayerManager>();
             CollabRoom.Join(carol, "carol");
-            CollabRoom.SignIn("bob");
-            EventBus.TriggerEvent(new InteractionMenuEvent("ann", Hand.RIGHT, true));
-            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().transform.Find("privateTalkButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+            Invite("bob", "ann");
             PrivateTalkMenuController bobMenu = Menu(PrivateTalkStatus.WaitingForResponse);
             CollabRoom.SignIn("carol");
             carol.SendPrivateTalkInviteMessage("ann");
@@ -138,7 +136,7 @@ namespace VRMeeting.Tests.Collab
         [Fact]
         public void WhileAnnTalksWithBobCarolsInvitationIsDeclinedWithoutAMenuAndAnnCannotInviteCarol()
         {
-            AnnInvitesBob();
+            Invite("ann", "bob");
             CollabRoom.SignIn("bob");
             Login.SignInTests.Press(Menu(PrivateTalkStatus.ReceivedInvite), "PrivateTalkMenuView/confirmButton");
             VRMeeting.Multiplayer.VRMeetingMultiplayerManager carol = new GameObject("CarolClient").AddComponent<VRMeeting.Multiplayer.VRMeetingMultiplayerManager>();
@@ -149,9 +147,7 @@ namespace VRMeeting.Tests.Collab
             Assert.False(room.WaitFor<VRMeetingPrivateTalkResponseEvent>().isAllowed);
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.ReceivedInvite);
 
-            CollabRoom.SignIn("ann");
-            EventBus.TriggerEvent(new InteractionMenuEvent("carol", Hand.RIGHT, true));
-            UnityEngine.Object.FindObjectOfType<InteractionMenuController>().transform.Find("privateTalkButton").GetComponent<InteractButton>().OnPressDown(Hand.RIGHT, null);
+            Invite("ann", "carol");
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PrivateTalkMenuController>(), m => m.Status == PrivateTalkStatus.WaitingForResponse);
         }
     }
