@@ -100,13 +100,9 @@ namespace VRMeeting.Tests.Collab
         public void AnnTeleportingOntoBobsSeatAndAwayKeepsHerSafeZoneOn()
         {
             CollabRoom.SignIn("ann");
-            EnterRoomWithTableDevice();
             // As VRMeetingOnlineRoomState.CreateSafeZoneDevice does.
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.safeZoneDevicePrefab);
-            EventBus.TriggerEvent(new RequestShareTableEvent(TableShape.Universal, TableSize.Small, "ann"));
-            Assert.True(UnityHost.RunUntil(() => TableDevice.IsTableSharing, 300));
-            Assert.True(UnityHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<VRMeeting.Teleport.Teleporter>() != null, 2000), "no teleporter");
-            Viewer.TeleportTests.TheRoomsFloor();
+            EnterRoomAndShareATableOnTheFloor();
             EventBus.TriggerEvent(new VRMeeting.Events.SafeZone.EnableSafeZoneEvent());
             EventBus.TriggerEvent(new RemoteOccupySeatEvent("bob", 2));
 
