@@ -1,10 +1,8 @@
 using System.Linq;
 using System.Text;
-using CommonComponent;
 using SelteRen;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
-using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.PDSBigScreen;
@@ -29,11 +27,8 @@ namespace VRMeeting.Tests.Media
                 // An id of a real account's length (the stream sender's log masks its channel name's middle).
                 const string ann = "ann-7c1e9a4f";
                 VRMeetingDataManager.instance.UsersData.Me.Profile.Id = ann;
-                var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
-                    new WebViewContentHandler.WebViewData(url + "plan"));
-                PDSContentWindowWebPageMenuController window = null;
-                EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => window = w));
-                Assert.True(UnityHost.RunUntil(() => window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView().CurrentTitle == "Plan", 600));
+                WebView page = WebPageNavigationTests.OpenPage(url + "plan", out PDSContentWindowWebPageMenuController window);
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Plan", 600));
                 room.Record<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>();
 
                 Login.SignInTests.Press(window.StatusBar.StatusBarView, "shareBtn");

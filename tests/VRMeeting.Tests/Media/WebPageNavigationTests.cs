@@ -28,11 +28,7 @@ namespace VRMeeting.Tests.Media
             using (var server = LoopbackServer.Start(url, path => { Interlocked.Increment(ref fetched); return Encoding.UTF8.GetBytes("<html><head><title>Page" + path + "</title></head></html>"); }))
             using (var room = new WindowsRoom())
             {
-                var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
-                    new WebViewContentHandler.WebViewData(url + "a"));
-                PDSContentWindowWebPageMenuController window = null;
-                EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => window = w));
-                WebView page = window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView();
+                WebView page = OpenPage(url + "a", out PDSContentWindowWebPageMenuController window);
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Page/a", 600));
 
                 // The second address is typed in the search bar with the keyboard's capitals on for its scheme, then enter.
@@ -90,7 +86,8 @@ namespace VRMeeting.Tests.Media
             item.OnPressDown(Hand.RIGHT, null);
         }
 
-        private static WebView OpenPage(string url, out PDSContentWindowWebPageMenuController window)
+        // The stack UI device opens a web page window on the url (as the file browser's hint opens one); gives its web view.
+        internal static WebView OpenPage(string url, out PDSContentWindowWebPageMenuController window)
         {
             var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
                 new WebViewContentHandler.WebViewData(url));

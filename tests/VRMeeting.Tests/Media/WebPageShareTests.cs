@@ -5,7 +5,6 @@ using SelteRen;
 using UnityEngine;
 using VRMeeting.Data;
 using VRMeeting.Events.Multiplayer;
-using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Tests.Windows;
 using Xunit;
@@ -30,11 +29,7 @@ namespace VRMeeting.Tests.Media
             {
                 const string ann = "ann-7c1e9a4f";
                 VRMeetingDataManager.instance.UsersData.Me.Profile.Id = ann;
-                var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
-                    new WebViewContentHandler.WebViewData(url + "plan"));
-                PDSContentWindowWebPageMenuController window = null;
-                EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => window = w));
-                WebView page = window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView();
+                WebView page = WebPageNavigationTests.OpenPage(url + "plan", out PDSContentWindowWebPageMenuController window);
                 Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Plan", 600));
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
@@ -70,11 +65,8 @@ namespace VRMeeting.Tests.Media
             using (var room = new WindowsRoom())
             {
                 VRMeetingDataManager.instance.UsersData.Me.Profile.Id = "ann-7c1e9a4f";
-                var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
-                    new WebViewContentHandler.WebViewData(url + "plan"));
-                PDSContentWindowWebPageMenuController window = null;
-                EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => window = w));
-                Assert.True(UnityHost.RunUntil(() => window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>().GetActiveWebView().CurrentTitle == "Plan", 600));
+                WebView page = WebPageNavigationTests.OpenPage(url + "plan", out PDSContentWindowWebPageMenuController window);
+                Assert.True(UnityHost.RunUntil(() => page.CurrentTitle == "Plan", 600));
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
                 room.Record<VRMeetingMultiplayerScaleContentWindowEvent>();
                 Login.SignInTests.Press(window.StatusBar, "publishBtn");

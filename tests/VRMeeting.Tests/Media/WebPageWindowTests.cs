@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using CommonComponent;
 using UnityEngine;
-using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.PDS.UI.ContentWindow;
 using VRMeeting.Tests.Windows;
 using Xunit;
@@ -24,11 +22,7 @@ namespace VRMeeting.Tests.Media
             using (var server = LoopbackServer.Start(url, path => Encoding.UTF8.GetBytes("<html><head><title>Team Agenda</title></head></html>")))
             using (var room = new WindowsRoom())
             {
-                var info = new PDSContentWindowWebPageMenuController.WebPageOpenInfo(PDSContentWindowWebPageMenuController.UIMode.Normal,
-                    new SelteRen.WebViewContentHandler.WebViewData(url + "agenda"));
-                PDSContentWindowWebPageMenuController window = null;
-                EventBus.TriggerEvent(new PDSCreateWebPageWindowAtFixedPointEvent(Hand.RIGHT, info, Vector3.forward, Quaternion.identity, false, null, w => window = w));
-                Assert.NotNull(window);
+                WebPageNavigationTests.OpenPage(url + "agenda", out PDSContentWindowWebPageMenuController window);
 
                 Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("titile Team Agenda")), 600));
                 var tabs = window.GetComponent<PDSContentWindowWebPageActiveWebViewHandler>();
