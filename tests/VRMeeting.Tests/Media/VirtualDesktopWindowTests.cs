@@ -17,18 +17,22 @@ namespace VRMeeting.Tests.Media
     /// </summary>
     public class VirtualDesktopWindowTests
     {
+        // Ann's PC has a 2000x1000 monitor; a window of it opens (as the conference call panel opens one).
+        private static PDSContentWindowVirtualDesktopMenuController OpenMonitorWindow()
+        {
+            DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
+            UnityHost.Run(2);
+            EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
+            UnityHost.Run(2);
+            return Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+        }
+
         [Fact]
         public void MonitorWindowShowsTheCapturedMonitor()
         {
             using (var room = new WindowsRoom())
             {
-                DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
-                UnityHost.Run(2);
-                var package = new VirtualDesktopDataPackage(0, 0, 0);
-                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, package));
-                UnityHost.Run(2);
-
-                var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                PDSContentWindowVirtualDesktopMenuController window = OpenMonitorWindow();
                 Assert.Equal(0, window.MonitorId);
                 Assert.Same(PDSVirtualDesktopManager.instance.GetSelfMonitorRenderTexture(0), window.rawImage.texture);
                 Assert.NotNull(window.rawImage.texture);
@@ -55,11 +59,7 @@ namespace VRMeeting.Tests.Media
         {
             using (var room = new WindowsRoom())
             {
-                DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
-                UnityHost.Run(2);
-                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
-                UnityHost.Run(2);
-                Transform screen = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>().virtualDesktopMouseControl.transform;
+                Transform screen = OpenMonitorWindow().virtualDesktopMouseControl.transform;
                 IInputManager.DisableInput(false);
                 // Her right controller's pointer aims at a quarter of the screen's width and three quarters of its height.
                 Transform controller = VRSystem.instance.RightControllerManager.ControllerObj.transform;
@@ -104,11 +104,7 @@ namespace VRMeeting.Tests.Media
         {
             using (var room = new WindowsRoom())
             {
-                DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
-                UnityHost.Run(2);
-                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
-                UnityHost.Run(2);
-                var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                PDSContentWindowVirtualDesktopMenuController window = OpenMonitorWindow();
                 window.IsFocus = false;
 
                 window.virtualDesktopKeyboardControl.transform.Find("keyboardBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
