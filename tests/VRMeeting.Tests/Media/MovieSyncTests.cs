@@ -184,14 +184,10 @@ namespace VRMeeting.Tests.Media
             room.Events.Clear();
         }
 
-        // The room's published windows, as Bob's stack UI device asks the web service for them.
+        // The room's published window, as Bob's stack UI device asks the web service for it.
         private static PublishedContentWindowData Fetch(string guid)
         {
-            string answer = null;
-            new VrMeetingWebServiceHelper().GetContentWindowDataRequest(new GetContentWindowsInputData { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token },
-                s => answer = s, e => answer = e);
-            Assert.True(UnityHost.RunUntil(() => answer != null, 300));
-            return JsonUtility.FromJson<ContentWindowsInRoom>(answer).contentWindows.Single(w => w.guid == guid);
+            return PublishTests.RoomWindows().Single(w => w.guid == guid);
         }
     }
 }
