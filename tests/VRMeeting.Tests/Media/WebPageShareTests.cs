@@ -135,8 +135,6 @@ namespace VRMeeting.Tests.Media
             }
         }
 
-        /// <summary>Bob's window's stream sender, as his capture starts it, sends a 4x2 frame (its first red 200) on the
-        /// channel once it has joined.</summary>
         /// <summary>Ann, a co-owner of Bob's shared page, scales its window: the web service still keeps it as Bob's window.</summary>
         [Fact]
         public void ACoOwnersScaleLeavesThePageBobs()
@@ -161,6 +159,8 @@ namespace VRMeeting.Tests.Media
             }
         }
 
+        /// <summary>Bob's window's stream sender, as his capture starts it, sends a 4x2 frame (its first red 200) on the
+        /// channel once it has joined.</summary>
         internal static void SendBobsFrame(string channel, string token)
         {
             var bobSender = new GameObject("BobStream").AddComponent<SyncImage.AgoraEncodeSender>();
