@@ -34,7 +34,7 @@ namespace VRMeeting.Tests.Shell
         }
 
         [Fact]
-        public void TheSyncMenuClockShowsTheTimeAndTheDateInTheChosenLanguage()
+        public void TheSyncMenuClockShowsTheTimeAndTheDateAndItsSettingsButtonOpensTheSettingsWhereAnotherLanguageRetitlesThem()
         {
             using (new AppRun(new string[0]))
             {
@@ -43,11 +43,19 @@ namespace VRMeeting.Tests.Shell
                 Assert.Matches(@"^\d\d:\d\d$", Text(clock, "timeTextField"));
                 Assert.Equal(DateTime.Now.ToString("D", new CultureInfo("en-US")), Text(clock, "dateTextField"));
 
-                Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSSettingsFunction>(), "collider");
+                PDSSettingsFunction settingsButton = UnityEngine.Object.FindObjectOfType<PDSSettingsFunction>();
+                Assert.Equal("Settings", Text(settingsButton, "hintText"));
+                Login.SignInTests.Press(settingsButton, "collider");
                 UnityHost.Run(30);
-                Login.SignInTests.Press(UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>(), "languageSettingsButton");
+                PDSGlobalSettingsMenuController settings = UnityEngine.Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
+                Assert.True(settings.gameObject.activeInHierarchy);
+                Assert.Equal("Settings", Text(settings, "titleGlobalSettingsText"));
+                Assert.False(settingsButton.gameObject.activeInHierarchy);
+                Login.SignInTests.Press(settings, "languageSettingsButton");
                 var languages = UnityEngine.Object.FindObjectOfType<PDSLanguageSettingsMenuController>().languageDropDown.dropDown;
                 languages.value = languages.options.FindIndex(o => o.text == "繁體中文");
+                Assert.Equal("設定", Text(settings, "titleGlobalSettingsText"));
+                Assert.Equal("設定", Text(settingsButton, "hintText"));
                 EventBus.TriggerEvent(new Events.SyncMenu.PDSOpenSyncMenuEvent(Hand.RIGHT));
                 UnityHost.Run(30);
                 Assert.Equal(DateTime.Now.ToString("D", new CultureInfo("zh-TW")), Text(clock, "dateTextField"));
