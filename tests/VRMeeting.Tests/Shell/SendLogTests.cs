@@ -72,6 +72,8 @@ namespace VRMeeting.Tests.Shell
         }
 
 #if AVATAR_ROOM
+        /// <summary>Job 1 (viewer): in the room the viewer's send-log page uploads the log to the log server under the
+        /// room's name and tells the ticket; a log the server refuses shows the network error and no ticket.</summary>
         [Fact]
         public void ALogTheServerRefusesShowsTheNetworkErrorOnTheSendLogPageAndNoTicket()
         {
@@ -81,7 +83,8 @@ namespace VRMeeting.Tests.Shell
             bool accept = false;
             var answer = new ManualResetEventSlim(true);
             bool held = false;
-            using (var server = LoopbackServer.Start(url, path => { held = !answer.IsSet; answer.Wait(); return accept ? System.Text.Encoding.UTF8.GetBytes("Stored 1 file(s)") : null; }))
+            string uploaded = null;
+            using (var server = LoopbackServer.Start(url, path => { uploaded = path; held = !answer.IsSet; answer.Wait(); return accept ? System.Text.Encoding.UTF8.GetBytes("Stored 1 file(s)") : null; }))
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
                 System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", url);
@@ -93,36 +96,45 @@ namespace VRMeeting.Tests.Shell
                     OnlineRoomCanvasTests.CloseActionTutorial(canvas);
                     OnlineRoomCanvasTests.OpenSendLogPage(canvas);
                     SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
+                    Assert.True(page.gameObject.activeInHierarchy);
+                    // Cancel takes her back to the room; she opens the page again.
+                    page.transform.Find("UIRoot/beforeSendPanel/cancelBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    Assert.False(page.gameObject.activeInHierarchy);
+                    OnlineRoomCanvasTests.OpenSendLogPage(canvas);
                     UnityEngine.UI.Text error = page.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(t => t.name == "errorMsgText");
                     Assert.False(error.gameObject.activeSelf);
                     LogUploadedStatusEvent status = null;
-                    bool sent = false;
+                    LogUploadedEvent sent = null;
                     EventBus.StartListeningEvent<LogUploadedStatusEvent>(e => status = e);
-                    EventBus.StartListeningEvent<LogUploadedEvent>(e => sent = true);
+                    EventBus.StartListeningEvent<LogUploadedEvent>(e => sent = e);
 
                     page.transform.Find("UIRoot/beforeSendPanel/sendBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                     Assert.True(UnityHost.RunUntil(() => status != null, 600), "no upload status");
                     Assert.Equal(LogManager.UploadLogErrorCode.NetworkError, status.errorCode);
                     Assert.True(error.gameObject.activeSelf);
                     Assert.Equal("Upload log error network error", error.text);
-                    Assert.False(sent);
+                    Assert.Null(sent);
 
                     // Sent again once the server takes it (a second later: the log's copy is named by the second): the page
                     // after sending shows no error.
                     accept = true;
                     Thread.Sleep(1000);
                     page.transform.Find("UIRoot/beforeSendPanel/sendBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                    Assert.True(UnityHost.RunUntil(() => sent, 600), "not sent");
+                    Assert.True(UnityHost.RunUntil(() => sent != null, 600), "not sent");
+                    Assert.Equal("/upload", uploaded);
+                    Assert.True(sent.ticketNumber > 0);
+                    Assert.StartsWith("meeting", sent.roomId);
                     Assert.False(error.gameObject.activeInHierarchy);
 
                     // A send the server does not answer yet: the page while sending has a cancel, which stops the upload
                     // (the server's later answer gives it no ticket) and takes her back to the room.
                     answer.Reset();
                     status = null;
-                    sent = false;
+                    sent = null;
                     Thread.Sleep(1000);
-                    // (done takes her back to the room; the icon opens the page again)
+                    // Done takes her back to the room; the icon opens the page again.
                     page.transform.Find("UIRoot/afterSentPanel/doneBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    Assert.False(page.gameObject.activeInHierarchy);
                     OnlineRoomCanvasTests.OpenSendLogPage(canvas);
                     page.transform.Find("UIRoot/beforeSendPanel/sendBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                     Assert.True(page.transform.Find("UIRoot/sendingPanel").gameObject.activeSelf);
@@ -133,7 +145,7 @@ namespace VRMeeting.Tests.Shell
                     Thread.Sleep(500);
                     UnityHost.Run(10);
                     Assert.Null(status);
-                    Assert.False(sent);
+                    Assert.Null(sent);
                 }
                 finally
                 {

@@ -8,12 +8,10 @@ using VRMeeting.Multiplayer;
 using UnityEngine;
 using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.LocalMic;
-using VRMeeting.Events.Log;
 using VRMeeting.Events.ViewerMode;
 using VRMeeting.Events.VoiceChat;
 using VRMeeting.NoneVR;
 using VRMeeting.NoneVR.UICanvas;
-using VRMeeting.Tests.Media;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -182,51 +180,6 @@ namespace VRMeeting.Tests.Viewer
             ViewerSettingsPanelController settings = canvas.GetComponentInChildren<ViewerSettingsPanelController>(true);
             settings.transform.Find("panelRoot/sendLogButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             Assert.False(settings.IsSettingsUiVisible);
-        }
-
-        /// <summary>Job 1: in the room the viewer's send-log page uploads the log to the log server under the room's
-        /// name and tells the ticket.</summary>
-        [Fact]
-        public void ViewerSendsTheLogFromTheRoomsSendLogPage()
-        {
-            PhotonServerStandIn.Reset();
-            string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
-            string uploaded = null;
-            using (var server = LoopbackServer.Start(url, path => (uploaded = path) == "/upload" ? new byte[] { 79, 75 } : null))
-            using (var app = new AppRun(new[] { "--ViewerMode" }))
-            {
-                string before = System.Environment.GetEnvironmentVariable("VRMEETING_LOG_SERVER_URL");
-                System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", url);
-                try
-                {
-                    EnterTheRoomAsViewer(app);
-                    OnlineRoomStateCanvasController canvas = null;
-                    Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
-                    CloseActionTutorial(canvas);
-                    OpenSendLogPage(canvas);
-                    SendLogCanvasController page = canvas.GetComponentInChildren<SendLogCanvasController>();
-                    Assert.True(page.gameObject.activeInHierarchy);
-                    // Cancel takes him back to the room; he opens the page again.
-                    page.transform.Find("UIRoot/beforeSendPanel/cancelBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
-                    Assert.False(page.gameObject.activeInHierarchy);
-                    OpenSendLogPage(canvas);
-                    LogUploadedEvent sent = null;
-                    EventBus.StartListeningEvent<LogUploadedEvent>(e => sent = e);
-                    page.transform.Find("UIRoot/beforeSendPanel/sendBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
-                    Assert.True(UnityHost.RunUntil(() => sent != null, 600), "log not sent");
-                    Assert.Equal("/upload", uploaded);
-                    Assert.True(sent.ticketNumber > 0);
-                    Assert.StartsWith("meeting", sent.roomId);
-                    // Done, on the page after sending, takes him back to the room.
-                    page.transform.Find("UIRoot/afterSentPanel/doneBtn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
-                    Assert.False(page.gameObject.activeInHierarchy);
-                }
-                finally
-                {
-                    System.Environment.SetEnvironmentVariable("VRMEETING_LOG_SERVER_URL", before);
-                }
-            }
-            PhotonServerStandIn.Reset();
         }
 
         /// <summary>Job 2: in the room the viewer steps forward with the W key (the view moves ahead).</summary>
