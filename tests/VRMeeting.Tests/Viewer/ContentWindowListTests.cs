@@ -24,17 +24,9 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
-                OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
-                OnlineRoomStateCanvasController canvas = null;
-                Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
-                ViewerContentWindowPanelController list = canvas.GetComponentInChildren<ViewerContentWindowPanelController>(true);
-                Assert.Equal(0, list.ItemsCount);
-
                 // Bob is in the room, puts his picture window in the room's windows and tells the room.
-                VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false);
-                bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
-                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob") != null, 600), "bob not online");
+                VRMeetingMultiplayerManager bob = BobWithTheViewer(app, out OnlineRoomStateCanvasController canvas, out ViewerContentWindowPanelController list);
+                Assert.Equal(0, list.ItemsCount);
                 Publish(bob, "bob-cat");
 
                 Assert.True(UnityHost.RunUntil(() => list.ItemsCount == 1, 600), "window not listed");
@@ -78,14 +70,7 @@ namespace VRMeeting.Tests.Viewer
             PhotonServerStandIn.Reset();
             using (var app = new AppRun(new[] { "--ViewerMode" }))
             {
-                OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
-                OnlineRoomStateCanvasController canvas = null;
-                Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
-                ViewerContentWindowPanelController list = canvas.GetComponentInChildren<ViewerContentWindowPanelController>(true);
-                VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false);
-                bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
-                VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob") != null, 600), "bob not online");
+                VRMeetingMultiplayerManager bob = BobWithTheViewer(app, out OnlineRoomStateCanvasController canvas, out ViewerContentWindowPanelController list);
                 Publish(bob, "bob-dive", 1f, "mov", JsonUtility.ToJson(new VRMeeting.Data.MovieHlsData { filename = "dive.mp4", hlsUrl = "http://127.0.0.1:1/dive.m3u8", totalVideoDuration = 20 }),
                     JsonUtility.ToJson(new VRMeeting.PDS.UI.ContentWindow.PDSContentWindowMovExtraData { state = "pause", volume = 50, is360VideoMode = true, hdData = new VRMeeting.Data.MovieHlsData() }));
                 HTCMoviePlayer.Video360SphereManager sphere = HTCMoviePlayer.Video360SphereManager.Instance;
@@ -106,6 +91,21 @@ namespace VRMeeting.Tests.Viewer
                 Assert.True(UnityHost.RunUntil(() => dropped, 600), "window not dropped");
             }
             PhotonServerStandIn.Reset();
+        }
+
+        // The viewer Ann in the room with its canvas and her window list; Bob's client joins and is online.
+        private static VRMeetingMultiplayerManager BobWithTheViewer(AppRun app, out OnlineRoomStateCanvasController canvas, out ViewerContentWindowPanelController list)
+        {
+            OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
+            OnlineRoomStateCanvasController found = null;
+            Assert.True(UnityHost.RunUntil(() => (found = Object.FindObjectOfType<OnlineRoomStateCanvasController>()) != null, 100), "no room canvas");
+            canvas = found;
+            list = canvas.GetComponentInChildren<ViewerContentWindowPanelController>(true);
+            VRMeetingMultiplayerManager bob = Multiplayer.RoomFlowTests.ConnectBob(keepOnLoad: false);
+            bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
+            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            Assert.True(UnityHost.RunUntil(() => VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob") != null, 600), "bob not online");
+            return bob;
         }
 
         // Bob's window (a picture unless given), published at the given size (a big screen's size, not one of the scale menu's, is cast).
