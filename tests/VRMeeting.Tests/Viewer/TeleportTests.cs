@@ -15,23 +15,13 @@ namespace VRMeeting.Tests.Viewer
 {
     public class TeleportTests
     {
-        /// <summary>Job 3: in VR the touchpad (the PC's middle mouse button) shows the teleport arc while held, and the
-        /// host's group teleport puts the user on the host's spot, facing the host's way.</summary>
+        /// <summary>Job 3: in VR the host's group teleport puts the user on the host's spot, facing the host's way.</summary>
         [Fact]
-        public void TouchpadAimsWithTheArcAndTheHostsGroupTeleportMovesTheUser()
+        public void TheHostsGroupTeleportMovesTheUser()
         {
             using (new AppRun(new string[0], "Vive"))
             {
                 TeleporterUp();
-                bool searching = false;
-                EventBus.StartListeningEvent<StartSearchingTeleportingPointEvent>(e => searching = true);
-                Input.SetMouseButton(2, true);
-                UnityHost.Run(3);
-                Assert.True(searching);
-                Assert.NotNull(GameObject.Find("ParabolaArc"));
-                Input.SetMouseButton(2, false);
-                UnityHost.Run(2);
-
                 EventBus.TriggerEvent(new HostControlBeRequestedToGroupTeleportEvent(3f, 0f, 4f, 0f, 90f, 0f, "Stage"));
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
                 Assert.Equal(3f, head.position.x, 2);
@@ -40,8 +30,9 @@ namespace VRMeeting.Tests.Viewer
             }
         }
 
-        /// <summary>Job 3: in a room the arc aimed down at the room's floor (a teleportable object the start lays) ends on
-        /// it; letting go of the touchpad puts the user where the arc ended.</summary>
+        /// <summary>Job 3: in a room the touchpad (the PC's middle mouse button) held shows the teleport arc; aimed down at
+        /// the room's floor (a teleportable object the start lays) it ends on it; letting go of the touchpad puts the user
+        /// where the arc ended.</summary>
         [Fact]
         public void ArcAimedAtTheTeleportableFloorPutsTheUserWhereItEnds()
         {
@@ -51,7 +42,10 @@ namespace VRMeeting.Tests.Viewer
                 SafeZoneTests.EnterTheRoom(app);
                 TeleporterUp();
                 Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
+                bool searching = false;
+                EventBus.StartListeningEvent<StartSearchingTeleportingPointEvent>(e => searching = true);
                 LineRenderer arc = AimTheArcAhead();
+                Assert.True(searching);
                 Vector3 end = arc.GetPosition(arc.positionCount - 1);
                 Assert.Equal(VRSystem.instance.CameraRigRoot.transform.position.y, end.y, 2);
                 Assert.True(end.z - head.position.z > 1f, "the arc does not reach ahead");
