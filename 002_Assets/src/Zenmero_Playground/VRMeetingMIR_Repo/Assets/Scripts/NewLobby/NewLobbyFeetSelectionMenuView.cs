@@ -6,7 +6,7 @@ namespace VRMeeting.NewLobby
 {
     /// <summary>
     /// The view of the shoes selection menu: a grid of icons in a scroll view whose content is as tall as the
-    /// rows of the icons shown.
+    /// rows of the icons shown. The outfits and heads menus' views are this grid too.
     /// </summary>
     public class NewLobbyFeetSelectionMenuView : MenuView
     {

@@ -1,19 +1,13 @@
 using UnityEngine;
-using UnityEngine.UI;
-using VRMeeting.Menu;
 
 namespace VRMeeting.NewLobby
 {
     /// <summary>
-    /// The view of the heads (the preset ones and the user's custom avatars) selection menu: a grid of icons in a scroll view whose content is as tall as the
-    /// rows of the icons shown.
+    /// The view of the heads (the preset ones and the user's custom avatars) selection menu: the shoes menu's grid of
+    /// icons in a scroll view whose content is as tall as the rows of the icons shown, in a root the menu opens and closes.
     /// </summary>
-    public class NewLobbyHeadSelectionMenuView : MenuView
+    public class NewLobbyHeadSelectionMenuView : NewLobbyFeetSelectionMenuView
     {
-        [SerializeField]
-        private GridLayoutGroup iconGrid = null;
-        [SerializeField]
-        private RectTransform content = null;
         [SerializeField]
         private GameObject menuRoot = null;
 
@@ -25,19 +19,6 @@ namespace VRMeeting.NewLobby
         public void CloseMenu()
         {
             menuRoot.SetActive(false);
-        }
-
-        public Vector2 GetCellSize()
-        {
-            return iconGrid.cellSize;
-        }
-
-        public void RefreshView(int items)
-        {
-            int columns = iconGrid.constraint == GridLayoutGroup.Constraint.FixedColumnCount ? iconGrid.constraintCount : 1;
-            int rows = Mathf.CeilToInt(items / (float)columns);
-            float height = iconGrid.padding.vertical + rows * iconGrid.cellSize.y + Mathf.Max(0, rows - 1) * iconGrid.spacing.y;
-            content.sizeDelta = new Vector2(content.sizeDelta.x, height);
         }
     }
 }
