@@ -8,7 +8,7 @@ namespace CommonComponent
     /// </summary>
     public abstract class ManagerComponent<T> : MonoBehaviour where T : MonoBehaviour
     {
-        private static T instance;
+        protected static T instance;
 
         public static T Instance
         {

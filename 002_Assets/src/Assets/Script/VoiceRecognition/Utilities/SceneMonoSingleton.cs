@@ -1,30 +1,14 @@
+using CommonComponent;
 using UnityEngine;
 
 namespace VRPrototype.VoiceRecognition.Utilities
 {
     /// <summary>
-    /// One component of type T in the scene: found there, or made on its own object when the scene has none.
+    /// One component of type T in the scene: found there, or made on its own object when the scene has none
+    /// (ManagerComponent&lt;T&gt;.Instance); a destroyed one is forgotten.
     /// </summary>
-    public class SceneMonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
+    public class SceneMonoSingleton<T> : ManagerComponent<T> where T : MonoBehaviour
     {
-        private static T instance;
-
-        public static T Instance
-        {
-            get
-            {
-                if (instance == null)
-                {
-                    instance = FindObjectOfType<T>();
-                }
-                if (instance == null)
-                {
-                    instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                }
-                return instance;
-            }
-        }
-
         protected virtual void OnDestroy()
         {
             if (instance == this)
