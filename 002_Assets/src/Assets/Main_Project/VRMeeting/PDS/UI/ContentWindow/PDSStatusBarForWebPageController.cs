@@ -9,7 +9,7 @@ namespace VRMeeting.PDS.UI.Panel
 {
     /// <summary>
     /// The status bar of a web page window: publish and unpublish go through the window (its page and stream data),
-    /// the bar sends the window's published data to the web service.
+    /// the bar sends the window's published data to the web service (the movie window's bar sends its window's the same way).
     /// </summary>
     public class PDSStatusBarForWebPageController : PDSStatusBarBaseController
     {
@@ -124,14 +124,14 @@ namespace VRMeeting.PDS.UI.Panel
             }
             else
             {
-                Debug.LogError("[PDSStatusBarForWebPageController][OnUpdateContentWindowDataRequestComplete] parse data error, raw str : " + inStr);
+                Debug.LogError("[" + GetType().Name + "][OnUpdateContentWindowDataRequestComplete] parse data error, raw str : " + inStr);
             }
             cb?.Invoke();
         }
 
         private void OnUpdateContentWindowDataRequestFailed(string inErr, CallbackDefs.StringDelegate cb)
         {
-            Debug.LogError("[PDSStatusBarForWebPageController][OnUpdateContentWindowDataRequestFailed] Err : " + inErr);
+            Debug.LogError("[" + GetType().Name + "][OnUpdateContentWindowDataRequestFailed] Err : " + inErr);
             cb?.Invoke(inErr);
         }
     }

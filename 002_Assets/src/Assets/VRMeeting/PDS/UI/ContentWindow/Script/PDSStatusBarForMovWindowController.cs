@@ -1,21 +1,15 @@
-using System;
-using CommonComponent;
 using UnityEngine;
-using VRMeeting.Data;
-using VRMeeting.Multiplayer;
 using VRMeeting.PDS.UI.ContentWindow;
 
 namespace VRMeeting.PDS.UI.Panel
 {
     /// <summary>
     /// The status bar of a movie window: publish and unpublish go through the window (its stream and player state),
-    /// the bar sends the window's published data to the web service.
+    /// the bar sends the window's published data to the web service as the web page window's bar does.
     /// </summary>
-    public class PDSStatusBarForMovWindowController : PDSStatusBarBaseController
+    public class PDSStatusBarForMovWindowController : PDSStatusBarForWebPageController
     {
         private PDSContentWindowMovMenuController movMenuController;
-
-        private bool isImmediately = false;
 
         private PDSContentWindowMovMenuController MovMenuController
         {
@@ -58,66 +52,6 @@ namespace VRMeeting.PDS.UI.Panel
             {
                 MovMenuController.CloseImp();
             }
-        }
-
-        /// <summary>
-        /// Sends the window's published data (as the window set it) to the web service (at once when isImmediately,
-        /// else with the next batch of requests), then tells the others.
-        /// </summary>
-        public void UpdateDataToServer(CallbackDefs.VoidDelegate inCb, CallbackDefs.StringDelegate inErrCb, bool isImmediately = false)
-        {
-            this.isImmediately = isImmediately;
-            UpdateContentWindowDataToServer(new CallbackDefs.VoidDelegate(() =>
-            {
-                if (null != parentUiStackObj
-                    && parentUiStackObj.MyPublishedContentWindowData != null
-                    && !string.IsNullOrEmpty(parentUiStackObj.MyPublishedContentWindowData.guid))
-                {
-                    VRMeetingMultiplayerManager.instance.SendPublishNewContentWindowMessage(parentUiStackObj.MyPublishedContentWindowData.guid);
-                }
-                inCb?.Invoke();
-            }), inErrCb);
-        }
-
-        protected override void UpdateContentWindowDataToServer(CallbackDefs.VoidDelegate inCb, CallbackDefs.StringDelegate inErrCb)
-        {
-            base.UpdateContentWindowDataToServer(inCb, inErrCb);
-
-            parentUiStackObj.RecordTransformAndUpdateToPublishedContentWindowData();
-            UpdatePublishedContentWindowInputData data = parentUiStackObj.MyPublishedContentWindowData;
-            if (data == null)
-            {
-                OnUpdateContentWindowDataRequestFailed("this window has no published data", inErrCb);
-                return;
-            }
-            // The owner stays the one the window's publish gave it: a co-owner's change does not take the window over.
-            VrMeetingWebServiceHelper vmwsh = new VrMeetingWebServiceHelper();
-            vmwsh.UpdateContentWindowDataRequest(data,
-                inStr => OnUpdateContentWindowDataRequestComplete(inStr, inCb),
-                inErr => OnUpdateContentWindowDataRequestFailed(inErr, inErrCb),
-                isImmediately);
-            isImmediately = false;
-        }
-
-        // Each request answers its own caller: a second request sent before the first's answer takes no callback from it.
-        private void OnUpdateContentWindowDataRequestComplete(string inStr, CallbackDefs.VoidDelegate cb)
-        {
-            PublishedContentWindowData publishedFwData = JsonUtility.FromJson<PublishedContentWindowData>(inStr);
-            if (publishedFwData != null)
-            {
-                parentUiStackObj.SetupPublishedContentWindowData(publishedFwData);
-            }
-            else
-            {
-                Debug.LogError("[PDSStatusBarForMovWindowController][OnUpdateContentWindowDataRequestComplete] parse data error, raw str : " + inStr);
-            }
-            cb?.Invoke();
-        }
-
-        private void OnUpdateContentWindowDataRequestFailed(string inErr, CallbackDefs.StringDelegate cb)
-        {
-            Debug.LogError("[PDSStatusBarForMovWindowController][OnUpdateContentWindowDataRequestFailed] Err : " + inErr);
-            cb?.Invoke(inErr);
         }
     }
 }
