@@ -21,20 +21,6 @@ namespace VRMeeting
             return null;
         }
 
-        private static void PostJson(string url, string api, object body, CallbackDefs.StringDelegate cb, CallbackDefs.StringDelegate errorCb)
-        {
-            var data = new WebRequestData();
-            data.m_Url = url;
-            data.m_Api = api;
-            data.m_Method = WEB_REQUEST_METHOD.Post;
-            data.m_UseJson = true;
-            data.m_AuthToken = GetAuthToken();
-            data.m_Data = body;
-            data.m_Cb = cb;
-            data.m_ErrorCb = errorCb;
-            WebRequestManager.Instance.ExecuteWebRequest(data);
-        }
-
         private void OnJoinFileRoomComplete(string inData)
         {
             FileRoomData tempRoomData = FromJsonOrNull<FileRoomData>(inData);
@@ -46,22 +32,22 @@ namespace VRMeeting
 
         public void LeaveFileRoomRequest(LeaveContentRoomData p_data, CallbackDefs.StringDelegate p_cb = null, CallbackDefs.StringDelegate p_errorCb = null)
         {
-            PostJson(WebRequestManager.Instance.LoginServerUrl, LEAVE_FILEROOM_WEB_API, p_data, p_cb, p_errorCb);
+            PostContentRoomRequest(LEAVE_FILEROOM_WEB_API, p_data, p_cb, p_errorCb, false);
         }
 
         public void GetPersonalDataRequest(RetrievePersonalInfoInputData p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
         {
-            PostJson(WebRequestManager.Instance.LoginServerUrl, GET_PERSONAL_DATA_WEB_API, p_data, p_cb, p_errorCb);
+            PostContentRoomRequest(GET_PERSONAL_DATA_WEB_API, p_data, p_cb, p_errorCb, false);
         }
 
         public void SetPersonalDataRequest(SetPersonalInfoData p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
         {
-            PostJson(WebRequestManager.Instance.LoginServerUrl, SET_PERSONAL_DATA_WEB_API, p_data, p_cb, p_errorCb);
+            PostContentRoomRequest(SET_PERSONAL_DATA_WEB_API, p_data, p_cb, p_errorCb, false);
         }
 
         public void CheckValidateLoginRequest(CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
         {
-            PostJson(WebRequestManager.Instance.LoginServerUrl, CHECK_VALIDATE_LOGIN_WEB_API, new ClientVersionData(), p_cb, p_errorCb);
+            PostContentRoomRequest(CHECK_VALIDATE_LOGIN_WEB_API, new ClientVersionData(), p_cb, p_errorCb, false);
         }
 
         public void CheckSpeedRequest(string p_url, CheckSpeedInputData p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
@@ -110,7 +96,7 @@ namespace VRMeeting
         public void CheckCloudStorageAccessRequest(RetrievePersonalInfoInputData p_data, CheckCloudStorageAccessDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
         {
             checkCloudStorageAccessDelegate = p_cb;
-            PostJson(WebRequestManager.Instance.LoginServerUrl, CHECK_CLOUD_STORAGE_ACCESS_WEB_API, p_data, delegate (string inData)
+            PostContentRoomRequest(CHECK_CLOUD_STORAGE_ACCESS_WEB_API, p_data, delegate (string inData)
             {
                 bool canAccess;
                 bool.TryParse(inData, out canAccess);
@@ -118,7 +104,7 @@ namespace VRMeeting
                 {
                     checkCloudStorageAccessDelegate(canAccess);
                 }
-            }, p_errorCb);
+            }, p_errorCb, false);
         }
     }
 }

@@ -351,13 +351,7 @@ namespace VRMeeting
 
         internal static void PostContentRoomRequest(string p_api, object p_data, CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb, bool p_immediately)
         {
-            var data = new WebRequestData();
-            data.m_Url = WebRequestManager.Instance.LoginServerUrl;
-            data.m_Api = p_api;
-            data.m_Method = WEB_REQUEST_METHOD.Post;
-            data.m_UseJson = true;
-            data.m_AuthToken = GetAuthToken();
-            data.m_Data = p_data;
+            var data = LoginServerJsonPost(p_api, p_data);
             data.m_Cb = p_cb;
             data.m_ErrorCb = p_errorCb;
 
@@ -365,6 +359,19 @@ namespace VRMeeting
                 WebRequestManager.Instance.ExecuteImmediately(data);
             else
                 WebRequestManager.Instance.ExecuteWebRequest(data);
+        }
+
+        // A POST of p_data as JSON with the user's token to the login server's p_api (the download posts use it too).
+        private static WebRequestData LoginServerJsonPost(string p_api, object p_data)
+        {
+            var data = new WebRequestData();
+            data.m_Url = WebRequestManager.Instance.LoginServerUrl;
+            data.m_Api = p_api;
+            data.m_Method = WEB_REQUEST_METHOD.Post;
+            data.m_UseJson = true;
+            data.m_AuthToken = GetAuthToken();
+            data.m_Data = p_data;
+            return data;
         }
 
         // Room-data answers carry {success, data, error, utcTime, screenIndex}.

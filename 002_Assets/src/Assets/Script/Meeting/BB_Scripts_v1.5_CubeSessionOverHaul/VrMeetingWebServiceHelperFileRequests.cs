@@ -110,14 +110,7 @@ namespace VRMeeting
             CallbackDefs.StringDelegate p_completeCb, WebRequestDownloadComplete p_downloadCb, CallbackDefs.StringDelegate p_errorCb,
             int p_timeout, bool p_saveToFile, Action<float> p_progressCb)
         {
-            var data = new WebRequestData();
-            data.m_Url = WebRequestManager.Instance.LoginServerUrl;
-            data.m_Api = p_api;
-            data.m_Method = WEB_REQUEST_METHOD.Post;
-            data.m_UseJson = true;
-            data.m_AuthToken = GetAuthToken();
-            data.m_Data = p_data;
-            return StartDownload(data, p_fileEvent, p_completeCb, p_downloadCb, p_errorCb, p_timeout, p_saveToFile, p_progressCb);
+            return StartDownload(LoginServerJsonPost(p_api, p_data), p_fileEvent, p_completeCb, p_downloadCb, p_errorCb, p_timeout, p_saveToFile, p_progressCb);
         }
 
         private Coroutine StartDownload(WebRequestData data, FileOpUiEvents.DownloadFileBtnClickEvent p_fileEvent,

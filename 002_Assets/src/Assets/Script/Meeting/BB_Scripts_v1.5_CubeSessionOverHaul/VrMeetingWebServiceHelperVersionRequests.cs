@@ -10,12 +10,12 @@ namespace VRMeeting
     {
         public void GetServerVersion(CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
         {
-            PostJson(WebRequestManager.Instance.LoginServerUrl, GET_SERVER_VERSION_WEB_API, new ClientVersionData(), p_cb, p_errorCb);
+            PostContentRoomRequest(GET_SERVER_VERSION_WEB_API, new ClientVersionData(), p_cb, p_errorCb, false);
         }
 
         public void GetServerAndLatestClientVersions(CallbackDefs.StringDelegate p_cb, CallbackDefs.StringDelegate p_errorCb)
         {
-            PostJson(WebRequestManager.Instance.LoginServerUrl, GET_SERVER_AND_LATEST_CLIENT_VERSIONS_WEB_API, new ClientVersionData(), p_cb, p_errorCb);
+            PostContentRoomRequest(GET_SERVER_AND_LATEST_CLIENT_VERSIONS_WEB_API, new ClientVersionData(), p_cb, p_errorCb, false);
         }
     }
 }
