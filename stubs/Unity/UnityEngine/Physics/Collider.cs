@@ -19,16 +19,7 @@ namespace UnityEngine
                 if (transform == null) return local;
                 // As in the engine, a disabled collider, or one of an inactive object, has an empty box.
                 if (!enabled || !gameObject.activeInHierarchy) return new Bounds();
-                Matrix4x4 m = transform.localToWorldMatrix;
-                Vector3 e = local.extents;
-                Vector3 ax = m.MultiplyVector(new Vector3(e.x, 0f, 0f));
-                Vector3 ay = m.MultiplyVector(new Vector3(0f, e.y, 0f));
-                Vector3 az = m.MultiplyVector(new Vector3(0f, 0f, e.z));
-                Vector3 ext = new Vector3(
-                    System.Math.Abs(ax.x) + System.Math.Abs(ay.x) + System.Math.Abs(az.x),
-                    System.Math.Abs(ax.y) + System.Math.Abs(ay.y) + System.Math.Abs(az.y),
-                    System.Math.Abs(ax.z) + System.Math.Abs(ay.z) + System.Math.Abs(az.z));
-                return new Bounds(m.MultiplyPoint(local.center), ext * 2f);
+                return Renderer.WorldBounds(local, transform.localToWorldMatrix);
             }
         }
 

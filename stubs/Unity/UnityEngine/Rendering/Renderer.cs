@@ -82,18 +82,23 @@ namespace UnityEngine
             {
                 Bounds local = LocalBounds();
                 if (transform == null) return local;
-                Matrix4x4 m = transform.localToWorldMatrix;
-                Vector3 c = m.MultiplyPoint(local.center);
-                Vector3 e = local.extents;
-                Vector3 ax = m.MultiplyVector(new Vector3(e.x, 0f, 0f));
-                Vector3 ay = m.MultiplyVector(new Vector3(0f, e.y, 0f));
-                Vector3 az = m.MultiplyVector(new Vector3(0f, 0f, e.z));
-                Vector3 ext = new Vector3(
-                    System.Math.Abs(ax.x) + System.Math.Abs(ay.x) + System.Math.Abs(az.x),
-                    System.Math.Abs(ax.y) + System.Math.Abs(ay.y) + System.Math.Abs(az.y),
-                    System.Math.Abs(ax.z) + System.Math.Abs(ay.z) + System.Math.Abs(az.z));
-                return new Bounds(c, ext * 2f);
+                return WorldBounds(local, transform.localToWorldMatrix);
             }
+        }
+
+        /// <summary>The box round a local box turned, scaled and moved by m (a collider's world bounds too).</summary>
+        internal static Bounds WorldBounds(Bounds local, Matrix4x4 m)
+        {
+            Vector3 c = m.MultiplyPoint(local.center);
+            Vector3 e = local.extents;
+            Vector3 ax = m.MultiplyVector(new Vector3(e.x, 0f, 0f));
+            Vector3 ay = m.MultiplyVector(new Vector3(0f, e.y, 0f));
+            Vector3 az = m.MultiplyVector(new Vector3(0f, 0f, e.z));
+            Vector3 ext = new Vector3(
+                System.Math.Abs(ax.x) + System.Math.Abs(ay.x) + System.Math.Abs(az.x),
+                System.Math.Abs(ax.y) + System.Math.Abs(ay.y) + System.Math.Abs(az.y),
+                System.Math.Abs(ax.z) + System.Math.Abs(ay.z) + System.Math.Abs(az.z));
+            return new Bounds(c, ext * 2f);
         }
 
         internal virtual Bounds LocalBounds() { return new Bounds(); }
