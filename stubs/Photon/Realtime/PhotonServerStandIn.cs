@@ -60,10 +60,7 @@ namespace Photon.Realtime
             }
             if (cause != DisconnectCause.None)
             {
-                client.DisconnectedCause = cause;
-                client.State = ClientState.Disconnected;
-                client.Callback<IConnectionCallbacks>(c => c.OnDisconnected(cause));
-                Flush();
+                TellDisconnected(client, cause);
                 return true;
             }
             clients.Add(client);
@@ -283,6 +280,12 @@ namespace Photon.Realtime
             }
             clients.Remove(client);
             client.CurrentRoom = null;
+            TellDisconnected(client, cause);
+        }
+
+        // The client is told it is disconnected, and why (a refused connect or rejoin too).
+        private static void TellDisconnected(LoadBalancingClient client, DisconnectCause cause)
+        {
             client.DisconnectedCause = cause;
             client.State = ClientState.Disconnected;
             client.Callback<IConnectionCallbacks>(c => c.OnDisconnected(cause));
@@ -304,10 +307,7 @@ namespace Photon.Realtime
             if (!Reachable || actor == null || !actor.Inactive)
             {
                 DisconnectCause cause = Reachable ? DisconnectCause.DisconnectByServerLogic : DisconnectCause.ExceptionOnConnect;
-                client.DisconnectedCause = cause;
-                client.State = ClientState.Disconnected;
-                client.Callback<IConnectionCallbacks>(c => c.OnDisconnected(cause));
-                Flush();
+                TellDisconnected(client, cause);
                 return true;
             }
             clients.Add(client);
