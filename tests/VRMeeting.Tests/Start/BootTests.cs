@@ -16,7 +16,7 @@ namespace VRMeeting.Tests.Start
         {
             using (var app = new AppRun(new string[0]))
             {
-                UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000);
+                app.SettleInSignIn();
                 UnityHost.Run(320);
 
                 Assert.Equal(new[] { "(none) -> InitAppState", "InitAppState -> SettingState", "SettingState -> CheckSSOState", "CheckSSOState -> CheckAndWaitViveportState" }, app.StateChanges.ToArray());
@@ -36,7 +36,7 @@ namespace VRMeeting.Tests.Start
         {
             using (var app = new AppRun(new string[0]))
             {
-                UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.CheckAndWaitViveportState, 2000);
+                app.SettleInSignIn();
                 var checks = new List<NewLobbyVersionCheckEvent>();
                 Callback<NewLobbyVersionCheckEvent> onCheck = e => checks.Add(e);
                 EventBus.StartListeningEvent(onCheck);
