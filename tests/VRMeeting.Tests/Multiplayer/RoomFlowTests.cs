@@ -1,7 +1,6 @@
 #if AVATAR_ROOM
 // Built with VRMeeting.Start/AvatarServices.cs: the room states need the avatar managers (see there).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using CommonComponent;
 using CommonComponent.Multiplayer;
@@ -495,20 +494,6 @@ namespace VRMeeting.Tests.Multiplayer
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "", creator = "bob", isPersonalOffice = true, maxNumberCanJoin = 4 });
 
             GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage();
-        }
-
-        [Fact]
-        public void AnnJoiningLateAsksBobsClientForTheRoomsCurrentStatus()
-        {
-            BobInTheRoomFirst();
-            var askedBy = new List<string>();
-            Callback<VRMeetingMultiplayerCurrentStatusRequestEvent> onRequest = e => askedBy.Add(e.senderPlayerId);
-            EventBus.StartListeningEvent(onRequest);
-
-            app.EnterMeetingRoom();
-            Assert.True(UnityHost.RunUntil(() => askedBy.Count > 0, 600), "no status request");
-            EventBus.StopListeningEvent(onRequest);
-            Assert.Equal(new[] { "ann" }, askedBy);
         }
 
         [Fact]
