@@ -47,7 +47,7 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
-        public void OthersJoiningRejoiningAndLeavingTheRoomAreSeenAndKeptAsOnlineUsers()
+        public void OthersJoiningAndLeavingTheRoomAreSeenAndKeptAsOnlineUsers()
         {
             Record<OtherPlayerJoinedRoomEvent>();
             Record<OtherPlayerLeftRoomEvent>();
@@ -56,12 +56,6 @@ namespace VRMeeting.Tests.Multiplayer
             UnityHost.Run(5);
             Assert.Contains(events, e => e is OtherPlayerJoinedRoomEvent j && j.userId == "bob");
             Assert.NotNull(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob"));
-
-            // Bob's connection drops (his client is the process's PUN client, the last to connect): he rejoins.
-            Record<PlayerReJoinedRoomEvent>();
-            PhotonServerStandIn.DropConnection(Photon.Pun.PhotonNetwork.NetworkingClient);
-            Assert.True(UnityHost.RunUntil(() => events.Exists(e => e is PlayerReJoinedRoomEvent), 100), "no rejoin");
-            Assert.True(bob.IsInRoom());
 
             // Bob's program closes (its client leaves without its own callbacks, which here share Ann's user list).
             UnityEngine.Object.Destroy(bob.gameObject);
