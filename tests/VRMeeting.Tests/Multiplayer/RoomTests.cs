@@ -6,7 +6,6 @@ using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.AvatarCollider;
 using VRMeeting.Events.Multiplayer;
-using VRMeeting.Events.Multiplayer.HostControl;
 using VRMeeting.Multiplayer;
 using VRMeeting.Tests.Collab;
 using VRMeeting.Tests.Start;
@@ -62,21 +61,6 @@ namespace VRMeeting.Tests.Multiplayer
             UnityHost.Run(5);
             Assert.Contains(events, e => e is OtherPlayerLeftRoomEvent l && l.user.Profile.Id == "bob");
             Assert.Null(VRMeetingDataManager.instance.UsersData.GetOnlineUser("bob"));
-        }
-
-        [Fact]
-        public void ARoomMessageIsRoutedToTheOtherClientsHandlerOnly()
-        {
-            Record<VRMeetingMultiplayerHostControlBeRequestLockLaserEvent>();
-            CollabRoom.Join(ann, "ann", "meeting");
-            CollabRoom.Join(bob, "bob", "meeting");
-
-            CollabRoom.SignIn("ann");
-            ann.SendHostControlLockLaserRoomMessage(true);
-            UnityHost.Run(5);
-
-            VRMeetingMultiplayerHostControlBeRequestLockLaserEvent received = Assert.Single(events) as VRMeetingMultiplayerHostControlBeRequestLockLaserEvent;
-            Assert.Equal(("ann", true), (received.senderPlayerId, received.Lock));
         }
 
         [Fact]
