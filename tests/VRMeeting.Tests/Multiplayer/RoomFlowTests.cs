@@ -252,6 +252,7 @@ namespace VRMeeting.Tests.Multiplayer
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 600), "stuck in " + app.State);
                 // the notice went with it
                 Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<VRMeeting.Menu.CommonConfirmMessageMenuController>(), m => m.gameObject.activeInHierarchy);
+                Assert.True(other.IsInRoom());
                 other.DisconnectToServer(true);
             }
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
@@ -537,21 +538,6 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(UnityHost.RunUntil(() => Gizmo3D.ModelControl.modelControls.Count == 1, 600), "no model");
             Assert.Equal("bob", Gizmo3D.ModelControl.modelControls[0].modelControlOwner);
             Assert.DoesNotContain(app.Log, l => l.Contains("code : 404"));
-        }
-
-        [Fact]
-        public void AnnGoingToARoomHerOtherDeviceIsInGetsTheRoomConnectionsErrorMessageAndIsDisconnectedOnConfirm()
-        {
-            VRMeetingMultiplayerManager other = new GameObject("AnnOtherDeviceClient").AddComponent<VRMeetingMultiplayerManager>();
-            UnityEngine.Object.DontDestroyOnLoad(other.gameObject);
-            other.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
-            Assert.True(UnityHost.RunUntil(() => other.IsConnected(), 100));
-            other.JoinOrCreateRoom(Room, true, 32, 2);
-            Assert.True(UnityHost.RunUntil(() => other.IsInRoom(), 100));
-
-            GoToTheRoomAndConfirmTheRoomConnectionsErrorMessage();
-            Assert.True(other.IsInRoom());
-
         }
 
         [Fact]
