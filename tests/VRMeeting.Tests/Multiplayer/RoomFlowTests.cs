@@ -500,15 +500,12 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void TheScreenBobPresentsOnIsShownAsHisToAnnJoiningLate()
         {
-            VRMeetingMultiplayerManager bob = ConnectBob();
-            bob.JoinOrCreateRoom(Room, true, 32, 2);
-            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
+            BobInTheRoomFirst();
             // Bob's cast made him the second screen's presenter on the web service (as a window's cast saves it).
             string saved = null;
             var presenter = new VRMeeting.Session.UpdateContentRoomPresenterDataScreens { roomId = "meeting", token = "", presenterId = "bob", presenterName = "bob", screenIndex = 1 };
             new VrMeetingWebServiceHelper().SetContentRoomPresenterDataScreensRequest(presenter, d => saved = d.presenterId, e => saved = e, true);
             Assert.True(UnityHost.RunUntil(() => saved != null, 200));
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
 
             app.EnterMeetingRoom();
             var screens = VRMeeting.PDSBigScreen.VRMeetingPDSBigScreenManager.instance;
