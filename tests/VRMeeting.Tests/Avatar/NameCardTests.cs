@@ -8,7 +8,6 @@ using TMPro;
 using UnityEngine;
 using VRMeeting.Events.LocalMic;
 using VRMeeting.Menu;
-using VRMeeting.Multiplayer;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -29,14 +28,11 @@ namespace VRMeeting.Tests.Avatar
                 EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteRequester.Self));
 
                 // Bob's client (a Vive headset) joins the room.
-                var bob = new GameObject("BobClient").AddComponent<VRMeetingMultiplayerManager>();
-                VRMeetingDataManager.instance.UsersData.AddUser("bob", "bob", UserStatus.Available, UserRelationship.Myself);
+                var bob = Multiplayer.RoomFlowTests.ConnectBob();
                 // As Bob's mode selection state records his headset.
                 VRMeetingDataManager.instance.UsersData.Me.HeadSetDevice = VRHeadSetDevice.Vive;
                 // Bob hosts the meeting (as his host control device records it).
                 VRMeetingDataManager.instance.UsersData.SetMyIsHost(true);
-                bob.JoinLobby(new ConnectOptions(ServerId.SERVER_ID_USA_West, "", 5055, false, null));
-                Assert.True(UnityHost.RunUntil(() => bob.IsConnected(), 100));
                 bob.JoinRoom(Multiplayer.RoomFlowTests.Room);
                 VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
 
