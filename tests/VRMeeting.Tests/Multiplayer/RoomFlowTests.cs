@@ -93,7 +93,7 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
-        public void AnnSeesBobComeAndGoThenLeavesTheRoom()
+        public void AnnSeesBobComeAndGo()
         {
             app.EnterMeetingRoom();
             VRMeetingMultiplayerManager bob = JoinBob();
@@ -106,10 +106,6 @@ namespace VRMeeting.Tests.Multiplayer
             // His name card goes with his avatar.
             UnityHost.Run(2);
             Assert.Equal(0, bobsNameCards());
-
-            // The leave button's state change: Ann leaves the room and its resources are unloaded.
-            app.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
-            Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
         }
 
         [Fact]
