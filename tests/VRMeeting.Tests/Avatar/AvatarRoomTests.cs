@@ -104,19 +104,6 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
-        public void AnnEnteringTheRoomAgainGetsHerAvatarOnTheMicrophoneHerSpeakingDetectionKeeps()
-        {
-            VRMeeting.Tests.Viewer.SafeZoneTests.EnterTheRoom(app);
-            app.GoThrough(VRMeetingStateEnum.RoomDisconnectionState, VRMeetingStateEnum.UnloadRoomResourceState);
-            Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 2000), "stuck in " + app.State);
-
-            // Back in the room her avatar is made again; its lip sync takes the recording the room's speaking detection kept.
-            VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
-            Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar != null, 600), "no avatar");
-            Assert.DoesNotContain(app.Log, l => l.Contains("[MicrophoneRecordingManager][StartRecording] recording already started"));
-        }
-
-        [Fact]
         public void BobsAvatarsEyesTurnToAnnWhenSheIsInFrontOfIt()
         {
             // Bob's client joins with the default (look-at) eye tracking of his avatar.

@@ -117,12 +117,15 @@ namespace VRMeeting.Tests.Multiplayer
                 VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
                 VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
                 app.EnterMeetingRoom();
+                // Her avatar is made in the room each time (back in it, its lip sync takes the recording the room's speaking detection kept).
+                Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar != null, 600), "visit " + visit + ": no avatar");
                 EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.RoomDisconnectionState));
                 Assert.True(UnityHost.RunUntil(() => app.State == VRMeetingStateEnum.NewLobbyLandingState, 2000), "visit " + visit + " stuck in " + app.State);
                 Assert.False(VRMeetingMultiplayerManager.instance.IsInRoom());
             }
             // The way back to the lobby fades in a view it never faded out: nothing to fade in.
             Assert.DoesNotContain(app.Log, l => l.Contains("screenFaderCount number is incorrect"));
+            Assert.DoesNotContain(app.Log, l => l.Contains("[MicrophoneRecordingManager][StartRecording] recording already started"));
         }
 
         [Fact]
