@@ -1,18 +1,9 @@
-using TMPro;
-using UnityEngine;
-using VRMeeting.Menu;
+using VRMeeting.NORVATECBigScreen;
 
 namespace VRMeeting.PDSBigScreen
 {
-    // The big screen's look: the name of who presents on it.
-    public class PDSBigScreenView : MenuView
+    // The big screen's look: the NORVATEC big screen's view under the name the PDS big screen controller uses.
+    public class PDSBigScreenView : NORVATECBigScreenView
     {
-        [SerializeField] private TextMeshPro presenterNameText;
-
-        public void SetPresenterName(string name)
-        {
-            if (null != presenterNameText)
-                presenterNameText.text = name;
-        }
     }
 }
