@@ -54,7 +54,7 @@ namespace VRMeeting.Start
 
             GameObject requestControl = prefabManager.MenuPrefabsCategory.request3DModelControlUiPrefab;
             Request3DModelControlUiController requestController = requestControl.AddComponent<Request3DModelControlUiController>();
-            VRMeetingStart.Wire(requestController, "menuView", requestControl.AddComponent<Request3DModelControlUiView>());
+            VRMeetingStart.Wire(requestController, "menuView", RequestControlPrefabs.CardView<Request3DModelControlUiView>(requestControl));
             // The card's accept and cancel buttons (the view's acceptBtn and cancelBtn) answer the request.
             VRMeetingStart.WireClicks(requestControl.transform, ("acceptBtn", requestController.OnAcceptBtnClick), ("cancelBtn", requestController.OnRejectBtnClick));
             ModelContextMenuPrefab.Fill(prefabManager);

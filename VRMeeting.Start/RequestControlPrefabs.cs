@@ -15,15 +15,7 @@ namespace VRMeeting.Start
         internal static void Fill(VRMeetingPrefabManager prefabManager)
         {
             GameObject request = prefabManager.MenuPrefabsCategory.requestWindowControlUiPrefab;
-            PDSRequestWindowControlUiView view = request.AddComponent<PDSRequestWindowControlUiView>();
-            VRMeetingStart.Wire(view, "requesterName", Child(request, "RequesterName").AddComponent<TextMeshPro>());
-            VRMeetingStart.Wire(view, "someoneRequestControlText", Child(request, "SomeoneRequestControlText").AddComponent<TextMeshPro>());
-            GameObject avatarIcon = Child(request, "AvatarIcon");
-            SpriteRenderer iconRenderer = avatarIcon.AddComponent<SpriteRenderer>();
-            iconRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent")) { name = "AvatarIconMaterial" };
-            VRMeetingStart.Wire(view, "avatarIcon", iconRenderer);
-            VRMeetingStart.Wire(view, "avatarIconGo", avatarIcon);
-            VRMeetingStart.Wire(view, "defaultAvatarIconGo", Child(request, "DefaultAvatarIcon"));
+            PDSRequestWindowControlUiView view = CardView<PDSRequestWindowControlUiView>(request);
             PDSRequestWindowControlUiController controller = request.AddComponent<PDSRequestWindowControlUiController>();
             VRMeetingStart.Wire(controller, "menuView", view);
             VRMeetingStart.WireClicks(request.transform, ("acceptBtn", controller.OnAcceptBtnClick), ("cancelBtn", controller.OnRejectBtnClick));
@@ -35,6 +27,21 @@ namespace VRMeeting.Start
             PDSWaitingRequestWindowControlUiController waitingController = waiting.AddComponent<PDSWaitingRequestWindowControlUiController>();
             // Its cancel button (the view's cancel text is its label) takes the request back.
             VRMeetingStart.WireClicks(AvatarServices.Buttons(waiting, "cancelBtn"), ("cancelBtn", waitingController.OnCancelBtnClick));
+        }
+
+        /// <summary>The request card's view (a window's or a 3D model's): the requester's name and avatar icon.</summary>
+        internal static T CardView<T>(GameObject request) where T : PDSRequestWindowControlUiView
+        {
+            T view = request.AddComponent<T>();
+            VRMeetingStart.Wire(view, "requesterName", Child(request, "RequesterName").AddComponent<TextMeshPro>());
+            VRMeetingStart.Wire(view, "someoneRequestControlText", Child(request, "SomeoneRequestControlText").AddComponent<TextMeshPro>());
+            GameObject avatarIcon = Child(request, "AvatarIcon");
+            SpriteRenderer iconRenderer = avatarIcon.AddComponent<SpriteRenderer>();
+            iconRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent")) { name = "AvatarIconMaterial" };
+            VRMeetingStart.Wire(view, "avatarIcon", iconRenderer);
+            VRMeetingStart.Wire(view, "avatarIconGo", avatarIcon);
+            VRMeetingStart.Wire(view, "defaultAvatarIconGo", Child(request, "DefaultAvatarIcon"));
+            return view;
         }
     }
 }

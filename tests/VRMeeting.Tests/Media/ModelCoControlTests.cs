@@ -26,6 +26,10 @@ namespace VRMeeting.Tests.Media
                 room.Bob.Send3DModelRequestControlContentWindowMessage(model.ObjectId, "ann", "bob");
                 Request3DModelControlUiController first = null;
                 Assert.True(UnityHost.RunUntil(() => (first = Object.FindObjectOfType<Request3DModelControlUiController>()) != null, 300));
+                // The card shows his name and his head snapshot, as a window's request card does.
+                Assert.Equal("bob", first.transform.Find("RequesterName").GetComponent<TMPro.TextMeshPro>().text);
+                Assert.True(UnityHost.RunUntil(() => first.transform.Find("AvatarIcon").gameObject.activeSelf, 300));
+                Assert.Equal("PresetAvatar0Head", first.transform.Find("AvatarIcon").GetComponent<SpriteRenderer>().material.GetTexture("_TiledTex").name);
                 Login.SignInTests.Press(first, "cancelBtn");
                 Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerRejectRequestControl3DModelEvent>(e => e.modelId == model.ObjectId).requesterId);
                 Assert.False(model.modelCoOwnerData.HasCoOwnerId("bob"));
