@@ -68,19 +68,13 @@ namespace VRMeeting.NoneVR.UICanvas
             {
                 if (confirmButtonRect != null && confirmBtnText != null)
                 {
-                    FitButtonToText(confirmButtonRect, confirmBtnText);
+                    UGuiTextUtil.UpdateRectToFitText(confirmButtonRect, confirmBtnText, 40f);
                 }
                 if (cancelButtonRect != null && cancelBtnText != null)
                 {
-                    FitButtonToText(cancelButtonRect, cancelBtnText);
+                    UGuiTextUtil.UpdateRectToFitText(cancelButtonRect, cancelBtnText, 40f);
                 }
             }
-        }
-
-        // Russian button texts run longer: the button grows to its text plus a margin.
-        private static void FitButtonToText(RectTransform buttonRect, TextMeshProUGUI buttonText)
-        {
-            buttonRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, buttonText.preferredWidth + 40f);
         }
 
         public void SetExtendFieldText(string text)
