@@ -1,18 +1,12 @@
-using UnityEngine;
-using VRMeeting.Menu;
+using VRMeeting.SyncMenu;
 
 namespace VRMeeting.NORVATEC.UI.Panel
 {
     /// <summary>
-    /// The sync menu's view: where the panels opened from it start.
+    /// The sync menu's view (where the panels opened from it start): the PDS sync menu's view under the name the
+    /// NORVATEC stack handler uses.
     /// </summary>
-    public class NORVATECSyncMenuView : MenuView
+    public class NORVATECSyncMenuView : PDSSyncMenuView
     {
-        [SerializeField] private Transform defaultPanelInitPivot;
-
-        public Transform GetDefaultPanelInitPivot()
-        {
-            return defaultPanelInitPivot;
-        }
     }
 }
