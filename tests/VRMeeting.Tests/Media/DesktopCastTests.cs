@@ -23,12 +23,8 @@ namespace VRMeeting.Tests.Media
         {
             using (var room = new WindowsRoom(true))
             {
-                DesktopStandIn.AddMonitor(0, 0, 1600, 900);
-                UnityHost.Run(2);
                 room.Record<VRMeetingMultiplayerCastPDSScreenWithScreenIndexEvent>();
-                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
-                UnityHost.Run(2);
-                var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                var window = VirtualDesktopWindowTests.OpenMonitorWindow();
 
                 Login.SignInTests.Press(window.StatusBar.StatusBarView, "shareBtn");
                 window.StatusBar.StatusBarView.CastToScreenSubMenu.GetComponentsInChildren<PDSCastScreenBtn>().Single(b => b.ScreenIndex == 0).GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(CommonComponent.Hand.RIGHT, null);

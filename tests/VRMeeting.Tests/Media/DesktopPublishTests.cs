@@ -23,11 +23,7 @@ namespace VRMeeting.Tests.Media
         {
             using (var room = new WindowsRoom())
             {
-                DesktopStandIn.AddMonitor(0, 0, 1600, 900);
-                UnityHost.Run(2);
-                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
-                UnityHost.Run(2);
-                var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                var window = VirtualDesktopWindowTests.OpenMonitorWindow();
                 room.Record<VRMeetingMultiplayerPublishNewContentWindowEvent>();
 
                 Login.SignInTests.Press(window.StatusBar.StatusBarView, "publishBtn");

@@ -25,11 +25,7 @@ namespace VRMeeting.Tests.Media
                 // Bob's client would hand Ann's own unpublish message to her program's window device here.
                 room.Bob.DisconnectToServer(true);
                 VRMeetingDataManager.instance.UsersData.Me.UserPaidType = ESyncPaidType.XR_Suite;
-                DesktopStandIn.AddMonitor(0, 0, 1600, 900);
-                UnityHost.Run(2);
-                EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
-                UnityHost.Run(2);
-                var window = Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                var window = VirtualDesktopWindowTests.OpenMonitorWindow();
                 // The message the bar shows when the time is used up.
                 var limitMsg = (GameObject)typeof(PDSStatusBarForVirtualDesktopController).GetField("reachCastLimitedMsg", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.StatusBar);
 

@@ -18,7 +18,7 @@ namespace VRMeeting.Tests.Media
     public class VirtualDesktopWindowTests
     {
         // Ann's PC has a 2000x1000 monitor; a window of it opens (as the conference call panel opens one).
-        private static PDSContentWindowVirtualDesktopMenuController OpenMonitorWindow()
+        internal static PDSContentWindowVirtualDesktopMenuController OpenMonitorWindow()
         {
             DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
             UnityHost.Run(2);
