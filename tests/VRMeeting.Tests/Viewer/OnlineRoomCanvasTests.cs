@@ -351,6 +351,15 @@ namespace VRMeeting.Tests.Viewer
                 Assert.Equal(0.08f, Photon.Voice.PUN.PhotonVoiceNetwork.Instance.PrimaryRecorder.VoiceDetectionThreshold, 3);
                 click("voiceDetectThresholdDownButton");
                 Assert.Equal(0.07f, Photon.Voice.PUN.PhotonVoiceNetwork.Instance.PrimaryRecorder.VoiceDetectionThreshold, 3);
+                // Its echo cancellation, noise suppression and gain control buttons switch them, and a second press back.
+                VRMeetingVoiceChatManager voice = VRMeetingVoiceChatManager.instance;
+                bool aec = voice.IsAECEnabled(), ns = voice.IsNoiseSuppressionEnabled(), agc = voice.IsAGCEnabled();
+                click("aecButton");
+                click("noiseSuppressionButton");
+                click("agcButton");
+                Assert.Equal((!aec, !ns, !agc), (voice.IsAECEnabled(), voice.IsNoiseSuppressionEnabled(), voice.IsAGCEnabled()));
+                click("aecButton");
+                Assert.Equal(aec, voice.IsAECEnabled());
                 // Its bluetooth button takes the bluetooth headset's microphone.
                 bool bluetooth = false;
                 EventBus.StartListeningEvent<VRMeeting.Events.MobileNative.BluetoothHeadsetActiveEvent>(e => bluetooth = e.isActive);
