@@ -6,7 +6,6 @@ using CommonComponent;
 using CommonComponent.MicrophoneRecording;
 using UnityEngine;
 using uWindowCapture;
-using VRMeeting.Events.PDS.UI.ContentWindow;
 using VRMeeting.Menu;
 using VRMeeting.Menu.MultiLangKeyboard;
 using VRMeeting.PDS.UI.ContentWindow;
@@ -28,11 +27,7 @@ namespace VRMeeting.Tests.Voice
             {
                 using (var room = new WindowsRoom(inThroughRoomStates: true))
                 {
-                    DesktopStandIn.AddMonitor(0, 0, 2000, 1000);
-                    UnityHost.Run(2);
-                    EventBus.TriggerEvent(new PDSCreateVirtualDesktopWindowEvent(Hand.RIGHT, null, new VirtualDesktopDataPackage(0, 0, 0)));
-                    UnityHost.Run(2);
-                    var window = UnityEngine.Object.FindObjectOfType<PDSContentWindowVirtualDesktopMenuController>();
+                    PDSContentWindowVirtualDesktopMenuController window = Media.VirtualDesktopWindowTests.OpenMonitorWindow();
                     SignInTests.Press(window.virtualDesktopKeyboardControl, "keyboardBtn");
                     MultiLanguageKeyboardBaseController keyboard = ManagerComponent<MultiLanguageKeyboardManager>.Instance.Keyboard;
                     VRMeetingMulKbInputSpaceView space = keyboard.GetComponentInChildren<VRMeetingMulKbInputSpaceView>();
