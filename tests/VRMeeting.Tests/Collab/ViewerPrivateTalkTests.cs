@@ -5,7 +5,6 @@ using CommonComponent;
 using CommonComponent.Multiplayer;
 using Photon.Realtime;
 using UnityEngine;
-using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.ViewerMode;
 using VRMeeting.Multiplayer;
@@ -41,12 +40,7 @@ namespace VRMeeting.Tests.Collab
                 {
                     EventBus.StartListeningEvent<VRMeetingPrivateTalkResponseEvent>(PrivateTalkTests.AsReceiver);
                     EventBus.StartListeningEvent<VRMeetingPrivateTalkEstablishEvent>(PrivateTalkTests.AsReceiver);
-                    app.SettleInSignIn();
-                    EventBus.TriggerEvent(new StateToChangeEvent(VRMeetingStateEnum.SelectVRNonVRModeState));
-                    Assert.True(UnityHost.RunUntil(() => app.StateChanges.Contains("SelectAvatarSetupWayState -> CheckCalibrationDataState"), 2000), "mode stuck in " + app.State);
-                    UnityHost.Run(30);
-                    CollabRoom.SignIn("ann");
-                    Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
+                    Viewer.OnlineRoomCanvasTests.EnterTheRoomAsViewer(app);
                     // The private talk manager listens after the test's "me" switch (the process has one "me").
                     VRMeetingPrivateTalkManager.instance.enabled = false;
                     VRMeetingPrivateTalkManager.instance.enabled = true;
