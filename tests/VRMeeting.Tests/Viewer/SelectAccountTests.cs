@@ -9,7 +9,7 @@ namespace VRMeeting.Tests.Viewer
 {
     public class SelectAccountTests
     {
-        private static SelectAccountStateController TheCanvas(AppRun app)
+        internal static SelectAccountStateController TheCanvas(AppRun app)
         {
             SelectAccountStateController canvas = null;
             Assert.True(UnityHost.RunUntil(() => (canvas = Object.FindObjectOfType<SelectAccountStateController>()) != null, 2000), "no select-account canvas in " + app.State);

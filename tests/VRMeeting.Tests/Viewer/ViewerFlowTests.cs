@@ -131,10 +131,7 @@ namespace VRMeeting.Tests.Viewer
             {
                 using (var app = new AppRun(new[] { "--ViewerMode" }))
                 {
-                    SelectAccountStateController account = null;
-                    Assert.True(UnityHost.RunUntil(() => (account = Object.FindObjectOfType<SelectAccountStateController>()) != null, 2000), "no select-account canvas in " + app.State);
-                    UnityHost.Run(2);
-                    account.transform.Find("UIRoot/AccountRoot/viveportAccountButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    SelectAccountTests.TheCanvas(app).transform.Find("UIRoot/AccountRoot/viveportAccountButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                     GameObject notice = Object.FindObjectOfType<VersionCheckCavnasController>().transform.Find("UIRoot").gameObject;
                     Assert.True(UnityHost.RunUntil(() => notice.activeSelf, 1200), "no update notice in " + app.State);
                     notice.transform.Find("linkButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
