@@ -482,10 +482,18 @@ namespace VRMeeting.Tests.Viewer
 
                 Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.SelfAvatar.avatarController.PoseMode == LanneVo.AvatarPoseMode.Sit, 200), "not seated");
                 Assert.True(canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostLockToSeat").gameObject.activeSelf, "no lock toast");
-                // his mute locks her microphone with its toast
+                // muted by herself, she speaks: the self mute toast shows; his mute locks her microphone with its toast, which
+                // takes the self mute toast's place and keeps it away while she speaks on
+                ToastNotificationView toasts = canvas.GetComponentInChildren<ToastNotificationView>(true);
+                canvas.transform.Find("UIRoot/muteButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                EventBus.TriggerEvent(new VoiceChatLocalPlayerStartedSpeakingEvent());
+                Assert.True(UnityHost.RunUntil(() => toasts.IsNotifyVisible(ToastNotificationController.ToastNotify.selfMute), 40), "no self mute toast");
                 bob.SendHostControlMuteSingleUserMessage("ann", true);
                 Assert.True(UnityHost.RunUntil(() => canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 100), "no microphone lock toast");
                 Assert.Equal("The host locked your microphone", canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").GetComponentInChildren<UnityEngine.UI.Text>(true).text);
+                UnityHost.Run(40);
+                Assert.False(toasts.IsNotifyVisible(ToastNotificationController.ToastNotify.selfMute), "self mute toast with the lock's");
+                EventBus.TriggerEvent(new VoiceChatLocalPlayerStoppedSpeakingEvent());
                 // once that toast went, his unmute shows her the microphone's unlock on it
                 Assert.True(UnityHost.RunUntil(() => !canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == "HostMicrophoneLock").gameObject.activeSelf, 600), "lock toast stays");
                 bob.SendHostControlMuteSingleUserMessage("ann", false);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Events.AppEvents;
@@ -150,41 +149,6 @@ namespace VRMeeting.Tests.Viewer
                 UnityHost.RealTime = false;
                 ViveMagnetHelper.ClearSignedInUsers();
                 MeetingWebService.MeetingWebServer.ServerVersion = "1.0.0";
-            }
-        }
-
-            /// <summary>The host's microphone lock toast replaces the self-mute toast, keeps it away while shown and goes after 5 s.</summary>
-        [Fact]
-        public void HostMicrophoneLockToastHidesSelfMuteAndTimesOut()
-        {
-            using (new AppRun(new[] { "--ViewerMode" }))
-            {
-                GameObject canvas = new GameObject("ToastNotificationCanvas");
-                canvas.SetActive(false);
-                var view = new GameObject("View").AddComponent<ToastNotificationView>();
-                view.transform.SetParent(canvas.transform, false);
-                var toasts = new GameObject[5];
-                for (int i = 0; i < toasts.Length; i++)
-                {
-                    toasts[i] = new GameObject("Toast" + i);
-                    toasts[i].SetActive(false);
-                }
-                typeof(ToastNotificationView).GetField("notifyObjects", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, toasts);
-                var toast = canvas.AddComponent<ToastNotificationController>();
-                canvas.SetActive(true);
-                GameObject selfMute = toasts[(int)ToastNotificationController.ToastNotify.selfMute];
-                GameObject hostLock = toasts[(int)ToastNotificationController.ToastNotify.HostMicrophoneLock];
-
-                toast.DisplaySelfMuteNotification();
-                Assert.True(selfMute.activeSelf);
-                toast.DisplayHostMicrophoneLockNotification();
-                Assert.False(selfMute.activeSelf);
-                Assert.True(hostLock.activeSelf);
-                toast.DisplaySelfMuteNotification();
-                Assert.False(selfMute.activeSelf);
-
-                UnityHost.Run(400);
-                Assert.False(hostLock.activeSelf);
             }
         }
     }
