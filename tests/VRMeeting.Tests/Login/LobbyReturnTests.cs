@@ -21,6 +21,8 @@ namespace VRMeeting.Tests.Login
                 PhotonServerStandIn.Reachable = false;
                 PhotonServerStandIn.DropConnection(Photon.Pun.PhotonNetwork.NetworkingClient);
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_ErrorHandling_Network_ExceptionOnConnect.")), 200), "no error dialog");
+                Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null, 10));
+                Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_ExceptionOnConnect"), app.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
                 SignInTests.Press(app.OpenDialog, "confirmButton");
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.NewLobbyLandingState), 2000), "stuck in " + app.State);
                 Assert.Equal(new[] { "RoomDisconnectionState -> UnloadRoomResourceState", "UnloadRoomResourceState -> LoadLobbySceneState",

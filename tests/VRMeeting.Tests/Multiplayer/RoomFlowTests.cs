@@ -197,7 +197,7 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         [Fact]
-        public void AfterADropAnnRejoinsWithBobAndWhenTheServerIsGoneTheErrorDialogTakesHerOutOfTheRoom()
+        public void AfterADropAnnRejoinsWithBob()
         {
             app.EnterMeetingRoom();
             // Ann's client is the process's PUN client until Bob's connects.
@@ -215,14 +215,6 @@ namespace VRMeeting.Tests.Multiplayer
             Assert.True(VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"));
             Assert.Null(app.OpenDialog);
             Assert.Equal(VRMeetingStateEnum.OnlineRoomState, app.State);
-
-            PhotonServerStandIn.Reachable = false;
-            PhotonServerStandIn.DropConnection(annClient);
-            Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.EndsWith("message key: STRING_ErrorHandling_Network_ExceptionOnConnect.")), 200), "no error dialog");
-            Assert.True(UnityHost.RunUntil(() => app.OpenDialog != null, 10));
-            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_ExceptionOnConnect"), app.OpenDialog.transform.Find("messageText").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Login.SignInTests.Press(app.OpenDialog, "confirmButton");
-            Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.RoomDisconnectionState), 2000), "stuck in " + app.State);
         }
 
         [Fact]
