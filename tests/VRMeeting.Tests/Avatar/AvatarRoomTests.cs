@@ -7,7 +7,6 @@ using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Multiplayer;
 using VRMeeting.Tests.Start;
-using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Avatar
@@ -23,35 +22,13 @@ namespace VRMeeting.Tests.Avatar
 
         public AvatarRoomTests()
         {
-            PhotonServerStandIn.Reset();
-            app = new AppRun(new string[0]);
+            app = VRMeeting.Tests.Multiplayer.ConnectionStateTests.StartSignedIn();
         }
 
         public void Dispose()
         {
             app.Dispose();
             PhotonServerStandIn.Reset();
-        }
-
-        // The boot waits at the sign-in; the login gave the meeting room's data and the Photon app id.
-        private void BootWithTheMeetingRoom()
-        {
-            app.SettleInSignIn();
-            VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
-        }
-
-        // Bob's client joins the room with the user data dressBob sets (the process's one user data, which his client
-        // sends); then Ann is the user.
-        private VRMeetingMultiplayerManager BobJoins(Action dressBob)
-        {
-            BootWithTheMeetingRoom();
-            var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.ConnectBob();
-            dressBob();
-            bob.JoinOrCreateRoom(VRMeeting.Tests.Multiplayer.RoomFlowTests.Room, true, 32, 2);
-            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-            return bob;
         }
 
         // Bob's client sends his head pose each frame, as his avatar manager does.
@@ -70,7 +47,6 @@ namespace VRMeeting.Tests.Avatar
         public void EachUserInTheRoomGetsAnAvatarAndBobsFollowsThePosesHisClientSends()
         {
             // Bob is in the meeting room (his client with the room data and Photon app id the login gives).
-            BootWithTheMeetingRoom();
             var bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst();
 
             // Ann enters it from the lobby through the program's states: her own avatar is made there (it has the room's
@@ -107,7 +83,7 @@ namespace VRMeeting.Tests.Avatar
         public void BobsAvatarsEyesTurnToAnnWhenSheIsInFrontOfIt()
         {
             // Bob's client joins with the default (look-at) eye tracking of his avatar.
-            VRMeetingMultiplayerManager bob = BobJoins(() => VRMeetingDataManager.instance.UsersData.SetMyEyeTrackingType(LanneVo.EyeTrackingType.DefaultEyeTracking));
+            VRMeetingMultiplayerManager bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst(() => VRMeetingDataManager.instance.UsersData.SetMyEyeTrackingType(LanneVo.EyeTrackingType.DefaultEyeTracking));
 
             VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
             VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
@@ -133,7 +109,7 @@ namespace VRMeeting.Tests.Avatar
         [Fact]
         public void BobsTrackedHandShowsRaisedWhileHisClientSendsItAndGoesBackToHisControllerWhenLowered()
         {
-            VRMeetingMultiplayerManager bob = BobJoins(() => { });
+            VRMeetingMultiplayerManager bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst();
             VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
             VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
             Assert.True(UnityHost.RunUntil(() => avatars.SelfAvatar != null && avatars.OtherPlayersAvatars.ContainsKey("bob"), 600), "avatars not made");
@@ -160,7 +136,7 @@ namespace VRMeeting.Tests.Avatar
         public void AnAvatarTheServiceDoesNotHoldGivesTheCodesStatusAndThePresetAvatar()
         {
             // Bob's client joins wearing a custom avatar the avatar service does not hold.
-            BobJoins(() => VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = "987654321");
+            VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst(() => VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = "987654321");
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "token";
 
             VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
@@ -173,7 +149,7 @@ namespace VRMeeting.Tests.Avatar
         public void BobSittingShowsHisAvatarSittingOnAChairUnderIt()
         {
             // Bob's client joins sitting (his avatar's pose state in his player information).
-            BobJoins(() => VRMeetingDataManager.instance.UsersData.SetMyAvatarPoseState(LanneVo.AvatarPoseState.SitState));
+            VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst(() => VRMeetingDataManager.instance.UsersData.SetMyAvatarPoseState(LanneVo.AvatarPoseState.SitState));
 
             VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
             VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
@@ -191,7 +167,7 @@ namespace VRMeeting.Tests.Avatar
             // Bob's own avatar in the avatar service, with the glasses, clothes, body shape, skin colour and face (its binary data)
             // his avatar creator gave it; the glasses' and clothes' models are in the local avatar assets (the test supplies them:
             // the clothing models are not in the tree).
-            VRMeetingMultiplayerManager bob = BobJoins(() =>
+            VRMeetingMultiplayerManager bob = VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst(() =>
             {
                 TextAsset ids = Resources.Load<TextAsset>("AvatarPrefabs/avatar_deco_id_path");
                 Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset(ids.text.TrimEnd('}') + ",\"glasses_01\":\"AvatarPrefabs/Glasses/\","

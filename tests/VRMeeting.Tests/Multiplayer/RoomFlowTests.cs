@@ -82,10 +82,12 @@ namespace VRMeeting.Tests.Multiplayer
         }
 
         // Bob is in the room before Ann's program enters it (a client joining after her would, in this one process,
-        // be taken for her by her avatar manager: both clients raise their joins on the process's one event bus).
-        internal static VRMeetingMultiplayerManager BobInTheRoomFirst()
+        // be taken for her by her avatar manager: both clients raise their joins on the process's one event bus); he joins
+        // with the user data dressBob sets (the process's one user data, which his client sends), then Ann is the user.
+        internal static VRMeetingMultiplayerManager BobInTheRoomFirst(Action dressBob = null)
         {
             VRMeetingMultiplayerManager bob = ConnectBob();
+            dressBob?.Invoke();
             bob.JoinOrCreateRoom(Room, true, 32, 2);
             Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
@@ -440,11 +442,7 @@ namespace VRMeeting.Tests.Multiplayer
         [Fact]
         public void AnnJoiningLateGetsBobWhoIsAlreadyInTheRoomAsTheHost()
         {
-            VRMeetingMultiplayerManager bob = ConnectBob();
-            VRMeetingDataManager.instance.UsersData.Me.IsHost = true;
-            bob.JoinOrCreateRoom(Room, true, 32, 2);
-            Assert.True(UnityHost.RunUntil(() => bob.IsInRoom(), 100));
-            VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
+            BobInTheRoomFirst(() => VRMeetingDataManager.instance.UsersData.Me.IsHost = true);
 
             app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => VRMeetingAvatarManager.instance.OtherPlayersAvatars.ContainsKey("bob"), 600), "bob's avatar not made");
