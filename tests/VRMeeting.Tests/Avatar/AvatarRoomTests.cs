@@ -235,7 +235,7 @@ namespace VRMeeting.Tests.Avatar
         }
 
         // A body part's settings and model (its renderer named NAME_LOD1, its mesh with the body type blend shapes) in the local avatar assets.
-        private static void RegisterBodyPart(string name, string prefix)
+        internal static void RegisterBodyPart(string name, string prefix)
         {
             Resources.Register("AvatarPrefabs/" + name + "/deco_settings", new TextAsset("{\"ModelLod1Path\":\"" + name + "\"}"));
             GameObject part = UnityHost.NewPrefab(name);

@@ -81,8 +81,8 @@ namespace VRMeeting.Tests.Avatar
                 app.SettleInSignIn();
                 // The preset's shirt and the man's casual top in the local avatar assets (the clothes models are not in this build).
                 Resources.Register("AvatarPrefabs/avatar_deco_id_path", new TextAsset("{\"upperbody_male_id_0\":\"AvatarPrefabs/Shirt/\",\"lowerbody_male_id_1\":\"\",\"feet_male_id_0\":\"\",\"upperbody_male_id_7\":\"AvatarPrefabs/Casual/\"}"));
-                RegisterTop("Shirt");
-                RegisterTop("Casual");
+                AvatarRoomTests.RegisterBodyPart("Shirt", "Upper.");
+                AvatarRoomTests.RegisterBodyPart("Casual", "Upper.");
 
                 app.GoTo(VRMeetingStateEnum.NewLobbyCheckAvatarAvailableState, VRMeetingStateEnum.NewLobbyAvatarSelectionState);
                 Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.StartsWith("[VRMeetingAvatar::InitAvatarCoroutine] InitAvatarCoroutine finished")), 600), "avatar set-up stopped");
@@ -102,18 +102,6 @@ namespace VRMeeting.Tests.Avatar
                 // The shirt is taken off, not left on under the top.
                 Assert.DoesNotContain(body.GetComponentsInChildren<SkinnedMeshRenderer>(true), r => r.name == "Shirt_LOD1");
             }
-        }
-
-        // A top's settings and model (its renderer named NAME_LOD1) in the local avatar assets.
-        private static void RegisterTop(string name)
-        {
-            Resources.Register("AvatarPrefabs/" + name + "/deco_settings", new TextAsset("{\"ModelLod1Path\":\"" + name + "\"}"));
-            GameObject top = UnityHost.NewPrefab(name);
-            Transform renderers = new GameObject(name + "Renderers").transform;
-            renderers.SetParent(top.transform, false);
-            new GameObject(name + "_LOD1").AddComponent<SkinnedMeshRenderer>().transform.SetParent(renderers, false);
-            top.AddComponent<LanneVo.Model.ModelPrefabStructureMarker>().rendererRoot = renderers;
-            Resources.Register("AvatarPrefabs/" + name + "/" + name, top);
         }
 
         [Fact]
