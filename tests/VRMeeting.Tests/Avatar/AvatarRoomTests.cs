@@ -189,6 +189,7 @@ namespace VRMeeting.Tests.Avatar
                 var hairMarker = hair.AddComponent<LanneVo.Model.ModelPrefabStructureMarker>();
                 hairMarker.modelRoot = new GameObject("HairModel").transform;
                 hairMarker.modelRoot.SetParent(hair.transform, false);
+                hairMarker.modelRoot.localPosition = new Vector3(0f, 0.1f, 0f);
                 hairMarker.rendererRoot = new GameObject("HairRenderers").transform;
                 hairMarker.rendererRoot.SetParent(hair.transform, false);
                 new GameObject("Hair").AddComponent<SkinnedMeshRenderer>().transform.SetParent(hairMarker.rendererRoot, false);
@@ -219,10 +220,13 @@ namespace VRMeeting.Tests.Avatar
             var body = bobs.GetComponent<LanneVo.AvatarCreator.AvatarBase>();
             Transform worn = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.Glasses);
             Assert.True(worn != null && worn.parent == body.ModelRoot, "no glasses worn");
-            Assert.NotNull(bobs.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).Find("GlassesBone"));
-            // His hair is on his head.
+            Assert.Equal("Glasses_LOD1", worn.GetChild(0).name);
+            // ... at the male offset.
+            Assert.Equal(new Vector3(1.57f, -0.005f, 0f), bobs.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).Find("GlassesBone").localPosition);
+            // His hair is on his head, at the prefab's place and the male scale.
             Transform hairWorn = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.Hair);
             Assert.True(hairWorn != null && hairWorn.parent == body.HeadBone, "no hair worn");
+            Assert.Equal((new Vector3(0f, 0.1f, 0f), Vector3.one * 1.07f), (hairWorn.localPosition, hairWorn.localScale));
             // His face: the face texture his avatar creator uploaded, put on by the face compute shader (blank here: no GPU).
             Texture face = body.HeadModelRoot.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture;
             Assert.True(face != null && face.width == 64, "no face texture");
