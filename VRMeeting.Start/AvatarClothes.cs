@@ -40,6 +40,10 @@ namespace VRMeeting.Start
             Resources.Register("AvatarPrefabs/avatar_nft_deco_id_path", new TextAsset("{}"));
             // The compute shader the decorator composes a stylized avatar's face texture with (skin, beard, brows, make-up, lips).
             Resources.Register("ComputeShader/FaceTextureCreation", new ComputeShader { name = "FaceTextureCreation" });
+            // The eyeball texture and its colour mask, which the stylized generator puts the eye colour on with (blank: the art
+            // is not in the tree).
+            Resources.Register("AvatarTextures/Eyeball/EyeballWhite", new Texture2D(4, 4));
+            Resources.Register("AvatarTextures/Eyeball/EyeballMask", new Texture2D(4, 4));
         }
     }
 }

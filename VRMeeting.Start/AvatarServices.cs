@@ -112,8 +112,8 @@ namespace VRMeeting.Start
             Transform hips = Bone("Hips", root.transform, 0f, 1f, 0f);
             Transform chest = Bone("Chest", Bone("Spine", hips, 0f, 0.1f, 0f), 0f, 0.15f, 0f);
             Transform head = Bone("Head", Bone("Neck", Bone("UpperChest", chest, 0f, 0.15f, 0f), 0f, 0.1f, 0f), 0f, 0.1f, 0f);
-            Bone("LeftEye", head, -0.03f, 0.1f, 0.08f);
-            Bone("RightEye", head, 0.03f, 0.1f, 0.08f);
+            Transform leftEye = Bone("LeftEye", head, -0.03f, 0.1f, 0.08f);
+            Transform rightEye = Bone("RightEye", head, 0.03f, 0.1f, 0.08f);
             foreach (string side in new[] { "Left", "Right" })
             {
                 float x = side == "Left" ? -1f : 1f;
@@ -131,11 +131,20 @@ namespace VRMeeting.Start
             Transform headModel = Bone("HeadModel", modelRoot, 0f, 0f, 0f);
             SkinnedMeshRenderer headMesh = Bone("HeadMesh", headModel, 0f, 0f, 0f).gameObject.AddComponent<SkinnedMeshRenderer>();
             headMesh.sharedMaterial = new Material(Shader.Find("Standard"));
-            headMesh.sharedMesh = new Mesh();
+            // (blank, the head model is not in the tree: vertices up to the highest eye corner index, 1649, that the stylized
+            // generator places the eyes between)
+            headMesh.sharedMesh = new Mesh { vertices = new Vector3[1650] };
             // The model's LOD group (one level here): the decorator adds the renderers of the parts it puts on.
             modelRoot.gameObject.AddComponent<LODGroup>().SetLODs(new[] { new LOD(0.5f, new Renderer[0]) });
             VRMeetingStart.Wire(avatarBase, "modelRoot", modelRoot);
             VRMeetingStart.Wire(avatarBase, "headModelRoot", headModel);
+            VRMeetingStart.Wire(avatarBase, "jawModelRoot", Bone("JawModel", modelRoot, 0f, 0f, 0f));
+            VRMeetingStart.Wire(avatarBase, "hipsBone", hips);
+            // The eyes (their bones and their eyeballs' renderers, whose material takes the eye colour).
+            VRMeetingStart.Wire(avatarBase, "leftEyeBone", leftEye);
+            VRMeetingStart.Wire(avatarBase, "rightEyeBone", rightEye);
+            VRMeetingStart.Wire(avatarBase, "leftEyeRenderer", Eyeball(leftEye));
+            VRMeetingStart.Wire(avatarBase, "rightEyeRenderer", Eyeball(rightEye));
             // The head bone and its top, which worn glasses (and hair) hang on; the head bone is the hair's bone root too.
             VRMeetingStart.Wire(avatarBase, "headBone", head);
             VRMeetingStart.Wire(avatarBase, "headTopBone", Bone("HeadTop", head, 0f, 0.2f, 0f));
@@ -144,6 +153,13 @@ namespace VRMeeting.Start
             LanneVoController controller = root.AddComponent<LanneVoController>();
             controller.AvatarData.EyeCenterOffset = new Vector3(0f, 0.1f, 0.08f);
             return avatarBase;
+        }
+
+        private static Renderer Eyeball(Transform eye)
+        {
+            MeshRenderer eyeball = eye.gameObject.AddComponent<MeshRenderer>();
+            eyeball.sharedMaterial = new Material(Shader.Find("Standard"));
+            return eyeball;
         }
 
         private static Transform Bone(string name, Transform parent, float x, float y, float z)

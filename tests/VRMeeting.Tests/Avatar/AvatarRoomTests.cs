@@ -146,6 +146,30 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
+        public void BobsOwnStylizedAvatarWithoutItsFaceGivesTheStylizedGeneratorsMessageAndThePresetAvatar()
+        {
+            // Bob's own stylized avatar in the avatar service, its face (the binary data) never uploaded.
+            VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst(() =>
+            {
+                var avatarData = VRMeetingAvatarCreatorManager.instance.GetComponent<LanneVo.AvatarData.AvatarDataManager>();
+                LanneVo.AvatarData.LanneVoData annsOwn = avatarData.CurrentAvatarData;
+                avatarData.CurrentAvatarData = new LanneVo.AvatarData.LanneVoData(LanneVo.AvatarCreator.AvatarType.Stylized,
+                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1 }));
+                bool uploaded = false;
+                avatarData.UploadCurrentAvatarData("bob-token", () => uploaded = true, e => throw new Exception(e));
+                Assert.True(UnityHost.RunUntil(() => uploaded, 600));
+                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = avatarData.CurrentAvatarData.Id.Value.ToString();
+                avatarData.CurrentAvatarData = annsOwn;
+            });
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "ann-token";
+
+            VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
+            VRMeetingAvatarManager avatars = VRMeetingAvatarManager.instance;
+            Assert.True(UnityHost.RunUntil(() => avatars.OtherPlayersAvatars.ContainsKey("bob") && avatars.OtherPlayersAvatars["bob"].avatarObj != null, 600), "bob's avatar not made");
+            Assert.Contains(app.Log, l => l.Contains("Fallback to generate default avatar") && l.Contains("SetFacialDecoration failed!"));
+        }
+
+        [Fact]
         public void BobSittingShowsHisAvatarSittingOnAChairUnderIt()
         {
             // Bob's client joins sitting (his avatar's pose state in his player information).
@@ -162,7 +186,7 @@ namespace VRMeeting.Tests.Avatar
         }
 
         [Fact]
-        public void BobsOwnAvatarFromTheServiceIsMadeWithItsFaceItsGlassesAndHairOnItsHeadAndItsBodyShape()
+        public void BobsOwnAvatarFromTheServiceIsMadeWithItsFaceAndEyesItsGlassesAndHairOnItsHeadAndItsBodyShape()
         {
             // Bob's own avatar in the avatar service, with the glasses, clothes, body shape, skin colour and face (its binary data)
             // his avatar creator gave it; the glasses' and clothes' models are in the local avatar assets (the test supplies them:
@@ -227,9 +251,13 @@ namespace VRMeeting.Tests.Avatar
             Transform hairWorn = body.GetAvatarPartsModelRoot(LanneVo.AvatarCreator.AvatarPartsType.Hair);
             Assert.True(hairWorn != null && hairWorn.parent == body.HeadBone, "no hair worn");
             Assert.Equal((new Vector3(0f, 0.1f, 0f), Vector3.one * 1.07f), (hairWorn.localPosition, hairWorn.localScale));
-            // His face: the face texture his avatar creator uploaded, put on by the face compute shader (blank here: no GPU).
+            // His face: the face texture his avatar creator uploaded, put on by the stylized generator with the face compute
+            // shader (blank here: no GPU).
             Texture face = body.HeadModelRoot.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture;
             Assert.True(face != null && face.width == 64, "no face texture");
+            // His eyes: the eye colour, put on both eyeballs by the stylized generator (over the blank eyeball texture).
+            Texture eyes = body.LeftEyeRenderer.material.mainTexture;
+            Assert.True(eyes != null && eyes == body.RightEyeRenderer.material.mainTexture, "no eye colour");
             // His body shape: skinny (a negative fat rate) and strong, on his top and his pants.
             foreach (var part in new[] { LanneVo.AvatarCreator.AvatarPartsType.UpperBody, LanneVo.AvatarCreator.AvatarPartsType.LowerBody })
             {
