@@ -149,18 +149,7 @@ namespace VRMeeting.Tests.Avatar
         public void BobsOwnStylizedAvatarWithoutItsFaceGivesTheStylizedGeneratorsMessageAndThePresetAvatar()
         {
             // Bob's own stylized avatar in the avatar service, its face (the binary data) never uploaded.
-            VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst(() =>
-            {
-                var avatarData = VRMeetingAvatarCreatorManager.instance.GetComponent<LanneVo.AvatarData.AvatarDataManager>();
-                LanneVo.AvatarData.LanneVoData annsOwn = avatarData.CurrentAvatarData;
-                avatarData.CurrentAvatarData = new LanneVo.AvatarData.LanneVoData(LanneVo.AvatarCreator.AvatarType.Stylized,
-                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1 }));
-                bool uploaded = false;
-                avatarData.UploadCurrentAvatarData("bob-token", () => uploaded = true, e => throw new Exception(e));
-                Assert.True(UnityHost.RunUntil(() => uploaded, 600));
-                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = avatarData.CurrentAvatarData.Id.Value.ToString();
-                avatarData.CurrentAvatarData = annsOwn;
-            });
+            VRMeeting.Tests.Multiplayer.RoomFlowTests.BobInTheRoomFirst(() => UploadBobsOwnAvatar(new LanneVo.AvatarData.LanneVoModelData { gender = 1 }, null));
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "ann-token";
 
             VRMeeting.Tests.Viewer.SafeZoneTests.JoinTheMeetingRoom(app);
@@ -219,20 +208,9 @@ namespace VRMeeting.Tests.Avatar
                 new GameObject("Hair").AddComponent<SkinnedMeshRenderer>().transform.SetParent(hairMarker.rendererRoot, false);
                 Resources.Register("AvatarPrefabs/Hair/hair_01", hair);
 
-                var avatarData = VRMeetingAvatarCreatorManager.instance.GetComponent<LanneVo.AvatarData.AvatarDataManager>();
-                LanneVo.AvatarData.LanneVoData annsOwn = avatarData.CurrentAvatarData;
-                avatarData.CurrentAvatarData = new LanneVo.AvatarData.LanneVoData(LanneVo.AvatarCreator.AvatarType.Stylized,
-                    new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, new LanneVo.AvatarData.LanneVoModelData { gender = 1, glassesStyle = "glasses_01", hairStyle = "hair_01", skinColor = "FFE0BD", skinTone = "FFE0BD",
-                        upperBodyStyle = "upperbody_male_id_9", lowerBodyStyle = "lowerbody_male_id_6", bodyTypeFatRate = -40f, bodyTypeMuscleRate = 30f }));
-                bool uploaded = false;
-                avatarData.UploadCurrentAvatarData("bob-token", () => uploaded = true, e => throw new Exception(e));
-                Assert.True(UnityHost.RunUntil(() => uploaded, 600));
-                avatarData.CurrentAvatarData.BinaryData = new Texture2D(64, 64).EncodeToPNG();
-                bool faceSent = false;
-                avatarData.UploadAvatarBinaryData("bob-token", "face.png", avatarData.CurrentAvatarData, d => faceSent = true, e => throw new Exception(e));
-                Assert.True(UnityHost.RunUntil(() => faceSent, 600));
-                VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = avatarData.CurrentAvatarData.Id.Value.ToString();
-                avatarData.CurrentAvatarData = annsOwn;
+                UploadBobsOwnAvatar(new LanneVo.AvatarData.LanneVoModelData { gender = 1, glassesStyle = "glasses_01", hairStyle = "hair_01", skinColor = "FFE0BD", skinTone = "FFE0BD",
+                    upperBodyStyle = "upperbody_male_id_9", lowerBodyStyle = "lowerbody_male_id_6", bodyTypeFatRate = -40f, bodyTypeMuscleRate = 30f },
+                    new Texture2D(64, 64).EncodeToPNG());
             });
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = "ann-token";
 
@@ -267,6 +245,27 @@ namespace VRMeeting.Tests.Avatar
         }
 
         // A body part's settings and model (its renderer named NAME_LOD1, its mesh with the body type blend shapes) in the local avatar assets.
+        /// <summary>Bob's own stylized avatar, with its face (the binary data) when given, in the avatar service as his avatar.</summary>
+        private static void UploadBobsOwnAvatar(LanneVo.AvatarData.LanneVoModelData model, byte[] face)
+        {
+            var avatarData = VRMeetingAvatarCreatorManager.instance.GetComponent<LanneVo.AvatarData.AvatarDataManager>();
+            LanneVo.AvatarData.LanneVoData annsOwn = avatarData.CurrentAvatarData;
+            avatarData.CurrentAvatarData = new LanneVo.AvatarData.LanneVoData(LanneVo.AvatarCreator.AvatarType.Stylized,
+                new LanneVo.AvatarData.LanneVoIndexWithModelData(-1, model));
+            bool uploaded = false;
+            avatarData.UploadCurrentAvatarData("bob-token", () => uploaded = true, e => throw new Exception(e));
+            Assert.True(UnityHost.RunUntil(() => uploaded, 600));
+            if (face != null)
+            {
+                avatarData.CurrentAvatarData.BinaryData = face;
+                bool faceSent = false;
+                avatarData.UploadAvatarBinaryData("bob-token", "face.png", avatarData.CurrentAvatarData, d => faceSent = true, e => throw new Exception(e));
+                Assert.True(UnityHost.RunUntil(() => faceSent, 600));
+            }
+            VRMeetingDataManager.instance.UsersData.Me.AvatarInfo.AvatarId = avatarData.CurrentAvatarData.Id.Value.ToString();
+            avatarData.CurrentAvatarData = annsOwn;
+        }
+
         internal static void RegisterBodyPart(string name, string prefix)
         {
             Resources.Register("AvatarPrefabs/" + name + "/deco_settings", new TextAsset("{\"ModelLod1Path\":\"" + name + "\"}"));
