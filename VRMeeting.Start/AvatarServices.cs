@@ -131,8 +131,8 @@ namespace VRMeeting.Start
             Transform headModel = Bone("HeadModel", modelRoot, 0f, 0f, 0f);
             SkinnedMeshRenderer headMesh = Bone("HeadMesh", headModel, 0f, 0f, 0f).gameObject.AddComponent<SkinnedMeshRenderer>();
             headMesh.sharedMaterial = new Material(Shader.Find("Standard"));
-            // (blank, the head model is not in the tree: vertices up to the highest eye corner index, 1649, that the stylized
-            // generator places the eyes between)
+            // Its mesh is blank (the head model is not in the tree), with vertices up to the highest eye corner index, 1649, that
+            // the stylized generator places the eyes between.
             headMesh.sharedMesh = new Mesh { vertices = new Vector3[1650] };
             // The model's LOD group (one level here): the decorator adds the renderers of the parts it puts on.
             modelRoot.gameObject.AddComponent<LODGroup>().SetLODs(new[] { new LOD(0.5f, new Renderer[0]) });
