@@ -85,8 +85,7 @@ namespace VRMeeting.Tests.Login
             Assert.NotEqual(listedWith, VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken);
 
             int before = TelemetryCollector.Collector.Received().Count;
-            // The meeting is on now: the user presses it (the installation ships the Photon app id).
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
+            // The meeting is on now: the user presses it.
             meeting.GetComponentInChildren<InteractButton>(true).OnPressDown(Hand.RIGHT, null);
             Assert.True(UnityHost.RunUntil(() => buttons.Contains(NewLobbyLandingBtnType.StartMeetingBtn), 1800));
             Assert.Equal("555001", VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.RoomId);

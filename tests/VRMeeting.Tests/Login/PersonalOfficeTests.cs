@@ -203,7 +203,6 @@ namespace VRMeeting.Tests.Login
             public void TheOwnerInHerOfficeSeesAKnockInFrontOfHerDeniesItAWithdrawnKnockGoesAndSheLetsTheNextIn()
             {
                 SignInAndPickOffice(world, "office-ann", "ann-1", "Ann");
-                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
                 // The lobby landing (her avatar was loaded with her personal resources).
                 world.App.GoTo(VRMeetingStateEnum.NewLobbyLandingState, VRMeetingStateEnum.NewLobbyLandingState);
                 // Start meeting with her office picked: she is its owner, into the office.

@@ -33,7 +33,6 @@ namespace VRMeeting.Tests.Login
                 Assert.True(UnityHost.RunUntil(() => app.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
                 VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("office-ann", "", MultiplayerServer.OfficialServer);
                 VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = ann, isPersonalOffice = true, maxNumberCanJoin = 4 });
-                System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
                 VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
                 app.EnterMeetingRoom();
 

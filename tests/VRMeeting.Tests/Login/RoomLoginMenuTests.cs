@@ -129,7 +129,6 @@ namespace VRMeeting.Tests.Login
             SocialManager.instance.AddAccount(ann + "@example.com", "secret1", "Ann", ann);
             SignInTests.SignIn(SignInTests.WaitForLoginMenu(), ann + "@example.com", "secret1");
             Assert.True(UnityHost.RunUntil(() => world.App.Reached(VRMeetingStateEnum.CheckCalibrationDataState), 1800));
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             VRMeeting.NewLobby.MeetingRoomInfo office = null;
             new VRMeeting.NewLobby.WebServiceRoomManagementHelper().GetPersonalOfficeList("", r => office = ((System.Collections.Generic.List<VRMeeting.NewLobby.MeetingRoomInfo>)r.GetResultObject())[0]);
             Assert.True(UnityHost.RunUntil(() => office != null, 600));

@@ -22,7 +22,7 @@ namespace VRMeeting.Tests.Multiplayer
             app = StartSignedIn();
         }
 
-        /// <summary>The started program with Ann signed in, the meeting room's data and the Photon app id set.</summary>
+        /// <summary>The started program with Ann signed in and the meeting room's data set.</summary>
         internal static AppRun StartSignedIn()
         {
             PhotonServerStandIn.Reset();
@@ -32,8 +32,6 @@ namespace VRMeeting.Tests.Multiplayer
             VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "" });
-            // The Photon app id the installation ships.
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             return app;
         }
 

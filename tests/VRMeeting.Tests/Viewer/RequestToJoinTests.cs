@@ -33,7 +33,6 @@ namespace VRMeeting.Tests.Viewer
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(new FileRoomData { area = "us01", token = "office-ann-token", creator = "ann", isPersonalOffice = true, maxNumberCanJoin = 4 });
             VRMeetingMultiplayerManager.instance.EnableRoomUserRole = true;
             VRMeetingMultiplayerManager.instance.CurrentRoomUserRole = RoomUserRole.Owner;
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
             app.EnterMeetingRoom();
             Assert.True(UnityHost.RunUntil(() => app.Log.Exists(l => l.Contains("channel:office-ann OnJoinSuccess")), 600), "office channel not joined");

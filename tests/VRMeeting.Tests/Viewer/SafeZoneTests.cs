@@ -51,13 +51,12 @@ namespace VRMeeting.Tests.Viewer
             Assert.True(UnityHost.RunUntil(() => Object.FindObjectOfType<SafeZoneDevice>() != null, 200), "no safe zone device");
         }
 
-        // The signed-in user joins the meeting room through the lobby (its room data and Photon app id as the login gives them);
+        // The signed-in user joins the meeting room through the lobby (its room data as the login gives it);
         // with bobFirst, Bob's client is in the room before her.
         internal static void JoinTheMeetingRoom(AppRun app, FileRoomData room = null, bool bobFirst = false)
         {
             VRMeetingDataManager.instance.SessionData.CreateMeetingRoomData("meeting", "", MultiplayerServer.OfficialServer);
             VRMeetingDataManager.instance.SessionData.SetFileRoomData(room ?? new FileRoomData { area = "us01", token = "" });
-            System.IO.File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
             if (bobFirst)
             {
                 Multiplayer.RoomFlowTests.BobInTheRoomFirst();

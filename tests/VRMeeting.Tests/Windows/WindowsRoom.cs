@@ -66,7 +66,6 @@ namespace VRMeeting.Tests.Windows
             if (inThroughRoomStates)
             {
                 SignIn("ann");
-                File.WriteAllText(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName, "pun-app,voice-app\n");
                 VRMeetingPrefabManager.instance.LoadInMeetingPrefab();
                 App.EnterMeetingRoom();
                 // The state creates the room's devices a frame apart: the content-window device comes after the big screen's.
