@@ -53,10 +53,22 @@ namespace VRMeeting.Tests.Multiplayer
         public void AnUnreachableServerOpensTheErrorMenu()
         {
             PhotonServerStandIn.Reachable = false;
+            ConnectAndSeeTheErrorMenu("STRING_ErrorHandling_Network_ExceptionOnConnect");
+        }
+
+        [Fact]
+        public void WithoutThePhotonAppIdFileTheServerRefusesTheConnectionAsInvalidAuthentication()
+        {
+            System.IO.File.Delete(PhotonNetworkUtility.GetUserDataFolder() + PhotonNetworkUtility.photonAppIdFileName);
+            ConnectAndSeeTheErrorMenu("STRING_ErrorHandling_Network_InvalidAuthentication");
+        }
+
+        // The server connection state is entered; its error menu shows the key's text and the state stays.
+        private void ConnectAndSeeTheErrorMenu(string key)
+        {
             EventBus.TriggerEvent(new VRMeeting.Events.AppEvents.StateToChangeEvent(VRMeetingStateEnum.ServerConnectionState));
             NewLobbyCommonDailogController board = null;
             Assert.True(UnityHost.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<NewLobbyCommonDailogController>()) != null, 2000), "no error menu");
-            string key = "STRING_ErrorHandling_Network_ExceptionOnConnect";
             string text = SmartLocalization.LanguageManager.Instance.GetTextValue(key);
             Assert.Equal(string.IsNullOrEmpty(text) ? key : text, board.transform.Find("content/contentText").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Equal(VRMeetingStateEnum.ServerConnectionState, app.State);
