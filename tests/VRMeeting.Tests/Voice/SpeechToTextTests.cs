@@ -1,3 +1,5 @@
+#if AVATAR_ROOM
+// Built with VRMeeting.Start/AvatarServices.cs: the room states need the avatar managers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -5,7 +7,7 @@ using CommonComponent;
 using CommonComponent.MicrophoneRecording;
 using UnityEngine;
 using VRMeeting.Events.SpeechToText;
-using VRMeeting.SpeechToText;
+using VRMeeting.Tests.Windows;
 using VRPrototype.VoiceRecognition.Definitions;
 using VRPrototype.VoiceRecognition.SpeechToTextService;
 using Xunit;
@@ -20,27 +22,27 @@ namespace VRMeeting.Tests.Voice
         {
             Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(MicrophoneRecordingTests.Here(), "speech_then_silence.wav"));
             Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "hello everyone welcome to the meeting");
-            MicrophoneRecordingManager.StopRecording();
-            UnityHost.Reset();
-            UnityHost.RealTime = true;
             var results = new List<SpeechToTextRecognizeResult>();
             var notifications = new List<SpeechToTextHandlerProcessingStatus>();
             try
             {
-                // the online room state instantiates the device; the keyboard's dictation button raises the event
-                new GameObject("LocalSpeechToTextDevice").AddComponent<LocalSpeechToTextDevice>();
-                SpeechToTextRecognitionManager.Instance.DefaultRecognition.AddKeyword("Meeting");
-                EventBus.TriggerEvent(new LocalStartSpeechToTextEventEx(results.Add, r => notifications.Add(r.reason), LanguageCode.en_US));
-                float startTime = Time.realtimeSinceStartup;
-                UnityHost.RunUntil(() => results.Count > 0 || Time.realtimeSinceStartup - startTime > 8.0f, 5000);
-                EventBus.TriggerEvent(new LocalStopSpeechToTextEvent());
-                Assert.False(SpeechToTextRecognitionManager.Instance.DefaultRecognition.IsEnable());
+                // In the room (its online room state makes the speech-to-text device); the keyboard's dictation button
+                // raises the event.
+                using (new WindowsRoom(inThroughRoomStates: true))
+                {
+                    SpeechToTextRecognitionManager.Instance.DefaultRecognition.AddKeyword("Meeting");
+                    // the user speaks from now on
+                    MicrophoneRecordingManager.StopRecording();
+                    EventBus.TriggerEvent(new LocalStartSpeechToTextEventEx(results.Add, r => notifications.Add(r.reason), LanguageCode.en_US));
+                    float startTime = Time.realtimeSinceStartup;
+                    UnityHost.RunUntil(() => results.Count > 0 || Time.realtimeSinceStartup - startTime > 8.0f, 5000);
+                    EventBus.TriggerEvent(new LocalStopSpeechToTextEvent());
+                    Assert.False(SpeechToTextRecognitionManager.Instance.DefaultRecognition.IsEnable());
+                }
             }
             finally
             {
                 MicrophoneRecordingManager.StopRecording();
-                UnityHost.RealTime = false;
-                UnityHost.Reset();
                 Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", null);
             }
 
@@ -53,3 +55,4 @@ namespace VRMeeting.Tests.Voice
         }
     }
 }
+#endif
