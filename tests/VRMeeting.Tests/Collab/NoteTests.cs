@@ -7,8 +7,6 @@ using VRMeeting.Events.Note;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Note;
-using VRMeeting.Tests.Start;
-using VRMeeting.Users;
 using Xunit;
 
 namespace VRMeeting.Tests.Collab
@@ -30,22 +28,19 @@ namespace VRMeeting.Tests.Collab
             }
         }
 
+#if AVATAR_ROOM
+        // Built with VRMeeting.Start/AvatarServices.cs: the room states need the avatar managers.
         [Fact]
         public void ANoteOpenedFromTheGenieWritesWhatAnnDictatesAndKeepsItWhenSaved()
         {
             Environment.SetEnvironmentVariable("UNITY_MIC_WAV", Path.Combine(Voice.MicrophoneRecordingTests.Here(), "..", "Voice", "speech_then_silence.wav"));
             Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", "ship the release on friday");
-            MicrophoneRecordingManager.StopRecording();
             SpeechToTextNoteSaveEvent saved = null;
-            using (AppRun app = new AppRun(new string[0], "Vive"))
+            try
             {
-                UnityHost.RealTime = true;
-                try
+                // In the room, whose online room state makes the note and speech-to-text devices.
+                using (var room = new VRMeeting.Tests.Windows.WindowsRoom(inThroughRoomStates: true))
                 {
-                    VRMeetingDataManager.instance.UsersData.AddUser("ann", "ann", UserStatus.Available, UserRelationship.Myself);
-                    // As VRMeetingOnlineRoomState does when the room is entered.
-                    UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.noteDevicePrefab);
-                    UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.localSpeechToTextDevicePrefab);
                     EventBus.StartListeningEvent<SpeechToTextNoteSaveEvent>(e => saved = e);
 
                     // The genie's personal note button opens the note on the genie's main menu.
@@ -59,20 +54,21 @@ namespace VRMeeting.Tests.Collab
                     // Ann speaks Japanese in meetings (her settings' speech-to-text language).
                     PDSSettingsUtils.SaveStickyLanguage("ja_JP", false);
                     // Ann presses the note's record button and speaks (from 2 s on); she saves the note before she ends.
+                    MicrophoneRecordingManager.StopRecording();
                     note.transform.Find("recordBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
-                    Assert.Contains("[LocalSpeechToTextDevice][StartRecognizing] language: ja_JP, started: True", app.Log);
+                    Assert.Contains("[LocalSpeechToTextDevice][StartRecognizing] language: ja_JP, started: True", room.App.Log);
                     float start = Time.realtimeSinceStartup;
                     UnityHost.RunUntil(() => Time.realtimeSinceStartup - start > 2.8f, 5000);
                     note.transform.Find("saveBtn").GetComponent<VRMeeting.Menu.InteractionMenu.InteractButton>().OnPressDown(Hand.RIGHT, null);
                 }
-                finally
-                {
-                    MicrophoneRecordingManager.StopRecording();
-                    UnityHost.RealTime = false;
-                    Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", null);
-                }
+            }
+            finally
+            {
+                MicrophoneRecordingManager.StopRecording();
+                Environment.SetEnvironmentVariable("UNITY_STT_TRANSCRIPT", null);
             }
             Assert.Equal("ship the release on friday", saved.text);
         }
+#endif
     }
 }
