@@ -29,7 +29,7 @@ namespace VRMeeting.Tests.Avatar
 
                 // Bob's client (a Vive headset) joins the room.
                 var bob = Multiplayer.RoomFlowTests.ConnectBob();
-                // As Bob's mode selection state records his headset.
+                // As Bob's start records his headset (--headset Vive).
                 VRMeetingDataManager.instance.UsersData.Me.HeadSetDevice = VRHeadSetDevice.Vive;
                 // Bob hosts the meeting (as his host control device records it).
                 VRMeetingDataManager.instance.UsersData.SetMyIsHost(true);

@@ -43,7 +43,7 @@ namespace VRMeeting.Tests.Login
         [Fact]
         public void KnockingOnAnOfficeWhoseOwnerIsOfflineIsRefusedAndCancelGoesBackToTheLobby()
         {
-            // The office picked in the lobby's list: Bob's, with Bob not in it.
+            // Bob's office as a join would give it (no list holds it), with Bob not in it.
             SignInAndPickOffice(world, "office-bob", "bob-2", "Bob");
 
             // As the lobby landing state does on Start meeting for an office.
@@ -148,7 +148,7 @@ namespace VRMeeting.Tests.Login
             }
         }
 
-        // Ann signed in, with someone's office picked in the lobby's list (as the landing keeps it for Start meeting).
+        // Ann signed in, with someone's office as a join would give it (as the landing keeps it for Start meeting; no list holds it).
         private static void SignInAndPickOffice(LoginWorld world, string officeId, string ownerId, string ownerName)
         {
             SocialManager.instance.AddAccount("ann@example.com", "secret1", "Ann", "ann-1");
