@@ -284,13 +284,6 @@ namespace VRMeeting.Tests.Collab
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = token;
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.pdsStackUiDevicePrefab);
             UnityEngine.Object.Instantiate(VRMeetingPrefabManager.instance.DevicePrefabsCategory.whiteboardDevicePrefab);
-            // Her hand's pointer, if the boot's sign-in menu has made it already (it is made the first time it shows), is made
-            // again after the board's devices: its trigger press on the pen button then comes after the drawing device has read
-            // the trigger in that frame (a drawing device updated after the pointer takes that press for the start of a line).
-            if (VRSystem.instance.RightControllerManager.Pointer != null)
-            {
-                UnityEngine.Object.Destroy(VRSystem.instance.RightControllerManager.Pointer.gameObject);
-            }
             room.Record<WhiteboardWindowOpenEvent>();
             EventBus.TriggerEvent(new WhiteboardCreateEvent(null, 1));
             WhiteboardWindowOpenEvent opened = room.WaitFor<WhiteboardWindowOpenEvent>();

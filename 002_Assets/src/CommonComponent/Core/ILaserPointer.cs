@@ -53,6 +53,12 @@ namespace CommonComponent
         private Hand hoveringHand;
         private InputInfo hoverInfo;
 
+        /// <summary>The object the pointer hovers (its hand's trigger presses it), or null.</summary>
+        public HoverInteractable Hovered
+        {
+            get { return hovered; }
+        }
+
         private void OnEnable()
         {
             ApplyMeshRendererLayer();

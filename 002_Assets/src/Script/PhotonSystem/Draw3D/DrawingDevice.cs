@@ -236,7 +236,10 @@ namespace Draw3D
             }
             if (VRSystem.instance.Input.GetPressDown(ButtonId.TRIGGER, currentActivedHand))
             {
-                isTriggerOn = true;
+                // A press while the hand's laser pointer is on a button (maybe the one that turned the pen on, in this very
+                // frame) presses the button, not the pen: it starts no line
+                IControllerManager controller = currentActivedHand == Hand.LEFT ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
+                isTriggerOn = controller == null || controller.Pointer == null || controller.Pointer.Hovered == null;
             }
             else if (isTriggerOn && !VRSystem.instance.Input.GetPress(ButtonId.TRIGGER, currentActivedHand))
             {
