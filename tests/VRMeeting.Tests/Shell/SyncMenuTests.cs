@@ -58,6 +58,8 @@ namespace VRMeeting.Tests.Shell
                 PointAndPress(pen);
                 Assert.True(drawing.IsDrawModeOn);
                 Assert.Equal(CommonComponent.Hand.RIGHT, drawing.myDrawTool.activeHand);
+                // The press on the button draws no line.
+                Assert.Empty(drawing.GetComponentsInChildren<LineRenderer>());
 
                 PointAndPress(pen);
                 Assert.False(drawing.IsDrawModeOn);
