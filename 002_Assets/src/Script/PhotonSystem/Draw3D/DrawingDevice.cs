@@ -146,6 +146,12 @@ namespace Draw3D
             Debug.Log("[DrawingDevice] drawing stops");
         }
 
+        // The drawing hand's controller
+        private IControllerManager GetActiveController()
+        {
+            return currentActivedHand == Hand.LEFT ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
+        }
+
         // The pen nib of the drawing hand, or null without a controller
         protected Vector3? GetCurrentPoint()
         {
@@ -153,7 +159,7 @@ namespace Draw3D
             {
                 return null;
             }
-            IControllerManager controller = currentActivedHand == Hand.LEFT ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
+            IControllerManager controller = GetActiveController();
             if (controller == null || controller.ControllerObj == null)
             {
                 return null;
@@ -238,7 +244,7 @@ namespace Draw3D
             {
                 // A press while the hand's laser pointer is on a button (maybe the one that turned the pen on, in this very
                 // frame) presses the button, not the pen: it starts no line
-                IControllerManager controller = currentActivedHand == Hand.LEFT ? VRSystem.instance.LeftControllerManager : VRSystem.instance.RightControllerManager;
+                IControllerManager controller = GetActiveController();
                 isTriggerOn = controller == null || controller.Pointer == null || controller.Pointer.Hovered == null;
             }
             else if (isTriggerOn && !VRSystem.instance.Input.GetPress(ButtonId.TRIGGER, currentActivedHand))
