@@ -412,9 +412,12 @@ namespace libvad
                 {
                     vadState = VADStates.Absent;
 
-                    varOfN /= numberOfN;
-                    numberOfN = Math.Max(minimumInterval, (int)Math.Round(numberOfN - numberOfSN / speechRatio));
-                    varOfN *= numberOfN;
+                    if (numberOfN > 0)
+                    {
+                        varOfN /= numberOfN;
+                        numberOfN = Math.Max(minimumInterval, (int)Math.Round(numberOfN - numberOfSN / speechRatio));
+                        varOfN *= numberOfN;
+                    }
 
                     meanOfHangover = varOfHangover = numberOfHangover = 0;
 
