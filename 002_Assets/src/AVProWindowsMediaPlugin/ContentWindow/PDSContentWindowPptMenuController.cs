@@ -140,6 +140,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
             else
             {
                 Debug.LogError("[PDSContentWindowPptMenuController][Open] dataPackage is null");
+                return;
             }
 
             GetPptFileHls(
