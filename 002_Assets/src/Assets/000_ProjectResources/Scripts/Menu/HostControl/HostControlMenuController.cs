@@ -191,6 +191,7 @@ namespace VRMeeting.Menu.HostControl
             isLockLaser = isLockAll;
             isLockTeamNote = isLockAll;
             isLockSnapshot = isLockAll;
+            isLockEmoji = isLockAll;
 
             //Trigger an event to notify other parts
             CommonComponent.EventBus.TriggerEvent(new HostControlUiTriggerLockRoomAllEvent(isLockAll));
