@@ -784,6 +784,9 @@ namespace VRMeeting.PDS.UI
         private void OnVRMeetingMultiplayerUpdateMeetingRoomPermanentStatusEvent(VRMeetingMultiplayerUpdateMeetingRoomPermanentStatusEvent inEvent)
         {
             Debug.Log("[PDSStatusBarBaseController][OnVRMeetingMultiplayerUpdateMeetingRoomPermanentStatusEvent][Enter]");
+            if (null == parentUiStackObj || null == parentUiStackObj.MyPublishedContentWindowData) {
+                return;
+            }
             string tempWinType = parentUiStackObj.MyPublishedContentWindowData.contentType.ToLower();
             bool tempIsPermanent = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.permanentPublicWindows;
             bool tempIsPersonalOffice = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.isPersonalOffice;
@@ -805,7 +808,9 @@ namespace VRMeeting.PDS.UI
                     }
                 }
                 Debug.Log("[PDSStatusBarBaseController][OnVRMeetingMultiplayerUpdateMeetingRoomPermanentStatusEvent] tempNeedUnRequestControl : " + tempNeedUnRequestControl.ToString());
-                OnUnrequestControlBtnClick();
+                if (true == tempNeedUnRequestControl) {
+                    OnUnrequestControlBtnClick();
+                }
             }
             Debug.Log("[PDSStatusBarBaseController][OnVRMeetingMultiplayerUpdateMeetingRoomPermanentStatusEvent][Leave]");
         }
