@@ -525,6 +525,19 @@ namespace CommonComponent.Multiplayer
 
         public void OnJoinRoomFailed(short returnCode, string message)
         {
+            if (isRejoining)
+            {
+                isRejoining = false;
+                isInRoomSession = false;
+                rejoinRetryCount = 0;
+                OnPlayerReJoinRoomFailed(PhotonNetworkUtility.PhotonJoinRoomFailedErrorCodeToJoinRoomFailedErrorCode(returnCode));
+                if (isDeviceResume)
+                {
+                    isDeviceResume = false;
+                    OnResume(false);
+                }
+                return;
+            }
             OnPlayerJoinRoomFailed(PhotonNetworkUtility.PhotonJoinRoomFailedErrorCodeToJoinRoomFailedErrorCode(returnCode), message);
         }
 
