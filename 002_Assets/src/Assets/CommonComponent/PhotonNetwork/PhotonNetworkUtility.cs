@@ -266,7 +266,8 @@ namespace CommonComponent
         case NetworkTargets.SPECIFIC_PLAYER:
           foreach (Player p in PhotonNetwork.PlayerList)
           {
-            if (GetPlayerInfoFromPhotonPlayer(p).playerId == messageInfo.targetPlayerId)
+            PlayerInfo info = GetPlayerInfoFromPhotonPlayer(p);
+            if (info != null && info.playerId == messageInfo.targetPlayerId)
             {
               actorIdList.Add(p.ActorNumber);
             }
