@@ -1951,11 +1951,11 @@ namespace VRMeeting.PDS.UI.ContentWindow
             transform.localScale = new Vector3(inData.scaleX, inData.scaleY, inData.scaleZ);
 
             WebViewContentHandler.SerialWebPageData tempFileData = JsonUtility.FromJson<WebViewContentHandler.SerialWebPageData>(inData.genericData);
-            Debug.Log("[UpdateWebpageData][PDSContentWindowWebPageMenuController][SetupPublishedContentWindowData] tempFileData: " + tempFileData.ToString());
+            Debug.Log("[UpdateWebpageData][PDSContentWindowWebPageMenuController][SetupPublishedContentWindowData] tempFileData: " + tempFileData?.ToString());
 
             nowWebPageExtraData = JsonUtility.FromJson<PDSContentWindowWebPageExtraData>(inData.extraData);
-            Debug.Log("[UpdateWebpageData][PDSContentWindowWebPageMenuController][SetupPublishedContentWindowData] duration: " + nowWebPageExtraData.duration.ToString()
-            + ", startTime:" + nowWebPageExtraData.videoStartTime.ToString());
+            Debug.Log("[UpdateWebpageData][PDSContentWindowWebPageMenuController][SetupPublishedContentWindowData] duration: " + nowWebPageExtraData?.duration.ToString()
+            + ", startTime:" + nowWebPageExtraData?.videoStartTime.ToString());
 
             bool bIsRoomCreator = false;
             if (SocialManager.instance.IsSignInAccount(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.creator))
@@ -1966,7 +1966,7 @@ namespace VRMeeting.PDS.UI.ContentWindow
             Debug.Log("[UpdateWebpageData][PDSContentWindowWebPageMenuController][SetupPublishedContentWindowData] isPublishedByRoomCreator: " + myPublishedContentWindowData.isPublishedByRoomCreator.ToString()
             + ", IsRoomOwner:" + bIsRoomCreator.ToString());
 
-            if (myPublishedContentWindowData.isPublishedByRoomCreator & bIsRoomCreator)
+            if (myPublishedContentWindowData.isPublishedByRoomCreator & bIsRoomCreator && tempFileData != null && nowWebPageExtraData != null)
             {
                 if (rootWebviewObj == null)
                 {
