@@ -53,6 +53,7 @@ namespace VRMeeting.ScreenCapture
         private Hand currentHoldHand;
 
         private bool previousPointingAtUi = false;
+        private bool isDisabledByHandshake = false;
 
         private void SetCaptureTextureSize(ScreenCaptureService screenCaptureService)
         {
@@ -134,7 +135,7 @@ namespace VRMeeting.ScreenCapture
 
             if (previousPointingAtUi == true)
             {
-                if (isPointingAtUi == false)
+                if (isPointingAtUi == false && overlayMenuCount == 0 && isDisabledByHandshake == false)
                     Enable();
             }
             previousPointingAtUi = isPointingAtUi;
@@ -333,7 +334,8 @@ namespace VRMeeting.ScreenCapture
         {
             this.overlayMenuCount++;
             Debug.Log("[ScreenCaptureTool::OnOverlayMenuFocus] " + theEvent.menuName + " (Overlay Menu Count: " + overlayMenuCount + ")");
-            this.isEnableWhenOverlayMenuFocused = IsEnable;
+            if (overlayMenuCount == 1)
+                this.isEnableWhenOverlayMenuFocused = IsEnable;
             if (overlayMenuCount > 0 && IsEnable == true)
                 Disable(false);
         }
@@ -382,6 +384,7 @@ namespace VRMeeting.ScreenCapture
         private void OnHandshakeSyncEvent(HandshakeSyncEvent inEvent)
         {
             bool isHandshakeEnabled = inEvent.touchState == TouchState.TouchEnd;
+            isDisabledByHandshake = !isHandshakeEnabled;
 
             if (isHandshakeEnabled)
                 Enable();
