@@ -70,6 +70,7 @@ namespace VRMeeting.PDS.UI.Panel
                             && CastDataLimited.Instance.CheckReachDataLimitedAndStartCountDown(OnReachLimited) == true)
                         {
                             ((PDSStatusBarForVirtualDesktopView)statusBarView).SetNotSwitchToUnPublishOnce();
+                            StopCountDownForPreventIdle();
                             return;
                         }
                         EventBus.TriggerEvent(new VRMeeting.Events.PDS.UI.PDSStartDraggingStackUiEvent(parentUiStackObj, Hand.RIGHT));
@@ -106,6 +107,7 @@ namespace VRMeeting.PDS.UI.Panel
                             new CallbackDefs.StringDelegate((inErr) =>
                             {
                                 Debug.LogError("[PDSStatusBarForVirtualDesktopController][OnPublishBtnClick] Error : " + inErr);
+                                StopCountDownForPreventIdle();
                                 statusBarView.SwitchToPublishBtn();
 
                                 statusBarView.OnCloseCastToBigScreenSubMenuClick();
@@ -136,6 +138,7 @@ namespace VRMeeting.PDS.UI.Panel
                         else
                         {
                             Debug.LogError("[PDSStatusBarForVirtualDesktopController][OnPublishBtnClick] Session data is null");
+                            StopCountDownForPreventIdle();
                         }
                     }
                     else
@@ -161,10 +164,20 @@ namespace VRMeeting.PDS.UI.Panel
                     Debug.LogError("[PDSStatusBarForVirtualDesktopController][OnPublishBtnClick] virtualDesktopMenuController is null");
                 }
                 Debug.Log("[PDSStatusBarForVirtualDesktopController][OnPublishBtnClick] Publish window over limititation ");
+                StopCountDownForPreventIdle();
             }
 
             EventBus.TriggerEvent(new TelemetryStartSharingContentEvent(Telemetry.TelemetryContentCategory.VirtualDesktop, FileType.VirtualDesktop, TelemetrySharingTarget.PublicPanel));
             Debug.Log("[PDSStatusBarForVirtualDesktopController][OnPublishBtnClick][Leave]");
+        }
+
+        private void StopCountDownForPreventIdle()
+        {
+            if (countDownForPreventIdleCoroutine != null)
+            {
+                StopCoroutine(countDownForPreventIdleCoroutine);
+                countDownForPreventIdleCoroutine = null;
+            }
         }
 
         private IEnumerator CountDownForPreventIdle()
