@@ -1262,7 +1262,10 @@ namespace CommonComponent
         /// <param name="isBroadcast">true is avalible to send to other user, otherwise false.</param>
         public override void BroadcastAudioClip(bool isBroadcast)
         {
-            localPlayerVoiceObject.GetComponent<PhotonVoiceHelper>().BroadcastAudioClip(isBroadcast);
+            if (localPlayerVoiceObject != null)
+            {
+                localPlayerVoiceObject.GetComponent<PhotonVoiceHelper>().BroadcastAudioClip(isBroadcast);
+            }
         }
 
         /// <summary>
