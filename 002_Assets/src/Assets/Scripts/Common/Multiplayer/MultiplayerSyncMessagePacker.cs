@@ -341,6 +341,7 @@ namespace CommonComponent.Multiplayer
             {
                 Debug.Log("MultiplayerSyncMessagePacker:StartUnPack(), failed.");
                 Debug.Log("ex: " + ex.StackTrace);
+                bRet = false;
             }
 
             return bRet;
