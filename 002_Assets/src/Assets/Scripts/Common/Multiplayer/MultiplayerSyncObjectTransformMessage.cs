@@ -289,6 +289,7 @@ namespace CommonComponent.Multiplayer
 
         public void StartGetAndSendCoroutine()
         {
+            this.StopGetAndSendCoroutine();
             getAndSendCoroutine = GetAndSendObjectData();
             StartCoroutine(getAndSendCoroutine);
         }
