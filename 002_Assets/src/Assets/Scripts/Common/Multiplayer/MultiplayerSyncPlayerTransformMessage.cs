@@ -82,9 +82,9 @@ namespace CommonComponent.Multiplayer
                     base.PackTransformData( msg.leftHandTransformData, eSyncPacketKey.tdLeftHand, bw );
                 }
 
-                if (this.customTransformData != null)
+                if (msg.customTransformData != null)
                 {
-                    this.PackCustomData( this.customTransformData, bw);
+                    this.PackCustomData( msg.customTransformData, bw);
                 }
             }
             catch (System.Exception ex)
