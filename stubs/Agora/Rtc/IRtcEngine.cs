@@ -11,6 +11,7 @@ namespace agora_gaming_rtc
         public bool VideoObserverEnabled { get; private set; }
         public bool LocalAudioEnabled { get; private set; } = true;
         public bool LocalAudioMuted { get; private set; }
+        public bool RemoteAudioMuted { get; private set; }
         public bool MultiChannelWanted { get; private set; }
         public bool ExternalVideoSource { get; private set; }
         public CLOUD_PROXY_TYPE CloudProxy { get; private set; }
@@ -101,6 +102,7 @@ namespace agora_gaming_rtc
         public int SetMultiChannelWant(bool multiChannelWant) { MultiChannelWanted = multiChannelWant; return 0; }
         public int EnableLocalAudio(bool enabled) { LocalAudioEnabled = enabled; return 0; }
         public int MuteLocalAudioStream(bool mute) { LocalAudioMuted = mute; return 0; }
+        public int MuteAllRemoteAudioStreams(bool mute) { RemoteAudioMuted = mute; return 0; }
         public int EnableVideo() { VideoEnabled = true; return 0; }
         public int DisableVideo() { VideoEnabled = false; return 0; }
         public int EnableVideoObserver() { VideoObserverEnabled = true; return 0; }

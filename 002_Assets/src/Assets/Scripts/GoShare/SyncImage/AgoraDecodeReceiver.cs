@@ -59,7 +59,7 @@ namespace SyncImage
         private void OnDestroy()
         {
             Debug.Log($"{nameof(AgoraDecodeReceiver)} OnDestroy");
-            if (isReady)
+            if (isReady || mRtcchannel != null)
             {
                 Leave();
             }
@@ -253,6 +253,12 @@ namespace SyncImage
 
             if (!isReady)
             {
+                if (mRtcchannel != null)
+                {
+                    mRtcchannel.LeaveChannel();
+                    mRtcchannel.ReleaseChannel();
+                    mRtcchannel = null;
+                }
                 Debug.Log($"{nameof(AgoraDecodeReceiver)}-leave, but isReady is false, return");
                 return;
             }
@@ -286,6 +292,14 @@ namespace SyncImage
             {
                 mRtcchannel.MuteAllRemoteAudioStreams(isMute);
             }
+            else if (!AgoraEngineInstance.UseMultiChannel)
+            {
+                var engine = AgoraEngineInstance.Instance.GetEngine();
+                if (engine != null)
+                {
+                    engine.MuteAllRemoteAudioStreams(isMute);
+                }
+            }
         }
         
         private void OnConnectoinStateChanged(CONNECTION_STATE_TYPE state,
@@ -307,6 +321,14 @@ namespace SyncImage
             if (mRtcchannel != null)
             {
                 mRtcchannel.MuteAllRemoteAudioStreams(isMute);
+            }
+            else if (!AgoraEngineInstance.UseMultiChannel)
+            {
+                var engine = AgoraEngineInstance.Instance.GetEngine();
+                if (engine != null)
+                {
+                    engine.MuteAllRemoteAudioStreams(isMute);
+                }
             }
             if (countDownForPreventIdleCoroutine != null)
             {
