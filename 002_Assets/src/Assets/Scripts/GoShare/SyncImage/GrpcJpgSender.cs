@@ -51,6 +51,7 @@ namespace SyncImage
             Texture2D texture = new Texture2D(width, height, TextureFormat.RGBA32, false);
             texture.LoadRawTextureData(rawFrameData);
             lastJpg = texture.EncodeToJPG(qualityMode == EncodeQaulityMode.Fixed ? quality : 50);
+            UnityEngine.Object.Destroy(texture);
         }
     }
 }
