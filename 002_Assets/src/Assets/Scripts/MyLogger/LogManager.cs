@@ -487,10 +487,11 @@ namespace CommonComponent.LogManager
                 {
                     Task.Run(async () =>
                     {
+                        var cts = new CancellationTokenSource();
+                        uploadLogCancellationTokenSource = cts;
                         try
                         {
-                            uploadLogCancellationTokenSource = new CancellationTokenSource();
-                            var token = uploadLogCancellationTokenSource.Token;
+                            var token = cts.Token;
                             token.ThrowIfCancellationRequested();
 
                             UploadLogErrorCode ret = await UnityLogShipperManager.StartUploadLogsTask(logParameter.appName, logParameter.GetRoomIdentity(), logParameter.platform, logParameter.destLogPathOnServer, logParameter.localLogPaths, token, ticketNumber);
@@ -508,7 +509,8 @@ namespace CommonComponent.LogManager
                         }
                         finally
                         {
-                            uploadLogCancellationTokenSource.Dispose();
+                            Interlocked.CompareExchange(ref uploadLogCancellationTokenSource, null, cts);
+                            cts.Dispose();
                         }
                     });
                 }
@@ -541,8 +543,17 @@ namespace CommonComponent.LogManager
 
         public void CancelUploadLog()
         {
-            if (uploadLogCancellationTokenSource != null)
-                uploadLogCancellationTokenSource.Cancel();
+            var cts = uploadLogCancellationTokenSource;
+            if (cts != null)
+            {
+                try
+                {
+                    cts.Cancel();
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+            }
         }
 
         void UploadLogCallback(int ticketNumber, UploadLogErrorCode errorCode)
