@@ -411,7 +411,7 @@ namespace VRMeeting
         {
             if (VRSystem.instance.IsNonVRMode)
             {
-                OnCloudStorageAccessFalseDialogConfirmed();
+                EventBus.TriggerEvent(new CloudStorageAccessFalseConfirmedEvent());
                 return;
             }
 
@@ -569,7 +569,7 @@ namespace VRMeeting
                     confirmMessageMenuController.Close();
                 }
 
-                CleanCurrentDialogData();
+                PopupNextDialog();
             }
         }
 
