@@ -59,7 +59,7 @@ namespace VRMeeting.Multiplayer
             int orderingOnLeaderboard = -1, int playerNetworkId = -1, int avatarId = -1, bool isAccepted = true, bool isPlaying360Video = false, bool isRoomOwner = false) 
             : base(playerId, playerName, ranking, wins, loses, isLocal, vrPlatform, isMute, picture, orderingOnLeaderboard, playerNetworkId, avatarId, isAccepted, isRoomOwner)
         {
-
+            this.isPlaying360Video = isPlaying360Video;
         }
 
         public VRMeetingPlayerInfo(string playerId, string playerName, int ranking, int wins, int loses,
@@ -67,6 +67,7 @@ namespace VRMeeting.Multiplayer
             int orderingOnLeaderboard = -1, int playerNetworkId = -1, int avatarId = -1, bool isAccepted = true, bool isPlaying360Video = false, bool isRoomOwner = false)
             : base(playerId, playerName, ranking, wins, loses, isLocal, vrPlatform, data, isMute, picture, orderingOnLeaderboard, playerNetworkId, avatarId, isAccepted, isRoomOwner)
         {
+            this.isPlaying360Video = isPlaying360Video;
         }
 
         public VRMeetingPlayerInfo(string playerId, string playerName, int ranking, int wins, int loses,
