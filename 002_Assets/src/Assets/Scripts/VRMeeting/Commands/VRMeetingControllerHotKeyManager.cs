@@ -142,6 +142,9 @@ namespace VRMeeting
             touchPadPressCommands.Clear();
             handPinchCommands.Clear();
             gripButtonCommands.Clear();
+            triggerButtonCommands.Clear();
+            touchPad2WayUpButtonCommands.Clear();
+            touchPad2WayDownButtonCommands.Clear();
         }
 
         private readonly List<KeyValuePair<Command, Command.TriggerHand>> touchPadTouchCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
