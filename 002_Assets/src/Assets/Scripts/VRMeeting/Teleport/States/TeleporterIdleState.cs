@@ -589,6 +589,7 @@ namespace VRMeeting.Teleport.States
 
             if (null != handPoseDetector && micPose == handPoseDetector.GetCurrentPose())
             {
+                this.ShowLaserPointer();
                 this.HideLaserPointer();
             }
             else
