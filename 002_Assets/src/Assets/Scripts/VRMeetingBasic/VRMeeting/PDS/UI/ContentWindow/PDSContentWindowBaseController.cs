@@ -79,6 +79,9 @@ namespace VRMeeting.PDS.UI.ContentWindow
             {
                 Debug.Log("[PDSContentWindowBaseController][OnPDSContentWindowShareToBigScreenWithIndexEvent] screen " + inEvent.screenIndex + " taken by another window");
                 SetIsCastingToBigScreen(inEvent.screenIndex, false);
+                PrenseterAndWebViewOwnerData tempData = new PrenseterAndWebViewOwnerData();
+                tempData.screenIndex = inEvent.screenIndex;
+                OnClearPresenterOfScreenIndexComplete(tempData, true);
             }
         }
 
