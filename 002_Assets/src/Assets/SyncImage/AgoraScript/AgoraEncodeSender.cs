@@ -118,6 +118,11 @@ namespace SyncImage
 
         private void OnGetAccessTokenRequestComplete(string inStr)
         {
+            if (AgoraEngineInstance.UseMultiChannel && this.mRtcchannel == null)
+            {
+                Debug.Log("AgoraEncodeSender OnGetAccessTokenRequestComplete ignored -- channel already left");
+                return;
+            }
             AccessTokenData data = JsonUtility.FromJson<AccessTokenData>(inStr);
             
             StringBuilder tempAccessTokenStr = new StringBuilder(data.token);
