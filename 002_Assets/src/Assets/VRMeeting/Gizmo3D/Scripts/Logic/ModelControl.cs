@@ -522,7 +522,7 @@ namespace VRMeeting.Gizmo3D
                 isHit = gizmoBounds.IntersectRay(_ray, out _dist);
             }
 
-            if (isHit)
+            if (isHit && ((ModelControl.BoundsType.Object == _type) || (false == useWorldSpace)))
             {
                 _dist = _dist * (this.transform.lossyScale.x);
             }
