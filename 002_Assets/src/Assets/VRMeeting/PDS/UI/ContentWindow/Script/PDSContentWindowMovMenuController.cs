@@ -198,6 +198,10 @@ namespace VRMeeting.PDS.UI.ContentWindow
             nowMovieTextureIdx = idx;
 
             GetMovieFileHlsData(dataPackage.fileData.name, dataPackage.fileData.underFolder,(MovieHlsData data) => {
+                if (data == null)
+                {
+                    return;
+                }
                 movieHlsData = data;
                 movMenuView.SetDuration(movieHlsData.totalVideoDuration);
                 statusBarMovCtrlView.SetTitleText(data.filename);
