@@ -95,6 +95,8 @@ namespace VRMeeting.States.AppStates {
             DestroyClockDevice();
             DestroyModelViewingDevice();
             DestroyEmojiDevice();
+            Destroy(meetingMinutesDevice);
+            Destroy(hostControlDevice);
             DisbleTouchCollider();
             DisableLaserPointer();
             DestroyPdsStackUiDevice();
