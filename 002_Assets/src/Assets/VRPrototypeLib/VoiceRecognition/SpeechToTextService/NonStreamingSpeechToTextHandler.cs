@@ -124,7 +124,7 @@ namespace VRPrototype.VoiceRecognition.SpeechToTextService
                 RecognizeResponse response = speechClient.Recognize(config, RecognitionAudio.FromBytes(pcm));
                 if (response.Results.Count > 0 && response.Results[0].Alternatives.Count > 0)
                 {
-                    List<SpeechRecognitionAlternative> candidates = response.Results[0].Alternatives;
+                    IList<SpeechRecognitionAlternative> candidates = response.Results[0].Alternatives;
                     result.final = true;
                     result.alternatives = new SpeechToTextAlternative[candidates.Count];
                     for (int i = 0; i < candidates.Count; i++)
