@@ -2658,7 +2658,7 @@ namespace VRMeeting.HostControl
                 return;
             }
 
-            Debug.Log("[HostControlDevice][OnHostControlRequestGroupTeleportToSpecificRegionEvent] The host spot of target region is at " + targetRegion.GetHostSpot().transform.position);
+            Debug.Log("[HostControlDevice][OnHostControlRequestGroupTeleportToSpecificRegionEvent] The host spot of target region is at " + (null != targetRegion.GetHostSpot() ? targetRegion.GetHostSpot().transform.position.ToString() : "null"));
 
             HostControlGroupTeleportLocation[] targetSpots = targetRegion.GetSpots();
             if (null != targetSpots)
