@@ -71,6 +71,8 @@ namespace VRMeeting.Whiteboard
             image.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             image.Apply();
             RenderTexture.active = previous;
+            target.Release();
+            Destroy(target);
             return image;
         }
     }
