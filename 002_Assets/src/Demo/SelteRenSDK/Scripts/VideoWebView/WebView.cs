@@ -44,6 +44,7 @@ namespace SelteRen
         public static bool IsAutoChangeUserAgentToDesktop = false;
 
         private Action<bool> setUrlAction;
+        private string setUrlPending;
 
         public class WebViewParamInit
         {
@@ -246,10 +247,12 @@ namespace SelteRen
             if (!webViewImpl.IsShow() && !immediaytelySet)
             {
                 setUrlAction = OnLoaded;
+                setUrlPending = nowUrl;
             }
             if (webViewImpl.IsShow() || immediaytelySet)
             {
                 setUrlAction = null;
+                setUrlPending = null;
                 webViewImpl.SetUrl(nowUrl, OnLoaded);
             }
         }
@@ -445,6 +448,10 @@ namespace SelteRen
 
             Debug.Log("[WebView::Show] bShow:" + bShow.ToString());
             webViewImpl.Show(bShow);
+            if (bShow && setUrlPending != null)
+            {
+                SetUrl(setUrlPending, true, setUrlAction);
+            }
         }
 
         public void CursorMove(Vector2 pos)
