@@ -289,7 +289,10 @@ namespace VRMeeting.Menu
         nameText.color = Color.white;
     
         UpdateTextPosition();
+        var originalScale = transform.localScale;
+        transform.localScale = Vector3.one;
         var textWidth = nameText.GetRenderedValues().x * nameText.transform.lossyScale.x;
+        transform.localScale = originalScale;
             ScaleNameCard(textWidth);
         }
     
@@ -325,7 +328,10 @@ namespace VRMeeting.Menu
         nameText.color = new Color(1 / 255f, 190 / 255f, 254 / 255f);
         
         UpdateTextPosition();
+        var originalScale = transform.localScale;
+        transform.localScale = Vector3.one;
         var textWidth = nameText.GetRenderedValues().x * nameText.transform.lossyScale.x;
+        transform.localScale = originalScale;
             ScaleNameCard(textWidth);
         }
     
@@ -361,7 +367,10 @@ namespace VRMeeting.Menu
         nameText.color = new Color(1, 154 / 255f, 0);
         
         UpdateTextPosition();
+        var originalScale = transform.localScale;
+        transform.localScale = Vector3.one;
         var textWidth = nameText.GetRenderedValues().x * nameText.transform.lossyScale.x;
+        transform.localScale = originalScale;
             ScaleNameCard(textWidth);
         }
     
@@ -389,7 +398,10 @@ namespace VRMeeting.Menu
         nameText.color = new Color(1, 154 / 255f, 0);
         
         UpdateTextPosition();
+        var originalScale = transform.localScale;
+        transform.localScale = Vector3.one;
         var textWidth = nameText.GetRenderedValues().x * nameText.transform.lossyScale.x;
+        transform.localScale = originalScale;
             ScaleNameCard(textWidth);
         }
     
