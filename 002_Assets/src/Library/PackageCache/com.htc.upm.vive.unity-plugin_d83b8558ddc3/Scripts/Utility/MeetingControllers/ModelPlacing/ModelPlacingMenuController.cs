@@ -23,6 +23,8 @@ public class ModelPlacingMenuController : MenuController
 
     private bool isGripCommandRegistered = false;
 
+    private bool isPinchCommandRegistered = false;
+
     private bool isPaused = false;
 
     protected override void SetMenuView(MenuView view)
@@ -77,7 +79,8 @@ public class ModelPlacingMenuController : MenuController
         {
             if (CommonComponent.Hand.LEFT == handID)
             {
-                if (HandTrackingSystem.instance.LeftHandManager.IsHandDetected)
+                isPinchCommandRegistered = HandTrackingSystem.instance.LeftHandManager.IsHandDetected;
+                if (isPinchCommandRegistered)
                 {
                     VRMeetingControllerHotKeyManager.instance.RegisterHandPinchCommand(placeCommand,
                         Command.TriggerHand.LeftOnly);
@@ -90,7 +93,8 @@ public class ModelPlacingMenuController : MenuController
             }
             else if (CommonComponent.Hand.RIGHT == handID)
             {
-                if (HandTrackingSystem.instance.RightHandManager.IsHandDetected)
+                isPinchCommandRegistered = HandTrackingSystem.instance.RightHandManager.IsHandDetected;
+                if (isPinchCommandRegistered)
                 {
                     VRMeetingControllerHotKeyManager.instance.RegisterHandPinchCommand(placeCommand,
                         Command.TriggerHand.RightOnly);
@@ -112,7 +116,7 @@ public class ModelPlacingMenuController : MenuController
         {
             if (CommonComponent.Hand.LEFT == handID)
             {
-                if (HandTrackingSystem.instance.LeftHandManager.IsHandDetected)
+                if (isPinchCommandRegistered)
                 {
                     VRMeetingControllerHotKeyManager.instance.UnregisterHandPinchCommand(placeCommand,
                         Command.TriggerHand.LeftOnly);
@@ -125,7 +129,7 @@ public class ModelPlacingMenuController : MenuController
             }
             else if (CommonComponent.Hand.RIGHT == handID)
             {
-                if (HandTrackingSystem.instance.RightHandManager.IsHandDetected)
+                if (isPinchCommandRegistered)
                 {
                     VRMeetingControllerHotKeyManager.instance.UnregisterHandPinchCommand(placeCommand,
                         Command.TriggerHand.RightOnly);
@@ -159,7 +163,7 @@ public class ModelPlacingMenuController : MenuController
 
     public void ForceClose()
     {
-        EventBus.TriggerEvent<ModelPlacingMenuEnabledEvent>(new ModelPlacingMenuEnabledEvent(handID));
+        EventBus.TriggerEvent<ModelPlacingMenuDisabledEvent>(new ModelPlacingMenuDisabledEvent(handID));
         isPaused = false;
         UnregisterPlaceCommand();
         menuView.ForceClose();
