@@ -66,7 +66,6 @@ namespace VRMeeting.PDS
             PDSUiStackObj tempWin = FindWindow(inEvent.guid);
             if (null == tempWin)
             {
-                VRMeetingMultiplayerManager.instance.SendPDSRejectRequestControlContentWindowMessage(inEvent.guid, "", inEvent.requesterId, "hasOtherCoOwner");
                 return;
             }
 
