@@ -648,8 +648,11 @@ namespace VRMeeting.PDS
 					{
 						stackUiHandler.AddUiToOtherStackOfUi(null, tempWin);
 					}
-					tempWin.transform.position = inEvent.TargetPosition;
-					tempWin.transform.rotation = inEvent.TargetRotation;
+					else
+					{
+						tempWin.transform.position = inEvent.TargetPosition;
+						tempWin.transform.rotation = inEvent.TargetRotation;
+					}
 				}
 
 				AddToContentWindowList(tempWin);
