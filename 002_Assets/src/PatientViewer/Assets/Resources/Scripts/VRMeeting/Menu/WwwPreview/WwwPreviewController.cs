@@ -343,7 +343,7 @@ namespace VRMeeting.Menu
         {
             bool bSame = false;
 
-            if (nowCastShareBookmarkData != null)
+            if (nowCastShareBookmarkData != null && nowShareBookmarkData != null)
             {
                 bSame = nowCastShareBookmarkData.Url.Equals(nowShareBookmarkData.Url);
             }
@@ -363,6 +363,7 @@ namespace VRMeeting.Menu
                     if (nowShareBookmarkData == null)
                     {
                         Debug.LogError("ShowPreviewWebViewObj nowShareBookmarkData is null");
+                        return;
                     }
 
                     if (webView == null)
