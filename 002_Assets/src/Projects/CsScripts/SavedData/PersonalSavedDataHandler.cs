@@ -136,7 +136,15 @@ namespace VRMeeting.SavedData
 
         private void OnLoadDataSucceed(string msg)
         {
-            ServerReturnedData serverReturnedData = JsonConvert.DeserializeObject<ServerReturnedData>(msg);
+            ServerReturnedData serverReturnedData = null;
+            try
+            {
+                serverReturnedData = JsonConvert.DeserializeObject<ServerReturnedData>(msg);
+            }
+            catch (Exception)
+            {
+                serverReturnedData = null;
+            }
 
             if (serverReturnedData != null)
             {
@@ -214,7 +222,14 @@ namespace VRMeeting.SavedData
 
         private PersonalSavedData DeserializeDataFromJson(string jsonString)
         {
-            return JsonConvert.DeserializeObject<PersonalSavedData>(jsonString);
+            try
+            {
+                return JsonConvert.DeserializeObject<PersonalSavedData>(jsonString);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
     }
 }
