@@ -134,12 +134,20 @@ namespace VRMeeting.PrivateTalk
             StartTalk(theEvent.senderPlayerId, menu);
         }
 
-        // The inviter opened the voice group: the invitee joins it.
+        // The inviter opened the voice group: the invitee joins it and takes back the invitations he still waits on (one
+        // talk at a time).
         private void OnEstablish(VRMeetingPrivateTalkEstablishEvent theEvent)
         {
             IPrivateTalkMenuController menu;
             if (menus.TryGetValue(theEvent.senderPlayerId, out menu) && menu.Status == PrivateTalkStatus.ReceivedInvite)
             {
+                foreach (KeyValuePair<string, IPrivateTalkMenuController> other in new List<KeyValuePair<string, IPrivateTalkMenuController>>(menus))
+                {
+                    if (other.Value.Status == PrivateTalkStatus.WaitingForResponse)
+                    {
+                        OnTalkCancel(other.Key);
+                    }
+                }
                 menu.VoiceGroupId = theEvent.voGroupId;
                 VoiceChat.StartListeningToGroup(theEvent.voGroupId);
                 StartTalk(theEvent.senderPlayerId, menu);
