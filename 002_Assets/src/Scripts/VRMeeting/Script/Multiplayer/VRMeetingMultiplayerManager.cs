@@ -214,7 +214,7 @@ namespace VRMeeting.Multiplayer {
             uploadData.webViewOwnerName = webviewOwnerName;
             this.saveWebViewPresenterCompleteCb = saveWebViewPresenterCompleteCb;
             this.saveWebViewPresenterErrorCb = saveWebViewPresenterErrorCb;
-            webHelper.SetContentRoomWebOwnerDataRequest(uploadData, OnSaveCurrentWebViewPresenterStateResult, OnSaveCurrentWebViewPresenterStateError);
+            webHelper.SetContentRoomWebOwnerDataRequest(uploadData, OnSaveCurrentWebViewPresenterStateResult, OnSaveCurrentWebViewPresenterStateError, isImmediately);
         }
 
         private void OnSaveCurrentWebViewPresenterStateResult(PrenseterAndWebViewOwnerData data) {
@@ -243,7 +243,7 @@ namespace VRMeeting.Multiplayer {
             uploadData.token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
             uploadData.webViewOwnerId = string.Empty;
             uploadData.webViewOwnerName = string.Empty;
-            webHelper.SetContentRoomWebOwnerDataRequest(uploadData, OnClearWebViewPresenterStateResult, OnClearWebViewPresernterStateError, false);
+            webHelper.SetContentRoomWebOwnerDataRequest(uploadData, OnClearWebViewPresenterStateResult, OnClearWebViewPresernterStateError, immediatelyRequest);
         }
 
         private void OnClearWebViewPresenterStateResult(PrenseterAndWebViewOwnerData data) {
