@@ -542,11 +542,13 @@ namespace VRMeeting.sceneAssetBundle
             if (fSize < 0)
             {
                 Debug.LogError("[VRMeetingScenesAssetBundleManager]:[GetSceneSizeCallBack]:[Error]: " + assetName + " [Size < 0]");
+                listReadyDownloadScene.RemoveAll(x => x.Key == assetName);
                 listDownloadFailScene.Add(assetName);
             }
             else if (fSize == 0)
             {
                 Debug.LogError("[VRMeetingScenesAssetBundleManager]:[GetSceneSizeCallBack]:[Error]: " + assetName + " [Size == 0]");
+                listReadyDownloadScene.RemoveAll(x => x.Key == assetName);
                 listDownloadFailScene.Add(assetName);
             }
             else if (fSize > 0)
@@ -786,11 +788,13 @@ namespace VRMeeting.sceneAssetBundle
                     Debug.LogErrorFormat("[VRMeetingScenesAssetBundleManager]:[DownloadAssetBundle]:[Error]:[url]: " + url);
                     if (downloadRequest.error == "Request aborted")
                     {
+                        downloadRequest = null;
                         callback(null, DownloadErrorType.DecompressionError);
                         yield break;
                     }
                     else
                     {
+                        downloadRequest = null;
                         callback(null, DownloadErrorType.NetworkError);
                         yield break;
                     }
@@ -798,6 +802,7 @@ namespace VRMeeting.sceneAssetBundle
                 else
                 {
                     AssetBundle theBundle = DownloadHandlerAssetBundle.GetContent(downloadRequest);
+                    downloadRequest = null;
                     if (theBundle != null)
                     {
                         callback(theBundle, DownloadErrorType.None);
@@ -852,6 +857,7 @@ namespace VRMeeting.sceneAssetBundle
                 }
 
                 downloadRequest.Dispose();
+                downloadRequest = null;
             }
         }
 
@@ -868,7 +874,9 @@ namespace VRMeeting.sceneAssetBundle
                     Debug.LogError("[VRMeetingScenesAssetBundleManager]:[DownloadFinish]:[Download Fail]:" + listDownloadFailScene[i]);
                 }
             }
+            bool bSceneFail = listDownloadFailScene.Count > 0;
             ResetDownload();
+            isDownloadError = bSceneFail;
         }
 
         private void ResetDownload()
@@ -951,7 +959,7 @@ namespace VRMeeting.sceneAssetBundle
                     string sName = listReadyDownloadScene[0].Key;
                     float fValue = listReadyDownloadScene[0].Value;
                     listReadyDownloadScene.RemoveAt(0);
-                    listReadyDownloadScene.Insert(listPriorityScene.Count, new KeyValuePair<string, float>(sName, fValue));
+                    listReadyDownloadScene.Insert(Math.Min(listPriorityScene.Count, listReadyDownloadScene.Count), new KeyValuePair<string, float>(sName, fValue));
                     DownloadScene();
                 }
             }
