@@ -194,7 +194,10 @@ namespace VRMeeting.Dialog
             {
                 Debug.Log("[VRMeetingDialogManager][OpenDialog] Previous dialog is low priority. Close previous dialog and add to queue: " + currentDialogData.dialogId);
                 QueueDialog(new DialogData(currentDialogData));
-                dialogMenuControllers[currentDialogData.dialogType].Close();
+                if (dialogMenuControllers[currentDialogData.dialogType] != null)
+                {
+                    dialogMenuControllers[currentDialogData.dialogType].Close();
+                }
             }
 
             if (currentDialogData == null)
@@ -220,6 +223,10 @@ namespace VRMeeting.Dialog
         private IEnumerator OpenDialogCoroutine(string dialogId, DialogType dialogType, string messageBoxTitleLocalizationKey, string messageBoxContentLocalizationKey, string messageBoxConfirmButtonLocalizationKey, string messageBoxCancelButtonLocalizationKey, Action confirmButtonCallback, Action cancelButtonCallback = null, bool alwaysMoveInFrontOfPlayer = false, bool useStringFormatInMsg = false, string[] msgParms = null)
         {
             yield return null;
+            if (currentDialogData == null || currentDialogData.dialogId != dialogId)
+            {
+                yield break;
+            }
             Debug.Log("[VRMeetingDialogManager][OpenDialogCoroutine] Open dialog: " + dialogId);
 
             if (dialogMenuControllers[dialogType] == null)
@@ -373,11 +380,12 @@ namespace VRMeeting.Dialog
         {
             if (currentDialogData != null)
             {
+                string confirmedDialogId = currentDialogData.dialogId;
                 if (currentDialogData.confirmButtonCallback != null)
                 {
                     currentDialogData.confirmButtonCallback();
                 }
-                CloseDialog(currentDialogData.dialogId);
+                CloseDialog(confirmedDialogId);
             }
         }
 
