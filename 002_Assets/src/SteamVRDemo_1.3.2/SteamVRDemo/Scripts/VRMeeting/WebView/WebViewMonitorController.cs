@@ -159,7 +159,7 @@ namespace VRMeeting
             EventBus.TriggerEvent(new VRMeeting.Events.WebViewMonitorCloseStartEvent(bigScreenMenuRoot.gameObject));
             if (currentCoroutine != null) StopCoroutine(currentCoroutine);
 
-            if (curStatus == Status.Arm_Raise)
+            if (curStatus == Status.Arm_Raise || curStatus == Status.Arm_Raise_Progress)
             {
                 curStatus = Status.Arm_Down_Progress;
                 nowAnimState = animations[animStateName[(int)(Status.Arm_Raise)]];
