@@ -215,11 +215,13 @@ namespace VRMeeting
         {
             if (screenFaderCount > 0)
             {
+                Action pendingCallbacks = null;
                 if (addScreenFaderCoroutine != null)
                 {
+                    pendingCallbacks = onScreenFaderAddedCallbacks;
                     StopCoroutine(addScreenFaderCoroutine);
                 }
-                this.addScreenFaderCoroutine = WaitCamerasAndAddScreenFaderCoroutine(0, fadeInDuration, curShowLogo);
+                this.addScreenFaderCoroutine = WaitCamerasAndAddScreenFaderCoroutine(0, fadeInDuration, curShowLogo, pendingCallbacks);
                 StartCoroutine(addScreenFaderCoroutine);
             }
         }
