@@ -182,6 +182,14 @@ namespace CommonComponent.Vad
         {
             Debug.Log("[VRMeetingVADManager][StopStreaming]");
             isStreaming = false;
+            if (isSpeaking)
+            {
+                isSpeaking = false;
+                if (detectedAction != null)
+                {
+                    detectedAction(false);
+                }
+            }
             streamingQueueServices.StopStreaming();
         }
 
