@@ -196,7 +196,10 @@ namespace VRMeeting.Menu
             overlayMenuCount++;
             Debug.Log("[ScreenCaptureController::OnOverlayMenuFocus] " + theEvent.menuName + " (Overlay Menu Count: " + overlayMenuCount + ")");
 
-            isEnableWhenOverlayMenuFocused = IsEnable;
+            if (overlayMenuCount == 1)
+            {
+                isEnableWhenOverlayMenuFocused = IsEnable;
+            }
             if (overlayMenuCount > 0 && IsEnable == true)
             {
                 Disable(false);
