@@ -284,11 +284,11 @@ namespace VRMeeting.Multiplayer
             bool ret = false;
             if (url.EndsWith(".ab"))
             {
-                if (url.EndsWith("_windows.ab")) { ret = true; }
+                if (url.EndsWith(ModelViewingDevice.GetProperFileExtendName())) { ret = true; }
             }
             else if (url.EndsWith(".zip"))
             {
-                if (url.EndsWith("_mobile.zip") == false)
+                if (url.EndsWith("_mobile.zip") == (isAndroidPlatform() || isiOSPlatform()))
                 {
                     ret = true;
                 }
