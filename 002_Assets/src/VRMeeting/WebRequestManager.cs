@@ -206,7 +206,11 @@ public class WebRequestManager : CommonComponent.ManagerComponent<WebRequestMana
                         var tempForm = p_data.m_Data as WWWForm;
                         if(tempForm != null)
                         {
-                            tempWww = new WWW(p_data.m_Url + p_data.m_Api, tempForm);
+                            foreach (var formHeader in tempForm.headers)
+                            {
+                                headers[formHeader.Key] = formHeader.Value;
+                            }
+                            tempWww = new WWW(p_data.m_Url + p_data.m_Api, tempForm.data, headers);
                         }
                         else
                         {
@@ -485,6 +489,7 @@ public class WebRequestManager : CommonComponent.ManagerComponent<WebRequestMana
                         else
                         {
                             Debug.LogError("[WebRequestManager][ExecutingWebRequestCoroutine] the web form is null or empty");
+                            continue;
                         }
                     }
                     break;
@@ -774,6 +779,7 @@ public class WebRequestManager : CommonComponent.ManagerComponent<WebRequestMana
             StopCoroutine(m_executingWebRequestCoroutine);
             m_executingWebRequestCoroutine = null;
         }
+        m_isExecuting = false;
         m_queueData.Clear();
     }
 
@@ -1066,7 +1072,7 @@ public class WebRequestManager : CommonComponent.ManagerComponent<WebRequestMana
                     errorMsg = jsonObject.GetField("error").ToString();
                 }
 
-                if(string.IsNullOrEmpty(errorMsg))
+                if(string.IsNullOrEmpty(errorMsg) || "null" == errorMsg)
                 {
                     if (tempData.m_WebRequestDownloadComplete != null)
                     {
