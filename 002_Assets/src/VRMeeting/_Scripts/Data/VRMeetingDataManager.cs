@@ -66,8 +66,8 @@ namespace VRMeeting
         private void Awake()
         {
             _instance = this;
-            usersData = GetComponent<UsersDataHandler>() ?? gameObject.AddComponent<UsersDataHandler>();
-            personalSavedData = GetComponent<PersonalSavedDataHandler>() ?? gameObject.AddComponent<PersonalSavedDataHandler>();
+            usersData = GetComponent<UsersDataHandler>() ? GetComponent<UsersDataHandler>() : gameObject.AddComponent<UsersDataHandler>();
+            personalSavedData = GetComponent<PersonalSavedDataHandler>() ? GetComponent<PersonalSavedDataHandler>() : gameObject.AddComponent<PersonalSavedDataHandler>();
         }
 
         private void OnDestroy()
