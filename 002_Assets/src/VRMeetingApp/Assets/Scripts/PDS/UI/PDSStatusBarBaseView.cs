@@ -1104,7 +1104,8 @@ namespace VRMeeting.PDS.UI
         {
             Debug.Log("[PDSUiStackObjView][OnVRMeetingMultiplayerUpdateMeetingRoomPermanentStatusEvent][Enter]");
 
-            if (barController.ParentUiStackObj.MyPublishedContentWindowData.isPublishedByRoomCreator)
+            if (null != barController.ParentUiStackObj.MyPublishedContentWindowData
+                && barController.ParentUiStackObj.MyPublishedContentWindowData.isPublishedByRoomCreator)
             {
                 ShowRequestControlBarByPermanentStatus();
             }
