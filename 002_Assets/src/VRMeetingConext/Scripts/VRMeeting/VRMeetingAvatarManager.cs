@@ -223,7 +223,7 @@ namespace VRMeeting {
 
         private float? sitPoseHmdHeight = null;
         public float RecordSitPoseHeight() {
-            float tempSitPoseHmdHeight = (CommonComponent.VRSystem.instance.HmdManager.CameraHeadObj.transform.position.y) / VRSystem.instance.CameraRigRoot.transform.lossyScale.y;
+            float tempSitPoseHmdHeight = (CommonComponent.VRSystem.instance.HmdManager.CameraHeadObj.transform.position.y - VRSystem.instance.CameraRigRoot.transform.position.y) / VRSystem.instance.CameraRigRoot.transform.lossyScale.y;
             if (tempSitPoseHmdHeight > standPoseHmdHeight * SitToStandHeightRatioMax) {
                 Debug.LogError($"[VRMeetingAvatarManager::RecordSitPoseHeight] Sit pose height is too high relative to stand pose height. Stand pose height = {standPoseHmdHeight}, sit pose height = {tempSitPoseHmdHeight}, ratio = {tempSitPoseHmdHeight / standPoseHmdHeight}");
                 sitPoseHmdHeight = standPoseHmdHeight * SitToStandHeightDefaultFactor;
@@ -468,7 +468,9 @@ namespace VRMeeting {
 
         private void OnInformToRetrieveMicClipEvent(VRMeeting.Events.LocalMic.InformToRetrieveMicClipEvent inEvent) {
             Debug.Log("[VRMeetingAvatarManager::OnInformToRetrieveMicClipEvent][Enter]");
-            selfAvatar.RetrieveMicClip();
+            if (selfAvatar != null) {
+                selfAvatar.RetrieveMicClip();
+            }
             Debug.Log("[VRMeetingAvatarManager::OnInformToRetrieveMicClipEvent][Leave]");
         }
 
