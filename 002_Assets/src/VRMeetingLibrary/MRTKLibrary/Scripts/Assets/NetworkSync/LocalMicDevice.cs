@@ -10,7 +10,7 @@ namespace VRMeeting.Menu
 
         void OnEnable()
         {
-            if (VRMeetingVoiceChatManager.instance.IsLocalPlayerMute())
+            if (VRMeetingVoiceChatManager.instance != null && VRMeetingVoiceChatManager.instance.IsLocalPlayerMute())
             {
                 Debug.Log("[LocalMicDevice::OnEnable] Local player is mute by default");
                 muteRequester |= 1;
