@@ -285,12 +285,12 @@ namespace VRMeeting.NoneVR
             // 改成改轉向
             if (Input.GetKey(KeyCode.Q))
             {
-                mainCamera.transform.Rotate(Vector3.up, -keyboardRotateSpeed, Space.Self);
+                mainCamera.transform.Rotate(Vector3.up, -keyboardRotateSpeed, Space.World);
             }
 
             if (Input.GetKey(KeyCode.E))
             {
-                mainCamera.transform.Rotate(Vector3.up, keyboardRotateSpeed, Space.Self);
+                mainCamera.transform.Rotate(Vector3.up, keyboardRotateSpeed, Space.World);
             }
 
             Vector3 lastHmdPosition = mainCamera.transform.position;
