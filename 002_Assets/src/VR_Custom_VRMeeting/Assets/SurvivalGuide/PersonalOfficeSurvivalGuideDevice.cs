@@ -48,6 +48,7 @@ public class PersonalOfficeSurvivalGuideDevice : MonoBehaviour
     private GameObject currentMainStepUI;
     private GuideStep currentGuideStep = GuideStep.None;
     private GuideStep tempGuideStep = GuideStep.None;
+    private bool isWaitingToStart;
     private const float uiDistance = 1.2f;
     private const float delayToStartTime = 5.0f;
     private bool isLeftMenuOpened;
@@ -105,7 +106,7 @@ public class PersonalOfficeSurvivalGuideDevice : MonoBehaviour
 
     private void Update()
     {
-        if (PersonalOfficeSurvivalGuideDevice.isSurvivalGuidePassed)
+        if (PersonalOfficeSurvivalGuideDevice.isSurvivalGuidePassed || this.isWaitingToStart)
         {
             CheckToStartTutorial();
             return;
@@ -134,6 +135,7 @@ public class PersonalOfficeSurvivalGuideDevice : MonoBehaviour
     private void CheckToStartTutorial()
     {
         isSurvivalGuidePassed = VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialPassed;
+        this.isWaitingToStart = true;
         if (VRMeetingDialogManager.instance.IsAnyDialogOpened())
         {
             // wait until dialog is closed
@@ -147,6 +149,7 @@ public class PersonalOfficeSurvivalGuideDevice : MonoBehaviour
             return;
         }
 
+        this.isWaitingToStart = false;
         if (!VRMeetingDataManager.instance.PersonalSavedData.TotalData.SurvivalGuideTutorialPassed)
         {
             StartCoroutine(DelayToStartTutorial());
