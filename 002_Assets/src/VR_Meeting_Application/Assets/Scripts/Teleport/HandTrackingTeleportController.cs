@@ -265,7 +265,7 @@ namespace VRMeeting.Teleport
                     Debug.Log("IdleState::OnPinchDown handOffset:" + handOffset + " handOffsetThreshold:" + handOffsetThreshold);
                     return;
                 }
-                if (teleportController.canTeleport)
+                if (teleportController.canTeleport || teleportController.canRotate)
                 {
                     Debug.Log("IdleState::OnPinchDown canTeleport:true currentTriggerHand:"+ handId);
                     teleportController.currentTriggerHand = handId;
@@ -481,6 +481,11 @@ namespace VRMeeting.Teleport
                     (handId == Hand.RIGHT && teleportController.isRightHandHovering))
                 {
                     Debug.Log("RayCastState::OnPinchUp isLeftHandHovering:" + teleportController.isLeftHandHovering + " isRightHandHovering:" + teleportController.isRightHandHovering);
+                    if (handId == teleportController.currentTriggerHand)
+                    {
+                        teleportController.CancelTeleport();
+                        teleportController.SetState(teleportController.idleState);
+                    }
                     return;
                 }
 
@@ -500,6 +505,7 @@ namespace VRMeeting.Teleport
                 {
                     teleportController.CancelTeleport();
                     Debug.Log("RayCastState::OnPinchUp IsHandDetected:false currentTriggerHand:"+teleportController.currentTriggerHand);
+                    teleportController.SetState(teleportController.idleState);
                     return;
                 }
                 //不旋轉才會執行傳送
