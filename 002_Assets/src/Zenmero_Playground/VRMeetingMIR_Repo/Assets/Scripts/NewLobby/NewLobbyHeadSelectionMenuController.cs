@@ -137,7 +137,7 @@ namespace VRMeeting.NewLobby
         public void AddCustomAvatar(LanneVoData avatarData, bool isEditable)
         {
             var cellSize = menuView.GetCellSize();
-            int avatarIdx = avatarIconControllerList.Count + customHeadIconDataList.Count;
+            int avatarIdx = avatarDataArray.Length + customHeadIconDataList.Count;
 
             GameObject item = Instantiate(iconItemPrefab, iconItemRoot);
             item.transform.localScale = Vector3.one;
