@@ -318,9 +318,9 @@ namespace VRMeeting.Menu
             Debug.Log("[ModelViewingDevice][RemoveCoOwner][Enter]");
             if (sharedModel.metadata.modelCoOwnerData.HasCoOwnerId(coOwnerId))
             {
-                ModelControl tempModelControl = sharedModel.Model.GetComponent<ModelControl>();
+                ModelControl tempModelControl = sharedModel.Model != null ? sharedModel.Model.GetComponent<ModelControl>() : null;
                 // if is my model control.
-                if (tempModelControl.IsMyOwnModel())
+                if (tempModelControl != null && tempModelControl.IsMyOwnModel())
                 {
                     tempModelControl.RemoveCoOwner(coOwnerId, null, null);
                 }
