@@ -398,7 +398,7 @@ namespace LanneVo.AvatarCreator.Decorator
             else if(!string.IsNullOrEmpty(String))
             {
                 var patternId = int.Parse(String);
-                pantsAlbedoMap = assetProvider.LoadAvatarPartsTextureAsset(lowerbodyIdString, (AvatarGender)(avatarModelData.gender), avatarBase.Type, AvatarPartsType.UpperBody, AvatarBodyPartTextureType.PatternAlbedoMap, patternId);
+                pantsAlbedoMap = assetProvider.LoadAvatarPartsTextureAsset(lowerbodyIdString, (AvatarGender)(avatarModelData.gender), avatarBase.Type, AvatarPartsType.LowerBody, AvatarBodyPartTextureType.PatternAlbedoMap, patternId);
                 pantsColor = Color.white;
                 pantsColor2 = Color.white;
                 pantsPatternColor = Color.white;
