@@ -252,10 +252,10 @@ namespace LanneVo
             {
                 case SkeletonType.Male:
                 default:
-                    calibrationData = maleCalibrationData;
+                    calibrationData = maleCalibrationDataV2;
                     break;
                 case SkeletonType.Female:
-                    calibrationData = femaleCalibrationData;
+                    calibrationData = femaleCalibrationDataV2;
                     break;
             }
             float minHmdHeight = calibrationData.BoneDataList[0].HeadBoneHeight - headToHmdPosition.y * calibrationData.BoneDataList[0].AvatarScale.y;
