@@ -52,7 +52,7 @@ namespace LanneVo
             data.Height = targetHmdHeight;
             var scale = targetHmdHeight / avatarHmdHeight;
             Debug.Log("[UniformScaleCalibrationController][AdjustAvatarHeight] targetHmdHeight:" + targetHmdHeight + " avatarHmdHeight:" + avatarHmdHeight);
-            avatarObject.transform.localScale = new Vector3(scale, scale, scale);
+            avatarObject.transform.localScale = avatarObject.transform.localScale * scale;
         }
     }
 }
