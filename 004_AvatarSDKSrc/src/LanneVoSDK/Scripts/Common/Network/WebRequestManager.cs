@@ -191,7 +191,14 @@ namespace LanneVo.Networking
                     {
                         Debug.LogError("[WebRequestManager][ExecutingWebRequestCoroutine] Request failed, error return : " + tempWww.error
                                             + ", API : " + tempData.m_Api);
-                        tempData.m_ErrorCb?.Invoke(tempWww.error);
+                        try
+                        {
+                            tempData.m_ErrorCb?.Invoke(tempWww.error);
+                        }
+                        catch (Exception ex)
+                        {
+                            Debug.LogError("[WebRequestManager][ExecutingWebRequestCoroutine] Execute error callback for request : " + tempData.m_Api + ", exception : " + ex.Message);
+                        }
                     }
                     else
                     {
@@ -554,7 +561,14 @@ namespace LanneVo.Networking
                     {
                         if (tempData.m_WebRequestDownloadComplete != null)
                         {
-                            tempData.m_WebRequestDownloadComplete(tempRequest.downloadHandler.data, tempData.m_DownloadFilePath);
+                            try
+                            {
+                                tempData.m_WebRequestDownloadComplete(tempRequest.downloadHandler.data, tempData.m_DownloadFilePath);
+                            }
+                            catch (Exception ex)
+                            {
+                                Debug.LogError("[WebRequestManager][DownloadFileCoroutine] Execute download complete callback for request : " + tempData.m_Api + ", exception : " + ex.Message);
+                            }
                         }
 
                         if (tempData.m_DownloadFileCb != null)
@@ -632,7 +646,7 @@ namespace LanneVo.Networking
                 if (inData.m_UseJson && inData.m_Method == WEB_REQUEST_METHOD.Post)
                 {
                     tempBodyJsonString = inData.GetJsonStr();
-                    Encoding.UTF8.GetBytes(tempBodyJsonString);
+                    tempRequest.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(tempBodyJsonString));
                 }
                 if (saveToFile && !string.IsNullOrEmpty(inData.m_DownloadFilePath))
                 {
@@ -697,6 +711,8 @@ namespace LanneVo.Networking
                     {
                         inData.m_DownloadFileCb(null, inData.m_DownloadFilePath);
                     }
+
+                    callback?.Invoke(RequestResult.Success, "");
                 }
                 else
                 {
@@ -722,9 +738,10 @@ namespace LanneVo.Networking
                             if (this.contErrorCounter >= WebRequestManager.maxContError)
                             {
                                 Debug.LogError("[WebRequestManager][DownloadFileImmediatelyCoroutine] Request failed, API : " + inData.m_Api);
-                                callback?.Invoke(RequestResult.Timeout, "");
                             }
                         }
+
+                        callback?.Invoke(tempRequest.error.ToLower().Contains("timeout") ? RequestResult.Timeout : RequestResult.GeneralError, "");
 
                         if (inData.m_ErrorCb != null)
                         {
