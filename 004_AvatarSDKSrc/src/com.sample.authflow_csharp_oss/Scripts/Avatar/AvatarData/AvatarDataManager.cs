@@ -166,7 +166,7 @@ namespace LanneVo.AvatarData
 
                     LanneVoData avatarData = new LanneVoData(serverAvatarData);
 
-                    var isThereBinaryData = avatarData.DataType == AvatarType.Vrm ? !string.IsNullOrEmpty(avatarData.VrmBinaryDataUrl) : !string.IsNullOrEmpty(avatarData.BinaryDataUrl);
+                    var isThereBinaryData = (avatarData.DataType == AvatarType.Vrm || avatarData.DataType == AvatarType.NftVrm || avatarData.DataType == AvatarType.CartoonFullBodyVrm) ? !string.IsNullOrEmpty(avatarData.VrmBinaryDataUrl) : !string.IsNullOrEmpty(avatarData.BinaryDataUrl);
                     if (isDownloadBinaryData && isThereBinaryData)
                     {
                         EnsureAvatarDataReady(avatarData, (requestStatus, msg) =>
@@ -796,7 +796,7 @@ namespace LanneVo.AvatarData
                 return;
             }
             long oldId = avatarData.Id.Value;
-            long currentAvatarId = CurrentAvatarData == null ? -1 : CurrentAvatarData.Id.Value;
+            long currentAvatarId = (CurrentAvatarData == null || !CurrentAvatarData.Id.HasValue) ? -1 : CurrentAvatarData.Id.Value;
             serverAvatarService.DeleteAvatarById(accessToken, avatarData.Id.Value,
                 (string msg) => //OnSucceeded
                 {
