@@ -129,6 +129,12 @@ namespace UnityEngine
             return parentTransform == null ? p : parentTransform.TransformPoint(p);
         }
 
+        public Vector3 TransformVector(Vector3 vector)
+        {
+            Vector3 v = localRot * Vector3.Scale(vector, localScl);
+            return parentTransform == null ? v : parentTransform.TransformVector(v);
+        }
+
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = parentTransform == null ? position : parentTransform.InverseTransformPoint(position);

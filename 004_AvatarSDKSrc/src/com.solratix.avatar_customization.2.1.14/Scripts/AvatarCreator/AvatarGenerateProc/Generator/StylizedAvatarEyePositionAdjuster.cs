@@ -74,11 +74,11 @@ namespace LanneVo.AvatarCreator.Generator
             var leftEyeBone = avatarBase.LeftEyeBone;
             var rightEyeBone = avatarBase.RightEyeBone;
             rightEyeBone.position = (Vector3) rightEyeCenter +
-                                    headMesh.transform.TransformPoint(isMale ? MaleOffset : FemaleOffset);
+                                    headMesh.transform.TransformVector(isMale ? MaleOffset : FemaleOffset);
             rightEyeBone.localScale = Vector3.one * (isMale ? MaleEyeBallScaleFactor : FemaleEyeBallScaleFactor) *
                                       rightEyeCenter.w;
             leftEyeBone.position =
-                (Vector3) leftEyeCenter + headMesh.transform.TransformPoint(isMale ? MaleOffset : FemaleOffset);
+                (Vector3) leftEyeCenter + headMesh.transform.TransformVector(isMale ? MaleOffset : FemaleOffset);
             leftEyeBone.localScale = Vector3.one * (isMale ? MaleEyeBallScaleFactor : FemaleEyeBallScaleFactor) *
                                      leftEyeCenter.w;
         }
