@@ -87,6 +87,20 @@ namespace VRMeeting.Tests.Windows
         }
 
         [Fact]
+        public void BobsRequestForAWindowAnnsProgramHasNotLoadedIsLeftToItsOwner()
+        {
+            using (var room = new WindowsRoom())
+            {
+                room.Record<VRMeetingMultiplayerRejectRequestControlContentWindowEvent>();
+                // Bob asks Carol for control of her window, which Ann's program has not loaded: only Carol answers him.
+                room.Bob.SendPDSRequestControlContentWindowMessage("carols-window", "carol", "bob");
+                Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("window not found, guid : carols-window")), 300));
+                UnityHost.Run(60);
+                Assert.Empty(room.Events);
+            }
+        }
+
+        [Fact]
         public void AnAcceptTheServiceRefusesLeavesBobsRequestShownAndTheNextAcceptGivesHimControl()
         {
             using (var room = new WindowsRoom())
