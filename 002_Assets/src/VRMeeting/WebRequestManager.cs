@@ -1076,7 +1076,15 @@ public class WebRequestManager : CommonComponent.ManagerComponent<WebRequestMana
                 {
                     if (tempData.m_WebRequestDownloadComplete != null)
                     {
-                        tempData.m_WebRequestDownloadComplete(tempRequest.downloadHandler.data, tempData.m_DownloadFilePath);
+                        try
+                        {
+                            tempData.m_WebRequestDownloadComplete(tempRequest.downloadHandler.data, tempData.m_DownloadFilePath);
+                        }
+                        catch(Exception e)
+                        {
+                            Debug.LogError("[WebRequestManager][DownloadFileCoroutine] Execute download complete callback for request : " + tempData.m_Api 
+                                + ", exception : " + e.Message);
+                        }
                     }
                     if (tempData.m_DownloadFileCb != null)
                     {
