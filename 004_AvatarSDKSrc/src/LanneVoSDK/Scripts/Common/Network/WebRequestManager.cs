@@ -557,7 +557,7 @@ namespace LanneVo.Networking
                         }
                     }
 
-                    if (string.IsNullOrEmpty(tempError))
+                    if (string.IsNullOrEmpty(tempError) || tempError == "null")
                     {
                         if (tempData.m_WebRequestDownloadComplete != null)
                         {
