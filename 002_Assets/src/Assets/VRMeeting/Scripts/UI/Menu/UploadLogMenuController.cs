@@ -19,7 +19,7 @@ namespace VRMeeting.Menu
 
         public void Init()
         {
-            cameraRigTracker = GetComponent<CameraRigTracker>() ?? gameObject.AddComponent<CameraRigTracker>();
+            cameraRigTracker = GetComponent<CameraRigTracker>() ? GetComponent<CameraRigTracker>() : gameObject.AddComponent<CameraRigTracker>();
         }
 
         public void TrackCameraRig(bool track)
