@@ -8,6 +8,7 @@ using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.UI;
 using VRMeeting.Gizmo3D;
 using VRMeeting.Menu;
+using VRMeeting.Multiplayer;
 using VRMeeting.Tests.Start;
 using VRMeeting.Users;
 using Xunit;
@@ -161,6 +162,24 @@ namespace VRMeeting.Tests.Media
             Assert.Contains(dialog.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.StartsWith("large.obj\n"));
             UnityHost.Run(10);
             Assert.Empty(ModelControl.modelControls);
+            Login.SignInTests.Press(dialog, "confirmButton");
+            Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
+        }
+
+        // Bob, a co-owner of a model the phone still asks about downloading, leaves the room: the device lets him go.
+        [Fact]
+        public void ACoOwnerLeavesWhileTheModelWaitsToDownload()
+        {
+            UnityHost.Platform = RuntimePlatform.Android;
+            file = Obj(3);
+            headLength = 100L * 1048576;
+            EventBus.TriggerEvent(new VRMeetingMultiplayerPlay3DModelEvent("ann", "large.obj", "models", "large.obj", true, false,
+                new Vector3(0, 1, 2), Quaternion.identity, Vector3.one, null, null, url + "large.obj", "bob", false, 46));
+            CommonConfirmMessageMenuController dialog = null;
+            Assert.True(UnityHost.RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<CommonConfirmMessageMenuController>()) != null, 600));
+
+            VRMeetingDataManager.instance.UsersData.AddUser("bob", "Bob", UserStatus.Available, UserRelationship.Unknown);
+            VRMeetingMultiplayerManager.instance.OnOtherPlayerLeftRoom(new PlayerInfo { playerId = "bob" });
             Login.SignInTests.Press(dialog, "confirmButton");
             Assert.True(UnityHost.RunUntil(() => ModelControl.modelControls.Count == 1, 600));
         }
