@@ -47,6 +47,25 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Equal(VRMeetingAvatarManager.instance.UnscaledSitPoseHmdHeight, VRSystem.instance.HmdManager.CameraHeadObj.transform.position.y - VRSystem.instance.CameraRigRoot.transform.position.y, 2);
             }
         }
+
+        [Fact]
+        public void OnAFloorAboveTheWorldsZeroTheSittingHeightIsMeasuredFromTheFloorAsTheStandingHeightIs()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                var saved = VRMeetingDataManager.instance.PersonalSavedData.CurrentData.personalData;
+                LanneVo.LanneVoManager.instance.IsEnableSittingPose = true;
+                app.GoTo(VRMeetingStateEnum.NewLobbyCalibrationState, VRMeetingStateEnum.NewLobbyCalibrationState);
+                VRSystem.instance.CameraRigRoot.transform.position = new Vector3(0, 0.3f, 0); // the rig stands on the floor, 0.3 m up
+                var calibration = Object.FindObjectOfType<CalibrationMenuController>();
+                VRSystem.instance.HmdManager.CameraHeadObj.transform.localPosition = new Vector3(0, 1.7f, 0);
+                Login.SignInTests.Press(calibration, "confirmBtn");
+                Assert.Equal(1.7f, saved.standingHeight, 3);
+                VRSystem.instance.HmdManager.CameraHeadObj.transform.localPosition = new Vector3(0, 1.2f, 0); // the user sits down
+                Login.SignInTests.Press(calibration, "confirmBtn");
+                Assert.Equal(1.2f, saved.sittingHeight, 3);
+            }
+        }
     }
 }
 #endif
