@@ -46,6 +46,29 @@ namespace VRMeeting.Tests.Voice
             Assert.InRange(started[0], SpeechStart, SpeechEnd);
         }
 
+        [Fact]
+        public void SpeechFromTheStartOfTheMicrophoneIsDetectedAgainAfterAPause()
+        {
+            // the user speaks as the microphone starts, pauses for 2 s of background noise, then speaks again
+            byte[] wav = File.ReadAllBytes(Path.Combine(MicrophoneRecordingTests.Here(), "speech_then_silence.wav"));
+            int speech = 44 + (int)(SpeechStart * 16000) * 2, noise = 44 + (int)(SpeechEnd * 16000) * 2;
+            var joined = new MemoryStream();
+            joined.Write(wav, 0, 44);
+            joined.Write(wav, speech, noise - speech);
+            joined.Write(wav, noise, 2 * 16000 * 2);
+            joined.Write(wav, speech, noise - speech);
+            byte[] bytes = joined.ToArray();
+            BitConverter.GetBytes(bytes.Length - 44).CopyTo(bytes, 40);
+            string path = Path.Combine(Path.GetTempPath(), "speech_pause_speech.wav");
+            File.WriteAllBytes(path, bytes);
+            var started = new List<float>();
+            var stopped = new List<float>();
+            DetectLocalSpeaking(path, started, stopped);
+
+            float again = SpeechEnd - SpeechStart + 2.0f;
+            Assert.Contains(started, t => t >= again);
+        }
+
         private static void DetectLocalSpeaking(string wav, List<float> started, List<float> stopped)
         {
             Environment.SetEnvironmentVariable("UNITY_MIC_WAV", wav);
