@@ -31,6 +31,7 @@ namespace VRMeeting.Whiteboard
             Texture2D image = Capture(scale);
             VrMeetingWebServiceHelper helper = new VrMeetingWebServiceHelper();
             helper.UploadWhiteboardSnapshotRequest(boardId, image.EncodeToPNG(), inData => onDone(true, inData), inError => onDone(false, null));
+            Destroy(image);
         }
 
         // The board saved as a PNG among the user's pictures and kept as a note
