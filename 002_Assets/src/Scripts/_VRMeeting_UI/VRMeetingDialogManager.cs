@@ -393,11 +393,12 @@ namespace VRMeeting.Dialog
         {
             if (currentDialogData != null)
             {
+                string canceledDialogId = currentDialogData.dialogId;
                 if (currentDialogData.cancelButtonCallback != null)
                 {
                     currentDialogData.cancelButtonCallback();
                 }
-                CloseDialog(currentDialogData.dialogId);
+                CloseDialog(canceledDialogId);
             }
         }
 
