@@ -62,5 +62,26 @@ namespace VRMeeting.Tests.Start
                 Assert.False(BackdropUiManager.instance.transform.Find("Backdrop").gameObject.activeSelf);
             }
         }
+
+        [Fact]
+        public void Dialogs_AHigherPriorityDialogOpenedInTheSameFrameAsALowerOneIsShownAlone()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                app.SettleInSignIn();
+                var answers = new List<string>();
+                VRMeetingDialogManager dialogs = VRMeetingDialogManager.instance;
+                dialogs.OpenDialog("info", DialogPriority.Info, DialogType.Confirm, "", "info", () => answers.Add("info"));
+                dialogs.OpenDialog("error", DialogPriority.Error, DialogType.ConfirmCancel, "", "error", () => answers.Add("error"));
+                UnityHost.Run(2);
+                Assert.Equal("error", Shown("messageText"));
+
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
+                UnityHost.Run(2);
+                Assert.Equal("info", Shown("messageText"));
+                Assert.Equal(new[] { "error" }, answers);
+            }
+        }
+
     }
 }
