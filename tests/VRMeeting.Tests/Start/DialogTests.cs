@@ -83,5 +83,22 @@ namespace VRMeeting.Tests.Start
             }
         }
 
+        [Fact]
+        public void ErrorHandling_ADialogQueuedBehindTheTimeoutDialogIsShownOnceTheRoomIsRejoined()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                app.SettleInSignIn();
+                VRMeetingErrorHandlingManager.instance.StartInRoomErrorHandling();
+                EventBus.TriggerEvent(new Events.Multiplayer.PlayerStartReJoiningRoomEvent(1, false));
+                EventBus.TriggerEvent(new Events.CloudStorage.CloudStorageAccessFalseEvent());
+                UnityHost.Run(2);
+                Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_Network_Timeout"), Shown("messageText"));
+
+                EventBus.TriggerEvent(new Events.Multiplayer.PlayerReJoinedRoomEvent());
+                UnityHost.Run(2);
+                Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_ErrorHandling_CloudStorageAccessFalse"), Shown("messageText"));
+            }
+        }
     }
 }
