@@ -335,12 +335,12 @@ namespace MeetingWebService
                     case "contentroom/getpresenterdatascreens":
                         {
                             // The presenters of the room's big screens, by screen index.
-                            var screens = screenPresenters.Where(p => p.Key.StartsWith(Str(req, "token") + "|")).OrderBy(p => Long(p.Value, "screenIndex")).Select(p => (JsonNode)p.Value.DeepClone()).ToArray();
+                            var screens = screenPresenters.Where(p => p.Key.StartsWith(Str(req, "token") + "|")).OrderBy(p => Long(p.Value, "screenIndex")).Select(p => p.Value.DeepClone()).ToArray();
                             return (200, Envelope(new JsonArray(screens)));
                         }
                     case "publishedcontentwindow/getcontentwindowsdata":
                         {
-                            var wins = contentWindows.Values.Where(w => Str(w, "belongRoomToken") == Str(req, "token")).Select(w => (JsonNode)w.DeepClone()).ToArray();
+                            var wins = contentWindows.Values.Where(w => Str(w, "belongRoomToken") == Str(req, "token")).Select(w => w.DeepClone()).ToArray();
                             return (200, Envelope(new JsonObject { ["contentWindows"] = new JsonArray(wins) }));
                         }
                     case "publishedcontentwindow/updatecontentwindowdata":
@@ -443,7 +443,7 @@ namespace MeetingWebService
                     return (200, new JsonObject { ["userId"] = auth, ["role"] = "free" }.ToJsonString());
                 }
                 if (rest == "device" && method == "GET")
-                    return (200, new JsonArray(devices.Select(d => (JsonNode)d.DeepClone()).ToArray()).ToJsonString());
+                    return (200, new JsonArray(devices.Select(d => d.DeepClone()).ToArray()).ToJsonString());
                 if (rest == "device" && method == "POST")
                 {
                     JsonObject req = Parse(body);

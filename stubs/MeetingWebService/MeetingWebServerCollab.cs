@@ -65,7 +65,7 @@ namespace MeetingWebService
                         HashSet<string> wanted = new HashSet<string>(UserIds(req));
                         JsonNode[] status = (locks ?? new Dictionary<string, JsonObject>()).Values
                             .Where(l => wanted.Count == 0 || wanted.Contains(Str(l, "userId")))
-                            .Select(l => (JsonNode)l.DeepClone()).ToArray();
+                            .Select(l => l.DeepClone()).ToArray();
                         return (200, Envelope(new JsonObject { ["usersStatus"] = new JsonArray(status) }));
                     }
                 case "contentroom/adddraw3ddata":

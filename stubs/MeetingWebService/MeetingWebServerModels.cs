@@ -55,7 +55,7 @@ namespace MeetingWebService
 
         static (int, string) ModelAnswer(IEnumerable<JsonObject> models)
         {
-            string data = new JsonObject { ["models"] = new JsonArray(models.Select(m => (JsonNode)m.DeepClone()).ToArray()) }.ToJsonString();
+            string data = new JsonObject { ["models"] = new JsonArray(models.Select(m => m.DeepClone()).ToArray()) }.ToJsonString();
             return (200, Envelope(new JsonObject { ["success"] = true, ["data"] = data, ["error"] = "", ["utcTime"] = Now() }));
         }
     }

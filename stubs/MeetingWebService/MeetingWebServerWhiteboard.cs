@@ -46,7 +46,7 @@ namespace MeetingWebService
                     board["snapshotUrl"] = "whiteboard/snapshot/" + boardId + ".png";
                     return (200, Envelope(board.DeepClone()));
                 case "whiteboard/getselfwhiteboardlist":
-                    return (200, Envelope(new JsonObject { ["whiteboards"] = new JsonArray(boards.Select(b => (JsonNode)b.DeepClone()).ToArray()) }));
+                    return (200, Envelope(new JsonObject { ["whiteboards"] = new JsonArray(boards.Select(b => b.DeepClone()).ToArray()) }));
                 case "whiteboard/getwhiteboarddatabyid":
                     if (!whiteboardLinesById.TryGetValue(boardId, out SortedDictionary<long, string> lines))
                         return (200, Envelope(null, "Whiteboard not found"));

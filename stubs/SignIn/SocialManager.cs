@@ -80,7 +80,7 @@ namespace CommonComponent
                 : role == "enterprise" ? "Enterprise"
                 : role == "xr-suite" ? "XR_Suite"
                 : "Unkown";
-            return paidType == null ? (object)name : Enum.Parse(paidType, name);
+            return paidType == null ? name : Enum.Parse(paidType, name);
         }
 
         Account CurrentAccount()

@@ -99,8 +99,7 @@ namespace agora_rtm
                 if (!attributes.TryGetValue(channelName, out var map)) attributes[channelName] = map = new Dictionary<string, RtmChannelAttribute>();
                 foreach (RtmChannelAttribute a in update)
                 {
-                    var copy = new RtmChannelAttribute().SetKey(a.GetKey()).SetValue(a.GetValue());
-                    map[a.GetKey()] = copy;
+                    map[a.GetKey()] = new RtmChannelAttribute().SetKey(a.GetKey()).SetValue(a.GetValue());
                 }
             }
         }

@@ -66,8 +66,7 @@ namespace UnityEngine
                 }
                 if (type.IsAssignableFrom(typeof(TextAsset)))
                 {
-                    var text = new TextAsset(File.ReadAllBytes(file)) { name = baseName };
-                    return text;
+                    return new TextAsset(File.ReadAllBytes(file)) { name = baseName };
                 }
             }
             return null;

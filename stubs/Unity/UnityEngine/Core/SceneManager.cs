@@ -23,8 +23,7 @@ namespace UnityEngine.SceneManagement
         private static string Normalize(string nameOrPath)
         {
             if (nameOrPath == null || (!nameOrPath.Contains("/") && !nameOrPath.EndsWith(".unity"))) return nameOrPath;
-            string name = System.IO.Path.GetFileNameWithoutExtension(nameOrPath);
-            return name;
+            return System.IO.Path.GetFileNameWithoutExtension(nameOrPath);
         }
 
         public static Scene GetActiveScene() => new Scene(activeScene);

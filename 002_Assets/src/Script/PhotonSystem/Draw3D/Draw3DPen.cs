@@ -52,7 +52,7 @@ namespace Draw3D
 
         public Vector3? GetNibPoint()
         {
-            return nibPoint != null ? nibPoint.position : (Vector3?)null;
+            return nibPoint != null ? nibPoint.position : null;
         }
 
         public void AddRefObject(GameObject refObject)

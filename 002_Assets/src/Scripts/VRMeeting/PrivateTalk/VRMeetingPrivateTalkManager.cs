@@ -189,7 +189,7 @@ namespace VRMeeting.PrivateTalk
             {
                 EndTalk(talk.Key, talk.Value);
                 // The viewer's menu goes with the room's canvas before the room is left.
-                if ((talk.Value as Object) != null)
+                if (talk.Value != null)
                 {
                     talk.Value.Close(null);
                 }
@@ -289,7 +289,7 @@ namespace VRMeeting.PrivateTalk
                 menu = viewerMenu;
                 viewerMenu = null;
             }
-            if ((menu as Object) == null)
+            if (menu == null)
             {
                 menu = Instantiate(privateTalkMenuPrefab).GetComponent<IPrivateTalkMenuController>();
             }
@@ -303,7 +303,7 @@ namespace VRMeeting.PrivateTalk
         private IEnumerator CloseLater(IPrivateTalkMenuController menu)
         {
             yield return new WaitForSeconds(ClosedMenuDelay);
-            if ((menu as Object) != null)
+            if (menu != null)
             {
                 menu.Close(null);
             }
