@@ -30,7 +30,7 @@ namespace VRMeeting.Tests.Voice
                 VRMeeting.Tests.Login.SignInTests.Press(keyView, "Key_b");
                 VRMeeting.Tests.Login.SignInTests.Press(keyView, "LeftKey");
                 manager.SetKeyboardLanguage(KeyboardLanguageType.ChineseZhuyin);
-                // (the Zhuyin keys are not in the first commit)
+                // (the keyboard's layout has no Zhuyin key to press)
                 keyboard.OnKeyEnter("ㄅ");
                 Assert.Equal("aㄅB", manager.GetText());
                 Assert.Equal("***", keyboard.GetComponentInChildren<MultiLanguageKeyboardBaseView>().transform.Find("currentText").GetComponent<TMPro.TMP_Text>().text);
