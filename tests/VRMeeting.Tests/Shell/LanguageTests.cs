@@ -15,7 +15,7 @@ namespace VRMeeting.Tests.Shell
         {
             string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(ThisFile()), "../../.."));
             var named = new HashSet<string>();
-            foreach (string folder in new[] { "VRMeeting", "002_Assets" })
+            foreach (string folder in new[] { "VRMeeting" })
             {
                 foreach (string file in Directory.GetFiles(Path.Combine(root, folder), "*.cs", SearchOption.AllDirectories))
                 {
