@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -22,6 +23,25 @@ namespace CommonComponent
       surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), vector3SS);
       surrogateSelector.AddSurrogate(typeof(Quaternion), new StreamingContext(StreamingContextStates.All), quaternionSS);
       formatter.SurrogateSelector = surrogateSelector;
+    }
+
+    /// <summary>
+    /// binder letting only the types messages are made of be read: the program's own, Vector3 and Quaternion
+    /// </summary>
+    private class MessageBinder : SerializationBinder
+    {
+      public override Type BindToType(string assemblyName, string typeName)
+      {
+        string name = assemblyName.Split(',')[0];
+        Type type = name == typeof(MessageBinder).Assembly.GetName().Name ? typeof(MessageBinder).Assembly.GetType(typeName)
+          : name == typeof(Vector3).Assembly.GetName().Name && typeName == typeof(Vector3).FullName ? typeof(Vector3)
+          : name == typeof(Quaternion).Assembly.GetName().Name && typeName == typeof(Quaternion).FullName ? typeof(Quaternion) : null;
+        if (type == null)
+        {
+          throw new SerializationException("Type not allowed in a message: " + typeName + ", " + assemblyName);
+        }
+        return type;
+      }
     }
 
     /// <summary>
@@ -74,6 +94,7 @@ namespace CommonComponent
         {
           BinaryFormatter formatter = new BinaryFormatter();
           AddSurrogateSelector(formatter); // add SerializationSurrogate for Vector3 and Quaternion
+          formatter.Binder = new MessageBinder();
           return (T)formatter.Deserialize(ms);
         }
         catch (SerializationException e)
