@@ -4,6 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using CommonComponent;
 using UnityEngine;
 
@@ -15,7 +16,7 @@ namespace Utilities
     /// </summary>
     public class LocalFileUtility
     {
-        private static readonly JsonSerializerSettings typedJson = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All };
+        private static readonly JsonSerializerSettings typedJson = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All, SerializationBinder = new OwnTypesBinder() };
         private readonly string folderName;
 
         public LocalFileUtility(string folderName)
@@ -125,6 +126,22 @@ namespace Utilities
             byte[] key = new byte[bits / 8];
             Array.Copy(hash, key, key.Length);
             return key;
+        }
+
+        /// <summary>
+        /// Binds a type name read from a file only to a non-generic type of the program's own, as the saved objects are.
+        /// </summary>
+        private class OwnTypesBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = assemblyName == typeof(OwnTypesBinder).Assembly.GetName().Name ? base.BindToType(assemblyName, typeName) : null;
+                if (type == null || type.IsGenericType)
+                {
+                    throw new JsonSerializationException("Type not allowed in a local file: " + typeName + ", " + assemblyName);
+                }
+                return type;
+            }
         }
     }
 }
