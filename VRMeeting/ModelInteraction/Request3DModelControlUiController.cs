@@ -92,6 +92,9 @@ namespace VRMeeting.ModelInteraction
             (string inErr) =>
             {
                 Debug.LogError("[Request3DModelControlUiController][OnRequestControlAcceptBtnClicked] UpdateRequesterDataToServer, Send web request error : " + inErr);
+                modelControl.modelCoOwnerData.RemoveCoOwnerId(requesterId);
+                VRMeetingMultiplayerTransformSyncManager.instance.UpdateCoOwner(modelControl.ObjectId.ToString(), modelControl.modelCoOwnerData.IsCoOwnerEmpty());
+                VRMeetingMultiplayerManager.instance.Send3DModelRejectRequestControlMessage(modelControl.ObjectId, modelControl.modelControlOwner, requesterId, "reject");
                 menuView.SetAcceptBtnEnable(true);
                 menuView.SetCancelBtnEnable(true);
                 Show(false);

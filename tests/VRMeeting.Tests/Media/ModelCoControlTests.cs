@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Gizmo3D;
@@ -46,6 +47,34 @@ namespace VRMeeting.Tests.Media
                 new VrMeetingWebServiceHelper().GetContentRoomMultipleModelDataRequest(new VRMeeting.Session.RetrieveContentRoomData { token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token }, r => saved = r, e => saved = e);
                 Assert.True(UnityHost.RunUntil(() => saved != null, 200));
                 Assert.Contains("bob", JsonUtility.FromJson<VRMeeting.Events.RoomDataEvents.RequestRoomDataEvent>(saved).data);
+                RoomModel.LeaveDevice();
+            }
+        }
+
+        [Fact]
+        public void AnAcceptTheServiceRefusesLeavesBobNoCoOwnerAndTellsHimNo()
+        {
+            using (var room = new WindowsRoom())
+            {
+                ModelControl model = RoomModel.ShareAnnsQuad(room);
+                room.Record<VRMeetingMultiplayerRejectRequestControl3DModelEvent>();
+                room.Bob.Send3DModelRequestControlContentWindowMessage(model.ObjectId, "ann", "bob");
+                Request3DModelControlUiController card = null;
+                Assert.True(UnityHost.RunUntil(() => (card = Object.FindObjectOfType<Request3DModelControlUiController>()) != null, 300));
+
+                // The service answers Ann's accept with an error, as RequestControlTests does for a window.
+                System.Reflection.FieldInfo serverUrl = typeof(WebRequestManager).GetField("loginServerUrl", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                string service = WebRequestManager.Instance.LoginServerUrl;
+                string url = "http://127.0.0.1:" + MeetingWebService.MeetingWebServer.FreePort() + "/";
+                using (var server = LoopbackServer.Start(url, path => System.Text.Encoding.UTF8.GetBytes("{\"version\":\"1.0.0\",\"data\":null,\"error\":\"InvalidMeetingRoomId\"}")))
+                {
+                    serverUrl.SetValue(WebRequestManager.Instance, url);
+                    Login.SignInTests.Press(card, "acceptBtn");
+                    Assert.True(UnityHost.RunUntil(() => room.App.Log.Any(l => l.Contains("UpdateRequesterDataToServer, Send web request error")), 600));
+                    serverUrl.SetValue(WebRequestManager.Instance, service);
+                }
+                Assert.False(model.modelCoOwnerData.HasCoOwnerId("bob"));
+                Assert.Equal("bob", room.WaitFor<VRMeetingMultiplayerRejectRequestControl3DModelEvent>(e => e.modelId == model.ObjectId).requesterId);
                 RoomModel.LeaveDevice();
             }
         }
