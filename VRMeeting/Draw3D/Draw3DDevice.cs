@@ -644,6 +644,10 @@ namespace Draw3D{
 	        }
 	        isDrawing = true;
 	        drawingFetchStunElapse += Time.deltaTime;
+	        if (currentLine == null)
+	        {
+	            currentLine = linesHelper.Create3DLine(PenColor);
+	        }
             Vector3? point = GetCurrentPoint();
 			if (point != null && point.Value.z <= 999) {
 	            if (prePosition == null || (point.Value - prePosition.Value).sqrMagnitude >= fecthPointDistanceStep * fecthPointDistanceStep ||
