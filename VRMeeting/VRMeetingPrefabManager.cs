@@ -56,6 +56,7 @@ namespace VRMeeting
         public class MenuPrefabs
         {
             public GameObject avatarMirrorPrefab;
+            public GameObject avatarOutfitSelectionMenuPrefab;
             public GameObject avatarSelectionMenuPrefab;
             public GameObject calibrationMenuPrefab;
             public GameObject heightInformationMenuPrefab;

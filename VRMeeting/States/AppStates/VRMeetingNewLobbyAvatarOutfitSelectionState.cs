@@ -97,7 +97,7 @@ namespace VRMeeting.States.AppStates
 
         private void OpenAvatarOutfitSelectionMenu()
         {
-            GameObject avatarOutfitSelectionMenu = MonoBehaviour.Instantiate<GameObject>(null, new Vector3(0f, 0f, -2.827f), Quaternion.Euler(new Vector3(0, 180f, 0)));
+            GameObject avatarOutfitSelectionMenu = MonoBehaviour.Instantiate<GameObject>(VRMeetingPrefabManager.instance.MenuPrefabsCategory.avatarOutfitSelectionMenuPrefab, new Vector3(0f, 0f, -2.827f), Quaternion.Euler(new Vector3(0, 180f, 0)));
             avatarOutfitSelectionMenuController = avatarOutfitSelectionMenu.GetComponent<AvatarOutfitSelectionMenuController>();
             avatarOutfitSelectionMenuController.OutfitSelectedCallback += OnOutfitSelected;
             avatarOutfitSelectionMenuController.ConfirmClickedCallback += OnConfirmClicked;
