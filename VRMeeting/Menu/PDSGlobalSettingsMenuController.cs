@@ -3,6 +3,7 @@ using UnityEngine;
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 //using CommonComponent.UI;
 //using VRMeeting.Audio;
 using VRMeeting.Dialog;
@@ -535,7 +536,7 @@ namespace VRMeeting.Menu
         {
             for (int i = 0; i < renderers.Length; i++)
             {
-                if (renderers[i].sharedMaterial != null)
+                if (renderers[i].sharedMaterial != null && !renderQueues.Keys.Any(stored => stored.sharedMaterial == renderers[i].sharedMaterial))
                 {
                     renderQueues.Add(renderers[i], renderers[i].sharedMaterial.renderQueue);
                 }

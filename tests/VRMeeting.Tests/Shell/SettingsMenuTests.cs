@@ -60,6 +60,27 @@ namespace VRMeeting.Tests.Shell
         }
 
         [Fact]
+        public void AMaterialBothControllersShareIsDrawnOnTopWhileTheSettingsAreOpenAndBackAfterTheyClose()
+        {
+            using (new AppRun(new string[0]))
+            {
+                // Both controller models are drawn with one material.
+                Material shared = new Material(Shader.Find("Standard"));
+                VRSystem.instance.LeftControllerManager.ControllerObj.AddComponent<MeshRenderer>().sharedMaterial = shared;
+                VRSystem.instance.RightControllerManager.ControllerObj.AddComponent<MeshRenderer>().sharedMaterial = shared;
+                int original = shared.renderQueue;
+                VRMeetingDataManager.instance.UsersData.AddUser("guid-1", "Ann", UserStatus.Available, UserRelationship.Myself);
+
+                PDSSettingsMenuHelper.OpenSettingsMenu(PDSSettingsMenuHelper.SettingsPage.General, LaunchSettingsMenuMethod.Manually);
+                PDSGlobalSettingsMenuController settings = Object.FindObjectOfType<PDSGlobalSettingsMenuController>();
+                Assert.Equal(3100, shared.renderQueue);
+                Login.SignInTests.Press(settings, "closeButton");
+                Assert.True(UnityHost.RunUntil(() => !settings.gameObject.activeSelf, 100));
+                Assert.Equal(original, shared.renderQueue);
+            }
+        }
+
+        [Fact]
         public void TheSafeZoneNewFeatureDialogsTryItNowOpensThePrivacyPageAtItsSafeZoneSection()
         {
             Photon.Realtime.PhotonServerStandIn.Reset();
