@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace VRMeeting
@@ -209,7 +210,7 @@ namespace VRMeeting
         {
             for (int i = 0; i < renderers.Length; i++)
             {
-                if (renderers[i].sharedMaterial != null)
+                if (renderers[i].sharedMaterial != null && !renderQueues.Keys.Any(stored => stored.sharedMaterial == renderers[i].sharedMaterial))
                 {
                     renderQueues.Add(renderers[i], renderers[i].sharedMaterial.renderQueue);
                 }
