@@ -52,6 +52,14 @@ namespace CommonComponent
             if (hoveringHands.Contains(hand))
             {
                 everySingleHandHoverStayEvents.Invoke(hand, info);
+                if (hoveringHands.Count == 1)
+                {
+                    singleHandHoverStayEvents.Invoke(hand, info);
+                }
+                else
+                {
+                    bothHandHoverStayEvents.Invoke(info);
+                }
             }
         }
 

@@ -41,5 +41,34 @@ namespace VRMeeting.Tests.Start
                 Assert.True(Pointer(left).gameObject.activeSelf);
             }
         }
+
+        [Fact]
+        public void AnObjectOnePointerStaysOnHasItsSingleHandStayAndOneBothPointersStayOnItsBothHandsStay()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                IControllerManager left = VRSystem.instance.LeftControllerManager, right = VRSystem.instance.RightControllerManager;
+                Assert.True(UnityHost.RunUntil(() => Pointer(left) != null && Pointer(left).gameObject.activeSelf, 2000), "no pointer");
+                // A board on the UI layer behind the user; the right controller points at it, the left one up.
+                GameObject board = new GameObject("Board");
+                board.layer = LayerMask.NameToLayer("UI");
+                board.AddComponent<BoxCollider>();
+                board.transform.position = new Vector3(0f, 1.1f, -3f);
+                board.transform.localScale = new Vector3(2f, 2f, 0.1f);
+                HoverInteractable hover = board.AddComponent<HoverInteractable>();
+                int single = 0, both = 0;
+                hover.singleHandHoverStayEvents.AddListener((hand, info) => single++);
+                hover.bothHandHoverStayEvents.AddListener(info => both++);
+                right.ControllerObj.transform.rotation = Quaternion.LookRotation(Vector3.back);
+                left.ControllerObj.transform.rotation = Quaternion.LookRotation(Vector3.up);
+                UnityHost.Run(5);
+                Assert.True(single > 0);
+                Assert.Equal(0, both);
+
+                left.ControllerObj.transform.rotation = Quaternion.LookRotation(Vector3.back);
+                UnityHost.Run(5);
+                Assert.True(both > 0);
+            }
+        }
     }
 }
