@@ -1,4 +1,5 @@
 using System;
+using CommonComponent;
 using TMPro;
 using UnityEngine;
 using VRMeeting.Dialog;
@@ -37,6 +38,7 @@ namespace VRMeeting.Menu
         private bool waitSaveCompleted;
         private bool alwaysMoveInFrontOfPlayer;
         private bool followUser;
+        // Where the dialog follows the user at, from the camera rig.
         private Vector3 followPosition;
 
         protected override void SetMenuView(MenuView view)
@@ -126,7 +128,11 @@ namespace VRMeeting.Menu
         public void AlwaysFollowUser(bool follow, Vector3 position)
         {
             followUser = follow;
-            followPosition = position;
+            followPosition = position - VRSystem.instance.CameraRigRoot.transform.position;
+            if (GetComponent<CameraRigTracker>() != null)
+            {
+                GetComponent<CameraRigTracker>().enabled = false;
+            }
             if (follow)
             {
                 transform.position = position;
@@ -146,7 +152,7 @@ namespace VRMeeting.Menu
         {
             if (followUser)
             {
-                transform.position = followPosition;
+                transform.position = VRSystem.instance.CameraRigRoot.transform.position + followPosition;
             }
         }
 

@@ -84,6 +84,30 @@ namespace VRMeeting.Tests.Start
         }
 
         [Fact]
+        public void Dialogs_OneOpenedInFrontOfThePlayerStaysThere_OneFollowingTheUserMovesWithTheCameraRig()
+        {
+            using (var app = new AppRun(new string[0]))
+            {
+                app.SettleInSignIn();
+                Vector3 front = UI.VRMeetingFrontMenuManager.instance.GetCurrentInFrontOfPlayerPosition(2.5f);
+                VRMeetingDialogManager.instance.OpenDialog("front", DialogPriority.Info, DialogType.Confirm, "", "front", () => { });
+                UnityHost.Run(2);
+                Assert.Equal(front, app.OpenDialog.transform.position);
+                Login.SignInTests.Press(app.OpenDialog, "confirmButton");
+                UnityHost.Run(2);
+
+                VRMeetingDialogManager.instance.OpenDialog("follow", DialogPriority.Info, DialogType.Confirm, "", "follow", () => { }, null, false);
+                UnityHost.Run(2);
+                Vector3 offset = app.OpenDialog.transform.position - VRSystem.instance.CameraRigRoot.transform.position;
+                Assert.Equal(1.7f, offset.y, 2);
+                // The user teleports: the dialog moves along.
+                VRSystem.instance.CameraRigRoot.transform.position += new Vector3(3f, 0f, 4f);
+                UnityHost.Run(1);
+                Assert.Equal(offset, app.OpenDialog.transform.position - VRSystem.instance.CameraRigRoot.transform.position);
+            }
+        }
+
+        [Fact]
         public void ErrorHandling_ADialogQueuedBehindTheTimeoutDialogIsShownOnceTheRoomIsRejoined()
         {
             using (var app = new AppRun(new string[0], "Vive"))
