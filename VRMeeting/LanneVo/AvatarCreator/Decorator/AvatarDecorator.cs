@@ -286,7 +286,7 @@ namespace LanneVo.AvatarCreator.Decorator
             if (renderRoot != null)
             {
                 var upperbodyRenderers = renderRoot.GetComponentsInChildren<Renderer>();
-                SetUpperbodyColor(avatarBase, modelData, upperbodyRenderers);
+                SetUpperbodyColor(avatarBase, modelData, upperbodyRenderers, assetSource);
             }
         }
 
@@ -358,7 +358,7 @@ namespace LanneVo.AvatarCreator.Decorator
             if (renderRoot != null)
             {
                 var lowerbodyRenderers = renderRoot.GetComponentsInChildren<Renderer>();
-                SetLowerbodyColor(avatarBase, modelData, lowerbodyRenderers);
+                SetLowerbodyColor(avatarBase, modelData, lowerbodyRenderers, assetSource);
             }
         }
 
@@ -429,7 +429,7 @@ namespace LanneVo.AvatarCreator.Decorator
             {
                 var handRenderers = renderRoot.GetComponentsInChildren<Renderer>();
 
-                SetHandColor(avatarBase, modelData, handRenderers);
+                SetHandColor(avatarBase, modelData, handRenderers, assetSource);
             }
         }
 
@@ -482,7 +482,7 @@ namespace LanneVo.AvatarCreator.Decorator
             if (renderRoot != null)
             {
                 var feetRenderers = renderRoot.GetComponentsInChildren<Renderer>();
-                SetFeetColor(avatarBase, modelData, feetRenderers);
+                SetFeetColor(avatarBase, modelData, feetRenderers, assetSource);
             }
         }
 
@@ -557,7 +557,7 @@ namespace LanneVo.AvatarCreator.Decorator
 
                 var hairRenderers = renderRoot.GetComponentsInChildren<Renderer>();
 
-                SetHairColor(avatarBase, modelData, hairRenderers);
+                SetHairColor(avatarBase, modelData, hairRenderers, assetSource);
 
                 AddRenderersToLODGroup(avatarBase, AvatarPartsType.Hair, renderRoot);
             }
