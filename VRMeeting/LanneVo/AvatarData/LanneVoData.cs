@@ -127,13 +127,13 @@ namespace LanneVo.AvatarData
                 this.binaryData = avatarData.binaryData;
             }
             LanneVoIndexWithModelData cloneData = new LanneVoIndexWithModelData(avatarData.modelData);
-            Initialize(avatarData.id, avatarData.binaryDataUrl, avatarData.vrmBinaryDataUrl, avatarData.dataType, cloneData, avatarData.updateTime, avatarData.upperBodyNFT, avatarData.lowerBodyNFT, avatarData.footNFT);
+            Initialize(avatarData.id, avatarData.binaryDataUrl, avatarData.vrmBinaryDataUrl, avatarData.dataType, cloneData, avatarData.updateTime, avatarData.upperBodyNFT, avatarData.lowerBodyNFT, avatarData.footNFT, avatarData.metadata);
         }
 
         public LanneVoData(ServerAvatarData serverAvatarData)
         {
             LanneVoIndexWithModelData indexWithModelData = ConstructModelData(serverAvatarData.data, serverAvatarData.dataType);
-            Initialize(serverAvatarData.id, serverAvatarData.binaryDataUrl, serverAvatarData.vrmBinaryDataUrl, serverAvatarData.dataType, indexWithModelData, serverAvatarData.updateTime, serverAvatarData.upperBodyNFT, serverAvatarData.lowerBodyNFT, serverAvatarData.footNFT);
+            Initialize(serverAvatarData.id, serverAvatarData.binaryDataUrl, serverAvatarData.vrmBinaryDataUrl, serverAvatarData.dataType, indexWithModelData, serverAvatarData.updateTime, serverAvatarData.upperBodyNFT, serverAvatarData.lowerBodyNFT, serverAvatarData.footNFT, serverAvatarData.metadata);
         }
 
         // constructor without id, for generating avatar model text data

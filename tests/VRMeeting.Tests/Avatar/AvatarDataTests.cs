@@ -76,5 +76,40 @@ namespace VRMeeting.Tests.Avatar
                 Assert.Contains("does not exist", error);
             }
         }
+
+        [Fact]
+        public void AvatarData_KeepsTheServersMetadata_OnDownloadAndAsTheListsActiveAvatar()
+        {
+            using (var app = new AppRun(new string[0], "Vive"))
+            {
+                var manager = VRMeetingAvatarCreatorManager.instance.GetComponent<AvatarDataManager>();
+                string api = VRMeetingAvatarCreatorManager.instance.GetComponent<LanneVo.Networking.ServerUrlSettingsWithSelection>().AvatarDataApiBase;
+                const string token = "metadata-token";
+                // An avatar stored with metadata by another client of the avatar service, and made the user's active one.
+                long id;
+                using (var http = new System.Net.Http.HttpClient())
+                {
+                    Func<string, string, Newtonsoft.Json.Linq.JToken> post = (path, body) =>
+                    {
+                        var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, api + path)
+                        {
+                            Content = new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/json")
+                        };
+                        request.Headers.Add("AuthKey", token);
+                        return Newtonsoft.Json.Linq.JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result)["data"];
+                    };
+                    id = (long)post("newgenavatar/updateavatarcustomdata", "{\"id\":-1,\"dataType\":\"0\",\"data\":\"\",\"metadata\":\"from-web\"}")["id"];
+                    post("newgenavatar/setcurrentavataractivatebyid", "{\"id\":" + id + "}");
+                }
+
+                LanneVoData downloaded = null;
+                manager.DownloadAvatarData(token, id, (s, d, m) => downloaded = d, false);
+                AvatarDataManager.RequestStatus? listed = null;
+                manager.GetAvatarList(token, (s, m) => listed = s);
+                Assert.True(UnityHost.RunUntil(() => downloaded != null && listed != null, 600));
+                Assert.Equal("from-web", downloaded.Metadata);
+                Assert.Equal((id, "from-web"), (manager.CurrentAvatarData.Id.Value, manager.CurrentAvatarData.Metadata));
+            }
+        }
     }
 }
