@@ -11,13 +11,13 @@ namespace LanneVo
         {
             if (skeletonType == SkeletonType.Vrm)
             {
-                solver.leftArm.wristToPalmAxis = Vector3.down;
-                solver.rightArm.wristToPalmAxis = Vector3.down;
+                solver.leftArm.wristToPalmAxis = Vector3.left;
+                solver.rightArm.wristToPalmAxis = Vector3.right;
             }
             else
             {
-                solver.leftArm.wristToPalmAxis = Vector3.left;
-                solver.rightArm.wristToPalmAxis = Vector3.right;
+                solver.leftArm.wristToPalmAxis = Vector3.down;
+                solver.rightArm.wristToPalmAxis = Vector3.down;
             }
         }
     }
