@@ -38,7 +38,7 @@ namespace VRMeeting.Menu
         private bool waitSaveCompleted;
         private bool alwaysMoveInFrontOfPlayer;
         private bool followUser;
-        // Where the dialog follows the user at, from the camera rig.
+        // The dialog's offset from the camera rig while it follows the user.
         private Vector3 followPosition;
 
         protected override void SetMenuView(MenuView view)
@@ -129,9 +129,10 @@ namespace VRMeeting.Menu
         {
             followUser = follow;
             followPosition = position - VRSystem.instance.CameraRigRoot.transform.position;
-            if (GetComponent<CameraRigTracker>() != null)
+            CameraRigTracker cameraRigTracker = GetComponent<CameraRigTracker>();
+            if (cameraRigTracker != null)
             {
-                GetComponent<CameraRigTracker>().enabled = false;
+                cameraRigTracker.enabled = false;
             }
             if (follow)
             {
